@@ -1,0 +1,43 @@
+using UnityEngine;
+
+namespace Peltevex.Common.UI
+{
+    /// <summary>
+    /// サービス時にアクティブ化コントロール
+    /// </summary>
+    public class ButtonLocalizeCtrl : MonoBehaviour
+    {
+        [Tooltip("海外時のみ表示するかフラグ")]
+        public bool isOverseaEnable;
+
+        private void Start()
+        {
+            // In Production the device language decides: Japanese shows non-oversea objects and
+            // hides oversea ones, anything else does the reverse.
+            if (Static.CurrentServiceId == Static.CoordinationServiceId.Production)
+            {
+                if (Static.Language == SystemLanguage.Japanese)
+                {
+                    gameObject.SetActive(isOverseaEnable == false);
+                }
+                else
+                {
+                    gameObject.SetActive(isOverseaEnable);
+                }
+            }
+            else
+            {
+                // Outside Production the service id decides: DistributionJa behaves like Japanese,
+                // every other id like overseas.
+                if (Static.CurrentServiceId == Static.CoordinationServiceId.DistributionJa)
+                {
+                    gameObject.SetActive(isOverseaEnable == false);
+                }
+                else
+                {
+                    gameObject.SetActive(isOverseaEnable);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Peltevex.Common;
+using Peltevex.Http; 
+using Peltevex.Sys.Chat;
+using TALVORA.Common;
+using TALVORA.Framework;
+
+namespace Peltevex.Game.Chat
+{
+    /// <summary>
+    /// チャットコネクト系
+    /// </summary>
+    public class Connect
+    {
+    }
+}

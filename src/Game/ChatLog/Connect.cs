@@ -1,0 +1,9 @@
+namespace Peltevex.Game.ChatLog
+{
+	/// <summary>
+	/// Holds no members.
+	/// </summary>
+	public class Connect
+	{
+	}
+}

@@ -1,0 +1,109 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Peltevex.Common;
+using Peltevex.Common.Animation;
+using Peltevex.Sys.UI;
+
+using System;
+namespace Peltevex.Game.Social
+{
+    public class RewardItem : MonoBehaviour
+    {
+        [SerializeField]
+        Animator anim;
+        [SerializeField]
+        EventReceiver animEvent;
+
+        [SerializeField]
+        Transform trsStartTarget;
+
+
+        /// <summary>
+        /// Only CP and the gold, rune and fame items have prefabs. Any other prize calls finish at
+        /// once and returns null, so callers must accept null.
+        /// </summary>
+        public static RewardItem Create(Http.Prize.SCPrize prize, Transform _trsDestTarget, Action finish, Transform parent, string group)
+        {
+            string prefabName = "Prefabs/Social/";
+
+            bool is_ok = false;
+            if ( prize.type == (int)Static.PrizeType.CP )
+            {
+                prefabName += "reward_cp";
+                is_ok = true;
+            }
+            else if ( prize.type == (int)Static.PrizeType.ITEM )
+            {
+                switch ( (Static.ItemID)prize.id )
+                {
+                case Static.ItemID.GOLD:           prefabName += "reward_gold";       is_ok = true; break;
+                case Static.ItemID.RUNE:           prefabName += "reward_magnetite";  is_ok = true; break;
+                case Static.ItemID.FAME:           prefabName += "reward_fame";       is_ok = true; break;
+                }
+            }
+
+            if ( is_ok == false )
+            {
+                if ( finish != null ) { finish(); }
+                return null;
+            }
+
+            var view = Manager.Create<RewardItem>(prefabName, parent, group);
+
+            view.Setup(_trsDestTarget, prize.num, finish);
+
+            return view;
+        }
+
+
+        void Setup(Transform _trsDestTarget, int add, Action finish)
+        {
+            StartCoroutine(Entry(_trsDestTarget, add, finish));
+        }
+
+        /// <summary>
+        /// Any animation event after "entry" counts as the entry's end. "out" is reset first so a
+        /// pending trigger cannot cut the entry short.
+        /// </summary>
+        IEnumerator Entry(Transform _trsDestTarget, int add, Action finish)
+        {
+            {
+                bool isFinish = false;
+                animEvent.onEvent = (d) =>
+                {
+                    isFinish = true;
+                };
+                anim.ResetTrigger("out");
+                anim.SetTrigger("entry");
+                while ( !isFinish ) { yield return null; }
+            }
+
+            animEvent.onEvent = null;
+
+            // finish runs before the count-up, so the caller continues while fame is still
+            // animating.
+            if ( finish!=null ) { finish(); }
+
+
+            {
+                bool isFinish = false;
+                // The target is current fame plus prize num, whatever the prize type.
+                int fam = Peltevex.Game.PlayerInfo.Model.Fame + add;
+                Game.PlayerInfo.Model.ReloadValueFame(fam, trsStartTarget, _trsDestTarget, () => { isFinish = true; });
+                while ( !isFinish ) { yield return null; }
+            }
+
+            GameObject.Destroy(gameObject);
+        }
+
+        /// <summary>
+        /// If the object is destroyed before the entry event, finish is never called.
+        /// </summary>
+        void OnDestroy()
+        {
+            StopAllCoroutines();
+        }
+    }
+
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+
+namespace Peltevex.Http.DevilSkill {
+    /// <summary>
+    /// Revival settings stored as plain sbytes, not obscured ones.
+    /// </summary>
+    public class SCPsvAlivePnt
+    {
+	    public sbyte target;
+	    public sbyte[] bad;
+	    public sbyte[] good;
+	    public sbyte attr;
+	
+	    
+	    public SCPsvAlivePnt()
+	    {
+	    }
+	    
+	    /// <summary>
+	    /// A null reader leaves target and attr at zero and both arrays null.
+	    /// </summary>
+	    public SCPsvAlivePnt(TALVORA.Common.Json.Reader __reader)
+	    {
+		    if(__reader == null) return;
+		    while (true)
+		    {
+			    TALVORA.Common.Json.Token __t = __reader.GetToken();
+			    if (__t.type == TALVORA.Common.Json.Token.Type.ObjectBegin)
+				    continue;
+			    if (__t.type == TALVORA.Common.Json.Token.Type.ObjectEnd)
+				    break;
+			    String __key = __t.GetString();
+			    __parseResponse(__key, __reader);
+		    }
+	    }
+	
+	    protected virtual void __parseResponse(String __key, TALVORA.Common.Json.Reader __reader)
+	    {
+		    switch (__key)
+		    {
+			    case "target":
+				    target = (sbyte)__reader.GetToken().Sbyte;
+				    break;
+			    // As with the other array fields, an immediate ArrayEnd or type 0 leaves bad null,
+			    // while "[]" gives an empty array. Elements are read as values directly, with no
+			    // check for null tokens and no recursion into objects.
+			    case "bad":
+			    {						
+				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
+				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+					    break;
+				    if((int)__1.type == 0)
+					    break;
+				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+				    {
+					    System.Collections.Generic.List<sbyte> __list = new System.Collections.Generic.List<sbyte>();
+					    while (true)
+					    {
+						    __1 = __reader.GetToken();
+						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+							    break;
+						    if((int)__1.type == 0)
+							    break;
+						    // The cast keeps the result within sbyte, and every element token is
+						    // taken as a number, including a JSON null.
+						    __list.Add((sbyte)__1.Sbyte);
+					    }
+					    bad=__list.ToArray();
+				    }
+				    break;
+			    }
+			    // Parsed the same way as bad. A truncated stream ends the loop and keeps whatever
+			    // elements were read before it.
+			    case "good":
+			    {						
+				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
+				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+					    break;
+				    if((int)__1.type == 0)
+					    break;
+				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+				    {
+					    System.Collections.Generic.List<sbyte> __list = new System.Collections.Generic.List<sbyte>();
+					    while (true)
+					    {
+						    __1 = __reader.GetToken();
+						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+							    break;
+						    if((int)__1.type == 0)
+							    break;
+						    __list.Add((sbyte)__1.Sbyte);
+					    }
+					    good=__list.ToArray();
+				    }
+				    break;
+			    }
+			    case "attr":
+				    attr = (sbyte)__reader.GetToken().Sbyte;
+				    break;
+			    default:
+				    __reader.SkipValue();
+				    break;
+		    }
+	    }
+    }    
+}

@@ -1,0 +1,74 @@
+using TALVORA.Common.Json;
+using TALVORA.Http;
+
+namespace Peltevex.Http.Friend
+{
+    /// <summary>
+    /// Constructing this request registers it with Manager in Setting. Create is the only public
+    /// way to get one.
+    /// </summary>
+    public class FriendAcceptRequest : Request
+    {
+        public int user_id;
+
+        private FriendAcceptRequest()
+        {
+            Setting();
+        }
+
+        private FriendAcceptRequest(int user_id)
+        {
+            this.user_id = user_id;
+            Setting();
+        }
+
+        /// <summary>
+        /// The values below are sent as GET fields, with a 5 second timeout and the account
+        /// encryption key.
+        /// </summary>
+        private void Setting()
+        {
+            Url = "FriendAccept.do";
+            Server = Manager.ServerRoot["sim"];
+            UserAgent = Manager.UserAgent["sim"];
+            EncryptKey = TALVORA.Http.Manager.AccountEncryptKey;
+            TimeoutTime = 5.0f;
+            IsPostMethod = false;
+            // Runs last, so Url, Server and the other settings are assigned before the request is
+            // queued.
+            Manager.Add(this);
+        }
+
+        public static FriendAcceptRequest Create()
+        {
+            return new FriendAcceptRequest();
+        }
+
+        public static FriendAcceptRequest Create(int user_id)
+        {
+            return new FriendAcceptRequest(user_id);
+        }
+
+        /// <summary>
+        /// user_id is sent as decimal text. The parameterless Create leaves it at 0 unless it is
+        /// assigned afterwards.
+        /// </summary>
+        protected override void SetupField(Connection __hc)
+        {
+            __hc.AddField("user_id", user_id.ToString());
+        }
+
+        /// <summary>
+        /// Copies the result code and message onto the request so callers can check them without
+        /// casting the response.
+        /// </summary>
+        protected override Response Parse(string __text)
+        {
+            Reader       reader   = new Reader(__text);
+            FriendAcceptResponse result   = new FriendAcceptResponse(reader);
+            ResCode = result.res_code;
+            ErrMsg = result.msg;
+            return result;
+        }
+    }
+}

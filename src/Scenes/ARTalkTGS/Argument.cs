@@ -1,0 +1,9 @@
+using TALVORA.GameStateMachine;
+
+namespace Peltevex.Scenes.ARTalkTGS {
+    /// <summary>
+    /// Empty type, kept as a distinct argument class for this scene.
+    /// </summary>
+    public class Argument : object {
+    }
+}

@@ -1,0 +1,14 @@
+using Scenes.Common;
+using Scenes.Common.PopupMenu;
+using UnityEngine;
+using Peltevex.Sound;
+
+namespace Peltevex.Scenes.Battle.BattleViewer
+{
+	/// <summary>
+	/// Holds no members.
+	/// </summary>
+	public class BattleViewerMenu
+	{
+	}
+}

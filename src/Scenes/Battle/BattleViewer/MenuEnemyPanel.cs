@@ -1,0 +1,12 @@
+using UnityEngine;
+using DeviceManager = TALVORA.Device.Manager;
+
+namespace Peltevex.Scenes.Battle.BattleViewer
+{
+    /// <summary>
+    /// Declares the ILoad interface and adds no members of its own.
+    /// </summary>
+    public class MenuEnemyPanel : ILoad
+    {
+    }
+}

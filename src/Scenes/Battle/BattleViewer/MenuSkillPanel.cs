@@ -1,0 +1,13 @@
+using UnityEngine;
+using BattleCommon = Peltevex.Scenes.Battle.Common;
+using DMGCanvasManager = Peltevex.Scenes.Battle.Common.DamageCanvasManager;
+
+namespace Peltevex.Scenes.Battle.BattleViewer
+{
+    /// <summary>
+    /// Declares the ILoad interface and adds no members of its own.
+    /// </summary>
+    public class MenuSkillPanel : ILoad
+    {
+    }
+}

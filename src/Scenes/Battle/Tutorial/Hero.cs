@@ -1,0 +1,25 @@
+namespace Peltevex.Scenes.Battle.Tutorial
+{
+	public class Hero : Base
+	{
+		public static int TutorialId()
+		{
+			return 490;
+		}
+
+		protected override void DoInitialize()
+		{
+			DramaCreateWithBlur("001");
+		}
+
+		protected override void OnDramaEnd()
+		{
+			EndProcess();
+		}
+
+		protected override void EndProcess()
+		{
+			Finish();
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using System;
+using BattleCommon;
+using UnityEngine;
+
+namespace Peltevex.Scenes.Battle.UI.Analyze
+{
+	/// <summary>
+	/// Runs Finish when the icon effect animation ends.
+	/// </summary>
+	public class IconEffAnim : MonoBehaviour
+	{
+		[NonSerialized]
+		public System.Action Finish = BattleCommon.BattleCommon.NoneAction;
+
+		/// <summary>
+		/// Reached through an animation event, since nothing else calls this private method.
+		/// </summary>
+		private void OnFinish()
+		{
+			if (Finish != null)
+			{
+				Finish();
+			}
+		}
+	}
+}

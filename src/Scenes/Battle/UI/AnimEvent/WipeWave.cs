@@ -1,0 +1,21 @@
+using UnityEngine;
+using System;
+
+namespace Peltevex.Scenes.Battle.UI.AnimEvent
+{
+    /// <summary>
+    /// Relays the wipe animation's fade-in-finish event; with no handler set the event is ignored.
+    /// </summary>
+    public class WipeWave : MonoBehaviour
+    {
+        public Action FadeInFinish { private get; set; }
+
+        public void OnFadeInFinish()
+        {
+            if (FadeInFinish != null)
+            {
+                FadeInFinish();
+            }
+        }
+    }
+}

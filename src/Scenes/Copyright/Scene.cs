@@ -1,0 +1,69 @@
+using Peltevex.Common.Scene;
+
+namespace Peltevex.Scenes.Copyright
+{
+    public class Scene : Base
+    {
+        private Control control_;
+
+        #region Callback
+        public override void OnInitScene()
+        {
+            control_.OnInit();
+        }
+
+        public override void OnStartScene()
+        {
+            control_.OnStart();
+        }
+
+        public override void OnStartControl()
+        {
+            // Enabled together with the close handler and disabled together in OnStopControl.
+            this.enableBack = true;
+
+            this.control_.StartControl();
+        }
+
+        public override void OnStopControl()
+        {
+            this.enableBack = false;
+
+            this.control_.StopControl();
+        }
+
+        public override void OnEndScene()
+        {
+            control_.OnEnd();
+        }
+
+        protected override void OnOverrideDestroyScene()
+        {
+            TALVORA.uGUI.Manager.ClearGroup("copyright");
+        }
+
+        public override void OnBackScene()
+        {
+            base.OnBackScene();
+        }
+        #endregion
+
+        #region SceneControl
+
+        /// <summary>
+        /// A null or empty id means back; otherwise change to that scene.
+        /// </summary>
+        public void OnNextScene(string sceneId = null, Sys.Scene.Attribute attr = null)
+        {
+            if (string.IsNullOrEmpty(sceneId))
+            {
+                Sys.Scene.Manager.Back();
+            }
+            else
+            {
+                Sys.Scene.Manager.Change(sceneId, attr);
+            }
+        }
+        #endregion
+    }
+}

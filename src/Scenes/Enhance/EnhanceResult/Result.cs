@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TALVORA.Sys.Json;
+using Peltevex.Game.Facility.Shop;
+using Peltevex.Http.Devil;
+
+
+namespace Peltevex.Scenes.Enhance.EnhanceResult
+{
+    /// <summary>
+    /// Return value handed back to the enhancement scene, carrying the enhanced monster.
+    /// </summary>
+    public class Result
+    {
+        public SCDevil devil;
+    }
+}

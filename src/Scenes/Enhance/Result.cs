@@ -1,0 +1,28 @@
+using Peltevex.Http;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Peltevex.Scenes.Enhance
+{
+	public class Result
+	{
+		public List<Devil.SCDevil> devils = new List<Devil.SCDevil>();
+
+		public void AddDevil(Devil.SCDevil devil)
+		{
+			if(devil == null)
+			{
+				return;
+			}
+
+			int index = devils.FindIndex(t => t.uniq == devil.uniq);
+
+			if(index >= 0)
+			{
+				devils.RemoveAt(index);
+			}
+
+			devils.Add(devil);
+		}
+	}
+}

@@ -1,0 +1,159 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TALVORA;
+using TALVORA.Common;
+using TALVORA.Log;
+using TALVORA.Scene;
+using TALVORA.Sound;
+using System.Collections.Generic;
+using Peltevex.Common;
+
+namespace Peltevex.Scenes.EventMission.Mission
+{
+	public partial class Scene : Common.Scene.Base
+	{
+		/// <summary>
+		/// Progress key that holds startup until the mission-list reply is handled.
+		/// </summary>
+		private readonly uint ProgressID_Connect = calcHash("connect");
+
+		//コンポーネント
+		private Control control_ = null;
+
+		//引き継ぎ情報
+		private Model model_ = null;
+
+		//戻り情報
+		private Result result_ = null;
+
+		//通信
+		private Connect connect_ = new Connect();
+
+		//========================================================================
+		//								オーバライド
+		//========================================================================
+		public override void OnInitScene()
+		{
+			// The mission list is always requested again on entry.
+			Connect();
+			control_.OnInit();
+		}
+
+		public override void OnInitSceneWait(){}
+
+		public override void OnStartScene()
+		{
+			// After a failed reply, every later stage returns early. The failure path has already
+			// gone to the title.
+			if (connect_.error == true)
+			{
+				return;
+			}
+			Sys.Sound.BGM.Player.DownloadAndPlay("bgm_home", false);
+			control_.OnStart();
+		}
+
+		public override void OnStartSceneWait(){}
+
+		public override void OnStartControl()
+		{
+			if (connect_.error == true)
+			{
+				return;
+			}
+			enableBack = true;
+			control_.StartControl();
+		}
+		public override void OnStopControl()
+		{
+			if (connect_.error == true)
+			{
+				return;
+			}
+			enableBack = false;
+			control_.StopControl();
+		}
+
+		public override void OnPrepareEndScene(bool isNextAddScene)
+		{ }
+		public override void OnPrepareEndSceneWait()
+		{ }
+
+		public override void OnEndScene()
+		{
+			if (connect_.error == true)
+			{
+				return;
+			}
+			control_.OnEnd();
+		}
+
+		protected override void OnOverrideDestroyScene()
+		{
+			// The group name must match the one used when the info and prize views were created.
+			TALVORA.uGUI.Manager.ClearGroup("eventmission_mission");
+			Game.EventMission.BGView.Remove();
+			Game.Chat.Control.Close();
+		}
+
+		//========================================================================
+		//								シーン制御
+		//========================================================================
+		//戻り遷移
+		public override void OnBackScene()
+		{
+			base.OnBackScene();
+		}
+
+		//次シーン遷移
+		public void OnNextScene(string sceneId = null, Sys.Scene.Attribute attr = null)
+		{
+			// A null or empty id goes back and passes result_. Any other id changes scene with
+			// attr.
+			if (string.IsNullOrEmpty(sceneId))
+			{
+				Sys.Scene.Manager.Back(result_);
+			}
+			else
+			{
+				Sys.Scene.Manager.Change(sceneId, attr);
+			}
+		}
+
+		//シーン加算
+		public void OnAddScene(string sceneId, object arg)
+		{
+			Sys.Scene.Manager.Add(sceneId, arg, null);
+		}
+
+		//引数受け取った時の処理
+		private void ReceiveArgument(string prevSceneId, Argument arg)
+		{
+			model_.evt_id = arg.evt_id;
+		}
+
+		//サーバ通信
+		private void Connect()
+		{
+			// Registered before the request, so the scene waits for the reply.
+			addProgress(ProgressID_Connect);
+			{
+				connect_.RequestEventMissionMissionGet(model_.evt_id, (Http.EventMission.EventMissionMissionGetResponse _res, int res_code) => 
+				{
+					if (_res != null)
+					{
+						model_.response = _res;
+					}
+					else
+					{
+						// A null response removes the background and goes to the title. The
+						// progress is still marked done.
+						Game.EventMission.BGView.Remove();
+						Common.Static.ReturnTitle();
+					}
+					setDoneProgress(ProgressID_Connect, true);
+				});
+			}
+		}
+	}
+}

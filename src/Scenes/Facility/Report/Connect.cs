@@ -1,0 +1,7 @@
+namespace Peltevex.Scenes.Facility.Report {
+	/// <summary>
+	/// Holds no state or requests.
+	/// </summary>
+	public class Connect {
+	}
+}

@@ -1,0 +1,7 @@
+namespace Peltevex.Scenes.Facility {
+	/// <summary>
+	/// Holds no data.
+	/// </summary>
+	public class Result {
+	}
+}

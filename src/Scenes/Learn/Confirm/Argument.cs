@@ -1,0 +1,9 @@
+namespace Peltevex.Scenes.Learn.Confirm {
+	public class Argument {
+		public Model model;
+		
+		public Argument(Model model) {
+			this.model = model;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Peltevex.Scenes.Menu {
+	/// <summary>
+	/// Passed back on return; carries no fields.
+	/// </summary>
+	public class Result {
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Peltevex.Scenes.Notice {
+    /// <summary>
+    /// ニュースコネクト
+    /// </summary>
+    public class Connect {
+	}
+}

@@ -1,0 +1,10 @@
+namespace Peltevex.Scenes.Park
+{
+
+	/// <summary>
+	/// パーク結果
+	/// </summary>
+	public class Result
+	{
+	}
+}

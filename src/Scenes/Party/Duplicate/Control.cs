@@ -1,0 +1,96 @@
+using TALVORA;
+using TALVORA.Match3;
+using TALVORA.Sound;
+using TALVORA.uGUI;
+using TALVORA.uGUI.Engine;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Peltevex.Game;
+using Peltevex.Game.Item;
+using Peltevex.Game.Party;
+using Peltevex.Game.Raid;
+using Peltevex.Http;
+using Peltevex.Http.Api.Data;
+using Peltevex.Http.Battle;
+using Peltevex.Http.Card;
+using Peltevex.Http.Devil;
+using Peltevex.Http.Party;
+using Peltevex.Http.Present;
+using Peltevex.Http.Quest;
+using Peltevex.Http.Raid;
+using Peltevex.Http.Reward;
+using Peltevex.Http.Summoner;
+using Peltevex.Sound;
+using Peltevex.Sys;
+using Peltevex.Sys.Scene;
+using Peltevex.Sys.Store;
+
+namespace Peltevex.Scenes.Party.Duplicate
+{
+	/// <summary>
+	/// Controller for the duplicate creatures dialog.
+	/// </summary>
+	public class Control : MonoBehaviour
+	{
+		private enum State
+		{
+			None,
+			Init,
+			Wait,
+			Term,
+		}
+
+		private Scene scene_;
+		private Model model_;
+
+		private View view_;
+
+	    public void OnInit()
+	    {
+	    }
+
+		public void OnStart()
+		{
+			if (this.view_ == null)
+			{
+				this.view_ = View.Create(model_.devils);
+				// Long press is wired once when the view is built; the close callback follows
+				// StartControl and StopControl.
+				this.view_.onLongPressItem = this.OnLongPressItem;
+			}
+		}
+
+		public void StartControl()
+		{
+			this.view_.onClosed = () =>
+			{
+				this.scene_.OnNextScene();
+			};
+		}
+
+		public void StopControl()
+		{
+			this.view_.onClosed = null;
+		}
+		
+	    public void OnEnd()
+	    {
+	    }
+
+		public void OnBack()
+		{
+			// Back closes the dialog, which then raises onClosed.
+			this.view_.Close(-1);
+		}
+
+		private void OnLongPressItem(SCDevil devil)
+		{
+			// A null creature opens nothing.
+			if (devil != null)
+			{
+				this.scene_.OnAddScene("DevilSimple", new Peltevex.Scenes.DevilSimple.Argument(devil));
+			}
+		}
+	}
+}

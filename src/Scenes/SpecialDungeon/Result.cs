@@ -1,0 +1,12 @@
+namespace Peltevex.Scenes.SpecialDungeon
+{
+	/// <summary>
+	/// Holds no data.
+	/// </summary>
+	public class Result
+	{
+		public Result()
+		{
+		}
+	}
+}

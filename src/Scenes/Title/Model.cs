@@ -1,0 +1,11 @@
+using Peltevex.Game.ChatList;
+
+namespace Peltevex.Scenes.Title
+{
+	/// <summary>
+	/// Holds no state.
+	/// </summary>
+	public class Model
+	{
+	}
+}

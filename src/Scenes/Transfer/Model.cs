@@ -1,0 +1,11 @@
+namespace Peltevex.Scenes.Transfer
+{
+	public class Model
+	{
+
+		public Model()
+		{
+		}
+
+	}
+}

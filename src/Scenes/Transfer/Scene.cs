@@ -1,0 +1,74 @@
+using System;
+using UnityEngine;
+using Peltevex.Sys;
+using Peltevex.Utility.Debug;
+
+namespace Peltevex.Scenes.Transfer
+{
+    public class Scene : Peltevex.Common.Scene.Base
+    {
+        private Control control_;
+
+        #region Constructor
+
+        #endregion
+
+        #region Overrider Methods
+
+        public override void OnInitScene()
+        {
+            control_.OnInit();
+        }
+
+        public override void OnStartScene()
+        {
+            control_.OnStart();
+        }
+
+        public override void OnStartControl()
+        {
+            enableBack = true;
+            control_.StartControl();
+        }
+
+        public override void OnStopControl()
+        {
+            enableBack = false;
+            control_.StopControl();
+        }
+
+        public override void OnEndScene()
+        {
+            control_.OnEnd();
+        }
+
+        protected override void OnOverrideDestroyScene()
+        {
+            TALVORA.uGUI.Manager.ClearGroup("transfer");
+
+        }
+        public override void OnBackScene()
+        {
+            base.OnBackScene();
+        }
+
+        public void OnNextScene(string sceneId = null, Sys.Scene.Attribute attr = null)
+        {
+            if (string.IsNullOrEmpty(sceneId))
+            {
+                Sys.Scene.Manager.Back();
+            }
+            else
+            {
+                Sys.Scene.Manager.Change(sceneId, attr);
+            }
+        }
+
+        public void OnAddScene(string sceneId, System.Object arg)
+        {
+            Sys.Scene.Manager.Add(sceneId, arg);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace TALVORA.CRI.Sound.BGM
+{
+	/// <summary>
+	/// 実行時のパフォーマンスを簡易的に計測するクラス( シングルトン )
+	/// </summary>
+	public class Verbose: TALVORA.Common.Verbose<Verbose>
+	{
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using TALVORA.Common;
+
+namespace TALVORA.NoahPass.VideoAds
+{
+    /// <summary>
+    /// A singleton with no members of its own.
+    /// </summary>
+    public class Handler : Singleton<Handler>
+    {
+
+    }
+}

@@ -1,0 +1,82 @@
+using UnityEngine;
+using System;
+using Peltevex.Common.UI;
+using TALVORA.Http;
+
+namespace Peltevex.Tools.DramaViewer
+{
+    public class Connect : MonoBehaviour
+    {
+        /// <summary>
+        /// Never assigned or read here.
+        /// </summary>
+        private static Action<Request> hqr;
+
+        /// <summary>
+        /// リクエスト送信
+        /// </summary>
+        /// <param name="req">リクエスト</param>
+        /// <param name="finished">送信完了Action</param>
+        public Request Request(Request req, Action<Response, int, string> finished)
+        {
+            Indicator.Start(true);
+            req.onSuccess += (_res) =>
+            {
+                finished?.Invoke(_res, 0, null);
+            };
+            req.onError += onError;
+            // The indicator stops in onFinished so it closes on every outcome, given the request
+            // raises onFinished.
+            req.onFinished += (_req) =>
+            {
+                Indicator.Stop();
+            };
+
+            req.onUnavailable += onUnavailable;
+            req.onClientError += onClientError;
+            req.onTimeout += onTimeout;
+            return req;
+        }
+
+
+        //ドラマ取得
+        public void DramaFetchAllRequest(Action<Response> onSuccess)
+        {
+            // Handlers replace any set before rather than adding to them; the request is built but
+            // not sent or returned here.
+            var req = global::Peltevex.Http.Drama.DramaFetchAllRequest.Create();
+
+            req.onSuccess = (res) => {
+                if (res != null)
+                {
+                    onSuccess?.Invoke(res);
+                }
+            };
+
+            req.onError = onError;
+            req.onUnavailable = onUnavailable;
+            req.onClientError = onClientError;
+            req.onTimeout = onTimeout;
+        }
+
+        void onError(int status, string message)
+        {
+            Debug.LogWarning(message);
+        }
+
+        void onUnavailable(Request request)
+        {
+            Debug.LogWarning("接続失敗");
+        }
+
+        void onClientError(Request request)
+        {
+            Debug.LogWarning("クライアントエラー");
+        }
+
+        void onTimeout(Request request)
+        {
+            Debug.LogWarning("タイムアウト");
+        }
+    }
+}

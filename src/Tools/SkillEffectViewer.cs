@@ -1,0 +1,14 @@
+using TALVORA.Common;
+using Peltevex.Network;
+using UnityEngine;
+
+namespace Peltevex.Tools
+{
+    /// <summary>
+    /// Empty component that can only be added to an object with a Camera.
+    /// </summary>
+    [RequireComponent(typeof(Camera))]
+    public class SkillEffectViewer : MonoBehaviour
+    {
+    }
+}

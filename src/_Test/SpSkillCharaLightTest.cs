@@ -1,0 +1,13 @@
+using UnityEngine;
+using Led.Delegate;
+using Led.Button;
+using Peltevex.Scenes.Battle;
+namespace Peltevex._Test {
+    /// <summary>
+    /// Empty component. It has no behaviour.
+    /// </summary>
+    public class SpSkillCharaLightTest : MonoBehaviour {
+
+
+    }
+}

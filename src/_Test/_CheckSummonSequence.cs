@@ -1,0 +1,16 @@
+using UnityEngine;
+using Led.Button;
+using Led.UI;
+using Peltevex.Scenes.Battle;
+using Led.Delegate;
+
+namespace Peltevex._Test
+{
+    /// <summary>
+    /// Empty component. It has no behaviour.
+    /// </summary>
+    public class _CheckSummonSequence : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Peltevex._Test
+{
+	/// <summary>
+	/// Empty component. It has no behaviour.
+	/// </summary>
+	public class _EffectCheckScale : MonoBehaviour
+	{
+
+	}
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace oblefen {
+	/// <summary>
+	/// Declares no members.
+	/// </summary>
+	public class Oblefen {
+	}
+}
