@@ -1,6 +1,5 @@
 using UnityEngine;
 using Peltevex.Sys.Scene;
-using Peltevex.Common.CommonUI;
 using Peltevex.Scenes.Battle;
 
 namespace Peltevex

@@ -12,6 +12,15 @@ namespace Peltevex
       public class BattleTalkRequest : Request
       {
         /// <summary>
+        /// 会話の開始種別(talk_type). サーバーのTALK_START_TYPE_*と同じ番号.
+        /// </summary>
+        public enum TalkType
+        {
+          normal = Peltevex.Server.Define.Game.TALK_START_TYPE_NORMAL,     // 通常
+          respect = Peltevex.Server.Define.Game.TALK_START_TYPE_RESPECT,   // 尊敬
+        }
+
+        /// <summary>
         /// tgt is a long and is formatted as a decimal string when sent.
         /// </summary>
         public long tgt;

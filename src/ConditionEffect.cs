@@ -177,9 +177,9 @@ public class ConditionEffect : MonoBehaviour
 		}
 
 		GameObject attach = GameObject.Instantiate<GameObject>(prefab);
-        attach.name = Effect.BadPath[type];
+        attach.name = Game.Battle.Effect.BadPath[type];
 
-		int to = Effect.BadTarget[type];
+		int to = Game.Battle.Effect.BadTarget[type];
         Transform target = DevilAttributes.find(this.gameObject, to);
 		attach.transform.SetParent(target);
 		attach.transform.localPosition = offset;

@@ -1,6 +1,5 @@
 using TALVORA.Http;
 
-using Peltevex.Common.Optional;
 
 namespace Peltevex {
     namespace Game {

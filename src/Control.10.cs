@@ -358,7 +358,7 @@ namespace Peltevex
                 {
                     // Back with the map unlocked opens the area panel. With it locked, back goes
                     // to Home and clears the scene stack. In the tutorial back does nothing.
-                    if( ! Common.Context.IsLock( Common.UI.ButtonBack.Purpose.Map ) ){
+                    if( ! Common.Context.IsLock( Server.Define.LockMenu.MAINMENU_MAP ) ){
                         OpenPanel();
                     }
                     else if( ! model_.is_tutorial ){
@@ -461,7 +461,7 @@ namespace Peltevex
                             if (btnBack_ != null)
                             {
                                 btnBack_.onClick = () => {
-                                    if (Common.Context.IsLock(Peltevex.Common.UI.ButtonBack.Purpose.Map)) {
+                                    if (Common.Context.IsLock(Server.Define.LockMenu.MAINMENU_MAP)) {
                                         Common.Context.DispLockMsg();
                                     } else {
                                         scene_.OnBackScene();
@@ -564,17 +564,17 @@ namespace Peltevex
                     if (btnBack_ != null)
                     {
                         btnBack_.gameObject.SetActive(true);
-                        btnBack_.SetLock(Common.Context.IsLock(Peltevex.Common.UI.ButtonBack.Purpose.Map));
+                        btnBack_.SetLock(Common.Context.IsLock(Server.Define.LockMenu.MAINMENU_MAP));
                     }
                     else
                     {
                         btnBack_ = Common.UI.ButtonBack.Create(view_.transform);
-                        btnBack_.SetLock(Common.Context.IsLock(Peltevex.Common.UI.ButtonBack.Purpose.Map));
+                        btnBack_.SetLock(Common.Context.IsLock(Server.Define.LockMenu.MAINMENU_MAP));
                     }
                     // The handler is reassigned on every call because StopControl clears
                     // btnBack_.onClick.
                     btnBack_.onClick = () => {
-                        if (Common.Context.IsLock(Peltevex.Common.UI.ButtonBack.Purpose.Map)) {
+                        if (Common.Context.IsLock(Server.Define.LockMenu.MAINMENU_MAP)) {
                             Common.Context.DispLockMsg();
                         } else {
                             scene_.OnBackScene();

@@ -329,7 +329,7 @@ namespace Peltevex
 						// 空きがある
 						return false;
 					}
-					else if(response == Peltevex.Game.DevilCapup.Control.IsCapacityUpResponse.NotChange)
+					else if(response == Peltevex.Game.DevilCapup.Control.IsCapacityUpResponse.NotExec || response == Peltevex.Game.DevilCapup.Control.IsCapacityUpResponse.IsMax)
 					{
 						return false;
 					}

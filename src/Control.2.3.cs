@@ -101,9 +101,9 @@ namespace Peltevex
 					}
 
 					view_.OnStart();
-					view_.onParkArea = (Http.Park.SCParkArea area, int level) =>
+					view_.onParkArea = (Http.Park.SCParkArea parkArea, int level) =>
 					{
-						FocusQuest(area, level, true);
+						FocusQuest(parkArea, level, true);
 					};
 
 					view_.onDrop = OnDrop;

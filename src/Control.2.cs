@@ -4,37 +4,23 @@ using System.Collections.Generic;
 using Peltevex.Game;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Scenes.Battle.UI;
-using TALVORA.Sound.Data;
 using TALVORA.Touch;
 using Peltevex.Common.UI;
-using TALVORA.Ads;
-using TALVORA.Coroutine.Custom;
 using Peltevex.Common.Animation;
 using Peltevex.Game.Chat;
 using System.Collections;
 using Peltevex.Game.Drama;
-using Peltevex.Game.Gimmick;
-using Peltevex.Game.Gimmick.Node;
 using Peltevex.Common;
-using Analytics.Battle;
 using Peltevex.Http.Drama;
-using Peltevex.Http.Dungeons;
 using Peltevex.Http.DevilSkill;
 using Peltevex.Http.Tutorial;
-using TALVORA.Coroutine.Custom.Builtin;
-using Peltevex.Game.Workout;
 using Ionic.Zlib;
 using Peltevex.Http.Battle;
 using Peltevex.Scenes;
 using Peltevex.Scenes.Battle.Tutorial;
 using System.Text.RegularExpressions;
 using Peltevex.Utility;
-using MessagePack;
-using TALVORA.Render;
 using UnityEngine.EventSystems;
-using Peltevex.Scenes.Battle.UI.Item;
-using Peltevex.Scenes.Battle.UI.PartyStatusDetail;
-using Peltevex.Scenes.Battle.UI.TrendingStamp;
 using Peltevex.Scenes.DevilSimple;
 using CodeStage.AntiCheat.ObscuredTypes;
 
@@ -44,6 +30,8 @@ namespace Peltevex
 	{
 		namespace Battle
 		{
+			using Dialog = Peltevex.Common.UI.Dialog;
+
 			public partial class Control : MonoBehaviour, TALVORA.Scene.IBackKey
 			{
 				private const int FLAG_START_TOUCH = 2;
@@ -281,7 +269,7 @@ namespace Peltevex
 					// DevilSimple receives a copy of the data, not the live battle object.
 					var data = new Peltevex.Http.Devil.SCDevil ();
 					devil.Data.copyTo (data);
-					scene_.OnAddScene ("DevilSimple", new Argument (data, true, isFakeMode, devil.FakeAnalyze));
+					scene_.OnAddScene ("DevilSimple", new DevilSimple.Argument (data, true, isFakeMode, devil.FakeAnalyze));
 					
 				}
 
@@ -419,11 +407,11 @@ namespace Peltevex
 							bool attrRepelFlag = false;
 							if (targetgroup ==  ModelGroup.GroupType.Player)
 							{
-							    attrRepelFlag = conditionalManager_.CheckSPWithPlayer((int)Peltevex.Game.Battle.Condition.Type.SP_REPEL_DRAIN);
+							    attrRepelFlag = conditionalManager_.CheckSPWithPlayer((int)Conditional.Base.SkillType.UseRepel) || conditionalManager_.CheckSPWithPlayer((int)Conditional.Base.SkillType.UseDrain);
 							}
 							else
 							{
-							    attrRepelFlag = conditionalManager_.CheckSPWithEnemy((int)Peltevex.Game.Battle.Condition.Type.SP_REPEL_DRAIN);
+							    attrRepelFlag = conditionalManager_.CheckSPWithEnemy((int)Conditional.Base.SkillType.UseRepel) || conditionalManager_.CheckSPWithEnemy((int)Conditional.Base.SkillType.UseDrain);
 							}
 
 							// Only the latest hit of each popup type is kept, which overwrites
@@ -1074,7 +1062,7 @@ namespace Peltevex
 					bool isActiveSkill = false;
 					
 					//状態異常リディアの再生成
-					if (devil.Conditions.hasType((int)Peltevex.Game.Battle.Condition.Type.DeadEnd))
+					if (devil.Conditions.hasType((int)Const.CONDITION.RIDIA))
 					{
 						// A unit under DeadEnd gets a restore action built from the redia heal
 						// skill: the heal goes to HP and 0 goes to MP.
@@ -1097,14 +1085,14 @@ namespace Peltevex
 							ActiveLight.world_effect = string.Empty;
 							if (ActiveLight.IsDamage())
 							{
-								ActiveLight.hit_effect = Peltevex.Game.Battle.Effect.HitPath[(int) Peltevex.Game.Battle.HitType.Sword];
+								ActiveLight.hit_effect = Peltevex.Game.Battle.Effect.HitPath[(int) Peltevex.Game.Battle.Effect.Hit.Normal];
 							}
 							else
 							{
 								ActiveLight.hit_effect = string.Empty;
 							}
 						}
-						action_.command_.SetSkill(activeInLight);
+						action_.command_.SetSkill(activeInLight, devil);
 						 
 						ActionEffect.CalcBeforeAction(action_, devil);
 						process_ = view3D_.CreateBeforeAction(action_, viewUi_, null, program_);
@@ -1122,7 +1110,7 @@ namespace Peltevex
 						// the base turn MP.
 						if (model_.PlayerGroup.Summoner.tryGetSummationParam1RandomByParam2(out restore, 12))
 						{
-							add += restore.roundUp();
+							add += Number.roundUp(restore);
 						}
 						add += SkillPassive.MPRecoveryInc(devil);
 						add += devil.getSummationMPRecovery();

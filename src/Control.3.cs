@@ -5,10 +5,8 @@ using Peltevex.Game;
 using Peltevex.Utility;
 using Peltevex.Common.Flow;
 using Peltevex.Game.Drama;
-using Peltevex.Game.HomeHud;
 using TALVORA;
 using Peltevex.Sys.UI;
-using Peltevex.Game.Mission;
 using Peltevex.Http.User;
 using Peltevex.Http.Battle;
 
@@ -135,8 +133,8 @@ namespace Peltevex
                     if (resView_ == null)
                     {
                         // 魔石ビュー
-                        resView_ = PlayerInfo.ResourceView.Create(
-                            PlayerInfo.ResourceView.TrsType.Continue,
+                        resView_ = Game.PlayerInfo.ResourceView.Create(
+                            Game.PlayerInfo.ResourceView.TrsType.Continue,
                             view_.transform,
                             TALVORA.uGUI.Layer.Overlay,
                             true

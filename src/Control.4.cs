@@ -1,6 +1,5 @@
 using UnityEngine;
 using Peltevex.Common;
-using Peltevex.Common.CommonUI;
 
 namespace Peltevex
 {

@@ -85,7 +85,7 @@ namespace Peltevex
                         // 背景
                         BG.Create();
                         // ビュー生成
-                        bool isLast = model_.igt != null && model_.igt.id == (int)Http.Tutorial.Data.InGameTutorialId.LAST_3;
+                        bool isLast = model_.igt != null && model_.igt.id == Server.Define.Tutorial.INGAME_GATEDUNGEON;
                         view_ = View.Create(model_.battleParties, model_.Dungeon.name, model_.Dungeon.end_ts, model_.Stage, model_.FloorNum, model_.Moon, model_.Notification_list, isLast);
                         Common.UI.InfoView.Create(Manager.GetText("battle_party_dungeon_msg"), "battle_dungeon_party");
                         btnBack_ = Common.UI.ButtonBack.Create(view_.transform);
@@ -99,12 +99,12 @@ namespace Peltevex
                         // チュートリアル
                         if (model_.igt != null)
                         {
-                            if (model_.igt.id == (int)Http.Tutorial.Data.InGameTutorialId.LAST_3)
+                            if (model_.igt.id == Server.Define.Tutorial.INGAME_GATEDUNGEON)
                             {
                                 view_.SetTutDungeon();
                                 ViewOnDrama.Create(model_.igt, "002", null, OnTutorial);
                             }
-                            else if (model_.igt.id == (int)Http.Tutorial.Data.InGameTutorialId.FIRST_3)
+                            else if (model_.igt.id == Server.Define.Tutorial.INGAME_PARTY_MULTI_EDIT)
                             {
                                 view_.SetTutEditMulti(true);
                                 ViewOnDrama.Create(model_.igt, "001", OnEditMultiTutorialEnd);
@@ -241,7 +241,7 @@ namespace Peltevex
 
 
                         Sys.Scene.Attribute sa = Sys.Scene.Attribute.Backable;
-                        sa.arg = new BattleDevilSelect.Argument(model_.SCParties, model_.SCSummoners, pos, plmainParty, plsubParty, summoner, devilUniq, Manager.GetText("devil_select_msg"), null);
+                        sa.arg = new BattleDevilSelect.Argument(model_.SCParties, model_.SCSummoners, pos, plmainParty, plsubParty, summoner, devilUniq, Manager.GetText("devil_select_msg"), null, null, 0);
                         scene_.OnNextScene("BattleDevilSelect", sa);
                     };
 
@@ -399,7 +399,7 @@ namespace Peltevex
                     sa.unload = true;
                     sa.wipe = Sys.Scene.Wipe.Battle;
                     var stageFloor = model_.FloorNum;
-                    sa.arg = new Dungeon.Argument(model_.MainPartySummoner, model_.SubPartySummoner, model_.MainPartyIndex, model_.SubPartyIndex, model_.AreaID, stageFloor);
+                    sa.arg = new Dungeon.Argument(model_.MainPartySummoner, model_.SubPartySummoner, model_.MainPartyIndex, model_.SubPartyIndex, model_.AreaID, stageFloor, 0, false);
                     scene_.OnNextScene("Dungeon", sa);
                 }
 

@@ -13,11 +13,11 @@ namespace Scenes.Battle.UI.AutoTalk
         #region Field
         /// <summary>エントリー時デリゲート.</summary>
         [NonSerialized]
-        public Action Entry = BattleCommon.NoneAction;
+        public System.Action Entry = BattleCommon.NoneAction;
 
         /// <summary>アウト時デリゲート.</summary>
         [NonSerialized]
-        public Action Out = BattleCommon.NoneAction;
+        public System.Action Out = BattleCommon.NoneAction;
         #endregion
 
         #region Method

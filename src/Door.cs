@@ -1,21 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using DG.Tweening;
-using Scenario3DCamera;
 using TALVORA.Common;
 using TALVORA.Http;
-using TALVORA.Mst;
-using TALVORA.HTML;
-using TALVORA.InApp;
-using TALVORA.Effect2D;
-using TALVORA.Effect3D;
-using TALVORA.AppTracking;
-using TALVORA.Voice;
 using Facebook.Unity;
-using Facebook.MiniJSON;
-using TALVORA.Mozart.JSON;
-using Peltevex.Sys.Local;
 
 namespace Peltevex
 {

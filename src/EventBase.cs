@@ -1,5 +1,3 @@
-using URpc;
-using URpc.Scenes;
 using Peltevex.Game;
 using Peltevex.Game.Battle;
 

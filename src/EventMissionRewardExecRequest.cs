@@ -7,68 +7,6 @@ namespace Peltevex {
 namespace Http {
 
 namespace EventMission {
-  /// <summary>
-	/// 実行のリクエスト
-	/// </summary>
-	public class EventMissionRewardExecRequest : TALVORA.Http.Request {
-
-		// クエリ
-		public int event_id;
-
-		// コンストラクタ
-		private EventMissionRewardExecRequest() {
-			// Only Create() reaches this constructor, so event_id stays 0 and SetupField sends
-			// "0".
-			Setting();
-		}
-		// コンストラクタ
-		private EventMissionRewardExecRequest(int event_id) {
-			this.event_id = event_id;
-			// Setting runs after the field is assigned and ends by registering with the manager,
-			// so the request is complete before it can be queued.
-			Setting();
-		}
-
-		// 初期値代入
-		private void Setting() {
-			Url = "EventMissionRewardExec.do";
-			Server = TALVORA.Http.Manager.ServerRoot["sim"];
-			UserAgent = TALVORA.Http.Manager.UserAgent["sim"];
-			EncryptKey = TALVORA.Http.Manager.AccountEncryptKey;
-			TimeoutTime = 10f;
-			IsPostMethod = false;
-			// Registration is a side effect of construction; every Create call queues a request,
-			// so create one only when it should be sent.
-			TALVORA.Http.Manager.Add(this);
-		}
-
-		// クエリ無しのコンストラクタ
-		public static EventMissionRewardExecRequest Create() {
-			return new EventMissionRewardExecRequest();
-		}
-
-		// クエリ有りのコンストラクタ
-		public static EventMissionRewardExecRequest Create(int event_id) {
-			return new EventMissionRewardExecRequest(event_id);
-		}
-
-		// HttpConnectionにフィールドを設定
-		protected override void SetupField(TALVORA.Http.Connection __hc) {
-			__hc.AddField("event_id", event_id.ToString());
-		}
-
-		// レスポンスをパース
-		protected override Response Parse(string __text) {
-			Reader __reader = new Reader(__text);
-			EventMissionRewardExecResponse __var = new EventMissionRewardExecResponse(__reader);
-			// ResCode and ErrMsg are copied from the parsed reply so callers can check the request
-			// itself without keeping the response.
-			this.ResCode = __var.res_code;
-			this.ErrMsg = __var.msg;
-			return __var;
-		}
-	}
-
 	public class EventMissionRewardExecResponse : TALVORA.Http.Response {
 		/// <summary>
 		/// 交換後グランドイベントアイテムの数量

@@ -35,9 +35,9 @@ namespace Peltevex
             }
 
 
-            public Action summonGkTriger;
-            public Action displayPlayerDevil;
-            public Action battleStart;
+            public System.Action summonGkTriger;
+            public System.Action displayPlayerDevil;
+            public System.Action battleStart;
 
             public Vector3 cameraEndPosition;
             public Quaternion cameraEndRotation;

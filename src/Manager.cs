@@ -1,15 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using URpc;
-using URpc.Ajax;
-using URpc.DI;
-using URpc.Events;
-using URpc.Mobile;
-using URpc.Scenes;
 using Peltevex.Scenes;
 using Peltevex.Game;
 using Peltevex.Game.Battle;
-using Peltevex.UI;
 
 namespace Peltevex
 {

@@ -8,19 +8,15 @@ using Peltevex.Http.Friend;
 using Peltevex.Http.Game;
 using Peltevex.Http.Gacha;
 using Peltevex.Http.Home;
+using SCBanner = Peltevex.Http.Home.SCBanner;
 using Peltevex.Http.LoginBonus;
 using Peltevex.Http.Notification;
 using Peltevex.Http.Offer;
 using Peltevex.Http.Prize;
 using Peltevex.Http.Shop;
-using Peltevex.Http.Sleep;
 using Peltevex.Http.Tutorial;
 using Peltevex.Http.Devil;
-using Peltevex.Http.Userscore;
 using Peltevex.Http.Pvp;
-using Peltevex.Http.Raid;
-using Peltevex.Http.Arena;
-using Peltevex.Http.GrowUpOffer;
 
 using TALVORA.NoahPass;
 using TALVORA.NoahPass.Noah;
@@ -109,8 +105,8 @@ public class Model
         this.growup_offer_id        = res.growup_offer_id;
         // Offer gacha data goes to static fields on Control, not to this model, so it outlives
         // this instance and is shared with whatever reads Control.
-        Control.ofr_gch             = res.ofr_gch;
-        Control.ofr_gch_next        = res.next_ofr_gch;
+        Common.InAppPurchase.Control.ofr_gch             = res.ofr_gch;
+        Common.InAppPurchase.Control.ofr_gch_next        = res.next_ofr_gch;
 
         this.reccomend_item         = res.reccomend_item;
         this.daily_prizes           = res.daily_prizes;

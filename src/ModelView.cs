@@ -115,7 +115,7 @@ namespace Peltevex {
         {
             yield return new WaitForFixedUpdate();
 
-            SE.Player.Play(SE_SYS_CMN.BTL_DVL_APR_VFX);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BTL_DVL_APR_VFX);
 
             GameObject go = Object.Instantiate(m_original_recall_effect, this.transform);
             is_away = true;
@@ -277,7 +277,7 @@ namespace Peltevex {
             transform.localScale = new Vector3(m_scale, m_scale, m_scale);
             
             // 縮みすぎ対策
-            Utility.ScaleParticle(transform, m_scale / pre, false);
+            TALVORA.Art.Particle.Utility.ScaleParticle(transform, m_scale / pre);
 
             // Emission is re-enabled and particles restarted, because hiding stops and clears
             // them.
@@ -302,7 +302,7 @@ namespace Peltevex {
             transform.localScale = Vector3.one;
 
             // 縮みすぎ対策
-            Utility.ScaleParticle(transform, m_scale / pre, false);
+            TALVORA.Art.Particle.Utility.ScaleParticle(transform, m_scale / pre);
         }
 
         void Setup(SCBD devil, Transform cameraTransform)
@@ -442,7 +442,7 @@ namespace Peltevex {
 
             goModel.SetActive(true);
             // アニメかぶせて遅くしてるので別途再生
-            SE.Player.Play(SE_SYS_CMN.BTL_DVL_APR_VFX);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BTL_DVL_APR_VFX);
 
             Sys.Vibrator.Player.Play(AR_SUMMON_VIBRATOR_TIME, 0.3f);
 
@@ -486,9 +486,9 @@ namespace Peltevex {
 
             string tag = Context.GetDevilVoice(devil_type);
 
-            tag = string.Format("dv{0:D2}_{1}_{2}", devil_type, tag, Devil.Voice.Get(type));
+            tag = string.Format("dv{0:D2}_{1}_{2}", devil_type, tag, Game.Devil.Voice.Get(type));
 
-            SE.Player.Play("se_devil_cmn", tag);
+            Sys.Sound.SE.Player.Play("se_devil_cmn", tag);
         }
 
         /// <summary>
@@ -558,7 +558,7 @@ namespace Peltevex {
                         anim.speed = 0f;
                         noise_time = 0f;
                         // アニメーションの停止
-                        SE.Player.Play(SE_SYS_CMN.AR_ALART);
+                        Sys.Sound.SE.Player.Play(SE_SYS_CMN.AR_ALART);
                         m_view.NoiseEntry();
                         foreach (SkinnedMeshRenderer o in goModel.GetComponentsInChildren<SkinnedMeshRenderer>())
                         {

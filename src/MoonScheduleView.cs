@@ -32,7 +32,7 @@ namespace Peltevex
                 //! 生成
                 public static MoonScheduleItemView Create(SCMoonAge age, long rest_time, bool is_open, bool is_next, Transform root)
                 {
-                    var view = UI.Manager.Create<MoonScheduleItemView>("Prefabs/Dungeon/dungeon_moon_info_item", root, "dungeon_moon_info");
+                    var view = Sys.UI.Manager.Create<MoonScheduleItemView>("Prefabs/Dungeon/dungeon_moon_info_item", root, "dungeon_moon_info");
                     view.Setup(age, rest_time, is_open, is_next);
                     return view;
                 }
@@ -113,7 +113,7 @@ namespace Peltevex
                 //! 生成
                 public static MoonScheduleView Create(SCMoon moon, string name_group = "")
                 {
-                    var view = UI.Manager.Create<MoonScheduleView>(
+                    var view = Sys.UI.Manager.Create<MoonScheduleView>(
                         "Prefabs/Dungeon/dungeon_moon_info", null, name_group, null, TALVORA.uGUI.Layer.Overlay, true
                     );
                     view.moon_ = moon;

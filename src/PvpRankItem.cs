@@ -6,6 +6,7 @@ using TALVORA.Common;
 using Peltevex.Http.Prize;
 using Peltevex.Http.Home;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using Peltevex.Common.UI;
 
 using Peltevex_Sound = Peltevex.Sound;

@@ -11,8 +11,8 @@ using Peltevex.Game.Pvp.DevilSmall;
 
 using Peltevex.Http.Prize;
 using Peltevex.Http.Home;
-using Peltevex.Http.Userscore;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using Peltevex.Common.UI;
 using Peltevex.Http.Devil;
 using Peltevex.Http.DevilSkill;

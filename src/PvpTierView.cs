@@ -10,7 +10,6 @@ using Peltevex.Http.Home;
 using Peltevex.Http.Prize;
 using Peltevex.Http.Pvp;
 using Peltevex.Sys.UI;
-using Peltevex.Scenes.Devils_LIst;
 using Peltevex.Common;
 
 using TALVORA.Text;

@@ -189,7 +189,7 @@ namespace Peltevex
                     }
 
                     connect_.RequestParty(0, 
-                    (int)Game.Party.Utility.Party.NeededType.GateDungeon, 
+                    Server.Define.Menu.GATE_DUNGEON, 
                     dungeonId, 
                     (_res) =>
                     {
@@ -215,7 +215,7 @@ namespace Peltevex
                     Game.Notifications.Connect notice = new Game.Notifications.Connect();
                     // Runs in parallel with the party request; the scene waits on both progress
                     // ids.
-                    notice.RequestNotification((int)Game.Notifications.Connect.AcquisitionPointType.Boost, (_res, _res_code) =>
+                    notice.RequestNotification(2, (_res, _res_code) =>
                     {
                         if (null != _res)
                         {

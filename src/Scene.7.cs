@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using TALVORA;
-using TALVORA.Err;
 using Peltevex.Http.Pictures;
 using Peltevex.Http.Devil;
 using Peltevex.Common;

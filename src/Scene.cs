@@ -1,6 +1,5 @@
 using Peltevex.Common;
 using Peltevex.Common.AR;
-using Peltevex.Common.MST;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Game;
 using Peltevex.Http.AR;
@@ -8,14 +7,10 @@ using Peltevex.Http.Devil;
 using Peltevex.Scenes.Battle;
 using Peltevex.Scenes.Pictures;
 using Peltevex.Scenes.SortFilter;
-using Peltevex.Scenes.Summon;
 using Peltevex.Sound;
 using Peltevex.Sys.Scene;
-using Peltevex.Sys.Shortcut;
 using Peltevex.Sys.Sound;
-using Peltevex.Sys.StatusBar;
 using Peltevex.Sys.UI;
-using Peltevex.Tutorial;
 using TALVORA.Ab;
 using TALVORA.uGUI;
 using System;
@@ -43,7 +38,7 @@ namespace Peltevex {
                 #endregion
 
                 #region variables
-                static Action dsj;
+                static System.Action dsj;
 
                 public bool isCheckingCameraPermission;
 
@@ -90,7 +85,7 @@ namespace Peltevex {
                         return;
                     }
 
-                    SE.Player.AddCueSheet("se_devil_cmn");
+                    Sys.Sound.SE.Player.AddCueSheet("se_devil_cmn", false);
                     control_.OnStart();
                 }
 
@@ -150,7 +145,7 @@ namespace Peltevex {
                 /// </summary>
                 protected override void OnOverrideDestroyScene()
                 {
-                    SE.Player.RemoveCueSheet("se_devil_cmn");
+                    Sys.Sound.SE.Player.RemoveCueSheet("se_devil_cmn");
 
                     TALVORA.Ab.Manager.Unload(TALVORA.Ab.Manager.GetData("ar_light.prefab"));
                     TALVORA.Ab.Manager.Unload(TALVORA.Ab.Manager.GetData("ar_shadow.prefab"));

@@ -4,7 +4,7 @@ using System;
 using TALVORA.uGUI;
 using Peltevex.Http.Setting;
 using Peltevex.Common;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
 using Peltevex.Common.UI.Dialog;
 

@@ -66,7 +66,7 @@ namespace Peltevex
                 /// @param[in] param  画像とタイトルと原作カテゴリ
                 public static View Create(SCDramaReadBack[] dramas, int focusIndex, ViewParam param, string group)
                 {
-                    var view = UI.Manager.Create<View>("Prefabs/DramaReadBack/read_back_list_ui", group: group);
+                    var view = Sys.UI.Manager.Create<View>("Prefabs/DramaReadBack/read_back_list_ui", group: group);
                     view.Setup(dramas, focusIndex, param);
 
                     return view;

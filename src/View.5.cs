@@ -140,7 +140,7 @@ namespace Peltevex
             private ButtonBack backButton_;
 
             /// <summary>クローズ時の関数.</summary>
-            public Action ClosedFunc { get; set; }
+            public System.Action ClosedFunc { get; set; }
 
             /// <summary>ノーマル変更時の関数.</summary>
             public Action<Model.Type> NormalChangeFunc { get; set; }

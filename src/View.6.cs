@@ -8,7 +8,6 @@ using Peltevex.Game.AutoPlay;
 using Peltevex.Game.BattleParty;
 using Peltevex.Game.Devil;
 using Peltevex.Game.Notifications;
-using Peltevex.Game.Party.Model;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Party;
 using Peltevex.Http.Quest;
@@ -22,6 +21,9 @@ namespace Peltevex
     {
         namespace BattleSpecialDungeonParty
         {
+            using static Peltevex.Game.Party.Model;
+            using ItemView = Peltevex.Game.BattleParty.ItemView;
+
             /// <summary>
             /// Team setup screen for a special dungeon. It exposes user actions through the public
             /// callbacks; a callback left null means that action is ignored.

@@ -14,8 +14,6 @@ using Peltevex.Http.Devil;
 using Peltevex.Http.User;
 using Peltevex.Sys.Chat;
 using Peltevex.Sys.UI;
-using Peltevex.Sys.SE;
-using Peltevex.Sys.Status;
 
 namespace Peltevex
 {

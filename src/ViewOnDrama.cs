@@ -390,10 +390,9 @@ namespace Peltevex
                     isConnectFinish = false;
                     int code = Common.Static.LanguageServerCode;
 
-                    // Response caching is requested, so replaying the same path may reuse an
-                    // earlier response. A null response aborts through End, which sends the player
-                    // back to the title.
-                    Game.Connect.Request(Http.Drama.DramaRequest.Create(code: code, path: dramaPath), (TALVORA.Http.Response _res, int _res_code, string _err_msg) =>
+                    // A null response aborts through End, which sends the player back to the
+                    // title.
+                    Game.Connect.Request(Http.Drama.DramaRequest.Create(lang: code, path: dramaPath), (TALVORA.Http.Response _res, int _res_code, string _err_msg) =>
                     {
                         if (_res != null)
                         {
@@ -406,7 +405,7 @@ namespace Peltevex
                             is_error = true;
                             End();
                         }
-                    }, cache: true);
+                    });
 
                     // Started here, alongside the request, so the coroutine can wait for the
                     // connection and show an indicator only if loading runs long.

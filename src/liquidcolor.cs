@@ -1,5 +1,11 @@
 using System.Runtime.InteropServices;
 
+/** One RGBA palette color, 8 bits per channel: */
+public struct oblefen_color
+{
+    public byte r, g, b, a;
+}
+
 /// <summary>
 /// Entries always marshals as 256 slots, but only the first count of them hold colors.
 /// </summary>

@@ -133,7 +133,7 @@ namespace Peltevex.Common {
         /// <param name="user_id">プレイヤーID</param>
         static public void SetCustomerUserID(int user_id)
         {
-            Singleton<AppsFlyer.Manager>.Instance.SetUserID(user_id);
+            Singleton<TALVORA.AppsFlyer.Manager>.Instance.SetUserID(user_id);
         }
 
         #region AppsFlyer
@@ -144,7 +144,7 @@ namespace Peltevex.Common {
         static private void AppsFlyerInit()
         {
             // 初期化
-            Singleton<AppsFlyer.Manager>.Instance.Initialize(Static.APPS_FLYER_KEY, string.Empty, false);
+            Singleton<TALVORA.AppsFlyer.Manager>.Instance.Initialize(Static.APPS_FLYER_KEY, string.Empty, false);
 
             // Keys must be unique. Enum values left out here fall back to af_ plus the enum name.
             afEventNames.Add(EventTrackerPluginManager.Event.InitialLogin, "af_login");
@@ -171,7 +171,7 @@ namespace Peltevex.Common {
         /// <param name="quantity">アイテム単位の購入数</param>
         static private void AppsFlyerTrackPurchase(string productId, string currency, double revenue, int quantity)
         {
-            Singleton<AppsFlyer.Manager>.Instance.RegisterEvent_Purchase(productId, currency, revenue, quantity);
+            Singleton<TALVORA.AppsFlyer.Manager>.Instance.RegisterEvent_Purchase(productId, currency, revenue, quantity);
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace Peltevex.Common {
                 name = string.Format("af_{0}", eventType.ToString());
 
             }
-            Singleton<AppsFlyer.Manager>.Instance.RegisterInAppEvent(name, eventValues);
+            Singleton<TALVORA.AppsFlyer.Manager>.Instance.RegisterInAppEvent(name, eventValues);
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace Peltevex.Common {
                 name = eventType;
             }
 
-            Singleton<AppsFlyer.Manager>.Instance.RegisterInAppEvent(name, eventValues);
+            Singleton<TALVORA.AppsFlyer.Manager>.Instance.RegisterInAppEvent(name, eventValues);
         }
 
 

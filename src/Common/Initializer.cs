@@ -413,8 +413,18 @@ namespace Peltevex.Common {
 				mode.set (State.Wait);
 			}
 			else {
+				InitializeSound();
 				mode.set(State.None);
 			}
+		}
+
+		/// <summary>
+		/// サウンドの初期化. 初期化済みなら何もしない(キャッシュクリアでClearされた後はやり直す).
+		/// </summary>
+		private void InitializeSound() {
+			Peltevex.Sys.Sound.SE.Player.Initialize();
+			Peltevex.Sys.Sound.BGM.Player.Initialize();
+			Peltevex.Sys.Sound.Voice.Player.Initialize();
 		}
 		
 		/// <summary>
@@ -432,6 +442,7 @@ namespace Peltevex.Common {
 			TALVORA.Common.Singleton<Context>.Instance.AddPrerequisites("prerequisites", prerequisites);
 			TALVORA.Ab.Manager.Unload("prerequisites", false);
 
+			InitializeSound();
 			mode.set (State.None);
 		}
 		

@@ -1,5 +1,4 @@
 using System;
-using Peltevex.Common.Extensions;
 
 namespace Peltevex.Common {
 	public class Review : UnityEngine.MonoBehaviour {

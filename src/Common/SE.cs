@@ -1,7 +1,5 @@
 using UnityEngine;
 using Peltevex.Sys.Sound.SE;
-using Peltevex.Common.Extensions;
-using TALVORA.Sound;
 
 namespace Peltevex.Common
 {

@@ -3,9 +3,7 @@ using UnityEngine;
 using Peltevex.Common.Animation;
 using TALVORA.Scene;
 using Peltevex.Sys.Scene;
-using Peltevex.Common.Extensions;
 using UnityEngine.EventSystems;
-using Peltevex.Sys.Easing;
 
 namespace Peltevex.Common
 {

@@ -1243,7 +1243,7 @@ namespace Peltevex.Common
 			PlayerPrefs.SetString(PrefKeyString[(int)key], value);
 		}
 		
-		public static bool getPrefBool(PrefKey key, bool defaultValue)
+		public static bool getPrefBool(PrefKey key, bool defaultValue = false)
 		{
 			int result = PlayerPrefs.GetInt(PrefKeyString[(int)key], defaultValue == true ? 1 : 0);
 			return (result == 0) == false;
@@ -1515,6 +1515,45 @@ namespace Peltevex.Common
 			                                                  TALVORA.Common.Time.TimeLocale.Default).ToString(format);
 		}
 		
+		//ショップ販売品の支払い方法(price_type). サーバーのSHOP_PRICE_TYPE_*と同じ番号.
+		public enum PriceType
+		{
+			CP			= 1,	//CP
+			Gold		= 2,	//マッカ
+			MAG			= 3,	//マグネタイト
+			AP			= 4,	//名声
+			PvP_Point	= 5,	//PvPポイント
+			AppStore	= 6,	//ストア課金
+		}
+
+		//ショップ販売品のタグ(tag_type). サーバーのSHOP_TAG_TYPE_*と同じ番号.
+		public enum TagType
+		{
+			Empty		= 0,	//なし
+			Popular		= 1,	//人気
+			Special		= 2,	//おすすめ
+			EndTime		= 4,	//残り時間
+			Limit		= 6,	//購入制限
+			Coming		= 7,	//近日
+		}
+
+		//購入制限のリセット周期(reset_type). サーバーのSHOP_RESET_TYPE_*と同じ番号.
+		public enum LimitResetType
+		{
+			None		= 0,	//なし
+			Month		= 1,	//毎月
+			Week		= 2,	//毎週
+			Daily		= 3,	//毎日
+			Custom		= 4,	//指定
+		}
+
+		//ショップ販売品の一覧の種類(list_type). タブ分けの番号(Http.Shop.SCProductItem.Type)の後に続く.
+		public enum ListType
+		{
+			Outside		= 4,	//外部
+			Return		= 5,	//払い戻し
+		}
+
 		//***セレクタ作ろうかと考えたけど割に合わないので既存の実装を流用してお茶を濁す***
 		public enum TimeFormat
 		{

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Peltevex.Common;
-using Peltevex.Sys.Audio;
 using TALVORA.Common;
 using TALVORA.Text;
 using TALVORA.NoahPass.Pnote;

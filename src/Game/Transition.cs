@@ -2,7 +2,6 @@ using System;
 using TALVORA.Scene;
 using Peltevex.Common;
 using Peltevex.Http.Game;
-using Attribute = Peltevex.Sys.Scene.Attribute;
 using Manager = Peltevex.Sys.Scene.Manager;
 
 using Magatama = Peltevex.Scenes.Magatama;
@@ -33,7 +32,7 @@ namespace Peltevex.Game
 
 			// Default for most cases: a fade transition that can be backed out of. Cases that must
 			// not be returned from replace this with NoReturn.
-			Attribute attr = Attribute.BackableFade;
+			Sys.Scene.Attribute attr = Sys.Scene.Attribute.BackableFade;
 
 			switch (trns.id)
 			{
@@ -41,7 +40,7 @@ namespace Peltevex.Game
 				case 1: // タイトルへ
 					// Title, Home, Map, Facility and Party reset navigation: clearStack drops the
 					// back history and unload frees the previous scenes.
-					attr = Attribute.NoReturn;
+					attr = Sys.Scene.Attribute.NoReturn;
 					attr.clearStack = true;
 					attr.unload = true;
 					Manager.Change("Title", attr, finished);
@@ -120,7 +119,7 @@ namespace Peltevex.Game
 
 
 				case 10: // ホームへ
-					attr = Attribute.NoReturn;
+					attr = Sys.Scene.Attribute.NoReturn;
 					attr.clearStack = true;
 					attr.unload = true;
 					Manager.Change("Home", attr, finished);
@@ -144,7 +143,7 @@ namespace Peltevex.Game
 					}
 					else
 					{
-						attr = Attribute.NoReturn;
+						attr = Sys.Scene.Attribute.NoReturn;
 						attr.clearStack = true;
 						attr.unload = true;
 						// Map is opened with its default arguments; the only differences from case
@@ -202,7 +201,7 @@ namespace Peltevex.Game
 					{
 						// This Map entry clears the stack but leaves unload unset, so earlier
 						// scenes stay loaded.
-						attr = Attribute.NoReturn;
+						attr = Sys.Scene.Attribute.NoReturn;
 						attr.clearStack = true;
 						attr.arg = new Scenes.Map.Argument(null, null, 0, 0, false, null, null, false, false, false, -1, 0);
 
@@ -256,7 +255,7 @@ namespace Peltevex.Game
 					}
 					else if( Context.IsInGameTutorialList( 401))
 					{
-						attr = Attribute.NoReturn;
+						attr = Sys.Scene.Attribute.NoReturn;
 						attr.clearStack = true;
 						attr.unload = true;
 						attr.arg = new Scenes.Map.Argument(null, null, 0, 0, false, null, null, false, false, false, -1, 0);
@@ -301,7 +300,7 @@ namespace Peltevex.Game
 					break;
 
 				case 30: // 施設へ
-					attr = Attribute.NoReturn;
+					attr = Sys.Scene.Attribute.NoReturn;
 					attr.clearStack = true;
 					attr.unload = true;
 					Manager.Change("Facility", attr, finished);
@@ -628,7 +627,7 @@ namespace Peltevex.Game
 								trns.param.Length > 0 &&
 								long.TryParse( trns.param[0], out uniqId ))
 							{
-								attr.arg = new Magatama.Equip.Argument( uniqId, null, false);
+								attr.arg = new Scenes.Magatama.Equip.Argument( uniqId, null, false);
 							}
 
 							Sys.Scene.Manager.Change("Magatama.Equip", attr, finished);
@@ -740,7 +739,7 @@ namespace Peltevex.Game
 					}
 					else 
 					{
-						attr = Attribute.NoReturn;
+						attr = Sys.Scene.Attribute.NoReturn;
 						attr.clearStack = true;
 						attr.unload = true;
 						Sys.Scene.Manager.Change("Party", attr, finished);

@@ -11,6 +11,13 @@ namespace Peltevex.Http
 	/// </summary>
 	public class LoginRequest : Request
 	{
+		/// <summary>platform</summary>
+		public enum Os
+		{
+			Android = 0,
+			iOS = 1,
+		}
+
 		/// <summary>アカウント</summary>
 		public string account;
 		/// <summary>uuid</summary>

@@ -11,6 +11,13 @@ namespace Peltevex.Http
 /// </summary>
 public class RegistAccountRequest : TALVORA.Http.Request
 {
+	// OS種別コード（0:android 1:ios）
+	public enum Os
+	{
+		Android = 0,
+		iOS = 1,
+	}
+
 	private RegistAccountRequest():base(){
 		Setting();
 	}

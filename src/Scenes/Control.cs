@@ -5,7 +5,6 @@ using UnityEngine;
 using Peltevex.Common.UI;
 using Peltevex.Game;
 using Peltevex.Game.Drama;
-using Peltevex.Game.Personality;
 using Peltevex.Http.Devil;
 using Peltevex.Sound;
 using Peltevex.Sys.Sound;

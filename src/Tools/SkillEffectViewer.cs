@@ -1,5 +1,4 @@
 using TALVORA.Common;
-using Peltevex.Network;
 using UnityEngine;
 
 namespace Peltevex.Tools

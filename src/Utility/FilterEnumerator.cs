@@ -67,5 +67,14 @@ namespace Peltevex.Utility
         public void Dispose()
         {
         }
+
+        /// <summary>
+        /// Lets foreach walk the matches. The struct is copied, so the caller's value keeps its
+        /// position.
+        /// </summary>
+        public FilterEnumerator<T> GetEnumerator()
+        {
+            return this;
+        }
     }
 }

@@ -1,12 +1,6 @@
 namespace Peltevex.Utility
 {
 
-public interface LinkedListNode<T>
-{
-	T getNext();
-	void setNext(T next);
-}
-
 /// <summary>
 /// Intrusive singly linked list: the link lives in the node, so a node can sit in only one list at
 /// a time. Being a struct, a copy shares the nodes but has its own top_.

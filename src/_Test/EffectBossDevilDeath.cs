@@ -1,9 +1,7 @@
 using UnityEngine;
 
 using Peltevex.Scenes.Battle;
-using Led.Delegate;
 using Peltevex.Game;
-using Led.Event;
 
 
 namespace Peltevex._Test

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Led.UI;
-using Led.SmoothFollow2D;
 
 namespace Peltevex._Test {
 	/// <summary>

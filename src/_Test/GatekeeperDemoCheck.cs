@@ -1,8 +1,4 @@
 using UnityEngine;
-using Led.Button;
-using Led.UI;
-using Peltevex.Scenes.Upgrade;
-using Led.Delegate;
 
 
 namespace Peltevex._Test

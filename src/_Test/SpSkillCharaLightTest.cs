@@ -1,6 +1,4 @@
 using UnityEngine;
-using Led.Delegate;
-using Led.Button;
 using Peltevex.Scenes.Battle;
 namespace Peltevex._Test {
     /// <summary>

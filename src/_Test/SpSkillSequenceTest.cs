@@ -1,4 +1,3 @@
-using Led;
 using UnityEngine;
 namespace Peltevex._Test {
     /// <summary>

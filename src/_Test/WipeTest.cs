@@ -1,8 +1,4 @@
 using UnityEngine;
-using Led.Button;
-using Led.UI;
-using Led.Delegate;
-using Led.Event;
 
 
 namespace Peltevex._Test

@@ -1,8 +1,5 @@
 using UnityEngine;
-using Led.Button;
-using Led.UI;
 using Peltevex.Scenes.Battle;
-using Led.Delegate;
 
 
 namespace Peltevex._Test

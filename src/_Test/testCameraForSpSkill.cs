@@ -1,9 +1,5 @@
 using UnityEngine;
-using Led.Button;
-using Led.UI;
 using Peltevex.Scenes.Battle;
-using Led.Delegate;
-using Led.Event;
 
 namespace Peltevex._Test
 {

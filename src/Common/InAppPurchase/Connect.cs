@@ -1,4 +1,3 @@
-using TALVORA.HttpRequest.Misc;
 using System;
 using UnityEngine;
 using TALVORA.HttpRequest.InAppPurchase;

@@ -71,7 +71,7 @@ namespace Peltevex.Common.Localize {
 
 			switch (Static.TimeLocal) {
 				// Only JST is handled; in other modes the gap is the full UTC offset.
-				case Static.TimeLocalKind.JST: hours = UnixTime.JST.Hours; break;
+				case TALVORA.Common.Time.TimeLocale.JST: hours = UnixTime.JST.Hours; break;
 			}
 
 			// Example with JST selected: device at UTC+9 gives 0, UTC+1 gives -8. Minutes are

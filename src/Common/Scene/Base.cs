@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Reflection;
-using Peltevex.Common.Log;
 
 namespace Peltevex.Common.Scene
 {

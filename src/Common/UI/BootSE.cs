@@ -11,13 +11,13 @@ namespace Peltevex.Common.UI
         private SE.Cue cue = SE.Cue.SelectNormal;
         
         /// <summary>
-        /// Plays once, when the object wakes; Silent plays nothing.
+        /// Plays once, when the object wakes; None plays nothing.
         /// </summary>
         private void Awake()
         {
-            if (this.cue != SE.Cue.Silent)
+            if (this.cue != SE.Cue.None)
             {
-                Peltevex.SE.Play(this.cue);
+                SE.Play(this.cue);
             }
         }
     }

@@ -12,9 +12,9 @@ namespace Peltevex.Common.UI
 
         private void Start()
         {
-            // In Production the device language decides: Japanese shows non-oversea objects and
+            // In Development the device language decides: Japanese shows non-oversea objects and
             // hides oversea ones, anything else does the reverse.
-            if (Static.CurrentServiceId == Static.CoordinationServiceId.Production)
+            if (Static.CurrentServiceId == Static.CoordinationServiceId.Development)
             {
                 if (Static.Language == SystemLanguage.Japanese)
                 {
@@ -27,7 +27,7 @@ namespace Peltevex.Common.UI
             }
             else
             {
-                // Outside Production the service id decides: DistributionJa behaves like Japanese,
+                // Outside Development the service id decides: DistributionJa behaves like Japanese,
                 // every other id like overseas.
                 if (Static.CurrentServiceId == Static.CoordinationServiceId.DistributionJa)
                 {

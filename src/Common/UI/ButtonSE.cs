@@ -29,15 +29,15 @@ namespace Peltevex.Common.UI
 
         /// <summary>
         /// Can be called directly to play the same sound without a click; does nothing when
-        /// disabled or Silent.
+        /// disabled or None.
         /// </summary>
         public void OnClicked()
         {
             if(this.enable)
             {
-                if (this.cue != SE.Cue.Silent)
+                if (this.cue != SE.Cue.None)
                 {
-                    Peltevex.SE.Play(this.cue);
+                    SE.Play(this.cue);
                 }
             }
         }

@@ -95,7 +95,7 @@ namespace Peltevex.Common.UI
         {
             // Uses the cached prefab; Setup adds listeners each time it runs, so a reused instance
             // would hold them more than once.
-            NumSelectDialog dialog = Sys.UI.Manager.Create<NumSelectDialog>("Prefabs/ItemList/item_quantity_select_dialog", group: group, layer: Layer.System, useCache: true);
+            NumSelectDialog dialog = Sys.UI.Manager.Create<NumSelectDialog>("Prefabs/ItemList/item_quantity_select_dialog", group: group, layer: Layer.System);
             dialog.Setup(max_num, res_type, msg, closed);
             return dialog;
         }

@@ -79,7 +79,7 @@ namespace Peltevex.Common.UI
         public static PaymentDialog Create(SCPrize item, int price, ResourceType res_type, string group, string pck_name = "", string res_image = "", string res_ic = "", int res_num = 0, bool is_write_free = false)
         {
             //ダイアログを生成.  
-            PaymentDialog dialog = Sys.UI.Manager.Create<PaymentDialog>("Prefabs/Dialog/payment_dialog", layer: Layer.Overlay, group: group, useCache: true);
+            PaymentDialog dialog = Sys.UI.Manager.Create<PaymentDialog>("Prefabs/Dialog/payment_dialog", layer: Layer.Overlay, group: group);
             //セットアップを行う.
             dialog.Setup(item, price, res_type, group, pck_name, res_image, res_ic, res_num, is_write_free);
             //ダイアログを返す.

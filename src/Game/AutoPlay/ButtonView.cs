@@ -32,7 +32,7 @@ namespace Peltevex.Game.AutoPlay
 
 		public static ButtonView Create( bool isLock, bool value, Transform root )
 		{
-			ButtonView view = UI.Manager.Create<ButtonView>( "Prefabs/AutoPlay/autoplay_btn", root );
+			ButtonView view = Sys.UI.Manager.Create<ButtonView>( "Prefabs/AutoPlay/autoplay_btn", root );
 			view.Setup( isLock, value );
 			return view;
 		}

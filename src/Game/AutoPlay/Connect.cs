@@ -8,7 +8,7 @@ namespace Peltevex.Game.AutoPlay
 		/// <param name="type">終了理由.</param>
 		public static void RequestAutoPlayEnd( int type )
 		{
-			Game.Connect.Request( Http.AutoPlay.AutoPlayEndRequest.Create( type ) );
+			Game.Connect.Request( Http.AutoPlay.AutoPlayEndRequest.Create( type ), null );
 		}
 	}
 }

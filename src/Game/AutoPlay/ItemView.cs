@@ -19,7 +19,7 @@ namespace Peltevex.Game.AutoPlay
 
 		public static ItemView Create( string msg, Transform root )
 		{
-			ItemView view = UI.Manager.Create<ItemView>( "Prefabs/AutoPlay/autoplay_warning_item", root );
+			ItemView view = Sys.UI.Manager.Create<ItemView>( "Prefabs/AutoPlay/autoplay_warning_item", root );
 			view.Setup( msg );
 			return view;
 		}

@@ -35,7 +35,7 @@ namespace Peltevex.Game.AutoPlay
 		/// </summary>
 		public static ReportView Create( List<SCPrizeEx> prizes, int battle, int consumeAp, int ap, int expPlayer, int exp, int macca )
 		{
-			ReportView item = UI.Manager.Create<ReportView>( "Prefabs/AutoPlay/autoplay_report_ui", null, "autoplay", null, Layer.System, true );
+			ReportView item = Sys.UI.Manager.Create<ReportView>( "Prefabs/AutoPlay/autoplay_report_ui", null, "autoplay", null, Layer.System, true );
 			item.Setup( prizes, battle, consumeAp, ap, expPlayer, exp, macca );
 			return item;
 		}

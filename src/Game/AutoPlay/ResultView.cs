@@ -29,7 +29,7 @@ namespace Peltevex.Game.AutoPlay
 		{
 			// Placed on the overlay layer, above the system layer used by the running overlay and
 			// report.
-			ResultView item = UI.Manager.Create<ResultView>( "Prefabs/AutoPlay/autoplay_result_ui", null, "autoplay", null, Layer.Overlay, true );
+			ResultView item = Sys.UI.Manager.Create<ResultView>( "Prefabs/AutoPlay/autoplay_result_ui", null, "autoplay", null, Layer.Overlay, true );
 			item.Setup( prizes, msg, battle, consumeAp, ap, expPlayer, exp, macca );
 			return item;
 		}

@@ -30,7 +30,7 @@ namespace Peltevex.Game.AutoPlay
 		/// </summary>
 		public static SettingView Create( string group, Layer layer = Layer.Overlay )
 		{
-			SettingView item = UI.Manager.Create<SettingView>( "Prefabs/AutoPlay/autoplay_setting_ui", null, group, null, layer, true );
+			SettingView item = Sys.UI.Manager.Create<SettingView>( "Prefabs/AutoPlay/autoplay_setting_ui", null, group, null, layer, true );
 			item.Setup();
 			return item;
 		}

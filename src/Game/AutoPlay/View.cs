@@ -32,7 +32,7 @@ namespace Peltevex.Game.AutoPlay
 		/// </summary>
 		public static View Create()
 		{
-			View item = UI.Manager.Create<View>( "Prefabs/AutoPlay/autoplay", null, "autoplay", null, Layer.System, true );
+			View item = Sys.UI.Manager.Create<View>( "Prefabs/AutoPlay/autoplay", null, "autoplay", null, Layer.System, true );
 			item.Setup();
 			return item;
 		}

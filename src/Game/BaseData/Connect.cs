@@ -5,7 +5,6 @@ using System.IO;
 using System.Text;
 using UnityEngine;
 using Ionic.Zlib;
-using TALVORA.Err;
 using Peltevex.Common;
 using Peltevex.Http;
 using System.Security.Cryptography;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TALVORA.Err;
 using Peltevex.Common;
 using Peltevex.Http;
 using Peltevex.Http.Devil;

@@ -5,7 +5,6 @@ using TALVORA.uGUI;
 using TALVORA.Text;
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Common.Notify;
 using Peltevex.Sys.UI;
 using Peltevex.Game.Devil;
 using Peltevex.Http;

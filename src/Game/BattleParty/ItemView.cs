@@ -1,4 +1,3 @@
-using TALVORA.Mst;
 using TALVORA.uGUI;
 
 using System;
@@ -8,17 +7,15 @@ using UnityEngine.UI;
 
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Common.UI.SmoothLoop;
 using Peltevex.Game.Battle;
 using Peltevex.Game.Devil;
 using Peltevex.Game.Party;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Party;
 using Peltevex.Http.Summoner;
-using Peltevex.Scenes.BattleSelect.View;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 
-using g = Peltevex.Common.Global;
 
 namespace Peltevex.Game.BattleParty
 {
@@ -400,7 +397,7 @@ namespace Peltevex.Game.BattleParty
                 evt_limit.onClick.RemoveAllListeners();
                 evt_limit.onClick.AddListener(() =>
                 {
-                    FlyText.View.Add(TALVORA.Text.Manager.GetText("party_limit_tap"));
+                    Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("party_limit_tap"));
                 });
             }
 

@@ -1,4 +1,5 @@
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using TALVORA.uGUI;
 using TALVORA.Scene;
 using System;

@@ -1,6 +1,7 @@
 using Peltevex.Common;
 using Peltevex.Common.UI;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using TALVORA.uGUI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ namespace Peltevex.Game.ChallengeTask
 	using UnityEngine;
 	using UnityEngine.UI;
 
-	using Peltevex.Core;
 	using Peltevex.Game.Prize;
 	using Animation = Peltevex.Common.Animation;
 	using ChallengeTaskHttp = Http.ChallengeTask;

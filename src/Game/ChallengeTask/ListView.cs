@@ -9,9 +9,7 @@ namespace Peltevex.Game.ChallengeTask
 	using Animation = Peltevex.Common.Animation;
 	using TALVORA.Scene;
 	using ChallengeTaskHttp = Http.ChallengeTask;
-	using DataCategory = Data.Category;
 	using Http.Game;
-	using Peltevex.Core;
 
 	/// <summary>
 	/// Full-screen sorted task list on the overlay layer, closable with the back button or the back

@@ -8,7 +8,6 @@ namespace Peltevex.Game.ChallengeTask
 	using Transition = Peltevex.Game.Transition;
 
 	using Http.Game;
-	using Core;
 
 	/// <summary>
 	/// Holds the current task, its category list and the count of claimable rewards behind the

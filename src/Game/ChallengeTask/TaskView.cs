@@ -8,7 +8,6 @@ namespace Peltevex.Game.ChallengeTask
 	using Animation = Peltevex.Common.Animation;
 	using ChallengeTaskHTTP = Http.ChallengeTask;
 	using Http.Game;
-	using Core;
 
 	/// <summary>
 	/// Home-panel version of the item, showing the model's current task with a close button and a

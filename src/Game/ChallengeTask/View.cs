@@ -5,7 +5,6 @@ namespace Peltevex.Game.ChallengeTask
 
 	using System;
 
-	using Core;
 
 	using Animation = Peltevex.Common.Animation;
 	using Http.Game;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Spine.Unity;
 using TALVORA.Ab;
 using TALVORA.CRI.Sound.Voice;
-using Peltevex.Sys.Resource;
 using Peltevex.Sys.UI;
 using System.Text.RegularExpressions;
 

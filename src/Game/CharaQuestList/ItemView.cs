@@ -1,6 +1,7 @@
 using UnityEngine;
 using TALVORA.uGUI;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using Peltevex.Http.Map;
 using UnityEngine.UI;
 using Peltevex.Common;

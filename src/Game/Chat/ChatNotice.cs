@@ -3,7 +3,6 @@ using UnityEngine;
 using Peltevex.Sys.UI;
 using TALVORA.uGUI;
 using UnityEngine.UI;
-using TALVORA.UI;
 using TALVORA.Text;
 using Peltevex.Sys.Chat;
 
@@ -70,12 +69,12 @@ namespace Peltevex.Game.Chat
 
 		private bool IsChatMute
 		{
-			get { return Common.Static.getPrefBool(Common.Static.PrefKey.ChatMute); }
+			get { return Common.Static.getPrefBool(Common.Static.PrefKey.ChatMute, false); }
 		}
 
 		private bool IsChatGuildMute
 		{
-			get { return Common.Static.getPrefBool(Common.Static.PrefKey.ChatGuildMute); }
+			get { return Common.Static.getPrefBool(Common.Static.PrefKey.ChatGuildMute, false); }
 		}
 
 		private bool isMute_ = false;

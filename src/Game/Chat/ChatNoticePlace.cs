@@ -3,7 +3,6 @@ using Peltevex.Sys.UI;
 using Peltevex.Sys.Chat;
 using UnityEngine.UI;
 using TALVORA.Touch;
-using TALVORA.UI;
 using TALVORA.uGUI;
 
 namespace Peltevex.Game.Chat

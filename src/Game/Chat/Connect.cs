@@ -2,7 +2,6 @@ using Peltevex.Common;
 using Peltevex.Http; 
 using Peltevex.Sys.Chat;
 using TALVORA.Common;
-using TALVORA.Framework;
 
 namespace Peltevex.Game.Chat
 {

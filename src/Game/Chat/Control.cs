@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.uGUI;
-using TALVORA.Mst;
 using TALVORA.Common;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Common;
@@ -11,7 +10,6 @@ using Peltevex.Scenes.Battle;
 using Peltevex.Scenes.DevilSimple;
 using Peltevex.Sys.Sound.SE;
 using Peltevex.Sys.Chat;
-using Peltevex.Sys.Sns;
 
 namespace Peltevex.Game.Chat
 {

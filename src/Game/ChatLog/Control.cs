@@ -1,4 +1,5 @@
 using System;
+using Action = System.Action;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common;
@@ -17,7 +18,6 @@ using Peltevex.Sys.Chat;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.Sound.SE;
 using Peltevex.Game.PlayerInfo;
-using Peltevex.Sys.Sns;
 
 namespace Peltevex.Game.ChatLog
 {
@@ -141,7 +141,7 @@ namespace Peltevex.Game.ChatLog
 
 				Peltevex.Scenes.PlayerSimple.Argument arg = new Peltevex.Scenes.PlayerSimple.Argument(
 					user_id, 
-					(int)page_type.BaseInfo,
+					Server.Define.Game.FRIEND_OFFER_ROUTE_CHAT,
 					null,
 					() =>
 					{
@@ -193,7 +193,7 @@ namespace Peltevex.Game.ChatLog
 
 		public void SubmitChat(string text)
 		{
-			if (view_.ChatTabIndex == (int)View.Tab.World) {
+			if (view_.ChatTabIndex == (int)View.Tab.Normal) {
 				TALVORA.Common.Singleton<ChatManager>.Instance.SubmitMessage(text, null, TALVORA.Common.Singleton<ChatManager>.Instance.Channel);
 			} else {
 				// Guild messages use the guild category and channel -1 rather than the selected

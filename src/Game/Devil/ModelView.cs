@@ -9,6 +9,7 @@ using TALVORA.Ab;
 using Peltevex.Http.Devil;
 using Peltevex.Common.Animation;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 
 namespace Peltevex.Game.Devil
 {
@@ -509,7 +510,7 @@ namespace Peltevex.Game.Devil
             DevilAttributes.EffectTimming[] idleTimmings = att.GetEffectTimmingForState(DevilAttributes.AnimationStateName.idle);
             foreach (DevilAttributes.EffectTimming item in idleTimmings)
             {
-                if (item.state == DevilAttributes.PlayState.None)
+                if (item.state == DevilAttributes.ParticleState.Stop)
                 {
                     item.Play();
                 }

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.uGUI;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 
 namespace Peltevex.Game.Devil
 {

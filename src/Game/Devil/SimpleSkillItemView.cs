@@ -66,7 +66,7 @@ namespace Peltevex.Game.Devil
                 {
                     // A skill with active data counts as active unless its type is PASSIVE.
                     // Without active data it uses the passive prefab.
-                    if (sbd.active != null && sbd.active.type != Common.Define.SkillType.PASSIVE) { path = "active"; }
+                    if (sbd.active != null && sbd.active.type != (int)Forms.SkillActiveType.NONE) { path = "active"; }
                     else { path = "passive"; }
                 }
                 else if (is_change) { path = "empty"; }
@@ -135,7 +135,7 @@ namespace Peltevex.Game.Devil
                     }
 
                     // Active data typed as PASSIVE leaves the cost texts and icon untouched.
-                    if (sbd.active.type != Common.Define.SkillType.PASSIVE)
+                    if (sbd.active.type != (int)Forms.SkillActiveType.NONE)
                     { // コスト設定
                         SetupCost(sbd.active.cost_type, cost);
 
@@ -148,12 +148,12 @@ namespace Peltevex.Game.Devil
                     }
 
                     // Only these four types show a target icon. Every other type hides it.
-                    switch ((Common.Http.DevilSkill.Type)sbd.active.type)
+                    switch ((Forms.SkillActiveType)sbd.active.type)
                     {               // 対象数アイコン設定
-                        case Peltevex.Common.Http.DevilSkill.Type.DAMAGE: // ダメージ
-                        case Peltevex.Common.Http.DevilSkill.Type.HEAL:   // 回復
-                        case Peltevex.Common.Http.DevilSkill.Type.ABSORB: // 吸収
-                        case Peltevex.Common.Http.DevilSkill.Type.GUARD:  // 防御 
+                        case Forms.SkillActiveType.DAMAGE: // ダメージ
+                        case Forms.SkillActiveType.RECOVERY:   // 回復
+                        case Forms.SkillActiveType.BUFF: // 強化
+                        case Forms.SkillActiveType.CURING:  // 状態回復 
                             // グループ対象タイプ内でアイコン設定
                             SetupTarget(sbd.active.target);
                             break;
@@ -225,16 +225,16 @@ namespace Peltevex.Game.Devil
         private void SetupCost(int cost_type, int cost_num)
         {
             // NONE and any unlisted cost type hide all four cost texts.
-            switch ((Common.Http.DevilSkill.ActiveCostType)cost_type)
+            switch ((Forms.SkillActiveCostType)cost_type)
             {
-                case Common.Http.DevilSkill.ActiveCostType.NONE:
+                case Forms.SkillActiveCostType.NONE:
                 default:
                     txtMPCostType.enabled = false;
                     txtMPCost.enabled = false;
                     txtHPCostType.enabled = false;
                     txtHPCost.enabled = false;
                     break;
-                case Common.Http.DevilSkill.ActiveCostType.HP_IMMEDIATE:
+                case Forms.SkillActiveCostType.HP_VALUE:
                     txtHPCostType.text = TALVORA.Text.Manager.GetText("skill_consume_hp");
                     txtHPCost.text = cost_num.ToString();
                     txtHPCostType.enabled = true;
@@ -243,7 +243,7 @@ namespace Peltevex.Game.Devil
                     txtMPCostType.enabled = false;
                     txtMPCost.enabled = false;
                     break;
-                case Common.Http.DevilSkill.ActiveCostType.HP_RATE:
+                case Forms.SkillActiveCostType.HP_PARCENT:
                     txtHPCostType.text = TALVORA.Text.Manager.GetText("skill_consume_hp");
                     // Rate costs get a percent sign, so 10 shows as "10%".
                     txtHPCost.text = cost_num.ToString() + "%";
@@ -253,7 +253,7 @@ namespace Peltevex.Game.Devil
                     txtMPCostType.enabled = false;
                     txtMPCost.enabled = false;
                     break;
-                case Common.Http.DevilSkill.ActiveCostType.MP_IMMEDIATE:
+                case Forms.SkillActiveCostType.MP_VALUE:
                     txtMPCostType.text = TALVORA.Text.Manager.GetText("skill_consume_mp");
                     txtMPCost.text = cost_num.ToString();
                     txtMPCostType.enabled = true;
@@ -262,7 +262,7 @@ namespace Peltevex.Game.Devil
                     txtHPCostType.enabled = false;
                     txtHPCost.enabled = false;
                     break;
-                case Common.Http.DevilSkill.ActiveCostType.MP_RATE:
+                case Forms.SkillActiveCostType.MP_PARCENT:
                     txtMPCostType.text = TALVORA.Text.Manager.GetText("skill_consume_mp");
                     txtMPCost.text = cost_num.ToString() + "%";
                     txtMPCostType.enabled = true;
@@ -279,19 +279,19 @@ namespace Peltevex.Game.Devil
         { // ダメージ、回復、吸収、防御内でのアイコン設定
             // The icon is shown first, and the default case hides it again for unmatched targets.
             imgTargetIcon.gameObject.SetActive(true);
-            switch ((Peltevex.Common.Http.DevilSkill.Target)target_type)
+            switch ((Forms.SkillActiveTarget)target_type)
             {
-                // The dead-target kinds reuse the single and all icons.
-                case Peltevex.Common.Http.DevilSkill.Target.SINGLE:
-                case Peltevex.Common.Http.DevilSkill.Target.DEAD:
+                // Single, random and all targets each share one icon.
+                case Forms.SkillActiveTarget.SELF:
+                case Forms.SkillActiveTarget.FRIEND_SINGLE:
                     imgTargetIcon.sprite = spr_target_single;
                     break;
-                case Peltevex.Common.Http.DevilSkill.Target.RANDOM_3:
-                case Peltevex.Common.Http.DevilSkill.Target.RANDOM_2:
+                case Forms.SkillActiveTarget.FRIEND_RANDOM:
+                case Forms.SkillActiveTarget.ENEMY_RANDOM:
                     imgTargetIcon.sprite = spr_target_random;
                     break;
-                case Peltevex.Common.Http.DevilSkill.Target.ALL:
-                case Peltevex.Common.Http.DevilSkill.Target.ALL_DEAD:
+                case Forms.SkillActiveTarget.FRIEND_ALL:
+                case Forms.SkillActiveTarget.ENEMY_ALL:
                     imgTargetIcon.sprite = spr_target_all;
                     break;
                 default: imgTargetIcon.gameObject.SetActive(false); break;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common;
-using TALVORA.uGUI.Value;
 using Peltevex.Http;
 using Peltevex.Http.Devil;
 using Peltevex.Sys.UI;

@@ -25,7 +25,7 @@ namespace Peltevex.Game.Devil
         [SerializeField] private EventReceiver eventReceiver;
         [SerializeField] private CanvasGroup cvsg;
         private SkillItemView[] skillItemViewArray;
-        private View[] awakeItemViewArray;
+        private Prize.View[] awakeItemViewArray;
         //--------------------------------------------------------------------------------
         /// <summary>
         /// 表示開始する
@@ -59,7 +59,7 @@ namespace Peltevex.Game.Devil
 
             // If the devil id has no master data, the method returns after the old views are
             // destroyed, so the panel is left empty.
-            SCBD bd = Context.FindDevil(devil.id);
+            Http.Devil.SCBD bd = Context.FindDevil(devil.id);
 
             if (bd == null)
             {
@@ -113,7 +113,7 @@ namespace Peltevex.Game.Devil
             {
                 // Shows the smaller of the number of awakening items and the number of item slots.
                 int item_num = bd.awake_items.Length < this.trsItemArray.Length ? bd.awake_items.Length : this.trsItemArray.Length;
-                this.awakeItemViewArray = new View[item_num];
+                this.awakeItemViewArray = new Prize.View[item_num];
                 var tempPrizeArray = new SCPrize[item_num];
                 for (int i = 0; i < item_num; i++)
                 {
@@ -122,7 +122,7 @@ namespace Peltevex.Game.Devil
                     tempPrizeArray[i].type = 2;
                     tempPrizeArray[i].num = bd.awake_items[i].num;
 
-                    this.awakeItemViewArray[i] = View.Create(tempPrizeArray[i], this.trsItemArray[i],
+                    this.awakeItemViewArray[i] = Prize.View.Create(tempPrizeArray[i], this.trsItemArray[i],
                         null, true, false, true, -1, false, String.Empty);
                     this.awakeItemViewArray[i].onLongPress = this.awakeItemViewArray[i].onClick
                         = (SCPrize prize) => {

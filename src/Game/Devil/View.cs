@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
 using TALVORA.uGUI;
-using TALVORA.uGUI.Toast;
-using TALVORA.Mst;
 using TALVORA.Common;
-using TALVORA.Sys;
 using Http = Peltevex.Http;
 using Text = TALVORA.Text;
 using Peltevex.Utility.MVC;
@@ -12,7 +9,6 @@ using Peltevex.Sys.UI;
 using Peltevex.Common;
 using Peltevex.Common.UI;
 using Peltevex.Common.AR;
-using Peltevex.Show;
 
 namespace Peltevex.Game.Devil
 {

@@ -37,6 +37,7 @@ namespace Peltevex.Game.DevilCapup
 			NotExec,
 			Safety,
 			Need,
+			IsMax,
 		}
 
 		/// <summary>
@@ -67,8 +68,8 @@ namespace Peltevex.Game.DevilCapup
 
 		/// <summary>
 		/// Compares owned cards plus addCard against the capacity before expansion, e.g. 99 owned,
-		/// capacity 100, adding 2 gives 101 &gt; 100, so Need. Without capacity_up data, or without
-		/// a consume cost, it returns NotExec.
+		/// capacity 100, adding 2 gives 101 &gt; 100, so Need. Without capacity_up data it returns
+		/// NotExec; over capacity without a consume cost (no expansion offered) it returns IsMax.
 		/// </summary>
 		public static IsCapacityUpResponse IsCapacityUp(int addCard = 1)
 		{
@@ -88,7 +89,7 @@ namespace Peltevex.Game.DevilCapup
 			{
 				return IsCapacityUpResponse.Need;
 			}
-			return IsCapacityUpResponse.NotExec;
+			return IsCapacityUpResponse.IsMax;
 		}
 
 		/// <summary>

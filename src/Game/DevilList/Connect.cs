@@ -3,9 +3,6 @@ using TALVORA.Http;
 using Peltevex.Http;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Party;
-using Peltevex.Http.ServerTime;
-using Peltevex.Http.VariousConfig;
-using Peltevex.Http.UpdAll;
 
 namespace Peltevex.Game.DevilList
 {

@@ -1,4 +1,5 @@
 using Peltevex.Common.UI;
+using Dialog = Peltevex.Common.UI.Dialog;
 using Peltevex.Http.Drama;
 using TALVORA.uGUI;
 using System.Collections;
@@ -24,7 +25,7 @@ namespace Peltevex.Game.Drama
         private void onCloseDialog(int status)
         {
             // Only a Close status ends the wait; other statuses leave the dialog open.
-            if (status == (int)Dialog.Status.Close)
+            if (status == 0)	// Closeボタン(添字0)
             {
                 isTouched_ = true;
                 if (null != dialog_)

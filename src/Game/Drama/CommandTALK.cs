@@ -136,7 +136,7 @@ namespace Peltevex.Game.Drama
                         yield return null;
                     }
                 }
-                Player.Play(SE_SYS_CMN.SYS_MSG_SKIP);
+                Sys.Sound.SE.Player.Play(SE_SYS_CMN.SYS_MSG_SKIP);
                 actor_.TextShowNextArrow(false);
             }
         }

@@ -41,6 +41,12 @@ namespace Peltevex.Game.Drama
 		private UnityEngine.Vector3 pos_inactive = UnityEngine.Vector3.zero;
 		private bool is_set_pos = false;
 
+		//立ち位置. DramaPlayerのactor_の添字を兼ねる.
+		public enum Place{
+			RIGHT = 0,
+			LEFT = 1,
+			CENTER = 2,
+		}
 		private enum State{
 			None,
 			AlphaChangeAdd,
@@ -55,7 +61,7 @@ namespace Peltevex.Game.Drama
 		/// With no portrait, voice is queried and played straight through the player at
 		/// voicePlayerIndex.
 		/// </summary>
-		public bool IsVoice{ get{ return actor_view == null ? Player.IsPlayingHCA(voicePlayerIndex) : actor_view.IsPlaying;} }
+		public bool IsVoice{ get{ return actor_view == null ? Sys.Sound.Voice.Player.IsPlayingHCA(voicePlayerIndex) : actor_view.IsPlaying;} }
 
 		/// <summary>
 		/// Create
@@ -322,7 +328,7 @@ namespace Peltevex.Game.Drama
 			}
 			else
 			{
-				Player.PlayHCA(voice, binder, voicePlayerIndex);
+				Sys.Sound.Voice.Player.PlayHCA(voice, binder, voicePlayerIndex);
 			}
 		}
 
@@ -334,7 +340,7 @@ namespace Peltevex.Game.Drama
 			}
 			else
 			{
-				Player.StopHCA();
+				Sys.Sound.Voice.Player.StopHCA();
 			}
 		}
 

@@ -1,5 +1,4 @@
 using TALVORA.Ab;
-using TALVORA.Err;
 using Ionic.Zlib;
 using System;
 using System.Collections;
@@ -12,24 +11,16 @@ using Peltevex.Common;
 using Peltevex.Http;
 using Peltevex.Http.Drama;
 using Peltevex.Http.Quest;
-using Peltevex.Http.Story;
-using Peltevex.Gacha;
-using Peltevex.Status;
 using Peltevex.Sys;
 using Peltevex.Sys.Sound;
 using Peltevex.Sys.UI;
 using Peltevex.Scenes;
 using Peltevex.Scenes.Battle;
-using Peltevex.Scenes.Command;
 using Peltevex.Game.Chara;
 using Peltevex.Utility;
 //---------------------------------------------
-using Peltevex.Common.Resource;
 using Peltevex.Common.UI;
-using Peltevex.Scenes.Common;
-using Langage = TALVORA.Common.Language;
 using TALVORA.Common;
-using PlayerOnilne = Peltevex.Common.Online.Player;
 using Peltevex.Game.Drama;
 using TALVORA.uGUI;
 
@@ -246,7 +237,7 @@ namespace Peltevex.Game.Drama
 
 		int commandMask_ = 0;
 
-		int lastTargetUnit_ = (int)CharacterSetting.ENE_SET.Unit1;
+		int lastTargetUnit_ = 0;	// 敵の1体目
 		Scenes.Battle.View battleView_ = null;
 
 		//---------------------------------------------
@@ -313,37 +304,37 @@ namespace Peltevex.Game.Drama
 		{
 			switch (command.command)
 			{
-				case SCCommand.NOP: { return new CommandNOP(); }
-				case SCCommand.BG: { return new CommandBG(command); }
-				case SCCommand.TALK: { return new CommandTALK(command); }
-				case SCCommand.DEL_TALK: { return new CommandDELTALK(command); }
-				case SCCommand.NARRATON: { return new CommandNARRATION(command); }
-				case SCCommand.SYSTEM_MSG: { return new CommandSYSMSG(command); }
-				case SCCommand.SELECTION_SET: { return new CommandSELECTIONSET(command); }
-				case SCCommand.SELECTION: { return new CommandSELECTION(command); }
-				case SCCommand.PUT_IMG: { return new CommandPUTIMG(command); }
-				case SCCommand.EFFECT_2D: { return new CommandEFFECT2D(command); }
-				case SCCommand.TRANSITION: { return new CommandTRANSITION(command); }
-				case SCCommand.SHAKE_SCREEN: { return new CommandSHAKESCREEN(command); }
-				case SCCommand.BGM: { return new CommandBGM(command); }
-				case SCCommand.SE: { return new CommandSE(command); }
-				case SCCommand.SET_3D: { return new CommandSET3D(command); }
-				case SCCommand.MOTION_3D: { return new CommandMOTION3D(command); }
-				case SCCommand.EFFECT_3D: { return new CommandEFFECT3D(command); }
-				case SCCommand.TUTORIAL_FOCUS: { return new CommandTUTORIALFOCUS(command); }
-				case SCCommand.TUTORIAL_END_FOCUS: { return new CommandTUTORIALENDFOCUS(command); }
-				case SCCommand.TUTORIAL_TAP: { return new CommandTUTORIALTAP(command); }
-				case SCCommand.TUTORIAL_SYSTEM_MSG: { return new CommandTUTORIALSYSMSG(command); }
-				case SCCommand.TUTORIAL_ILLUSTRATED: { return new CommandTUTORIALILLUSTRATED(command); }
-				case SCCommand.SEND_EVENT: { return new CommandSENDEVENT(command); }
-				case SCCommand.IDLE_WAIT: { return new CommandIDLEWAIT(command); }
-				case SCCommand.TUTORIAL_LONGPRESS: { return new CommandTUTORIALLONGPRESS(command); }
-				case SCCommand.GET_SUMMONER: { return new CommandGETSUMMONER(command); }
-				case SCCommand.AWAKE_SUMMONER: { return new CommandAWAKESUMMONER(command); }
-				case SCCommand.ANIMATION: { return new CommandANIMATION(command); }
-				case SCCommand.CHECK_PLAYERTYPE: { return new CommandCHECKPLAYERTYPE(command); }
-				case SCCommand.AUTO_TALK: { return new CommandAUTOTALK(command); }
-				case SCCommand.AUTO_TALK_END: { return new CommandAUTOTALKEND(command); }
+				case SCCommand.Command_NOP: { return new CommandNOP(); }
+				case SCCommand.Command_BG: { return new CommandBG(command); }
+				case SCCommand.Command_TALK: { return new CommandTALK(command); }
+				case SCCommand.Command_DELTALK: { return new CommandDELTALK(command); }
+				case SCCommand.Command_NARRATION: { return new CommandNARRATION(command); }
+				case SCCommand.Command_SYSMSG: { return new CommandSYSMSG(command); }
+				case SCCommand.Command_SELECTION_SET: { return new CommandSELECTIONSET(command); }
+				case SCCommand.Command_SELECTION: { return new CommandSELECTION(command); }
+				case SCCommand.Command_PUT_IMG: { return new CommandPUTIMG(command); }
+				case SCCommand.Command_EFFECT2D: { return new CommandEFFECT2D(command); }
+				case SCCommand.Command_TRANSITION: { return new CommandTRANSITION(command); }
+				case SCCommand.Command_SHAKE_SCREEN: { return new CommandSHAKESCREEN(command); }
+				case SCCommand.Command_BGM: { return new CommandBGM(command); }
+				case SCCommand.Command_SE: { return new CommandSE(command); }
+				case SCCommand.Command_SET3D: { return new CommandSET3D(command); }
+				case SCCommand.Command_MOTION3D: { return new CommandMOTION3D(command); }
+				case SCCommand.Command_EFFECT3D: { return new CommandEFFECT3D(command); }
+				case SCCommand.Command_TUTORIALFOCUS: { return new CommandTUTORIALFOCUS(command); }
+				case SCCommand.Command_TUTORIALENDFOCUS: { return new CommandTUTORIALENDFOCUS(command); }
+				case SCCommand.Command_TUTORIALTAP: { return new CommandTUTORIALTAP(command); }
+				case SCCommand.Command_TUTORIALSYSMSG: { return new CommandTUTORIALSYSMSG(command); }
+				case SCCommand.Command_TUTORIALILLUSTRATED: { return new CommandTUTORIALILLUSTRATED(command); }
+				case SCCommand.Command_SENDEVENT: { return new CommandSENDEVENT(command); }
+				case SCCommand.Command_IDLE_WAIT: { return new CommandIDLEWAIT(command); }
+				case SCCommand.Command_TUTORIALLONGPRESS: { return new CommandTUTORIALLONGPRESS(command); }
+				case SCCommand.Command_GETSUMMONER: { return new CommandGETSUMMONER(command); }
+				case SCCommand.Command_AWAKESUMMONER: { return new CommandAWAKESUMMONER(command); }
+				case SCCommand.Command_ANIMATION: { return new CommandANIMATION(command); }
+				case SCCommand.Command_CHECKPLAYERTYPE: { return new CommandCHECKPLAYERTYPE(command); }
+				case SCCommand.Command_AUTOTALK: { return new CommandAUTOTALK(command); }
+				case SCCommand.Command_AUTOTALKEND: { return new CommandAUTOTALKEND(command); }
 			}
 			return new CommandNOP();
 		}
@@ -375,7 +366,7 @@ namespace Peltevex.Game.Drama
 			if (isEditor)
 			{
 				// BGM関係を止める
-				BGM.Player.Stop(true, 1f);
+				Sys.Sound.BGM.Player.Stop(true, 1f);
 			}
 
 			Reset();
@@ -541,7 +532,7 @@ namespace Peltevex.Game.Drama
 				return; //バトルシーン以外からのデモ（チュートリアル中の会話など）
 			}
 
-			this.battleView_.showOneUnit(target, movieMode: false, fadeFlag: false);
+			this.battleView_.showOneUnit(target, true, false);
 			this.battleView_.setEnemyTarget(target);
 
 			if (!String.IsNullOrEmpty(cameraID))
@@ -568,7 +559,7 @@ namespace Peltevex.Game.Drama
 				return; //バトルシーン以外からのデモ（チュートリアル中の会話など）
 			}
 
-			this.battleView_.playUnitMotion(this.lastTargetUnit_, animation, movieMode: false);
+			this.battleView_.playUnitMotion(this.lastTargetUnit_, animation, false);
 		}
 
 		//3Dモデルのエフェクト再生
@@ -628,9 +619,9 @@ namespace Peltevex.Game.Drama
 				// Marks a tutorial system message with "1" when the next command is also one, so
 				// it knows another follows; param2 is rewritten on every decode, so a replay gets
 				// the same result.
-				if (ip_ < commands_.Length - 1 && commands_[i].command == SCCommand.TUTORIAL_SYSTEM_MSG)
+				if (ip_ < commands_.Length - 1 && commands_[i].command == SCCommand.Command_TUTORIALSYSMSG)
 				{
-					if (commands_[i + 1].command == SCCommand.TUTORIAL_SYSTEM_MSG)
+					if (commands_[i + 1].command == SCCommand.Command_TUTORIALSYSMSG)
 					{
 						commands_[i].param2 = "1";
 					}
@@ -641,7 +632,7 @@ namespace Peltevex.Game.Drama
 				}
 
 				// 図鑑演出のときは、登場したモンスター情報をまとめておく。
-				if (commands_[i].command == SCCommand.TUTORIAL_ILLUSTRATED) {
+				if (commands_[i].command == SCCommand.Command_TUTORIALILLUSTRATED) {
 					if (illustrated_list_img != null) {
 						illustrated_list_img.Clear ();
 						illustrated_list_img = null;
@@ -671,7 +662,7 @@ namespace Peltevex.Game.Drama
 					skip_num = -1;
 
 					for (int j = i; j < commands_.Length; j++) {
-						if (commands_ [j].command == Http.Drama.SCCommand.TUTORIAL_ILLUSTRATED) {
+						if (commands_ [j].command == Http.Drama.SCCommand.Command_TUTORIALILLUSTRATED) {
 							illustrated_list_img.Add (commands_ [j].param0);
 							// attr の番号を解析する（属性値）
 							illustrated_list_title.Add (commands_ [j].getParam1AsInt ());
@@ -940,37 +931,37 @@ namespace Peltevex.Game.Drama
 		{
 			switch (command.command)
 			{
-				case SCCommand.NOP: break;
-				case SCCommand.BG: { return CommandBG.Load(command, drama_player); }
-				case SCCommand.TALK: { return CommandTALK.Load(command, drama_player); }
-				case SCCommand.DEL_TALK: break;
-				case SCCommand.NARRATON: break;
-				case SCCommand.SYSTEM_MSG: break;
-				case SCCommand.SELECTION_SET: break;
-				case SCCommand.SELECTION: break;
-				case SCCommand.PUT_IMG: { return CommandPUTIMG.Load(command, drama_player); }
-				case SCCommand.EFFECT_2D: { return CommandEFFECT2D.Load(command, drama_player); }
-				case SCCommand.TRANSITION: break;
-				case SCCommand.SHAKE_SCREEN: break;
-				case SCCommand.BGM: { return CommandBGM.Load(command, drama_player); }
-				case SCCommand.SE: { return CommandSE.Load(command, drama_player); }
-				case SCCommand.SET_3D: break;
-				case SCCommand.MOTION_3D: break;
-				case SCCommand.EFFECT_3D: { return CommandEFFECT3D.Load(command, drama_player); }
-				case SCCommand.TUTORIAL_FOCUS: break;
-				case SCCommand.TUTORIAL_END_FOCUS: break;
-				case SCCommand.TUTORIAL_TAP: break;
-				case SCCommand.TUTORIAL_SYSTEM_MSG: break;
-				case SCCommand.TUTORIAL_ILLUSTRATED: break;
-				case SCCommand.SEND_EVENT: break;
-				case SCCommand.IDLE_WAIT: break;
-				case SCCommand.TUTORIAL_LONGPRESS: break;
-				case SCCommand.GET_SUMMONER: { return CommandGETSUMMONER.Load(command, drama_player); }
-				case SCCommand.AWAKE_SUMMONER: { return CommandAWAKESUMMONER.Load(command, drama_player); }
-				case SCCommand.ANIMATION: break;
-				case SCCommand.CHECK_PLAYERTYPE: break;
-				case SCCommand.AUTO_TALK: break;
-				case SCCommand.AUTO_TALK_END: break;
+				case SCCommand.Command_NOP: break;
+				case SCCommand.Command_BG: { return CommandBG.Load(command, drama_player); }
+				case SCCommand.Command_TALK: { return CommandTALK.Load(command, drama_player); }
+				case SCCommand.Command_DELTALK: break;
+				case SCCommand.Command_NARRATION: break;
+				case SCCommand.Command_SYSMSG: break;
+				case SCCommand.Command_SELECTION_SET: break;
+				case SCCommand.Command_SELECTION: break;
+				case SCCommand.Command_PUT_IMG: { return CommandPUTIMG.Load(command, drama_player); }
+				case SCCommand.Command_EFFECT2D: { return CommandEFFECT2D.Load(command, drama_player); }
+				case SCCommand.Command_TRANSITION: break;
+				case SCCommand.Command_SHAKE_SCREEN: break;
+				case SCCommand.Command_BGM: { return CommandBGM.Load(command, drama_player); }
+				case SCCommand.Command_SE: { return CommandSE.Load(command, drama_player); }
+				case SCCommand.Command_SET3D: break;
+				case SCCommand.Command_MOTION3D: break;
+				case SCCommand.Command_EFFECT3D: { return CommandEFFECT3D.Load(command, drama_player); }
+				case SCCommand.Command_TUTORIALFOCUS: break;
+				case SCCommand.Command_TUTORIALENDFOCUS: break;
+				case SCCommand.Command_TUTORIALTAP: break;
+				case SCCommand.Command_TUTORIALSYSMSG: break;
+				case SCCommand.Command_TUTORIALILLUSTRATED: break;
+				case SCCommand.Command_SENDEVENT: break;
+				case SCCommand.Command_IDLE_WAIT: break;
+				case SCCommand.Command_TUTORIALLONGPRESS: break;
+				case SCCommand.Command_GETSUMMONER: { return CommandGETSUMMONER.Load(command, drama_player); }
+				case SCCommand.Command_AWAKESUMMONER: { return CommandAWAKESUMMONER.Load(command, drama_player); }
+				case SCCommand.Command_ANIMATION: break;
+				case SCCommand.Command_CHECKPLAYERTYPE: break;
+				case SCCommand.Command_AUTOTALK: break;
+				case SCCommand.Command_AUTOTALKEND: break;
 			}
 			return 0;
 		}
@@ -978,37 +969,37 @@ namespace Peltevex.Game.Drama
 		{
 			switch (command.command)
 			{
-				case SCCommand.NOP: break;
-				case SCCommand.BG: { CommandBG.Unload(command, drama_player); break; }
-				case SCCommand.TALK: { CommandTALK.Unload(command, drama_player); break; }
-				case SCCommand.DEL_TALK: break;
-				case SCCommand.NARRATON: break;
-				case SCCommand.SYSTEM_MSG: break;
-				case SCCommand.SELECTION_SET: break;
-				case SCCommand.SELECTION: break;
-				case SCCommand.PUT_IMG: { CommandPUTIMG.Unload(command, drama_player); break; }
-				case SCCommand.EFFECT_2D: { CommandEFFECT2D.unload(command, drama_player); break; }
-				case SCCommand.TRANSITION: break;
-				case SCCommand.SHAKE_SCREEN: break;
-				case SCCommand.BGM: { CommandBGM.Unload(command, drama_player); break; }
-				case SCCommand.SE: { CommandSE.Unload(command, drama_player); break; }
-				case SCCommand.SET_3D: break;
-				case SCCommand.MOTION_3D: break;
-				case SCCommand.EFFECT_3D: { CommandEFFECT3D.Unload(command, drama_player); break; }
-				case SCCommand.TUTORIAL_FOCUS: break;
-				case SCCommand.TUTORIAL_END_FOCUS: break;
-				case SCCommand.TUTORIAL_TAP: break;
-				case SCCommand.TUTORIAL_SYSTEM_MSG: break;
-				case SCCommand.TUTORIAL_ILLUSTRATED: break;
-				case SCCommand.SEND_EVENT: break;
-				case SCCommand.IDLE_WAIT: break;
-				case SCCommand.TUTORIAL_LONGPRESS: break;
-				case SCCommand.GET_SUMMONER: { CommandGETSUMMONER.Unload(command, drama_player); break; }
-				case SCCommand.AWAKE_SUMMONER: { CommandAWAKESUMMONER.Unload(command, drama_player); break; }
-				case SCCommand.ANIMATION: break;
-				case SCCommand.CHECK_PLAYERTYPE: break;
-				case SCCommand.AUTO_TALK: break;
-				case SCCommand.AUTO_TALK_END: break;
+				case SCCommand.Command_NOP: break;
+				case SCCommand.Command_BG: { CommandBG.Unload(command, drama_player); break; }
+				case SCCommand.Command_TALK: { CommandTALK.Unload(command, drama_player); break; }
+				case SCCommand.Command_DELTALK: break;
+				case SCCommand.Command_NARRATION: break;
+				case SCCommand.Command_SYSMSG: break;
+				case SCCommand.Command_SELECTION_SET: break;
+				case SCCommand.Command_SELECTION: break;
+				case SCCommand.Command_PUT_IMG: { CommandPUTIMG.Unload(command, drama_player); break; }
+				case SCCommand.Command_EFFECT2D: { CommandEFFECT2D.unload(command, drama_player); break; }
+				case SCCommand.Command_TRANSITION: break;
+				case SCCommand.Command_SHAKE_SCREEN: break;
+				case SCCommand.Command_BGM: { CommandBGM.Unload(command, drama_player); break; }
+				case SCCommand.Command_SE: { CommandSE.Unload(command, drama_player); break; }
+				case SCCommand.Command_SET3D: break;
+				case SCCommand.Command_MOTION3D: break;
+				case SCCommand.Command_EFFECT3D: { CommandEFFECT3D.Unload(command, drama_player); break; }
+				case SCCommand.Command_TUTORIALFOCUS: break;
+				case SCCommand.Command_TUTORIALENDFOCUS: break;
+				case SCCommand.Command_TUTORIALTAP: break;
+				case SCCommand.Command_TUTORIALSYSMSG: break;
+				case SCCommand.Command_TUTORIALILLUSTRATED: break;
+				case SCCommand.Command_SENDEVENT: break;
+				case SCCommand.Command_IDLE_WAIT: break;
+				case SCCommand.Command_TUTORIALLONGPRESS: break;
+				case SCCommand.Command_GETSUMMONER: { CommandGETSUMMONER.Unload(command, drama_player); break; }
+				case SCCommand.Command_AWAKESUMMONER: { CommandAWAKESUMMONER.Unload(command, drama_player); break; }
+				case SCCommand.Command_ANIMATION: break;
+				case SCCommand.Command_CHECKPLAYERTYPE: break;
+				case SCCommand.Command_AUTOTALK: break;
+				case SCCommand.Command_AUTOTALKEND: break;
 			}
 		}
 		#endregion

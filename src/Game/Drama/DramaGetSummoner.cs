@@ -6,7 +6,6 @@ using Peltevex.Common;
 using Peltevex.Common.UI;
 using Peltevex.Game.Chara;
 //---------------------------------------------
-using LightJson;
 
 namespace Peltevex.Game.Drama
 {
@@ -49,7 +48,7 @@ namespace Peltevex.Game.Drama
 				// The model is not built in the editor; the name is still set. An unknown summoner
 				// id leaves both out.
 				if (!isEditor_) {
-					View.Create (summoner.img, summoner_root, "drama", face);
+					Chara.View.Create (summoner.img, summoner_root, "drama", face);
 				}
 				name_.text = summoner.HN;
 			}

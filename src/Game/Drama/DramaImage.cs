@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TALVORA.Common;
 using TALVORA.uGUI;
 using Peltevex.Common;
-using Peltevex.Common.Resource;
 using Peltevex.Common.UI;
 using Peltevex.Sys.UI;
 

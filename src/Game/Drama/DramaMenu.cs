@@ -30,7 +30,7 @@ namespace Peltevex.Game.Drama
 
     public static DramaMenu Create(Transform trs, bool is_init_auto)
     {
-      var ret = UI.Manager.Create<DramaMenu>("Prefabs/Drama/drama_menu_btn", trs, null, null, Layer.UI, false);
+      var ret = Sys.UI.Manager.Create<DramaMenu>("Prefabs/Drama/drama_menu_btn", trs, null, null, Layer.UI, false);
 
       ret.Setup(is_init_auto);
 

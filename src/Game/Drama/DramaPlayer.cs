@@ -14,7 +14,6 @@ namespace Peltevex.Game.Drama
 	using Peltevex.Game.Tutorial;
 	using Peltevex.Sys.UI;
 	using Peltevex.Utility;
-	using Peltevex.HDEx;
 	using Peltevex.Common.UI;
 	using Peltevex.Common.UI.Dialog;
 
@@ -24,6 +23,20 @@ namespace Peltevex.Game.Drama
 		public const int Status_Init = 0;
 		public const int Status_Proc = 1;
 		public const int Status_End = 2;
+
+		// DramaContextのflag_に立てるビット. DramaContext.Flag_*の上に重ねる.
+		public const int COMMAND_SKIP_RESET = 64;		// コマンド後のスキップ状態を戻さない
+		public const int BACKLOG_MODE = 128;			// バックログ再生中
+		public const int TALK_OUT_HISTORY = 256;		// 会話を履歴に残さない
+
+		// Prefetchの結果: 次のコマンドもナレーションで、テキストボックスを引き継ぐ
+		public const int PREFETCH_LOADED = Http.Drama.SCCommand.Command_NARRATION;
+
+		public static class PROC_FLAG
+		{
+			public const int END = DramaContext.Flag_End;	// 終了
+			public const int BG = 512;						// 背景切り替え済み
+		}
 
 		public int Language
 		{
@@ -182,7 +195,7 @@ namespace Peltevex.Game.Drama
 		{
 			set { wipeCamera = value; }
 		}
-		private DramaContext.SelectionState selectionState = DramaContext.SelectionState.Second;
+		private DramaContext.SelectionState selectionState = null;
 		public float talk_speed = 1f;
 
 		private string last_talk_name = String.Empty;
@@ -318,10 +331,10 @@ namespace Peltevex.Game.Drama
 			Peltevex.Sys.Sound.BGM.Player.SetVolume(Peltevex.Common.Static.VolumeBGM / 20f);
 			this.path = path;
 			context_.path_ = path;
-			context_.features_[DramaContext.FEATURE_BATTLE_IN] = DramaContext.Check(flags, DramaContext.FEATURE_BATTLE_IN);
-			context_.features_[DramaContext.FEATURE_BATTLE_OUT] = DramaContext.Check(flags, DramaContext.FEATURE_BATTLE_OUT);
-			context_.features_[DramaContext.FEATURE_TRANSITION] = DramaContext.Check(flags, DramaContext.FEATURE_TRANSITION);
-			context_.features_[DramaContext.FEATURE_EDITOR] = DramaContext.Check(flags, DramaContext.FEATURE_EDITOR);
+			context_.features_[DramaContext.Feature_FadeIn] = DramaContext.Check(flags, DramaContext.Feature_FadeIn);
+			context_.features_[DramaContext.Feature_FadeOut] = DramaContext.Check(flags, DramaContext.Feature_FadeOut);
+			context_.features_[DramaContext.Feature_ContinueBGMAfter] = DramaContext.Check(flags, DramaContext.Feature_ContinueBGMAfter);
+			context_.features_[DramaContext.Feature_Editor] = DramaContext.Check(flags, DramaContext.Feature_Editor);
 
 			foreach (var actor in actor_)
 			{
@@ -443,7 +456,7 @@ namespace Peltevex.Game.Drama
 		}
 		public void ResetDisplaySpeed()
 		{
-			var speed = CheckFlag(DramaContext.FLAG_AUTO) ? DramaStatic.AutoDisplayCharTimeInSec : DramaStatic.DefaultDisplayCharTimeInSec;
+			var speed = CheckFlag(DramaContext.Flag_Auto) ? DramaStatic.AutoDisplayCharTimeInSec : DramaStatic.DefaultDisplayCharTimeInSec;
 			var narrateTrs = narrationRoot_.Find(NameNarration);
 			var narrateBox = narrateTrs == null ? null : narrateTrs.GetComponentInChildren<DramaTextBox>();
 			if (null != narrateBox)
@@ -519,12 +532,12 @@ namespace Peltevex.Game.Drama
 			return context_.PopPendingCommand();
 		}
 
-		public void Is_touch(bool value)
+		public void Is_touch(bool value = false)
 		{
 			context_.Is_touch = value;
 		}
 
-		public bool Get_is_touch(bool value)
+		public bool Get_is_touch(bool value = false)
 		{
 			return context_.IsTouch(value, System.Array.Exists<DramaActor>(actor_, T => T.IsVoice));
 		}
@@ -626,7 +639,7 @@ namespace Peltevex.Game.Drama
 				ClearBackground();
 				return;
 			}
-			if (CheckFlag(DramaContext.FLAG_SKIP_FLUSH))
+			if (CheckFlag(DramaContext.Flag_Skip))
 			{
 				return;
 			}
@@ -701,7 +714,7 @@ namespace Peltevex.Game.Drama
 			{
 				narration = DramaTextBox.Create(string.Empty, context_.IsAuto(), narrationRoot_, -1, string.Empty, true, 1f, "drama");
 			}
-			narration.DisplayCharTimeInSec = CheckFlag(DramaContext.FLAG_AUTO) ? DramaStatic.AutoDisplayCharTimeInSec : DramaStatic.DefaultDisplayCharTimeInSec;
+			narration.DisplayCharTimeInSec = CheckFlag(DramaContext.Flag_Auto) ? DramaStatic.AutoDisplayCharTimeInSec : DramaStatic.DefaultDisplayCharTimeInSec;
 			return narration;
 		}
 
@@ -1391,7 +1404,7 @@ namespace Peltevex.Game.Drama
 			switch ((AnimType)anim_id)
 			{
 				case AnimType.MEGAKIN:
-					megakin_view_ = MegakinVideoView.Create("drama",true,animationRootForward_);
+					megakin_view_ = Faq.MegakinVideoView.Create("drama",true,animationRootForward_);
 					StartCoroutine(megakin_view_.EntryMegakinVideo(() =>
 					{
 						if (string.IsNullOrEmpty(face_id))
@@ -1556,7 +1569,7 @@ namespace Peltevex.Game.Drama
 
 		private void onClickButtonAuto()
 		{
-			if (CheckFlag(DramaContext.FLAG_AUTO))
+			if (CheckFlag(DramaContext.Flag_Auto))
 			{
 				UnsetAuto();
 			}
@@ -1605,11 +1618,11 @@ namespace Peltevex.Game.Drama
 
 		void Skip()
 		{
-			// FLAG_SKIP_FLUSH makes Skip idempotent and makes SetBackground ignore new images
+			// Flag_Skip makes Skip idempotent and makes SetBackground ignore new images
 			// while skipping.
-			if (!CheckFlag(DramaContext.FLAG_SKIP_FLUSH))
+			if (!CheckFlag(DramaContext.Flag_Skip))
 			{
-				SetFlag(DramaContext.FLAG_SKIP_FLUSH);
+				SetFlag(DramaContext.Flag_Skip);
 				EnableButtonSkip(false);
 				ClearImage();
 				ClearEffect2D(string.Empty);
@@ -1655,25 +1668,25 @@ namespace Peltevex.Game.Drama
 
 		private void SetAuto()
 		{
-			if (CheckFlag(DramaContext.FLAG_AUTO))
+			if (CheckFlag(DramaContext.Flag_Auto))
 			{
 				return;
 			}
 			// The auto choice is saved so the next drama starts in the same mode, and the
 			// narration speed is switched to match.
 			Peltevex.Common.Static.setPrefBool(Peltevex.Common.Static.PrefKey.DramaAuto, true);
-			SetFlag(DramaContext.FLAG_AUTO);
+			SetFlag(DramaContext.Flag_Auto);
 			ResetDisplaySpeed();
 		}
 
 		private void UnsetAuto()
 		{
-			if (!CheckFlag(DramaContext.FLAG_AUTO))
+			if (!CheckFlag(DramaContext.Flag_Auto))
 			{
 				return;
 			}
 			Peltevex.Common.Static.setPrefBool(Peltevex.Common.Static.PrefKey.DramaAuto, false);
-			UnsetFlag(DramaContext.FLAG_AUTO);
+			UnsetFlag(DramaContext.Flag_Auto);
 			ResetDisplaySpeed();
 		}
 
@@ -1825,7 +1838,7 @@ namespace Peltevex.Game.Drama
 			{
 				onClickButtonAuto();
 			}
-			if (context_.features_[DramaContext.FEATURE_BATTLE_IN])
+			if (context_.features_[DramaContext.Feature_FadeIn])
 			{
 				context_.Call(new CommandTRANSITION("bin", "20"));
 			}
@@ -1845,14 +1858,14 @@ namespace Peltevex.Game.Drama
 			// a transition follows, and Status goes to End straight away.
 			if (!context_.Proc())
 			{
-				if (context_.features_[DramaContext.FEATURE_BATTLE_OUT])
+				if (context_.features_[DramaContext.Feature_FadeOut])
 				{
 					context_.Call( new CommandTRANSITION( "bout", "20" ) );
 					mode_.set( State.FadeOut );
 				}
 				else
 				{
-					if (!context_.features_[DramaContext.FEATURE_TRANSITION])
+					if (!context_.features_[DramaContext.Feature_ContinueBGMAfter])
 					{
 						PlayBGM(null);
 					}
@@ -1871,7 +1884,7 @@ namespace Peltevex.Game.Drama
 		private void FadeOut_Init()
 		{
 			context_.Call(new CommandTRANSITION("bout", "20"));
-			if (!context_.features_[DramaContext.FEATURE_TRANSITION])
+			if (!context_.features_[DramaContext.Feature_ContinueBGMAfter])
 			{
 				PlayBGM(null);
 			}

@@ -115,7 +115,7 @@ namespace Peltevex.Game.Drama
 		{
 			// Character images are looked up by the path of the character view rather than by a
 			// drama folder prefix.
-			var path = View.GetPath(imageId);
+			var path = Chara.View.GetPath(imageId);
 			var data = Manager.GetData(path);
 			if (data == null)
 			{
@@ -138,7 +138,7 @@ namespace Peltevex.Game.Drama
 		/// <summary>キャラクター画像の解放</summary>
 		public static void unloadCharacter(string imageId)
 		{
-			var path = View.GetPath(imageId);
+			var path = Chara.View.GetPath(imageId);
 			Manager.Unload(path);
 		}
 	}

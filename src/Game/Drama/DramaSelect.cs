@@ -1,11 +1,9 @@
 using System;
 using TALVORA.uGUI;
-using Peltevex.Dialog;
 using Peltevex.Http.Drama;
 using Peltevex.Sound;
 using Peltevex.Sys.Sound.SE;
 using Peltevex.Sys.UI;
-using CriMana;
 using TALVORA.Ab;
 using UnityEngine;
 using UnityEngine.UI;

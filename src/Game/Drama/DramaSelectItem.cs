@@ -1,13 +1,10 @@
 using System;
 using TALVORA.Common;
 using TALVORA.uGUI;
-using Peltevex.Dialog;
 using Peltevex.Sound;
 using Peltevex.Sys.UI;
-using CriMana;
 using TALVORA;
 using TALVORA.Ab;
-using TALVORA.Mem;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

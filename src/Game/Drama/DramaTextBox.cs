@@ -1,7 +1,6 @@
 using TALVORA.uGUI;
-using Peltevex.Dialog;
 using Peltevex.Sys.UI;
-using CriMana;
+using Manager = Peltevex.Sys.UI.Manager;
 using System;
 using System.Collections;
 using System.Collections.Generic;

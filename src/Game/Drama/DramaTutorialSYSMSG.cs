@@ -5,7 +5,7 @@ using TALVORA;
 using TALVORA.uGUI;
 using System;
 using Peltevex.Common;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
 
 

@@ -6,10 +6,9 @@ using TALVORA.uGUI;
 using TALVORA.Scene;
 using System;
 using Peltevex.Common;
-using Peltevex.Http.PlayerLevelUp;
 using Peltevex.Sys;
 using Peltevex.Common.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Http.Tutorial;
 namespace Peltevex.Game.Drama
 {

@@ -7,7 +7,7 @@ using Peltevex.Http.Party;
 using Peltevex.Http.Summoner;
 using Peltevex.Http.Devil;
 using Peltevex.Common.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using System.Linq;
 
 namespace Peltevex.Game.Dungeon {

@@ -6,7 +6,7 @@ using Peltevex.Common.UI;
 using Peltevex.Http.Dungeon;
 using Peltevex.Sys.UI;
 using TALVORA.Scene;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 
 namespace Peltevex.Game.Dungeon {
 	/// <summary>

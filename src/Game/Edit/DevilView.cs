@@ -6,6 +6,7 @@ using Peltevex.Common.UI;
 using Peltevex.Game.Devil;
 using Peltevex.Http.Devil;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using TALVORA.uGUI;
 
 namespace Peltevex.Game.Edit

@@ -5,10 +5,11 @@ using UnityEngine.UI;
 using Peltevex.Common;
 using Peltevex.Common.UI;
 using Peltevex.Game.Battle;
-using Peltevex.Game.Party.Model;
+using static Peltevex.Game.Party.Model;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Summoner;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using TALVORA.uGUI;
 
 namespace Peltevex.Game.Edit

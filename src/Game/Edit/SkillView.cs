@@ -6,6 +6,7 @@ using Peltevex.Common;
 using Peltevex.Http.DevilSkill;
 using Peltevex.Http.SummonerSkill;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using Peltevex.Http.Summoner;
 using TALVORA.uGUI;
 

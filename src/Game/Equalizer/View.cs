@@ -105,7 +105,7 @@ namespace Peltevex.Game.Equalizer
                 return;
             }
             //描画クオリティのOFFでの動作はない
-            if (TALVORA.Common.Singleton<Context>.Instance.GraphicsQuality <= Context.GraphicsQualitys.OFF)
+            if (TALVORA.Common.Singleton<Context>.Instance.GraphicsQuality <= Peltevex.Utility.ShaderSet.GraphicsQualityLevel.Lowest)
             {
                 Destroy(gameObject);
                 instance = null;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TALVORA.Common.Localize;
 using TALVORA.uGUI;
 using Peltevex.Common.UI;
 using Peltevex.Utility;
@@ -10,7 +9,6 @@ using Peltevex.Http.Event;
 
 namespace Peltevex.Game.Event
 {
-    using EventManager = Peltevex.Http.Event.Manager;
 
     public partial class BadgeView : MonoBehaviour
     {

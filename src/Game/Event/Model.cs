@@ -1,7 +1,5 @@
 using UnityEngine;
-using Peltevex.Sys.Network;
 using Peltevex.Http;
-using HttpRequest = Peltevex.Http.HttpRequest;
 using Peltevex.Http.Event;
 
 namespace Peltevex.Game.Event

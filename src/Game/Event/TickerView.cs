@@ -12,7 +12,6 @@ using Peltevex.Http.Event;
 
 namespace Peltevex.Game.Event
 {
-    using EventManager = Peltevex.Http.Event.Manager;
 
     public class TickerView : MonoBehaviour
     {

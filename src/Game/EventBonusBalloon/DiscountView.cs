@@ -6,8 +6,6 @@ namespace Peltevex.Game.EventBonusBalloon
 {
     using Peltevex.Sys.UI;
     using Peltevex.Common.UI;
-    using UISlotScrollView = TALVORA.uGUI.Engine2.SlotScrollView;
-    using UIItemCountDrawer = TALVORA.uGUI.Drawer.ItemCountDrawer;
     using TALVORA.Common;
     using Peltevex.Game.EventMission;
     using Peltevex.Http.Event;

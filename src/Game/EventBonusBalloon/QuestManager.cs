@@ -7,8 +7,6 @@ using TALVORA.Common;
 
 namespace Peltevex.Game.EventBonusBalloon
 {
-    using TALVORA.uGUI.Engine2;
-    using TALVORA.uGUI.Drawer;
     using Peltevex.Common.UI;
     using Peltevex.Common;
     using Peltevex.Http.Quest;

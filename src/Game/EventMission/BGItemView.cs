@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TALVORA.uGUI.Engine2;
-using TALVORA.uGUI.Drawer;
 using Peltevex.Common.UI;
 using Peltevex.Common;
 using Peltevex.Utility;
@@ -11,7 +9,6 @@ using TALVORA.Common;
 namespace Peltevex.Game.EventMission
 {
     using Manager = Peltevex.Sys.UI.Manager;
-    using EventManager = Peltevex.Http.Event.Manager;
 
     public class BGItemView : MonoBehaviour
     {

@@ -4,28 +4,18 @@ using UnityEngine;
 using TALVORA.Common;
 using System.Linq;
 using Peltevex.Common;
-using TALVORA.Common.Localize;
-using Peltevex.System;
 using Peltevex.Http;
-using TALVORA.Common.LocalPrefs;
-using TALVORA.Common.LocalPrefs.ValuePrefs;
 
-using Peltevex.Game.Popup;
-using Peltevex.Sys.Data.GameData;
 using TALVORA.uGUI;
 using Peltevex.Sys.UI;
 using UnityEngine.UI;
-using HN;
 using Peltevex.Utility;
 
 namespace Peltevex.Game.EventMission
 {
-    using EventManager = Http.Event.Manager;
     using Peltevex.Common.UI;
-    using Debug = TALVORA.Debug;
     using SceneManager = Sys.Scene.Manager;
     using Peltevex.Game.MainMenu;
-    using TALVORA.uGUI.Engine2;
 
     public class Utility 
     {        
@@ -98,7 +88,7 @@ namespace Peltevex.Game.EventMission
         /// </summary>
         public static string GetEventResourceItemName(int evt_id)
         {
-            var prize = Context.FindPrize((int)Prize.ID.EVENT, evt_id);
+            var prize = Context.FindPrize((int)Http.Prize.Type.Event_mission_item, evt_id);
             if (prize != null)
             {
                 return Static.GetImageFilePath(Static.Icon.EventMissionItem, prize.img);
@@ -138,7 +128,7 @@ namespace Peltevex.Game.EventMission
         /// </summary>
         public static string GetItemName(int evt_id)
         {
-            return Context.GetPrizeName((int)Prize.ID.EVENT, evt_id);
+            return Context.GetPrizeName((int)Http.Prize.Type.Event_mission_item, evt_id);
         }
 
         /// <summary>

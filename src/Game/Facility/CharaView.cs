@@ -5,6 +5,7 @@ using Peltevex.Common;
 using Peltevex.Sys.UI;
 using Peltevex.Game.Drama;
 using Peltevex.Utility.MVC;
+using View = Peltevex.Utility.MVC.View;
 using TALVORA.Ab;
 
 namespace Peltevex.Game.Facility

@@ -39,7 +39,7 @@ namespace Peltevex.Game.Facility
             {
                 // The lock icon shows the state at the time Setup runs. OnClick checks the lock
                 // again because it may have changed since then.
-                goLock.SetActive(Context.IsLock(T_UNLOCK.CONTENTS.TENZOU_UPGRADE));
+                goLock.SetActive(Context.IsLock(Server.Define.LockMenu.FACILITY_UPGRADE));
             }
         }
 
@@ -60,7 +60,7 @@ namespace Peltevex.Game.Facility
         void OnClick()
         {
             // ロック状態
-            if (Context.IsLock(T_UNLOCK.CONTENTS.TENZOU_UPGRADE))
+            if (Context.IsLock(Server.Define.LockMenu.FACILITY_UPGRADE))
             {
                 Context.DispLockMsg();
 

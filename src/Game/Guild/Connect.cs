@@ -1,12 +1,9 @@
 using UnityEngine;
 using TALVORA.Http;
 using Peltevex.Game;
-using Peltevex.Http.Misc;
 using Peltevex.Http.Guild;
 using TALVORA.Scene;
-using Peltevex.Http.Guild.Info;
 using TALVORA.uGUI;
-using Peltevex.Ab;
 using Peltevex.Sys.UI;
 using Peltevex.Common;
 

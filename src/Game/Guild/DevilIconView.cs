@@ -3,13 +3,9 @@ using TALVORA.uGUI;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Peltevex.Ab;
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Http.Card;
 using Peltevex.Http.Devil;
-using Peltevex.Http.Misc;
-using Peltevex.Http.Raid;
 using Peltevex.Http.User;
 using Peltevex.Sys.UI;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using TALVORA.uGUI;
 using TALVORA.Scene;
 using TALVORA.Text;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Http.Item;

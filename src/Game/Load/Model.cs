@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using TALVORA.Ab;
+using Ab = TALVORA.Ab;
 using TALVORA.Common;
-using TALVORA.HTTP;
 using Peltevex.Common;
 using Peltevex.Http.Battle;
 using Peltevex.Http.Summoner;
@@ -14,17 +14,17 @@ using Peltevex.Http.SummonerSkill;
 using Peltevex.Http.User;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.UI;
-using Peltevex.Network.HTTP;
 using Peltevex.Utility;
 using Peltevex.Game.Battle;
-using Peltevex.Sys.Effect;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Peltevex.Http.Help;
 using DevilBD = Peltevex.Http.Devil.SCBD;
 using DevilSkillBD = Peltevex.Http.DevilSkill.SCBD;
 using SummonerBD = Peltevex.Http.Summoner.SCBD;
 using SummonerSkillBD = Peltevex.Http.SummonerSkill.SCBD;
 using ItemBD = Peltevex.Http.Item.SCBD;
+using SCObsBD = Peltevex.Http.DevilSkill.SCObsBD;
+using SCParty = Peltevex.Http.Battle.SCParty;
+using SCHelper = Peltevex.Http.Battle.SCHelper;
 
 namespace Peltevex.Game.Load
 {

@@ -1,9 +1,5 @@
 using System.Collections;
 using TALVORA.Common;
-using TALVORA.Network;
-using Peltevex.Game.Guide;
-using Peltevex.Game.Loading;
-using Peltevex.Sys.Effect;
 using UnityEngine;
 
 namespace Peltevex.Game.LoginBonus

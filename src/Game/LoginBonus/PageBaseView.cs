@@ -295,7 +295,7 @@ namespace Peltevex.Game.LoginBonus
 			}
 
 			// 5日ごと
-			return (dayIndex % 5) == 4 ? ItemView.FrameType.GOLD : ItemView.FrameType.NONE;
+			return (dayIndex % 5) == 4 ? ItemView.FrameType.DAY5 : ItemView.FrameType.NONE;
 		}
 		#endregion
 

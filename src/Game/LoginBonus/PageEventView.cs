@@ -7,6 +7,7 @@ using Peltevex.Common;
 using Peltevex.Common.UI;
 using Peltevex.Common.Localize;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using Peltevex.Http.Prize;
 using Peltevex.Http.LoginBonus;
 

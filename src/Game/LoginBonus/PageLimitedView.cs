@@ -6,6 +6,7 @@ using TALVORA.uGUI;
 using Peltevex.Common;
 using Peltevex.Common.UI;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using Peltevex.Http.LoginBonus;
 
 

@@ -9,6 +9,7 @@ using Peltevex.Common.UI;
 using Peltevex.Utility;
 using Peltevex.Utility.MVC;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 
 
 namespace Peltevex.Game.LoginBonus

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using TALVORA;
 using TALVORA.uGUI;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 
 namespace Peltevex.Game.Magatama
 {

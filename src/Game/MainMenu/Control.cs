@@ -3,8 +3,6 @@ using TALVORA.Common;
 using TALVORA.uGUI;
 using UnityEngine;
 using UnityEngine.UI;
-using UTY = TALVORA.UnityUty.UnityUty;
-using UTYC = TALVORA.UnityUty.Colors;
 using Peltevex.Common;
 using Peltevex.Game.Party;
 using Peltevex.Http.Game;
@@ -13,7 +11,6 @@ using Peltevex.Scenes.SummonerList;
 using Peltevex.Sys.Scene;
 using Peltevex.Scenes.Map;
 using Peltevex.Scenes.DevilList;
-using Attribute = Peltevex.Sys.Scene.Attribute;
 
 
 namespace Peltevex.Game.MainMenu {
@@ -26,7 +23,7 @@ namespace Peltevex.Game.MainMenu {
 		Scene clickScene;
 		MenuType menuType;
 		bool isOpen;
-		Connect connect_ = new Connect ();
+		Party.Connect connect_ = new Party.Connect ();
 
 		public View View {
 			get {
@@ -421,7 +418,7 @@ namespace Peltevex.Game.MainMenu {
 		}
 		void OnClickHome () {
 			ChangeAnimation (Scene.Home);
-			Attribute attr = Attribute.NoReturn;
+			Sys.Scene.Attribute attr = Sys.Scene.Attribute.NoReturn;
 			attr.clearStack = true;
 			Peltevex.Sys.Scene.Manager.Change ("Home", attr, null);
 		}
@@ -438,7 +435,7 @@ namespace Peltevex.Game.MainMenu {
 		}
 		void OnClickFacility () {
 			ChangeAnimation (Scene.Facility);
-			Attribute attr = Attribute.NoReturn;
+			Sys.Scene.Attribute attr = Sys.Scene.Attribute.NoReturn;
 			attr.clearStack = true;
 			Peltevex.Sys.Scene.Manager.Change ("Facility", attr, null);
 		}
@@ -461,7 +458,7 @@ namespace Peltevex.Game.MainMenu {
 				return;
 			}
 			ChangeAnimation (Scene.Party);
-			Attribute attr = Attribute.NoReturn;
+			Sys.Scene.Attribute attr = Sys.Scene.Attribute.NoReturn;
 			attr.clearStack = true;
 			Peltevex.Sys.Scene.Manager.Change ("Party", attr, null);
 		}
@@ -482,7 +479,7 @@ namespace Peltevex.Game.MainMenu {
 				return;
 			}
 			ChangeAnimation (Scene.Gacha);
-			Attribute attr = Attribute.Backable;
+			Sys.Scene.Attribute attr = Sys.Scene.Attribute.Backable;
 			Peltevex.Sys.Scene.Manager.Change ("Gacha", attr, null);
 		}
 
@@ -502,7 +499,7 @@ namespace Peltevex.Game.MainMenu {
 				return;
 			}
 			ChangeAnimation (Scene.Map);
-			var attr = Attribute.NoReturn;
+			var attr = Sys.Scene.Attribute.NoReturn;
 			attr.clearStack = true;
 			attr.arg = new Peltevex.Scenes.Map.Argument(null,null,0,0,false,null,null,false,false,false,-1,0);
 			Peltevex.Sys.Scene.Manager.Change ("Map", attr, null);
@@ -522,7 +519,7 @@ namespace Peltevex.Game.MainMenu {
 			// Passing None plays the out animation for the current highlight and enters none,
 			// because None has no case in the entry switch.
 			ChangeAnimation (Scene.None);
-			Attribute attr = Attribute.Backable;
+			Sys.Scene.Attribute attr = Sys.Scene.Attribute.Backable;
 			Peltevex.Sys.Scene.Manager.Change ("Menu", attr, null);
 		}
 
@@ -542,7 +539,7 @@ namespace Peltevex.Game.MainMenu {
 			// Story uses the Map highlight and the Map scene. It differs from OnClickMap only in
 			// the true flag passed in the Argument.
 			ChangeAnimation (Scene.Map);
-			var attr = Attribute.NoReturn;
+			var attr = Sys.Scene.Attribute.NoReturn;
 			attr.clearStack = true;
 			attr.arg = new Peltevex.Scenes.Map.Argument(null,null,0,0,true,null,null,false,false,false,-1,0);
 			Peltevex.Sys.Scene.Manager.Change ("Map", attr, null);
@@ -566,7 +563,7 @@ namespace Peltevex.Game.MainMenu {
 				Context.DispLockMsg ();
 				return;
 			}
-			Attribute attr = Attribute.Backable;
+			Sys.Scene.Attribute attr = Sys.Scene.Attribute.Backable;
 			Peltevex.Sys.Scene.Manager.Change ("Shop", attr, null);
 		}
 
@@ -585,7 +582,7 @@ namespace Peltevex.Game.MainMenu {
 				Context.DispLockMsg ();
 				return;
 			}
-			Attribute attr = Attribute.Backable;
+			Sys.Scene.Attribute attr = Sys.Scene.Attribute.Backable;
 			Peltevex.Sys.Scene.Manager.Change ("Guild", attr, null);
 
 			// The menu is destroyed right after the scene change is requested, so the Guild scene
@@ -652,7 +649,7 @@ namespace Peltevex.Game.MainMenu {
 			}
 
 			Action ChangeDevilList = () => {
-				var attr = Attribute.BackableNoAnim;
+				var attr = Sys.Scene.Attribute.BackableNoAnim;
 				attr.arg = new Peltevex.Scenes.DevilList.Argument (TALVORA.Text.Manager.GetText("devil_list_msg"), null, 0);
 				Peltevex.Sys.Scene.Manager.Change ("DevilList", attr, null);
 			};
@@ -701,7 +698,7 @@ namespace Peltevex.Game.MainMenu {
 					return;
 				}
 				Game.DevilList.Model.SetOwnDevils (res.devils, res.devil_max);
-				var attr = Attribute.BackableNoAnim;
+				var attr = Sys.Scene.Attribute.BackableNoAnim;
 				attr.arg = new Peltevex.Scenes.SummonerList.Argument (res.summoners);
 				Peltevex.Sys.Scene.Manager.Change ("SummonerList", attr, null);
 			});
@@ -761,7 +758,7 @@ namespace Peltevex.Game.MainMenu {
 		/// A scene change that asks for the current scene's end animation also closes the menu,
 		/// without destroying it.
 		/// </summary>
-		void OnSceneChange (string scene, Attribute attr) {
+		void OnSceneChange (string scene, Sys.Scene.Attribute attr) {
 			if (attr.currentEndAnim) {
 				Close (false);
 			}

@@ -143,7 +143,7 @@ namespace Peltevex.Game.MainMenu
             // click listeners but not the open-button state.
             instance = Sys.UI.Manager.Create<View>("Prefabs/MainMenu/main_menu", null, "main_menu", null, TALVORA.uGUI.Layer.Overlay, false);
             instance.Setup(isOpenButton, isOpenExtraMenu);
-            if (equalizer == null && Context.Instance.GraphicsQuality > Consts.GraphicsQuality.Low) { 
+            if (equalizer == null && Context.Instance.GraphicsQuality > Peltevex.Utility.ShaderSet.GraphicsQualityLevel.Low) { 
                 equalizer = Game.Equalizer.View.Create();
             }
             return instance;

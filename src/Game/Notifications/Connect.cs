@@ -1,6 +1,5 @@
 using System;
 using TALVORA.Http;
-using TALVORA.uGUI.Dialog;
 using Peltevex.Http;
 using Peltevex.Http.Notification;
 

@@ -130,14 +130,14 @@ namespace Peltevex.Game.Offer
                 path = "Prefabs/Offer/offer_dialog_two";
             }
 
-            View v = Sys.UI.Manager.Create<View>(path, group_name: "offer");
+            View v = Sys.UI.Manager.Create<View>(path, group: "offer");
             v.Setup(offer, is_trade);
             return v;
         }
 
         public static View Create(Http.Shop.SCProductItem item, string group_name = "", bool is_trade = false)
         {
-            View v = Sys.UI.Manager.Create<View>("Prefabs/Offer/offer_dialog_one", group_name: group_name);
+            View v = Sys.UI.Manager.Create<View>("Prefabs/Offer/offer_dialog_one", group: group_name);
             v.Setup(item, is_trade);
             return v;
         }
@@ -359,9 +359,9 @@ namespace Peltevex.Game.Offer
                 CreateChara(trs: trs_spn, name: "fukumoto");
             }
             
-            Drama.DramaTextBox dialog = Drama.DramaTextBox.CreateWithoutNextArrow(text: msg, is_skippable: false
-                                                , parent: trs_msg, start_panel: 2, name: name, canvas_sorting: "drama");
-            dialog.Show(is_show: true);
+            Drama.DramaTextBox dialog = Drama.DramaTextBox.CreateWithoutNextArrow(text: msg, is_auto: false
+                                                , root: trs_msg, pos: Drama.DramaTextBox.POS_CENTER, name: name, group: "drama");
+            dialog.Show(enable: true);
             // Entry plays after the text box and character load request are in place.
             anim.SetTrigger("entry");
         }
@@ -446,7 +446,7 @@ namespace Peltevex.Game.Offer
                 Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("game_less_cp"));
             }
 
-        }, dialog_item.trs_btn, "offer", size: Common.UI.ButtonResource.Size.Large, cri_cue_id: Common.SE.Cue.DecideNormal);
+        }, dialog_item.trs_btn, "offer", btn_size: Common.UI.ButtonResource.Size.Large, cue: Common.SE.Cue.DecideNormal);
 
             // グレースケール化（買えない場合）
             if (item.price_type == Http.Item.PriceType.yunyun)
@@ -544,7 +544,7 @@ namespace Peltevex.Game.Offer
                 }
 
                 dialog_item.prize_view[i] = Game.Prize.View.Create(item.prizes[i], trs_p[i].trs
-                                        , click:true, number:true, press: true);
+                                        , numDisp: true);
 
                 dialog_item.prize_view[i].onClick = delegate (Http.Prize.SCPrize value) {
 
@@ -579,7 +579,7 @@ namespace Peltevex.Game.Offer
                     int k = i + prize_length;
 
                     dialog_item.prize_view[k] = Game.Prize.View.Create(item.daily_prize[i], trs_p[k].trs
-            , click: true, number: true, press: true, login_day: item.login_day_num);
+            , numDisp: true, res_days: item.login_day_num);
 
                     dialog_item.prize_view[k].onClick = delegate (Http.Prize.SCPrize value) {
 

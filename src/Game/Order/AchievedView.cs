@@ -34,7 +34,7 @@ namespace Peltevex.Game.Order
 
 		public static AchievedView Create(SCMessage message)
 		{
-			AchievedView v = Sys.UI.Manager.Create<AchievedView>("Prefabs/Order/order_achieved_dialog", group_name: "order_achieved");
+			AchievedView v = Sys.UI.Manager.Create<AchievedView>("Prefabs/Order/order_achieved_dialog", group: "order_achieved");
 
 			v.Setup(message);
 

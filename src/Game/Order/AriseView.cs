@@ -34,7 +34,7 @@ namespace Peltevex.Game.Order
 
 		public static AriseView Create(SCMessage message)
 		{
-			AriseView v = Sys.UI.Manager.Create<AriseView>("Prefabs/Order/order_arise_dialog", group_name: "order_arise");
+			AriseView v = Sys.UI.Manager.Create<AriseView>("Prefabs/Order/order_arise_dialog", group: "order_arise");
 
 			v.Setup(message);
 

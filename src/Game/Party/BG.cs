@@ -21,7 +21,7 @@ namespace Peltevex.Game.Party
 				return;
 			}
 
-			instance = Sys.UI.Manager.Create<BG>("Prefabs/BG/Party/bg_party", group_name: "bg_party", layer:Layer.BG);
+			instance = Sys.UI.Manager.Create<BG>("Prefabs/BG/Party/bg_party", group: "bg_party", layer:Layer.BG);
 			instance.Counter++;
 		}
 

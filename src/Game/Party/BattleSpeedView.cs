@@ -1,4 +1,3 @@
-using TALVORA.Mst;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Http.Devil;
@@ -66,7 +65,7 @@ namespace Peltevex.Game.Party
                             continue;
                         }
 
-                        magagama_speed_times_bonus += sclDevilSkill.passive.GetOtherInt(Values.speed_modified_turn);
+                        magagama_speed_times_bonus += sclDevilSkill.passive.GetOtherInt(Server.Define.Game.PASSIVE_SKILL_OTHER_MUL_SPD);
                     }
                 }
                 
@@ -91,7 +90,7 @@ namespace Peltevex.Game.Party
                                 continue;
                             }
 
-                            if (effect.type != EffectType.speed_modified_turn)
+                            if (effect.type != Server.Define.Game.MAGATAMA_EFFECT_ORDER_CHANGE)
                             {
                                 continue;
                             }
@@ -108,7 +107,7 @@ namespace Peltevex.Game.Party
                 {
                     for (var j = 0; j < magatama_set_effects.Length; j++)
                     {
-                        if (magatama_set_effects[j].type != EffectType.speed_modified_turn)
+                        if (magatama_set_effects[j].type != Server.Define.Game.MAGATAMA_EFFECT_ORDER_CHANGE)
                         {
                             continue;
                         }

@@ -1,5 +1,4 @@
 using System;
-using Peltevex.Http.Avatar;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Party;
 using Peltevex.Http.Summoner;

@@ -98,8 +98,8 @@ namespace Peltevex.Game.Player
 			if (txtDesc != null)
 			{
 				// Four texts cover every combination of the AP and DP content locks.
-				bool is_ap_open = !Peltevex.Common.Context.IsLock((int)Peltevex.Common.Context.eOpenContent.OPEN_CONTENT_AP);
-				bool is_dp_open = !Peltevex.Common.Context.IsLock((int)Peltevex.Common.Context.eOpenContent.OPEN_CONTENT_DP);
+				bool is_ap_open = !Peltevex.Common.Context.IsLock(Peltevex.Server.Define.LockMenu.MAINMENU_MAP);
+				bool is_dp_open = !Peltevex.Common.Context.IsLock(Peltevex.Server.Define.LockMenu.GATE_DUNGEON);
 				string message = string.Empty;
 				if (is_ap_open && is_dp_open)
 				{

@@ -1,9 +1,7 @@
 using Peltevex.Http.Item;
 using Peltevex.Http.Prize;
 using Peltevex.Http.User;
-using Peltevex.Net.Api;
 using Peltevex.Sys.UI;
-using TALVORA.Common.Log;
 using UnityEngine;
 
 namespace Peltevex.Game.PlayerInfo 
@@ -692,18 +690,18 @@ namespace Peltevex.Game.PlayerInfo
 		// 購入で減らす時に使う.
 		public static void SubResource(int shop_price_type, int num)
 		{
-			switch ((TALVORA.Server.SCN.LIST.SHOP.PriceType)shop_price_type)
+			switch (shop_price_type)
 			{
-			case TALVORA.Server.SCN.LIST.SHOP.PriceType.FAME:
+			case Server.Define.Game.SHOP_PRICE_TYPE_FAME_POINT:
 				SubFame(num);
 				break;
-			case TALVORA.Server.SCN.LIST.SHOP.PriceType.MACCA:
+			case Server.Define.Game.SHOP_PRICE_TYPE_GOLD:
 				SubMacca(num);
 				break;
-			case TALVORA.Server.SCN.LIST.SHOP.PriceType.MAGNETITE:
+			case Server.Define.Game.SHOP_PRICE_TYPE_MAGNETITE:
 				SubMagnetite(num);
 				break;
-			case TALVORA.Server.SCN.LIST.SHOP.PriceType.CP:
+			case Server.Define.Game.SHOP_PRICE_TYPE_CP:
 				SubCp(num);
 				break;
 			}
@@ -769,7 +767,7 @@ namespace Peltevex.Game.PlayerInfo
 				return;
 			}
 
-			if (prize.type != (int)TALVORA.Def.PRIZE.TYPE.ITEM)
+			if (prize.type != Server.Define.Game.PRIZE_TYPE_ITEM)
 			{
 				return;
 			}
@@ -825,7 +823,7 @@ namespace Peltevex.Game.PlayerInfo
 
 			for (int i = 0; i < prizes.Length; i++)
 			{
-				if (prizes[i].type != (int)TALVORA.Def.PRIZE.TYPE.ITEM)
+				if (prizes[i].type != Server.Define.Game.PRIZE_TYPE_ITEM)
 				{
 					continue;
 				}
@@ -859,7 +857,7 @@ namespace Peltevex.Game.PlayerInfo
 				return;
 			}
 
-			if (prize.type != (int)TALVORA.Def.PRIZE.TYPE.ITEM)
+			if (prize.type != Server.Define.Game.PRIZE_TYPE_ITEM)
 			{
 				return;
 			}
@@ -911,7 +909,7 @@ namespace Peltevex.Game.PlayerInfo
 
 			for (int i = 0; i < prizes.Length; i++)
 			{
-				if (prizes[i].type != (int)TALVORA.Def.PRIZE.TYPE.ITEM)
+				if (prizes[i].type != Server.Define.Game.PRIZE_TYPE_ITEM)
 				{
 					continue;
 				}
@@ -949,7 +947,7 @@ namespace Peltevex.Game.PlayerInfo
 				return;
 			}
 
-			if (prize.type != (int)TALVORA.Def.PRIZE.TYPE.ITEM)
+			if (prize.type != Server.Define.Game.PRIZE_TYPE_ITEM)
 			{
 				return;
 			}
@@ -1001,7 +999,7 @@ namespace Peltevex.Game.PlayerInfo
 
 			for (int i = 0; i < prizes.Length; i++)
 			{
-				if (prizes[i].type != (int)TALVORA.Def.PRIZE.TYPE.ITEM)
+				if (prizes[i].type != Server.Define.Game.PRIZE_TYPE_ITEM)
 				{
 					continue;
 				}

@@ -1,6 +1,5 @@
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Dlg;
 using Peltevex.Sys.UI;
 using UnityEngine;
 using UnityEngine.Events;

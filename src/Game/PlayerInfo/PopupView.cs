@@ -1,6 +1,4 @@
-using Peltevex.Http.Common;
 using Peltevex.Http.User;
-using Peltevex.Net.Api;
 using UnityEngine;
 using UnityEngine.UI;
 

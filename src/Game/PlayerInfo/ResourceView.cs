@@ -386,11 +386,11 @@ namespace Peltevex.Game.PlayerInfo
 			// missing lock slot falls back to trs_gem.
 			if (trs.trs_gem != null && is_cp)
 			{
-				if (trs.trs_gem_all_lock != null && Context.IsLock(Context.Lock.PVP_MENU) && Context.IsLock(Context.Lock.DP_STAMINA))
+				if (trs.trs_gem_all_lock != null && Context.IsLock(Server.Define.LockMenu.PVP) && Context.IsLock(Server.Define.LockMenu.GATE_DUNGEON))
 				{
 					SetupItem(ResourceType.CP, trs.trs_gem_all_lock);
 				}
-				else if (trs.trs_gem_single_lock != null && (Context.IsLock(Context.Lock.PVP_MENU) || Context.IsLock(Context.Lock.DP_STAMINA)))
+				else if (trs.trs_gem_single_lock != null && (Context.IsLock(Server.Define.LockMenu.PVP) || Context.IsLock(Server.Define.LockMenu.GATE_DUNGEON)))
 				{
 					SetupItem(ResourceType.CP, trs.trs_gem_single_lock);
 				}
@@ -429,9 +429,9 @@ namespace Peltevex.Game.PlayerInfo
 				//dp
 				if (roots.trs_dp != null)
 				{
-					if (Context.IsLock(Context.Lock.DP_STAMINA))
+					if (Context.IsLock(Server.Define.LockMenu.GATE_DUNGEON))
 					{
-						if (Context.IsLock(Context.Lock.PVP_MENU))
+						if (Context.IsLock(Server.Define.LockMenu.PVP))
 						{
 							SetupItem(ResourceType.AP, roots.trs_dp);
 							return;
@@ -453,7 +453,7 @@ namespace Peltevex.Game.PlayerInfo
 				{
 					// Also reached when PvP already took the DP slot, so AP moves up into the PP
 					// slot and the AP slot stays empty.
-					if (!show_pp && !Context.IsLock(Context.Lock.PVP_MENU))
+					if (!show_pp && !Context.IsLock(Server.Define.LockMenu.PVP))
 					{
 						SetupItem(ResourceType.PvP, roots.trs_pp);
 					}
@@ -473,11 +473,11 @@ namespace Peltevex.Game.PlayerInfo
             else
             {
                 //dp
-                if (roots.trs_dp != null && !Context.IsLock(Context.Lock.DP_STAMINA))
+                if (roots.trs_dp != null && !Context.IsLock(Server.Define.LockMenu.GATE_DUNGEON))
 				{
 					var trs = roots.trs_dp;
 					//ロック分ずらす
-					if (Context.IsLock(Context.Lock.PVP_MENU))
+					if (Context.IsLock(Server.Define.LockMenu.PVP))
 					{
 						trs = roots.trs_pp;
 					}
@@ -485,7 +485,7 @@ namespace Peltevex.Game.PlayerInfo
 					SetupItem(ResourceType.DP, trs);
 				}
 				//pp
-                if (roots.trs_pp != null && !Context.IsLock(Context.Lock.PVP_MENU))
+                if (roots.trs_pp != null && !Context.IsLock(Server.Define.LockMenu.PVP))
 				{
 					SetupItem(ResourceType.PvP, roots.trs_pp);
 				}

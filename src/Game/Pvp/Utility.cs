@@ -2,7 +2,7 @@ namespace Peltevex.Game.Pvp {
 	/// <summary>PVP用のユーティリティ</summary>
 	public class Utility {
 		/// <summary>PvP期間終了エラーならマップに遷移する</summary>
-		public static bool IsTransToMap(int res, bool trans) {
+		public static bool IsTransToMap(int res, bool trans = true) {
 
 			bool isTrans = false;
 

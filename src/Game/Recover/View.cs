@@ -3,7 +3,7 @@ using TALVORA.Scene;
 using TALVORA.Text;
 using UnityEngine;
 using Peltevex.Common;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Http.Item;
@@ -161,10 +161,10 @@ namespace Peltevex.Game.Recover
 					if (onCancel != null) {
 						onCancel();
 					}
-				}, trsBtn2CancelRoot, seCue: Cue.DecideNormal);
+				}, trsBtn2CancelRoot, cue: Cue.DecideNormal);
 
 			// 上に出すリソース情報
-			res_view = ResourceView.Create(ResourceView.TrsType.RecoverAP, transform, isCollider:false);
+			res_view = ResourceView.Create(ResourceView.TrsType.RecoverAP, transform);
 
 			// AP回復ボタンを生成
 			int cost = dp_cost;
@@ -182,7 +182,7 @@ namespace Peltevex.Game.Recover
 							onAp();
 						}
 					},
-					root:trsBtn2ApRoot, size:ButtonResource.Size.Small, seCue: Cue.DecideNormal);
+					root:trsBtn2ApRoot, btn_size:ButtonResource.Size.Small, cue: Cue.DecideNormal);
 
 				// Resizing happens before Setup(title, msg), which lays out the text in the new
 				// height.
@@ -191,7 +191,7 @@ namespace Peltevex.Game.Recover
 				Vector2 size = baseRect.sizeDelta;
 				size.y = DP_DIALOG_SIZE;
 				baseRect.sizeDelta = size;
-				Setup(title, msg);
+				Setup(title, msg, null, Peltevex.Common.UI.Dialog.Size.None);
 		}
 
 		void Setup (View.Type type, bool is_recover_cp)
@@ -223,7 +223,7 @@ namespace Peltevex.Game.Recover
 					stamina_item = Model.User.ap_itm;
 					appoint_cost = Context.consts.recover_ap_cost;
 
-					res_view = ResourceView.Create(ResourceView.TrsType.RecoverAP, transform, isCollider:true);
+					res_view = ResourceView.Create(ResourceView.TrsType.RecoverAP, transform);
 					title = TALVORA.Text.Manager.GetText("game_fail_stamina_title");
 					if (item != null) {
 						msg = TALVORA.Text.Manager.GetText("game_fail_stamina_msg", item.name);
@@ -238,7 +238,7 @@ namespace Peltevex.Game.Recover
 					stamina_item = Model.User.pp_itm;
 					appoint_cost = Context.consts.recover_pp_cost;
 
-					res_view = ResourceView.Create(ResourceView.TrsType.RecoverPP, transform, isCollider:true);
+					res_view = ResourceView.Create(ResourceView.TrsType.RecoverPP, transform);
 					title = TALVORA.Text.Manager.GetText("game_fail_pvp_stamina_title");
 					if (item != null) {
 						msg = TALVORA.Text.Manager.GetText("game_fail_pvp_stamina_msg", item.name);
@@ -253,7 +253,7 @@ namespace Peltevex.Game.Recover
 					stamina_item = Model.User.dp_itm;
 					appoint_cost = -1;
 
-					res_view = ResourceView.Create(ResourceView.TrsType.GateDungeon, transform, isCollider:true);
+					res_view = ResourceView.Create(ResourceView.TrsType.GateDungeon, transform);
 					title = TALVORA.Text.Manager.GetText("game_fail_dp_title");
 					if (item != null) {
 						msg = TALVORA.Text.Manager.GetText("game_fail_dp_stamina_item_msg", item.name);
@@ -264,7 +264,7 @@ namespace Peltevex.Game.Recover
 
 			go_item_title.SetActive(true);
 			TextManager.SetText(txt_item_num, "game_icon_num", icon_item, stamina_item.ToString());
-			Setup(title, msg);
+			Setup(title, msg, null, Peltevex.Common.UI.Dialog.Size.None);
 
 			ButtonCommon.Create(
 				ButtonCommon.Size.Medium,
@@ -276,7 +276,7 @@ namespace Peltevex.Game.Recover
 					if (onCancel != null) {
 						onCancel();
 					}
-				}, is_recover_cp ? trsBtn3Cancel : trsBtn2CancelRoot, seCue: Cue.DecideNormal);
+				}, is_recover_cp ? trsBtn3Cancel : trsBtn2CancelRoot, cue: Cue.DecideNormal);
 
 			// The item button is still created when the user has no stock, but it is grayed out
 			// when stamina_item is 0 or less.
@@ -291,7 +291,7 @@ namespace Peltevex.Game.Recover
 						onItem();
 					}
 				},
-				root: is_recover_cp ? trsBtn3ItemRoot : trsBtn2ApRoot, size:ButtonResource.Size.Small, seCue: Cue.DecideNormal).SetGrayScale(stamina_item <= 0);
+				root: is_recover_cp ? trsBtn3ItemRoot : trsBtn2ApRoot, btn_size:ButtonResource.Size.Small, cue: Cue.DecideNormal).SetGrayScale(stamina_item <= 0);
 
 			if (is_recover_cp) {
 				ButtonResource.Create(
@@ -308,7 +308,7 @@ namespace Peltevex.Game.Recover
 								onCp();
 							}
 						},
-						root:trsBtn3CpRoot, size:ButtonResource.Size.Small, seCue: Cue.DecideNormal);
+						root:trsBtn3CpRoot, btn_size:ButtonResource.Size.Small, cue: Cue.DecideNormal);
 			}
 		}
 	}

@@ -59,13 +59,13 @@ namespace Peltevex.Game.Report
 			for (int i = 0; i < prizes.Length; i++) {
 				Http.Prize.SCPrizeEx p = prizes[i];
 
-				if (p.type == (int)Http.Prize.PRIZE_TYPE.DEVIL) {
+				if (p.type == (int)Http.Prize.Type.Devil) {
 					Http.Devil.SCBD bd = Context.FindDevil(p.id);
 					Peltevex.Http.Devil.SCDevil devil = new Http.Devil.SCDevil();
 					devil.createFrom(bd);
 
 					devilList.Add(devil);
-				} else if (p.type == (int)Http.Prize.PRIZE_TYPE.PIVOT_DEVIL_PIECE) {
+				} else if (p.type == (int)Http.Prize.Type.Prize_devil) {
 					devilList.Add(p.dvl);
 				} else {
 					itemList.Add(p);

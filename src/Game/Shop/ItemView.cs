@@ -174,7 +174,7 @@ namespace Peltevex.Game.Shop {
 						this.onClick(this.item);
 					}
 				} else {
-					FlyText.View.Add(GetFlyText(item_data));
+					Common.UI.FlyText.View.Add(GetFlyText(item_data));
 				}
 			}, this.trsBtnRoot, null, ButtonResource.Size.Small);
 
@@ -219,7 +219,7 @@ namespace Peltevex.Game.Shop {
 			// nonzero timestamp.
 			if (item_data.limit_buy_num <= item_data.now_buy_num && item_data.restriction_ts != 0L) {
 				var restriction_format = TALVORA.Text.Manager.GetText("shop_item_limit_time_format");
-				text += "\n" + TALVORA.Text.Manager.GetText("shop_limit_next", Static.TimeToString(Localize.Time.ChangeLocalTime(item_data.restriction_ts), restriction_format));
+				text += "\n" + TALVORA.Text.Manager.GetText("shop_limit_next", Static.TimeToString(Common.Localize.Time.ChangeLocalTime(item_data.restriction_ts), restriction_format));
 			}
 
 			this.txtLimitDesc.text = text;

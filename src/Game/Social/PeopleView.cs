@@ -319,7 +319,7 @@ namespace Peltevex.Game.Social {
 				TriManView.TriManType type = TriManView.TriManType.Dummy;
 				// リストで設定した順番だけ。
 				if (i < peoplesActivity.Length) {
-					type = peoples[i].activity.is_friend ? TriManView.TriManType.Friend : TriManView.TriManType.Introducer;
+					type = peoples[i].activity.is_friend ? TriManView.TriManType.Friend : TriManView.TriManType.OtherFriend;
 				}
 				peoples[i].triManType = type;
 			}

@@ -28,18 +28,18 @@ namespace Peltevex.Game.Social
             string prefabName = "Prefabs/Social/";
 
             bool is_ok = false;
-            if ( prize.type == (int)Static.PrizeType.CP )
+            if ( prize.type == (int)Http.Prize.Type.Soul )
             {
                 prefabName += "reward_cp";
                 is_ok = true;
             }
-            else if ( prize.type == (int)Static.PrizeType.ITEM )
+            else if ( prize.type == (int)Http.Prize.Type.Item )
             {
-                switch ( (Static.ItemID)prize.id )
+                switch ( prize.id )
                 {
-                case Static.ItemID.GOLD:           prefabName += "reward_gold";       is_ok = true; break;
-                case Static.ItemID.RUNE:           prefabName += "reward_magnetite";  is_ok = true; break;
-                case Static.ItemID.FAME:           prefabName += "reward_fame";       is_ok = true; break;
+                case Server.Define.Item.GOLD:        prefabName += "reward_gold";       is_ok = true; break;
+                case Server.Define.Item.MAGNETITE:        prefabName += "reward_magnetite";  is_ok = true; break;
+                case Server.Define.Item.FAME:        prefabName += "reward_fame";       is_ok = true; break;
                 }
             }
 

@@ -34,7 +34,7 @@ namespace Peltevex.Game.Society
             }
 
 
-            instance = Manager.Create<BG>("Prefabs/BG/Society/rankup_bg", dialog_id : "rankup_bg", layer: TALVORA.uGUI.Layer.BG, is_regist: true);
+            instance = Manager.Create<BG>("Prefabs/BG/Society/rankup_bg", group: "rankup_bg", layer: TALVORA.uGUI.Layer.BG);
             instance.Counter++;
 
             instance.Setup(is_active);

@@ -30,7 +30,7 @@ namespace Peltevex.Game.SpecialDungeon
             }
 
 
-            instance = Manager.Create<BG>("Prefabs/BG/SpecialDungeon/bg_special_dungeon", dialog_id: "bg_special_dungeon", layer: TALVORA.uGUI.Layer.BG, is_regist: true);
+            instance = Manager.Create<BG>("Prefabs/BG/SpecialDungeon/bg_special_dungeon", group: "bg_special_dungeon", layer: TALVORA.uGUI.Layer.BG);
             instance.Counter++;
 
             instance.Setup();

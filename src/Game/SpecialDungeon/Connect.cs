@@ -60,7 +60,7 @@ namespace Peltevex.Game.SpecialDungeon
 
         public void RequestUseItem( Action<ItemUseResponse> callback )
         {
-            var req = ItemUseRequest.Create(3200, 1);
+            var req = ItemUseRequest.Create(3200, 1, -1, -1);
 
             Peltevex.Game.Connect.Request(req, (_res, _res_code, _error_msg) =>
             {

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using TALVORA.uGUI;
 using Peltevex.Common;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using Peltevex.Common.UI;
 
 using System;

@@ -7,6 +7,7 @@ namespace Peltevex.Game.SpecialDungeon {
 	using Peltevex.Game.Event;
 	using Peltevex.Http.SpecialDungeon;
 	using Peltevex.Sys.UI;
+	using Manager = Peltevex.Sys.UI.Manager;
 	using TALVORA.uGUI;
 	using TALVORA.Common;
 	using Sound;
@@ -102,7 +103,7 @@ namespace Peltevex.Game.SpecialDungeon {
 						onClick = null;
 						if (onTimeout != null) onTimeout();
 					};
-					rest_time.Setup(category.end_ts, null, format: Static.TimeFormat.HHMMSS);
+					rest_time.Setup(category.end_ts, null, timeFormat: Static.TimeFormat.HHMMSS);
 				} else {
 					this.rest_time.gameObject.SetActive(false);
 				}

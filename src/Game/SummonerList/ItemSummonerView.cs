@@ -1,12 +1,11 @@
 namespace Peltevex.Game.SummonerList {
-	using DB;
 	using UnityEngine;
     using UnityEngine.UI;
 	using Peltevex.Common;
 	using Peltevex.Common.UI;
-	using Peltevex.Common.DB;
 	using Peltevex.Http.Summoner;
 	using Peltevex.Sys.UI;
+	using Manager = Peltevex.Sys.UI.Manager;
 	using TALVORA.uGUI;
 
 	/// <summary>

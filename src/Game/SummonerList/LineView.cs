@@ -1,8 +1,8 @@
 namespace Peltevex.Game.SummonerList {
 	using UnityEngine;
 	using Peltevex.Sys.UI;
+	using Manager = Peltevex.Sys.UI.Manager;
 	using Peltevex.Http.Summoner;
-	using Peltevex.Http.Inventory;
 	using TALVORA.uGUI;
 
 	/// <summary>

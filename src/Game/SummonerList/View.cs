@@ -5,6 +5,7 @@ namespace Peltevex.Game.SummonerList {
 	using Peltevex.Utility.MVC;
 	using Peltevex.Http.Summoner;
 	using Peltevex.Sys.UI;
+	using Manager = Peltevex.Sys.UI.Manager;
 	using TALVORA.uGUI;
 	using Peltevex.Game.SortFilter;
 

@@ -4,7 +4,8 @@ using TALVORA.uGUI;
 using System;
 using Peltevex.Common.UI;
 using Peltevex.Common.UI.Dialog;
-using Peltevex.Common.SE;
+using Dialog = Peltevex.Common.UI.Dialog;
+using static Peltevex.Common.SE;
 using Peltevex.Game.PlayerInfo;
 using TALVORA.Scene;
 

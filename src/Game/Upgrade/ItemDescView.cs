@@ -1,6 +1,7 @@
 using TALVORA.uGUI;
 using UnityEngine;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 
 
 namespace Peltevex.Game.Upgrade

@@ -454,7 +454,7 @@ namespace Peltevex.Game.Upgrade
 								if(onClickUpgrade != null) onClickUpgrade(fac);
 							},
 							() => {
-								FlyText.View.Add(TALVORA.Text.Manager.GetText("facility_ug_failure"));
+								Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("facility_ug_failure"));
 							},
 							trsUpgrade,
 							null,

@@ -1,4 +1,3 @@
-using MEC;
 using TALVORA.Ab;
 using TALVORA.Http;
 using TALVORA.Scene;
@@ -15,6 +14,7 @@ using Peltevex.Sys.UI;
 using Peltevex.Sys.Sound.Voice;
 using Peltevex.Sys.Scene;
 using Peltevex.Game;
+using View = Peltevex.Game.Chara.View;
 
 namespace Peltevex.Game.gacha
 {
@@ -75,7 +75,7 @@ namespace Peltevex.Game.gacha
             is_add_cue = string.Equals(scene, "Shop") || string.Equals(scene, "Gacha") || string.Equals(scene, "GrowupOffer") ? false : true;
             if (is_add_cue)
             {
-                Player.AddCueSheet(Peltevex.Game.Facility.Serif.CueSheetName);
+                Sys.Sound.Voice.Player.AddCueSheet(Peltevex.Game.Facility.Serif.CueSheetName);
             }
             name.text = title;
             string path = Common.Static.GetImageFilePath(Common.Static.Icon.PackGacha, img);
@@ -95,7 +95,7 @@ namespace Peltevex.Game.gacha
                     onClose();
                     if (is_add_cue)
                     {
-                        Player.RemoveCueSheet(Peltevex.Game.Facility.Serif.CueSheetName);
+                        Sys.Sound.Voice.Player.RemoveCueSheet(Peltevex.Game.Facility.Serif.CueSheetName);
                     }
                 }
                 // When already in Gacha the switch is NoReturn, so the back stack does not get a
@@ -118,7 +118,7 @@ namespace Peltevex.Game.gacha
                     onBack();
                     if (is_add_cue)
                     {
-                        Player.RemoveCueSheet(Peltevex.Game.Facility.Serif.CueSheetName);
+                        Sys.Sound.Voice.Player.RemoveCueSheet(Peltevex.Game.Facility.Serif.CueSheetName);
                     }
                     Destroy(gameObject);
                 }

@@ -11,6 +11,15 @@ namespace Peltevex.Http.Battle
 	/// </summary>
 	public class SCPvpGimmick
 	{
+		/// <summary>
+		/// ルールの種類(type). typeがObscuredIntなので定数で持つ.
+		/// </summary>
+		public static class Type
+		{
+			public const int World = 1;			// 全体ルール
+			public const int WinningStreak = 2;	// 連勝ボーナス
+		}
+
 
 		public ObscuredInt type;
 

@@ -1,6 +1,5 @@
 using System;
 using TALVORA.Http;
-using TALVORA.Http.Data;
 using TALVORA.Common;
 using TALVORA.Common.Json;
 using System.Collections.Generic;

@@ -24,6 +24,9 @@ namespace Peltevex.Http.ChallengeTask
 		/// 状態(0:作業中 1:クリア済(報酬未受取り) 2:受け取り済)
 		/// </summary>
 		public int state;
+		public const int STATE_PROGRESS = 0;	// 作業中
+		public const int STATE_ACHIEVE = 1;		// クリア済(報酬未受取り)
+		public const int STATE_RECEIVED = 2;	// 受け取り済
 
 		/// <summary>
 		/// 進捗分子

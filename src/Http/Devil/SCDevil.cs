@@ -385,7 +385,7 @@ namespace Peltevex.Http.Devil {
 			get {
 				return new SCPrize() {
 					id = this.itemId,
-					type = (int)SCPrize.PrizeType.DEVIL,
+					type = (int)Http.Prize.Type.Devil,
 					param = this.rarity.ToString(),
 				};
 			}
@@ -394,7 +394,7 @@ namespace Peltevex.Http.Devil {
 			get {
 				return new SCPrize() {
 					id = this.itemId,
-					type = (int)SCPrize.PrizeType.DEVIL_SKILL_CARD,
+					type = (int)Http.Prize.Type.Skill_card,
 					param = this.rarity.ToString(),
 				};
 			}

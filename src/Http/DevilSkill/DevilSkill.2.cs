@@ -1185,6 +1185,12 @@ namespace Peltevex.Http.DevilSkill
 	/// </summary>
 	public class SCSkillLevelAffect {
 		/// <summary>
+		/// スキル効果タイプ(affect_type). 1～7はサーバーのSKILL_LEVEL_AFFECT_*と同じ
+		/// </summary>
+		public enum Type {
+			SECRET_ART = 8,	// 秘術の秘式(使用回数の上限を下げる)
+		}
+		/// <summary>
 		/// スキル効果タイプ
 		/// </summary>
 		public int affect_type/* 0 */;

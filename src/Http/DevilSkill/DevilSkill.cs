@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using TALVORA.Common.Json;
 using TALVORA.HttpRequest;
-using Device;
 
 ///	SCObsPassive used for parsing http response
 ///	SCObsPassive used for parsing http response

@@ -15,6 +15,30 @@ namespace Peltevex.Http.DevilSkill
     public class SCActive
     {
         /// <summary>
+        /// 効果目標(target)
+        /// </summary>
+        public enum Target
+        {
+            ENEMY_S = Peltevex.Server.Define.Game.TARGET_TYPE_ENEMY_SINGLE,     // 敵単体
+            ENEMY_A = Peltevex.Server.Define.Game.TARGET_TYPE_ENEMY_ALL,        // 敵全体
+            ENEMY_R = Peltevex.Server.Define.Game.TARGET_TYPE_ENEMY_RANDOM,     // 敵ランダム
+            PARTY_S = Peltevex.Server.Define.Game.TARGET_TYPE_PARTY_SINGLE,     // 味方単体
+            PARTY_A = Peltevex.Server.Define.Game.TARGET_TYPE_PARTY_ALL,        // 味方全員
+            PARTY_R = Peltevex.Server.Define.Game.TARGET_TYPE_PARTY_RANDOM,     // 味方ランダム
+            OWN = Peltevex.Server.Define.Game.TARGET_TYPE_OWN,                  // 自分
+        }
+
+        /// <summary>
+        /// 物理(1)・魔法(2)・システム(0)
+        /// </summary>
+        public enum Category
+        {
+            SYSTEM = Peltevex.Server.Define.Game.SKILL_CATEGORY_NONE,
+            PHYSICAL = Peltevex.Server.Define.Game.SKILL_CATEGORY_PHYSICAL,
+            MAGIC = Peltevex.Server.Define.Game.SKILL_CATEGORY_MAGIC,
+        }
+
+        /// <summary>
         /// バトル中使用タイプ：数値を1ビットごとに判定する：必要な見た目を付けたい場合は専用値を
         /// </summary>
         public byte type;

@@ -11,6 +11,16 @@ namespace Peltevex.Http.DevilSkill
     public class SCAtvDamage
     {
         /// <summary>
+        /// ダメージに伴う追加効果の種類(SCAtvOther.type). サーバーのACTIVE_SKILL_OTHER_*と同じ番号.
+        /// </summary>
+        public enum Type
+        {
+            DRAIN_HP = Peltevex.Server.Define.Game.ACTIVE_SKILL_OTHER_DRAIN_HP,     // 与ダメージの比率分HP回復
+            DRAIN_MP = Peltevex.Server.Define.Game.ACTIVE_SKILL_OTHER_DRAIN_MP,     // 与ダメージの比率分MP回復
+            SELF_BAD = Peltevex.Server.Define.Game.ACTIVE_SKILL_OTHER_SELF_DAMAGE,  // 自分へのダメージ(%)
+        }
+
+        /// <summary>
         /// 攻撃種別・威力
         /// </summary>
         public float power;

@@ -9,6 +9,17 @@ namespace Peltevex.Http.DevilSkill
     /// </summary>
     public class SCAtvOther
     {
+        /// <summary>
+        /// 追加効果の種類(type). サーバーのACTIVE_SKILL_OTHER_*と同じ番号.
+        /// </summary>
+        public enum Type
+        {
+            PRESS_BONUS = Peltevex.Server.Define.Game.ACTIVE_SKILL_OTHER_PRESSTURN_BONUS,     // プレスターンボーナス
+            PRESS_DAMAGE = Peltevex.Server.Define.Game.ACTIVE_SKILL_OTHER_PRESSTURN_DAMAGE,   // プレスターンダメージ
+            ALL_VIEW = Peltevex.Server.Define.Game.ACTIVE_SKILL_OTHER_ANALYZE_OPEN,           // 敵全体の分析を表示
+            SINGLE_VIEW = Peltevex.Server.Define.Game.ACTIVE_SKILL_OTHER_ANALYZE_ONE_OPEN,    // 敵単体の分析を表示
+        }
+
         public int type;
         public float value;
 

@@ -15,6 +15,31 @@ namespace Peltevex.Http.DevilSkill
 /// </summary>
 public class SCObsActive
 {
+	/// <summary>
+	/// 消費タイプ(cost_type). サーバーのSKILL_COST_TYPE_*と同じ番号.
+	/// </summary>
+	public static class CostType
+	{
+		public const byte MP		= (byte)Peltevex.Server.Define.Game.SKILL_COST_TYPE_MP;			// MP
+		public const byte PRAYGP	= (byte)Peltevex.Server.Define.Game.SKILL_COST_TYPE_HP;			// HP
+		public const byte MPRATIO	= (byte)Peltevex.Server.Define.Game.SKILL_COST_TYPE_MP_PERCENT;	// MP割合
+		public const byte HPRATIO	= (byte)Peltevex.Server.Define.Game.SKILL_COST_TYPE_HP_PERCENT;	// HP割合
+	}
+
+	/// <summary>
+	/// 対象タイプ(target). 番号はSCActive.Targetと同じ.
+	/// </summary>
+	public enum TargetValue
+	{
+		Enemy		= (int)SCActive.Target.ENEMY_S,	// 敵特定
+		EnemysOnly	= (int)SCActive.Target.ENEMY_R,	// 敵ランダム
+		Enemys		= (int)SCActive.Target.ENEMY_A,	// 敵全体
+		Player		= (int)SCActive.Target.PARTY_S,	// 味方特定
+		PlayersOnly	= (int)SCActive.Target.PARTY_R,	// 味方ランダム
+		Players		= (int)SCActive.Target.PARTY_A,	// 味方全員
+		Drain		= (int)SCActive.Target.OWN,		// 自分
+	}
+
 	public ObscuredByte					type;	/* アクティブスキルタイプ */
 	public ObscuredByte					category;	/* 物理(1)・魔法(2)・システム(0) */
 	public ObscuredByte					attr;	/* 属性（炎4、氷3、雷2、風5、無属性0、闇素質6） */

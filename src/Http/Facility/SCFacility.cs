@@ -10,7 +10,7 @@ namespace Peltevex.Http.Facility
 /// A facility as the server sends it. The client also works out how full it is and whether a badge
 /// should show.
 /// </summary>
-public class SCFacility : Peltevex.Http.Facility.SCDataImage 
+public class SCFacility : Peltevex.Http.SCDataImage 
 {
 	public int type; // 施設タイプ
 	public string desc; // 施設説明

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using TALVORA.Common.Json;
-using Peltevex.Game.PlayerInfo.Model;	
+using static Peltevex.Game.PlayerInfo.Model;	
 
 namespace Peltevex.Http.Facility
 {

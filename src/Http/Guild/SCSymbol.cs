@@ -1,7 +1,6 @@
 namespace Peltevex.Http.Guild {
     using System;
     using System.Collections.Generic;
-    using TALVORA.Common.Log;
 
     /**
      * <summary>symbol info</summary>

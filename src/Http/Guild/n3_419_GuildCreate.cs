@@ -94,12 +94,13 @@ namespace Peltevex.Http.Guild
 		}
 	}
 
-	public class GuildCreateResponse : TALVORA.Http.Response
+	public class GuildCreateResponse : GuildResponse
 	{
 		/// <summary>
-		/// A null reader yields an empty response, with no code or message set.
+		/// A null reader yields an empty response, with no code or message set. The guild keys
+		/// are parsed by GuildResponse, through the default branch below.
 		/// </summary>
-		public GuildCreateResponse(Reader __reader)
+		public GuildCreateResponse(Reader __reader) : base(null)
 		{
 			if( __reader == null ){ return; }
 

@@ -1,6 +1,5 @@
 namespace Peltevex.Http.Home {
     using System;
-    using TALVORA.Common.Log;
 
     /**
      * <summary>growup offer request</summary>

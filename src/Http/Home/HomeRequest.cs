@@ -1,7 +1,6 @@
 namespace Peltevex.Http.Home {
     using System;
     using System.Collections.Generic;
-    using TALVORA.Common.Log;
 
     /**
      * <summary>/home request</summary>

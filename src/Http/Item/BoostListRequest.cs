@@ -1,7 +1,6 @@
 namespace Peltevex.Http.Item {
     using System;
     using System.Collections.Generic;
-    using TALVORA.Common.Log;
 
     /**
      * <summary>ブーストプレゼント一覧リクエスト</summary>

@@ -1,6 +1,5 @@
 namespace Peltevex.Http.Item {
     using System;
-    using TALVORA.Common.Log;
 
     /**
      * <summary>/item/devil_soul_use request</summary>

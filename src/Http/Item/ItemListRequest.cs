@@ -1,5 +1,4 @@
 namespace Peltevex.Http.Item {
-    using TALVORA.Common.Log;
 
     /**
      * <summary>アイテム一覧リクエスト</summary>

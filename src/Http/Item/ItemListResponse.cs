@@ -3,7 +3,6 @@ using TALVORA.Common.Json;
 using TALVORA.Http;
 using System.Collections.Generic;
 
-using Peltevex.Lang;
 
 // 所持アイテム一覧取得
 

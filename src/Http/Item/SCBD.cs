@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using TALVORA.Common.Json;
 
-using Peltevex.Lang;
 
 namespace Peltevex.Http.Item
 {

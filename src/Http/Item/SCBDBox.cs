@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 using TALVORA.Common.Json;
 
-using Peltevex.Lang;
 
 namespace Peltevex.Http.Item
 {

@@ -2,7 +2,6 @@ using System;
 using TALVORA.Common.Json;
 using TALVORA.Http;
 
-using Peltevex.Lang;
 
 namespace Peltevex.Http.Item
 {

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using TALVORA.Common.Json;
 using TALVORA.Http;
 
-using Peltevex.Lang;
 
 namespace Peltevex.Http.Item{
 	/// <summary>

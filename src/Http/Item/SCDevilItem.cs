@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using TALVORA.Common.Json;
 using TALVORA.Http;
 
-using Peltevex.Lang;
 
 namespace Peltevex.Http.Item
 {
@@ -14,6 +13,15 @@ namespace Peltevex.Http.Item
 	/// </summary>
 	public class SCDevilItem : SCItem
 	{
+		/// <summary>
+		/// devil_item_type. サーバーのITEM_EFFECT_*と同じ番号(5:スキルポイント 6:強化 7:進化).
+		/// </summary>
+		public enum DevilItemType
+		{
+			DEVIL_RANK_UP		= Peltevex.Server.Define.Game.ITEM_EFFECT_SKILL_LEVELUP_DEVIL,	// どのスキルにも使えるランクアップ
+			SKILL_CARD_LEARN	= Peltevex.Server.Define.Game.ITEM_EFFECT_SKILL_LEARN_DEVIL,	// valueのスキル専用のスキルカード
+		}
+
 		public int devil_id;
 		public int devil_item_type;
 		public int value;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TALVORA.Common.Json;
-using Peltevex.Lang;
 
 namespace Peltevex.Http.Item {
 	/// <summary>

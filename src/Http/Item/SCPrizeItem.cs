@@ -2,7 +2,6 @@ using UnityEngine;
 
 using TALVORA.Common.Json;
 
-using Peltevex.Lang;
 
 namespace Peltevex.Http.Item
 {

@@ -1,8 +1,6 @@
 using TALVORA.Common.Json;
-using Peltevex.Http.Device;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Item;
-using Peltevex.Http.Setsuyaku;
 
 
 namespace Peltevex.Http.Magatama {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TALVORA.Common.Enum;
 using TALVORA.Common.Json;
 using Peltevex.Http.Prize;
 

@@ -1,6 +1,5 @@
 using System;
 using TALVORA.Common.Json;
-using TALVORA.Log;
 using TALVORA.Text;
 
 namespace Peltevex.Http.Quest

@@ -1,9 +1,6 @@
 using System;
-using TALVORA.Common.Enum;
 using TALVORA.Common.Json;
-using TALVORA.Master;
 using TALVORA.Text;
-using TALVORA.Util;
 using Peltevex.Http.Prize;
 
 namespace Peltevex.Http.Quest

@@ -9,6 +9,16 @@ namespace Peltevex.Http.Shop
     public class SCProductItem : Item.SCPack
     {
         /// <summary>
+        /// 商品一覧タイプ(list_type)のショップのタブ. Static.ListTypeの外部・払い戻しとは重ならない番号.
+        /// </summary>
+        public enum Type
+        {
+            Gem = 1,    // パック
+            Item = 2,   // アイテム
+            Wide = 3,   // ファーム
+        }
+
+        /// <summary>
         /// 商品一覧タイプ
         /// </summary>
         public int list_type;

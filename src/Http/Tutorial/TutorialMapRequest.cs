@@ -4,18 +4,16 @@ using TALVORA.Http;
 using TALVORA.Common.Json;
 using Peltevex.Http;
 using Peltevex.Http.Devil;
-using Peltevex.Http.Evolution;
 using Peltevex.Http.Game;
-using Peltevex.Http.Gift;
 using Peltevex.Http.Guild;
 using Peltevex.Http.Map;
 using Peltevex.Http.Mission;
 using Peltevex.Http.Notification;
 using Peltevex.Http.Offer;
-using Peltevex.Http.Story;
 using Peltevex.Http.Summoner;
 using Peltevex.Http.Tutorial;
 using Peltevex.Http.User;
+using SCActivity = Peltevex.Http.Map.SCActivity;
 namespace Peltevex.Http.Tutorial {
 /// <summary>
 /// Response to the tutorial map step. Any key the server omits leaves its field at the default:
@@ -146,7 +144,7 @@ TutorialMapRequest : Request {
 	/// </summary>
 	private void
 	Setting() {
-		Request r = this;
+		var r = this;
 		r.Url = "TutorialMap.do";
 		r.Server = Manager.ServerRoot["sim"];
 		r.UserAgent = Manager.UserAgent["sim"];

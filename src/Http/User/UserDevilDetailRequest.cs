@@ -3,15 +3,12 @@ using TALVORA.Http;
 using TALVORA.Common.Json;
 using Peltevex.Http;
 using Peltevex.Http.Devil;
-using Peltevex.Http.Evolution;
 using Peltevex.Http.Game;
-using Peltevex.Http.Gift;
 using Peltevex.Http.Guild;
 using Peltevex.Http.Map;
 using Peltevex.Http.Mission;
 using Peltevex.Http.Notification;
 using Peltevex.Http.Offer;
-using Peltevex.Http.Story;
 using Peltevex.Http.Summoner;
 using Peltevex.Http.Tutorial;
 using Peltevex.Http.User;
@@ -70,7 +67,7 @@ UserDevilDetailRequest : Request {
 	
 	private void
 	Setting() {
-		Request r = this;
+		var r = this;
 		r.Url = "UserDevilDetail.do";
 		r.Server = Manager.ServerRoot["sim"];
 		r.UserAgent = Manager.UserAgent["sim"];

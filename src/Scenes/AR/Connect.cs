@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Peltevex.Common;
 using Peltevex.Game;
-using Peltevex.Http.Talk;
 using Peltevex.Http.Devil;
 using Peltevex.Http.AR;
 using TALVORA.Http;
@@ -33,7 +32,7 @@ namespace Peltevex.Scenes.AR
                     error = true;
                 }
                 callback?.Invoke(response);
-            },is_ar:true, isModal:false,idleEnable:false);
+            }, false);
         }
     }
 }

@@ -4,7 +4,6 @@ using TALVORA.Common;
 using Peltevex.Game.Devil;
 using Peltevex.Http.Devil;
 using Peltevex.Sys.UI;
-using Money = Peltevex.Common.Money;
 
 namespace Peltevex.Scenes.AR
 {
@@ -67,7 +66,7 @@ namespace Peltevex.Scenes.AR
 
 		public void BtnSetTag(string text)
         {
-			m_icnBtnView.SetARTag(text);
+			m_icnBtnView.SetARTag(text, true);
 		}
 		#region Private Method
 

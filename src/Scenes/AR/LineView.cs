@@ -4,7 +4,6 @@ using TALVORA.Common;
 using TALVORA.uGUI;
 using Peltevex.Game.Devil;
 using Peltevex.Http.Devil;
-using Speed = Peltevex.Common.Speed;
 
 namespace Peltevex.Scenes.AR
 {

@@ -10,7 +10,6 @@ using Peltevex.Game.DevilList;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Pictures;
 using Peltevex.Http.Tutorial;
-using Peltevex.Sys.Logging;
 
 namespace Peltevex.Scenes.AR
 {
@@ -454,43 +453,24 @@ namespace Peltevex.Scenes.AR
 						Peltevex.Http.DevilSkill.SCBD skl = Common.Context.FindDevilSkill (d.skl[i].id);
 						if (skl == null)
 							continue;
-						// A passive sets only Search.Passive; an active sets its type bit, and an
-						// Attack skill also sets an attribute bit.
+						// Same layout as filterItems3: bits 0 to 7 for the attack attr 1 to 128,
+						// bits 8 to 12 for the active types 2 to 6, and bit 13 for passive.
 						if (skl.passive != null)
 						{
-							_result |= (int)Search.Passive;
+							_result |= 1L << 13;
 						}
 						else if (skl.active != null)
 						{
-							if (skl.active.type == (int)SkillType.PhysStan)
-								_result |= (int)Search.PhysStan;
-							else if (skl.active.type == (int)SkillType.MagStan)
-								_result |= (int)Search.MagStan;
-							else if (skl.active.type == (int)SkillType.Damage)
-								_result |= (int)Search.Damage;
-							else if (skl.active.type == (int)SkillType.Heal)
-								_result |= (int)Search.Heal;
-							else if (skl.active.type == (int)SkillType.MaxUp)
-								_result |= (int)Search.MaxUp;
+							if (skl.active.type >= 2 && skl.active.type <= 6)
+								_result |= 1L << (skl.active.type + 6);
 
-							if (skl.active.type == (int)SkillType.Attack)
+							if (skl.active.type == 1)
 							{
-								if (skl.active.attr == (int)SkillAttr.None)
-									_result |= (int)Search.AttrNone;
-								else if (skl.active.attr == (int)SkillAttr.Fire)
-									_result |= (int)Search.AttrFire;
-								else if (skl.active.attr == (int)SkillAttr.Water)
-									_result |= (int)Search.AttrWater;
-								else if (skl.active.attr == (int)SkillAttr.Neutral)
-									_result |= (int)Search.AttrNeutral;
-								else if (skl.active.attr == (int)SkillAttr.Lightning)
-									_result |= (int)Search.AttrLightning;
-								else if (skl.active.attr == (int)SkillAttr.Earth)
-									_result |= (int)Search.AttrEarth;
-								else if (skl.active.attr == (int)SkillAttr.Dark)
-									_result |= (int)Search.AttrDark;
-								else if (skl.active.attr == (int)SkillAttr.Light)
-									_result |= (int)Search.AttrLight;
+								for (int bit = 0; bit < 8; ++bit)
+								{
+									if (skl.active.attr == 1 << bit)
+										_result |= 1L << bit;
+								}
 							}
 						}
 					}

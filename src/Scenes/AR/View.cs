@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using Peltevex.Sys;
 using Peltevex.Game;
-using TALVORA.Tween;
 using System;
 using Peltevex.Utility;
 using Peltevex.Http.Devil;
@@ -12,7 +11,6 @@ using Peltevex.Common;
 using Peltevex.Sys.UI;
 using Peltevex.Common.UI;
 using Peltevex.Common.Animation;
-using Peltevex.Utility.IO;
 using TALVORA.Common;
 using Peltevex.Game.SortFilter;
 

@@ -1,4 +1,3 @@
-using TALVORA.GameStateMachine;
 
 namespace Peltevex.Scenes.ARTalkTGS {
     /// <summary>

@@ -3,13 +3,11 @@ using TALVORA.uGUI;
 using Peltevex.Sys;
 using Peltevex.Sys.UI;
 using Peltevex.Game;
-using TALVORA.Tween;
 using Peltevex.Utility;
 using Peltevex.Http.Devil;
 using Peltevex.Common;
 using Peltevex.Common.UI;
 using Peltevex.Common.Animation;
-using Peltevex.Utility.IO;
 using TALVORA.Common;
 using Peltevex.Game.SortFilter;
 

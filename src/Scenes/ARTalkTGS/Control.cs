@@ -1,6 +1,5 @@
 using TALVORA.Ab;
 using TALVORA.Common;
-using TALVORA.Log;
 using TALVORA.uGUI;
 using System.Collections;
 using System.Collections.Generic;
@@ -393,7 +392,7 @@ namespace Peltevex.Scenes.ARTalkTGS
                 Peltevex.Sys.Scene.Manager.Back();
             };
 
-            Dialog.View.Create(string.Empty, TALVORA.Text.Manager.GetText("ar_talk_dialog_back"), null, Size.Auto, Layer.Overlay,
+            Common.UI.Dialog.View.Create(string.Empty, TALVORA.Text.Manager.GetText("ar_talk_dialog_back"), null, Size.Auto, Layer.Overlay,
                         cancel, ok
                         );
         }
@@ -454,7 +453,7 @@ namespace Peltevex.Scenes.ARTalkTGS
                 }
             };
 
-            Dialog.View.Create(string.Empty, text, null, Size.Auto, Layer.Overlay, b);
+            Common.UI.Dialog.View.Create(string.Empty, text, null, Size.Auto, Layer.Overlay, b);
         }
 
         private void ARInit()
@@ -554,7 +553,7 @@ namespace Peltevex.Scenes.ARTalkTGS
 							}
 						};
 
-						Dialog.View.Create(string.Empty, TALVORA.Text.Manager.GetText("ar_talk_dialog_start"), null, Size.Auto, Layer.Overlay, cancel, ok);
+						Common.UI.Dialog.View.Create(string.Empty, TALVORA.Text.Manager.GetText("ar_talk_dialog_start"), null, Size.Auto, Layer.Overlay, cancel, ok);
 					}
 				}
 				else

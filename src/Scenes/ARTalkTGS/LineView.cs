@@ -1,5 +1,4 @@
 using UnityEngine;
-using TALVORA.uGUI.AnimEvent;
 using TALVORA.uGUI;
 using Peltevex.Http.AR;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using TALVORA.Ab;
 using TALVORA.uGUI;
-using TALVORA.uGUI.AnimEvent;
 using TALVORA.Common;
 using UnityEngine;
 using Peltevex.Http.Devil;
@@ -12,6 +11,7 @@ using Peltevex.Game;
 using Peltevex.Scenes.Battle;
 using Peltevex.Sys.Sound.SE;
 using Peltevex.Sys.Vibrator;
+using Action = System.Action;
 
 namespace Peltevex.Scenes.ARTalkTGS
 {
@@ -527,7 +527,7 @@ namespace Peltevex.Scenes.ARTalkTGS
 
         UnityEngine.Object LoadAsset(string asset)
         {
-            return Manager.LoadAsset(asset);
+            return TALVORA.Ab.Manager.LoadAsset(asset);
         }
 
         void OnAppear()

@@ -2,7 +2,6 @@ using TALVORA.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UnityEngine.Assertions;
 using Peltevex.Common;
 using Peltevex.Common.UI;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using Peltevex.Common;
-using Peltevex.Game.Common;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Http.Devil;
 using Peltevex.Http.DevilSkill;

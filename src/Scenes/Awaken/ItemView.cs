@@ -30,8 +30,8 @@ namespace Peltevex.Scenes.Awaken
         {
             var instance = Sys.UI.Manager.Create<ItemView>(
                     path: "Prefabs/Awaken/awaken_material_item",
-                    parent: root,
-                    groupName: "awaken"
+                    root: root,
+                    group: "awaken"
                     );
             instance.Setup(itemId, required, isAwakenTutorial);
             return instance;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Peltevex.Game.Common;
-using Peltevex.Game.Constants;
 using Peltevex.Http.Awaken;
 using Peltevex.Http.Devil;
 using Peltevex.Http.DevilSkill;

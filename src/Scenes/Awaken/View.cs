@@ -361,14 +361,14 @@ namespace Peltevex.Scenes.Awaken {
 			rscr.Clear();
 			IconSBtnView.ViewType type = ( model_.SortIndex == Game.DevilList.Model.Sort.SkillPt ) ?
 				IconSBtnView.ViewType.SkillPt :
-				IconSBtnView.ViewType.Normal;
+				IconSBtnView.ViewType.Lv;
 			// Rounds up to full lines of 8 icons. For example, 17 devils give 3 lines. The offset
 			// of idx*8 below relies on the same width of 8.
 			int line = (devils.Length + 7) / 8;
 			// The same callback handles both first display and recycling of a line. Its selection
 			// state is recomputed each time, because a reused line may have held other devils.
 			rscr.onStartItem = rscr.onUpdateItem = (int idx, GameObject go) => {
-				var c = go.GetComponent<LineView>();
+				var c = go.GetComponent<Peltevex.Scenes.Buildup.UI.LineView>();
 				c.Setup( devils, idx * 8, 0, null, type );
 				c.onClick = OnClickDevil;
 				c.onLongPress = OnLongPressDevil;

@@ -1,12 +1,9 @@
-using Extensions;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using UnityEngine;
 using Peltevex.Http.DevilSkill;
-using Peltevex.Http.PlayModel;
-using Peltevex.Http.PlayModel.DevilSkillModel;
 
 namespace Peltevex.Scenes.Battle
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 using UnityEngine;
-using TALVORA.Mst;
 using Peltevex.Common;
 using Peltevex.Game.Battle;
 using Peltevex.Http.DevilSkill;
@@ -463,36 +462,36 @@ namespace Peltevex.Scenes.Battle {
                     // Only the Skill and ItemUse cases read skill.active, so these command types
                     // need a skill with an active part.
                     bool resurrect = skill.active != null && skill.active.heal != null && 0 < (sbyte)skill.active.heal.ressurect;
-                    switch ((ActiveTarget)(byte)skill.active.target) {
-                        case ActiveTarget.Enemy:
+                    switch ((SCActive.Target)(byte)skill.active.target) {
+                        case SCActive.Target.ENEMY_S:
                             if (0 <= targetIndex) {
                                 Act.Target.Single(this, opposite[targetIndex], skill);
                             } else {
                                 Act.Target.SelectOne(this, opposite, skill);
                             }
                             break;
-                        case ActiveTarget.EnemyAll:
+                        case SCActive.Target.ENEMY_A:
                             Act.Target.SelectAll(this, opposite, false, skill);
                             break;
-                        case ActiveTarget.EnemyRandom:
+                        case SCActive.Target.ENEMY_R:
                             Act.Target.SelectRandom(this, opposite, false, skill, part.Summoner);
                             break;
-                        case ActiveTarget.Ally:
+                        case SCActive.Target.PARTY_S:
                             if (0 <= targetIndex) {
                                 Act.Target.Single(this, part[targetIndex], skill);
                             } else {
                                 Act.Target.SelectOne(this, part, skill);
                             }
                             break;
-                        case ActiveTarget.AllyAll:
+                        case SCActive.Target.PARTY_A:
                             // Only ally-wide and ally-random selection passes the resurrect flag,
                             // so dead allies can be chosen only by reviving skills.
                             Act.Target.SelectAll(this, part, resurrect, skill);
                             break;
-                        case ActiveTarget.AllyRandom:
+                        case SCActive.Target.PARTY_R:
                             Act.Target.SelectRandom(this, part, resurrect, skill, part.Summoner);
                             break;
-                        case ActiveTarget.SelfToSelf:
+                        case SCActive.Target.OWN:
                             // 自分のidx
                             Act.Target.Single(this, unitEffect_.Unit, skill);
                             break;
@@ -520,28 +519,28 @@ namespace Peltevex.Scenes.Battle {
                 case CommandType.Skill:
                 case CommandType.ItemUse:
                     SCObsBD skill = command_.Skill;
-                    switch ((ActiveTarget)(byte)skill.active.target) {
-                        case ActiveTarget.Enemy:
+                    switch ((SCActive.Target)(byte)skill.active.target) {
+                        case SCActive.Target.ENEMY_S:
                             Act.Target.SelectOneRandom( this, part, skill );
                             break;
-                        case ActiveTarget.EnemyAll:
+                        case SCActive.Target.ENEMY_A:
                             Act.Target.SelectAll(this, part, false, skill);
                             break;
-                        case ActiveTarget.EnemyRandom:
+                        case SCActive.Target.ENEMY_R:
                             Act.Target.SelectRandom(this, part, false, skill, part.Summoner);
                             break;
-                        case ActiveTarget.Ally:
+                        case SCActive.Target.PARTY_S:
                             Act.Target.SelectOneRandom( this, opposite, skill );
                             break;
-                        case ActiveTarget.AllyAll:
+                        case SCActive.Target.PARTY_A:
                             // Resurrect is always false for charmed units, so they never target
                             // dead allies.
                             Act.Target.SelectAll(this, opposite, false, skill);
                             break;
-                        case ActiveTarget.AllyRandom:
+                        case SCActive.Target.PARTY_R:
                             Act.Target.SelectRandom(this, opposite, false, skill, part.Summoner);
                             break;
-                        case ActiveTarget.SelfToSelf:
+                        case SCActive.Target.OWN:
                             // 自分のidx
                             Act.Target.Single( this, unitEffect_.Unit, skill );
                             break;
@@ -557,8 +556,8 @@ namespace Peltevex.Scenes.Battle {
         {
             bool resurrect = skill.active != null && skill.active.heal != null && 0 < (sbyte)skill.active.heal.ressurect;
 
-            switch ((ActiveTarget)(byte) skill.active.target) {
-                case ActiveTarget.Enemy:
+            switch ((SCActive.Target)(byte) skill.active.target) {
+                case SCActive.Target.ENEMY_S:
                     // With no acting unit there is no AI targeting preference, so a random enemy
                     // is chosen.
                     if (null == unit) {
@@ -578,22 +577,22 @@ namespace Peltevex.Scenes.Battle {
                         }
                     }
                     break;
-                case ActiveTarget.EnemyAll:
+                case SCActive.Target.ENEMY_A:
                     Act.Target.SelectAll(this, opposite, false, skill);
                     break;
-                case ActiveTarget.EnemyRandom:
+                case SCActive.Target.ENEMY_R:
                     Act.Target.SelectRandom(this, opposite, false, skill, own.Summoner);
                     break;
-                case ActiveTarget.Ally:
+                case SCActive.Target.PARTY_S:
                     Act.Target.SelectOneRestore(this, own, skill, isTargetLow);
                     break;
-                case ActiveTarget.AllyAll:
+                case SCActive.Target.PARTY_A:
                     Act.Target.SelectAll(this, own, resurrect, skill);
                     break;
-                case ActiveTarget.AllyRandom:
+                case SCActive.Target.PARTY_R:
                     Act.Target.SelectRandom(this, own, resurrect, skill, own.Summoner);
                     break;
-                case ActiveTarget.SelfToSelf:
+                case SCActive.Target.OWN:
                     // Without an acting unit there is no self to target, so a self-only skill
                     // falls back to choosing an ally for restoration.
                     if (null == unit) {
@@ -735,8 +734,8 @@ namespace Peltevex.Scenes.Battle {
                 isNextChainSkill_ = true;
 
 				SCObsBD skill = command_.Skill;
-				switch( (ActiveTarget)(byte)skill.active.target ){
-                case ActiveTarget.Enemy:
+				switch( (SCActive.Target)(byte)skill.active.target ){
+                case SCActive.Target.ENEMY_S:
                     // Remembered before the target effects are reset for the next chained hit, so
                     // a single-enemy chain can aim at the same unit again through
                     // SetChainSkillSingleTarget.
@@ -782,17 +781,17 @@ namespace Peltevex.Scenes.Battle {
 			// for an action that is blocked. Target kinds not listed below, such as Ally, return
 			// false even when the counter was moved.
 			if( nextFunc() ){
-				switch( (ActiveTarget)(byte)command_.Skill.active.target ){
-                case ActiveTarget.AllyAll:
-                case ActiveTarget.AllyRandom:
-                case ActiveTarget.SelfToSelf:
+				switch( (SCActive.Target)(byte)command_.Skill.active.target ){
+                case SCActive.Target.PARTY_A:
+                case SCActive.Target.PARTY_R:
+                case SCActive.Target.OWN:
                     ret = true;
                     break;
-                case ActiveTarget.Enemy:
+                case SCActive.Target.ENEMY_S:
 					ret = true;
 					break;
-                case ActiveTarget.EnemyAll:
-                case ActiveTarget.EnemyRandom:
+                case SCActive.Target.ENEMY_A:
+                case SCActive.Target.ENEMY_R:
                     ret = true;
                     break;
 				default:
@@ -927,7 +926,7 @@ namespace Peltevex.Scenes.Battle {
 			// A null skill or one without an active part does not block the chain. Only a skill
 			// whose active target is not Enemy is rejected.
 			if( skill != null && skill.active != null &&
-			    (ActiveTarget)(byte)skill.active.target != ActiveTarget.Enemy ) {
+			    (SCActive.Target)(byte)skill.active.target != SCActive.Target.ENEMY_S ) {
 				return false;
 			}
 			if( PrevTargetModel == null ) {
@@ -978,7 +977,7 @@ namespace Peltevex.Scenes.Battle {
 				numChain_	= 0;
 				skill_		= new List<SCObsBD>();
 				itemId_		= 0;
-				attr_ = (int)Element.Air;
+				attr_ = Game.Attribute.Phy;
 			}
 			#endregion
 			public List<SCObsBD> SkillList
@@ -1132,7 +1131,7 @@ namespace Peltevex.Scenes.Battle {
 				// unchanged.
 				skill_		= new List<SCObsBD>();
 				itemId_		= 0;
-				attr_		= (int)Element.Air;
+				attr_		= Game.Attribute.Phy;
 			}
 
 			/// <summary>
@@ -1193,7 +1192,7 @@ namespace Peltevex.Scenes.Battle {
 			{
 				Type = CommandType.Attack;
 				// Air is the default attack attribute. It is replaced only when a devil is given.
-				attr_ = (int)Element.Air;
+				attr_ = Game.Attribute.Phy;
 				if( devil != null ) {
 					// 攻撃系
 					attr_ = SkillPassive.AttackEnchant( devil );
@@ -1245,8 +1244,8 @@ namespace Peltevex.Scenes.Battle {
 			public ObscuredBool	last_;			//!< そのeffects中で最後のtarget情報か
 			public Common.Item[]	 items_;			//!< 消費アイテム
 
-			private List<global::BattleCommon.Tuple<int, int>> badResists_	= new List<global::BattleCommon.Tuple<int, int>>();	//!< 耐性による効果変動( 変動値、元の効果量 )
-			public List<global::BattleCommon.Tuple<int, int>> BadResists {
+			private List<BattleCommon.Tuple<int, int>> badResists_	= new List<BattleCommon.Tuple<int, int>>();	//!< 耐性による効果変動( 変動値、元の効果量 )
+			public List<BattleCommon.Tuple<int, int>> BadResists {
 				get { return badResists_; }
 			}
 			private Counter counter_ = new Counter();	//!< カウンター
@@ -1644,7 +1643,7 @@ namespace Peltevex.Scenes.Battle {
 					// Adds the summoner's counter-rate bonus and caps the total at 100. Each
 					// passive gets its own roll in power order, and the first roll that succeeds
 					// wins.
-					rate += (int)global::SkillSummoner.CouterRateUp( unit_.Group.Summoner, ModelSummoner.MessageTiming.None );
+					rate += (int)SkillSummoner.CouterRateUp( unit_.Group.Summoner, ModelSummoner.MessageTiming.None );
 					rate = Mathf.Min(rate , 100);
 
 					if (rate <= 0) {
@@ -1654,7 +1653,7 @@ namespace Peltevex.Scenes.Battle {
 					if (BattleCommon.Random.LE_I( rate ) ) {
 						// Called again with the Quick timing once a counter fires; the return
 						// value is ignored.
-						global::SkillSummoner.CouterRateUp( unit_.Group.Summoner, ModelSummoner.MessageTiming.Quick );
+						SkillSummoner.CouterRateUp( unit_.Group.Summoner, ModelSummoner.MessageTiming.Quick );
 						// 発動確認できたもの
 						counter_.Skill = entity;
 						return true;
@@ -1672,7 +1671,7 @@ namespace Peltevex.Scenes.Battle {
 			{
 				// Returns 0 when no counter fired; otherwise the power percentage is turned into a
 				// ratio.
-				return counter_.Count <= 0 || counter_.Skill == null ? 0 : counter_.Skill.passive.GetOtherFloat( (int)Passive2.Rate ).percentToRatio();
+				return counter_.Count <= 0 || counter_.Skill == null ? 0 : Number.percentToRatio( counter_.Skill.passive.GetOtherFloat( (int)Passive2.Rate ) );
 			}
 
 			/// <summary>

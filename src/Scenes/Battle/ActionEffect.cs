@@ -558,7 +558,7 @@ namespace Peltevex.Scenes.Battle
 				return Game.Battle.ActionResultType.None;
 			}
 
-			bool isAlmighty = skillAttr == (int)AttackEnchantType.ALMIGHTY;
+			bool isAlmighty = skillAttr == Game.Attribute.All;
 			// Penetration needs an acting unit. With a null unit it stays false, and the innate
 			// checks below treat the attack as not penetrating.
 			bool isPnt = unit != null && SkillPassive.CanPenatrateAttr(unit, skillAttr, target, isSkillPnt);
@@ -579,7 +579,7 @@ namespace Peltevex.Scenes.Battle
 				// almighty-magic repel state below.
 				if (!isAlmighty)
 				{
-					if (skillCategory == (int)Game.Battle.CategoryType.Phy && target.HasGoodRepelPhy)
+					if (skillCategory == (int)Http.DevilSkill.SCActive.Category.PHYSICAL && target.HasGoodRepelPhy)
 					{
 						if (!isPnt)
 						{
@@ -589,7 +589,7 @@ namespace Peltevex.Scenes.Battle
 						setPntF();
 					}
 
-					if (skillCategory == (int)Game.Battle.CategoryType.Mag && target.HasGoodRepelMag)
+					if (skillCategory == (int)Http.DevilSkill.SCActive.Category.MAGIC && target.HasGoodRepelMag)
 					{
 						if (!isPnt)
 						{
@@ -600,7 +600,7 @@ namespace Peltevex.Scenes.Battle
 					}
 				}
 
-				if (skillCategory == (int)Game.Battle.CategoryType.Mag && target.HasGoodRepelAlmightyMag)
+				if (skillCategory == (int)Http.DevilSkill.SCActive.Category.MAGIC && target.HasGoodRepelAlmightyMag)
 				{
 					if (!isPnt)
 					{
@@ -697,7 +697,7 @@ namespace Peltevex.Scenes.Battle
 			int usedGoodCondition = 0;
 			if (action.command_.IsAttack)
 			{
-				resistance = checkResistance(unit, (int)Game.Battle.CategoryType.Phy, SkillPassive.AttackEnchant(unit), true, false, uEffect, unit, out usedGoodCondition, false);
+				resistance = checkResistance(unit, (int)Http.DevilSkill.SCActive.Category.PHYSICAL, SkillPassive.AttackEnchant(unit), true, false, uEffect, unit, out usedGoodCondition, false);
 			}
 			else
 			{
@@ -787,11 +787,11 @@ namespace Peltevex.Scenes.Battle
 			int usedGoodCondition = 0;
 			if (action.command_.IsAttack)
 			{
-				resistance = checkResistance(counterUnit, (int)Game.Battle.CategoryType.Phy, SkillPassive.AttackEnchant(counterUnit), true, false, action.unitEffect_, action.unitEffect_.Unit, out usedGoodCondition, false);
+				resistance = checkResistance(counterUnit, (int)Http.DevilSkill.SCActive.Category.PHYSICAL, SkillPassive.AttackEnchant(counterUnit), true, false, action.unitEffect_, action.unitEffect_.Unit, out usedGoodCondition, false);
 			}
 			else
 			{
-				resistance = checkResistance(counterUnit, (int)Game.Battle.CategoryType.Phy, (int)AttackEnchantType.PHY, true, false, action.unitEffect_, action.unitEffect_.Unit, out usedGoodCondition, false);
+				resistance = checkResistance(counterUnit, (int)Http.DevilSkill.SCActive.Category.PHYSICAL, Game.Attribute.Phy, true, false, action.unitEffect_, action.unitEffect_.Unit, out usedGoodCondition, false);
 			}
 
 			if (usedGoodCondition != 0)
@@ -1053,7 +1053,7 @@ namespace Peltevex.Scenes.Battle
 				usedGoodConditions.Clear();
 				targetUsedGoodCondition = (int)Const.CONDITION.INFO_NONE;
 
-				var resistance = checkResistance(unit, (int)Game.Battle.CategoryType.Phy, SkillPassive.AttackEnchant(unit), true, false, targetEffect, targetEffect.Unit, out targetUsedGoodCondition, false);
+				var resistance = checkResistance(unit, (int)Http.DevilSkill.SCActive.Category.PHYSICAL, SkillPassive.AttackEnchant(unit), true, false, targetEffect, targetEffect.Unit, out targetUsedGoodCondition, false);
 				if (targetUsedGoodCondition != (int)Const.CONDITION.INFO_NONE)
 				{
 					usedGoodConditions.Add(targetUsedGoodCondition);
@@ -1484,7 +1484,7 @@ namespace Peltevex.Scenes.Battle
 			float corFixed = 0f;
 
 			// 武器による属性
-			float attributeCorrection = SkillPassive.BoostAttribute(unit, (int)AttackEnchantType.PHY);
+			float attributeCorrection = SkillPassive.BoostAttribute(unit, Game.Attribute.Phy);
 
 			attributeCorrection += SkillPassive.DamageUpBonus(unit, opposite, result, 0);
 
@@ -1894,7 +1894,7 @@ namespace Peltevex.Scenes.Battle
 			float corFixed = 0f;
 			unit.getSkillCorrect(out corSkill, out corFixed, (float)consts.calc_heal_sub_correct, (sbyte)skill.active.heal.status, (float)skill.active.heal.status_val);
 
-			float attributeCorrection = SkillPassive.BoostAttribute(unit, (int)AttackEnchantType.HEAL);
+			float attributeCorrection = SkillPassive.BoostAttribute(unit, Game.Attribute.Heal);
 
 			//回復ダメージ増加アップ
 			attributeCorrection += SkillSummoner.HealBoost(partSummoner, unit);
@@ -1969,7 +1969,7 @@ namespace Peltevex.Scenes.Battle
 				if (!isUsedItem && unit != null)
 				{
 					//アビは回復倍率UP対象
-					bonusHealPercentage = SkillPassive.BoostAttribute(unit, (int)AttackEnchantType.HEAL);
+					bonusHealPercentage = SkillPassive.BoostAttribute(unit, Game.Attribute.Heal);
 
 					//回復ダメージ増加アップ
 					bonusHealPercentage += SkillSummoner.HealBoost(partSummoner, target);

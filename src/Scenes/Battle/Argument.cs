@@ -1,6 +1,5 @@
 using System;
 using Peltevex.Http.Dungeon;
-using TALVORA.Mst;
 using TALVORA.Http;
 
 #pragma warning disable 0219

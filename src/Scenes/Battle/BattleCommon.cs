@@ -55,7 +55,7 @@ namespace Peltevex.Scenes.Battle
         static public void TutorialWarning()
         {
             SE.Play(SE.Cue.ErrorNormal);
-            View.Add(TALVORA.Text.Manager.GetText("battle_tutorial_warning"));
+            Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("battle_tutorial_warning"));
         }
 
         static public T Construct<T, P1>(params P1[] p1)
@@ -351,8 +351,8 @@ namespace Peltevex.Scenes.Battle
 
             // Chain skills that need a single chosen target are never returned, so a chain never
             // asks for a target pick.
-            if (bd.active.target == (int)SCActiveTarget.TargetType.ENEMY_SINGLE
-             || bd.active.target == (int)SCActiveTarget.TargetType.ALLY_SINGLE)
+            if (bd.active.target == (int)SCActive.Target.ENEMY_S
+             || bd.active.target == (int)SCActive.Target.PARTY_S)
             {
                 return null;
             }
@@ -389,13 +389,13 @@ namespace Peltevex.Scenes.Battle
         {
             // UNIT counts as single target here though GetChainSkill rejects only the two SINGLE
             // types.
-            return (target == (int)SCActiveTarget.TargetType.ENEMY_SINGLE) ||
-                   (target == (int)SCActiveTarget.TargetType.ALLY_SINGLE) ||
-                   (target == (int)SCActiveTarget.TargetType.UNIT);
+            return (target == (int)SCActive.Target.ENEMY_S) ||
+                   (target == (int)SCActive.Target.PARTY_S) ||
+                   (target == (int)SCActive.Target.OWN);
         }
 
         // 全体攻撃.
-        static public bool IsTargetAll(SCObsBD skill, bool isRandom)
+        static public bool IsTargetAll(SCObsBD skill, bool isRandom = false)
         {
             if (skill == null || skill.active == null)
             {
@@ -405,15 +405,15 @@ namespace Peltevex.Scenes.Battle
             // With isRandom, random-target skills count as whole-side skills too.
             if (isRandom == true)
             {
-                return (target == (int)SCActiveTarget.TargetType.ENEMY_ALL) ||
-                  (target == (int)SCActiveTarget.TargetType.ALLY_ALL) ||
-                  (target == (int)SCActiveTarget.TargetType.ENEMY_RANDOM) ||
-                  (target == (int)SCActiveTarget.TargetType.ALLY_RANDOM);
+                return (target == (int)SCActive.Target.ENEMY_A) ||
+                  (target == (int)SCActive.Target.PARTY_A) ||
+                  (target == (int)SCActive.Target.ENEMY_R) ||
+                  (target == (int)SCActive.Target.PARTY_R);
             }
             else
             {
-                return (target == (int)SCActiveTarget.TargetType.ENEMY_ALL) ||
-                  (target == (int)SCActiveTarget.TargetType.ALLY_ALL);
+                return (target == (int)SCActive.Target.ENEMY_A) ||
+                  (target == (int)SCActive.Target.PARTY_A);
             }
         }
 
@@ -517,7 +517,7 @@ namespace Peltevex.Scenes.Battle
         /// <summary>
         /// 戦闘画面以外のシーンを削除
         /// </summary>
-        static public void RemoveOtherScene(Sys.Scene scene)
+        static public void RemoveOtherScene(Scene scene)
         {
             // Scenes are popped until one of the listed battle or party scenes is on top, or no
             // back scene remains; the scene argument is not used.

@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using UnityEngine;
 using Peltevex.Game.Battle;
-using Peltevex.GameData;
 using Peltevex.Http.DevilSkill;
 using Peltevex.Scenes.Battle.Config;
 using Peltevex.Scenes.Battle.Conditional;
@@ -44,7 +43,7 @@ namespace Peltevex.Scenes.Battle
         }
 
         // 戦闘教義Spリスト取得
-        public void GetSkill(Model model, List<Devil> result)
+        public void GetSkill(Model model, List<Conditional.Devil> result)
         {
             var gameMgr = GameManager.Instance;
 
@@ -61,11 +60,11 @@ namespace Peltevex.Scenes.Battle
 
             // OrderBy is a stable ascending sort, so the lowest AGI comes first. Units with equal
             // AGI keep the side order built above, with the side that acts first ahead.
-            var ordered = result.OrderBy((Devil devil) => devil.Model.AGIBuffered);
+            var ordered = result.OrderBy((Conditional.Devil devil) => devil.Model.AGIBuffered);
             result = ordered.ToList();
         }
 
-        public void GetSkill(Model model, List<Summoner> result)
+        public void GetSkill(Model model, List<Conditional.Summoner> result)
         {
             var gameMgr = GameManager.Instance;
 
@@ -83,7 +82,7 @@ namespace Peltevex.Scenes.Battle
         /// Merges newly triggered devil skills into a queue that is already running. Skills from a
         /// type 9 timing trigger are skipped here.
         /// </summary>
-        public void InsertSkill(Model model, Base item, List<Devil> result)
+        public void InsertSkill(Model model, Base item, List<Conditional.Devil> result)
         {
             if (item == null)
             {
@@ -96,7 +95,7 @@ namespace Peltevex.Scenes.Battle
             }
 
             // This list is built fresh, so the entries already in result are never counted twice.
-            var tmp = new List<Devil>();
+            var tmp = new List<Conditional.Devil>();
 
             // 戦闘教義Spリスト取得
             var gameMgr = GameManager.Instance;
@@ -117,7 +116,7 @@ namespace Peltevex.Scenes.Battle
                 return;
             }
 
-            var ordered = tmp.OrderBy((Devil devil) => devil.Model.AGIBuffered);
+            var ordered = tmp.OrderBy((Conditional.Devil devil) => devil.Model.AGIBuffered);
             tmp = ordered.ToList();
 
             // Inserting at index 1 leaves the entry at the head of result in first place. The new
@@ -437,7 +436,7 @@ namespace Peltevex.Scenes.Battle
 
         #endregion
 
-        public void GetSp(ModelGroup group, List<Devil> result)
+        public void GetSp(ModelGroup group, List<Conditional.Devil> result)
         {
             for (var i = 0; i < group.Length; i++)
             {
@@ -448,7 +447,7 @@ namespace Peltevex.Scenes.Battle
             }
         }
 
-        public void GetSp(ModelDevil devil, bool isPlayer, List<Devil> result)
+        public void GetSp(ModelDevil devil, bool isPlayer, List<Conditional.Devil> result)
         {
             this.DoGetSp(devil, isPlayer, result);
         }
@@ -855,7 +854,7 @@ namespace Peltevex.Scenes.Battle
         /// this order: its own skills, the skills of its sub-passive level, its sub-passive state
         /// skills, and then its group's world passives. Appended entries keep this order.
         /// </summary>
-        public void DoGetSp(ModelDevil devil, bool isPlayer, List<Devil> result)
+        public void DoGetSp(ModelDevil devil, bool isPlayer, List<Conditional.Devil> result)
         {
             if (devil == null) return;
             if (devil.IsDead()) return;
@@ -925,7 +924,7 @@ namespace Peltevex.Scenes.Battle
                                     }
                                     gameManager.Wave.AddPressDmgCnt(skillBD.active.PressDamage());
                                 }
-								result.Add(new Devil() { SkillBD = skillBD, Model = devil, IsPlayer = isPlayer, Origin = _skill, IsTimingSp = isTimingSp });
+								result.Add(new Conditional.Devil() { SkillBD = skillBD, Model = devil, IsPlayer = isPlayer, Origin = _skill, IsTimingSp = isTimingSp });
                             }
                             break;
                         }
@@ -1014,7 +1013,7 @@ namespace Peltevex.Scenes.Battle
                                     targetGroup = condData.Unit1.V1 ? gameManager.Model.PlayerGroup : gameManager.Model.EnemyGroup;
                                 }
 
-                                result.Add(new Devil()
+                                result.Add(new Conditional.Devil()
                                 {
                                     SkillBD = skillBD,
                                     Model = devil,
@@ -1080,7 +1079,7 @@ namespace Peltevex.Scenes.Battle
         /// skill then needs a roll on param1 and must be invocable for these groups. The unit
         /// argument is stored as Model on each entry.
         /// </summary>
-        public void DoGetSp(ModelSummoner summoner, bool isPlayer, List<Summoner> result, ModelDevil unit)
+        public void DoGetSp(ModelSummoner summoner, bool isPlayer, List<Conditional.Summoner> result, ModelDevil unit)
         {
             if (summoner == null)
                 return;
@@ -1125,13 +1124,13 @@ namespace Peltevex.Scenes.Battle
                 var skillBD = this.FindActiveSkill(smSkill.skill_id);
 
                 // 召喚可能技をチェック
-                if (!Common.IsSmnInvocableSkill(skillBD, top, enemyGroup))
+                if (!Skill.Common.IsSmnInvocableSkill(skillBD, top, enemyGroup))
                 {
                     // 召喚不能技
                     continue;
                 }
 
-                result.Add(new Summoner()
+                result.Add(new Conditional.Summoner()
                 {
                     SmSkillBD = smSkill,
                     SkillBD = skillBD,

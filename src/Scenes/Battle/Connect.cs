@@ -5,7 +5,6 @@ using Peltevex.Game;
 using Peltevex.Game.Devil;
 using Peltevex.Http.Battle;
 using Peltevex.Http.Drama;
-using Peltevex.Http.GateDungeon;
 using Peltevex.Http.Item;
 using Peltevex.Http.Tutorial;
 
@@ -44,7 +43,7 @@ namespace Peltevex.Scenes.Battle
 					smn_id,
 					dvl_ids,
 					is_auto ? 1 : 0
-					), finised, isNecessary: true, isPrimary: false);
+					), finised);
 		}
 
 		/// <summary>
@@ -58,7 +57,7 @@ namespace Peltevex.Scenes.Battle
 					mainSummoner,
 					subSummoner,
 					battleType
-					), finised, isNecessary: true, isPrimary: false);
+					), finised);
 		}
 
 		/// <summary>
@@ -76,7 +75,7 @@ namespace Peltevex.Scenes.Battle
 					rival_id,
 					log_id,
 					is_defense_test ? 1 : 0
-					), finised, isNecessary: true, isPrimary: false);
+					), finised);
 		}
 
 		/// <summary>
@@ -85,7 +84,7 @@ namespace Peltevex.Scenes.Battle
 		public void RequestTutorialEntry(Action<TALVORA.Http.Response, int, string> finised)
 		{
 			BattleCommon.ObscuredRandomCryptoKey();
-			Game.Connect.Request(TutorialBattleEntryRequest.Create(), finised, isNecessary: true, isPrimary: false);
+			Game.Connect.Request(TutorialBattleEntryRequest.Create(), finised);
 		}
 
 		/// <summary>
@@ -108,7 +107,7 @@ namespace Peltevex.Scenes.Battle
 					turn,
 					p_act,
 					e_act
-					), finished: finised, isNecessary: true, isPrimary: false);
+					), finished: finised);
 		}
 
 		/// <summary>
@@ -123,7 +122,7 @@ namespace Peltevex.Scenes.Battle
 					turn,
 					p_act,
 					e_act
-					), finished: finised, isNecessary: true, isPrimary: false);
+					), finished: finised);
 		}
 
 		/// <summary>
@@ -139,7 +138,7 @@ namespace Peltevex.Scenes.Battle
 					is_contract,
 					is_all_dead,
 					use_item
-					), finised, isNecessary: true, isPrimary: false);
+					), finised);
 		}
 
 		/// <summary>
@@ -148,7 +147,7 @@ namespace Peltevex.Scenes.Battle
 		/// </summary>
 		public void RequestAssistSend(int type, long card, int skill, Action<TALVORA.Http.Response, int, string> finished)
 		{
-			Game.Connect.Request(BattleAssistSendRequest.Create(type, card, skill), finished, isNecessary: true, isPrimary: false);
+			Game.Connect.Request(BattleAssistSendRequest.Create(type, card, skill), finished);
 		}
 
 		/// <summary>
@@ -159,7 +158,7 @@ namespace Peltevex.Scenes.Battle
 		{
 			// The drama is requested in the client's current server language code.
 			int language = Peltevex.Common.Static.LanguageServerCode;
-			Game.Connect.Request(DramaRequest.Create(language, path), finished, isNecessary: true, isPrimary: false);
+			Game.Connect.Request(DramaRequest.Create(language, path), finished);
 		}
 
 		/// <summary>
@@ -168,7 +167,7 @@ namespace Peltevex.Scenes.Battle
 		/// </summary>
 		public void RequestGateKeeperSupport(Action<TALVORA.Http.Response, int, string> finished)
 		{
-			Game.Connect.Request(GateKeeperSupportDamageRequest.Create(), finished, isNecessary: true, isPrimary: false);
+			Game.Connect.Request(GateKeeperSupportDamageRequest.Create(), finished);
 		}
 
 		/// <summary>
@@ -177,7 +176,7 @@ namespace Peltevex.Scenes.Battle
 		/// </summary>
 		public void RequestContinue(int type, Action<TALVORA.Http.Response, int, string> finished)
 		{
-			Game.Connect.Request(BattleContinueRequest.Create(type), finished, isNecessary: true, isPrimary: false);
+			Game.Connect.Request(BattleContinueRequest.Create(type), finished);
 		}
 		///////////////
 		// チームアップ発動
@@ -188,7 +187,7 @@ namespace Peltevex.Scenes.Battle
 		/// </summary>
 		public void RequestBattleAssistAdd(Action<TALVORA.Http.Response, int, string> finished)
 		{
-			Game.Connect.Request(BattleAssistAddRequest.Create(), finished, isNecessary: true, isPrimary: false);
+			Game.Connect.Request(BattleAssistAddRequest.Create(), finished);
 		}
 
 		/// <summary>
@@ -197,7 +196,7 @@ namespace Peltevex.Scenes.Battle
 		/// </summary>
 		public void RequestBattleSelectAction(long card, int skill, Action<TALVORA.Http.Response, int, string> finished)
 		{
-			Game.Connect.Request(BattleAssistSelectRequest.Create(card, skill), finished, isNecessary: true, isPrimary: false);
+			Game.Connect.Request(BattleAssistSelectRequest.Create(card, skill), finished);
 		}
 
 	}

@@ -38,6 +38,16 @@ namespace Peltevex.Scenes.Battle
         /// <summary>倍速用の扱う倍速値テーブル</summary>
         public static readonly float[] BattleSpeedTable =
         new float[(int)GameSpeed.Max] { 1f, 1.5f, 2.5f };
+        /// <summary>半径テーブルの添字(DEVIL_SIZE_*、ボスは +3)</summary>
+        public enum BattleSizeType
+        {
+            Small = Server.Define.Game.DEVIL_SIZE_S,
+            Normal = Server.Define.Game.DEVIL_SIZE_M,
+            Large = Server.Define.Game.DEVIL_SIZE_L,
+            BossSmall = Server.Define.Game.DEVIL_SIZE_MAX + Server.Define.Game.DEVIL_SIZE_S,
+            BossNormal = Server.Define.Game.DEVIL_SIZE_MAX + Server.Define.Game.DEVIL_SIZE_M,
+            BossLarge = Server.Define.Game.DEVIL_SIZE_MAX + Server.Define.Game.DEVIL_SIZE_L,
+        }
         /// <summary>半径テーブル</summary> 
         public static readonly float[] BsRadius = new float[6] { 0.075f, 0.125f, 0.2f, 0.1125f, 0.1875f, 0.3f };
         /// <summary>敵がタッチされる領域</summary>
@@ -47,6 +57,36 @@ namespace Peltevex.Scenes.Battle
         /// <summary>敵のポジション番号</summary>
         public static readonly int[] EnemyPos = new int[0];
         #endregion
+
+        /// <summary>
+        /// 状態ID(スキルデータの状態 type)。1～6 が状態異常、8～16 が良い状態で Devil の
+        /// BAD_STATUS_* / GOOD_STATUS_* と同じ値
+        /// </summary>
+        public enum CONDITION
+        {
+            INFO_NONE = 0,
+            POISON = 1,
+            BIND = 2,
+            CHARM = 3,
+            CLOSE = 4,
+            CURSE = 5,
+            INFIRMITY = 6,
+            GOOD_REPEL_PHYSICAL = 8,
+            GOOD_REPEL_MAGICAL = 9,
+            AVOID_DEATH = 10,
+            CHARGE_PHYSICAL = 11,
+            CHARGE_MAGICAL = 12,
+            ALWAYS_CRITICAL = 13,
+            GOOD_BARRIER = 14,
+            RIDIA = 15,
+            GOOD_REPEL_ALMIGHTY = 16,
+            ENDURE = 17,
+            SPIDER = 18,
+            SLEEP = 20,
+            CONFUSION = 22,
+            PETRIFICATION = 23,
+            DIZZINESS = 24,
+        }
 
         #region 悪魔定数
         /// <summary>
@@ -136,6 +176,41 @@ namespace Peltevex.Scenes.Battle
             public const int GOOD_STATUS_REDIA = 15;
             public const int GOOD_STATUS_REPEL_ALMIGHTY = 16;
             public const int GOOD_STATUS_MAX = 17;
+
+            /// <summary>
+            /// 期間パッシブの状態を見る範囲(state.target)。自分、味方の誰か(3種)、味方全体、
+            /// 敵の誰か(3種)、敵全体、攻撃対象の順
+            /// </summary>
+            public const int State_Person = 0;
+            public const int State_All_Person = 1;
+            public const int State_Inclusion_Pnt = 2;
+            public const int State_Battle = 3;
+            public const int State_Group = 4;
+            public const int State_All_Target_Person = 5;
+            public const int State_Target_Inclusion_Pnt = 6;
+            public const int State_Opposite = 7;
+            public const int State_Target_Group = 8;
+            public const int State_Target_Person = 9;
+
+            /// <summary>Conditions.hasType に渡す状態ID(BAD_STATUS_* / GOOD_STATUS_* の別名)</summary>
+            public static class Special
+            {
+                public const int POISON = BAD_STATUS_POISON;
+                public const int BIND = BAD_STATUS_BIND;
+                public const int CHARM = BAD_STATUS_CHARM;
+                public const int CLOSE = BAD_STATUS_CLOSE;
+                public const int CURSE = BAD_STATUS_CURSE;
+                public const int INFIRMITY = BAD_STATUS_INFIRMITY;
+                public const int REPEL_PHYS = GOOD_STATUS_REPEL_PHYSICAL;
+                public const int REPEL_MAGIC = GOOD_STATUS_REPEL_MAGIC;
+                public const int AVOID_DEATH = GOOD_STATUS_AVOID_DEATH;
+                public const int CHARGE_PHYS = GOOD_STATUS_CHARGE_PHYSICAL;
+                public const int CHARGE_MAGIC = GOOD_STATUS_CHARGE_MAGIC;
+                public const int FORCE_CRITICAL = GOOD_STATUS_FORCE_CRITICAL;
+                public const int BARRIER = GOOD_STATUS_BARRIER;
+                public const int REDIA = GOOD_STATUS_REDIA;
+                public const int REPEL_ALMIGHTY = GOOD_STATUS_REPEL_ALMIGHTY;
+            }
 
             /// <summary>
             /// Adds the good-status base of 7, so a zero-based good number 1 maps to 8, which is
@@ -264,7 +339,7 @@ namespace Peltevex.Scenes.Battle
             public float HealRandMin { get { return (float)BattleCommon.Singleton<GameManager>.Instance.BattleBD.consts.calc_heal_rand_min; } }
             public float HealRandMax { get { return (float)BattleCommon.Singleton<GameManager>.Instance.BattleBD.consts.calc_heal_rand_max; } }
 
-            public void Init(Peltevex.Game.Battle.Model model)
+            public void Init(Model model)
             {
             }
 
@@ -438,14 +513,14 @@ namespace Peltevex.Scenes.Battle
                 string text = string.Empty;
                 switch (val)
                 {
-                    case (int)PowerAttribute.Phy: text = "devil_skill_attr_phy"; break;
-                    case (int)PowerAttribute.Fire: text = "devil_skill_attr_fire"; break;
-                    case (int)PowerAttribute.Ice: text = "devil_skill_attr_ice"; break;
-                    case (int)PowerAttribute.Elec: text = "devil_skill_attr_elec"; break;
-                    case (int)PowerAttribute.Force: text = "devil_skill_attr_force"; break;
-                    case (int)PowerAttribute.Light: text = "devil_skill_attr_light"; break;
-                    case (int)PowerAttribute.Dark: text = "devil_skill_attr_dark"; break;
-                    case (int)PowerAttribute.Almighty: text = "devil_skill_attr_almighty"; break;
+                    case Game.Attribute.Phy: text = "devil_skill_attr_phy"; break;
+                    case Game.Attribute.Fire: text = "devil_skill_attr_fire"; break;
+                    case Game.Attribute.Ice: text = "devil_skill_attr_ice"; break;
+                    case Game.Attribute.Elec: text = "devil_skill_attr_elec"; break;
+                    case Game.Attribute.Force: text = "devil_skill_attr_force"; break;
+                    case Game.Attribute.Light: text = "devil_skill_attr_light"; break;
+                    case Game.Attribute.Dark: text = "devil_skill_attr_dark"; break;
+                    case Game.Attribute.All: text = "devil_skill_attr_almighty"; break;
                     default: return string.Empty;
                 }
                 return TALVORA.Text.Manager.GetText(text);
@@ -455,35 +530,35 @@ namespace Peltevex.Scenes.Battle
             {
                 if (BattleCommon.Flag.IsExist(fval, 1))
                 {
-                    return Const.Text.Attr((int)PowerAttribute.Phy);
+                    return Const.Text.Attr(Game.Attribute.Phy);
                 }
                 else if (BattleCommon.Flag.IsExist(fval, 2))
                 {
-                    return Const.Text.Attr((int)PowerAttribute.Fire);
+                    return Const.Text.Attr(Game.Attribute.Fire);
                 }
                 else if (BattleCommon.Flag.IsExist(fval, 4))
                 {
-                    return Const.Text.Attr((int)PowerAttribute.Ice);
+                    return Const.Text.Attr(Game.Attribute.Ice);
                 }
                 else if (BattleCommon.Flag.IsExist(fval, 8))
                 {
-                    return Const.Text.Attr((int)PowerAttribute.Elec);
+                    return Const.Text.Attr(Game.Attribute.Elec);
                 }
                 else if (BattleCommon.Flag.IsExist(fval, 16))
                 {
-                    return Const.Text.Attr((int)PowerAttribute.Force);
+                    return Const.Text.Attr(Game.Attribute.Force);
                 }
                 else if (BattleCommon.Flag.IsExist(fval, 32))
                 {
-                    return Const.Text.Attr((int)PowerAttribute.Light);
+                    return Const.Text.Attr(Game.Attribute.Light);
                 }
                 else if (BattleCommon.Flag.IsExist(fval, 64))
                 {
-                    return Const.Text.Attr((int)PowerAttribute.Dark);
+                    return Const.Text.Attr(Game.Attribute.Dark);
                 }
                 else if (BattleCommon.Flag.IsExist(fval, 128))
                 {
-                    return Const.Text.Attr((int)PowerAttribute.Almighty);
+                    return Const.Text.Attr(Game.Attribute.All);
                 }
                 return string.Empty;
             }

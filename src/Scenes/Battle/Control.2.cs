@@ -7,13 +7,9 @@ using TALVORA.Common;
 using UnityEngine;
 using Peltevex.Common;
 using Peltevex.Common.Flow;
-using Peltevex.Common.Net;
-using Peltevex.Common.UI.Debug;
 using Peltevex.Common.UI.Dialog;
-using Peltevex.Core;
 using Peltevex.Game;
 using Peltevex.Game.Battle;
-using Peltevex.Game.Battle.Debug;
 using Peltevex.Http;
 using Peltevex.Http.Battle;
 using Peltevex.Http.DevilSkill;
@@ -23,11 +19,9 @@ using Peltevex.Scenes.Battle.Conditional;
 using Peltevex.Scenes.Battle.Devil;
 using Peltevex.Scenes.Battle.GameOver;
 using Peltevex.Scenes.Battle.Result;
-using Peltevex.Scenes.Battle.SendGift;
 using Peltevex.Scenes.Battle.Tutorial;
 using Peltevex.Scenes.Battle.UI;
 using Peltevex.Scenes.Battle.UI.Assist;
-using Peltevex.Scenes.BattleInitDevil;
 using Peltevex.Game.Drama;
 using Peltevex.Scenes.Dungeon;
 using Peltevex.Sound;
@@ -272,7 +266,7 @@ namespace Peltevex.Scenes.Battle {
 
     private void Awake()
     {
-      mode_ = ObsMode.create<State>(this);
+      mode_ = Mode.create<State>(this);
       mode_.set(State.None);
     }
 

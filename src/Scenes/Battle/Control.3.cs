@@ -820,7 +820,7 @@ namespace Peltevex.Scenes.Battle
                 viewUi_.PlayBattleWin();
 
             // Tutorial battles get no tap handler and so wait for the voice only.
-            if (model_.BattleType != (Int32)BattleType.Tutorial)
+            if (model_.BattleType != BATTLE_TYPE.TUTORIAL)
             {
                 EventManager.SafeTrigger(
                     new UI.EventFrontTouchHandler { isActive = true });
@@ -852,7 +852,7 @@ namespace Peltevex.Scenes.Battle
             }
 
             //------------
-            if (model_.BattleType != (Int32)BattleType.Tutorial)
+            if (model_.BattleType != BATTLE_TYPE.TUTORIAL)
             {
                 // Auto play skips the second tap and moves straight to the result.
                 if (Peltevex.Game.AutoPlay.Model.isAutoPlay)
@@ -954,7 +954,7 @@ namespace Peltevex.Scenes.Battle
         {
             // Outside tutorials the skip flag ends the sequence at once, even while the program is
             // still running.
-            if (model_.BattleType != (Int32)BattleType.Tutorial && 
+            if (model_.BattleType != BATTLE_TYPE.TUTORIAL && 
                 IsBossDeadAnimSkip)
             {
                 mode_.set(State.Term);
@@ -966,7 +966,7 @@ namespace Peltevex.Scenes.Battle
                 process_.clear();
 
                 // チュートリアルのリザルトの前に009を再生
-                if (model_.BattleType == (Int32)BattleType.Tutorial)
+                if (model_.BattleType == BATTLE_TYPE.TUTORIAL)
                 {
                     mode_.set(State.PreTerm);
 

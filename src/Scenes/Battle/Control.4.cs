@@ -419,13 +419,13 @@ public partial class Control :
         // 再生中ならすぐ抜ける.
         switch (dramaPlayer_.Status) {
         // Still playing, so the state is kept.
-        case Peltevex.Game.Drama.Player.State.NotInitialized:
-        case Peltevex.Game.Drama.Player.State.Initialized:
+        case Peltevex.Game.Drama.DramaPlayer.Status_Init:
+        case Peltevex.Game.Drama.DramaPlayer.Status_Proc:
             break;
-        case Peltevex.Game.Drama.Player.State.Success:
+        case Peltevex.Game.Drama.DramaPlayer.Status_End:
             mode_.set(State.DramaTerm);
             break;
-        case Peltevex.Game.Drama.Player.State.Fail:
+        case Peltevex.Game.Drama.DramaPlayer.Status_Error:
             mode_.set(State.DramaTerm);
             break;
         }

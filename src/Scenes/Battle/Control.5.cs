@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Peltevex.Game.Battle;
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 
 namespace Peltevex.Scenes.Battle
 {
@@ -243,7 +243,7 @@ namespace Peltevex.Scenes.Battle
             	view3D_.updateConditions(cur);
     		    viewUi_.addBattleInfo( new ModelDevil.BadStatusStringEnumerator( cur ) );
     		}
-            if( model_.BattleType == BattleType.TutorialBattle && model_.Wave == 2 && model_.ActionNum == 1 && gameManager_.Wave.Turn == 1 )
+            if( model_.BattleType == BATTLE_TYPE.TUTORIAL && model_.Wave == 2 && model_.ActionNum == 1 && gameManager_.Wave.Turn == 1 )
             {
                 // In wave 2 of the tutorial battle, the first unit's MP is filled before its first
                 // command so the tutorial skill can be used.
@@ -294,7 +294,7 @@ namespace Peltevex.Scenes.Battle
                 SelectHelperCommand( false );
             }
 
-            if( model_.BattleType == BattleType.TutorialBattle )
+            if( model_.BattleType == BATTLE_TYPE.TUTORIAL )
             {
                 viewUi_.TutorialSet();
                 if( model_.Wave == 1 && model_.ActionNum == 1 && gameManager_.Wave.Turn == 1 )

@@ -12,72 +12,20 @@ using Peltevex.Common.Flow;
 using Peltevex.Scenes.Battle.UI;
 using Peltevex.Scenes.Battle.UI.GK;
 using Peltevex.Game.AutoPlay;
-using Peltevex.Scenes.Battle.UI.Assist.SendView;
-using Peltevex.Resources;
 
 using Peltevex.Http.Devil;
 using Peltevex.Game.Battle;
-using Peltevex.Game.Equipment;
 using Peltevex.Scenes.Battle.Skill;
 using Peltevex.Utility;
 using Peltevex.Http.SummonerSkill;
-using Peltevex.Data;
 using Peltevex.Http.Battle;
-using Peltevex.Http.Camp;
-using Peltevex.Http.Other;
-using Peltevex.Wait;
 using Peltevex.Game.Chat;
-using TALVORA.Condition;
 using Peltevex.Scenes.Battle.Conditional;
 
 namespace Peltevex.Scenes.Battle
 {
     public partial class Control : MonoBehaviour, TALVORA.Scene.IBackKey
     {
-
-        public const float DefaultActionDispTime = 10.0f;
-
-        private Scene scene_ = null;
-
-        private Model model_ = null;
-        private View view3D_ = null;
-        private Peltevex.Scenes.Battle.UI.View viewUi_ = null;
-
-        private GameManager gameManager_ = null;
-
-        private ConditionalManager conditionalManager_ = null;
-
-        private Peltevex.Common.Flow.Process process_ = null;
-        private ObsMode mode_ = null;
-
-        private Peltevex.Scenes.Battle.BattleMode.Base battleMode_ = null;
-
-        //登場演出用
-        private SummonSequence summonSequence_ = null;
-        public bool IsSummonedEnemies { get; set; }
-        private int talkNum;
-        public bool IsSkippedStart { get; set; }
-        public bool IsSkipWipe { get; set; }
-        private bool isOtherAnalyzeExists_ = false;
-        private bool isExistNextTutorial_ = false;
-        private ModelDevil mLastMovedDevil = null;
-
-        private AssistInfo sendAssist_ = null;
-        private Connect connect_ = null;
-
-        //以下更新処理に必要なもの
-        private Program program_ = null; //プログラム
-        private Action action_;
-        private BitVector32 flags_; //フラグ＋状態 ビット演算による省メモリ設計
-
-        private SPSkill<Conditional.Devil> spDevilSkill_ = null;
-        private SPSkill<Conditional.Summoner> spSummonerSkill_ = null;
-        private SPSkill<Conditional.Other> spOtherSkill_ = null;
-        private SPSkill<Conditional.Summoner> spSummonerSupportSkll_ = null;
-
-        public int TargetEnemyIndex { get; set; }
-        private bool isFirstTurnTelop = false;
-        private bool isPossibleSkip_ = false;
 
         private void BattleStart_Init()
         {
@@ -86,7 +34,7 @@ namespace Peltevex.Scenes.Battle
             if (gameManager_.IsEnableAuto == false)
             {
                 AutoMode.Enable = false;
-                Common.Static.setPrefInt(Common.Static.PrefKey.QuestAutoModeType, (int)AutoMode.Type.Disable);
+                Common.Static.setPrefInt(Common.Static.PrefKey.QuestAutoModeType, (int)AutoMode.AutoType.Normal);
             }
 
             conditionalManager_.BattleStart();
@@ -170,7 +118,7 @@ namespace Peltevex.Scenes.Battle
                 var activeUnit = model_.PlayerGroup.getFirstUnit();
                 concurrent.Add(view3D_.getCameraActionEnumerator(CameraType.CAM_START_BATTLE));
 
-                summonSequence_ = global::SummonSequence.Create(view3D_.modelRoot);
+                summonSequence_ = SummonSequence.Create(view3D_.modelRoot);
                 summonSequence_.IsShort = isSpecialCut;
                 // Summon callback for the player side; dead devils are skipped, so only living
                 // units are summoned while the sequence still counts every slot in devilCount.
@@ -602,7 +550,7 @@ namespace Peltevex.Scenes.Battle
             {
                 // After the boss formation is applied, a boss moved off slot 0 has its target
                 // effect swapped with slot 0, so targeting still starts at the boss.
-                int currentIdx = view3D_.changeEnemyFormation();
+                int currentIdx = view3D_.changeEnemyFormation(false);
                 if (currentIdx >= 1)
                 {
                     viewUi_.TargetEffectSwap(0, currentIdx);
@@ -711,7 +659,7 @@ namespace Peltevex.Scenes.Battle
                         var activeUnit = model_.PlayerGroup.getFirstUnit();
 
                         view3D_.hideGroup(ModelGroup.GroupType.Enemy);
-                        summonSequence_ = global::SummonSequence.Create(view3D_.modelRoot);
+                        summonSequence_ = SummonSequence.Create(view3D_.modelRoot);
                         // The new sequence object is deactivated and reactivated right away, which
                         // runs Unity's OnDisable and OnEnable on it.
                         summonSequence_.gameObject.SetActive(false);
@@ -907,7 +855,7 @@ namespace Peltevex.Scenes.Battle
             // 通信パラメータの作成
             var cheat = mgrCheat.CreateInfoWave();
 
-            if (model_.BattleType == BattleType.Tutorial)
+            if (model_.BattleType == BATTLE_TYPE.TUTORIAL)
             {
                 connect_.TutorialRequestNext(
                     model_.Wave, model_.EnemyGroup.AnalizeInfo,
@@ -949,7 +897,7 @@ namespace Peltevex.Scenes.Battle
                 isExistNextTutorial_ = false;
                 adjustTarget();
                 process_.clear();
-                if (model_.BattleType == BattleType.Tutorial)
+                if (model_.BattleType == BATTLE_TYPE.TUTORIAL)
                 {
                     foreach (ModelDevil devil in model_.EnemyGroup)
                     {
@@ -1047,7 +995,7 @@ namespace Peltevex.Scenes.Battle
                     }
                 }
 
-                if (model_.DungeonTutorialType == DungeonTutorialType.AutoMove)
+                if (model_.DungeonTutorialType == (int)DungeonTutorialType.AutoMove)
                 {
                     bool isFirstTurn = false;
 
@@ -1067,7 +1015,7 @@ namespace Peltevex.Scenes.Battle
                     }
                 }
 
-                if (model_.DungeonTutorialType == DungeonTutorialType.Diary)
+                if (model_.DungeonTutorialType == (int)DungeonTutorialType.Diary)
                 {
                     bool isFirstTurn = false;
 

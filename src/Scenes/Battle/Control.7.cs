@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using TALVORA.Scene;
-using TALVORA.Device;
-using BattleIF = Peltevex.Scenes.Battle.Interface;
-using BattleCommon = Peltevex.Scenes.Battle.Common;
 using Conditional = Peltevex.Scenes.Battle.Conditional;
 using DevilConditional = Peltevex.Scenes.Battle.Conditional.Devil;
 using SymmonerConditional = Peltevex.Scenes.Battle.Conditional.Summoner;
-using GameDefine = Peltevex.Scenes.GameDefine;
 using Spine.Unity;
 using Facebook.Unity;
-using CommonCurrentParameter = Peltevex.Scenes.Battle.Appeal.Current.Common.Parameter;
 
 namespace Peltevex.Scenes.Battle
 {
@@ -207,7 +202,7 @@ namespace Peltevex.Scenes.Battle
                 if (model_.IsGateDungeon)
                 {
                     // ゲートダンジョン用チュートリアル01である
-                    if (model_.DungeonTutorialType == Peltevex.GameDefine.GateDungeonTutorialType.Gd01)
+                    if (model_.DungeonTutorialType == (int)DungeonTutorialType.Gd01)
                     {
                         // 最初のバトルの最初のターンである
                         if (model_.Wave == 0 && model_.ActionNum == 0 && gameManager_.Wave.Turn == 1)
@@ -222,7 +217,7 @@ namespace Peltevex.Scenes.Battle
                         }
                     }
                     // ゲートダンジョン用チュートリアル02である
-                    if (model_.DungeonTutorialType == Peltevex.GameDefine.GateDungeonTutorialType.Gd02)
+                    if (model_.DungeonTutorialType == (int)DungeonTutorialType.Gd02)
                     {
                         // 最初のバトルの最初のターンである
                         if (model_.Wave == 0 && model_.ActionNum == 0 && gameManager_.Wave.Turn == 1)

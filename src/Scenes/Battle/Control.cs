@@ -51,7 +51,7 @@ namespace Peltevex.Scenes.Battle
         public Peltevex.Common.Flow.Program Program { get { return program_; } }
 		public Peltevex.Common.Flow.Process Process{ get { return process_; } set { process_ = value; } }
         private Peltevex.Common.Flow.Program program_ = new Peltevex.Common.Flow.Program();
-        private ObsMode mode_;
+        private Mode mode_;
         public SummonSequence SummonSeq { set { summonSequence_ = value; } }
         private DramaPlayer dramaPlayer_;
         private Peltevex.Scenes.Battle.BattleMode.Base battleMode_;
@@ -246,15 +246,15 @@ namespace Peltevex.Scenes.Battle
 			viewUi_.onClickedDevil = onClickedDevil;
 
 			// セーブデータから設定値を取得
-			isAutoAndSpeedLock_ = Peltevex.Common.Context.IsLock( ( ( int )Peltevex.Common.Context.BaseFunctions.AutoAndSpeedButton ) );
+			isAutoAndSpeedLock_ = Peltevex.Common.Context.IsLock( Peltevex.Server.Define.LockMenu.AUTO_BATTLE );
 			// 共闘を第1章までクリアしたタイミングで出現するチュートリアルの場合、ロック解除する
-			if( model_.FindIngameTutorialData( ( int )TutorialManager.TutorialTablesConstant.IngameTutorialID.UnlockAutoAndSpeedButton ) != null )
+			if( model_.FindIngameTutorialData( Peltevex.Server.Define.Tutorial.INGAME_AUTO_BATTLE ) != null )
 			{
 				// The tutorial that unlocks these buttons overrides the saved lock, so the buttons
 				// are usable while that tutorial runs.
 				isAutoAndSpeedLock_ = false;
 			}
-			if( model_.BattleType == BattleCommon.Type.MultiBoss )
+			if( model_.BattleType == BATTLE_TYPE.MULTI_BOSS )
 			{
 				// This check runs after the tutorial check, so multi-boss battles always keep auto
 				// and speed locked, even during that tutorial.
@@ -480,7 +480,7 @@ namespace Peltevex.Scenes.Battle
 
             Http.Battle.BattleNextResponse nextResponse = response as Http.Battle.BattleNextResponse;
             // In multi-boss battles the model is told to treat this as a multi-boss next battle.
-            model_.setNextBattle(nextResponse, model_.BattleType == BattleCommon.Type.MultiBoss);
+            model_.setNextBattle(nextResponse, model_.BattleType == BATTLE_TYPE.MULTI_BOSS);
 
             if (Tutorial.DevilAnalyze.IsNotPlayed(model_))
             {

@@ -53,7 +53,7 @@ namespace Peltevex.Scenes.Battle
 					// Each assignment adds another LinkPosition, so target should be set once.
 					var lp = setToChest.AddComponent<LinkPosition>();
 
-					var ironTransform	= Peltevex.Game.DevilAttributes.find( target_, Peltevex.Game.DevilAttributes.Kind.IRON );
+					var ironTransform	= Peltevex.Game.DevilAttributes.find( target_, Peltevex.Game.Battle.Effect.BODY );
 					lp.Init( ironTransform, setToChest.transform );
 				}
 

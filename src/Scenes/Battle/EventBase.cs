@@ -1,7 +1,6 @@
 namespace Peltevex.Scenes.Battle
 {
 	using UnityEngine;
-	using UI;
 	using Peltevex.Game;
 
 	class EventGetBattleInfo : EventBase

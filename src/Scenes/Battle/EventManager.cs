@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 
 
 namespace Peltevex.Scenes.Battle

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Linq;
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 using Peltevex.Http.Battle;
 using Peltevex.Scenes.Battle.Cheat;
 

@@ -3,12 +3,11 @@ using UnityEngine;
 using Peltevex.Http;
 using Peltevex.Http.Battle;
 using Peltevex.Http.Devil;
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 using Peltevex.Scenes.Battle;
 
 using Peltevex.Game.Chat;
 using Peltevex.Scenes.Battle.Cheat;
-using Peltevex.Scenes.Gdg.Quest.SubMenu;
 using Peltevex.Scenes.Dungeon;
 using Peltevex.Common;
 
@@ -165,7 +164,7 @@ namespace Peltevex.Scenes.Battle
             Sound.Vo.Load();
 
             // IsGateKeeper and IsAlzFakeMode are only ever set true here, never reset.
-            if (model.DungeonBattleType == DungeonBattleType.gatekeeper)
+            if (model.DungeonBattleType == (int)Http.Dungeon.DungeonBattleType.GK)
             {
                 IsGateKeeper = true;
             }
@@ -342,7 +341,7 @@ namespace Peltevex.Scenes.Battle
             return TALVORA.Text.Manager.GetText("master_" + key);
         }
 
-        public void SetSafeArea(SetCanvasBounds canvasBounds)
+        public void SetSafeArea(Common.UI.SetCanvasBounds canvasBounds)
         {
             // Without canvas bounds the safe area is the full screen and IsSafeAreaExiest keeps
             // its previous value.
@@ -379,7 +378,7 @@ namespace Peltevex.Scenes.Battle
             // Chat is created at most once per battle until Init clears the flag.
             if (IsChatCreated) { return; }
 
-            Control.Create(Scene.Battle);
+            Game.Chat.Control.Create(Game.Chat.Scene.Battle);
 
             IsChatCreated = true;
         }

@@ -2,7 +2,6 @@ using TALVORA.Common;
 using System.Linq;
 using TALVORA.uGUI;
 using UnityEngine;
-using UnityEngine.Profiling;
 using UnityEngine.UI;
 using Peltevex.Scenes.Battle.UI.Damage;
 using Peltevex.Sys.UI;

@@ -3,18 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
-using UnityEngine.Profiling;
 using UnityEngine.UI;
 using Peltevex.Common;
 using Peltevex.Game;
-using Peltevex.Http.Enemy;
-using Peltevex.Http.Player;
-using Peltevex.Http.Player.Scout;
-using Peltevex.Scenes.Battle.Behaviour;
 using Peltevex.Scenes.Battle.Conditional;
 using Peltevex.Scenes.Battle.UI;
-using Peltevex.Scenes.Battle.UI.MiddleCutin;
-using Peltevex.Sys.Language;
 using Peltevex.Sys.UI;
 using Peltevex.Utility;
 

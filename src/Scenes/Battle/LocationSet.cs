@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Rendering;
-using Peltevex.Scenes.Battle.Behaviour;
 using System;
 using Peltevex.Common;
 

@@ -1,10 +1,6 @@
 using System;
 using Peltevex.Common;
-using Peltevex.Http.Command;
-using Peltevex.Http.Player;
-using Peltevex.Http.Player.Scout;
 using Peltevex.Http.Quest;
-using Peltevex.Http.Skill;
 using Peltevex.Http.User;
 using Peltevex.Utility;
 

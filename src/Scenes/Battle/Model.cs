@@ -9,10 +9,10 @@ using Peltevex.Http.Quest;
 using Peltevex.Http.User;
 using Peltevex.Http.Summoner;
 using Peltevex.Http.Dungeon;
-using Peltevex.Exception;
 using Peltevex.Utility;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Peltevex.Http.Tutorial;
+using SCParty = Peltevex.Http.Battle.SCParty;
 
 namespace Peltevex.Scenes.Battle
 {
@@ -21,6 +21,15 @@ namespace Peltevex.Scenes.Battle
 	/// </summary>
 	public class Model
     {
+		/// <summary>
+		/// 敵が戦闘前から全員出ているダンジョン戦(DungeonBattleType の値)
+		/// </summary>
+		public static class PreBattleType
+		{
+			public const int AllAppearance = (int)Http.Dungeon.DungeonBattleType.Boss;
+			public const int GKSummon = (int)Http.Dungeon.DungeonBattleType.GK;
+		}
+
 		/************************************************************************
 		 * クラス
 		 ************************************************************************/
@@ -1777,8 +1786,8 @@ namespace Peltevex.Scenes.Battle
 					{
 						return;
 					}
-					chain.active.hit_effect.unloadIfNotNull();
-					chain.active.world_effect.unloadIfNotNull();
+					ObjectUtil.unloadIfNotNull(chain.active.hit_effect);
+					ObjectUtil.unloadIfNotNull(chain.active.world_effect);
 				}
 
                 // SE, VioceはReleaseしない。（終了時に何かしないとリークするが単純にLoadが多重に掛かるオーバーヘッド）
@@ -1803,7 +1812,7 @@ namespace Peltevex.Scenes.Battle
 				}
 				// Assists whose skill cannot be found, or which have no active part, are dropped.
 				// An empty result is returned as null rather than as an empty array.
-				SCBD bd = Context.FindDevilSkill(assists[i].skill);
+				Peltevex.Http.DevilSkill.SCBD bd = Context.FindDevilSkill(assists[i].skill);
 				if (bd == null || bd.active == null)
 				{
 					continue;

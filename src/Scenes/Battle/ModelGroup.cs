@@ -12,11 +12,11 @@ using Peltevex.Http.Devil;
 using Peltevex.Scenes.Battle.UI;
 using Peltevex.Scenes.Battle.Skill;
 using Peltevex.Scenes.Battle.Devil;
-using Peltevex.User;
 using Peltevex.Game;
 using Peltevex.Game.Battle;
 using Peltevex.Game.Devil;
 using RandomWELL = Peltevex.Common.RandomWELL;
+using SCDevil = Peltevex.Http.Battle.SCDevil;
 
 
 namespace Peltevex.Scenes.Battle
@@ -357,6 +357,11 @@ namespace Peltevex.Scenes.Battle
 			}
 		}
 	
+		public IEnumerator<ModelDevil> GetEnumerator()
+		{
+			return ((IEnumerable<ModelDevil>)units_).GetEnumerator();
+		}
+
 		IEnumerator IEnumerable.GetEnumerator ()
 		{
 			return units_.GetEnumerator();

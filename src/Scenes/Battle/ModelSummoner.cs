@@ -14,9 +14,9 @@ namespace Peltevex.Scenes.Battle
         public int Id { get { return SCSummoner.id; } }
 		public Peltevex.Http.Summoner.SCBD BD { get { return scbd_; } }
 		public Peltevex.Http.Summoner.SCSummoner SCSummoner { get { return scSummoner_; } }
-		public SummonerSkill.SCObsBD[] Skills { get { return skills_; } }
+		public Http.SummonerSkill.SCObsBD[] Skills { get { return skills_; } }
 		public int CountLastUsed { get { return countLastUsed_; } }
-		public SummonerSkill.SCObsBD[] LastUsed { get { return lastUsed_; } }
+		public Http.SummonerSkill.SCObsBD[] LastUsed { get { return lastUsed_; } }
 
 		//ゲート用の消費MP効果
 		public ObscuredByte MpCostDown { get; set; }
@@ -29,7 +29,7 @@ namespace Peltevex.Scenes.Battle
 			scSummoner_ = scSummoner;
 			if (scSummoner_ != null && scSummoner_.skl != null)
 			{
-				skills_ = new SummonerSkill.SCObsBD[scSummoner_.skl.Length];
+				skills_ = new Http.SummonerSkill.SCObsBD[scSummoner_.skl.Length];
 
 				int index = 0;
 				foreach (int id in scSummoner_.skl)
@@ -52,12 +52,12 @@ namespace Peltevex.Scenes.Battle
 			}
 			else
 			{
-				skills_ = new SummonerSkill.SCObsBD[0];
+				skills_ = new Http.SummonerSkill.SCObsBD[0];
 			}
 
 			// AddUseSkill keeps at most one entry per skill id, so the skill count is enough
 			// slots.
-			lastUsed_ = new SummonerSkill.SCObsBD[skills_.Length];
+			lastUsed_ = new Http.SummonerSkill.SCObsBD[skills_.Length];
 
 			//ゲートダンジョンなら召喚士のレベルから自身のMP減少値を算出
 			if (gameMgr.Model.IsGateDungeon)
@@ -108,7 +108,7 @@ namespace Peltevex.Scenes.Battle
 
 		//params1の合計値を取得
 		//渡したタイプのスキルの合計を返す
-		public float getSummationParam1(int type, bool disp)
+		public float getSummationParam1(int type, bool disp = true)
 		{
 			float sum = 0.0f;
 			for (int i = 0; i < skills_.Length; ++i)
@@ -277,9 +277,9 @@ namespace Peltevex.Scenes.Battle
 		{
 			public Message(int length)
 			{
-				this.LastUsed = new SummonerSkill.SCObsBD[length];
+				this.LastUsed = new Http.SummonerSkill.SCObsBD[length];
 			}
-			public SummonerSkill.SCObsBD[] LastUsed { get; set; }
+			public Http.SummonerSkill.SCObsBD[] LastUsed { get; set; }
 			public int CountLastUsed { get; private set; }
 			public void ClearLastUsed()
 			{

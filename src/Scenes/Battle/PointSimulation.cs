@@ -202,25 +202,25 @@ namespace Peltevex.Scenes.Battle
 					unit.Auto.AddUsedSkillId(sim.Skill.id);
 					switch (skill_.active.target)
 					{
-						case (byte)SkillTarget.TYPE_SELF_ONE:
+						case (byte)SCActive.Target.ENEMY_S:
 							// Single enemy skills were scored on a clone, which is mapped back to
 							// the live unit. Friendly and self targets are live units already.
 							Target.Single(action, GetCorrectTarget(sim.target_, opGroup), skill_);
 							break;
-						case (byte)SkillTarget.TYPE_FRIEND_ONE:
-						case (byte)SkillTarget.TYPE_SELF:
+						case (byte)SCActive.Target.PARTY_S:
+						case (byte)SCActive.Target.OWN:
 							Target.Single(action, sim.target_, skill_);
 							break;
-						case (byte)SkillTarget.TYPE_ENEMY_ALL:
+						case (byte)SCActive.Target.ENEMY_A:
 							Target.SelectAll(action, action.oppositeGroup_, false, skill_);
 							break;
-						case (byte)SkillTarget.TYPE_SELF_MULTI:
+						case (byte)SCActive.Target.ENEMY_R:
 							Target.SelectRandom(action, action.oppositeGroup_, false, skill_, unit.Group.Summoner);
 							break;
-						case (byte)SkillTarget.TYPE_FRIEND_ALL:
+						case (byte)SCActive.Target.PARTY_A:
 							Target.SelectAll(action, unit.Group, betray, skill_);
 							break;
-						case (byte)SkillTarget.TYPE_SELF_LOWER_MULTI:
+						case (byte)SCActive.Target.PARTY_R:
 							Target.SelectRandom(action, unit.Group, betray, skill_, unit.Group.Summoner);
 							break;
 					}
@@ -554,7 +554,7 @@ namespace Peltevex.Scenes.Battle
 		{
 			//ランクマッチは、使用しないのでは？
 			//全体の、最大値を示す必要がある
-			context.mTargetType = (int) Common.Constant.SkillTarget.TYPE_SELF_ONE;
+			context.mTargetType = (int) SCActive.Target.ENEMY_S;
 			ModelDevil unit = action.Unit;
 
 			//最小値に初期化（少なくても 0 以上は存在する）
@@ -713,11 +713,11 @@ namespace Peltevex.Scenes.Battle
 					float damageByRepelResult;
 					if(category == 1)
 					{
-						damageByRepelResult = Peltevex.Game.Battle.ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, power, unit, target, skill, resistance, false, null, null, false);
+						damageByRepelResult = ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, power, unit, target, skill, resistance, false, null, null, false);
 					}
 					else
 					{
-						damageByRepelResult = Peltevex.Game.Battle.ActionEffect.calcSkillDamage(ActionResultType.None, analyzeBonus, power, unit, target, skill, resistance, null, null, false, false);
+						damageByRepelResult = ActionEffect.calcSkillDamage(ActionResultType.None, analyzeBonus, power, unit, target, skill, resistance, null, null, false, false);
 					}
 
 					int damageByRepelIntegerResult = - Number.truncate (damageByRepelResult);
@@ -741,11 +741,11 @@ namespace Peltevex.Scenes.Battle
 					float drainResult;
 					if(category == 1)
 					{
-						drainResult = Peltevex.Game.Battle.ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, power, unit, target, null, ActionResultType.Drain, false, null, null, false);
+						drainResult = ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, power, unit, target, null, ActionResultType.Drain, false, null, null, false);
 					}
 					else
 					{
-						drainResult = Peltevex.Game.Battle.ActionEffect.calcSkillDamage(ActionResultType.None, analyzeBonus, power, unit, target, skill, ActionResultType.Drain, null, null, false, false);
+						drainResult = ActionEffect.calcSkillDamage(ActionResultType.None, analyzeBonus, power, unit, target, skill, ActionResultType.Drain, null, null, false, false);
 					}
 					int drainIntegerResult = Number.truncate(drainResult);
 					point += this.GetPoint(26, Number.percent(drainIntegerResult, context.mEnemyTotalMaxHp), context);
@@ -768,8 +768,8 @@ namespace Peltevex.Scenes.Battle
 					//物理の場合は、クリティカルの考慮が必要
 					if (category == 1)
 					{
-						float damageUnRounded = Peltevex.Game.Battle.ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, power, unit, target, null, resistance, false, null, null, false);
-						float criticalDamageUnRounded = Peltevex.Game.Battle.ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, power, unit, target, null, resistance, true, null, null, false);
+						float damageUnRounded = ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, power, unit, target, null, resistance, false, null, null, false);
+						float criticalDamageUnRounded = ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, power, unit, target, null, resistance, true, null, null, false);
 						int damageUnRounded_ = - Number.truncate(damageUnRounded);
 						int criticalDamage_ = - Number.truncate(criticalDamageUnRounded);
 
@@ -781,7 +781,7 @@ namespace Peltevex.Scenes.Battle
 					}
 					else
 					{
-						float damageUnRounded = Peltevex.Game.Battle.ActionEffect.calcSkillDamage(ActionResultType.None, analyzeBonus, power, unit, target, skill, resistance, null, null, false, false);
+						float damageUnRounded = ActionEffect.calcSkillDamage(ActionResultType.None, analyzeBonus, power, unit, target, skill, resistance, null, null, false, false);
 						result = - Number.truncate(damageUnRounded);
 					}
 
@@ -1628,9 +1628,9 @@ namespace Peltevex.Scenes.Battle
 
 			switch (activeSkill.target)
 			{
-				case (byte) SkillTarget.TYPE_SELF_ONE:
+				case (byte) SCActive.Target.ENEMY_S:
 				{
-					context.mTargetType = (int) SkillTarget.TYPE_SELF_ONE;
+					context.mTargetType = (int) SCActive.Target.ENEMY_S;
 					// Start from the minimum so that the best target's score is kept even when
 					// every candidate is negative.
 					point = Int32.MinValue;
@@ -1638,7 +1638,7 @@ namespace Peltevex.Scenes.Battle
 					// A chain that continues from a single-target skill of the same type
 					// re-targets the previous target with its tracked HP, instead of searching all
 					// targets again.
-					if(prevTarget != null && prevTargetType == (int) SkillTarget.TYPE_SELF_ONE)
+					if(prevTarget != null && prevTargetType == (int) SCActive.Target.ENEMY_S)
 					{
 						AIPointDebug.Info.Action debugActPoint = AIPointDebug.SafeAddAction(skill.name, true, parentDebugAction);
 						AIPointDebug.SafeAddTarget(prevTarget.Name, prevTarget.Index);
@@ -1700,12 +1700,12 @@ namespace Peltevex.Scenes.Battle
 					}
 					break;
 				}
-				case (byte) SkillTarget.TYPE_FRIEND_ONE:
+				case (byte) SCActive.Target.PARTY_S:
 				{
-					context.mTargetType = (int) SkillTarget.TYPE_FRIEND_ONE;
+					context.mTargetType = (int) SCActive.Target.PARTY_S;
 					point = Int32.MinValue;
 
-					if(prevTarget != null && prevTargetType == (int) SkillTarget.TYPE_FRIEND_ONE)
+					if(prevTarget != null && prevTargetType == (int) SCActive.Target.PARTY_S)
 					{
 						AIPointDebug.SafeAddAction(skill.name, true, parentDebugAction);
 						AIPointDebug.SafeAddTarget(prevTarget.Name, prevTarget.Index);
@@ -1766,12 +1766,12 @@ namespace Peltevex.Scenes.Battle
 					}
 					break;
 				}
-				case (byte) SkillTarget.TYPE_SELF_MULTI:
+				case (byte) SCActive.Target.ENEMY_R:
 				{
 					//ただ一回分のpressで、合算すりゃいい話よ
 					PressTurnCount bad = new PressTurnCount();
 					bad.reset();
-					context.mTargetType = (int)SkillTarget.TYPE_SELF_MULTI;
+					context.mTargetType = (int)SCActive.Target.ENEMY_R;
 					AIPointDebug.Info.Action debugActPoint = AIPointDebug.SafeAddAction(skill.name, false, parentDebugAction);
 					if(null == parentDebugAction)
 					{
@@ -1846,12 +1846,12 @@ namespace Peltevex.Scenes.Battle
 					}
 					break;
 				}
-				case (byte) SkillTarget.TYPE_ENEMY_ALL:
+				case (byte) SCActive.Target.ENEMY_A:
 				{
 					//ただ一回分のpressで、合算すりゃいい話よ
 					PressTurnCount bad = new PressTurnCount();
 					bad.reset();
-					context.mTargetType = (int)SkillTarget.TYPE_ENEMY_ALL;
+					context.mTargetType = (int)SCActive.Target.ENEMY_A;
 
 					AIPointDebug.Info.Action debugActPoint = AIPointDebug.SafeAddAction(skill.name, false, parentDebugAction);
 					if (null == parentDebugAction)
@@ -1890,15 +1890,15 @@ namespace Peltevex.Scenes.Battle
 					}
 					break;
 				}
-				case (byte) SkillTarget.TYPE_FRIEND_ALL:
-				case (byte) SkillTarget.TYPE_SELF_LOWER_MULTI:
+				case (byte) SCActive.Target.PARTY_A:
+				case (byte) SCActive.Target.PARTY_R:
 				{
 					//ただ一回分のpressで、合算すりゃいい話よ
 					PressTurnCount bad = new PressTurnCount();
 					bad.reset();
 					// Friendly area skills set the target type to enemy-all, so table rows with
 					// condition 2 match them.
-					context.mTargetType = (int) SkillTarget.TYPE_ENEMY_ALL;
+					context.mTargetType = (int) SCActive.Target.ENEMY_A;
 
 					AIPointDebug.Info.Action debugActPoint = AIPointDebug.SafeAddAction(skill.name, false, parentDebugAction);
 					if (null == parentDebugAction)
@@ -1938,7 +1938,7 @@ namespace Peltevex.Scenes.Battle
 					}
 					break;
 				}
-				case (byte) SkillTarget.TYPE_SELF:
+				case (byte) SCActive.Target.OWN:
 				{
 					PressTurnCount bad = new PressTurnCount();
 					bad.reset();
@@ -1949,7 +1949,7 @@ namespace Peltevex.Scenes.Battle
 						point += CalcCost();
 						// Self-targeted skills are scored as a single ally target, so table rows
 						// with condition 1 match them.
-						context.mTargetType = (int) SkillTarget.TYPE_FRIEND_ONE;
+						context.mTargetType = (int) SCActive.Target.PARTY_S;
 						context.mTarget = unit;
 						entry.target_ = unit;
 						int targetHp = unit.HP;
@@ -2090,16 +2090,16 @@ namespace Peltevex.Scenes.Battle
 					enableCondition = true;
 					break;
 				case 1:
-					enableCondition = context.mTargetType == (int) SkillTarget.TYPE_SELF_ONE
-						|| context.mTargetType == (int) SkillTarget.TYPE_FRIEND_ONE;
+					enableCondition = context.mTargetType == (int) SCActive.Target.ENEMY_S
+						|| context.mTargetType == (int) SCActive.Target.PARTY_S;
 					break;
 				case 2:
-					enableCondition = context.mTargetType == (int) SkillTarget.TYPE_ENEMY_ALL
-						|| context.mTargetType == (int) SkillTarget.TYPE_FRIEND_ALL;
+					enableCondition = context.mTargetType == (int) SCActive.Target.ENEMY_A
+						|| context.mTargetType == (int) SCActive.Target.PARTY_A;
 					break;
 				case 8:
-					enableCondition = context.mTargetType == (int) SkillTarget.TYPE_SELF_MULTI
-						|| context.mTargetType == (int) SkillTarget.TYPE_SELF_LOWER_MULTI;
+					enableCondition = context.mTargetType == (int) SCActive.Target.ENEMY_R
+						|| context.mTargetType == (int) SCActive.Target.PARTY_R;
 					break;
 				case 5:
 					if (context.mTarget != null)

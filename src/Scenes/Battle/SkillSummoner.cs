@@ -8,7 +8,6 @@ using Peltevex.Http.DevilSkill;
 using Peltevex.Http.SummonerSkill;
 using Peltevex.Scenes.Battle.Config;
 using Peltevex.Scenes.Battle.UI;
-using Peltevex.Scenes.Event;
 using Peltevex.Utility;
 using SCObsBD = Peltevex.Http.SummonerSkill.SCObsBD;
 

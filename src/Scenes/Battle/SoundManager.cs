@@ -5,6 +5,7 @@ using Peltevex.Sound;
 using Peltevex.Sys;
 using Peltevex.Sys.Sound;
 using Peltevex.Http.Item;
+using SCBD = Peltevex.Http.Summoner.SCBD;
 
 namespace Peltevex.Scenes.Battle
 {
@@ -100,7 +101,7 @@ namespace Peltevex.Scenes.Battle
         /// </summary>
         public void LoadSE()
         {
-            Sys.Sound.SE.Player.AddCueSheet("se_btl_skl_cmn");
+            Sys.Sound.SE.Player.AddCueSheet("se_btl_skl_cmn", false, true);
             // The devil cue sheet is added with two extra flags, unlike the skill sheet;
             // Devil.Play depends on this sheet being loaded.
             Sys.Sound.SE.Player.AddCueSheet("se_devil_cmn", true, false);
@@ -133,7 +134,7 @@ namespace Peltevex.Scenes.Battle
         {
             // The sound is started before the vibration, so both begin on the same frame.
             PlaySE(soundId);
-            Vibrator.Player.Play(vibTime, vibAmplitude);
+            Sys.Vibrator.Player.Play(vibTime, vibAmplitude);
         }
 
         /// <summary>
@@ -432,7 +433,7 @@ namespace Peltevex.Scenes.Battle
             {
                 Play(id);
                 // Same 0.09 amplitude as the outer PlaySeSmall.
-                Vibrator.Player.Play(vibTime, 0.09f);
+                Sys.Vibrator.Player.Play(vibTime, 0.09f);
             }
         }
     }

@@ -1,5 +1,4 @@
 using System.Collections;
-using Peltevex.Scenes.BattleCommand;
 using Peltevex.Sys.UI;
 using UnityEngine;
 using System;
@@ -41,7 +40,7 @@ namespace Peltevex.Scenes.Battle
 
         public int devilCount;
         public Action<int, Transform> summonDevil;
-        public Action beginLastCut;
+        public System.Action beginLastCut;
 
         public Vector3 cameraEndPosition;
         public Quaternion cameraEndRotation;
@@ -56,7 +55,7 @@ namespace Peltevex.Scenes.Battle
         private float lastCutTime;
         private float lerpValue = 0;
 
-        public Action OnLateUpdate;
+        public System.Action OnLateUpdate;
 
         public static SummonSequence Create(Transform root)
         {

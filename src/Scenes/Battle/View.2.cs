@@ -1,20 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using DG.Tweening;
 using Peltevex.Http;
-using Peltevex.Database;
 using Peltevex.Game;
 using Peltevex.Scenes.Battle.UI;
-using Peltevex.Model.Battle;
-using Peltevex.Scenes.Battle.Actions;
 using Peltevex.Scenes.Battle;
-using Peltevex.Utils;
-using Peltevex.Common.UI.Element;
-using Peltevex.Common.UI.Element.Items;
-using Peltevex.Scenes.Battle.Quests;
 using UnityEngine.Events;
-using Peltevex.Common.ResourcesManager;
 
 namespace Peltevex.Scenes.Battle {
 	public partial class View : MonoBehaviour {
@@ -788,7 +779,7 @@ namespace Peltevex.Scenes.Battle {
 
 			//カウントの取得。ユニットは４以上増えることはない前提
 			int eUnitNum = enemyUnits_.Length;
-			var calc = new Action(() => {
+			var calc = new System.Action(() => {
 				var toVec2 = new Func<Vector3, Vector2>((item) => {
 					return new Vector2 { x = item.x, y = item.z };
 				});

@@ -2,10 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Peltevex.Assert;
 using Peltevex.Game;
 using Peltevex.Utility;
-using p = Peltevex.Game.Battle.Parameter;
 
 namespace Peltevex.Scenes.Battle
 {
@@ -432,7 +430,7 @@ namespace Peltevex.Scenes.Battle
 				if(null != existingEffect){
 					continue;
 				}
-				var offset = getOffset((Game.Battle.Effect.Bad)type.GetDecrypted(), unitGeom.gob_.transform, unitGeom.renderers_[0].bounds);
+				var offset = getOffset((Game.Battle.Effect.Bad)type, unitGeom.gob_.transform, unitGeom.renderers_[0].bounds);
 				createConditionEffect(type, unitGeom.gob_.transform, offset);
 			}
 		}
@@ -586,7 +584,7 @@ namespace Peltevex.Scenes.Battle
 		/// </summary>
 		public UnitGeometry getUnitGameObject(ModelGroup.GroupType type, int index){
 			UnitGeometry res;
-			if(ModelGroup.GroupType.PLAYER == type) {
+			if(ModelGroup.GroupType.Player == type) {
 				res.gob_ = playerUnits_[index];
 				res.renderers_ = playerRenderers_[index];
 				res.posTrans_ = playerPositions_[index];
@@ -617,7 +615,7 @@ namespace Peltevex.Scenes.Battle
 		}
 
 		public Transform getUnitTransform(ModelDevil unit){
-			if(ModelGroup.GroupType.PLAYER == unit.Group.Type) {
+			if(ModelGroup.GroupType.Player == unit.Group.Type) {
 				return playerPositions_[unit.Index];
 			} else {
 				return enemyPositions_[unit.Index];
@@ -712,7 +710,7 @@ namespace Peltevex.Scenes.Battle
 				return new EffectSet();
 			}
 			
-			return createEffect(name, getUnitGameObject(playerGroup ? ModelGroup.GroupType.PLAYER : ModelGroup.GroupType.ENEMY, target), targetSize);
+			return createEffect(name, getUnitGameObject(playerGroup ? ModelGroup.GroupType.Player : ModelGroup.GroupType.Enemy, target), targetSize);
 		}
 		public EffectSet createEffect(string name, UnitGeometry geom, int targetSize = 1)
 		{
@@ -850,7 +848,7 @@ namespace Peltevex.Scenes.Battle
 			
 			// At Middle graphics quality or below, the effect's light is turned off.
 			if (TALVORA.Common.Singleton<Common.Context>.Instance != null
-			    && TALVORA.Common.Singleton<Common.Context>.Instance.GraphicsQuality <= LANVANIA.Data.GraphicsQuality.Middle)
+			    && TALVORA.Common.Singleton<Common.Context>.Instance.GraphicsQuality <= Utility.ShaderSet.GraphicsQualityLevel.Normal)
 			{
 				var spotLight = effectObj.GetComponentInChildren<Light>();
 				if (spotLight != null)

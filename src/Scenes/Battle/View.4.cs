@@ -7,7 +7,6 @@ using Peltevex.Common.Flow;
 using Peltevex.Game;
 using Peltevex.Game.Battle;
 using Peltevex.Game.Devil;
-using Peltevex.Game.Error;
 using Peltevex.Http.DevilSkill;
 using Peltevex.Scenes.Battle;
 using Peltevex.Scenes.Battle.Effect;
@@ -410,7 +409,7 @@ namespace Peltevex.Scenes.Battle
 			EventManager.SafeAllRemove(this);
 		}
 
-		public IEnumerator getCameraActionEnumerator(CameraType type, ModelGroup group)
+		public IEnumerator getCameraActionEnumerator(CameraType type, ModelGroup group = null)
 		{
 			// The camera type is set before the enumerator is built. Encounter and
 			// character-change types shrink their units to zero scale first, so the summon effects
@@ -499,9 +498,9 @@ namespace Peltevex.Scenes.Battle
 
 		private IEnumerator cameraActionEncountNormal(ModelGroup group)
 		{
-			GameObject[] objs = ((group.Type == BattleCommon.GroupType.Player) ? playerUnits_ : enemyUnits_);
-			Transform[] trans = ((group.Type == BattleCommon.GroupType.Player) ? playerPositions_ : enemyPositions_);
-			Animator[] anims = ((group.Type == BattleCommon.GroupType.Player) ? playerAnimators_ : enemyAnimators_);
+			GameObject[] objs = ((group.Type == ModelGroup.GroupType.Player) ? playerUnits_ : enemyUnits_);
+			Transform[] trans = ((group.Type == ModelGroup.GroupType.Player) ? playerPositions_ : enemyPositions_);
+			Animator[] anims = ((group.Type == ModelGroup.GroupType.Player) ? playerAnimators_ : enemyAnimators_);
 			// Summons one unit now, then one more each time CameraEncountNormalDelay passes while
 			// the camera plays.
 			int index = createEffectSummon(0, group, objs, trans, anims);
@@ -529,9 +528,9 @@ namespace Peltevex.Scenes.Battle
 
 		public GameObject summonDevil(Transform trns, ModelGroup group, int index, bool isPosChange = true)
 		{
-			GameObject[] array = ((group.Type == BattleCommon.GroupType.Player) ? playerUnits_ : enemyUnits_);
-			Transform[] array2 = ((group.Type == BattleCommon.GroupType.Player) ? playerPositions_ : enemyPositions_);
-			Animator[] array3 = ((group.Type == BattleCommon.GroupType.Player) ? playerAnimators_ : enemyAnimators_);
+			GameObject[] array = ((group.Type == ModelGroup.GroupType.Player) ? playerUnits_ : enemyUnits_);
+			Transform[] array2 = ((group.Type == ModelGroup.GroupType.Player) ? playerPositions_ : enemyPositions_);
+			Animator[] array3 = ((group.Type == ModelGroup.GroupType.Player) ? playerAnimators_ : enemyAnimators_);
 			ModelDevil unitByIndex = group.getUnitByIndex(index);
 			// index is bounds-checked separately for positions and units, because the position is
 			// activated and moved even when no unit object exists.
@@ -601,8 +600,8 @@ namespace Peltevex.Scenes.Battle
 			{
 				yield return null;
 			}
-			GameObject[] objs = ((group.Type == BattleCommon.GroupType.Player) ? playerUnits_ : enemyUnits_);
-			Transform[] trans = ((group.Type == BattleCommon.GroupType.Player) ? playerPositions_ : enemyPositions_);
+			GameObject[] objs = ((group.Type == ModelGroup.GroupType.Player) ? playerUnits_ : enemyUnits_);
+			Transform[] trans = ((group.Type == ModelGroup.GroupType.Player) ? playerPositions_ : enemyPositions_);
 			int index = createEffectSummonReverse(objs.Length - 1, group, objs, trans);
 			float sec = 0f;
 			while (viewCamera_.State == CameraManager.State.Play)
@@ -922,7 +921,7 @@ namespace Peltevex.Scenes.Battle
 		{
 			EffectSummon script;
 			GameObject target;
-			if (unit.Group.Type == BattleCommon.GroupType.Player)
+			if (unit.Group.Type == ModelGroup.GroupType.Player)
 			{
 				script = createEffectSummon(playerPositions_[unit.Index], unit.SizeType2, playerAttributes_[unit.Index].radius_, EffectSummon.Mode.Reverse);
 				target = playerUnits_[unit.Index];
@@ -963,7 +962,7 @@ namespace Peltevex.Scenes.Battle
 			Peltevex.Scenes.Battle.Effect.Data create = Peltevex.Scenes.Battle.Effect.Manager.WildCard.GetCreate(Peltevex.Game.Battle.Effect.HitPath[(int)type]);
 			if (!(create == null))
 			{
-				create.SetActive(value: true);
+				create.SetActive(isActive: true);
 				gameObject = create.gameObject;
 			}
 			else

@@ -4,21 +4,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Peltevex.Game;
 using Peltevex.Game.Battle;
-using Peltevex.Game.Master;
-using Peltevex.Game.View;
 using Peltevex.Http.DevilSkill;
 using Peltevex.Scenes.Battle.UI;
 using Peltevex.Scenes.Battle.UI.GK;
-using Peltevex.Scenes.Battle.UI.GK.GKHitBallSpeed;
 using Peltevex.Sys.Sound.SE;
-using Peltevex.UI;
-using Peltevex.UI.Control.List;
-using Peltevex.UnitsHelp;
-using Peltevex.UnitsHelp.UnitsCategory;
-using Peltevex.User;
-using Peltevex.Users;
 using Peltevex.Utility;
-using Peltevex.SmartDebug;
 
 namespace Peltevex.Scenes.Battle {
 	/**
@@ -74,7 +64,7 @@ namespace Peltevex.Scenes.Battle {
 			if (!animator.gameObject.activeInHierarchy) {
 				return;
 			}
-			animator.SetTrigger(AnimationNames[(int)AnimationID.KnockBack]);
+			animator.SetTrigger(AnimationNames[(int)AnimationID.Damage]);
 		}
 
 		private float GetTotalDamageMotionDuration()
@@ -162,7 +152,7 @@ namespace Peltevex.Scenes.Battle {
 			if (GameManager.IsLightMode) return null;
 
 			GameObject effectDeath = Instantiate(effectDeathPrefab_);
-			Transform attackParser = DevilAttributes.find(gob, DevilAttributes.RootType.parser);
+			Transform attackParser = DevilAttributes.find(gob, Game.Battle.Effect.GROUND);
 			ObjectUtil.setParentIdentifyTR(effectDeath.transform, attackParser);
 			SetEffectScale(effectDeath, targetSize, targetRadius);
 			return effectDeath.GetComponent<EffectDeathResurrect>();
@@ -190,7 +180,7 @@ namespace Peltevex.Scenes.Battle {
 						animWholeTime += Time.deltaTime;
 					}
 					if (playAnim) {
-						animator.SetTrigger(AnimationNames[(int)AnimationID.KnockBack]);
+						animator.SetTrigger(AnimationNames[(int)AnimationID.Damage]);
 					}
 					float waitTime = 0.1f * animator.GetCurrentAnimatorClipInfo(0).Length;
 					time = 0.0f;
@@ -208,7 +198,7 @@ namespace Peltevex.Scenes.Battle {
 					effectDeath = playDeathEffect(unitGeom.gob_, unit.SizeType2,
 						unitGeom.attributes_.radius_);
 				} else if (playAnim) {
-					animator.SetTrigger(AnimationNames[(int)AnimationID.KnockBack]);
+					animator.SetTrigger(AnimationNames[(int)AnimationID.Damage]);
 					float waitTime = 0.1f * animator.GetCurrentAnimatorClipInfo(0).Length;
 					while (animWholeTime < waitTime) {
 						yield return null;
@@ -292,7 +282,7 @@ namespace Peltevex.Scenes.Battle {
 			// The revival effect is always created, with no light-mode check, unlike the death
 			// effect.
 			GameObject effectResurrectObj = Instantiate(effectResurrectPrefab_);
-			Transform attr = DevilAttributes.find(unitGeom.gob_, DevilAttributes.RootType.parser);
+			Transform attr = DevilAttributes.find(unitGeom.gob_, Game.Battle.Effect.GROUND);
 			ObjectUtil.setParentIdentify(effectResurrectObj.transform, attr);
 
 			EffectDeathResurrect effectResurrect = effectResurrectObj.GetComponent<EffectDeathResurrect>();

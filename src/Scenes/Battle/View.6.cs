@@ -1,22 +1,15 @@
-using Peltevex.Core;
 using Peltevex.Http;
 using Peltevex.Http.DevilSkill;
 using Peltevex.Sys.Sound;
-using Peltevex.Sys.Audio;
 using TALVORA.Ab;
 using TALVORA.Common;
 using TALVORA.Text;
 using UnityEngine;
 using Peltevex.Sound;
 using Peltevex.Scenes.Battle.UI;
-using Peltevex.Sys.Video;
 using Peltevex.Common.Flow;
 using Peltevex.Utility;
 using Peltevex.Game.Battle;
-using Peltevex.CameraBlur;
-using Peltevex.Battle;
-using Peltevex.Battle.SkillAI;
-using Peltevex.Devil;
 
 namespace Peltevex.Scenes.Battle
 {
@@ -113,7 +106,7 @@ namespace Peltevex.Scenes.Battle
                 // 生存
                 resultType = ActionResultType.EscapeDeath;
             }
-            else if (effect.result_ != ActionResultType.NONE)
+            else if (effect.result_ != ActionResultType.None)
             {
                 // Any other flagged result still plays the skill sound but falls into the default
                 // case, which only fires the callbacks.
@@ -173,10 +166,10 @@ namespace Peltevex.Scenes.Battle
                                     setDamagePopup(unitGeom, unit, HitPopup.Type.Normal, valueHp, valueMp, unitType, onPopupStart, onPopuped, isPhysical, effect.IsPntDamage);
                     if (isPhysical)
                     {
-                        playHitEffect(Effect.Hit.Normal, unitGeom, getOffset(Effect.Hit.Normal, unitTrans, unitBounds), unit.SizeType2);
+                        playHitEffect(Game.Battle.Effect.Hit.Normal, unitGeom, getOffset(Game.Battle.Effect.Hit.Normal, unitTrans, unitBounds), unit.SizeType2);
 
                         // 物理スキルダメージ音
-                        SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_NORMAL);
+                        Sys.Sound.SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_NORMAL);
                     }
                     gameManager.Sound.Dvl.Play(unit, ModelDevil.Voice.Damage);
 
@@ -184,7 +177,7 @@ namespace Peltevex.Scenes.Battle
                 case ActionResultType.Critical:
                     setDamagePopup(unitGeom, unit, HitPopup.Type.Critical, valueHp, valueMp, unitType, onPopupStart, onPopuped, isPhysical, effect.IsPntDamage);
 
-                    playHitEffect(Effect.Hit.Critical, unitGeom, getOffset(Effect.Hit.Critical, unitTrans, unitBounds), unit.SizeType2);
+                    playHitEffect(Game.Battle.Effect.Hit.Critical, unitGeom, getOffset(Game.Battle.Effect.Hit.Critical, unitTrans, unitBounds), unit.SizeType2);
                     gameManager.Sound.Skl.PlaySmall(SE_BTL_SKL_CMN.CMN_HIT_CRITICAL, 0.799f);
 
                     gameManager.Sound.Dvl.Play(unit, ModelDevil.Voice.Damage);
@@ -194,7 +187,7 @@ namespace Peltevex.Scenes.Battle
 
                     if (isPhysical)
                     {
-                        playHitEffect(Effect.Hit.Normal, unitGeom, getOffset(Effect.Hit.Normal, unitTrans, unitBounds), unit.SizeType2);
+                        playHitEffect(Game.Battle.Effect.Hit.Normal, unitGeom, getOffset(Game.Battle.Effect.Hit.Normal, unitTrans, unitBounds), unit.SizeType2);
                     }
                     gameManager.Sound.Skl.PlaySmall(SE_BTL_SKL_CMN.CMN_HIT_WEAKPOINT, 0.46f);
 
@@ -206,27 +199,27 @@ namespace Peltevex.Scenes.Battle
                     setDamagePopup(unitGeom, unit, HitPopup.Type.Resist, valueHp, valueMp, unitType, onPopupStart, onPopuped, isPhysical, false);
                     if (isPhysical)
                     {
-                        playHitEffect(Effect.Hit.Normal, unitGeom, getOffset(Effect.Hit.Normal, unitTrans, unitBounds), unit.SizeType2);
-                        SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_NORMAL);
+                        playHitEffect(Game.Battle.Effect.Hit.Normal, unitGeom, getOffset(Game.Battle.Effect.Hit.Normal, unitTrans, unitBounds), unit.SizeType2);
+                        Sys.Sound.SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_NORMAL);
                     }
                     gameManager.Sound.Dvl.Play(unit, ModelDevil.Voice.Damage);
                     break;
                 case ActionResultType.Void:
                     setDamagePopup(unitGeom, unit, HitPopup.Type.Invalid, valueHp, valueMp, unitType, onPopupStart, onPopuped, isPhysical, false);
 
-                    playHitEffect(Effect.Hit.Invalid, unitGeom, getOffset(Effect.Hit.Invalid, unitTrans, unitBounds), unit.SizeType2);
-                    SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_INVALID);
+                    playHitEffect(Game.Battle.Effect.Hit.Invalid, unitGeom, getOffset(Game.Battle.Effect.Hit.Invalid, unitTrans, unitBounds), unit.SizeType2);
+                    Sys.Sound.SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_INVALID);
                     break;
                 case ActionResultType.Repel:
                     setDamagePopup(unitGeom, unit, HitPopup.Type.Mirror, valueHp, valueMp, unitType, onPopupStart, onPopuped, isPhysical, false);
 
-                    playHitEffect(Effect.Hit.Mirror, unitGeom, getOffset(Effect.Hit.Mirror, unitTrans, unitBounds), unit.SizeType2);
-                    SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_MIRROR);
+                    playHitEffect(Game.Battle.Effect.Hit.Mirror, unitGeom, getOffset(Game.Battle.Effect.Hit.Mirror, unitTrans, unitBounds), unit.SizeType2);
+                    Sys.Sound.SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_MIRROR);
                     break;
                 case ActionResultType.Drain:
                     setDamagePopup(unitGeom, unit, HitPopup.Type.Absorb, valueHp, valueMp, unitType, onPopupStart, onPopuped, isPhysical, false);
-                    playHitEffect(Effect.Hit.Absorb, unitGeom, getOffset(Effect.Hit.Absorb, unitTrans, unitBounds), unit.SizeType2);
-                    SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_ABSORB);
+                    playHitEffect(Game.Battle.Effect.Hit.Absorb, unitGeom, getOffset(Game.Battle.Effect.Hit.Absorb, unitTrans, unitBounds), unit.SizeType2);
+                    Sys.Sound.SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_ABSORB);
                     break;
                 case ActionResultType.Duck:
                     setDamagePopup(unitGeom, unit, HitPopup.Type.Miss, valueHp, valueMp, unitType, onPopupStart, onPopuped, isPhysical, false);
@@ -301,7 +294,7 @@ namespace Peltevex.Scenes.Battle
             ActionEffect.calcConditionEffect(effect, oppositeSummoner);
             for (short index = 0; index < effect.numConditions_; ++index)
             {
-                if (effect.conditions_[index].action_ == ActionEffect.ConditionActionType.Present)
+                if (effect.conditions_[index].action_ == Action.Condition.Action_Damage)
                 {
                     return true;
                 }
@@ -309,7 +302,7 @@ namespace Peltevex.Scenes.Battle
             return false;
         }
 
-        private System.Collections.IEnumerator playConditionEffect(float waitTime, Action.Effect effect, UnitGeometry unitGeom, Peltevex.Scenes.Battle.UI.View viewUI, bool cameraChange)
+        private System.Collections.IEnumerator playConditionEffect(float waitTime, Action.Effect effect, UnitGeometry unitGeom, Peltevex.Scenes.Battle.UI.View viewUI, bool cameraChange = true)
         {
             ModelDevil unit = effect.Unit;
             // The ailment effect starts 0.3 seconds before the given wait ends; for example a wait
@@ -335,7 +328,7 @@ namespace Peltevex.Scenes.Battle
             for (int index = 0; index < effect.numConditions_; ++index)
             {
                 Action.Condition cond = effect.conditions_[index];
-                if (cond.action_ != ActionEffect.ConditionActionType.Present)
+                if (cond.action_ != Action.Condition.Action_Damage)
                 {
                     continue;
                 }
@@ -349,10 +342,10 @@ namespace Peltevex.Scenes.Battle
                     null,
                     (isPopup) =>
                     {
-                    }, false);
+                    }, false, false);
 
                 // 状態効果ダメージ音
-                SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_NORMAL);
+                Sys.Sound.SE.Player.Play(SE_BTL_SKL_CMN.CMN_HIT_NORMAL);
 
                 // The damage record is updated before incHP so it sees the amount before the
                 // unit's HP changes.
@@ -370,7 +363,7 @@ namespace Peltevex.Scenes.Battle
                     if (effect.isBoss() == false || effect.IsBossAlone() == true)
                     {
                         // 撃破
-                        this.StartCoroutine(this.playDie(unit, unitGeom, animator));
+                        this.StartCoroutine(this.playDie(unit, unitGeom, animator, null, true));
                         reactionTime = 1.2f;
                     }
                     else
@@ -557,7 +550,7 @@ namespace Peltevex.Scenes.Battle
 
             Action.Effect unitEffect = action.UnitEffect;
 
-            GameManager gameManager = Peltevex.Battle.BattleCommon.Singleton<GameManager>.Instance;
+            GameManager gameManager = BattleCommon.Singleton<GameManager>.Instance;
 
             Model model = gameManager.Model;
 
@@ -586,7 +579,7 @@ namespace Peltevex.Scenes.Battle
                 {
                     if (isPlay)
                     {
-                        viewUI.RefreshPressturn(currPressModel, action.pressturnConsumeResult_);
+                        viewUI.RefreshPressturn(currPressModel, action.pressturnConsumeResult_, true);
                     }
                     isPressturnEffectPlay = isPlay;
                 };
@@ -598,7 +591,7 @@ namespace Peltevex.Scenes.Battle
                 // so they are updated either way.
                 if (isPressturnEffectPlay == false)
                 {
-                    viewUI.RefreshPressturn(currPressModel, action.pressturnConsumeResult_);
+                    viewUI.RefreshPressturn(currPressModel, action.pressturnConsumeResult_, true);
                 }
             }
             return isPressturnEffectPlay;

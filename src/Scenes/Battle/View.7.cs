@@ -9,111 +9,16 @@ using Peltevex.Utility;
 using Peltevex.Scenes.Battle.UI;
 using TALVORA.Common;
 using Peltevex.Scenes;
-using Peltevex.Common.Asset;
 using Peltevex.Common.Flow;
-using TALVORA.Resource.DL;
 using Peltevex.Http.DevilSkill;
-using Peltevex.Http.Summon;
-using Peltevex.Scenes.Summon;
-using Peltevex.Game.Summon;
-using TALVORA.Event;
-using Peltevex.Scenes.Equip;
-using Peltevex.Assets;
-using Peltevex.Scenes.Login;
-using Peltevex.Scenes.Shop.Packdetail;
-using Peltevex.Http.ServerAccess;
-using Peltevex.Strings;
-using Peltevex.Billing;
-using TALVORA.Resource;
-using TALVORA.Device;
-using Peltevex.Scenes.Base;
-using TALVORA.Common.Flow;
-using Peltevex.Scenes.Summon.UI;
-using Peltevex.Http.Player;
-using Peltevex.Http.Login;
-using Peltevex.Scenes.Player;
-using Peltevex.Scenes.Player.UI;
-using Peltevex.Scenes.Base.UI.PlayerDetail;
 using Peltevex.Http.Present;
-using Peltevex.Http.UserServer;
-using Peltevex.Scenes.Compendium.UI;
-using TALVORA.Progress;
 using System.Linq;
 using Peltevex.Scenes.Shop;
-using Peltevex.Scenes.Battle.UI.Common;
-using Peltevex.Common.Primitive;
-using Peltevex.Agent.Gallery;
-using Peltevex.Utility.Image;
-using TALVORA.KeyValueStore;
 using Peltevex.Common;
-using Peltevex.Assets.Story;
-using Peltevex.Scenes.Story.UI.StoryDetail;
-using Peltevex.Scenes.Story.UI.StoryTop;
-using Peltevex.Scenes.Story.UI.Confirm;
-using Peltevex.Scenes.Equip.UI.Status;
-using Peltevex.Scenes.Equip.UI.Fusion;
-using Peltevex.Scenes.Equip.UI.Hammer;
-using Peltevex.Scenes.Equip.UI.Craft;
-using Peltevex.Scenes.Equip.UI.ListScrollView;
-using Peltevex.Scenes.Shop.UI.Magnetite;
-using Peltevex.Scenes.Equip.UI.Lost;
-using Peltevex.Scenes.Shop.State;
-using Peltevex.Scenes.Base.UI;
-using Peltevex.Context;
-using Peltevex.Common.Diagnostics;
-using Peltevex.Scenes.Main.Context;
-using Peltevex.Scenes.SMN.Summon.Context;
-using Peltevex.Scenes.Shop.Scroll;
-using Peltevex.Scenes.Shop.UI;
-using Peltevex.Scenes.Player.Item;
-using Peltevex.Scenes.Summon.Detail;
-using Peltevex.Scenes.Gacha.UI;
-using TALVORA.HTTP.Extra;
-using TALVORA.Legacy.UI;
-using Peltevex.Common.Scroll;
-using Peltevex.Http.PlayInformation;
-using Peltevex.Scenes.Player.UI.Status;
-using Peltevex.Scenes.Player.Devil;
-using Peltevex.Scenes.Beginning.Summon;
-using Peltevex.Scenes.Player.State;
 using Ionic.Zlib;
-using Peltevex.Scenes.Shop.UI.Pack;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Peltevex.Scenes.Summon.State;
-using Peltevex.Scenes.Equip.UI;
-using Peltevex.Scenes.Equip.Context;
-using Peltevex.Main;
 using Peltevex.Http;
-using Peltevex.Scenes.Story.UI;
-using Peltevex.Scenes.Story.UI.Stage;
-using Peltevex.Scenes.Main;
 using Peltevex.Scenes.Shop;
-using Peltevex.Scenes.Compendium.UI.Detail;
-using Peltevex.Samples.ScT.Main.Scene;
-using Peltevex.Scenes.Compendium.UI.Top;
-using Peltevex.Scenes.SMN.Card.Fusion.Context;
-using Peltevex.Scenes.EQP.Card.Upgrade.Context;
-using Peltevex.Scenes.SMN.Card.Catalog.Context;
-using Peltevex.Scenes.Assign.Context;
-using Peltevex.Scenes.SMN.Gacha.Context;
-using Peltevex.Scenes.SMN.Card.Drawing.Context;
-using Peltevex.Scenes.STY.Episode.Context;
-using Peltevex.Scenes.Banner.Context;
-using Peltevex.Scenes.SMN.Card.Exchange.Context;
-using Peltevex.Services.Apis.Login;
-using Peltevex.Scenes.Battle.TopStatus.UI;
-using Peltevex.Http.Battle.Model;
-using Peltevex.Scenes.Battle.Availability.UI;
-using Peltevex.Scenes.Compendium;
-using Peltevex.Scenes.Battle.BossProgress.UI;
-using Peltevex.Scenes.SMN.Recipe.Context;
-using Peltevex.Scenes.Compendium.UI.Top.Description;
-using Peltevex.Http.LTBO.Agent;
-using Peltevex.Scenes.Story.UI.Stage.Rank;
-using Peltevex.Scenes.STY.Chapter.Context;
-using Peltevex.Scenes.Story.UI.Top;
-using Peltevex.Scenes.Share.Story.UI.StoryDetail;
-using ARSet = Peltevex.Scenes.Share.Story.UI.StoryDetail.ARSet;
 namespace Peltevex.Scenes.Battle {
 	public partial class View : MonoBehaviour {		
 
@@ -238,8 +143,8 @@ namespace Peltevex.Scenes.Battle {
 
 				// All-target skills space their targets 0.4 s apart and other skills 0.1 s apart.
 				float delay = 0.1f;
-				if ( skill.active.target == ActionTarget.ALLY_ALL ||
-					 skill.active.target == ActionTarget.ENEMY_ALL ) {
+				if ( skill.active.target == (byte)SCActive.Target.PARTY_A ||
+					 skill.active.target == (byte)SCActive.Target.ENEMY_A ) {
 					delay = 0.4f;
 				}
 				var wait = WaitFor.seconds( delay );
@@ -629,8 +534,8 @@ namespace Peltevex.Scenes.Battle {
 
 				float delay;
 				switch ( skill.active.target ) {
-					case ActionTarget.ALLY_ALL:
-					case ActionTarget.ENEMY_ALL:
+					case (byte)SCActive.Target.PARTY_A:
+					case (byte)SCActive.Target.ENEMY_A:
 						delay = 0.4f;
 						break;
 					default:

@@ -71,24 +71,24 @@ namespace Peltevex.Scenes.Battle {
 				// A target value outside these cases adds no skill step. The sequence then holds
 				// at most the receive view's Terminate.
 				switch (skill.active.target) {
-				case (uint)SCObsActive.TargetValue.Enemy:
+				case (byte)SCObsActive.TargetValue.Enemy:
 					seq.Add(WaitFor.seconds(0.1f));
 					seq.Add(procAssistSkill(action, viewUI));
 					break;
 
-				case (uint)SCObsActive.TargetValue.Enemys:
-				case (uint)SCObsActive.TargetValue.EnemysOnly:
+				case (byte)SCObsActive.TargetValue.Enemys:
+				case (byte)SCObsActive.TargetValue.EnemysOnly:
 					seq.Add(WaitFor.seconds(0.1f));
 					seq.Add(procAssistSkillMulti(action, viewUI));
 					break;
-				case (uint)SCObsActive.TargetValue.Player:
-				case (uint)SCObsActive.TargetValue.Drain:
+				case (byte)SCObsActive.TargetValue.Player:
+				case (byte)SCObsActive.TargetValue.Drain:
 					seq.Add(WaitFor.seconds(0.1f));
 					seq.Add(procAssistRestore(action, viewUI));
 					break;
 
-				case (uint)SCObsActive.TargetValue.Players:
-				case (uint)SCObsActive.TargetValue.PlayersOnly:
+				case (byte)SCObsActive.TargetValue.Players:
+				case (byte)SCObsActive.TargetValue.PlayersOnly:
 					seq.Add(WaitFor.seconds(0.1f));
 					seq.Add(assistRestoreSkillMulti(action, viewUI));
 					break;
@@ -233,7 +233,7 @@ namespace Peltevex.Scenes.Battle {
 			// Negated because incHP takes a signed delta. A damage of 500 becomes -500.
 			long damage = -coop.GetDamage();
 			if (isLastAttack) {
-				target.incHP(damage, false);
+				target.incHP((int)damage, false);
 				updateUnit(target, null, true);
 				isPopupLong = true;
 			}
@@ -407,7 +407,7 @@ namespace Peltevex.Scenes.Battle {
 
 				// With HitType.All only the first target creates the effect, and later targets
 				// reuse its EffectSet. With any other hit type each target gets its own effect.
-				if (skill.active.hit_effect_type != (uint)Effect.HitType.All || i <= 0) {
+				if (skill.active.hit_effect_type != 1 || i <= 0) {
 					effectSet = createEffect(skill.active.hit_effect, targetGeom, target.SizeType2);
 				}
 
@@ -451,8 +451,8 @@ namespace Peltevex.Scenes.Battle {
 				// Enemys and Players space their hits 0.4 s apart. EnemysOnly, PlayersOnly and the
 				// rest use 0.1 s.
 				switch (skill.active.target) {
-				case (uint)SCObsActive.TargetValue.Enemys:
-				case (uint)SCObsActive.TargetValue.Players:
+				case (byte)SCObsActive.TargetValue.Enemys:
+				case (byte)SCObsActive.TargetValue.Players:
 					delay = 0.4f;
 					break;
 				default:
@@ -595,7 +595,7 @@ namespace Peltevex.Scenes.Battle {
 
 				action.setResultTarget(i);
 
-				if (skill.active.hit_effect_type != (uint)Effect.HitType.All || i <= 0) {
+				if (skill.active.hit_effect_type != 1 || i <= 0) {
 					effectSet = createEffect(
 						skill.active.hit_effect,
 						targetGeom,
@@ -633,8 +633,8 @@ namespace Peltevex.Scenes.Battle {
 
 				float delay;
 				switch (skill.active.target) {
-				case (uint)SCObsActive.TargetValue.Enemys:
-				case (uint)SCObsActive.TargetValue.Players:
+				case (byte)SCObsActive.TargetValue.Enemys:
+				case (byte)SCObsActive.TargetValue.Players:
 					delay = 0.4f;
 					break;
 				default:

@@ -4,27 +4,12 @@ using Peltevex.Game;
 using Peltevex.Utility;
 using System;
 using Peltevex.Game.Battle;
-using Peltevex.Game.Battle.Helper;
-using Peltevex.Helper;
 using Peltevex.Game.Devil;
 using System.Collections.Generic;
 using Peltevex.Scenes.Battle.UI;
-using Peltevex.Game.Battle.Modifier;
-using Peltevex.Game.Battle.Skill;
-using Peltevex.Game.Battle.Skill.Attacker;
 using Peltevex.Common;
-using Peltevex.Common.Talk;
-using DG.Tweening;
-using Peltevex.Scenes.App;
-using Peltevex.Debugs;
 using Peltevex.Common.FX;
-using Peltevex.Data;
-using Peltevex.Effect;
-using Peltevex.Cutin;
 using Peltevex.Scenes.Battle.Effect;
-using Peltevex.Scenes.Battle.Log;
-using CameraPlane = Peltevex.Scenes.Battle.View.CameraPlane;
-using Peltevex.Scenes.Battle.Drama;
 
 namespace Peltevex.Scenes.Battle
 {
@@ -302,7 +287,7 @@ namespace Peltevex.Scenes.Battle
 			}
 		}
 
-		public Action OnCameraChange
+		public System.Action OnCameraChange
 		{
 			set
 			{

@@ -6,23 +6,18 @@ using UnityEngine.UI;
 
 using Peltevex;
 using Peltevex.Common.Flow;
-using Peltevex.Client.EventList;
-using Peltevex.Client.ItemUseNumSelectDialog;
 using Peltevex.Game;
 using Peltevex.Game.Battle;
 using Peltevex.Http.DevilSkill;
-using Peltevex.Masterdata;
 using Peltevex.Scenes.Battle.UI;
 using Peltevex.Utility;
-using TALVORA.IO;
 using TALVORA.Common;
 
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
+using Camera = UnityEngine.Camera;
 
 namespace Peltevex.Scenes.Battle
 {
-	using DevilParam = KVS<VStr16,VStr>;
-
 	public partial class View : MonoBehaviour
 	{
 		#region 【指定のデモンに対する、アクション(スキル)時の演出】
@@ -98,7 +93,7 @@ namespace Peltevex.Scenes.Battle
 					beginPorc(action);
 					if (null != cameraPrefab)
 					{
-						playAnimation(unitGeom.animator_, (AnimationID)((int)AnimationID.SPSkill_00 + skill.active.sp_idx), 0);
+						playAnimation(unitGeom.animator_, (AnimationID)((int)AnimationID.SpSkill_00 + skill.active.sp_idx), 0);
 						playerPositions_[unit.Index].position = GetTargetCenter(action);
 						skillCamera = GameObject.Instantiate(cameraPrefab).GetComponent<SkillCamera>();
 						{
@@ -304,7 +299,7 @@ namespace Peltevex.Scenes.Battle
 				}
 
 				EffectSet skillEffect = createEffect(active.hit_effect, targetGeom, target.SizeType2);	//	命中エフェクト
-				playDamagePopup(targetGeom, action.targetEffects_[0], skill, false, skillEffect.getHitDelay(), popupStart);	// ダメージを返す処理
+				playDamagePopup(targetGeom, action.targetEffects_[0], skill, false, skillEffect.getHitDelay(), popupStart, isPopup => {});	// ダメージを返す処理
 				// Reaction length is counted from the hit, so the hit delay is subtracted; the
 				// counter and condition steps wait on the remainder.
 				reactionLength = playReaction(targetGeom, action.targetEffects_[0], skillEffect.attributes_) - skillEffect.getHitDelay();	// リアクション開始から一番大きい
@@ -315,7 +310,7 @@ namespace Peltevex.Scenes.Battle
 				updateAnalyze(action, false);	// スキルが直撃した側の威力計
 				// Only the display is updated, ignoring HP, because the damage popup animates HP
 				// later.
-				updateUnit(target, ignoreHp: true);	// ターゲットの表示だけ、内部データはまだ低いまま
+				updateUnit(target);	// ターゲットの表示だけ、内部データはまだ低いまま
 				updateConditions(action.targetEffects_[0], 0.1f);
 				viewUI.addBattleInfo(Action.StatusChangeString.CreateTarget(action));	
 				updateConditions(action.UnitEffect, 0.1f);
@@ -349,7 +344,7 @@ namespace Peltevex.Scenes.Battle
 					yield return null;
 				}
 
-				playDamagePopup(targetGeom, targetEffect, skill, false, starter:popupStart);	// ダメージを返す処理
+				playDamagePopup(targetGeom, targetEffect, skill, false, 0.0f, popupStart, isPopup => {});	// ダメージを返す処理
 				updateConditions(targetEffect, 0.1f);
 				viewUI.addBattleInfo(Action.StatusChangeString.CreateTarget(action));
 				viewUI.addBattleInfo(Action.StatusChangeString.CreateUnit(action));
@@ -359,7 +354,7 @@ namespace Peltevex.Scenes.Battle
 					yield return null;
 
 				updateAnalyze(action, false);	// 反撃を受けた側の威力計
-				updateUnit(target, ignoreHp: true);
+				updateUnit(target);
 
 				if (active.sp_idx >= 0) {
 					while (playingSpSkill_){
@@ -382,7 +377,7 @@ namespace Peltevex.Scenes.Battle
 				}
 
 				EffectSet skillEffect = createEffect(skill.active.hit_effect, unitGeom, target.SizeType2);
-				playDamagePopup(unitGeom, action.unitEffect_, skill, false, skillEffect.getHitDelay());	// ダメージを返す処理
+				playDamagePopup(unitGeom, action.unitEffect_, skill, false, skillEffect.getHitDelay(), null, isPopup => {});	// ダメージを返す処理
 				action.unitEffect_.last_ = true;
 				reactionLength = playReaction(unitGeom, action.unitEffect_, skillEffect.attributes_);	// リアクション開始から一番大きい
 				wait = WaitFor.seconds(skillEffect.getHitDelay());
@@ -394,7 +389,7 @@ namespace Peltevex.Scenes.Battle
 				reactionLength = Mathf.Max(reactionLength, 1.0f) - skillEffect.getHitDelay();
 
 				updateAnalyze(unit, action, false);	// 反撃を食らわせた側の威力計
-				updateUnit(unit, ignoreHp: true);	// 本体側の表示だけ、内部データはまだ低いまま
+				updateUnit(unit);	// 本体側の表示だけ、内部データはまだ低いまま
 				viewUI.PlayAction(TALVORA.Text.Manager.GetText("battle_repel_damage"));
 
 				updateConditions(action.UnitEffect, 0.1f);
@@ -412,9 +407,9 @@ namespace Peltevex.Scenes.Battle
 				//物理スキルだったら反撃処理
 				if (skill.active.IsPhy())
 				{
-					if (action.targetEffects_[0].tryCounter(isCalcAnalyze: true))
+					if (action.targetEffects_[0].tryCounter(true))
 					{
-						IEnumerator wait = playCounterAnimation(action, viewUI, unitGeom, targetGeom, null, 0, reactionLength);
+						IEnumerator wait = playCounterAnimation(action, viewUI, unitGeom, targetGeom, null, 0, reactionLength, true);
 						while (wait.MoveNext())
 							yield return null;
 						// The counter coroutine yields the remaining reaction length as its last
@@ -457,7 +452,7 @@ namespace Peltevex.Scenes.Battle
 			//吸収追加効果演出
 			if (isPressBreak)
 			{
-				IEnumerator wait = AddPressBreakProc(action, viewUI, pressBreakPsvName, pressBreakNum);
+				IEnumerator wait = AddPressBreakProc(action, viewUI, pressBreakPsvName, pressBreakNum, 0.0f);
 				while (wait.MoveNext())
 					yield return null;
 			}
@@ -519,7 +514,7 @@ namespace Peltevex.Scenes.Battle
 
 			playDamagePopup(unitGeom, action.unitEffect_, null, true, 0f, null, isPopup =>
 			{
-				updateUnit(unit, ignoreHp: true);
+				updateUnit(unit);
 			}, string.Empty);
 			reactionLength = playReaction(unitGeom, action.unitEffect_, null);
 			IEnumerator reactionWait = WaitFor.seconds(reactionLength);
@@ -564,7 +559,7 @@ namespace Peltevex.Scenes.Battle
 			EffectSet drainEffect = createEffect(active.world_effect, unitGeom, target.SizeType2);
 			playDamagePopup(unitGeom, action.unitEffect_, null, false, drainEffect.getHitDelay(), null, isPopup =>
 			{
-				updateUnit(unit, ignoreHp: true);
+				updateUnit(unit);
 			}, active.se_world);
 			wait = WaitFor.seconds(drainEffect.getHitDelay());
 			while (wait.MoveNext())

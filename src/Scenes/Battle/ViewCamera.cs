@@ -64,7 +64,7 @@ namespace Peltevex.Scenes.Battle
 		public CameraManager.SetTargetFunc setPlayerCenterFunc
 		{ set { cameraManager_.setPartyCenterFunc = value; } }
 
-		public Action OnChange
+		public System.Action OnChange
 		{ set { cameraManager_.OnChange = value; } }
 
 		ShakeParam shakeParam_ = new ShakeParam();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TALVORA.RnR.Animation;
 using Peltevex.Game;
 using System;
 using Peltevex.Common.Animation;
@@ -103,7 +102,7 @@ namespace Peltevex.Scenes.Battle
 		/// SetDivilModel must be called before this if the unit's Animator is wanted; otherwise the
 		/// previous devilAnimator is used.
 		/// </summary>
-		public void Entry(Action fadeInFinish = null)
+		public void Entry(System.Action fadeInFinish = null)
 		{
 			gameObject.SetActive(true);
 
@@ -132,7 +131,7 @@ namespace Peltevex.Scenes.Battle
 		/**
 		フェードインが終わったら呼ばれる
 		*/
-		public void SetOnFadeInFinish(Action action)
+		public void SetOnFadeInFinish(System.Action action)
 		{
 			// Replaces any earlier callback on the wipe; a null action gives a callback that does
 			// nothing.

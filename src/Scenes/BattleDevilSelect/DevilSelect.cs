@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TALVORA.uGUI;
-using TALVORA.Mvc;
 using Peltevex.Http.Summoner;
 using Peltevex.Http.Tutorial;
 using Peltevex.Http.Party;
@@ -265,7 +264,7 @@ namespace Peltevex.Scenes.BattleDevilSelect
 
 				// チュートリアルの時のフィルター解除、無効
 
-				if(Utility.IsPlay(model_.igt, 204) && model_.prg == "002")
+				if(Game.Tutorial.Utility.IsPlay(model_.igt, 204) && model_.prg == "002")
 				{
 					// The tutorial clears sorting and filtering so the expected creature is easy
 					// to find.
@@ -299,9 +298,9 @@ namespace Peltevex.Scenes.BattleDevilSelect
 
 				// チュートリアル
 				
-				if(Utility.IsPlay(model_.igt, 204) && model_.prg == "002")
+				if(Game.Tutorial.Utility.IsPlay(model_.igt, 204) && model_.prg == "002")
 				{
-					Utility.Play(model_.igt, 204, model_.prg, null, OnTutorialTap);
+					Game.Tutorial.Utility.Play(model_.igt, 204, model_.prg, null, OnTutorialTap);
 				}
 			}
 			else

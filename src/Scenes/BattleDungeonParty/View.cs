@@ -203,7 +203,7 @@ namespace Peltevex.Scenes.BattleDungeonParty {
 				} else if(i == 1) {
 					opponentParty = parties[0];
 				}
-				itemViewArray[i] = Game.BattleParty.ItemView.Create(party, opponentParty, null, true, (int)Game.Party.Model.Party.SelectType.Battle, idx, false, trsRootArray[i], 0, null);
+				itemViewArray[i] = Game.BattleParty.ItemView.Create(party, opponentParty, null, true, trsRootArray.Length, idx, false, trsRootArray[i], 0, null);
 				itemViewArray[i].onChange = (Game.Party.Model.Party _party) => {
 					if(this.onChange != null) {
 						this.onChange(idx, _party);

@@ -104,7 +104,7 @@ namespace Peltevex.Scenes.BattleItem
                     Peltevex.Http.Prize.SCPrize prize = new Http.Prize.SCPrize();
                     prize.id = (int)this.item_.ID;
                     prize.num = (int)this.item_.Num;
-                    prize.type = (int)Peltevex.Common.Prize.Category.PrizeitemMasterId;
+                    prize.type = (int)Peltevex.Http.Prize.Type.Item;
                     Peltevex.Sys.Scene.Manager.Add("ItemSimple", 
                                                 new Peltevex.Scenes.ItemSimple.Argument(prize));
                 });

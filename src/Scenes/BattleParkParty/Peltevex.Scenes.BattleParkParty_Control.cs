@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using TALVORA.uGUI;
 using TALVORA.Common;
-using TALVORA.Sound;
-using GDO.Core;
 using Peltevex.Game;
 using Peltevex.Game.DevilList;
 using Peltevex.Http.Battle;
@@ -19,6 +17,8 @@ using Peltevex.Scenes.Battle;
 using Peltevex.Scenes.Load;
 using Peltevex.Game.Party;
 using Peltevex.Scenes.BattleDevilSelect;
+using SCDevil = Peltevex.Http.Devil.SCDevil;
+using SCParty = Peltevex.Http.Party.SCParty;
 
 namespace Peltevex.Scenes.BattleParkParty
 {
@@ -116,7 +116,7 @@ namespace Peltevex.Scenes.BattleParkParty
 			view_.onClickDevil = delegate(int pos, SCDevil devil) {
 				// While the tutorial lock is active, tapping a slot shows the lock message and
 				// does not open the select screen.
-				if (Common.Context.IsLock((uint)Http.Home.Scene.ScreenAccess.TUTORIAL))
+				if (Common.Context.IsLock(Common.ContextInfo.Lock.Features.BATTLE_PARTY))
 				{
 					Common.Context.DispLockMsg();
 					return;
@@ -143,7 +143,7 @@ namespace Peltevex.Scenes.BattleParkParty
 				party.data[0] = party_data;
 
 				Sys.Scene.Attribute attr = Sys.Scene.Attribute.Backable;
-				attr.arg = new BattleDevilSelect.Argument(null, model_.smns, pos, party, null, 0, selected_uniq, TALVORA.Text.Manager.GetText("devil_select_msg"), null, model_.progress);
+				attr.arg = new BattleDevilSelect.Argument(null, model_.smns, pos, party, null, 0, selected_uniq, TALVORA.Text.Manager.GetText("devil_select_msg"), null, model_.progress, 0);
 				scene_.OnNextScene("BattleDevilSelect", attr);
 			};
 

@@ -134,7 +134,7 @@ namespace Peltevex.Scenes.BattleParkParty
 
 			// Summoners and owned creatures must both be loaded before OnStart, which uses them to
 			// resolve the party.
-			connect_.RequestParty(quest_id, (int)PartyID.TYPE.BATTLE_FIELD, 0, delegate(PartyResponse _res)
+			connect_.RequestParty(quest_id, Server.Define.Menu.BATTLE_BRIEFING, 0, delegate(PartyResponse _res)
             {
 				if (_res != null)
 				{
@@ -156,11 +156,11 @@ namespace Peltevex.Scenes.BattleParkParty
 		{
 			if(string.IsNullOrEmpty(sceneId))
 			{
-				Manager.Back();
+				Sys.Scene.Manager.Back();
 			}
 			else
 			{
-				Manager.Change(sceneId, attr);
+				Sys.Scene.Manager.Change(sceneId, attr);
 			}
 		}
 
@@ -181,7 +181,7 @@ namespace Peltevex.Scenes.BattleParkParty
 
 		public void OnAddScene(string sceneId, object arg)
 		{
-			Manager.Add(sceneId, arg);
+			Sys.Scene.Manager.Add(sceneId, arg);
 		}
 
 		private readonly uint ProgressID_Connect = TALVORA.Scene.Base.calcHash("connect");

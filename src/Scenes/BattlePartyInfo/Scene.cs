@@ -87,7 +87,7 @@ namespace Peltevex.Scenes.BattlePartyInfo
         /// </summary>
         /// <param name="sceneId">シーンID.</param>
         /// <param name="attr">属性.</param>
-        public void OnNextScene(string sceneId = null, Attribute attr = null)
+        public void OnNextScene(string sceneId = null, Sys.Scene.Attribute attr = null)
         {
             // With no scene ID this goes back to the previous scene and returns no result.
             // Otherwise it replaces the current scene.

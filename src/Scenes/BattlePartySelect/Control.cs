@@ -1,13 +1,10 @@
 namespace Peltevex.Scenes.BattlePartySelect
 {
-    using TALVORA.Advert;
     using UnityEngine;
-    using TALVORA.Log;
     using TALVORA.uGUI;
     using Common;
     using Game.MainMenu;
     using Game.Party;
-    using Game.Manager;
     using Peltevex.Http.Party;
     using Peltevex.Sys.Scene;
     using Peltevex.Common.UI;
@@ -108,7 +105,7 @@ namespace Peltevex.Scenes.BattlePartySelect
                     // A blocked party shows a floating message and the scene stays open.
                     if (is_limit)
                     {
-                        FlyText.View.Add(TALVORA.Text.Manager.GetText("party_limit_select"));
+                        Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("party_limit_select"));
                         return;
                     }
 

@@ -12,6 +12,15 @@ namespace Peltevex.Scenes.BattlePartySelect
     public class Scene : Base
     {
         /// <summary>
+        /// パーティ.
+        /// </summary>
+        public enum PARTY
+        {
+            MAIN = 0,
+            SUB = 1,
+        }
+
+        /// <summary>
         /// コントロール.
         /// </summary>
         private Control control_ = null;
@@ -104,7 +113,7 @@ namespace Peltevex.Scenes.BattlePartySelect
         /// 次のシーンへ移行する.
         /// </summary>
         /// <param name="sceneId">シーンID.</param>
-        public void OnNextScene(string sceneId = null, Attribute attr = null)
+        public void OnNextScene(string sceneId = null, Sys.Scene.Attribute attr = null)
         {
             if (string.IsNullOrEmpty(sceneId) == true)
             {

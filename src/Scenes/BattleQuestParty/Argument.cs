@@ -59,9 +59,9 @@ namespace Peltevex.Scenes.BattleQuestParty
             SCDungeon dungeon,
             SCQuestStory quest,
             string areaName,
-            SCHelper helper,
-            SCInGameTutorial igt,
-            string progress)
+            SCHelper helper = null,
+            SCInGameTutorial igt = null,
+            string progress = null)
         {
             // Only the constructor's fields are set here. notification_list stays null unless set
             // afterward.

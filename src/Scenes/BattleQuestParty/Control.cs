@@ -693,7 +693,7 @@ namespace Peltevex.Scenes.BattleQuestParty
 					{
 						Attribute attribute = Attribute.Backable;
 						attribute.unload = true;
-						attribute.wipe = Wipe.Battle;
+						attribute.wipe = Sys.Scene.Wipe.Battle;
 
 						bool is_park = quest is SCQuestPark;
 

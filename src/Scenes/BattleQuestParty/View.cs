@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Game.AutoPlay;
-using Peltevex.Game.Party.Model;
 using Peltevex.Http;
 using Peltevex.Http.Notification;
 using Peltevex.Http.Party;
@@ -11,6 +10,8 @@ using Peltevex.Utility;
 
 namespace Peltevex.Scenes.BattleQuestParty
 {
+	using static Peltevex.Game.Party.Model;
+
 	/// <summary>
 	/// UI for the quest party screen. Setup wires every button and item to public callbacks, which
 	/// stay null until the owner assigns them.

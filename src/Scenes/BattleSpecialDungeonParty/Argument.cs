@@ -1,5 +1,3 @@
-using Peltevex.Game.Party.Model;
-
 namespace Peltevex.Scenes.BattleSpecialDungeonParty
 {
 	/// <summary>

@@ -31,6 +31,9 @@ using Peltevex.Scenes.DevilSimple;
 using Peltevex.Game.Notifications;
 using Dialog = Peltevex.Common.UI.Dialog;
 using Attribute = Peltevex.Sys.Scene.Attribute;
+using SCDevil = Peltevex.Http.Devil.SCDevil;
+using SCHelper = Peltevex.Http.Party.SCHelper;
+using SCParty = Peltevex.Http.Party.SCParty;
 
 namespace Peltevex.Scenes.BattleSpecialDungeonParty
 {
@@ -274,7 +277,7 @@ namespace Peltevex.Scenes.BattleSpecialDungeonParty
                     };
                     if (IsEmptyDevil())
                     {
-                        new Dialog.Control(null, TALVORA.Text.Manager.GetText("battle_party_empty"), null, null, Dialog.Size.S, new Dialog.Button[] { Dialog.Button.Close });
+                        new Common.UI.Dialog.Control(null, TALVORA.Text.Manager.GetText("battle_party_empty"), null, null, Common.UI.Dialog.Size.S, new Common.UI.Dialog.Button[] { Common.UI.Dialog.Button.Close });
                     }
                     else
                     {
@@ -293,9 +296,9 @@ namespace Peltevex.Scenes.BattleSpecialDungeonParty
 
                         if (msg != "")
                         {
-                            Dialog.Button[] b = new Dialog.Button[2];
-                            b[0] = Dialog.Button.Close;
-                            b[1] = new Dialog.Button();
+                            Common.UI.Dialog.Button[] b = new Common.UI.Dialog.Button[2];
+                            b[0] = Common.UI.Dialog.Button.Close;
+                            b[1] = new Common.UI.Dialog.Button();
                             b[1].size = ButtonCommon.Size.Medium;
                             b[1].color = ButtonCommon.Color.Yellow;
                             b[1].text = TALVORA.Text.Manager.GetText("common_ok");
@@ -304,7 +307,7 @@ namespace Peltevex.Scenes.BattleSpecialDungeonParty
                             {
                                 MoveBattle(quest);
                             };
-                            new Dialog.Control(null, msg, null, null, Dialog.Size.Auto, b);
+                            new Common.UI.Dialog.Control(null, msg, null, null, Common.UI.Dialog.Size.Auto, b);
                         }
                         else
                         {
@@ -580,7 +583,7 @@ namespace Peltevex.Scenes.BattleSpecialDungeonParty
                         BattleEntryResponse entry = _res as BattleEntryResponse;
                         Attribute loadAttr = Attribute.Backable;
                         loadAttr.unload = true;
-                        loadAttr.wipe = Wipe.Battle;
+                        loadAttr.wipe = Sys.Scene.Wipe.Battle;
                         loadAttr.arg = new Scenes.Load.Argument(
                                            Peltevex.Game.Load.Model.GetBattleAssetBundle(
                                                entry.btl_bd,

@@ -21,7 +21,7 @@ namespace Peltevex.Scenes.Blend
         public void RequestBlend(Action<BlendResponse> callback)
         {
             var req = BlendRequest.Create();
-            Game.Connect.Request(req, (Http.Response _res, int _res_code, string _error_msg) =>
+            Game.Connect.Request(req, (TALVORA.Http.Response _res, int _res_code, string _error_msg) =>
             {
                 BlendResponse response = _res as BlendResponse;
                 // error is reset on every reply, so it only reflects the most recent request.
@@ -42,7 +42,7 @@ namespace Peltevex.Scenes.Blend
         public void RequestBlendExec(int before_id,int after_id, Action<BlendExecResponse> callback)
         {
             var req = BlendExecRequest.Create(before_id,after_id);
-            Game.Connect.Request(req, (Http.Response _res, int _res_code, string _error_msg) =>
+            Game.Connect.Request(req, (TALVORA.Http.Response _res, int _res_code, string _error_msg) =>
             {
                 BlendExecResponse response = _res as BlendExecResponse;
                 this.error = false;

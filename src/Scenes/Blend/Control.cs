@@ -116,7 +116,7 @@ namespace Peltevex.Scenes.Blend
         // 【ブレンドアイテム一覧】長押しすると詳細ダイアログが表示される
         private void ShowItemDialog( Http.Prize.SCPrize prize)
         {
-            scene_.OnAddScene("ItemSimple", new Argument(prize));
+            scene_.OnAddScene("ItemSimple", new ItemSimple.Argument(prize));
         }
 
         /// <summary>

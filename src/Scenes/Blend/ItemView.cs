@@ -65,7 +65,7 @@ namespace Peltevex.Scenes.Blend
             Http.Prize.SCPrize send_item = new Http.Prize.SCPrize();
             send_item.id = item_data.id;
             send_item.num = item_data.num;
-            send_item.type = (int)Common.Static.ItemType.Normal;
+            send_item.type = (int)Http.Prize.Type.Item;
             itemLongPressEvent.onLongPress.AddListener( () => { if ( onLongPressItem != null ) { onLongPressItem( send_item ); } } );
         }
     }

@@ -34,7 +34,7 @@ namespace Peltevex.Scenes.Blend
 
         public static ListView Create( Http.Item.SCItem[] list, Transform trs )
         {
-            var r = Sys.UI.Manager.Create<ListView>( "Prefabs/Blend/blend_list_item", trs, "blend", group_name: null, layer: Layer.UI);
+            var r = Sys.UI.Manager.Create<ListView>( "Prefabs/Blend/blend_list_item", trs, "blend", name: null, layer: Layer.UI);
             r.Setup( list );
             return r;
         }

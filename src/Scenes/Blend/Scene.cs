@@ -130,7 +130,7 @@ namespace Peltevex.Scenes.Blend
                 }
 
                 // Marked done in either case, so the scene can go on.
-                this.setDoneProgress(this.ProgressID_Connect, adjustMinTime: true);
+                this.setDoneProgress(this.ProgressID_Connect, true);
             });
         }
     }

@@ -141,13 +141,13 @@ namespace Peltevex.Scenes.Blend
                 Http.Prize.SCPrize use_item = new Http.Prize.SCPrize();
                 use_item.id = blend_base[i].mat_id;
                 use_item.num = blend_base[i].mat_num;
-                use_item.type = (int)Common.Static.ItemType.Normal;
+                use_item.type = (int)Http.Prize.Type.Item;
 
                 // 生成するアイテム用の情報に変換する
                 Http.Prize.SCPrize create_item = new Http.Prize.SCPrize();
                 create_item.id = blend_base[i].create_id;
                 create_item.num = blend_base[i].create_num;
-                create_item.type = (int)Common.Static.ItemType.Normal;
+                create_item.type = (int)Http.Prize.Type.Item;
                 raw_choice[i] = RawView.Create(trs_choice[i],use_item,create_item, blend_base[i].cost);
                 raw_choice[i].onBlend = (int[] param1, int[] param2, int cost ) => { if ( onBlend != null ) {  onBlend ( param1, param2, cost); } };
                 raw_choice[i].onLongPressItem = (Http.Prize.SCPrize value) => { if ( onLongPressItem != null ) { onLongPressItem( value ); } };

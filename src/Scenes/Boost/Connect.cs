@@ -19,7 +19,7 @@ namespace Peltevex.Scenes.Boost
         public void RequestItemList(int category_id, Action<BoostListResponse> callback)
         {
             var req = BoostListRequest.Create(category_id);
-            Game.Connect.Request(req, (Http.Response _res, int _res_code, string _error_msg) =>
+            Game.Connect.Request(req, (TALVORA.Http.Response _res, int _res_code, string _error_msg) =>
             {
                 BoostListResponse response = _res as BoostListResponse;
                 this.error = false;
@@ -39,7 +39,7 @@ namespace Peltevex.Scenes.Boost
         {
             // Sends a fixed -1 in the last two parameters.
             var req = ItemUseRequest.Create(id, num, -1, -1);
-            Game.Connect.Request(req, (Http.Response _res, int _res_code, string _error_msg) =>
+            Game.Connect.Request(req, (TALVORA.Http.Response _res, int _res_code, string _error_msg) =>
             {
                 ItemUseResponse response = _res as ItemUseResponse;
                 // No result code is checked here; the caller gets a response that may be null.

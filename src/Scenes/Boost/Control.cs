@@ -2,11 +2,10 @@ using UnityEngine;
 using TALVORA.Scene;
 using TALVORA.Touch;
 using TALVORA.Common;
-using TALVORA.Effect;
 using TALVORA.uGUI;
 using Peltevex.Sys.UI;
 using Peltevex.Sys.Scene;
-using Peltevex.Common.Static;
+using static Peltevex.Common.Static;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Http.Item;
 

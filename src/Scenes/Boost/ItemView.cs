@@ -4,9 +4,7 @@ using UnityEngine.Events;
 using TALVORA.uGUI;
 using Peltevex.Sys.UI;
 using Peltevex.Common.UI;
-using Peltevex.Common.Extension;
 using Peltevex.Http.Item;
-using Peltevex.Http.Book;
 
 namespace Peltevex.Scenes.Boost
 {

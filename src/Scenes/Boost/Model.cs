@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Peltevex.Common.Book;
-using Peltevex.Common.Extension;
 using Peltevex.Http.Item;
-using Peltevex.Http.Book;
 
 namespace Peltevex.Scenes.Boost
 {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using TALVORA.Common;
 using Peltevex.Common.Scene;
-using Peltevex.Common.Static;
-using Peltevex.Common.API;
-using Peltevex.Common.Book;
+using static Peltevex.Common.Static;
 using Peltevex.Http.Battle;
 using Peltevex.Http.Item;
 

@@ -2,7 +2,6 @@ using TALVORA.Common;
 using TALVORA.uGUI;
 using UnityEngine.SceneManagement;
 using Peltevex.Common;
-using Peltevex.Scenes.Buildup.Sort;
 using Peltevex.Common.UI;
 using Peltevex.Http.Buildup;
 using Peltevex.Http.Devil;
@@ -184,7 +183,7 @@ namespace Peltevex.Scenes.Buildup
         {
             // A skill-point tutorial that is not cleared puts the menu into the learn tutorial
             // state. That state skips the server request on the next Connect.
-            if (res.tutorialClear == TutorialClear.NotClear &&
+            if (res.tutorialClear == Peltevex.Scenes.SkillPoint.SkillPointResult.Result.Tutorial.Learn &&
                 control_.facility_ != null)
             {
                 // intro 経由でfacilityを設定してないから、

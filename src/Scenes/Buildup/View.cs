@@ -15,7 +15,6 @@ using Peltevex.Game.Event;
 using Peltevex.Game.Facility;
 using Peltevex.Game.Notifications;
 using Peltevex.Sys.UI;
-using Peltevex.Sys.Audio;
 
 namespace Peltevex.Scenes.Buildup
 {
@@ -83,7 +82,7 @@ namespace Peltevex.Scenes.Buildup
 		/// </summary>
 		public static View Create(bool[] is_open, string talkText, bool isUpgradeBadge, bool isFirstTutorial, SCNotification[] notification_list)
 		{
-			View view = Manager.Create<View>("Prefabs/Buildup/separate_buildup_ui", layer: Layer.UI, name: "buildup");
+			View view = Sys.UI.Manager.Create<View>("Prefabs/Buildup/separate_buildup_ui", layer: Layer.UI, name: "buildup");
 			view.Setup(is_open, talkText, isUpgradeBadge, isFirstTutorial, notification_list);
 
 			return view;
@@ -596,7 +595,7 @@ namespace Peltevex.Scenes.Buildup
 
 			// 09_強化
 			Transform enhance_root = transform.Find("stretch_root/menu_btn/enhance_root");
-			GameObject enhance_go = Manager.Create("Prefabs/Buildup/separate_btn_menu_00", enhance_root);
+			GameObject enhance_go = Sys.UI.Manager.Create("Prefabs/Buildup/separate_btn_menu_00", enhance_root);
 			this.btns[0] = enhance_go.transform.Find("anim_root").GetComponent<Button>();
 			this.objLock[0] = enhance_go.transform.Find("anim_root/obj_lock").gameObject;
 			this.btnLock[0] = enhance_go.transform.Find("anim_root/obj_lock/lock_decision").GetComponent<Button>();
@@ -610,7 +609,7 @@ namespace Peltevex.Scenes.Buildup
 
 			// 13_覚醒
 			Transform awaken_root = transform.Find("stretch_root/menu_btn/awaken_root");
-			GameObject awaken_go = Manager.Create("Prefabs/Buildup/separate_btn_menu_00", awaken_root);
+			GameObject awaken_go = Sys.UI.Manager.Create("Prefabs/Buildup/separate_btn_menu_00", awaken_root);
 			this.btns[1] = awaken_go.transform.Find("anim_root").GetComponent<Button>();
 			this.objLock[1] = awaken_go.transform.Find("anim_root/obj_lock").gameObject;
 			this.btnLock[1] = awaken_go.transform.Find("anim_root/obj_lock/lock_decision").GetComponent<Button>();
@@ -623,7 +622,7 @@ namespace Peltevex.Scenes.Buildup
 
 			// 習得
 			Transform learn_root = transform.Find("stretch_root/menu_btn/learn_root");
-			GameObject learn_go = Manager.Create("Prefabs/Buildup/separate_btn_menu_01", learn_root);
+			GameObject learn_go = Sys.UI.Manager.Create("Prefabs/Buildup/separate_btn_menu_01", learn_root);
 			this.btns[2] = learn_go.transform.Find("anim_root").GetComponent<Button>();
 			this.objLock[2] = learn_go.transform.Find("anim_root/obj_lock").gameObject;
 			this.btnLock[2] = learn_go.transform.Find("anim_root/obj_lock/lock_decision").GetComponent<Button>();
@@ -636,7 +635,7 @@ namespace Peltevex.Scenes.Buildup
 
 			// 進化
 			Transform evolve_root = transform.Find("stretch_root/menu_btn/evolve_root");
-			GameObject evolve_go = Manager.Create("Prefabs/Buildup/separate_btn_menu_00", evolve_root);
+			GameObject evolve_go = Sys.UI.Manager.Create("Prefabs/Buildup/separate_btn_menu_00", evolve_root);
 			this.btns[3] = evolve_go.transform.Find("anim_root").GetComponent<Button>();
 			this.objLock[3] = evolve_go.transform.Find("anim_root/obj_lock").gameObject;
 			this.btnLock[3] = evolve_go.transform.Find("anim_root/obj_lock/lock_decision").GetComponent<Button>();
@@ -649,7 +648,7 @@ namespace Peltevex.Scenes.Buildup
 
 			// 魔人
 			Transform magatama_root = transform.Find("stretch_root/menu_btn/magatama_root");
-			GameObject magatama_go = Manager.Create("Prefabs/Buildup/separate_btn_menu_01", magatama_root);
+			GameObject magatama_go = Sys.UI.Manager.Create("Prefabs/Buildup/separate_btn_menu_01", magatama_root);
 			this.btns[4] = magatama_go.transform.Find("anim_root").GetComponent<Button>();
 			this.objLock[4] = magatama_go.transform.Find("anim_root/obj_lock").gameObject;
 			this.btnLock[4] = magatama_go.transform.Find("anim_root/obj_lock/lock_decision").GetComponent<Button>();
@@ -663,7 +662,7 @@ namespace Peltevex.Scenes.Buildup
 
 			// 悪魔屋敷
 			Transform dvl_sale_root = transform.Find("stretch_root/menu_btn/dvl_sale_root");
-			GameObject dvl_sale_go = Manager.Create("Prefabs/Buildup/separate_btn_menu_00", dvl_sale_root);
+			GameObject dvl_sale_go = Sys.UI.Manager.Create("Prefabs/Buildup/separate_btn_menu_00", dvl_sale_root);
 			this.btns[5] = dvl_sale_go.transform.Find("anim_root").GetComponent<Button>();
 			this.objLock[5] = dvl_sale_go.transform.Find("anim_root/obj_lock").gameObject;
 			this.btnLock[5] = dvl_sale_go.transform.Find("anim_root/obj_lock/lock_decision").GetComponent<Button>();
@@ -676,11 +675,11 @@ namespace Peltevex.Scenes.Buildup
 
 			// 次に進むボタン
 			Transform choose_00_root = transform.Find("stretch_root/menu_btn/choose_00_root");
-			GameObject choose_00_go = Manager.Create("Prefabs/Buildup/separate_btn_choose_menu_00", choose_00_root);
+			GameObject choose_00_go = Sys.UI.Manager.Create("Prefabs/Buildup/separate_btn_choose_menu_00", choose_00_root);
 
 			// 次に進むボタン
 			Transform choose_01_root = transform.Find("stretch_root/menu_btn/choose_01_root");
-			GameObject choose_01_go = Manager.Create("Prefabs/Buildup/separate_btn_choose_menu_01", choose_01_root);
+			GameObject choose_01_go = Sys.UI.Manager.Create("Prefabs/Buildup/separate_btn_choose_menu_01", choose_01_root);
 
 			this.nextBtns[0] = choose_00_go.transform.Find("anim_root").GetComponent<Button>();
 			this.nextBtns[1] = choose_01_go.transform.Find("anim_root").GetComponent<Button>();

@@ -150,7 +150,7 @@ namespace Peltevex.Scenes.Buildup
         /// </summary>
         public void Skip()
         {
-            Vibrator.Player.Stop();
+            Sys.Vibrator.Player.Stop();
 
             string[] triggers = new string[]
             {
@@ -245,7 +245,7 @@ namespace Peltevex.Scenes.Buildup
             SetRimScale(unit);
 
             gimmick.ChangeMaterials(unit);
-            gimmick.UpdateMaterials();
+            gimmick.UpdateMaterials(0f);
             foreach (var fadePair in fadePairs)
             {
                 // Fades are all scheduled at once with their own start times; the order within
@@ -486,8 +486,8 @@ namespace Peltevex.Scenes.Buildup
         /// </summary>
         public void SkipEnhance()
         {
-            SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
-            SE.Player.Play(SE_SYS_CMN.BUP_EAT_NRM_ANM02);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BUP_EAT_NRM_ANM02);
             Skip();
 
         }
@@ -497,8 +497,8 @@ namespace Peltevex.Scenes.Buildup
         /// </summary>
         public void SkipSkillPoint()
         {
-            SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
-            SE.Player.Play(SE_SYS_CMN.BUP_LEARN_ANM02);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BUP_LEARN_ANM02);
             Skip();
         }
 
@@ -507,8 +507,8 @@ namespace Peltevex.Scenes.Buildup
         /// </summary>
         public void SkipLearn()
         {
-            SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
-            SE.Player.Play(SE_SYS_CMN.BUP_LEARN_ANM02);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BUP_LEARN_ANM02);
             Skip();
         }
 
@@ -517,8 +517,8 @@ namespace Peltevex.Scenes.Buildup
         /// </summary>
         public void SkipAwaken()
         {
-            SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
-            SE.Player.Play(SE_SYS_CMN.BUP_AWAKEN_ANM02);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BUP_AWAKEN_ANM02);
             Skip();
         }
 
@@ -527,8 +527,8 @@ namespace Peltevex.Scenes.Buildup
         /// </summary>
         public void SkipEvolve()
         {
-            SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
-            SE.Player.Play(SE_SYS_CMN.BUP_EVOLVE_ANM02);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BUP_EVOLVE_ANM02);
             Skip();
         }
 
@@ -537,8 +537,8 @@ namespace Peltevex.Scenes.Buildup
         /// </summary>
         public IEnumerator Enhance(SCDevil devil, bool success)
         {
-            SE.Player.Play(SE_SYS_CMN.BUP_EAT_NRM_ANM01);
-            Vibrator.Player.Play(VIBRATOR_TIME_ENHANCE, 0.3f);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BUP_EAT_NRM_ANM01);
+            Sys.Vibrator.Player.Play(VIBRATOR_TIME_ENHANCE, 0.3f);
             mode = Mode.Enhance;
             camera_anim.SetTrigger("enhance");
             yield return BuildupMain(devil.id, effect_enhance, devil_enhance, cutscene_enhance);
@@ -557,8 +557,8 @@ namespace Peltevex.Scenes.Buildup
         /// </summary>
         public IEnumerator SkillPoint(SCDevil devil)
         {
-            SE.Player.Play(SE_SYS_CMN.BUP_LEARN_ANM01);
-            Vibrator.Player.Play(VIBRATOR_TIME_SKILLPOINT, 0.3f);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BUP_LEARN_ANM01);
+            Sys.Vibrator.Player.Play(VIBRATOR_TIME_SKILLPOINT, 0.3f);
             mode = Mode.SkillPoint;
             camera_anim.SetTrigger("skill_point");
             yield return BuildupMain(devil.id, effect_skillpoint, devil_skillpoint, cutscene_skillpoint);
@@ -577,8 +577,8 @@ namespace Peltevex.Scenes.Buildup
         /// </summary>
         public IEnumerator Learn(SCDevil devil)
         {
-            SE.Player.Play(SE_SYS_CMN.BUP_LEARN_ANM01);
-            Vibrator.Player.Play(VIBRATOR_TIME_LEARN, 0.3f);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BUP_LEARN_ANM01);
+            Sys.Vibrator.Player.Play(VIBRATOR_TIME_LEARN, 0.3f);
             mode = Mode.SkillLearn;
             camera_anim.SetTrigger("skill_learn");
             yield return BuildupMain(devil.id, effect_skilllearn, devil_skilllearn, cutscene_skilllearn);
@@ -597,8 +597,8 @@ namespace Peltevex.Scenes.Buildup
         /// </summary>
         public IEnumerator Awaken(SCDevil devil)
         {
-            SE.Player.Play(SE_SYS_CMN.BUP_AWAKEN_ANM01);
-            Vibrator.Player.Play(VIBRATOR_TIME_AWAKEN, 0.3f);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BUP_AWAKEN_ANM01);
+            Sys.Vibrator.Player.Play(VIBRATOR_TIME_AWAKEN, 0.3f);
             mode = Mode.Awaken;
             camera_anim.SetTrigger("awaken");
             yield return BuildupMain(devil.id, effect_awaken, devil_awaken, cutscene_awaken);
@@ -617,8 +617,8 @@ namespace Peltevex.Scenes.Buildup
         /// </summary>
         public IEnumerator Evolve(SCDevil devil)
         {
-            SE.Player.Play(SE_SYS_CMN.BUP_EVOLVE_ANM01);
-            Vibrator.Player.Play(VIBRATOR_TIME_EVOLVE, 0.3f);
+            Sys.Sound.SE.Player.Play(SE_SYS_CMN.BUP_EVOLVE_ANM01);
+            Sys.Vibrator.Player.Play(VIBRATOR_TIME_EVOLVE, 0.3f);
             mode = Mode.Evolve;
             camera_anim.SetTrigger("evolve");
             yield return BuildupMain(devil.id, effect_evolve, devil_evolve, cutscene_evolve);

@@ -1,4 +1,3 @@
-using TALVORA.Common.Log.Debug;
 using UnityEngine;
 using System;
 using Peltevex.Common;
@@ -43,13 +42,13 @@ namespace Peltevex.Scenes.BuyDialog
             {
                 switch (model_.item.price_type)
                 {
-                    case ((int)PriceType.Cp):
+                    case ((int)Static.PriceType.CP):
                         resource_type = ResourceType.CP;
                         break;
-                    case ((int)PriceType.Reward):
+                    case ((int)Static.PriceType.MAG):
                         resource_type = ResourceType.Reward;
                         break;
-                    case ((int)PriceType.Gold):
+                    case ((int)Static.PriceType.Gold):
                         resource_type = ResourceType.Gold;
                         break;
                     default:
@@ -105,13 +104,13 @@ namespace Peltevex.Scenes.BuyDialog
         private void Buy(SCProductItem item)
         {
             StopControl();
-            if (item.price_type == ((int)PriceType.Cash))
+            if (item.price_type == ((int)Static.PriceType.AppStore))
             {
                 //年齢制限дErr
                 if (Context.isAgeEntry == true)
                 {
                     //決定音
-                    SE.Player.Play(Peltevex.Sound.SE_SYS_CMN.SHOP_BUY_DEC);
+                    Sys.Sound.SE.Player.Play(Peltevex.Sound.SE_SYS_CMN.SHOP_BUY_DEC);
 
                     Common.InAppPurchase.Control.onFinished = (success, res_code) =>
                     {
@@ -145,7 +144,7 @@ namespace Peltevex.Scenes.BuyDialog
                 return;
             }
             // Not enough CP opens the CP recovery flow instead of sending the request.
-            if (item.price_type == ((int)PriceType.Cp) && item.price > Game.PlayerInfo.Model.User.cp)
+            if (item.price_type == ((int)Static.PriceType.CP) && item.price > Game.PlayerInfo.Model.User.cp)
             {
                 //CP不足しているか
                 Game.Recover.Control recover = Game.Recover.Control.Create(Game.Recover.Control.State.CpBuySelect,
@@ -210,7 +209,7 @@ namespace Peltevex.Scenes.BuyDialog
             if (res != null)
             {
                 //決定音
-                SE.Player.Play(Peltevex.Sound.SE_SYS_CMN.SHOP_BUY_DEC);
+                Sys.Sound.SE.Player.Play(Peltevex.Sound.SE_SYS_CMN.SHOP_BUY_DEC);
 
                 //CP更新
                 Game.PlayerInfo.Model.SetCp(res.usr.cp);
@@ -225,7 +224,7 @@ namespace Peltevex.Scenes.BuyDialog
             if (res != null)
             {
                 //決定音
-                SE.Player.Play(Peltevex.Sound.SE_SYS_CMN.SHOP_BUY_DEC);
+                Sys.Sound.SE.Player.Play(Peltevex.Sound.SE_SYS_CMN.SHOP_BUY_DEC);
 
                 //PVPコイン更新
                 Game.PlayerInfo.Model.SetPvpCoin(res.pvp_coin);

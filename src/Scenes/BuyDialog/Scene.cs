@@ -1,6 +1,4 @@
 using UnityEngine;
-using Peltevex.Scenes.Ageverification;
-using TALVORA.Tag;
 
 namespace Peltevex.Scenes.BuyDialog
 {

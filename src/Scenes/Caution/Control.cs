@@ -7,6 +7,7 @@ using Peltevex.Common.Scene;
 using Peltevex.Common.UI;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.Sound.BGM;
+using Initializer = Peltevex.Common.Initializer;
 
 namespace Peltevex.Scenes.Caution
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Common.Web;
 using Peltevex.Game.WebView;
 
 using TALVORA.Text;

@@ -1,4 +1,3 @@
-using NCMB;
 using TALVORA.uGUI;
 using Peltevex.Common;
 using Peltevex.Common.Scene;
@@ -8,7 +7,6 @@ using Peltevex.Scenes.Daily.Shop;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.UI;
 
-using ResourceManager = Peltevex.Sys.Resource.Manager;
 
 namespace Peltevex.Scenes.Daily
 {
@@ -99,7 +97,7 @@ namespace Peltevex.Scenes.Daily
 
         #region SceneControl
 
-        public void OnNextScene(string sceneId = null, Attribute attr = null)
+        public void OnNextScene(string sceneId = null, Sys.Scene.Attribute attr = null)
         {
             if (string.IsNullOrEmpty(sceneId))
             {

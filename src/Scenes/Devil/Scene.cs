@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using TALVORA.Mcrs;
 using TALVORA.uGUI;
 
 using Peltevex.Common;

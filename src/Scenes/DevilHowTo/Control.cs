@@ -9,7 +9,7 @@ using Peltevex.Common.UI.Dialog;
 using Peltevex.Http;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Fusion;
-using Peltevex.Game.Fusion.Manager;
+using static Peltevex.Game.Fusion.Manager;
 using Peltevex.Http.Map;
 using Peltevex.Http.Quest;
 using Peltevex.Http.Tutorial;

@@ -1,5 +1,5 @@
 using Peltevex.Http.Devil;
-using Peltevex.Game.Fusion.Manager;
+using static Peltevex.Game.Fusion.Manager;
 
 namespace Peltevex.Scenes.DevilHowTo
 {

@@ -4,14 +4,10 @@ using System.Collections;
 using TALVORA.uGUI;
 using Peltevex;
 using Peltevex.Common;
-using Peltevex.Common.Request;
-using Peltevex.Common.Response;
 using Peltevex.Http.Devil;
 using TALVORA.Scene;
 using Peltevex.Sys;
 using Peltevex.Sys.Scene;
-using Peltevex.Common.Sound;
-using Peltevex.Game.Devil.Manager;
 
 namespace Peltevex.Scenes.DevilHowTo
 {

@@ -5,9 +5,7 @@ using Peltevex.Common.UI;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Game.DevilCapup;
 using Peltevex.Game;
-using Peltevex.Game.Devil.Utility;
 using Peltevex.Game.DevilList;
-using Peltevex.Game.DevilList.Filter;
 using Peltevex.Game.Drama;
 using Peltevex.Game.MainMenu;
 using Peltevex.Game.Party;
@@ -23,8 +21,6 @@ using Peltevex.Scenes.DungeonSelect;
 using Peltevex.Sys.Scene;
 using UnityEngine;
 using UnityEngine.UI;
-using Peltevex.Scenes.NebulaMatching;
-using Peltevex.Scenes.GetDevil;
 using Peltevex.Scenes.Home;
 
 namespace Peltevex.Scenes.DevilList

@@ -1,6 +1,6 @@
 using Peltevex.Common;
 using Peltevex.Http.Devil;
-using Peltevex.Game.Fusion.Manager;
+using static Peltevex.Game.Fusion.Manager;
 using Peltevex.Common.UI;
 
 namespace Peltevex.Scenes.DevilList

@@ -1,6 +1,4 @@
-using TALVORA.Mst;
 using TALVORA.uGUI;
-using Peltevex.Game.Devil.Manager;
 using Peltevex.Http.Devil;
 
 namespace Peltevex.Scenes.DevilList

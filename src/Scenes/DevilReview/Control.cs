@@ -72,7 +72,7 @@ namespace Peltevex.Scenes.DevilReview {
                             view_.ClearText();
                             // The extra notice only applies to comments sent with the open flag.
                             if (open && _res.is_unhas) {
-                                new Dialog.Control(null, TALVORA.Text.Manager.GetText("devil_review_unhas_msg"), null, null, Dialog.Size.S, Dialog.Button.Close);
+                                new Common.UI.Dialog.Control(null, TALVORA.Text.Manager.GetText("devil_review_unhas_msg"), null, null, Common.UI.Dialog.Size.S, Common.UI.Dialog.Button.Close);
                             }
                         }
                         scene_.OnStartControl();
@@ -94,7 +94,7 @@ namespace Peltevex.Scenes.DevilReview {
             };
 
             view_.onClickDelete = (SCComment _comment) => {
-                new Dialog.Control(null, TALVORA.Text.Manager.GetText("devil_review_delete_msg"), null, (int _value) => {
+                new Common.UI.Dialog.Control(null, TALVORA.Text.Manager.GetText("devil_review_delete_msg"), null, (int _value) => {
                     if (_value == 1) {
                         scene_.OnStopControl();
                         connect.RequestDevilReviewDelete(_comment.msg_id, (DevilReviewDeleteResponse _res) => {
@@ -107,7 +107,7 @@ namespace Peltevex.Scenes.DevilReview {
                             scene_.OnStartControl();
                         });
                     }
-                }, Dialog.Size.S, Dialog.Button.OkCancel);
+                }, Common.UI.Dialog.Size.S, Common.UI.Dialog.Button.OkCancel);
             };
 
             view_.onClickLike = (SCComment _comment) => {
@@ -135,7 +135,7 @@ namespace Peltevex.Scenes.DevilReview {
                 // Tapping one's own name does nothing.
                 if(_user_id != Common.Static.UserID)
 				{
-					scene_.OnAddScene("PlayerSimple", new PlayerSimple.Argument(_user_id, PlayerSimpleScene.TransitType.Normal));
+					scene_.OnAddScene("PlayerSimple", new PlayerSimple.Argument(_user_id, Peltevex.Server.Define.Game.FRIEND_OFFER_ROUTE_DEVIL_REVIEW));
 				}
             };
         }

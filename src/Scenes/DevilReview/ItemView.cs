@@ -122,7 +122,7 @@ namespace Peltevex.Scenes.DevilReview {
             txtTime.text = lt_time.ToString("yyyy/MM/dd HH:mm");
             // Without a matching summoner the icon is not reloaded, so a reused cell can keep the
             // previous image.
-            SCBD summoner = Context.FindSummoner(comment.smn_id);
+            Http.Summoner.SCBD summoner = Context.FindSummoner(comment.smn_id);
             if (null != summoner) {
                 var url = Static.GetImageFilePath(Static.Icon.SummonerBustup, summoner.img);
                 ImageLoader.Request(rimg, url);

@@ -12,10 +12,7 @@ using Peltevex.Common.UI.Dialog;
 using Peltevex.Game;
 using Peltevex.Game.Devil;
 using Peltevex.Http.Devil;
-using Peltevex.Sys.Asset;
 using Peltevex.Sys.UI;
-using Peltevex.Utility.Extension;
-using TALVORA.uGUI.ListScroll;
 
 namespace Peltevex.Scenes.DevilReview {
     public class View : Utility.MVC.View {

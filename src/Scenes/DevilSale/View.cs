@@ -4,10 +4,8 @@ using System.Linq;
 using UnityEngine;
 using TALVORA;
 using TALVORA.Common;
-using TALVORA.Mst;
 using TALVORA.uGUI;
 using UnityEngine.UI;
-using TALVORA.Localize;
 
 namespace Peltevex.Scenes.DevilSale
 {
@@ -245,7 +243,7 @@ namespace Peltevex.Scenes.DevilSale
 						rscr.Clear ();
 
             Game.Devil.IconSBtnView.ViewType type = 
-                (model_.SortIndex == Game.DevilList.Model.Sort.SkillPt) ? Game.Devil.IconSBtnView.ViewType.ChargeSkillLv : Game.Devil.IconSBtnView.ViewType.Type;
+                (model_.SortIndex == Game.DevilList.Model.Sort.SkillPt) ? Game.Devil.IconSBtnView.ViewType.SkillPt : Game.Devil.IconSBtnView.ViewType.Lv;
 						// Eight icons per line, rounded up. For example, 17 monsters make (17+7)/8
 						// = 3 lines, and 0 monsters make 0 lines.
 						int num = (devils.Length + 8 - 1) / 8;

@@ -2,11 +2,9 @@ using UnityEngine;
 using TALVORA.Common;
 using TALVORA.Touch;
 using TALVORA.uGUI;
-using TALVORA.Log;
 using TALVORA.Text;
 using TALVORA.Http;
 using Peltevex.Common.UI.Dialog;
-using Peltevex.Sys.Point;
 using Peltevex.Sys.UI;
 
 namespace Peltevex.Scenes.Dialog

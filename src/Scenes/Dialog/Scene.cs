@@ -57,11 +57,11 @@ namespace Peltevex.Scenes.Dialog
 			// switches scenes instead.
 			if(string.IsNullOrEmpty(sceneId))
 			{
-				Manager.Back(this.result_);
+				Sys.Scene.Manager.Back(this.result_);
 			}
 			else
 			{
-				Manager.Change(sceneId, attr);
+				Sys.Scene.Manager.Change(sceneId, attr);
 			}
 		}
 

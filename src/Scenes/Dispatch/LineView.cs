@@ -68,7 +68,7 @@ namespace Peltevex.Scenes.Dispatch
                 {
                     // A pooled icon for the same devil is moved here instead of creating a new
                     // one.
-                    view.GetComponent<RectTransform>().setParent(trsDevilArray[i]);
+                    ObjectUtil.setParent(view.GetComponent<RectTransform>(), trsDevilArray[i]);
                     view.Restart(devils[d_idx]);
                 }
                 else

@@ -4,6 +4,7 @@ using Peltevex.Http.Party;
 using Peltevex.Http.Dispatch;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Tutorial;
+using Peltevex.Http.Facility;
 using Peltevex.Game;
 using System;
 using System.Collections.Generic;

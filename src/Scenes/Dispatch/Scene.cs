@@ -2,13 +2,10 @@ using System;
 using UnityEngine;
 using TALVORA.Common;
 using TALVORA.Touch;
-using TALVORA.Log;
 using TALVORA.uGUI;
 using Peltevex.Utility;
 using Peltevex.Common;
-using Peltevex.Sys.Network;
 using Peltevex.Sys.Scene;
-using Peltevex.Sys.Storage;
 using Peltevex.Sys.Sound.BGM;
 using Peltevex.Scenes.Devil;
 using Peltevex.Scenes.SortFilter;
@@ -16,8 +13,6 @@ using Peltevex.Scenes.Dispatch.SelectDevil;
 using Peltevex.Http.Dispatch;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Party;
-using Peltevex.Http.Common;
-using Peltevex.Http.Error;
 
 namespace Peltevex.Scenes.Dispatch
 {

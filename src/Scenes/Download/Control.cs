@@ -9,7 +9,6 @@ using Data = TALVORA.Ab.Data;
 using Exception = System.Exception;
 using Manager = TALVORA.Ab.Manager;
 using TextManager = TALVORA.Text.Manager;
-using Dialog = Peltevex.Common.UI.Dialog;
 using DialogError = Peltevex.Common.UI.DialogError;
 
 namespace Peltevex.Scenes.Download
@@ -83,15 +82,15 @@ namespace Peltevex.Scenes.Download
 				Manager.Abort();
 				view_.Playing = false;
 
-				var dialog = new Dialog.Control(null,
+				var dialog = new Common.UI.Dialog.Control(null,
 					TextManager.GetText("load_abort_msg"),
 					null,
                     (_) => 
                     {
 						scene_.OnNextScene(null, null);
 					},
-                    Dialog.Size.S,
-					Dialog.Button.Close);
+                    Common.UI.Dialog.Size.S,
+					Common.UI.Dialog.Button.Close);
 			};
 		}
 
@@ -196,29 +195,29 @@ namespace Peltevex.Scenes.Download
 			// because the abort dialog already handles leaving.
 			if(latest)
 			{
-				Dialog.Control dialog = new Dialog.Control(null,
+				Common.UI.Dialog.Control dialog = new Common.UI.Dialog.Control(null,
 					TextManager.GetText("load_latest"),
 					null,
 					(_value) => 
 					{
 						scene_.OnNextScene(null, null);
 					},
-					Dialog.Size.S,
-					Dialog.Button.Close);
+					Common.UI.Dialog.Size.S,
+					Common.UI.Dialog.Button.Close);
 			}
 			else
 			if(abort == false)
 			{
 				Static.DownloadAll = true;
-				Dialog.Control dialog = new Dialog.Control(null,
+				Common.UI.Dialog.Control dialog = new Common.UI.Dialog.Control(null,
 					TextManager.GetText("load_complete_main"),
 					null,
 					(_value) => 
 					{
 						scene_.OnNextScene(null, null);
 					},
-					Dialog.Size.S,
-					Dialog.Button.Close);
+					Common.UI.Dialog.Size.S,
+					Common.UI.Dialog.Button.Close);
 			}
 
 			mode.set(State.None);
@@ -248,13 +247,13 @@ namespace Peltevex.Scenes.Download
 		{
 			view_.Clear();
 			view_.Playing = false;
-			Dialog.Control dialog = new Dialog.Control(null, TextManager.GetText("common_write_failed"), null, (_value) => 
+			Common.UI.Dialog.Control dialog = new Common.UI.Dialog.Control(null, TextManager.GetText("common_write_failed"), null, (_value) => 
 			{
 				Application.Quit();
 				mode.set(State.None);
 			},
-			Dialog.Size.Auto,
-			new Dialog.Button()
+			Common.UI.Dialog.Size.Auto,
+			new Common.UI.Dialog.Button()
 			{
 				size = Peltevex.Common.UI.ButtonCommon.Size.Medium,
 				color = Peltevex.Common.UI.ButtonCommon.Color.Blue,
@@ -398,7 +397,7 @@ namespace Peltevex.Scenes.Download
 			else
 			{
 				//	ダウンロードするか、しないで起動するかを確認する
-				Dialog.Control dialog = new Dialog.Control(
+				Common.UI.Dialog.Control dialog = new Common.UI.Dialog.Control(
 					null,
 					TextManager.GetText("load_confirm_msg",
 						TextManager.GetText("load_confirm_msg_first"),
@@ -408,8 +407,8 @@ namespace Peltevex.Scenes.Download
 					{
 						_action(listDownload, listLoad);
 					},
-					Dialog.Size.Auto,
-					Dialog.Button.Ok);
+					Common.UI.Dialog.Size.Auto,
+					Common.UI.Dialog.Button.Ok);
 			}
 		}
 
@@ -525,7 +524,7 @@ namespace Peltevex.Scenes.Download
 			else
 			{
 				//	ダウンロードするか、しないで起動するかを確認する
-				Dialog.Control dialog = new Dialog.Control(
+				Common.UI.Dialog.Control dialog = new Common.UI.Dialog.Control(
 					null,
 					TextManager.GetText("load_confirm_msg",
 						TextManager.GetText("load_confirm_msg_all"),
@@ -544,8 +543,8 @@ namespace Peltevex.Scenes.Download
 							scene_.OnNextScene(null, null);
 						}
 					},
-					Dialog.Size.Auto,
-					Dialog.Button.OkCancel);
+					Common.UI.Dialog.Size.Auto,
+					Common.UI.Dialog.Button.OkCancel);
 			}
 		}
 		

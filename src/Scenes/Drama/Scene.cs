@@ -5,7 +5,6 @@ using TALVORA.uGUI;
 using Peltevex.Utility.MVC;
 using Peltevex.Game;
 using Peltevex.Common;
-using Peltevex.Sys.DB;
 using Peltevex.Http.Map;
 using Peltevex.Http.Dungeon;
 using Peltevex.Common.Scene;

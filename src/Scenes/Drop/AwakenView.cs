@@ -31,7 +31,7 @@ namespace Peltevex.Scenes.Drop
 		{
 			// The prize display is built under trsRoot by the prize control; this view keeps no
 			// reference to it.
-			new Peltevex.Game.Prize.Control(prize, this.trsRoot);
+			new Peltevex.Game.Prize.Control(prize, this.trsRoot, string.Empty);
 		}
 
 		[SerializeField] private Transform trsRoot;

@@ -35,7 +35,7 @@ namespace Peltevex.Scenes.Drop
 		/// <returns>The create.</returns>
 		public static View Create(Peltevex.Http.Map.SCDrop drop)
 		{
-			var view = Peltevex.Sys.UI.Manager.Create<View> ("Prefabs/Map/DropItem/drop_item_ui", null, "drop_item", layer:TALVORA.uGUI.Layer.Overlay, follow:true);
+			var view = Peltevex.Sys.UI.Manager.Create<View> ("Prefabs/Map/DropItem/drop_item_ui", null, "drop_item", layer:TALVORA.uGUI.Layer.Overlay);
 			view.Setup (drop);
 			return view;
 		}

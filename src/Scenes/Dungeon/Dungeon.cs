@@ -9,7 +9,6 @@ using TALVORA.uGUI;
 using Peltevex.Http.Map;
 using Peltevex.Http.Dungeon;
 using Connect = Peltevex.Scenes.Dungeon.Connect;
-using Gate = Peltevex.Scenes.Dungeon.Gate;
 using Objects = Peltevex.Scenes.Dungeon.MapModel;
 using Path = Peltevex.Scenes.Dungeon.Path;
 using Stage = Peltevex.Scenes.Dungeon.Stage;
@@ -227,9 +226,9 @@ namespace Peltevex.Scenes.Dungeon
             stage_param.bat_sym = model.SocialBattleSymbol;
             stage_param.is_debug = model.isDebug;
 
-            // set raid first position
+            // set social battle first position
             if(model.fromBattle == true && model.dungeonBattleType == 3){
-                stage_param.unitFlag[model.floorCtx.map_pos] |= (long)Stage.MapUnitFlag.Raid1st;
+                stage_param.unitFlag[model.floorCtx.map_pos] |= (long)Stage.MapUnitFlag.SocialBattle;
             }
 
             stage.Initialize(stage_param,vw);
@@ -470,7 +469,7 @@ namespace Peltevex.Scenes.Dungeon
         /// </summary>
         private void OnClickPartyChange(){
             if (model.floorCtx.dungeon.is_tutorial) {
-                Common.UI.FlyText.View.Add(Manager.GetText("dungeon_tutorial_party_ng"));
+                Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("dungeon_tutorial_party_ng"));
                 return;
             }
             int tmp = model.mainSummoner;
@@ -499,7 +498,7 @@ namespace Peltevex.Scenes.Dungeon
 
         private void OnClickFloor() {
             if (model.floorCtx.dungeon.is_tutorial) {
-                FlyText.View.Add( Manager.GetText( "dungeon_tutorial_floor_ng" ) );
+                Common.UI.FlyText.View.Add( TALVORA.Text.Manager.GetText( "dungeon_tutorial_floor_ng" ) );
                 return;
             }
             StartCoroutine(FloorSelect());
@@ -532,7 +531,7 @@ namespace Peltevex.Scenes.Dungeon
 
         private void OnSetting() {
             if (model.floorCtx.dungeon.is_tutorial) {
-                Common.UI.FlyText.View.Add(Manager.GetText("dungeon_tutorial_setting_ng"));
+                Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("dungeon_tutorial_setting_ng"));
                 return;
             }
             StartCoroutine(SettingProc());
@@ -1229,7 +1228,7 @@ namespace Peltevex.Scenes.Dungeon
         /// Turns the button descriptions into dialog buttons, in the same order; the dialog reports
         /// the chosen button by this index.
         /// </summary>
-        public static Peltevex.Common.UI.Dialog.Button[] CreateDialogButton(DialogButtonParam[] btn) {
+        public static Peltevex.Common.UI.Dialog.Button[] CreateDialogButton(params DialogButtonParam[] btn) {
             Peltevex.Common.UI.Dialog.Button[] outBtn =
                 new Peltevex.Common.UI.Dialog.Button[btn.Length];
             for (int i = 0; i < btn.Length; ++i) {
@@ -1241,7 +1240,7 @@ namespace Peltevex.Scenes.Dungeon
             return outBtn;
         }
 
-        private static Peltevex.Common.UI.Dialog.Button[] PartyHealDlgButton {
+        public static Peltevex.Common.UI.Dialog.Button[] PartyHealDlgButton {
             get {
                 DialogButtonParam[] button_param_list =
                     new DialogButtonParam[] {
@@ -1284,7 +1283,7 @@ namespace Peltevex.Scenes.Dungeon
             int rep = -1;
 
             Dialog.Argument dlgParam = new Dialog.Argument(null,
-                                           Manager.GetText("dungeon_dlg_all_dead"),
+                                           TALVORA.Text.Manager.GetText("dungeon_dlg_all_dead"),
                                            Peltevex.Common.UI.Dialog.Size.S,
                                            (int idx) => {
                                                rep = idx;
@@ -1498,7 +1497,7 @@ namespace Peltevex.Scenes.Dungeon
         private IEnumerator DungeonLeaveDlgProc() {
             int rep = -1;
             Dialog.Argument dlgParam = new Dialog.Argument(null,
-                                           Manager.GetText("dungeon_dlg_leave"),
+                                           TALVORA.Text.Manager.GetText("dungeon_dlg_leave"),
                                            Peltevex.Common.UI.Dialog.Size.S,
                                            (int idx) => {
                                                rep = idx;
@@ -1972,7 +1971,7 @@ namespace Peltevex.Scenes.Dungeon
 
         private void OnClickAutoMove(){
             if (model.floorCtx.dungeon.is_tutorial) {
-                Common.UI.FlyText.View.Add(Manager.GetText("dungeon_tutorial_auto_ng"));
+                Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("dungeon_tutorial_auto_ng"));
                 return;
             }
             bool flag = !model.AutoMode;
@@ -1995,7 +1994,7 @@ namespace Peltevex.Scenes.Dungeon
 
         private void OnClickRanking(){
             if (model.floorCtx.dungeon.is_tutorial) {
-                Common.UI.FlyText.View.Add(Manager.GetText("dungeon_tutorial_ranking_ng"));
+                Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("dungeon_tutorial_ranking_ng"));
                 return;
             }
             GameObject gob = new GameObject();
@@ -3881,13 +3880,13 @@ namespace Peltevex.Scenes.Dungeon
             if (effect) {
                 bool good = true;
                 switch (info.type) {
-                    case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Type.GOOD_1:
-                    case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Type.GOOD_2:
-                    case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Type.GOOD_3:
+                    case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_SUCCESS_HEAL:
+                    case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_SUCCESS_POINT_RECOVER:
+                    case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_SUCCESS_ADD_DROP:
                         good = true;
                         break;
-                    case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Type.BAD_1_REMOVE:
-                    case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Type.BAD_2_REMOVE:
+                    case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_FAILURE_CHANGE_DROP:
+                    case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_FAILURE_DAMAGE:
                         good = false;
                         break;
                 }
@@ -3897,13 +3896,13 @@ namespace Peltevex.Scenes.Dungeon
             string result_str = string.Empty;
 
             switch (info.type) {
-                case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Type.GOOD_3:
+                case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_SUCCESS_ADD_DROP:
                     result_str = TALVORA.Text.Manager.GetText("dungeon_trap_result_good_lv3");
                     break;
-                case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Type.GOOD_2:
+                case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_SUCCESS_POINT_RECOVER:
                     result_str = TALVORA.Text.Manager.GetText("dungeon_trap_result_good_lv2");
                     break;
-                case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Type.GOOD_1:
+                case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_SUCCESS_HEAL:
                     result_str = TALVORA.Text.Manager.GetText("dungeon_trap_result_good_lv1");
 
                     foreach (Http.Devil.SCDevil dv in model.floorCtx.devils) {
@@ -3927,15 +3926,15 @@ namespace Peltevex.Scenes.Dungeon
                     view.RefreshParty(model.MainParty, model.floorCtx.devils, model.MoveMode, effs);
                     break;
 
-                case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Type.BAD_1_REMOVE:
+                case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_FAILURE_CHANGE_DROP:
                     result_str = TALVORA.Text.Manager.GetText("dungeon_trap_result_bad_lv1");
                     break;
-                case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Type.BAD_2_REMOVE:
+                case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_FAILURE_DAMAGE:
                     switch (info.res_lv) {
-                        case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Result.BAD_LV2:
+                        case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_FAILURE_LV2:
                             result_str = TALVORA.Text.Manager.GetText("dungeon_trap_result_bad_lv2");
                             break;
-                        case (int)Peltevex.Http.Dungeon.Dungeon.Trap.Result.BAD_LV3:
+                        case Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_FAILURE_LV3:
                             result_str = TALVORA.Text.Manager.GetText("dungeon_trap_result_bad_lv3");
                             break;
                     }
@@ -4029,7 +4028,7 @@ namespace Peltevex.Scenes.Dungeon
                     trapTimerView.Close();
                     trapTimerView = null;
                 }
-                StartCoroutine(TrapMiniGame.ResultEffect(info.type == (int)Http.Dungeon.Dungeon.NewTrap.Type_.Cancel, view.gameObject));
+                StartCoroutine(TrapMiniGame.ResultEffect(info.type == Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_SUCCESS_NEW, view.gameObject));
 
                 trapResultView = view.CreateTrapEffect(info);
                 trapResultView.onClose = () => {

@@ -269,36 +269,36 @@ namespace Peltevex.Scenes.Dungeon
 		public SCParty SubParty { get { return System.Array.Find<SCParty>(floorCtx.party, t => t.summoner == subSummoner); } }
 		public static string GetIconImageName(PassiveSkillIcon icon) { return icons_names[(int)icon]; }
 
-		public int getActionPoint() { return PlayerInfo.Model.Dp; }
-		public int getActionPointMax() { return PlayerInfo.Model.User.dpmx; }
+		public int getActionPoint() { return Game.PlayerInfo.Model.Dp; }
+		public int getActionPointMax() { return Game.PlayerInfo.Model.User.dpmx; }
 
 		public int decActionPoint()
 		{
-			PlayerInfo.Model.SubDp(floorCtx.walk_dec_num);
-			return PlayerInfo.Model.Dp;
+			Game.PlayerInfo.Model.SubDp(floorCtx.walk_dec_num);
+			return Game.PlayerInfo.Model.Dp;
 		}
 
 		public int onDarkZone()
 		{
 			if (SkillAvoidDarkZone() == false)
 			{
-				PlayerInfo.Model.SubDp(floorCtx.darkzone_dmg);
+				Game.PlayerInfo.Model.SubDp(floorCtx.darkzone_dmg);
 			}
 
-			return PlayerInfo.Model.Dp;
+			return Game.PlayerInfo.Model.Dp;
 		}
 		
 		public void setActionPoint(int val)
 		{
-			PlayerInfo.Model.SetDp(val);
+			Game.PlayerInfo.Model.SetDp(val);
 		}
 
 		public void setDpRecoverSetting(GateDungeonFloorUpdateResponse res)
 		{
-			PlayerInfo.Model.User.dpmx = res.dpmx;
-			PlayerInfo.Model.User.dp_spn = res.dp_spn;
-			PlayerInfo.Model.User.dp_rec_ts = res.dp_rec_ts;
-			PlayerInfo.Model.SetDp(res.dp);
+			Game.PlayerInfo.Model.User.dpmx = res.dpmx;
+			Game.PlayerInfo.Model.User.dp_spn = res.dp_spn;
+			Game.PlayerInfo.Model.User.dp_rec_ts = res.dp_rec_ts;
+			Game.PlayerInfo.Model.SetDp(res.dp);
 		}
 
 		/// <summary>
@@ -429,7 +429,7 @@ namespace Peltevex.Scenes.Dungeon
 							switch (scbd.recover_type)
 							{
 								case 1: // ap
-									PlayerInfo.Model.AddAp(prize.num);
+									Game.PlayerInfo.Model.AddAp(prize.num);
 									break;
 							}
 						}
@@ -547,10 +547,10 @@ namespace Peltevex.Scenes.Dungeon
 
 			currentFloor = ctx.floor.floor;
 
-			PlayerInfo.Model.User.dpmx = ctx.dp_max;
-			PlayerInfo.Model.User.dp_spn = ctx.dp_recover_sec;
-			PlayerInfo.Model.User.dp_rec_ts = ctx.dp_next_recover_ts;
-			PlayerInfo.Model.SetDp(ctx.dp);
+			Game.PlayerInfo.Model.User.dpmx = ctx.dp_max;
+			Game.PlayerInfo.Model.User.dp_spn = ctx.dp_recover_sec;
+			Game.PlayerInfo.Model.User.dp_rec_ts = ctx.dp_next_recover_ts;
+			Game.PlayerInfo.Model.SetDp(ctx.dp);
 
 
 

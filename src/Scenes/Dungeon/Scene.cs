@@ -1,4 +1,3 @@
-using Peltevex.Utility.Extension;
 using Peltevex.Http.Dungeon;
 using TALVORA.Scene;
 using Peltevex.Sys.UI;

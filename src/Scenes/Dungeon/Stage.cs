@@ -1,4 +1,3 @@
-using SGF.IO;
 using TALVORA.Common;
 using System;
 using System.Collections;
@@ -361,7 +360,7 @@ namespace Peltevex.Scenes.Dungeon
                 case Peltevex.Utility.ShaderSet.GraphicsQualityLevel.High:
                     culling_len = CULLING_LEN_HIGH;
                     break;
-                case Peltevex.Utility.ShaderSet.GraphicsQualityLevel.Mid:
+                case Peltevex.Utility.ShaderSet.GraphicsQualityLevel.Normal:
                 default:
                     culling_len = CULLING_LEN_MID;
                     break;

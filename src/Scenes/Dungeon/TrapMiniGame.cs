@@ -2,15 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TALVORA.Mst;
 using TALVORA.Touch;
-using Peltevex.Game.Quest;
-using Peltevex.Protocol;
 using Peltevex.Utility;
 using Peltevex.Sys;
 using Peltevex.Common;
 using Peltevex.Game.Facility;
-using Peltevex.Scenes.Dungeon.Scheda;
 using Peltevex.Scenes.Dungeon.MapModel;
 
 namespace Peltevex.Scenes.Dungeon {
@@ -291,7 +287,7 @@ namespace Peltevex.Scenes.Dungeon {
 			cards = new TrapCard[cardRoot.Length];
 			for( int i=0; i<cardRoot.Length; i++ ){
 				var newObj = GameObject.Instantiate( cardObj, Vector3.zero, Quaternion.identity );
-				newObj.transform.setParentIdentify( cardRoot[i] );
+				ObjectUtil.setParentIdentify( newObj.transform, cardRoot[i] );
 				cards[i] = newObj.GetComponent<TrapCard>();
 				// Each card learns its face before being turned, so the good one is fixed before
 				// the shuffle.
@@ -610,7 +606,7 @@ namespace Peltevex.Scenes.Dungeon {
 
 			// 罠モデル処理
 			{
-				var trapResult = selected==bingo ? ( MapTrap.Result.Good ) : ( MapTrap.Result.Bad );
+				var trapResult = selected==bingo ? ( MapTrap.Result.Success ) : ( MapTrap.Result.Failed );
 				trapMdl.OnResult( trapResult );
 				while( !trapMdl.IsResultEnd() ){
 					yield return	0;

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Peltevex.Sys;
 using TALVORA.uGUI;
 using Peltevex.Http;
-using Peltevex.Common.Static;
+using static Peltevex.Common.Static;
 
 namespace Peltevex.Scenes.Dungeon
 {
@@ -41,7 +41,7 @@ namespace Peltevex.Scenes.Dungeon
         public static TrapResultView Create(Http.Dungeon.SCNewTrapEffect info, Transform parent, string group =null)
         {
             TrapResultView inst;
-            if (info.type == (int)SC.DD.TRAP_TYPE.SUCCESS)
+            if (info.type == Peltevex.Server.Define.Game.GATE_SOCIAL_TRAP_RESULT_TYPE_SUCCESS_NEW)
             {
                 inst = Peltevex.Sys.UI.Manager.Create<TrapResultView>(
                     "Prefabs/Dungeon/dungeon_trap_notice_success",

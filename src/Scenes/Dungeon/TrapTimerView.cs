@@ -5,7 +5,7 @@ using Peltevex.Sys;
 using TALVORA.uGUI;
 using Peltevex.Http;
 using Peltevex.Game;
-using Peltevex.Common.Static;
+using static Peltevex.Common.Static;
 using Peltevex.Common;
 
 namespace Peltevex.Scenes.Dungeon

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using TALVORA.uGUI;
 using TALVORA.Text;
-using TALVORA.Utility;
 using Peltevex.Common.UI;
 using Peltevex.Http.Dungeon;
 using Peltevex.Http.Devil;
@@ -414,7 +413,7 @@ namespace Peltevex.Scenes.Dungeon {
 						switch(sk.type) {
 						// 召喚師スキル(マップ解放)
 						case 52:
-							if( stage.NeedOpenAroundBossRoom( Peltevex.Game.Dungeon.NextRoomType.Normal ) ) {
+							if( stage.NeedOpenAroundBossRoom() ) {
 								mapView.PlaySkillOpenEffect(skill_callback);
 								ui.addItem(sk);
 							}

@@ -1,4 +1,3 @@
-using Peltevex.Sys.File.Tag;
 using UnityEngine;
 
 namespace Peltevex.Scenes.Dungeon

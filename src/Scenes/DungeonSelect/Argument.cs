@@ -1,4 +1,3 @@
-using PathologicalGames;
 using UnityEngine;
 
 namespace Peltevex.Scenes.DungeonSelect

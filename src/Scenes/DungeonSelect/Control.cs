@@ -1,18 +1,12 @@
 using UnityEngine;
-using Peltevex.Common.Marangue;
 using Peltevex.Common.UI;
-using Peltevex.Extension;
 using Peltevex.Game.Chat;
 using Peltevex.Game.Dungeon;
 using Peltevex.Game.Drama;
 using Peltevex.Game.QuestList;
 using Peltevex.Http.Dungeon;
-using Peltevex.Http.Health;
 using Peltevex.Http.User;
 using Peltevex.Http.Prize;
-using Peltevex.Http.Marangue;
-using Peltevex.Sys.File.Tag;
-using Peltevex.Sys.RenderTexture;
 using Peltevex.Sys.Scene;
 using Peltevex.Scenes.BattleDungeonParty;
 

@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
-using UnityEngine.Animations;
 using Peltevex.Http.Dungeon;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.Sound.BGM;
-using Peltevex.Sys.File;
 using Peltevex.Scenes.BattleDungeonParty;
 
 namespace Peltevex.Scenes.DungeonSelect
@@ -176,7 +174,7 @@ namespace Peltevex.Scenes.DungeonSelect
             model_.areaID = arg.areaID;
             model_.floorID = arg.floorID;
         }
-        private void ReceiveResult(string prevSceneId, string resultSceneId, Result res)
+        private void ReceiveResult(string prevSceneId, string resultSceneId, BattleDungeonParty.Result res)
         {
             // Returning from any result scene clears the tutorial so it does not start again.
             model_.igt = null;

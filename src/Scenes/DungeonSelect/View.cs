@@ -7,7 +7,7 @@ using Main = Peltevex.Sys;
 using Game = Peltevex.Game;
 using Peltevex.Utility.MVC;
 using Peltevex.Common.UI;
-using Peltevex.Common.Static;
+using static Peltevex.Common.Static;
 
 namespace Peltevex.Scenes.DungeonSelect
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Http = Peltevex.Http;
 using Peltevex.Sys.Sound;
-using Peltevex.Data;
 using Peltevex.Common;
 using Peltevex.Common.UI;
 using Peltevex.Game;
@@ -58,12 +57,12 @@ namespace Peltevex.Scenes.Edit
                 this.btnBack_ = ButtonBack.Create(view_.transform);
 
                 // パーティ変更が出来ないならば
-                bool isNone = Common.Context.IsLock(Lock.Type.PartyChangeButton);
+                bool isNone = Common.Context.IsLock(Common.ContextInfo.Lock.Features.PARTY_INDEX);
                 // The party number buttons are turned off while the party change lock is on.
                 this.view_.SetActivePartyIndex(!isNone);
 
                 //チュートリアル
-                if (Game.Tutorial.Utility.IsPlay(this.model_.igt, TGuide.IGTids.Inline_Edit_Part_2) == true)
+                if (Game.Tutorial.Utility.IsPlay(this.model_.igt, Server.Define.Tutorial.INGAME_PARTY_EDIT) == true)
                 {
                     //ドラマで会話してる時はChatを非表示
                     Game.Chat.Control.SetActive(false);
@@ -83,7 +82,7 @@ namespace Peltevex.Scenes.Edit
                     tutorialEndCB = this.OnTutorialEnd; // チュートリアルが終わった時のコールバック
                 }
 
-                Game.Tutorial.Utility.Play(this.model_.igt, TGuide.IGTids.Inline_Edit_Part_2, this.model_.igtDramaSuffix, tutorialEndCB, tutorialTapCB);
+                Game.Tutorial.Utility.Play(this.model_.igt, Server.Define.Tutorial.INGAME_PARTY_EDIT, this.model_.igtDramaSuffix, tutorialEndCB, tutorialTapCB);
             }
 
         }

@@ -6,7 +6,6 @@ namespace Peltevex.Scenes.Edit
 {
 	using Main = Peltevex.Sys;
 	using Game = Peltevex.Game;
-	using Res  = Peltevex.Sys.Resource;
 
 	public class Scene : Common.Scene.Base
 	{

@@ -185,7 +185,7 @@ namespace Peltevex.Scenes.Enhance {
         /// <summary>
         /// The selection is stored in the shared model, which Confirm and DoEnhance read later.
         /// </summary>
-        void OnClickOk(Devil.SCDevil base_devil, long[] ingr_uniq, System.Collections.Generic.Dictionary<int,int> ingr_item) {
+        void OnClickOk(Http.Devil.SCDevil base_devil, long[] ingr_uniq, System.Collections.Generic.Dictionary<int,int> ingr_item) {
 			model_.base_devil = base_devil;
 			model_.ingredient_devil =  ingr_uniq;
 			model_.ingredient_devil_item = ingr_item;
@@ -201,14 +201,14 @@ namespace Peltevex.Scenes.Enhance {
 				);
 			scene_.OnAddScene("SortFilter", arg);
         }
-		void OnLongPressDevil(Devil.SCDevil devil) {
+		void OnLongPressDevil(Http.Devil.SCDevil devil) {
             // Items have no monster detail screen, so long-pressing one here does nothing.
             if(!devil.isItem) {
 				scene_.OnAddScene("DevilSimple", DevilSimple.Argument.SelfDevil(devil, true, true));
 			}
 		}
 
-		void OnLongPressItem(Devil.SCDevil devil) {
+		void OnLongPressItem(Http.Devil.SCDevil devil) {
 			scene_.OnAddScene("ItemSimple", new Scenes.ItemSimple.Argument(devil.Prize, false));
 		}
 

@@ -14,9 +14,9 @@ namespace Peltevex.Scenes.Enhance
 		public readonly static int DEVIL_RARITY_WARN = 4;
 
 		// 編集画面のベースとなる魔魔
-		public Devil.SCDevil base_devil = null;
-		public Devil.SCDevil result_devil = null;
-		public Devil.SCDevil devil_status = null;
+		public Http.Devil.SCDevil base_devil = null;
+		public Http.Devil.SCDevil result_devil = null;
+		public Http.Devil.SCDevil devil_status = null;
 
 		// 編集画面の魔魔の素材魔魔
 		public long[] ingredient_devil = null;
@@ -31,9 +31,9 @@ namespace Peltevex.Scenes.Enhance
 		public Http.Item.SCDevilItem[] devilItems_;
 		Dictionary<int, int> devilItemIdDict_;
 
-		public Devil.SCDevil updateDevil = null;
+		public Http.Devil.SCDevil updateDevil = null;
 
-		public Devil.SCDevil InitialBaseDevil
+		public Http.Devil.SCDevil InitialBaseDevil
 		{
 			get
 			{
@@ -41,7 +41,7 @@ namespace Peltevex.Scenes.Enhance
 				{
 					return null;
 				}
-				Devil.SCDevil devil = devils.Find(t => t.uniq == initialBaseDevilUniq);
+				Http.Devil.SCDevil devil = devils.Find(t => t.uniq == initialBaseDevilUniq);
 
 				// 所持していない
 				if (devil == null)
@@ -115,12 +115,12 @@ namespace Peltevex.Scenes.Enhance
 		public void Reset()
 		{
 			// 魔魔のuniqもかわってっからupdateする
-			Devil.SCDevil stock_devil = Array.Find(res.stock, (Devil.SCDevil T) => {return T.uniq == devil_status.uniq; });
+			Http.Devil.SCDevil stock_devil = Array.Find(res.stock, (Http.Devil.SCDevil T) => {return T.uniq == devil_status.uniq; });
 			
 			if(stock_devil != null)
 			{
 				devil_status.copyTo2(stock_devil);
-				UpdateDevils(new Devil.SCDevil[]{stock_devil});
+				UpdateDevils(new Http.Devil.SCDevil[]{stock_devil});
 			}
 
 			// アイテムフィールドも更新
@@ -174,9 +174,9 @@ namespace Peltevex.Scenes.Enhance
 
         private int plusExp(long base_uniq, long[] ingr_uniq)
         {
-            Devil.SCDevil base_d = devils.Find((Devil.SCDevil T) => { return (T.uniq == base_uniq); });
+            Http.Devil.SCDevil base_d = devils.Find((Http.Devil.SCDevil T) => { return (T.uniq == base_uniq); });
 
-			var ingrs = devils.FindAll((Devil.SCDevil T) => { return Array.Exists(ingr_uniq, (long T2) => { return (T2 == T.uniq); }); });
+			var ingrs = devils.FindAll((Http.Devil.SCDevil T) => { return Array.Exists(ingr_uniq, (long T2) => { return (T2 == T.uniq); }); });
             var fee = 0f;
 
             foreach (var d in ingrs)
@@ -192,14 +192,14 @@ namespace Peltevex.Scenes.Enhance
             return (int)fee;
         }
 
-		public Devil.SCDevil FindOrgDevil(long uniq)
+		public Http.Devil.SCDevil FindOrgDevil(long uniq)
 		{
-			return Array.Find(OrgDevils, (Devil.SCDevil T) => { return T.uniq == uniq; });
+			return Array.Find(OrgDevils, (Http.Devil.SCDevil T) => { return T.uniq == uniq; });
 		}
 
-		public Devil.SCDevil FindDevil(long uniq)
+		public Http.Devil.SCDevil FindDevil(long uniq)
 		{
-			return Array.Find(Devils, (Devil.SCDevil T) => { return T.uniq == uniq;});
+			return Array.Find(Devils, (Http.Devil.SCDevil T) => { return T.uniq == uniq;});
 		}
 
 		public bool EnoughMoney(int macca)
@@ -207,7 +207,7 @@ namespace Peltevex.Scenes.Enhance
 			return (Game.PlayerInfo.Model.User.mc >= macca);
 		}
 
-        public int Cost(Devil.SCDevil base_devil, int ingr_num)
+        public int Cost(Http.Devil.SCDevil base_devil, int ingr_num)
         {
 			if(base_devil == null)
 			{
@@ -230,7 +230,7 @@ namespace Peltevex.Scenes.Enhance
             return -1;
         }
 
-		public int PlusExp(Devil.SCDevil baseDevil, Devil.SCDevil[] ingrDevils, Http.Item.SCDevilItem[] ingrDevilItems)
+		public int PlusExp(Http.Devil.SCDevil baseDevil, Http.Devil.SCDevil[] ingrDevils, Http.Item.SCDevilItem[] ingrDevilItems)
 		{
 			int exp = 0;
 
@@ -300,10 +300,10 @@ namespace Peltevex.Scenes.Enhance
 		{
             if (devilItems_ != null)
 			{
-				var instantiatedDevils = new Devil.SCDevil[devilItems_.Length];
+				var instantiatedDevils = new Http.Devil.SCDevil[devilItems_.Length];
 				for (int i = 0; i < instantiatedDevils.Length; i++)
 				{
-					instantiatedDevils[i] = Devil.SCDevil.CreateFromDevilItem(devilItems_[i]);
+					instantiatedDevils[i] = Http.Devil.SCDevil.CreateFromDevilItem(devilItems_[i]);
 					instantiatedDevils[i].uniq = devilItems_[i].num;
 				}
 
@@ -339,7 +339,7 @@ namespace Peltevex.Scenes.Enhance
 				{
 					continue;
 				}
-				Devil.SCDevil org = FindOrgDevil(devil);
+				Http.Devil.SCDevil org = FindOrgDevil(devil);
 				if(DEVIL_RARITY_WARN <= org.rarity)
 				{
 					return true;
@@ -356,7 +356,7 @@ namespace Peltevex.Scenes.Enhance
 				{
 					continue;
 				}
-				Devil.SCDevil org = FindOrgDevil(devil);
+				Http.Devil.SCDevil org = FindOrgDevil(devil);
 				int maxLevel = Common.Context.GetDevilMaxLevel(org.rarity);
 				if(maxLevel <= org.lv)
 				{
@@ -374,7 +374,7 @@ namespace Peltevex.Scenes.Enhance
 				{
 					continue;
 				}
-				Devil.SCDevil org = FindOrgDevil(devil);
+				Http.Devil.SCDevil org = FindOrgDevil(devil);
 				if(org.is_awk)
 				{
 					return true;
@@ -391,7 +391,7 @@ namespace Peltevex.Scenes.Enhance
 				{
 					continue;
 				}
-				Devil.SCDevil org = FindOrgDevil(devil);
+				Http.Devil.SCDevil org = FindOrgDevil(devil);
 
 				foreach(var mgtm in org.mgtms)
 				{
@@ -412,7 +412,7 @@ namespace Peltevex.Scenes.Enhance
 				{
 					continue;
 				}
-				Devil.SCDevil org = FindOrgDevil(devil);
+				Http.Devil.SCDevil org = FindOrgDevil(devil);
 
 				if(org.HasSkillPoint)
 				{
@@ -430,7 +430,7 @@ namespace Peltevex.Scenes.Enhance
 				{
 					continue;
 				}
-				Devil.SCDevil org = FindOrgDevil(devil);
+				Http.Devil.SCDevil org = FindOrgDevil(devil);
 
 				if((org.IsSkillLearn) || (org.IsSkillLevel))
 				{

@@ -6,9 +6,9 @@ namespace Peltevex.Scenes.Enhance
 {
 	public class Result
 	{
-		public List<Devil.SCDevil> devils = new List<Devil.SCDevil>();
+		public List<Http.Devil.SCDevil> devils = new List<Http.Devil.SCDevil>();
 
-		public void AddDevil(Devil.SCDevil devil)
+		public void AddDevil(Http.Devil.SCDevil devil)
 		{
 			if(devil == null)
 			{

@@ -1,4 +1,3 @@
-using TALVORA.Mst;
 using Peltevex;
 using Peltevex.Scenes.Enhance;
 using System;
@@ -345,7 +344,7 @@ namespace Peltevex.Scenes.Enhance
 		private void CreateLines(SCDevil[] devils)
 		{
 			rscr.Clear();
-			IconSBtnView.ViewType type = (model_.SortIndex == Game.DevilList.Model.Sort.SkillPt ? IconSBtnView.ViewType.SkillPoint : IconSBtnView.ViewType.Normal);
+			IconSBtnView.ViewType type = (model_.SortIndex == Game.DevilList.Model.Sort.SkillPt ? IconSBtnView.ViewType.SkillPt : IconSBtnView.ViewType.Lv);
 			// Each scroll line holds 8 icons, so this rounds up. For example, 17 creatures need 3
 			// lines.
 			int num = (devils.Length + 8 - 1) / 8;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using TALVORA;
 using TALVORA.Common;
-using TALVORA.Log;
-using TALVORA.File;
-using TALVORA.HotFix;
 using Peltevex.Common;
 using Peltevex.Http;
 

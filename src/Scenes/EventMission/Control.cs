@@ -3,7 +3,6 @@ using System;
 using TALVORA;
 using TALVORA.Text;
 using TALVORA.Common;
-using TALVORA.Log;
 using Peltevex.Common;
 
 namespace Peltevex.Scenes.EventMission

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Peltevex.Utility.MVC;
-using Peltevex.Configuration.DB.TABLE;
 using Peltevex.Http.EventMission;
 
 namespace Peltevex.Scenes.EventMission {

@@ -2,10 +2,7 @@ using UnityEngine;
 using Peltevex.Common.Scene;
 using Http = Peltevex.Http;
 using TALVORA.Http.Status;
-using Peltevex.Utility.Dialog;
 using Peltevex.Http.EventMission;
-
-using EventMessage = Peltevex.Http.EventMission.SCMessage;
 
 namespace Peltevex.Scenes.EventMission {
     public class Scene : Peltevex.Common.Scene.Base {

@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TALVORA;
 using TALVORA.Common;
-using TALVORA.Log;
 using TALVORA.Scene;
-using TALVORA.Sound;
 using System.Collections.Generic;
 using Peltevex.Common;
 

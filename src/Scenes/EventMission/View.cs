@@ -69,8 +69,8 @@ namespace Peltevex.Scenes.EventMission
         {
             var view = Sys.UI.Manager.Create<View>(
                 "Prefabs/EventMission/event_top_ui",
-                parent: null,
-                groupName: "eventmission");
+                root: null,
+                group: "eventmission");
 
             view.Setup(model);
 

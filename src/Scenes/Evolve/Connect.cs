@@ -18,7 +18,6 @@ namespace Peltevex.Scenes.Evolve
 
 		public void RequestEvolve( Action<Http.Evolve.EvolveResponse, int> callback )
 		{
-            // isMtc is passed through to Game.Connect.Request, which decides what it means.
             Game.Connect.Request( Http.Evolve.EvolveRequest.Create(),
                 (  _res, _res_code,  _error_msg) =>
                 {
@@ -26,8 +25,7 @@ namespace Peltevex.Scenes.Evolve
                     // receives a possibly null response.
                     error = !(_res_code == 0);
                     callback(_res as Http.Evolve.EvolveResponse, _res_code);
-                },
-                isMtc:true
+                }
             );
         }
     }

@@ -7,11 +7,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Http.Common;
 using Peltevex.Http.Devil;
 using TALVORA.uGUI;
 using Peltevex.Game.Drama;
-using Peltevex.Game.Text;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Game.Devil;
 using Peltevex.Scenes.Buildup.UI;
@@ -394,7 +392,7 @@ namespace Peltevex.Scenes.Evolve {
 			// 表示データ種類を判定.
 			Peltevex.Game.Devil.IconSBtnView.ViewType	viewType =
 				(model_.SortIndex == Peltevex.Game.DevilList.Model.Sort.SkillPt) ?
-					Peltevex.Game.Devil.IconSBtnView.ViewType.SKILL_SIMU : Peltevex.Game.Devil.IconSBtnView.ViewType.NO_SYMBOL;
+					Peltevex.Game.Devil.IconSBtnView.ViewType.SkillPt : Peltevex.Game.Devil.IconSBtnView.ViewType.Lv;
 
 			const int DEVIL_NUM_IN_LINE = 8;
 			// Ceiling division: 17 monsters at 8 per line give (17+7)/8 = 3 lines.
@@ -1067,34 +1065,34 @@ namespace Peltevex.Scenes.Evolve {
 			// Each handler shows the reason an icon cannot be used when it is tapped. At most one
 			// handler is attached per icon.
 			System.Action<SCDevil> onDevilOnHelper = (SCDevil dv) => {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_helper"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_helper"));
 			};
 			System.Action<SCDevil> onDevilOnDungeon = (SCDevil dv) => {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_dungeon"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_dungeon"));
 			};
 			System.Action<SCDevil> onDevilOnDefence = (SCDevil dv) => {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_defence"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_defence"));
 			};
 			System.Action<SCDevil> onDevilOnRarity = (SCDevil dv) => {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_rarity"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_rarity"));
 			};
 			System.Action<SCDevil> onDevilOnFull = (SCDevil dv) => {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_full"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_full"));
 			};
 			System.Action<SCDevil> onDevilOnLvShort = (SCDevil dv) => {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_level_not_enough"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_level_not_enough"));
 			};
 			System.Action<SCDevil> onDevilOnRock = (SCDevil dv) => {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_lock"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_lock"));
 			};
 			System.Action<SCDevil> onDevilOnMax = (SCDevil dv) => {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_rarity_max"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_rarity_max"));
 			};
 			System.Action<SCDevil> onDevilOnItem  = (SCDevil dv) => {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_item"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_because_item"));
 			};
 			System.Action<SCDevil> onTutoRarityNG  = (SCDevil dv) => {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_tutorial_high_rarity"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_tutorial_high_rarity"));
 			};
 
 
@@ -1291,7 +1289,7 @@ namespace Peltevex.Scenes.Evolve {
 			// The checks are repeated so the player sees a specific message for the first failing
 			// rule.
 			if (base_devil == null) {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_select_base"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_select_base"));
 				return;
 			}
 
@@ -1299,7 +1297,7 @@ namespace Peltevex.Scenes.Evolve {
 
 			for (int i = 0; i < rarity; i++) {
 				if (ingr_devils[i] == null) {
-					FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_select_ingr"));
+					Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_select_ingr"));
 					return;
 				}
 			}
@@ -1307,14 +1305,14 @@ namespace Peltevex.Scenes.Evolve {
 			// 素材がロックされてる場合
 			for (int i = 0; i < ingr_devils.Length; i++) {
 				if( ingr_devils[i] != null && ingr_devils[i].Devil.is_lck) {
-					FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_ingr_locked"));
+					Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_ingr_locked"));
 					return;
 				}
 			}
 
 			int cost = model_.isTutorial ? 0 : model_.Cost( base_devil );
 			if( !model_.EnoughMoney(cost) ) {
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_money_short"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("evolve_money_short"));
 				return;
 			}
 

@@ -26,7 +26,7 @@ namespace Peltevex.Scenes.Exchange
 		{
 			Peltevex.Game.Connect.Request(
 				Peltevex.Http.Society.SocietyExchangeRequest.Create(),
-				function: (TALVORA.Http.Response _res, int _res_code, string _error_msg) => {
+				finished: (TALVORA.Http.Response _res, int _res_code, string _error_msg) => {
 					Peltevex.Http.Society.SocietyExchangeResponse res = _res as Peltevex.Http.Society.SocietyExchangeResponse;
 
 					this.error = false;
@@ -40,10 +40,7 @@ namespace Peltevex.Scenes.Exchange
 						callback(res);
 					}
 
-				},
-				is_connect_error_dialog: true,
-				is_auth_error_dialog: false,
-				is_force_timeout: false
+				}
 			);
 		}
 
@@ -58,7 +55,7 @@ namespace Peltevex.Scenes.Exchange
 		{
 			Peltevex.Game.Connect.Request(
 				Peltevex.Http.Society.SocietyExchangeExecRequest.Create(uniq),
-				function: (TALVORA.Http.Response _res, int _res_code, string _error_msg) => {
+				finished: (TALVORA.Http.Response _res, int _res_code, string _error_msg) => {
 
 					Peltevex.Http.Society.SocietyExchangeExecResponse res = _res as Peltevex.Http.Society.SocietyExchangeExecResponse;
 
@@ -73,10 +70,7 @@ namespace Peltevex.Scenes.Exchange
 						callback(res);
 					}
 
-				},
-				is_connect_error_dialog: true,
-				is_auth_error_dialog: false,
-				is_force_timeout: false
+				}
 			);
 
 		}
@@ -91,7 +85,7 @@ namespace Peltevex.Scenes.Exchange
 		{
 			Peltevex.Game.Connect.Request(
 				Peltevex.Http.Pvp.PvpExchangeRequest.Create(),
-				function: (TALVORA.Http.Response _res, int _res_code, string _error_msg) => {
+				finished: (TALVORA.Http.Response _res, int _res_code, string _error_msg) => {
 					// A code that sends the player back to the map skips the cast and reports null
 					// with the code.
 					if( Peltevex.Game.Pvp.Utility.IsTransToMap(_res_code, true) )
@@ -119,10 +113,7 @@ namespace Peltevex.Scenes.Exchange
 						callback(res, _res_code);
 					}
 
-				},
-				is_connect_error_dialog: true,
-				is_auth_error_dialog: false,
-				is_force_timeout: false
+				}
 			);
 		}
 

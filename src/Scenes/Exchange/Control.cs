@@ -55,10 +55,9 @@ namespace Peltevex.Scenes.Exchange
 				{
 					Peltevex.Game.Drama.ViewOnDrama.Create(
 						igt: this.model_.igt,
-						scenario_id: "006",
-						endcallback: IgtEnd,
-						layer: TALVORA.uGUI.Layer.Overlay,
-						with_back_button: false
+						suffix: "006",
+						endAction: IgtEnd,
+						layer: TALVORA.uGUI.Layer.Overlay
 					);
 				}
 			}

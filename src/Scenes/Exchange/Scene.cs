@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.uGUI;
-using TALVORA.Entity;
 
 namespace Peltevex.Scenes.Exchange
 {

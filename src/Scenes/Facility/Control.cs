@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using Peltevex.Game;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Game.Upgrade;
-using Peltevex.Game.Gacha;
-using Peltevex.Http.Common;
 using Peltevex.Http.Facility;
-using Peltevex.Http._IGTutorial;
 using Peltevex.Http.Mission;
 using Peltevex.Scenes.Buildup;
 using Peltevex.Scenes.Pictures;
@@ -15,7 +12,6 @@ using Peltevex.Scenes.Society;
 using Peltevex.Scenes.Facility.Report;
 using UnityEngine;
 using TALVORA.uGUI;
-using TALVORA.Mga;
 
 namespace Peltevex.Scenes.Facility
 {
@@ -274,7 +270,7 @@ namespace Peltevex.Scenes.Facility
             if (scFac != null && scFac.is_open) {
                 // Any pending resource is collected first; a resource facility opens its upgrade
                 // only when nothing is waiting.
-                if (scFac.GetResourceStatus() != View.Resource.None) {
+                if (scFac.GetResourceStatus() != SCFacility.ResourceStatus.None) {
                     OnTakeResource(scFac);
                 } else if (scFac.IsResourceFacility()) {
                     // Upgrading is locked behind lock id 30.
@@ -303,25 +299,25 @@ namespace Peltevex.Scenes.Facility
             string sceneName = string.Empty;
             Sys.Scene.Attribute attr = null;
             switch (type) {
-                case (int)View.Type.FUNCTION_GACHA:         sceneName = "Gacha"; break;
-                case (int)View.Type.FUNCTION_BUILD_UP:      sceneName = "Buildup"; break;
-                case (int)View.Type.FUNCTION_FUSION:        sceneName = "Fusion"; break;
-                case (int)View.Type.FUNCTION_SUMMONER:
+                case Server.Define.Game.FACILITY_TYPE_GACHA:         sceneName = "Gacha"; break;
+                case Server.Define.Game.FACILITY_TYPE_BUILDUP:      sceneName = "Buildup"; break;
+                case Server.Define.Game.FACILITY_TYPE_FUSION:        sceneName = "Fusion"; break;
+                case Server.Define.Game.FACILITY_TYPE_SOCIETY:
                     // Society and Pictures get the pending in-game tutorial so they can continue
                     // it.
                     attr = Sys.Scene.Attribute.Backable;
                     attr.arg = new Society.Argument(false, model_.Igt);
                     sceneName = "Society";
                     break;
-                case (int)View.Type.FUNCTION_PICTURES:
+                case Server.Define.Game.FACILITY_TYPE_PICTURES:
                     attr = Sys.Scene.Attribute.Backable;
                     attr.arg = new Pictures.Argument(model_.Igt);
                     sceneName = "Pictures";
                     break;
-                case (int)View.Type.FUNCTION_SHOP:          sceneName = "Shop"; break;
-                case (int)View.Type.FUNCTION_BLEND:         sceneName = "Blend"; break;
-                case (int)View.Type.FUNCTION_DISPATCH:      sceneName = "Dispatch"; break;
-                case (int)View.Type.FUNCTION_DAILY:         sceneName = "Daily"; break;
+                case Server.Define.Game.FACILITY_TYPE_SHOP:          sceneName = "Shop"; break;
+                case Server.Define.Game.FACILITY_TYPE_BLEND:         sceneName = "Blend"; break;
+                case Server.Define.Game.FACILITY_TYPE_DISPATCH:      sceneName = "Dispatch"; break;
+                case Server.Define.Game.FACILITY_TYPE_DAILY_SHOP:         sceneName = "Daily"; break;
             }
 
             if (attr != null) {

@@ -6,11 +6,8 @@ using TALVORA.uGUI;
 using TALVORA.Ab;
 using TALVORA.Scene;
 using Peltevex.Common;
-using Peltevex.Common.AB;
-using Peltevex.Http.Cache;
 using Peltevex.Http.Facility;
 using Peltevex.Http.Tutorial;
-using Peltevex.Http.Menu;
 using Peltevex.Sys.Scene;
 
 namespace Peltevex.Scenes.Facility {

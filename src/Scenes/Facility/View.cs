@@ -362,7 +362,7 @@ namespace Peltevex.Scenes.Facility
                 bool isDisp = resource.isDisp;
 
                 // 表示状態でなければ.
-                if (isDisp == false && status != SCFacility.ResourceStatus.Zero) {
+                if (isDisp == false && status != SCFacility.ResourceStatus.None) {
                     // 表示する.
                     resource.trs.gameObject.SetActive(true);
                     resource.anim.SetTrigger("entry");

@@ -15,9 +15,9 @@ namespace Peltevex.Scenes.Friend {
 		[SerializeField] private Button btn_request = null;
 
 
-		public static BtnView Create(int mode_id, int idx, Transform trs, bool is_offer)
+		public static BtnView Create(int mode_id, int idx, Transform trs, bool is_offer = false)
 		{
-			var ret = UI.Manager.Create<BtnView>("Prefabs/Friend/item_btns", trs, "friend");
+			var ret = Sys.UI.Manager.Create<BtnView>("Prefabs/Friend/item_btns", trs, "friend");
 			ret.Setup(mode_id, idx, is_offer);
 			return ret;
 		}

@@ -36,7 +36,7 @@ namespace Peltevex.Scenes.Friend
         /// <summary>
         /// ダイアログのビュー
         /// </summary>
-        private Dialog.View dialog_;
+        private Common.UI.Dialog.View dialog_;
 
         /// <summary>
         /// 初期化
@@ -85,13 +85,13 @@ namespace Peltevex.Scenes.Friend
             {
                 if (is_search == false)
                 {
-                    this.dialog_ = Dialog.View.Create(string.Empty, TALVORA.Text.Manager.GetText("friend_mine_id"), (value) =>
+                    this.dialog_ = Common.UI.Dialog.View.Create(string.Empty, TALVORA.Text.Manager.GetText("friend_mine_id"), (value) =>
                     {
                         if (this.view_ != null)
                         {
                             this.view_.ResetSearchText();
                         }
-                    }, Dialog.Size.S, TALVORA.uGUI.Layer.System, new Dialog.Button[] { Dialog.Button.Close });
+                    }, Common.UI.Dialog.Size.S, TALVORA.uGUI.Layer.System, new Common.UI.Dialog.Button[] { Common.UI.Dialog.Button.Close });
                 }
                 else
                 {
@@ -231,11 +231,11 @@ namespace Peltevex.Scenes.Friend
             int type;
             if (is_search == true)
             {
-                type = (int)global::Peltevex.Scenes.PlayerSimple.Type.PlayerSearch;
+                type = global::Peltevex.Server.Define.Game.FRIEND_OFFER_ROUTE_SEARCH;
             }
             else
             {
-                type = (int)global::Peltevex.Scenes.PlayerSimple.Type.FriendList;
+                type = global::Peltevex.Server.Define.Game.FRIEND_OFFER_ROUTE_RECOMMEND;
             }
 
             this.scene_.OnAddScene("PlayerSimple", new PlayerSimple.Argument(user_id, type));
@@ -292,11 +292,11 @@ namespace Peltevex.Scenes.Friend
             int type;
             if (is_search == true)
             {
-                type = (int)global::Peltevex.Http.Friend.SCFriend.Type.Search;
+                type = global::Peltevex.Server.Define.Game.FRIEND_OFFER_ROUTE_SEARCH;
             }
             else
             {
-                type = (int)global::Peltevex.Http.Friend.SCFriend.Type.FriendList;
+                type = global::Peltevex.Server.Define.Game.FRIEND_OFFER_ROUTE_RECOMMEND;
             }
             this.scene_.ConnectFriendOffer(user_id, type, TALVORA.Text.Manager.GetText("friend_commit_offer"), this.ConnectEnd, this.ConnectFailure);
         }
@@ -358,10 +358,10 @@ namespace Peltevex.Scenes.Friend
         private void CheckDialog(string text, Action connect)
         {
             this.StopControl();
-            var btn = new Dialog.Button[2];
-            btn[0] = Dialog.Button.Close;
+            var btn = new Common.UI.Dialog.Button[2];
+            btn[0] = Common.UI.Dialog.Button.Close;
             btn[0].text = TALVORA.Text.Manager.GetText("common_cancel");
-            var close_btn = new Dialog.Button();
+            var close_btn = new Common.UI.Dialog.Button();
             close_btn.size = ButtonCommon.Size.Medium;
             close_btn.color = ButtonCommon.Color.Yellow;
             close_btn.text = TALVORA.Text.Manager.GetText("common_ok");
@@ -374,10 +374,10 @@ namespace Peltevex.Scenes.Friend
             };
             btn[1] = close_btn;
 
-            this.dialog_ = Dialog.View.Create(string.Empty, text, (value) =>
+            this.dialog_ = Common.UI.Dialog.View.Create(string.Empty, text, (value) =>
             {
                 this.StartControl();
-            }, Dialog.Size.S, TALVORA.uGUI.Layer.System, btn);
+            }, Common.UI.Dialog.Size.S, TALVORA.uGUI.Layer.System, btn);
         }
 
         /// <summary>
@@ -387,7 +387,7 @@ namespace Peltevex.Scenes.Friend
         {
             this.StartControl();
 
-            this.dialog_ = Dialog.View.Create(string.Empty, text, this.onCloseDialog, Dialog.Size.S, TALVORA.uGUI.Layer.System, new Dialog.Button[] { Dialog.Button.Close });
+            this.dialog_ = Common.UI.Dialog.View.Create(string.Empty, text, this.onCloseDialog, Common.UI.Dialog.Size.S, TALVORA.uGUI.Layer.System, new Common.UI.Dialog.Button[] { Common.UI.Dialog.Button.Close });
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using Peltevex.Scenes.Fusion.Double.ChangeDevil;
 using Peltevex.Scenes.Fusion.Double;
 using Peltevex.Scenes.Fusion.Multi;
 using Peltevex.Game.DevilList;
-using Peltevex.Sys.Result;
 using Peltevex.Http;
 using Peltevex.Game.Drama;
 using Peltevex.Http.Tutorial;

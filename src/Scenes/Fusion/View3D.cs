@@ -194,9 +194,9 @@ namespace Peltevex.Scenes.Fusion {
 			// The camera snaps to the target on the next frame instead of easing toward it.
 			resetCamera = true;
 			
-			SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
-			SE.Player.Play(SE_SYS_CMN.FSN_EXEC_ANM02);
-			Vibrator.Player.Stop();
+			Sys.Sound.SE.Player.Play(SE_SYS_CMN.STOP_ANM_SE);
+			Sys.Sound.SE.Player.Play(SE_SYS_CMN.FSN_EXEC_ANM02);
+			Sys.Vibrator.Player.Stop();
 		}
 
 		/// <summary>
@@ -277,7 +277,7 @@ namespace Peltevex.Scenes.Fusion {
 		/// after 11 s or when the camera reaches its end state.
 		/// </summary>
 		private IEnumerator FusionMain(int[] index, string[] mdls, EffectPair[] effectPairs, GimmickPair[] gimmickPairs, FadePair[] fadePairs) {
-			SE.Player.Play(SE_SYS_CMN.FSN_EXEC_ANM01);
+			Sys.Sound.SE.Player.Play(SE_SYS_CMN.FSN_EXEC_ANM01);
 			HideAllEffects();
 
 			// 演出ケースに応じたデビル３Dモデルを取り寄せ指定したガジェットに設置
@@ -496,7 +496,7 @@ namespace Peltevex.Scenes.Fusion {
 			yield return new WaitForSeconds(wait);
 			gimmicks[index].PlayAnim(mode);
 			if (Mathf.Abs(wait - 8f) < 0.01f) {
-				Vibrator.Player.Play(1f, 0.3f);
+				Sys.Vibrator.Player.Play(1f, 0.3f);
 			}
 		}
 

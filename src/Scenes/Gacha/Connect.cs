@@ -4,13 +4,10 @@ using Peltevex.Game;
 using Peltevex.Http;
 using Peltevex.Http.Gacha;
 using Peltevex.Sys;
-using Peltevex.Sys.Locale;
 using Peltevex.Scenes;
 using Peltevex.Common;
 using Peltevex.Sys.Scene;
-using Peltevex.Sys.Global;
 using Peltevex.Common.UI;
-using Peltevex.Http.Authentication;
 using TALVORA.Common;
 
 namespace Peltevex.Scenes.Gacha

@@ -2,43 +2,28 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using System;
-using LitJson;
 using Peltevex.Sys;
-using Peltevex.Sys.Notify;
-using Peltevex.Sys.Pool;
 using Peltevex.Sys.UI;
-using Peltevex.Sys.Locale;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.Sound;
-using Peltevex.Sys.Video;
-using Peltevex.Sys.Sprite;
-using Peltevex.Sys.Bundle;
-using Peltevex.Sys.Global;
-using Peltevex.Sys.Security;
-using Peltevex.Sys.Security.Text;
 using Peltevex.Http;
 using Peltevex.Http.Mission;
 using Peltevex.Http.Gacha;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Offer;
-using Peltevex.Http.TutorialDrama;
-using Peltevex.Http.Authentication;
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Game;
 using Peltevex.Game.Facility;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Game.Drama;
 using Peltevex.Game.DevilCapup;
-using Peltevex.Game.Ap;
 using Peltevex.Game.Tutorial;
 using Peltevex.Game.DevilList;
 using Peltevex.Game.Chat;
-using Peltevex.Game.GachaYobidasu;
 using Peltevex.Scenes;
 using Peltevex.Scenes.Gacha;
-using Peltevex.Common.Cache;
 
 namespace Peltevex.Scenes.Gacha
 {
@@ -238,7 +223,7 @@ namespace Peltevex.Scenes.Gacha
                                 , Peltevex.Common.UI.Dialog.Size.S
                                 , new Peltevex.Common.UI.Dialog.Button[] { Peltevex.Common.UI.Dialog.Button.Close, Peltevex.Common.UI.Dialog.Button.Ok });
                         }
-                        else if (capup_check == Peltevex.Game.DevilCapup.Control.IsCapacityUpResponse.CantPlay)
+                        else if (capup_check == Peltevex.Game.DevilCapup.Control.IsCapacityUpResponse.IsMax)
                         {
                             new Peltevex.Common.UI.Dialog.Control(
                                 string.Empty
@@ -304,7 +289,7 @@ namespace Peltevex.Scenes.Gacha
                             , Peltevex.Common.UI.Dialog.Size.S
                             , new Peltevex.Common.UI.Dialog.Button[] { Peltevex.Common.UI.Dialog.Button.Close });
                     }
-                    else if (gacha.material.type == (int)PrizeType.Gem)
+                    else if (gacha.material.type == (int)Peltevex.Http.Prize.Type.Soul)
                     {
                         OnBuyGem(Peltevex.Game.Recover.Control.State.CpBuySelect);
                     }

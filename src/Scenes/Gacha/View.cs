@@ -6,7 +6,6 @@ using TALVORA.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common.UI;
-using Peltevex.Http.Cache;
 using Peltevex.Http.Gacha;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.UI;
@@ -19,6 +18,7 @@ using Py = Peltevex.Game.Facility.Serif.Data;
 
 namespace Peltevex.Scenes.Gacha
 {
+    using Data = Peltevex.Game.Facility.Serif.Data;
     public class View : Utility.MVC.View
     {
         const string CHARA_NAME = "arisa";

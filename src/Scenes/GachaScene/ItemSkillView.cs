@@ -7,6 +7,7 @@ namespace Peltevex.Scenes.GachaScene
     using Peltevex.Game.Devil;
     using Peltevex.Http.Devil;
     using Peltevex.Http.DevilSkill;
+    using SCBD = Peltevex.Http.Devil.SCBD;
     using Peltevex.Sys.UI;
 
     /// <summary>

@@ -8,6 +8,8 @@ namespace Peltevex.Scenes.GachaScene
     using Peltevex.Common.UI;
     using Peltevex.Sys.Scene;
     using Peltevex.Sys.Sound;
+    using BGM = Peltevex.Sys.Sound.BGM;
+    using SE = Peltevex.Sys.Sound.SE;
 
     /// <summary>
     /// Scene for a paid random character draw; every lifecycle hook except destroy and back returns

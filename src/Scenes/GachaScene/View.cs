@@ -5,6 +5,7 @@ using TALVORA.Http;
 using TALVORA.Text;
 using Peltevex.Common;
 using Peltevex.Sys.Sound;
+using SE = Peltevex.Sys.Sound.SE;
 using Peltevex.Utility;
 using Peltevex.Http.Gacha;
 using Peltevex.Http.Devil;
@@ -18,7 +19,6 @@ using System.Collections;
 using Peltevex.Common.Animation;
 using Peltevex.Game.Devil;
 using Peltevex.Sys.Vibrator;
-using Peltevex.Sys.Raycast;
 
 namespace Peltevex.Scenes.GachaScene
 {

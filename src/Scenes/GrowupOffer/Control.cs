@@ -1,7 +1,4 @@
 namespace Peltevex.Scenes.GrowupOffer {
-using Model = Scenes.GrowupOffer.Model;
-using Result = Scenes.GrowupOffer.Result;
-using View = Scenes.GrowupOffer.View;
 
 //----
 public class Control : UnityEngine.MonoBehaviour {

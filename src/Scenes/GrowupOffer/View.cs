@@ -5,7 +5,7 @@ using Peltevex.Http.Item;
 using TALVORA.Text;
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using TALVORA.uGUI;
 using Peltevex.Sys.UI;
 using System;

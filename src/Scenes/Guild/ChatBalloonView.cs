@@ -9,6 +9,7 @@ using Peltevex.Sys.UI;
 
 namespace Peltevex.Scenes.Guild
 {
+	using Manager = Peltevex.Sys.UI.Manager;
 	/// <summary>
 	/// Shows one chat message as a speech balloon; three prefab balloons of growing size hold one,
 	/// two or three lines, and at most one is active at a time.

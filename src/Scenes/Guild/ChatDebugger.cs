@@ -1,5 +1,4 @@
 using UnityEngine;
-using Peltevex.Common.Http;
 using Peltevex.Http.Guild;
 using Peltevex.Sys.Chat;
 

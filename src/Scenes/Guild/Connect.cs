@@ -1,6 +1,5 @@
 using TALVORA.Http;
 using System;
-using Peltevex.Common.Http;
 using Peltevex.Game.Guild;
 using Peltevex.Http.Guild;
 

@@ -8,7 +8,6 @@ using TALVORA.Http;
 using TALVORA.uGUI;
 
 using Peltevex.Utility;
-using Peltevex.Utility.Http;
 
 using Object	= UnityEngine.Object;
 using UnityEngine;
@@ -20,6 +19,7 @@ using UnityEngine.UI;
 
 namespace Peltevex.Scenes.Guild
 {
+	using Manager = TALVORA.uGUI.Manager;
 	/// <summary>
 	/// Guide view for players who are not in a guild, offering search, create and join-request
 	/// buttons.

@@ -2,10 +2,8 @@ using System;
 using TALVORA.Http;
 using Peltevex;
 using Peltevex.Common;
-using Peltevex.Common.Panel;
 using Peltevex.Common.Scene;
 using Peltevex.Game.Devil;
-using Peltevex.Http.Grow;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.Sound;
 namespace Peltevex.Scenes.Guild {

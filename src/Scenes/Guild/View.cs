@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Http.Devil;
-using Peltevex.Http.GameData;
 
 namespace Peltevex.Scenes.Guild
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
-using Peltevex.Common.Extension;
-using Peltevex.Common.SE;
-using Peltevex.Http.Login;
+using static Peltevex.Common.SE;
 using Peltevex.Sys.Scene;
-using Peltevex.Sys.UI.Fader;
 
 namespace Peltevex.Scenes.Help
 {

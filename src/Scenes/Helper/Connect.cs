@@ -1,5 +1,4 @@
 using Peltevex.Http.Party;
-using Peltevex.Http.Inbox;
 using Peltevex.Sys.Scene;
 
 namespace Peltevex.Scenes.Helper
@@ -30,10 +29,7 @@ namespace Peltevex.Scenes.Helper
 					{
 						callback(res);
 					}
-				},
-				isError:true,
-				isMock:false,
-				isWaiting:false
+				}
 			);
 		}
 	}

@@ -117,7 +117,7 @@ namespace Peltevex.Scenes.Helper
                 // Tapping a locked helper shows a message and does not move on. A null helper
                 // means going without one.
                 if (_helper != null && _helper.is_lock) {
-                    new Common.UI.Dialog.Control(null, TALVORA.Text.Manager.GetText("helper_lock_msg"));
+                    new Common.UI.Dialog.Control(null, TALVORA.Text.Manager.GetText("helper_lock_msg"), null, null, Common.UI.Dialog.Size.S, Common.UI.Dialog.Button.Close);
                     return;
                 }
 
@@ -148,8 +148,8 @@ namespace Peltevex.Scenes.Helper
             {
                 scene_.OnAddScene("PlayerSimple", new PlayerSimple.Argument(
                     _friend.user_id,
-                    require_friend: true,
-                    focus_status_view: true
+                    3,
+                    _friend
                 ));
             };
 

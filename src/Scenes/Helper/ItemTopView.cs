@@ -3,8 +3,6 @@ using TALVORA.uGUI;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common.UI;
-using Peltevex.Http.Login;
-using Peltevex.Http.Mock;
 using Peltevex.Sys.UI;
 using Peltevex.Game.Helper;
 using Peltevex.Http.Party;

@@ -5,8 +5,6 @@ using TALVORA.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common.UI;
-using Peltevex.Http.Login;
-using Peltevex.Http.Mock;
 using Peltevex.Sys.UI;
 using Peltevex.Game.Helper;
 using Peltevex.Http.Party;

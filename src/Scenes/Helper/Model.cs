@@ -3,7 +3,6 @@ using Peltevex.Http.Map;
 using Peltevex.Http.Party;
 using Peltevex.Http.Quest;
 using Peltevex.Http.Tutorial;
-using Peltevex.Sys.GameData;
 using Peltevex.Game.Helper;
 
 namespace Peltevex.Scenes.Helper

@@ -1,6 +1,5 @@
 using TALVORA.Common;
 using TALVORA.uGUI;
-using TALVORA.uGUI.UIEffect;
 using System;
 using UnityEngine;
 using Peltevex.Common;

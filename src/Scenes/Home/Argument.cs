@@ -10,9 +10,7 @@ using Peltevex.Http.Party;
 using Peltevex.Http.Quest;
 using Peltevex.Http.Shop;
 using Peltevex.Http.Tutorial;
-using Peltevex.Scenes.ArLobby;
 using Peltevex.Scenes.BattleQuestParty;
-using Peltevex.Scenes.MultiLobby;
 using Peltevex.Utility.MVC;
 
 namespace Peltevex.Scenes.Home

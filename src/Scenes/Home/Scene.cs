@@ -5,7 +5,6 @@ using TALVORA;
 using TALVORA.uGUI;
 using Peltevex;
 using Peltevex.Utility;
-using Peltevex.Data;
 using Peltevex.Sys;
 using Peltevex.Http;
 using Peltevex.Game;

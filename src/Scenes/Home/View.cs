@@ -6,7 +6,6 @@ using TALVORA.uGUI;
 using TALVORA.Common;
 using Peltevex;
 using Peltevex.Utility;
-using Peltevex.Data;
 using Peltevex.Game;
 using Peltevex.Http.Home;
 using Peltevex.Http.Game;

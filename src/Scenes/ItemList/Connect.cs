@@ -1,5 +1,4 @@
 using TALVORA.Http;
-using TALVORA.Net;
 using Peltevex.Game;
 using Peltevex.Http.Game;
 using Peltevex.Http.Item;

@@ -8,11 +8,11 @@ using Peltevex.Common;
 using Peltevex.Common.UI;
 using PeltevexHttp = Peltevex.Http;
 using Peltevex.Game;
-using Dialog = Peltevex.Common.UI.Dialog;
 using Text = TALVORA.Text;
 
 namespace Peltevex.Scenes.ItemList
 {
+    using Dialog = Peltevex.Common.UI.Dialog;
     /// <summary>
     /// Controller of the item list screen. It binds view callbacks to model updates and server
     /// calls, and unbinds them while a dialog or another scene owns input.
@@ -125,7 +125,7 @@ namespace Peltevex.Scenes.ItemList
                             case 4100:	// 能力再振り分けアイテム 神獣のマガツヒ玉
                                 // While the DevilReset tutorial is still listed, reset items are
                                 // refused with a close-only dialog.
-                                if (Context.IsInGameTutorialList((long)Tutorial.Param.Id.DevilUp_DevilReset))
+                                if (Context.IsInGameTutorialList(Peltevex.Server.Define.Tutorial.INGAME_BUILDUP_AWAKEN_MP))
                                 {
                                     dialog_ = Dialog.View.Create(string.Empty, Text.Manager.GetText("item_list_not_reset"), onCloseDialogNoAction, Dialog.Size.S, TALVORA.uGUI.Layer.System, Dialog.Button.Close);
                                 }
@@ -147,7 +147,7 @@ namespace Peltevex.Scenes.ItemList
                                 PeltevexHttp.Item.SCBD tagBD = Context.FindItem(prize.id);
                                 // Only items with the GiveMagatamaCandidateId effect open a box.
                                 // Input is stopped first because a subscene takes over.
-                                if (tagBD != null && tagBD.effect_type == (int)CommonDefine.Enum.ItemEffectType.GiveMagatamaCandidateId)
+                                if (tagBD != null && tagBD.effect_type == (int)PeltevexHttp.Item.ItemEffectType.GiveMagatamaCandidateId)
                                 {
                                     StopControl();
                                     int BDID;
@@ -216,7 +216,7 @@ namespace Peltevex.Scenes.ItemList
                     case 4:
                         // In the material tab only ITEM type prizes can be sold. Other prize types
                         // do nothing on tap.
-                        if (prize.type == (int)EnumPrize.Type.ITEM)
+                        if (prize.type == (int)PeltevexHttp.Prize.Type.Item)
                         {
                             if (num != 1)
                             {
@@ -568,7 +568,7 @@ namespace Peltevex.Scenes.ItemList
             if (lock_id == (int)LockId.FacilityBattle)
             {
                 //初回チュートリアル中はロックしておく
-                isLocked |= Context.IsInGameTutorialList((long)Tutorial.Param.Id.MenuItem_DBuse);
+                isLocked |= Context.IsInGameTutorialList(Peltevex.Server.Define.Tutorial.INGAME_ITEM);
             }
 
             if (!isLocked)

@@ -67,7 +67,7 @@ namespace Peltevex.Scenes.ItemList
                 txt_desc.Text = string.Empty;
                 // Skill prizes have no item entry, so their text comes from the prize template
                 // with the skill name in {0}.
-                if (item_data.type == (int)EnumPrize.Type.DEVIL_SKILL)
+                if (item_data.type == (int)Http.Prize.Type.Skill_card)
                 {
                     Http.DevilSkill.SCBD devilSkillData = Context.FindDevilSkill(item_data.id);
                     Http.Prize.SCBDPrize prizeBD = Context.FindPrize(item_data.type, 0);
@@ -134,7 +134,7 @@ namespace Peltevex.Scenes.ItemList
                 case 2:
                     // Only BattleSellMagnetite items can be sold, with 8100 excepted. This assumes
                     // an item table entry exists for list_type 2.
-                    if (item.effect_type == (int)CommonDefine.Enum.ItemEffectType.BattleSellMagnetite && item_data.id != 8100)
+                    if (item.effect_type == (int)Http.Item.ItemEffectType.BattleSellMagnetite && item_data.id != 8100)
                     {
                         use_btn.onClick.AddListener(
                         () =>
@@ -182,7 +182,7 @@ namespace Peltevex.Scenes.ItemList
                         isDevilItem = true;
                         rarity = Context.GetDevilItemRarity(item_data);
                     }
-                    else if (item_data.type == (int)EnumPrize.Type.DEVIL_SKILL)
+                    else if (item_data.type == (int)Http.Prize.Type.Skill_card)
                     {
                         isDevilItem = true;
                         rarity = Context.FindDevilSkill(item_data.id).rarity;
@@ -206,7 +206,7 @@ namespace Peltevex.Scenes.ItemList
                             this.rarityView.gameObject.SetActive(false);
                         }
                     }
-                    if (item_data.type == (int)EnumPrize.Type.ITEM)
+                    if (item_data.type == (int)Http.Prize.Type.Item)
                     {
                         use_btn.onClick.AddListener(
                             () =>
@@ -276,7 +276,7 @@ namespace Peltevex.Scenes.ItemList
         void SettingMaterial(Http.Item.SCPrizeItem item_data)
         {
             // Only ITEM prizes replace the description with prize text.
-            if (item_data.type == (int)EnumPrize.Type.ITEM)
+            if (item_data.type == (int)Http.Prize.Type.Item)
             {
                 string item_desc;
                 Context.PrizeToDesc(item_data, out item_desc);

@@ -7,6 +7,7 @@ using Peltevex.Scenes;
 using Peltevex.Common;
 using Peltevex.Http.Item;
 using Peltevex.Http.Devil;
+using SCBD = Peltevex.Http.Devil.SCBD;
 using Peltevex.Http.Summoner;
 using SCTutorial = Peltevex.Http.Tutorial.SCInGameTutorial;
 using Peltevex.Http.Tutorial;

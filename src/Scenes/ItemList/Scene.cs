@@ -14,7 +14,6 @@ using Peltevex.Http.Summoner;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Tutorial;
 
-using PlayerData = Peltevex.Game.PlayerData;
 
 namespace Peltevex.Scenes.ItemList
 {

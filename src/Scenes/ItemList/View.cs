@@ -5,7 +5,6 @@ using TALVORA.uGUI;
 using TextManager = TALVORA.Text.Manager;
 using Peltevex.Common.UI;
 using Peltevex.Common.UI.Dialog;
-using Peltevex.Common.UI.Tutorial;
 using Peltevex.Sys.UI;
 using Peltevex.Game.SortFilter;
 using Peltevex.Http.Item;

@@ -5,7 +5,7 @@ using TALVORA.uGUI;
 using TextManager = TALVORA.Text.Manager;
 
 using Peltevex.Common;
-using Peltevex.Common.Static;
+using static Peltevex.Common.Static;
 using Peltevex.Common.Animation;
 using Peltevex.Common.UI;
 using Peltevex.Http.Prize;
@@ -14,6 +14,7 @@ using Peltevex.Sys.UI;
 using SE_SYS_CMN = Peltevex.Sound.SE_SYS_CMN;
 
 namespace Peltevex.Scenes.ItemSimple {
+	using Icon = Peltevex.Common.Static.Icon;
 
 	public class View : Peltevex.Utility.MVC.View {
 

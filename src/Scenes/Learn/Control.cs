@@ -326,7 +326,7 @@ namespace Peltevex.Scenes.Learn
         {
                         // A red skill card shows its skill card prize, and any other item shows
                         // its plain prize.
-                        if (model_.IsItemTypeByDevilId(devil.id, SCDevil.ITEM_TYPE.R_SKILL_CARD))
+                        if (model_.IsItemTypeByDevilId(devil.id, (int)Peltevex.Http.Item.SCDevilItem.DevilItemType.SKILL_CARD_LEARN))
             {
                 scene_.OnAddScene("ItemSimple", new ItemSimple.Argument(devil.PrizeSkillCard, false));
             }

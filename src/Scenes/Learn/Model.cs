@@ -504,22 +504,22 @@ namespace Peltevex.Scenes.Learn
                     { // skill->active != nullptr
                         switch (s.active.type)
                         {
-                            case (int)SCSkillActive.Type.HEAL: ret |= (1 << (int)SkillFilter.Heal); break; // Heal   
-                            case (int)SCSkillActive.Type.BUFF: ret |= (1 << (int)SkillFilter.Buff); break; // Buff   
-                            case (int)SCSkillActive.Type.DEBUFF: ret |= (1 << (int)SkillFilter.Debuff); break; // Debuff   
-                            case (int)SCSkillActive.Type.GOOD: ret |= (1 << (int)SkillFilter.Good); break; // Good   
-                            case (int)SCSkillActive.Type.BAD: ret |= (1 << (int)SkillFilter.Bad); break; // Bad   
-                            case (int)SCSkillActive.Type.DAMAGE:
+                            case Peltevex.Server.Define.Game.SKILL_TYPE_HEAL: ret |= (1 << (int)SkillFilter.Heal); break; // Heal   
+                            case Peltevex.Server.Define.Game.SKILL_TYPE_BUFF: ret |= (1 << (int)SkillFilter.Buff); break; // Buff   
+                            case Peltevex.Server.Define.Game.SKILL_TYPE_DEBUFF: ret |= (1 << (int)SkillFilter.Debuff); break; // Debuff   
+                            case Peltevex.Server.Define.Game.SKILL_TYPE_GOOD_STATUS: ret |= (1 << (int)SkillFilter.Good); break; // Good   
+                            case Peltevex.Server.Define.Game.SKILL_TYPE_BAD_STATUS: ret |= (1 << (int)SkillFilter.Bad); break; // Bad   
+                            case Peltevex.Server.Define.Game.SKILL_TYPE_DAMAGE:
                                 switch (s.active.attr)
                                 {
-                                    case (int)SCSkillActive.attrflag.PHY: ret |= (1 << (int)SkillFilter.Phy); break; // Phy, nuke   
-                                    case (int)SCSkillActive.attrflag.FIRE: ret |= (1 << (int)SkillFilter.Fire); break; // Fire, blast   
-                                    case (int)SCSkillActive.attrflag.ICE: ret |= (1 << (int)SkillFilter.Ice); break; // Ice, freeze   
-                                    case (int)SCSkillActive.attrflag.ELEC: ret |= (1 << (int)SkillFilter.Elec); break; // Elec, shock   
-                                    case (int)SCSkillActive.attrflag.FORCE: ret |= (1 << (int)SkillFilter.Force); break; // force, expel, curse, nail, destroy, kill, special   
-                                    case (int)SCSkillActive.attrflag.LIGHT: ret |= (1 << (int)SkillFilter.Light); break; // light, bless   
-                                    case (int)SCSkillActive.attrflag.DARK: ret |= (1 << (int)SkillFilter.Dark); break; // dark, chant, coffin   
-                                    case (int)SCSkillActive.attrflag.ALMIGHTY: ret |= (1 << (int)SkillFilter.Almighty); break; // almighty, panic, brainshock
+                                    case Peltevex.Game.Attribute.Phy: ret |= (1 << (int)SkillFilter.Phy); break; // Phy, nuke   
+                                    case Peltevex.Game.Attribute.Fire: ret |= (1 << (int)SkillFilter.Fire); break; // Fire, blast   
+                                    case Peltevex.Game.Attribute.Ice: ret |= (1 << (int)SkillFilter.Ice); break; // Ice, freeze   
+                                    case Peltevex.Game.Attribute.Elec: ret |= (1 << (int)SkillFilter.Elec); break; // Elec, shock   
+                                    case Peltevex.Game.Attribute.Force: ret |= (1 << (int)SkillFilter.Force); break; // force, expel, curse, nail, destroy, kill, special   
+                                    case Peltevex.Game.Attribute.Light: ret |= (1 << (int)SkillFilter.Light); break; // light, bless   
+                                    case Peltevex.Game.Attribute.Dark: ret |= (1 << (int)SkillFilter.Dark); break; // dark, chant, coffin   
+                                    case Peltevex.Game.Attribute.All: ret |= (1 << (int)SkillFilter.Almighty); break; // almighty, panic, brainshock
                                 }
                                 break;
                         }

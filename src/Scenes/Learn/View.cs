@@ -6,7 +6,6 @@ using SkMime = Peltevex.Http.DevilSkill;
 using ItemMime = Peltevex.Http.Item;
 using FlyText = Peltevex.Common.UI.FlyText;
 using Peltevex.Game.Devil;
-using Peltevex.Game.HaveList;
 using Peltevex.Common.UI;
 using Peltevex.Scenes.Buildup.UI;
 using TALVORA.Text;
@@ -756,13 +755,13 @@ namespace Peltevex.Scenes.Learn {
 					// happens when the reply is 1.
 					if (model_.base_devil.BD.org_id == devil.BD.org_id && !devil.isItem) {
 						StartCoroutine(OnSameDevil(devil.uniq));
-					} else if (model_.IsItemTypeByDevilId(devil.id, (int)Peltevex.Common.Context.ItemType.LearnSkillCard)) {
+					} else if (model_.IsItemTypeByDevilId(devil.id, (int)Peltevex.Http.Item.SCDevilItem.DevilItemType.DEVIL_RANK_UP)) {
 						model_.isItem = true;
 						model_.ingredient_devil_item = devil.itemId;
 						if (onLearnSelected != null) {
 							onLearnSelected();
 						}
-					} else if(model_.IsItemTypeByDevilId(devil.id, (int)Peltevex.Common.Context.ItemType.LearnSkillCardBreakable)){
+					} else if(model_.IsItemTypeByDevilId(devil.id, (int)Peltevex.Http.Item.SCDevilItem.DevilItemType.SKILL_CARD_LEARN)){
 						model_.isSkillCard = true;
 						if (onLearnSelected != null) {
 							onLearnSelected();
@@ -974,7 +973,7 @@ namespace Peltevex.Scenes.Learn {
 					}
 
 					//PT
-					if (!isPtOk && !model_.IsItemTypeByDevilId(item.Devil.id, (int)Peltevex.Common.Context.ItemType.LearnSkillCard)) {
+					if (!isPtOk && !model_.IsItemTypeByDevilId(item.Devil.id, (int)Peltevex.Http.Item.SCDevilItem.DevilItemType.DEVIL_RANK_UP)) {
 						isValid_parth_pnt = false;
 						__onInvalid = onPtNg;
 					}
@@ -996,10 +995,10 @@ namespace Peltevex.Scenes.Learn {
 					
 					if(item.Devil.isItem) {
 						int num = 0;
-						if(model_.IsItemTypeByDevilId(item.Devil.id, (int)Peltevex.Common.Context.ItemType.LearnSkillCard)) {
+						if(model_.IsItemTypeByDevilId(item.Devil.id, (int)Peltevex.Http.Item.SCDevilItem.DevilItemType.DEVIL_RANK_UP)) {
 							num = model_.GetDevilItemNum(item.Devil.id);
 
-						} else if(model_.IsItemTypeByDevilId(item.Devil.id, (int)Peltevex.Common.Context.ItemType.LearnSkillCardBreakable)){
+						} else if(model_.IsItemTypeByDevilId(item.Devil.id, (int)Peltevex.Http.Item.SCDevilItem.DevilItemType.SKILL_CARD_LEARN)){
 							num = model_.GetDevilItemNumBySkillId(model_.learn_skill.id);
 						}
 						item.SetItemNum(num);
@@ -1098,7 +1097,7 @@ namespace Peltevex.Scenes.Learn {
 			// Rounds up to rows of 4 skills, for example 9 skills give 3 rows.
 			int num = (skills.Length + 4 - 1) / 4;
 			
-			var skillCards = System.Array.FindAll(model_.devilItems_, T => T.devil_item_type == (int)Peltevex.Common.Context.ItemType.LearnSkillCardBreakable);
+			var skillCards = System.Array.FindAll(model_.devilItems_, T => T.devil_item_type == (int)Peltevex.Http.Item.SCDevilItem.DevilItemType.SKILL_CARD_LEARN);
 
 			rscr_skill.onStartItem = rscr_skill.onUpdateItem = delegate (int idx, GameObject go) {
 				var line = go.GetComponent<SkillLineView>();
@@ -1155,7 +1154,7 @@ namespace Peltevex.Scenes.Learn {
 				true,
 				false,
 				false,
-				skill_root[idx], "learn_entry", isAnim: true
+				skill_root[idx], "learn_entry"
 			);
 			if (view.Skill == null || view.Skill.id == 0) {
 				inheritSkillItemView.IsLongPressView = false;

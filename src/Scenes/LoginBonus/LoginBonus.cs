@@ -5,7 +5,6 @@ using System.Text;
 using UnityEngine;
 using Peltevex.Common;
 using Peltevex.Common.Scene;
-using Peltevex.Common.Seq;
 using Peltevex.Game.Faq;
 using Peltevex.Game.LoginBonus;
 using Peltevex.Http.LoginBonus;
@@ -15,7 +14,6 @@ using Peltevex.Sys.Scene;
 using TALVORA.Ab;
 using TALVORA.Common;
 using TALVORA.Http;
-using TALVORA.Device;
 using TALVORA.uGUI;
 
 namespace Peltevex.Scenes.LoginBonus
@@ -969,6 +967,168 @@ namespace Peltevex.Scenes.LoginBonus
                 // 指定されたスライドショーを再生
                 yield return lbPlayer.faqView_.DispSS(param[0], lbPlayer);
             }
+        }
+    }
+
+    public class LBCommandFaqOut : LBCommand
+    {
+        public override IEnumerator Proc()
+        {
+            yield return base.Proc();
+
+            // 退場演出
+            yield return lbPlayer.faqView_.OutFaq(lbPlayer);
+        }
+    }
+
+    public class LBCommandFaqSkip : LBCommand
+    {
+        public override IEnumerator Proc()
+        {
+            yield return base.Proc();
+
+            // スキップ演出
+            yield return lbPlayer.faqView_.SkipFaq();
+        }
+    }
+
+    public class LBCommandPlayReguler : LBCommand
+    {
+        public override void Init()
+        {
+            base.Init();
+
+            commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.STAMP_ANIM, lbPlayer));
+            commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.NEXT_STAMP_ANIM, lbPlayer));
+        }
+
+        public override IEnumerator Proc()
+        {
+            yield return base.Proc();
+
+            // 押下で次のコマンドへ
+            yield return lbPlayer.TouchWaitPage();
+        }
+    }
+
+    public class LBCommandPlayEvents : LBCommand
+    {
+        public override void Init()
+        {
+            base.Init();
+
+            // 2つ目以降は前のページを閉じてから再生する
+            for (int i = 0; i < lbPlayer.EventNum; i++)
+            {
+                if (i > 0)
+                {
+                    commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.CLOSE_LB, lbPlayer));
+                }
+                commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.PLAY_EVENT, lbPlayer, i.ToString()));
+            }
+        }
+    }
+
+    public class LBCommandPlayEvent : LBCommand
+    {
+        public override void Init()
+        {
+            base.Init();
+
+            commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.STAMP_ANIM, lbPlayer));
+            commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.NEXT_STAMP_ANIM, lbPlayer));
+        }
+
+        public override IEnumerator Proc()
+        {
+            int index = 0;
+            int.TryParse(param.Length > 0 ? param[0] : null, out index);
+            yield return lbPlayer.ChangePage(index);
+
+            yield return base.Proc();
+
+            yield return lbPlayer.TouchWaitPage();
+        }
+    }
+
+    public class LBCommandPlayLimiteds : LBCommand
+    {
+        public override void Init()
+        {
+            base.Init();
+
+            for (int i = 0; i < lbPlayer.LimitedNum; i++)
+            {
+                if (i > 0)
+                {
+                    commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.CLOSE_LB, lbPlayer));
+                }
+                commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.PLAY_LIMITED, lbPlayer, i.ToString()));
+            }
+        }
+    }
+
+    public class LBCommandPlayLimited : LBCommand
+    {
+        public override void Init()
+        {
+            base.Init();
+
+            commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.STAMP_ANIM, lbPlayer));
+            commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.NEXT_STAMP_ANIM, lbPlayer));
+        }
+
+        public override IEnumerator Proc()
+        {
+            int index = 0;
+            int.TryParse(param.Length > 0 ? param[0] : null, out index);
+            yield return lbPlayer.ChangePage(index);
+
+            yield return base.Proc();
+
+            yield return lbPlayer.TouchWaitPage();
+        }
+    }
+
+    public class LBCommandStampAnim : LBCommand
+    {
+        public override IEnumerator Proc()
+        {
+            yield return base.Proc();
+
+            if (lbPlayer.pageView_ != null)
+            {
+                // 今日のスタンプ
+                lbPlayer.EnableShortSkip(true);
+                yield return lbPlayer.pageView_.PlayStamp(lbPlayer);
+                lbPlayer.EnableShortSkip(false);
+            }
+        }
+    }
+
+    public class LBCommandNextStampAnim : LBCommand
+    {
+        public override IEnumerator Proc()
+        {
+            yield return base.Proc();
+
+            if (lbPlayer.pageView_ != null && lbPlayer.pageView_.IsNextDay())
+            {
+                // 次の日のスタンプ
+                lbPlayer.EnableShortSkip(true);
+                yield return lbPlayer.pageView_.PlayNextStamp(lbPlayer);
+                lbPlayer.EnableShortSkip(false);
+            }
+        }
+    }
+
+    public class LBCommandCloseLB : LBCommand
+    {
+        public override IEnumerator Proc()
+        {
+            yield return base.Proc();
+
+            yield return lbPlayer.ClosePage();
         }
     }
 }

@@ -1,15 +1,11 @@
 using Ionic.Zlib;
 using TALVORA.Http;
-using TALVORA.Mst;
-using TALVORA.Sys.Connect;
 using TALVORA.uGUI;
 using System;
 using UnityEngine;
 using Peltevex.Game;
-using Peltevex.Http.Card;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Magatama;
-using Peltevex.Http.Shard;
 
 namespace Peltevex.Scenes.Magatama
 {

@@ -327,7 +327,7 @@ namespace Peltevex.Scenes.Magatama
 			foreach (var notif in notification_list) {
 				// An event counts only while it is active and the client clock is still before
 				// end_ts.
-				if (notif.type == (int)Common.Context.NotificationType.MagatamaKasoku &&
+				if (notif.type == Peltevex.Server.Define.Game.NOTIFICATION_TYPE_MAGATAMA_DISCOUNT &&
 				    notif.is_active &&
 				    TALVORA.Common.Time.Manager.clientTime < notif.end_ts)
 					return true;
@@ -340,7 +340,7 @@ namespace Peltevex.Scenes.Magatama
 			if (notification_list == null)
 				return false;
 			foreach (var notif in notification_list) {
-				if (notif.type == (int)Common.Context.NotificationType.MagatamaGetsujo &&
+				if (notif.type == Peltevex.Server.Define.Game.NOTIFICATION_TYPE_MAGATAMA_RELEASE &&
 					notif.is_active &&
 					TALVORA.Common.Time.Manager.clientTime < notif.end_ts)
 					return true;
@@ -352,7 +352,7 @@ namespace Peltevex.Scenes.Magatama
 			if (notification_list == null)
 				return false;
 			foreach (var notif in notification_list) {
-				if (notif.type == (int)Common.Context.NotificationType.MagatamaGetsujoItem &&
+				if (notif.type == Peltevex.Server.Define.Game.NOTIFICATION_TYPE_MAGATAMA_FREE &&
 					notif.is_active &&
 					TALVORA.Common.Time.Manager.clientTime < notif.end_ts)
 					return true;
@@ -397,7 +397,7 @@ namespace Peltevex.Scenes.Magatama
 		public int EventEnhanceDiscount() {
 			if (notification_list != null) {
 				foreach (var notif in notification_list) {
-					if (notif.type == (int)Common.Context.NotificationType.MagatamaKasoku &&
+					if (notif.type == Peltevex.Server.Define.Game.NOTIFICATION_TYPE_MAGATAMA_DISCOUNT &&
 						notif.is_active &&
 						TALVORA.Common.Time.Manager.clientTime < notif.end_ts)
 						return notif.value;
@@ -411,8 +411,8 @@ namespace Peltevex.Scenes.Magatama
 			if (notification_list != null) {
 				foreach (var notif in notification_list) {
 					// 期限つき
-					if (notif.type == (int)Common.Context.NotificationType.MagatamaGetsujo ||
-						notif.type == (int)Common.Context.NotificationType.MagatamaGetsujoItem) {
+					if (notif.type == Peltevex.Server.Define.Game.NOTIFICATION_TYPE_MAGATAMA_RELEASE ||
+						notif.type == Peltevex.Server.Define.Game.NOTIFICATION_TYPE_MAGATAMA_FREE) {
 						if (notif.is_active && TALVORA.Common.Time.Manager.clientTime < notif.end_ts)
 							return notif.value;
 					}

@@ -2,7 +2,6 @@ namespace Peltevex.Scenes.MagatamaBox
 {
     using UnityEngine;
     using UnityEngine.UI;            
-    using UI;
 
     public class BothEndsItemView : MonoBehaviour
     {

@@ -6,6 +6,7 @@ using System.Text;
 using Peltevex.Common;
 using static Peltevex.Common.Static;
 using Peltevex.Common.UI;
+using FlyText = Peltevex.Common.UI.FlyText;
 using Peltevex.Http.Item;
 using Peltevex.Http.Magatama;
 using Peltevex.Scenes.MagatamaBox.Rate;

@@ -10,6 +10,7 @@ using Peltevex.Http.Magatama;
 
 namespace Peltevex.Scenes.MagatamaBox
 {
+	using Icon = Peltevex.Common.Static.Icon;
 	//================================================================================
 	/// <summary>アイテムビュークラス</summary>
 	//================================================================================

@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using TALVORA.uGUI;
 using Peltevex.Common;
-using Peltevex.Common.UI.Animation;
 using Peltevex.Http.Magatama;
 using Peltevex.Sys.UI;
 

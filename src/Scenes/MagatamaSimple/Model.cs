@@ -1,5 +1,4 @@
 using Peltevex.Http.Magatama;
-using Peltevex.Sys.ParameterInitializer;
 
 namespace Peltevex.Scenes.MagatamaSimple
 {

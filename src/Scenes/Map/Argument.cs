@@ -1,4 +1,3 @@
-using Peltevex.Game.ElevationView;
 using Peltevex.Http.Map;
 using Peltevex.Http.Prize;
 using Peltevex.Http.Quest;
@@ -40,8 +39,8 @@ namespace Peltevex.Scenes.Map
 		/// The other fields keep their defaults here, and devilUniqId stays 0.
 		/// </summary>
 		public Argument(
-			SCQuickQuest quick,
-			SCQuestStory quest,
+			SCQuickQuest quick = null,
+			SCQuestStory quest = null,
 			int dungeon_id = 0,
 			int quest_id = 0,
 			bool is_move_story = false,

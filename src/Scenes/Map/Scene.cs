@@ -4,16 +4,14 @@ using UnityEngine;
 using TALVORA.uGUI;
 using TALVORA.Ab;
 using TALVORA.Common;
-using TALVORA.Mst;
 using Peltevex.Sys;
 using Peltevex.Sys.Scene;
 using Peltevex.Common;
 using Peltevex.Http;
 using Peltevex.Utility;
-using Peltevex.Utility.Phase;
-using Peltevex.Utility.MGR;
 using Scene_Base = Peltevex.Common.Scene.Base;
 using Peltevex.Common.UI;
+using Data = TALVORA.Ab.Data;
 
 namespace Peltevex.Scenes.Map
 {
@@ -276,7 +274,7 @@ namespace Peltevex.Scenes.Map
 				connect_.RequestTutorialMap((Peltevex.Http.Tutorial.TutorialMapResponse _res) => {
 					if (_res != null) {
 						Game.PlayerInfo.Model.Setup(_res.usr);
-						Game.PlayerInfo.Model.InitializeAwakeItems();
+						Game.PlayerInfo.Model.InitializeAwakeItems(null);
 						// 更新時間調整
 						Game.PlayerInfo.Model.Setup(_res.usr);
 						model_.Initialize(_res.dngs, _res.qck, _res.gd);

@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.Common;
 using Peltevex.Utility;
-using Peltevex.Utility.View.Timer;
-using Peltevex.Utility.Coroutine;
 using Peltevex.Common;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Sys;
@@ -15,6 +13,7 @@ using Peltevex.Game.Social;
 
 namespace Peltevex.Scenes.Map
 {
+	using Button = UnityEngine.UI.Button;
 	/// <summary>
 	/// Map view: scrolls the content to dungeons through a state machine run each Update, then
 	/// shows the reward, order and unlock animations in turn.

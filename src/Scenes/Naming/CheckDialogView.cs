@@ -71,7 +71,7 @@ namespace Peltevex.Scenes.Naming {
         public static CheckDialogView Create(string name,bool is_male)
         {
             // Cloned each time, so several dialogs can exist if opened repeatedly.
-            CheckDialogView view = SUI.Manager.Create<CheckDialogView>("Prefabs/Naming/naming_last_check_dialog", null, group: "Naming", isClone: true);
+            CheckDialogView view = SUI.Manager.Create<CheckDialogView>("Prefabs/Naming/naming_last_check_dialog", null, group: "Naming");
             view.Setup(name,is_male);
             return view;
         }
@@ -101,13 +101,13 @@ namespace Peltevex.Scenes.Naming {
                     // Cancel destroys the dialog; the owning control still holds a reference,
                     // which compares equal to null afterwards in Unity.
                     Destroy(this.gameObject);
-                }, trs_back,se_cue:SE.Cue.DecideNormal);
+                }, trs_back,cue:SE.Cue.DecideNormal);
             Button.Create(Button.Size.Medium, Button.Color.Yellow, Text.GetText("common_ok"),
                 () =>
                 {
                     // OK does not close the dialog; the listener decides what happens next.
                     onAgree?.Invoke(name,is_male);
-                }, trs_agree,se_cue:SE.Cue.DecideNormal);
+                }, trs_agree,cue:SE.Cue.DecideNormal);
 
             anim.SetTrigger("entry");
         }

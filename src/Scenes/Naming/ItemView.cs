@@ -112,7 +112,7 @@ namespace Peltevex.Scenes.Naming {
             // Replaces any previous callback on the shared proxy, which is why the female load
             // starts only after the male one finishes.
             proxy.onLoaded = (obj,_proxy)=> {
-                chara = Chara.Create(obj, trs_chara,"Naming", attachment_base_mtn: "idle");
+                chara = Chara.Create(obj, trs_chara,"Naming", anim: "idle");
 
                 finish?.Invoke();
             };

@@ -1,5 +1,4 @@
 using Common = Peltevex.Common;
-using User = Peltevex.Game.PlayerInfo.Model.User;
 
 namespace Peltevex.Scenes.Naming {
     /// <summary>

@@ -3,7 +3,7 @@ using Peltevex.Http.Tutorial;
 
 using Common = Peltevex.Common;
 using Text = TALVORA.Text.Manager;
-using User = Peltevex.Game.PlayerInfo.Model.User;
+using static Peltevex.Game.PlayerInfo.Model;
 using Peltevex.Game;
 
 namespace Peltevex.Scenes.Naming {
@@ -67,7 +67,7 @@ namespace Peltevex.Scenes.Naming {
         /// シーンを破棄する時に呼ばれる
         /// </summary>
         protected override void OnOverrideDestroyScene() {
-            Party.BG.Remove();
+            Game.Party.BG.Remove();
             TALVORA.uGUI.Manager.ClearGroup("Naming");
         }
 
@@ -179,7 +179,7 @@ namespace Peltevex.Scenes.Naming {
                     // Unloads the previous scene when moving from the drama to the load screen.
                     attr.unload = true;
                     attr.arg = new Load.Argument(
-                        Game.Load.Model.GetBattleAssetBundle(btl_response.btl_bd , btl_response.stage_name , btl_response.parties , btl_response.enemies , btl_response.enemy_src , btl_response.item,btl_response.helper )
+                        Game.Load.Model.GetBattleAssetBundle(btl_response.btl_bd , btl_response.stage_name , btl_response.parties , btl_response.enemies , btl_response.enemy_src , btl_response.item,btl_response.helper, null )
                         , "Battle", unload_battle_att);
 
                     unload_drama_att.arg = new Drama.Argument(Common.Static.TutorialPrefix + "002", "Load", attr);

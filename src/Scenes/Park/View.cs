@@ -269,7 +269,7 @@ namespace Peltevex.Scenes.Park
 						this.onDrop();
 					}
 				});
-            this.rest_time.Setup(limit_time, endTimeProc: null, isDispDay: false, endTimeHour: -1L, format: Peltevex.Common.Static.TimeFormat.HHMMSS);
+            this.rest_time.Setup(limit_time, null, false, -1L, Peltevex.Common.Static.TimeFormat.HHMMSS);
             this.rest_time.onTimeout = this.OnLimitTime;
             this.anim.SetTrigger("entry");
         }

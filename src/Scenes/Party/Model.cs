@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using TALVORA;
-using TALVORA.Match3;
 using TALVORA.Http;
 using Peltevex.Game;
 using Peltevex.Game.Devil;

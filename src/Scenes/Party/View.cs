@@ -8,7 +8,7 @@ using Peltevex.Http.Devil;
 using Peltevex.Http.Tutorial;
 using Peltevex.Sound; //Audio関連
 using Peltevex.Common.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Sys.UI;
 using TALVORA.uGUI;
 
@@ -100,7 +100,7 @@ namespace Peltevex.Scenes.Party
             }
 
             //ロック解除できていないならタッチ不可に
-            if (Common.Context.IsLock(Common.FuncCloseListParam.ID.HELPER))
+            if (Common.Context.IsLock(Peltevex.Server.Define.LockMenu.COOP_EDIT))
             {
                 // The lock applies even when no icon exists, so the lock overlay is shown either
                 // way.

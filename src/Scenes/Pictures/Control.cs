@@ -9,26 +9,23 @@ using Peltevex.Common;
 using Peltevex.Common.UI;
 
 using Peltevex.Game;
-using Peltevex.Sys.Config;
 using Peltevex.Sys.Scene;
-using Peltevex.Sys.Session;
 
 using Peltevex.Http;
 using Peltevex.Http.Devil;
 using Peltevex.Http.DevilSkill;
 using Peltevex.Http.Magatama;
-using Peltevex.Http.PlayerInfo;
 using Peltevex.Http.Pictures;
 using Peltevex.Http.Tutorial;
 
-using Peltevex.Sys.ScoreLib;
 
 /// <summary>
 /// 悪魔図鑑
 /// </summary>
 namespace Peltevex.Scenes.Pictures {
+using Manager = TALVORA.Text.Manager;
 public class Control : MonoBehaviour {
-	private TALVORA.uGUI.Scene scene_;
+	private Scene scene_;
 	private Model model_;
 	private View view_;
 	private ButtonBack btnBack_;

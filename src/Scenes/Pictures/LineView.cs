@@ -11,20 +11,18 @@ using Peltevex.Common.UI;
 
 using Peltevex.Game;
 using Peltevex.Game.PlayerInfo;
-using Peltevex.Sys.Config;
 using Peltevex.Sys.Scene;
-using Peltevex.Sys.Session;
 
 using Peltevex.Http;
 using Peltevex.Http.Pictures;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Magatama;
-using Peltevex.Http.Exchange;
+using SCBD = Peltevex.Http.Devil.SCBD;
 using Peltevex.Http.User;
 
-using Peltevex.Sys.ScoreLib;
 
 namespace Peltevex.Scenes.Pictures {
+using Manager = TALVORA.Text.Manager;
 /// <summary>
 /// One row of NUM devil icons in the catalogue; slot i shows entry idx + i of the devils array.
 /// </summary>

@@ -4,12 +4,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
 using Peltevex.Game;
 using Peltevex.Game.SortFilter;
 using Peltevex.Http.Devil;
 using Peltevex.Http.DevilSkill;
+using SCBD = Peltevex.Http.Devil.SCBD;
 using Peltevex.Http.Pictures;
 using Peltevex.Scenes.DevilSimple;
 using Peltevex.Sys.UI;
@@ -17,6 +18,7 @@ using Button = Peltevex.Game.SortFilter.Button;
 
 namespace Peltevex.Scenes.Pictures
 {
+	using Manager = Peltevex.Sys.UI.Manager;
 	/// <summary>
 	/// Catalogue screen for one archetype tab at a time; tab index 0..4 maps to the
 	/// ARCHETYPE_FLAG_* bit tested against type_flag and summon_flag.

@@ -41,7 +41,7 @@ namespace Peltevex.Scenes.Present
 
 		public void RequestPresentRecv(long[] presentId, int type, Action<PresentRecvResponse> callback)
 		{
-			Peltevex.Game.Connect.Request(PresentRecvRequest.Create(presentId, type), (_res, _res_code, _error_msg) =>
+			Peltevex.Game.Connect.Request(PresentRecvRequest.Create(presentId, type, 0, 0), (_res, _res_code, _error_msg) =>
 			{
 				// The result code is ignored here, so callers must check the response for null.
 				var _present_recv_res = _res as PresentRecvResponse;

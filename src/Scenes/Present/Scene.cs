@@ -288,7 +288,7 @@ namespace Peltevex.Scenes.Present
 				if (_res != null)
 				{
 					// モデルに適用
-					model_.Initialize(_res.present_list);
+					model_.Initialize(_res.present_list, false);
 					// onbardingのデータ更新
 					model_.igt = _res.igt;
 				}

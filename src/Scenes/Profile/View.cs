@@ -7,6 +7,7 @@ using Peltevex.Http.User;
 using Peltevex.Game.Chara;
 using Peltevex.Game.Devil;
 using Peltevex.Game.PlayerInfo;
+using ExpView = Peltevex.Game.PlayerInfo.ExpView;
 using Peltevex.Game.SummonerList;
 using Peltevex.Game.Pvp;
 using Peltevex.Sys.UI;
@@ -241,7 +242,7 @@ namespace Peltevex.Scenes.Profile {
 				};
 
 			} else {
-				IconSBtnView.Create(null, trsHelperRoot);			// 悪魔情報
+				IconSBtnView.Create((SCDevil)null, trsHelperRoot);			// 悪魔情報
 			}
 			this.leader	= leader;
 

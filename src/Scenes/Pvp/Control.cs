@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using TALVORA.Common;
-using TALVORA.Redmine;
-using TALVORA.Mst;
 using TALVORA.uGUI;
 using TALVORA.Http;
 using TALVORA.Text;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using TALVORA.uGUI;
-using TALVORA.uGUI.Effect;
 using CommonStatic = Peltevex.Common.Static;
 
 using SCDevil = Peltevex.Http.Devil.SCDevil;

@@ -199,7 +199,7 @@ namespace Peltevex.Scenes.Pvp
 		/// <summary>
 		/// default_value is returned only when the scroll has no ScrollRect.
 		/// </summary>
-		public float GetScrollPosition(float default_value)
+		public float GetScrollPosition(float default_value = 1f)
 		{
 			var sr = this.rscr.GetComponent<ScrollRect>();
 			if (sr != null)

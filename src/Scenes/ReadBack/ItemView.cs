@@ -1,4 +1,3 @@
-using TALVORA.Voice;
 using System;
 using UnityEngine;
 using UnityEngine.Events;

@@ -2,7 +2,6 @@ using Peltevex.Http.Dungeon;
 using Peltevex.Http.Event;
 using Peltevex.Http.Friend;
 using Peltevex.Http.Mission;
-using Peltevex.Http.Userbox;
 
 namespace Peltevex.Scenes.Result
 {

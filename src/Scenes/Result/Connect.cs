@@ -1,12 +1,7 @@
 using System;
 using Peltevex.Game;
 using Peltevex.Game.Devil;
-using Peltevex.Game.Level;
-using Peltevex.Game.Ability;
-using Peltevex.Http.Account;
-using Peltevex.Http.Assist;
 using Peltevex.Http.Battle;
-using Peltevex.Http.Chara;
 
 using Peltevex.Http.Dungeon;
 using Peltevex.Http.Event;
@@ -14,10 +9,8 @@ using Peltevex.Http.Friend;
 using Peltevex.Http.Item;
 using Peltevex.Http.Magatama;
 using Peltevex.Http.Mission;
-using Peltevex.Http.Rental;
 using Peltevex.Http.Summoner;
 using Peltevex.Http.Tutorial;
-using Peltevex.Http.Userbox;
 using TALVORA.Http;
 namespace Peltevex.Scenes.Result
 {

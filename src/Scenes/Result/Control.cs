@@ -5,7 +5,6 @@ namespace Peltevex.Scenes.Result
 	using Peltevex.Game.RewardDialog;
 	using TALVORA.Common;
 	using TALVORA.Scene;
-	using Peltevex.Http.Order;
 	using Peltevex.Http.Prize;
 	using Peltevex.Sys;
 	using Peltevex.Game.Order;
@@ -112,7 +111,7 @@ namespace Peltevex.Scenes.Result
 				// Dungeon reward dialogs close by themselves only when three things hold: this is
 				// a dungeon battle, the global auto flag is 1, and the dungeon auto setting is
 				// non-zero.
-				return battleModel.BattleType == BATTLE_TYPE.DUNGEON &&
+				return battleModel.BattleType == Peltevex.Game.Battle.Type.Dungeon &&
 					   IsAutoMode &&
 					   PlayerPrefs.GetInt(Dungeon.Model.auto_mode_setting_pref, 0) != 0;
 			}
@@ -133,7 +132,7 @@ namespace Peltevex.Scenes.Result
 			// tutorial battle.
 			Game.MainMenu.Control.Remove();
 
-			if (battleModel.BattleType != BATTLE_TYPE.TUTORIAL)
+			if (battleModel.BattleType != Peltevex.Game.Battle.Type.Tutorial)
 			{
 				Game.Chat.Control.Create(Game.Chat.Scene.Normal);
 			}
@@ -165,7 +164,7 @@ namespace Peltevex.Scenes.Result
 					}
 				}
 				
-				if (battleModel.BattleType == BATTLE_TYPE.TUTORIAL)
+				if (battleModel.BattleType == Peltevex.Game.Battle.Type.Tutorial)
 				{
 					param_.is_tutorial = true;
 				}
@@ -274,7 +273,7 @@ namespace Peltevex.Scenes.Result
 
 				// Scene stack entries are popped until the one whose back target is the party or
 				// helper screen is on top. OnAgain then returns there for a fresh battle.
-				if (Common.Context.IsLock(Common.ID.LOCK.IndividualPartySchedule))
+				if (Common.Context.IsLock(Peltevex.Server.Define.LockMenu.COOP_SELECT))
 				{
 					while( old.backID.name != "BattleQuestParty" && old.backID.name != "BattleSpecialDungeonParty" )
 					{
@@ -466,9 +465,9 @@ namespace Peltevex.Scenes.Result
 		//================================================================================
 		private IEnumerator SetInGameTutorialForItemPage()
 		{
-			if (battleModel.BattleType == BATTLE_TYPE.DUNGEON)
+			if (battleModel.BattleType == Peltevex.Game.Battle.Type.Dungeon)
 			{
-				if ((int) battleModel.DungeonTutorialType == (int) Dungeon.Model.DUNGEON_TUTORIAL_TYPE.MAGNE)
+				if ((int) battleModel.DungeonTutorialType == Peltevex.Game.Battle.Type.DungeonTutorial1)
 				{
 					// マグネの説明
 					Peltevex.Game.Drama.ViewOnDrama.Create("tutorial/gd_p1_03/003");
@@ -690,7 +689,7 @@ namespace Peltevex.Scenes.Result
 
 			string nextScene = "";
 			
-			if (battleModel.BattleType == BATTLE_TYPE.QUEST)
+			if (battleModel.BattleType == Peltevex.Game.Battle.Type.Quest)
 			{
 				// With auto play on and enough ap, the stack is rewound to the helper for the next
 				// run. With too little ap, no scene change is made here.
@@ -746,7 +745,7 @@ namespace Peltevex.Scenes.Result
 					}
 				}				
 			}
-			else if (battleModel.BattleType == BATTLE_TYPE.DUNGEON)
+			else if (battleModel.BattleType == Peltevex.Game.Battle.Type.Dungeon)
 			{
 				nextScene = "Dungeon";
 				Scenes.Dungeon.Argument arg = new Peltevex.Scenes.Dungeon.Argument((int)battleModel.MainSummoner,
@@ -766,8 +765,8 @@ namespace Peltevex.Scenes.Result
 				// The result counts as a win only if every enemy in the group is dead. Any other
 				// outcome counts as a loss.
 				arg.battleResult = battleModel.EnemyGroup.isAllDead() ? 
-					Dungeon.Argument.BattleResult.WIN : 
-						Dungeon.Argument.BattleResult.LOSE;
+					Dungeon.Argument.BattleResult.Win : 
+						Dungeon.Argument.BattleResult.Lose;
 				arg.socialBattleInfo = socBattleInfo;
 				arg.fromBattle = true;
 				arg.dungeonBattleType = (int)battleModel.DungeonBattleType;
@@ -776,7 +775,7 @@ namespace Peltevex.Scenes.Result
 				
 				scene_.OnNextScene(nextScene,  sceneAt);
 			}
-				else if(battleModel.ResponseData.BattleType == Http.Battle.TYPE.PVP_DEFENSE)
+				else if(battleModel.ResponseData.BattleType == Peltevex.Server.Define.Game.BATTLE_TYPE_PVP_DEFENSE_TEST)
 			{
 				// Briefingまで戻る
 				SceneAttribute _old = SceneManager.Peek();
@@ -788,7 +787,7 @@ namespace Peltevex.Scenes.Result
 				}
 				SceneManager.BackScene(sceneAt);
 			}
-			else if(battleModel.BattleType == BATTLE_TYPE.PVP)
+			else if(battleModel.BattleType == Peltevex.Game.Battle.Type.Pvp)
 			{
 				// Pvpまで戻す
 				SceneAttribute _old = SceneManager.Peek();
@@ -805,7 +804,7 @@ namespace Peltevex.Scenes.Result
 				
 				SceneManager.BackScene(sceneAt);
 			}
-			else if(battleModel.BattleType == BATTLE_TYPE.TUTORIAL)
+			else if(battleModel.BattleType == Peltevex.Game.Battle.Type.Tutorial)
 			{
 				// The tutorial battle leaves with a fade, through the opening scene, which then
 				// leads on to the map.
@@ -887,7 +886,7 @@ namespace Peltevex.Scenes.Result
 				}
 				else
 				{
-					if (battleModel.BattleType == BATTLE_TYPE.QUEST)
+					if (battleModel.BattleType == Peltevex.Game.Battle.Type.Quest)
 					{
 						_visibleAgain = true;
 					}
@@ -1060,8 +1059,8 @@ namespace Peltevex.Scenes.Result
 						isDone = true;
 					},
 					battleModel.IsPark
-							? Game.RewardDialog.View.Type.POPRANK_REWARD
-							: Game.RewardDialog.View.Type.Mission, "result");
+							? Game.RewardDialog.View.Type.ParkReward
+							: Game.RewardDialog.View.Type.MissionReward, "result");
 					
 				mission_reward_dialog_.SetMissionText(battleModel.Mission);
 				mission_reward_dialog_.onLongPressItem = (Peltevex.Http.Prize.SCPrize prize) =>
@@ -1158,11 +1157,11 @@ namespace Peltevex.Scenes.Result
 			if (strWaring != string.Empty)
 			{
 				isDone = false;
-				// The array holds one element and is indexed by CENTER, so CENTER has to be 0.
+				// The array holds one element, the centre button.
 				Peltevex.Common.UI.Dialog.Button[] btns = new Peltevex.Common.UI.Dialog.Button[1];
-				btns[(int)Peltevex.Common.UI.Dialog.Button.ON_FLAG.CENTER]
+				btns[0]
 					= Peltevex.Common.UI.Dialog.Button.Close;
-				btns[(int)Peltevex.Common.UI.Dialog.Button.ON_FLAG.CENTER].onClick = () =>
+				btns[0].onClick = () =>
 					{
 						isDone = true;
 					};
@@ -1509,7 +1508,7 @@ namespace Peltevex.Scenes.Result
 		void Init_Init()
 		{
 			// オートプレイ中は時間がたったら次の画面へ進む
-			if (Peltevex.Game.AutoPlay.Model.isAutoPlay && battleModel.BattleType == BATTLE_TYPE.QUEST)
+			if (Peltevex.Game.AutoPlay.Model.isAutoPlay && battleModel.BattleType == Peltevex.Game.Battle.Type.Quest)
 			{
 				mode_.set(State.Wait);
 			}

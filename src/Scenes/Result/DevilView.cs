@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.Common;
-using TALVORA.Mst;
 using TALVORA.Text;
 
 namespace Peltevex.Scenes.Result

@@ -11,6 +11,7 @@ using Peltevex.Scenes.Battle;
 
 namespace Peltevex.Scenes.Result
 {
+    using Manager = Peltevex.Sys.UI.Manager;
     public class ItemPageGateKeeperView : ItemPageView
     {
         public class InitParam

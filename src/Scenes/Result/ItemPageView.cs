@@ -9,6 +9,7 @@ using Peltevex.Common.UI;
 using Peltevex.Sys;
 
 namespace Peltevex.Scenes.Result { 
+	using Manager = Peltevex.Sys.UI.Manager;
 	public class ItemPageView : Page.PageViewBase
     {
         [SerializeField]
@@ -67,7 +68,7 @@ namespace Peltevex.Scenes.Result {
             itemControl = new Game.Prize.Control[prizes.Length];
             for (int i = 0; i < prizes.Length; ++i)
             {
-                itemControl[i] = new Game.Prize.Control(prizes[i], items[i]);
+                itemControl[i] = new Game.Prize.Control(prizes[i], items[i], string.Empty);
                 itemControl[i].GetView().gameObject.SetActive(false);
 
                 itemControl[i].onLongPress = (SCPrize prize, int idx) =>

@@ -9,20 +9,15 @@ using System.Linq;
 using Peltevex.Http.Result;
 using Peltevex.Http.Battle;
 using Peltevex.Http.Devil;
+using SCDevil = Peltevex.Http.Devil.SCDevil;
 using Peltevex.Scenes.Battle;
 using Peltevex.Common;
-using Peltevex.Http.Unlock;
-using Peltevex.Game.FirstDevil;
 using Peltevex.Http.Magatama;
 using Peltevex.Game.DevilList;
-using Peltevex.Sys.Navi;
-using Peltevex.Http.FirstReward;
 using Peltevex.Http.Dungeon;
 using Peltevex.Game.Summoner;
 using Peltevex.Game.Dungeon;
-using Peltevex.Game.Story;
 using Peltevex.Game.Tutorial;
-using Peltevex.Ab;
 using Peltevex.Scenes.Map;
 using Peltevex.Sys.Scene;
 using Peltevex.Http.Quest;
@@ -34,8 +29,6 @@ using Peltevex.Common.Scene;
 using Peltevex.Sys;
 using Peltevex.Game.Chat;
 using Peltevex.Http.Tutorial;
-using static Peltevex.Game.Tutorial.InGameTutorialController;
-using Peltevex.Http.Boss;
 
 namespace Peltevex.Scenes.Result
 {
@@ -113,7 +106,7 @@ namespace Peltevex.Scenes.Result
                 connect_.RequestDungeonExit((GateDungeonResultResponse responce, int code) =>
                 {
                     // A null response or any non-success code goes to the title.
-                    if (responce == null || code != (int)Peltevex.Http.SGRequest.Webapi.OptionClass.Result.SUCCESS)
+                    if (responce == null || code != 0)
                     {
                         // リクエスト失敗した場合
                         Static.ReturnTitle();
@@ -140,7 +133,7 @@ namespace Peltevex.Scenes.Result
                             this.OnNextScene("Map", attr);
                         };
                     }
-                }, BackToField.BACK_TO_FIELD_NO);
+                });
             }
             else
             {
@@ -303,10 +296,10 @@ namespace Peltevex.Scenes.Result
      
             switch (battleModel_.BattleType)
             {
-                case BattleType.NORMAL:
+                case Peltevex.Game.Battle.Type.Quest:
                     //クエスト/ストーリークエストは通常バトル.
-                    if(control_.ResCode == (int)Game.Quest.Utility.ErrorCode.ALREADY_CLEAR
-                            || control_.ResCode == (int)Game.Quest.Utility.ErrorCode.TIME_OVER)
+                    if(control_.ResCode == Peltevex.Server.Define.ResCode.QUEST_END_ERROR
+                            || control_.ResCode == Peltevex.Server.Define.ResCode.QUEST_START_CANNOT_TERM)
                     {
                         //ダンジョンの感覚と同じで戻される事として処理.
                         this.isReturnMap = true;
@@ -412,7 +405,7 @@ namespace Peltevex.Scenes.Result
                     // scene start is not held up.
                     setDoneProgress(ProgressID_Connect, true);
                     break;
-                case BattleType.GATE_DUNGEON:
+                case Peltevex.Game.Battle.Type.Dungeon:
                     if (control_.GD.Responce != null)
                     {
                         var data = control_.GD.Responce;
@@ -511,9 +504,9 @@ namespace Peltevex.Scenes.Result
                                         // 抽出ダンジョンでの計算
                                         devils[devilIndex].hptotal = devil.HPMax;
                                         devils[devilIndex].patk = (int)devil.PhysicalAttackPower;
-                                        devils[devilIndex].pdef = devil.PhysicalDefensePower;
+                                        devils[devilIndex].pdef = (int)devil.PhysicalDefensePower;
                                         devils[devilIndex].matk = (int)devil.MagicalAttackPower;
-                                        devils[devilIndex].mdef = devil.MagicalDefensePower;
+                                        devils[devilIndex].mdef = (int)devil.MagicalDefensePower;
 
                                         // レベルアップした際に以下の処理を使わないように判定を入れている.
                                         var level_up = System.Array.Find(data.reward.dvl_lv, (T) => { return T.id == devil.Uniq; });
@@ -548,7 +541,7 @@ namespace Peltevex.Scenes.Result
                     {
                         switch (control_.ResCode)
                         {
-                            case (int)Game.GateDungeon.Utility.ErrorCode.LIMITED:
+                            case Peltevex.Server.Define.ResCode.GATE_DUNGEON_PLAYING_FINISHED:
                                 //ギミック制限.
                                 this.isNextMap_ = true;
                                 // LIMITED is cleared as an error so that OnStartScene takes the
@@ -563,7 +556,7 @@ namespace Peltevex.Scenes.Result
                         }
                     }
                     break;
-                case BattleType.PVP:
+                case Peltevex.Game.Battle.Type.Pvp:
                     //ランキングバトル.
                     if (Game.Pvp.Utility.IsTransToMap(control_.ResCode))
                     {
@@ -587,7 +580,7 @@ namespace Peltevex.Scenes.Result
                     }
                     setDoneProgress(ProgressID_Connect, true);
                     break;
-                case BattleType.TUTORIAL:
+                case Peltevex.Game.Battle.Type.Tutorial:
                     //チュートリアル.
                     if (control_.Tutorial.Responce != null)
                     {

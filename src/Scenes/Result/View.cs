@@ -8,7 +8,7 @@ using Peltevex.Http.Summoner;
 using Peltevex.Http.User;
 using Peltevex.Http.Item;
 using Peltevex.Http.Battle;
-using Peltevex.Http.Area;
+using SCDevil = Peltevex.Http.Devil.SCDevil;
 using Peltevex.Http.Prize;
 using Peltevex.Game.UserInfo;
 
@@ -68,7 +68,7 @@ namespace Peltevex.Scenes.Result
 
 		[SerializeField] private GameObject[]								smn_2nd			= null;
 		private DevilView[,]												devilView		= null;
-		private	Result.Page.PageViewBase									itemPageView	= null;
+		private	Page.PageViewBase									itemPageView	= null;
 		private LevelUpView[]												levelUpView		= null;
 
 		[SerializeField] private TextWithRawImage							txtAgainAp		= null;
@@ -353,14 +353,14 @@ namespace Peltevex.Scenes.Result
 			}
 			else if(param.IsPvp() && param.pvp != null)
 			{
-				itemPageView = Result.Page.PagePvpView.Create
+				itemPageView = Page.PagePvpView.Create
 					( param.battleModel
 					, param.reward
 					, param.pvp
 					, itemPageRoot
 					, String.Empty
 					);
-				(itemPageView as Result.Page.PagePvpView).onEnableNextButton = (eneble) =>
+				(itemPageView as Page.PagePvpView).onEnableNextButton = (eneble) =>
 				{
 					btnNext.gameObject.SetActive(eneble);
 				};
@@ -368,21 +368,21 @@ namespace Peltevex.Scenes.Result
 			else
 			{
 				//通常演出処理
-				itemPageView = Result.Page.PageNormalView.Create
+				itemPageView = Page.PageNormalView.Create
 					( param.reward
 					, model_
 					, itemPageRoot
 					, String.Empty
 					);
-				(itemPageView as Result.Page.PageNormalView).onClickFriendOffer = (int user_id) =>
+				(itemPageView as Page.PageNormalView).onClickFriendOffer = (int user_id) =>
 				{
 					if(onClickFriendOffer != null)
 					{
 						onClickFriendOffer(user_id);
 					}
 				};
-				(itemPageView as Result.Page.PageNormalView).onClickDevil =
-				(itemPageView as Result.Page.PageNormalView).onLongPressDevil = (SCResultUser _assist) =>
+				(itemPageView as Page.PageNormalView).onClickDevil =
+				(itemPageView as Page.PageNormalView).onLongPressDevil = (SCResultUser _assist) =>
 				{
 					if(onAssistDevil != null)
 					{
@@ -696,9 +696,9 @@ namespace Peltevex.Scenes.Result
 
 		public void SetFriendOfferDone( int userID )
 		{
-			if(itemPageView as Result.Page.PageNormalView)
+			if(itemPageView as Page.PageNormalView)
 			{
-				(itemPageView as Result.Page.PageNormalView).SetFriendOfferDone(userID);
+				(itemPageView as Page.PageNormalView).SetFriendOfferDone(userID);
 			}
 		}
 
@@ -729,7 +729,7 @@ namespace Peltevex.Scenes.Result
 				for(int i = 0; i < param_.item.Length; i++)
 				{
 					//勾玉
-					if(param_.item[i].type == (int)Peltevex.Game.Item.Type.Magatama)
+					if(param_.item[i].type == (int)Peltevex.Http.Prize.Type.Magatama)
 					{
 						itemPageView.SetTag(i, "tutorial_tgt_node_0");
 						return true;
@@ -789,7 +789,7 @@ namespace Peltevex.Scenes.Result
 			{
 				for(int i = 0; i < param_.item.Length; i++)
 				{
-					if(param_.item[i].type == (int)Peltevex.Game.Item.Type.Usable
+					if(param_.item[i].type == (int)Peltevex.Http.Prize.Type.Item
 						&& param_.item[i].id == 200)
 					{
 						itemPageView.SetTag(i, "tutorial_tgt_node_0");
@@ -800,7 +800,7 @@ namespace Peltevex.Scenes.Result
 		}
 		public void TutorialFriendOfferSet(bool isSet)
 		{
-			var npv = itemPageView as Result.Page.PageNormalView;
+			var npv = itemPageView as Page.PageNormalView;
 			if(npv != null)
 			{
 				npv.TutorialFriendOfferSet(isSet);
@@ -812,10 +812,10 @@ namespace Peltevex.Scenes.Result
 			{
 				for(int i = 0; i < param_.item.Length; i++)
 				{
-					if(param_.item[i].type == (int)Peltevex.Game.Item.Type.Usable)
+					if(param_.item[i].type == (int)Peltevex.Http.Prize.Type.Item)
 					{
 						var item = Peltevex.Common.Context.FindItem(param_.item[i].id);
-						if((int)Peltevex.Game.Item.Effect.Type.AwakenScroll == item.effect_type)
+						if((int)Peltevex.Http.Item.ItemEffectType.Awake_Item == item.effect_type)
 						{
 							itemPageView.SetTag(i, (isSet) ? "tutorial_tgt_node_0" : "Untagged");
 							break;
@@ -1205,18 +1205,18 @@ namespace Peltevex.Scenes.Result
 
 			public bool IsDungeon()
 			{
-				return battleModel.BattleType == (int)Peltevex.Game.BaseParam.DataType.Dungeon;
+				return battleModel.BattleType == Peltevex.Game.Battle.Type.Dungeon;
 			}
 
 			public bool IsDungeonSocial()
 			{
-				return battleModel.BattleType == (int)Peltevex.Game.BaseParam.DataType.Dungeon
+				return battleModel.BattleType == Peltevex.Game.Battle.Type.Dungeon
 					&& (int)battleModel.DungeonBattleType == 3;
 			}
 
 			public bool IsGateKeeper()
 			{
-				return battleModel.BattleType == (int)Peltevex.Game.BaseParam.DataType.Dungeon
+				return battleModel.BattleType == Peltevex.Game.Battle.Type.Dungeon
 					&& (int)battleModel.DungeonBattleType == 2;
 			}
 			public bool IsSecretDungeon()
@@ -1229,7 +1229,7 @@ namespace Peltevex.Scenes.Result
 			}
 			public bool IsPvp()
 			{
-				return battleModel.BattleType == (int)Game.BaseParam.DataType.Pvp;
+				return battleModel.BattleType == Peltevex.Game.Battle.Type.Pvp;
 			}
 		}
 

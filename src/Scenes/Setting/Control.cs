@@ -12,7 +12,6 @@ using UnityEngine;
 using Peltevex.Http.Setting;
 using Manager = TALVORA.Ab.Manager;
 using Text = TALVORA.Text.Manager;
-using Dialog = Peltevex.Common.UI.Dialog;
 using BGMPlayer = Peltevex.Sys.Sound.BGM.Player;
 using SEPlayer = Peltevex.Sys.Sound.SE.Player;
 using VoicePlayer = Peltevex.Sys.Sound.Voice.Player;
@@ -20,6 +19,7 @@ using VibratorPlayer = Peltevex.Sys.Vibrator.Player;
 
 namespace Peltevex.Scenes.Setting
 {
+    using Dialog = Peltevex.Common.UI.Dialog;
     public class Control : MonoBehaviour
     {
         private Scene scene_;

@@ -4,7 +4,6 @@ using Peltevex.Common.UI;
 using Peltevex.Game.MainMenu;
 using Peltevex.Game.Menu;
 using Peltevex.Game.Setting;
-using Peltevex.Scenes.MainMenu;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.Sound.BGM;
 using Peltevex.Sys.Sound.SE;

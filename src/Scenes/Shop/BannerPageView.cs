@@ -6,6 +6,7 @@ using Peltevex.Common.UI;
 using Peltevex.Sys.UI;
 
 namespace Peltevex.Scenes.Shop {
+    using Manager = Peltevex.Sys.UI.Manager;
     /// <summary>
     /// One page indicator dot under the shop banner.
     /// </summary>

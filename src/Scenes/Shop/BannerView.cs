@@ -7,6 +7,7 @@ using Peltevex.Common.UI;
 using Peltevex.Sys.UI;
 
 namespace Peltevex.Scenes.Shop {
+    using Manager = Peltevex.Sys.UI.Manager;
     public class BannerView : MonoBehaviour {
         [SerializeField] private Button btn_banner;
         [SerializeField] private RawImage rimg;

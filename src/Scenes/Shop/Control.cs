@@ -162,7 +162,7 @@ namespace Peltevex.Scenes.Shop {
             {
                 Sys.Scene.Attribute attr = Sys.Scene.Attribute.Backable;
                 // Which exchange scene type opens depends on lock 40.
-                Exchange.Scene.SceneType scene_type = Context.IsLock(40) ? Exchange.Scene.SceneType.Hard : Exchange.Scene.SceneType.Easy;
+                Exchange.Scene.SceneType scene_type = Context.IsLock(40) ? Exchange.Scene.SceneType.Pvp : Exchange.Scene.SceneType.Society;
                 attr.arg = new Exchange.Argument(scene_type);
                 scene_.OnNextScene("Exchange", attr);
             };

@@ -6,6 +6,7 @@ using Peltevex.Common.UI;
 using Peltevex.Sys.UI;
 
 namespace Peltevex.Scenes.Shop {
+    using Manager = Peltevex.Sys.UI.Manager;
     public class LineView : MonoBehaviour {
         /// <summary>
         /// Each line shows up to NUM items, starting at idx in the shared list.

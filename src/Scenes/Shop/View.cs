@@ -3,20 +3,19 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Sys.Scene;
-using Peltevex.SceneControl;
 using Peltevex.Utility.MVC;
 using Peltevex.Game;
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Utility.UI;
 using Peltevex.Common.UI.Dialog;
-using Peltevex.Common.Scene.Header;
 using Peltevex.Http;
 using Peltevex.Http.User;
 using Peltevex.Http.Shop;
 
 namespace Peltevex.Scenes.Shop
 {
+	using FlyText = Peltevex.Common.UI.FlyText;
+	using Button = UnityEngine.UI.Button;
 	/// <summary>
 	/// Shop list screen: tabs filter products, the list shows two items per row, and it also
 	/// handles banners and the speaking character.
@@ -251,7 +250,7 @@ namespace Peltevex.Scenes.Shop
 
 			// The exchange lock shows only when both sale and exchange are locked; just one of the
 			// two buttons gets a listener.
-			bool is_ex_lock = (Context.IsLock(Lock.Type.Sale) && Context.IsLock(Lock.Type.Exchange));
+			bool is_ex_lock = (Context.IsLock(Peltevex.Server.Define.LockMenu.PVP) && Context.IsLock(Peltevex.Server.Define.LockMenu.FAME_SHOP));
 			go_exchange_lock.SetActive(is_ex_lock);
 
 			if (is_ex_lock)

@@ -6,10 +6,8 @@ using TALVORA.uGUI;
 
 using Peltevex.Sys;
 using Peltevex.Sys.Scene;
-using Peltevex.Game.Common.Error;
 using Peltevex.Game.Devil;
 using Peltevex.Http.Devil;
-using Peltevex.Http.DevilPresent;
 using Peltevex.Http.DevilSkill;
 using Peltevex.Http.Item;
 using Peltevex.Scenes.SkillPoint;

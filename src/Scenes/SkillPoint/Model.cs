@@ -10,11 +10,9 @@ using Peltevex.Game.DevilList;
 using Peltevex.Http;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Item;
+using SCBD = Peltevex.Http.Devil.SCBD;
 using Peltevex.Http.Learn;
 using Peltevex.Http.Gacha;
-using Peltevex.Http.Ticket;
-using Peltevex.Http.Sozai;
-using Peltevex.Http.Ikusei;
 using Peltevex.Http.Magatama;
 using Peltevex.Http.Tutorial;
 

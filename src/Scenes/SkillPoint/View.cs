@@ -13,10 +13,10 @@ using Peltevex.Common;
 using Peltevex.Game.Drama;
 using DevilModel = Peltevex.Game.DevilList.Model;
 using InfoBarView = Peltevex.Game.InfoBarView;
-using SortFilter = Peltevex.Game.SortFilter;
 using FlyText = Peltevex.Common.UI.FlyText;
 
 namespace Peltevex.Scenes.SkillPoint  {
+	using SortFilter = Peltevex.Game.SortFilter;
 	/// <summary>
 	/// レベルアップ画面.
 	/// </summary>

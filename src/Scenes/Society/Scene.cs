@@ -8,9 +8,7 @@ using TALVORA.uGUI;
 
 using Peltevex.Common;
 using Peltevex.Common.Scene;
-using Peltevex.Def;
 using Peltevex.Game;
-using Peltevex.Game.Dialog;
 using Peltevex.Http;
 using Peltevex.Http.Tutorial;
 using Peltevex.Scenes.Society.Mission;
@@ -21,13 +19,8 @@ using Peltevex.Sys.Scene;
 using Peltevex.Sys.Sound.BGM;
 using Peltevex.Sys.Sound.Voice;
 using Peltevex.Sys.UI;
-using Peltevex.Tutorial;
-using Peltevex.Tutorial.Client;
-using Peltevex.Tutorial.Scene;
 using Peltevex.Utility;
 
-using SceneResource = Peltevex.Common.Scene.Resource;
-using SharedArg = Peltevex.Common.Scene.Argument;
 using ModelArg = Peltevex.Scenes.Society.Argument;
 
 namespace Peltevex.Scenes.Society

@@ -5,8 +5,6 @@ using TALVORA.Common;
 using TALVORA.Ab;
 using Peltevex.Common.Scene;
 using Peltevex.Sys.UI;
-using Peltevex.Tutorial;
-using Peltevex.Game.Scene;
 using Peltevex.Utility;
 using Peltevex.Http;
 using Peltevex.Http.Society;

@@ -3,11 +3,7 @@ using TALVORA.uGUI;
 using Peltevex.Sys.UI;
 using Peltevex.Utility;
 using Peltevex.Http;
-using Peltevex.Tutorial.Scene;
 
-using SharedArg = Peltevex.Common.Scene.Argument;
-using SharedRet = Peltevex.Common.Scene.Return;
-using SharedRes = Peltevex.Common.Scene.Resource;
 using ArgFriend = Peltevex.Scenes.Friend.Argument;
 using Peltevex.Http.Tutorial;
 

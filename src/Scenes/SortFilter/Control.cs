@@ -1,9 +1,7 @@
-using Peltevex.Def;
 using Peltevex.Http;
 using Peltevex.Http.Tutorial;
 using Peltevex.Game.Drama;
 using Peltevex.Sys.UI;
-using Peltevex.Tutorial;
 using Peltevex.Utility;
 using TALVORA.uGUI;
 

@@ -1,10 +1,9 @@
 using UnityEngine;
 using Peltevex.Common.Scene;
 using Peltevex.Common.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Http;
 using Peltevex.Http.User;
-using Peltevex.Http.Common;
 using Peltevex.Sys.Scene;
 
 namespace Peltevex.Scenes.SortFilter {

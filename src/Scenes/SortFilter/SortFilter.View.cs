@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Scenes.SortFilter;
 using Peltevex.Sys.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
 
 namespace Peltevex.Scenes.SortFilter

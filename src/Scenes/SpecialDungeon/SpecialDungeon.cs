@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Peltevex.Common.Scene;
 using Peltevex.Common.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Game.Chat;
 using Peltevex.Http.Tutorial;
 using Peltevex.Http;

@@ -63,7 +63,7 @@ namespace Peltevex.Scenes.SpecialDungeonHelper
 			}
 			else if(model_.IsSort)
 			{
-				this.view_.SetupHelper( model_.Helpers, model_.HelperMax );
+				this.view_.SetupHelper( model_.Helpers, model_.HelperMax, null );
 				this.model_.IsSort = false;
 			}
 

@@ -4,16 +4,16 @@ using System;
 using System.Collections.Generic;
 using Peltevex.Common.Scene;
 using Peltevex.Game.Recover;
-using Peltevex.Game.Setting.Extra;
 using Peltevex.Http;
 using Peltevex.Http.SpecialDungeon;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.Sound;
+using BGM = Peltevex.Sys.Sound.BGM;
 using Peltevex.Sys.UI;
 
 namespace Peltevex.Scenes.SpecialDungeonList
 {
-	public class Scene : Base
+	public class Scene : Peltevex.Common.Scene.Base
 	{
 		Control	control_;
 		Model	model_;

@@ -18,6 +18,7 @@ using Peltevex.Sys;
 using Peltevex.Sys.Scene;
 namespace Peltevex.Scenes.SpecialDungeonQuest
 {
+	using Dialog = Peltevex.Common.UI.Dialog;
 	public class Control : MonoBehaviour
 	{
 		Scene						scene_;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Peltevex.Http.Map;
 using Peltevex.Http.SpecialDungeon;
+using SCDungeon = Peltevex.Http.SpecialDungeon.SCDungeon;
 using Peltevex.Http.Quest;
 using Peltevex.Http.Tutorial;
 

@@ -12,6 +12,7 @@ using Peltevex.Scenes.ItemSimple;
 using Peltevex.Scenes.SpecialDungeonHelper;
 using Peltevex.Sys;
 using Peltevex.Sys.Sound;
+using BGM = Peltevex.Sys.Sound.BGM;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.UI;
 

@@ -6,7 +6,6 @@ using Peltevex.Http;
 using Peltevex.Http.Home;
 using Peltevex.Http.Item;
 using Peltevex.Http.Offer;
-using Peltevex.Http.Resource;
 using Peltevex.Http.Present;
 using Peltevex.Http.Shop;
 using Peltevex.Http.Tutorial;

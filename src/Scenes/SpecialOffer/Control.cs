@@ -5,36 +5,22 @@ using TALVORA.uGUI;
 using TALVORA.Scene;
 using TALVORA.Common;
 using Peltevex.Http;
-using Peltevex.Http.Common;
 using Peltevex.Http.Offer;
 using Peltevex.Http.Item;
 using Peltevex.Http.Prize;
-using Peltevex.Http.PurchaseLoc;
-using Peltevex.Http.Regulation;
-using Peltevex.Http.Nakama;
-using Peltevex.Http.Resource;
-using Peltevex.Http.Common.Ex;
 using Peltevex.Utility.MVC;
 using Peltevex.Common;
-using Peltevex.Common.Item;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.Sound.SE;
 using UnityEngine;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Common.InAppPurchase;
-using Peltevex.Http.Functions;
-using Peltevex.Profiler;
 using Peltevex.Common.UI;
 using Peltevex.Sound;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Game.RewardDialog;
 using Peltevex.Game.gacha;
-using Peltevex.Game.Youtube;
-using Peltevex.Game.Purchasing;
-using Peltevex.Game.Purchasing.Text;
-using Peltevex.Cri.Adx2;
 using Peltevex.Game.Recover.Purchase.Age;
-using Peltevex.Utility.Adjust;
 
 namespace Peltevex.Scenes.SpecialOffer
 {
@@ -294,7 +280,7 @@ namespace Peltevex.Scenes.SpecialOffer
 								break;
 						}
 						scene_.OnBackScene();
-					});
+					}, Common.UI.Dialog.Size.S, Common.UI.Dialog.Button.Close);
 				}
 				else
 				{

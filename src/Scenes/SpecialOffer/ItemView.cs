@@ -5,6 +5,8 @@ using UnityEngine.UI;
 using TALVORA.uGUI;
 using Peltevex.Common.UI;
 using Peltevex.Game;
+using FlyText = Peltevex.Common.UI.FlyText;
+using Prize = Peltevex.Game.Prize;
 
 namespace Peltevex.Scenes.SpecialOffer {
     /// <summary>

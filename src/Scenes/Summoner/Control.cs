@@ -188,7 +188,7 @@ namespace Peltevex.Scenes.Summoner
 
         private void ChangeTab()
         {
-            if (tab == View.Tab.Status)
+            if (tab == View.Tab.Skill)
             {
                 ChangeView(model_.Summoners, model_.PartyIndex, tab, model_);
             }

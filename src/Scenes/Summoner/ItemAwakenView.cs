@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using TALVORA.uGUI;
-using TALVORA.Mst;
 using Peltevex.Sys.UI;
 using Peltevex.Sys.Sound;
 using Peltevex.Sys;

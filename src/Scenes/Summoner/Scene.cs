@@ -1,26 +1,19 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Peltevex.Game.Cutin;
 using Peltevex.Common;
 using Peltevex.Common.Scene;
 using Peltevex.Common.UI.Dialog;
-using Peltevex.Common.UI.Route;
-using Peltevex.Http.Player.Award;
 using Peltevex.Http.Summoner;
 using TALVORA.uGUI;
-using Peltevex.ClientMessageCode;
 using Peltevex.Http.Party;
 using Peltevex.Game.Summoner;
 using TALVORA.Ab;
 using Peltevex.Http.SummonerSkill;
-using Peltevex.Http.Player;
-using Peltevex.Sys.Ab.Loader;
 using Peltevex.Http.Tutorial;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.UI;
 using Peltevex.Game.Offer;
-using Peltevex.Scenes.ScoutUnit;
 using Peltevex.Game.Drama;
 
 namespace Peltevex.Scenes.Summoner

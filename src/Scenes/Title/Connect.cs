@@ -26,7 +26,7 @@ namespace Peltevex.Scenes.Title
 			global::Peltevex.Http.RegistAccountRequest.Os os = global::Peltevex.Http.RegistAccountRequest.Os.Android;
 			os = global::Peltevex.Http.RegistAccountRequest.Os.iOS;
 			string deviceCountryCode = DeviceInfo.GetDeviceCountryCode();
-			global::Peltevex.Game.Connect.Request(global::Peltevex.Http.RegistAccountRequest.Create(os, deviceCountryCode, global::Peltevex.Common.Static.LanguageServerCode, global::Peltevex.Common.Static.BundleId), delegate (global::TALVORA.Http.Response _res, int _res_code, string _error_msg)
+			global::Peltevex.Game.Connect.Request(global::Peltevex.Http.RegistAccountRequest.Create((int)os, deviceCountryCode, global::Peltevex.Common.Static.LanguageServerCode, global::Peltevex.Common.Static.BundleId), delegate (global::TALVORA.Http.Response _res, int _res_code, string _error_msg)
 			{
 				RegistAccountResponse registAccountResponse = _res as RegistAccountResponse;
 
@@ -52,7 +52,7 @@ namespace Peltevex.Scenes.Title
 			global::Peltevex.Http.LoginRequest.Os os = global::Peltevex.Http.LoginRequest.Os.Android;
 			os = global::Peltevex.Http.LoginRequest.Os.iOS;
 			string deviceCountryCode = DeviceInfo.GetDeviceCountryCode();
-			global::Peltevex.Game.Connect.Request(global::Peltevex.Http.LoginRequest.Create(account, uuid, secure_id, check_code, lang, os, deviceCountryCode, ab_ver, global::Peltevex.Common.Static.BundleId), delegate (global::TALVORA.Http.Response _res, int _res_code, string _error_msg)
+			global::Peltevex.Game.Connect.Request(global::Peltevex.Http.LoginRequest.Create(account, uuid, secure_id, check_code, lang, (int)os, deviceCountryCode, ab_ver, global::Peltevex.Common.Static.BundleId), delegate (global::TALVORA.Http.Response _res, int _res_code, string _error_msg)
 			{
 				LoginResponse loginResponse = _res as LoginResponse;
 

@@ -3,14 +3,11 @@ using TALVORA.Common;
 using TALVORA.Http;
 using Peltevex.Common;
 using Peltevex.Common.AR;
-using Peltevex.Common.AR.ARCamera;
 using Peltevex.Common.InAppPurchase;
-using Peltevex.Common.Util;
 using Peltevex.Game;
 using Peltevex.Game.BaseData;
 using Peltevex.Game.DevilList;
 using Peltevex.Game.GMDialog;
-using Peltevex.Game.LotteryGacha;
 using Peltevex.Game.Setting.Graphic;
 using Peltevex.Http;
 using Peltevex.Http.Devil;
@@ -18,7 +15,6 @@ using Peltevex.Http.Item;
 using Peltevex.Http.Offer;
 using Peltevex.Http.Prize;
 using Peltevex.Http.Quest;
-using Peltevex.Http.Raid;
 using Peltevex.Http.Tutorial;
 using Peltevex.Scenes.Battle;
 using Peltevex.Scenes.Drama;
@@ -29,7 +25,6 @@ using Peltevex.Scenes.Title.Setting;
 using Peltevex.Scenes.Transfer;
 using Peltevex.Sys.Chat;
 using Peltevex.Sys.Plugin;
-using Peltevex.Utility.AssetBundles;
 using UnityEngine;
 
 namespace Peltevex.Scenes.Title
@@ -256,7 +251,7 @@ namespace Peltevex.Scenes.Title
 						{
 							nextScene_ = "Facility";
 							attr = Peltevex.Sys.Scene.Attribute.NoReturn;
-							attr.arg = new Facility.Argument();
+							attr.arg = new Facility.Argument(false, true, false);
 							break;
 						}
 					case 5:
@@ -270,7 +265,7 @@ namespace Peltevex.Scenes.Title
 						{
 							nextScene_ = "Facility";
 							attr = Peltevex.Sys.Scene.Attribute.NoReturn;
-							attr.arg = new Facility.Argument(isMenuOpen: true, isMenuClose: true);
+							attr.arg = new Facility.Argument(false, true, true);
 							break;
 						}
 				}

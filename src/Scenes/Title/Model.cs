@@ -1,4 +1,3 @@
-using Peltevex.Game.ChatList;
 
 namespace Peltevex.Scenes.Title
 {

@@ -1,11 +1,8 @@
 using System;
-using TALVORA.uGUI.RawImage;
 using Peltevex.Common;
 using Peltevex.Common.UI;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Game;
-using Peltevex.Sys.Effect;
-using Peltevex.Sys.Movie;
 using Peltevex.Sys.Scene;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Peltevex.Sys.UI;
 using Peltevex.Common;
 using Peltevex.Common.AR;
-using Peltevex.Common.AR.BackgroundScene;
 using TALVORA.Text;
 using TALVORA.uGUI;
 

@@ -2,13 +2,12 @@ using UnityEngine;
 using Peltevex.Common;
 using TALVORA.Common.NativePlugin;
 using TALVORA.Text;
-using Peltevex.Utility.Debug;
-using Dialog = Peltevex.Common.UI.Dialog;
 using Peltevex.Http;
 using Peltevex.Http.Facebook;
 
 namespace Peltevex.Scenes.Transfer
 {
+	using Dialog = Peltevex.Common.UI.Dialog;
 	public class Control : MonoBehaviour
 	{
 		private Scene scene_;

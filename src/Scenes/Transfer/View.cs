@@ -5,10 +5,10 @@ using TALVORA.Text;
 using Peltevex.Sys.UI;
 using Peltevex.Common;
 using TALVORA.uGUI;
-using Dialog = Peltevex.Common.UI.Dialog;
 
 namespace Peltevex.Scenes.Transfer
 {
+	using Dialog = Peltevex.Common.UI.Dialog;
 	public class View : Dialog.View
 	{
 		[SerializeField]

@@ -2,15 +2,14 @@ using UnityEngine;
 using Peltevex.Common;
 using TALVORA.Common.NativePlugin;
 using TALVORA.Text;
-using Peltevex.Utility.Debug;
 using Facebook.Unity;
 using Peltevex.Common.Facebook;
 using Peltevex.Http;
 using Peltevex.Http.Facebook;
-using Dialog = Peltevex.Common.UI.Dialog;
 
 namespace Peltevex.Scenes.TransferEntry
 {
+	using Dialog = Peltevex.Common.UI.Dialog;
 	public class Control : MonoBehaviour
 	{
 		public const int TRANSFAR_ID_LENGTH = 10;

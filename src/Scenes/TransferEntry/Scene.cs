@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Peltevex.Sys;
-using Peltevex.Utility.Debug;
 
 namespace Peltevex.Scenes.TransferEntry
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using TALVORA.Resource;
 using Peltevex.Common;
 
 namespace Peltevex.Sys.Scene

@@ -458,7 +458,7 @@ namespace TALVORA.Scene {
             return (0 <= this.findProgressIndex(id));
         }
 
-        public void setDoneProgress(uint id, bool done) {
+        public void setDoneProgress(uint id, bool done = true) {
             int index = this.findProgressIndex(id);
             if (0 <= index) {
                 this.progress[index].done = done;

@@ -9,17 +9,17 @@ namespace TALVORA.uGUI
 	/// LongTextだと致命的 Textを事前に分割してください
 	/// </summary>
 	[ExecuteInEditMode]
-	[RequireComponent(typeof(Text))]
+	[RequireComponent(typeof(UnityEngine.UI.Text))]
 	public class TextFitHeight : MonoBehaviour
 	{
-		Text cachedText;
+		UnityEngine.UI.Text cachedText;
 
-		Text CachedText
+		UnityEngine.UI.Text CachedText
 		{
 			get
 			{
 				if (cachedText != null) { return cachedText; }
-				cachedText = GetComponent<Text>();
+				cachedText = GetComponent<UnityEngine.UI.Text>();
 				return cachedText;
 			}
 		}

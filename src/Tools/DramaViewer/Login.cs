@@ -5,11 +5,10 @@ using TALVORA.Common;
 using Peltevex.Common;
 using Peltevex.Common.UI.DialogError;
 using Peltevex.Game.BaseData;
-using Peltevex.Game.PlayerInfo.Model;
+using static Peltevex.Game.PlayerInfo.Model;
 using TALVORA.Common.NativePlugin;
 using TALVORA.Ab;
 using TALVORA.Text;
-using Peltevex.Common.TextKeyScenario;
 using Peltevex.Http.Dbg;
 using Peltevex.Http.Drama;
 using Peltevex.Sys.Sound.SE;
@@ -19,6 +18,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using System.Collections.Generic;
 using System;
+using Exception = System.Exception;
 using UnityEngine.UI;
 namespace Peltevex.Tools.DramaViewer
 {

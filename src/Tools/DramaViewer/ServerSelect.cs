@@ -4,12 +4,9 @@ using Peltevex.Common;
 using Peltevex.Common.UI;
 using Peltevex.Http;
 using Peltevex.Server;
-using Peltevex.Text;
-using Peltevex.Utility.Crypt;
 using UnityEngine;
 using System.IO;
 using TALVORA.Ab;
-using TALVORA.Ab.Net;
 using UIButton = UnityEngine.UI.Button;
 
 namespace Peltevex.Tools.DramaViewer

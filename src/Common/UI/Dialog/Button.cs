@@ -2,7 +2,6 @@ using System;
 using Peltevex.Common.UI;
 using TALVORA;
 using TALVORA.Common;
-using TALVORA.Sound;
 
 namespace Peltevex.Common.UI.Dialog
 {

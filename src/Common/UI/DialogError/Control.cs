@@ -18,7 +18,7 @@ namespace Peltevex.Common.UI.DialogError
         int resCode;
 
         /** コンストラクタ */
-        public Control(string msg, int resCode, Action close, Action<int> closed)
+        public Control(string msg, int resCode = 0, Action close = null, Action<int> closed = null)
         {
             TALVORA.Scene.BackKey.Mount(this);
             this.resCode = resCode;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using TALVORA.uGUI;
-using TALVORA.Mst;
 using Peltevex.Utility;
 namespace Peltevex.Common.UI.FlyText {
 	/// <summary>

@@ -3,7 +3,6 @@ using uTools;
 using System.Collections;
 using System.Collections.Generic;
 using TALVORA.uGUI;
-using TALVORA.Mst;
 using Peltevex;
 using Peltevex.Utility;
 

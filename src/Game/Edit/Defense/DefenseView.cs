@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Peltevex.Game.Party.Model;
+using static Peltevex.Game.Party.Model;
 using Peltevex.Http.Devil;
 using Peltevex.Http.DevilSkill;
 using Peltevex.Http.Summoner;

@@ -6,7 +6,6 @@ using Peltevex.Game.SummonerList;
 using Peltevex.Http.Summoner;
 using Peltevex.Sys.UI;
 using Peltevex.Sys.Sound;
-using TALVORA.Common.Input;
 
 namespace Peltevex.Game.Edit.Defense {
 	/// <summary>

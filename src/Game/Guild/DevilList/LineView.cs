@@ -1,10 +1,8 @@
-using Coffee.UIExtensions;
 using TALVORA.uGUI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Peltevex.Ab;
 using Peltevex.Common;
 using Peltevex.Game.Devil;
 using Peltevex.Http.Devil;

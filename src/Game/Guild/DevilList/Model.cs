@@ -1,11 +1,9 @@
-using Coffee.UIExtensions;
 using TALVORA.uGUI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Peltevex.Ab;
 using Peltevex.Common;
 using Peltevex.Game.Devil;
 using Peltevex.Http.Devil;

@@ -76,7 +76,7 @@ public class Control : IBackKey {
 							success = true;
 							CreateDialog(
 								TALVORA.Text.Manager.GetText("guild_join_finished_free_msg", guild.name),
-								() => { view.Close(); }
+								() => { view.Close(0); }
 							);
 
 							// Chat is restarted only after a successful free join, not after an
@@ -113,13 +113,13 @@ public class Control : IBackKey {
 						success = true;
 						CreateDialog(
 							TALVORA.Text.Manager.GetText("guild_join_finished_require_msg", guild.name), () => {
-								view.Close();
+								view.Close(0);
 							});
 					}
 					else {
 						// On a failed application the dialog closes but StartControl still rearms
 						// handlers on the closed view.
-						view.Close();
+						view.Close(0);
 						StartControl();
 					}
 				});

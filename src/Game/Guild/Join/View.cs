@@ -7,6 +7,7 @@ using Peltevex.Common.UI.Dialog;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Guild;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using TALVORA.uGUI;
 
 namespace Peltevex.Game.Guild.Join {

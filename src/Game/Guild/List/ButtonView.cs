@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System;
 using Peltevex.Http.Guild;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using TALVORA.uGUI;
 
 namespace Peltevex.Game.Guild.List {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using TALVORA.uGUI;
 
 namespace Peltevex.Game.Guild.List {

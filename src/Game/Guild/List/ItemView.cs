@@ -7,7 +7,6 @@ using Peltevex.Http.Guild;
 using Peltevex.Http.Devil;
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Common.UI.Window;
 using Peltevex.Sys.UI;
 using TALVORA.uGUI;
 using TALVORA.Touch;

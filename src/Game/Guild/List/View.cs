@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using TALVORA.uGUI;
 using TALVORA.Touch;
 using Peltevex.Sys.UI;
+using Manager = Peltevex.Sys.UI.Manager;
 using Peltevex.Common;
 using Peltevex.Utility.MVC;
 using Peltevex.Http.Guild;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using Peltevex.Http.Guild;
 using Peltevex.Http.Devil;
-using Peltevex.Http.UserStatus;
 using Peltevex.Common;
 using Peltevex.Sys.UI;
 using Peltevex.Common.UI;

@@ -5,11 +5,7 @@ using TALVORA.uGUI;
 using Http=Peltevex.Http;
 using Peltevex.Common.UI;
 using Peltevex.Scenes.DevilSkillSimple;
-using Peltevex.Currency.App;
 
-using Peltevex.Scenes.Awaken.AwakenResult.Animation;
-using Peltevex.Scenes.Common.ApplicationReview;
-using Alvetia;
 
 namespace Peltevex.Scenes.Awaken.AwakenResult
 {
@@ -45,7 +41,7 @@ namespace Peltevex.Scenes.Awaken.AwakenResult
 			{
 				/* UI */
 				this.view_ = View.Create(scene_.argument.prevDevil, scene_.argument.resultDevil, scene_.argument.awakeSkill);
-				Peltevex.Common.UI.InfoView.Create(TALVORA.Text.Manager.GetText("awaken_result_msg"), "awaken_result", null);
+				Peltevex.Common.UI.InfoView.Create(TALVORA.Text.Manager.GetText("awaken_result_msg"), "awaken_result");
 
 				/* 演出 */
 				view_.StartAnimation(scene_.argument.prevDevil, scene_.argument.resultDevil, scene_.argument.awakeSkill);
@@ -72,7 +68,7 @@ namespace Peltevex.Scenes.Awaken.AwakenResult
 		private void OnClickSkill(Http.DevilSkill.SCSkill skill)
 		{
 			// スキル詳細へ遷移
-			this.scene_.OnAddScene("DevilSkillSimple", new Peltevex.Scenes.DevilSkillSimple.Argument(skill, arg_scroll:true));
+			this.scene_.OnAddScene("DevilSkillSimple", new Peltevex.Scenes.DevilSkillSimple.Argument(skill, true));
 		}
 
 		public void StartControl()

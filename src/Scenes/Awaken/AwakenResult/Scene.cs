@@ -1,7 +1,5 @@
-using Help;
 using TALVORA.uGUI;
-using Peltevex.Common.Sound;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Http=Peltevex.Http;
 
 namespace Peltevex.Scenes.Awaken.AwakenResult

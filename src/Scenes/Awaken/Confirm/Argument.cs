@@ -2,7 +2,6 @@ using TALVORA.uGUI;
 using Peltevex.Common.Scene;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Tutorial;
-using Peltevex.Http.TutorialSub;
 
 namespace Peltevex.Scenes.Awaken.Confirm {
   /// <summary>

@@ -1,9 +1,8 @@
 using UnityEngine;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
 using Peltevex.Game;
 using Peltevex.Game.Drama;
-using Peltevex.Scenes.FuseAwake;
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.UI;
 

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
 using Peltevex.Game;
 using Peltevex.Game.Devil;
@@ -122,7 +122,7 @@ namespace Peltevex.Scenes.Awaken.Confirm {
         // awake_items.
         for (int i = 0; i < itemRoot.childCount; i++) {
           var item = bd.awake_items[i];
-          var view     = Game.Prize.View.Create(new Http.Prize.SCPrize() { id = item.id, type = (int)Http.Prize.Const.Type.Item, num = item.num }, itemRoot.GetChild(i));
+          var view     = Game.Prize.View.Create(new Http.Prize.SCPrize() { id = item.id, type = (int)Http.Prize.Type.Item, num = item.num }, itemRoot.GetChild(i));
           view.onClick = OnClickItem;
           view.onLongPress = OnLongPressItem;
         }
@@ -138,7 +138,7 @@ namespace Peltevex.Scenes.Awaken.Confirm {
         Http.Prize.SCPrize scItem = new Http.Prize.SCPrize();
         scItem.id   = (int)Http.Item.ID.Scroll;
         scItem.num  = hasScroollNum;
-        scItem.type = (int)Http.Prize.Const.Type.Item;
+        scItem.type = (int)Http.Prize.Type.Item;
 
         txtUseItemTitle.text = TALVORA.Text.Manager.GetText("awaken_confirm_has_item_num");
         txtUseItemHave.gameObject.SetActive(true);

@@ -3,7 +3,6 @@ using Http = Peltevex.Http;
 using uGUI = TALVORA.uGUI;
 using UnityEngine;
 using Peltevex.Game.Chat;
-using Peltevex.Game.Common;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Http;
 using Peltevex.Http.Awaken;
@@ -69,7 +68,7 @@ namespace Peltevex.Scenes.Awaken.DoAwaken
 
             control_.OnStart();
 
-            BGM.Player.Stop(true);
+            Sys.Sound.BGM.Player.Stop(true);
         }
 
         public override void OnStartControl()

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using UnityEngine;
 
 using Peltevex.Sys.UI;
@@ -14,8 +13,8 @@ namespace Peltevex.Scenes.Awaken.DoAwaken
         {
             var instance = Sys.UI.Manager.Create<UnlockItemView>(
                     path: "Prefabs/Awaken/awaken_unlock_item_ui",
-                    parent: root,
-                    groupName: "do_awaken"
+                    root: root,
+                    group: "do_awaken"
                     );
             instance.Setup();
             return instance;

@@ -2,7 +2,6 @@ using TALVORA.uGUI;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Peltevex.Game.Constants;
 using Peltevex.Utility.MVC;
 
 namespace Peltevex.Scenes.Awaken.DoAwaken
@@ -25,8 +24,8 @@ namespace Peltevex.Scenes.Awaken.DoAwaken
         {
             var instance = Sys.UI.Manager.Create<View>(
                     path: "Prefabs/Awaken/do_awaken_ui",
-                    parent: null,
-                    groupName: "awaken_do_awaken"
+                    root: null,
+                    group: "awaken_do_awaken"
                     );
             instance.Setup(devilId);
 

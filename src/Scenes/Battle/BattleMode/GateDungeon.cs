@@ -5,11 +5,9 @@ using UnityEngine;
 using Peltevex.Common.Flow;
 using Peltevex.Game.Devil;
 using Peltevex.Http.Battle;
-using Peltevex.Http.GateDungeon;
 using Peltevex.Scenes.Battle.UI;
 using Peltevex.Scenes.Battle.UI.GK;
 using Peltevex.Scenes.Dungeon;
-using Peltevex.Scenes.TimeTrial.Utility;
 using Peltevex.Sound;
 
 namespace Peltevex.Scenes.Battle.BattleMode
@@ -68,7 +66,7 @@ namespace Peltevex.Scenes.Battle.BattleMode
 			Const.GameSpeed speed = BattleCommon.Pref.SpeedType();
 			// A stored speed outside [FastX1, BreakPoint) falls back to Normal, so unknown or
 			// out-of-range prefs never reach SetGameSpeed.
-			if ((speed < Const.GameSpeed.FastX1) || (speed >= Const.GameSpeed.BreakPoint))
+			if ((speed < Const.GameSpeed.Normal) || (speed >= Const.GameSpeed.Max))
 			{
 				speed = Const.GameSpeed.Normal;
 			}
@@ -142,7 +140,7 @@ namespace Peltevex.Scenes.Battle.BattleMode
 
 				// Clamped to the S..L range so the camera offset below always lands on a defined
 				// GK_Side camera.
-				int sizedKey = Mathf.Clamp(boss.SizeType, (int)Enum.GateKeeperSize.S, (int)Enum.GateKeeperSize.L);
+				int sizedKey = Mathf.Clamp(boss.SizeType, Server.Define.Game.DEVIL_SIZE_S, Server.Define.Game.DEVIL_SIZE_L);
 				var sequence = control.Program.sequence();
 				{
 					IEnumerator wait = view3D.EncountGk(

@@ -3,7 +3,6 @@ using UnityEngine;
 using Peltevex.Common;
 using Peltevex.Common.Flow;
 using Peltevex.Scenes.Dungeon;
-using Peltevex.Scenes.TimeTrial.Utility;
 using Peltevex.Sound;
 
 namespace Peltevex.Scenes.Battle.BattleMode

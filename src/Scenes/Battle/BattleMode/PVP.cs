@@ -52,7 +52,7 @@ namespace Peltevex.Scenes.Battle.BattleMode
 			int ofsMpEmy = 0;
 
 			Const.GameSpeed speed = BattleCommon.Pref.SpeedType();
-			if ((speed < Const.GameSpeed.FastX1) || (speed >= Const.GameSpeed.BreakPoint))
+			if ((speed < Const.GameSpeed.Normal) || (speed >= Const.GameSpeed.Max))
 			{
 				speed = Const.GameSpeed.Normal;
 			}

@@ -7,7 +7,6 @@ namespace Peltevex.Scenes.Battle.BattleMode
 	using Peltevex.Game.Devil;
 	using Peltevex.Sound;
 	using Peltevex.Scenes.Battle.UI;
-	using Peltevex.Scenes.Battle.Camera;
 	using Peltevex.Scenes.Battle.Gimmick;
 
 	/// <summary>

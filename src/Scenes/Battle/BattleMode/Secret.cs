@@ -6,16 +6,9 @@ namespace Peltevex.Scenes.Battle.BattleMode
 	using TALVORA.Common;
 	using Peltevex.Common;
 	using Peltevex.Common.Flow;
-	using Peltevex.Field.Action;
 	using Peltevex.Http.Battle;
 	using Peltevex.Game.Devil;
-	using Peltevex.Locator.Utility;
-	using Peltevex.Scenes.Battle.Layout;
 	using Peltevex.Scenes.Battle.UI;
-	using Peltevex.Scenes.FlavorTextParty;
-	using Peltevex.Scenes.Dungeon;
-	using Peltevex.Scenes.CoopOnline;
-	using Peltevex.Scenes.TimeTrial.Utility;
 	using Peltevex.Sound;
 
 	/// <summary>

@@ -1,5 +1,3 @@
-using Scenes.Common;
-using Scenes.Common.PopupMenu;
 using UnityEngine;
 using Peltevex.Sound;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DeviceManager = TALVORA.Device.Manager;
 
 namespace Peltevex.Scenes.Battle.BattleViewer
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using BattleCommon = Peltevex.Scenes.Battle.Common;
-using DMGCanvasManager = Peltevex.Scenes.Battle.Common.DamageCanvasManager;
 
 namespace Peltevex.Scenes.Battle.BattleViewer
 {

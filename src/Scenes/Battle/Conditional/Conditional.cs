@@ -5,6 +5,41 @@ namespace Peltevex.Scenes.Battle.Conditional
 	/// <summary>Conditionalの基底クラス</summary>
 	public class Base
 	{
+		/// <summary>
+		/// 発動条件(スキルデータの条件番号)。25 と 31 は撃破の数え上げで直接使う番号
+		/// </summary>
+		public enum SkillType
+		{
+			Regist = 1,
+			RegistBad = 2,
+			UseAvoid = 3,
+			UseVoid = 4,
+			UseRepel = 5,
+			UseDrain = 6,
+			HitWeak = 7,
+			HitCritical = 8,
+			HitLimit = 9,
+			AllHits = 10,
+			LethalBlow = 11,
+			Pass = 12,
+			PhyRefraction = 13,
+			MgcRefraction = 14,
+			BarrirOk = 15,
+			MgcBarrirOk = 16,
+			DebuffPois = 17,
+			DebuffCharm = 18,
+			DebuffClose = 19,
+			DebuffCurse = 20,
+			DebuffSpider = 21,
+			Infirmity = 22,
+			RecvBadStatus = 23,
+			RecvBarrier = 24,
+			RecvEndureState = 26,
+			RecvPressTurnDamage = 27,
+			RecvResurrection = 28,
+			RecvRidia = 29,
+		}
+
 		/// <summary>プレイヤー側か</summary>
 		public bool IsPlayer { get; set; }
 		/// <summary>スキルのマスターデータ</summary>
@@ -18,6 +53,12 @@ namespace Peltevex.Scenes.Battle.Conditional
 	/// <summary>悪魔スキルを発動する効果の時に使われるデータ</summary>
 	public class Devil : Base
 	{
+		/// <summary>状態ID(ModelDevil.Conditions の type)</summary>
+		public enum Type
+		{
+			Charm = Const.Devil.BAD_STATUS_CHARM,
+		}
+
 		/// <summary>スキルを発動する悪魔</summary>
 		public ModelDevil Model { get; set; }
 		/// <summary>スキルの効果範囲内にいる対象の悪魔</summary>

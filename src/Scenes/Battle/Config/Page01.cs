@@ -1487,7 +1487,7 @@ namespace Peltevex.Scenes.Battle.Config
 						{
 							bool success = false;
 
-							string strState = Peltevex.Const.Text.Condition(_status);
+							string strState = Const.Text.Condition(_status);
 
 							System.Func<ModelDevil, bool> isEnable = _devil2 =>
 							{

@@ -1,8 +1,6 @@
-using Peltevex.Scenes.Battle.Stage;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Peltevex.Configs;
 using System;
 using UnityEngine.Video;
 

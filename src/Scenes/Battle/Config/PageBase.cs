@@ -6,8 +6,6 @@ using System;
 using System.Reflection;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Peltevex.Menu;
-using Peltevex.Scenes.Battle.Stage;
 
 namespace Peltevex.Scenes.Battle.Config
 {
@@ -430,7 +428,7 @@ namespace Peltevex.Scenes.Battle.Config
             public int Value
             { get; private set; }
 
-            public void Setup(Action valueChanged)
+            public void Setup(System.Action valueChanged)
             {
                 dropDown_.onValueChanged.AddListener((value) =>
                     {
@@ -465,7 +463,7 @@ namespace Peltevex.Scenes.Battle.Config
             public string Value
             { get; private set; }
 
-            public void Setup(Action valueChanged)
+            public void Setup(System.Action valueChanged)
             {
                 inputField_.onEndEdit.AddListener((value) =>
                 {

@@ -4,10 +4,7 @@ using Peltevex.Common;
 using Peltevex.Game;
 using Peltevex.Http.Battle;
 using Peltevex.Http.DevilSkill;
-using Peltevex.Http.Enemy;
-using Peltevex.Http.Player;
-using Peltevex.Scenes.Battle.Behaviour;
-using Peltevex.Scenes.Battle.Control;
+using static Peltevex.Scenes.Battle.Control;
 using Peltevex.Scenes.Battle.Conditional;
 using Peltevex.Utility;
 
@@ -19,6 +16,17 @@ namespace Peltevex.Scenes.Battle.Gimmick
     /// </summary>
     public class Control
     {
+        /// <summary>
+        /// スキルとして扱うギミック(サーバーの BATTLE_GIMMICK_TYPE_*)
+        /// </summary>
+        public enum GimmickType
+        {
+            /// <summary>最大HPの割合で回復</summary>
+            SkillOther = Peltevex.Server.Define.Game.BATTLE_GIMMICK_TYPE_AFTER_HP_RECOVER,
+            /// <summary>最大HPの割合でダメージ</summary>
+            SkillNormal = Peltevex.Server.Define.Game.BATTLE_GIMMICK_TYPE_EACH_TURN_DAMAGE,
+        }
+
         //------------------------------------------------------------------------------
         /// <summary>
         /// ターン開始時のギミック

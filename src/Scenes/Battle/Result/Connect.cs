@@ -1,12 +1,10 @@
 using System;
 using Peltevex.Http.Battle;
-using Peltevex.Sys.Module.Connect;
 
 using SCItem = Peltevex.Http.Item.SCItem;
 using TALVORA.Http;
 using Peltevex.Http;
 using Peltevex.Scenes.Result;
-using Peltevex.Scenes.Rightends;
 using Peltevex.Game;
 using Peltevex.Http.Item;
 
@@ -68,14 +66,14 @@ namespace Peltevex.Scenes.Battle.Result
         /// Adds one progress step before sending and marks it done in every branch, including the
         /// fallback, so the scene's progress always completes.
         /// </summary>
-        public void ResConnect(Scene scene,Model model,Connect.Argument arg, Peltevex.Scenes.Result.Argument resArg, Action actFinish)
+        public void ResConnect(Scene scene,Model model,Connect.Argument arg, Peltevex.Scenes.Result.Argument resArg, System.Action actFinish)
         {
 
             int result = (int)model.Result;
 
 			// The error flag is copied into resArg only when actFinish is given; with no callback
 			// resArg.IsConnectError is left unchanged.
-			var _actFinish = new Action(()=>{
+			var _actFinish = new System.Action(()=>{
                 if (actFinish == null) 
 				{ 
 					return; 
@@ -89,7 +87,7 @@ namespace Peltevex.Scenes.Battle.Result
 
 			switch (model.BattleType)
 			{
-                case (int)Peltevex.Game.Battle.BattleType.WORLD:
+                case BATTLE_TYPE.QUEST:
                     RequestResult(model.ID, result, model.getReceiveAssists(), model.EnemyGroup.AnalizeInfo, model.UseItem, model.EnemyGroup.getDefeatTypesAsJson(), model.IsMissionSucess, 
 						arg.defeatedCount, arg.smnChange, arg.maxDamage, arg.turn, arg.p_act, arg.e_act, arg.mem_cnt, arg.dtcr_err, 
 						(_res, res_code) => {
@@ -101,9 +99,9 @@ namespace Peltevex.Scenes.Battle.Result
 
                             // On these two codes the response is not stored, leaving Responce
                             // empty for the caller.
-                            if (res_code == ErrorCode.GRR_VERSIONCHK || res_code == ErrorCode.GRR_LOGINCHK)
+                            if (res_code == (int)ResultCode.APP_VERSION_MISMATCH || res_code == (int)ResultCode.EXT_LOGIN_SERVER_OTHER_PLAY)
                             {
-                                 //バージョン差異(31000) or ログアウト(31001)時は何もしない
+                                 //バージョン差異 or 他端末ログイン時は何もしない
                             }
                             else
                             {
@@ -121,15 +119,15 @@ namespace Peltevex.Scenes.Battle.Result
                             _actFinish();
 						});
 					break;
-				case (int)Peltevex.Game.Battle.BattleType.DUNGEON:
+				case BATTLE_TYPE.GATE_DUNGEON:
 					// Auto heal runs before the devil HP is read for the request, so the server
 					// receives the healed values.
 					model.ApplyDungeonAutoHeal();
 
 					// Repeats the outer battle type check; only the gate keeper dungeon type gets
 					// the extra heal.
-					if (model.BattleType == (int)Peltevex.Game.Battle.BattleType.DUNGEON &&
-						(Peltevex.Game.Dungeon.DungeonBattleType)model.DungeonBattleType == Peltevex.Game.Dungeon.DungeonBattleType.GK) {
+					if (model.BattleType == BATTLE_TYPE.GATE_DUNGEON &&
+						model.DungeonBattleType == (int)Peltevex.Http.Dungeon.DungeonBattleType.GK) {
 						model.ApplyDungeonGKHeal();
 					}
 
@@ -159,7 +157,7 @@ namespace Peltevex.Scenes.Battle.Result
 							}
 						});
 					break;
-				case (int)Peltevex.Game.Battle.BattleType.PVP:
+				case BATTLE_TYPE.PVP:
 					//pvp通信成功時の処理
 					int user_id = model.EnemyUser != null ? model.EnemyUser.usr_id : 0;
 					RequestPvpResult(user_id, result , model.EnemyGroup.AnalizeInfo, model.UseItem, model.EnemyGroup.getDefeatTypesAsJson(),
@@ -186,7 +184,7 @@ namespace Peltevex.Scenes.Battle.Result
 						}
 					);
 					break;
-				case (int)Peltevex.Game.Battle.BattleType.TUTORIAL:
+				case BATTLE_TYPE.TUTORIAL:
 					//チュートリアル戦闘結果
 					RequestTutorialResult(model.ID, result, model.EnemyGroup.AnalizeInfo,
 						arg.smnChange, arg.maxDamage, arg.turn, arg.p_act, arg.e_act, arg.mem_cnt, arg.dtcr_err,

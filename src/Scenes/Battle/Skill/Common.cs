@@ -311,7 +311,7 @@ namespace Peltevex.Scenes.Battle.Skill
 
             // Runs the check, then reads the shared isResult. isResult is never reset between
             // members, so after the loop it holds the last value reported.
-            Func<Action, bool> call_check = (Action _act) =>
+            Func<System.Action, bool> call_check = (System.Action _act) =>
             {
                 _act.Invoke();
                 if ((isResult != null) && (bool)isResult)
@@ -381,7 +381,7 @@ namespace Peltevex.Scenes.Battle.Skill
                 target_group = part;
             }
 
-            Func<Action, bool> call_check = (Action _act) =>
+            Func<System.Action, bool> call_check = (System.Action _act) =>
             {
                 _act.Invoke();
                 if ((isResult != null) && (bool)isResult)

@@ -8,11 +8,10 @@ using System.Text.RegularExpressions;
 using Peltevex.Scenes.Battle.Talk.UI;
 
 using Peltevex.Common.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 
 using Dialog = Peltevex.Common.UI.Dialog;
 
-using AutoMode = Peltevex.Scenes.Battle.Auto.Mode;
 
 
 namespace Peltevex.Scenes.Battle.Talk {
@@ -24,6 +23,11 @@ namespace Peltevex.Scenes.Battle.Talk {
         /// 会話初期化時の待機時間.
         /// </summary>
         private const float TalkInitWaitTime = 0.5f;
+
+        /// <summary>
+        /// 契約書が無い時の結果コード(サーバーの戦闘ブロック 14001～ の続き).
+        /// </summary>
+        private const int ResCodeTalkContractZero = 14015;
 
         /// <summary>
         /// ステートの定義.
@@ -375,7 +379,7 @@ namespace Peltevex.Scenes.Battle.Talk {
             this.enumerator_ = BattleCommon.WaitActionWithParam( 1f, () => {
                             Transform transform = Game.DevilAttributes.find(
                                                                 this.battleView_.getUnitGameObject(this.tgtDevil_).gob_ ,
-                                                                (int)(Game.DevilAttributes.Type.Fukidashi) );
+                                                                Game.Battle.Effect.HEAD );
                             if( null != transform ) {
                                 this.battleView_.SetFeelPos( this.tgtDevil_, transform.position );
                             }
@@ -469,7 +473,7 @@ namespace Peltevex.Scenes.Battle.Talk {
         private void OnReceiveResponse( TALVORA.Http.Response response, int code, string message ) {
             // A zero-contract result code turns contract mode off and restarts Skit with the
             // current talk entry, without reading the response.
-            if((Db.Enum.ResultCode)code == Db.Enum.ResultCode.TALK_CONTRACT_ZERO) {
+            if(code == ResCodeTalkContractZero) {
                 this.is_contract = false;
                 // init is used here where every other path uses set.
                 this.mode_.init(State.Skit);
@@ -958,7 +962,7 @@ namespace Peltevex.Scenes.Battle.Talk {
             // Builds a flag for all 9 attribute indices except Ext and Normal.
             for(int i = 0; i < 9; ++i) {
                 // 通常、火氷雷闇以外
-                if(i == (int)Game.Attribute.Type.Ext || i == (int)Game.Attribute.Type.Normal) {
+                if(i == Server.Define.Game.ATTRIBUTE_NONE || i == Server.Define.Game.ATTRIBUTE_ALMIGHTY) {
                     continue;
                 }
                 exAttribute |= Game.Attribute.toFlag(i);
@@ -1014,7 +1018,7 @@ namespace Peltevex.Scenes.Battle.Talk {
                 if(talkTutorial != null) {
                     model_.FinishIngameTutorialData((int)Http.Tutorial.IngameTutorialID.Talk);
                     Game.Drama.ViewOnDrama.End();
-                    Game.Tutorial.TutorialDramaConnect.InGameTutorialEnd((UInt32)0, false );
+                    Game.Tutorial.TutorialDramaConnect.InGameTutorialEnd(0, false );
                 }
             }
         }
@@ -1059,10 +1063,10 @@ namespace Peltevex.Scenes.Battle.Talk {
         private void onClickContract() {
             // With too few contracts only a notice dialog is shown and the state does not change.
             if(contract_need > contract_num) {
-                Dialog.Button[] button = new Dialog.Button[1];
-                button[0] = Dialog.Button.Ok;
-                var control = new Dialog.Control(null, "契約書が不足しています\n契約書はショップで購入できます", null, null
-                  , Dialog.Size.S, button);
+                Common.UI.Dialog.Button[] button = new Common.UI.Dialog.Button[1];
+                button[0] = Common.UI.Dialog.Button.Ok;
+                var control = new Common.UI.Dialog.Control(null, "契約書が不足しています\n契約書はショップで購入できます", null, null
+                  , Common.UI.Dialog.Size.S, button);
             } else {
                 var dialog = new ContractDialog(contract_need, null, (selected) => {
                     if(selected == ContractDialog.BtnClickOK) {
@@ -1082,7 +1086,7 @@ namespace Peltevex.Scenes.Battle.Talk {
                 return true;
             }
 
-            var tgtAutoMode = Peltevex.Scenes.Battle.Auto.Mode.GetTalkAutoType(tgtDevil_);
+            var tgtAutoMode = AutoMode.GetTalkAutoType(tgtDevil_);
             return tgtAutoMode == AutoMode.TalkAutoType.Auto && AutoMode.Enable;
         }
 

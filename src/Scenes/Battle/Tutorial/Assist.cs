@@ -1,4 +1,4 @@
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 using Peltevex.Scenes.Battle.UI;
 
 namespace Peltevex.Scenes.Battle.Tutorial

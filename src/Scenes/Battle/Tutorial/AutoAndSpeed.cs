@@ -1,4 +1,4 @@
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 using Peltevex.Common;
 using Peltevex.Scenes.Battle.UI;
 

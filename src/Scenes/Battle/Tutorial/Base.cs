@@ -1,12 +1,9 @@
 using System;
-using BattleCommon;
-using Control;
-using Const;
+using static Peltevex.Scenes.Battle.BattleCommon;
 using Peltevex.Game.Chat;
 using Peltevex.Game.Drama;
 using Peltevex.Game.Tutorial;
 using Peltevex.Http.Tutorial;
-using Peltevex.Scenes.Battle.Model;
 using Peltevex.Scenes.Battle.UI;
 
 namespace Peltevex.Scenes.Battle.Tutorial
@@ -15,7 +12,7 @@ namespace Peltevex.Scenes.Battle.Tutorial
 	/// Shared lifecycle for one in-battle tutorial: pauses the battle once, runs a chain of dramas
 	/// keyed by suffix, then reports completion and removes itself from the manager.
 	/// </summary>
-	public class Base : TutorialBase
+	public class Base : Control.TutorialBase
 	{
 		private SCInGameTutorial tutorialData_;
 
@@ -35,7 +32,7 @@ namespace Peltevex.Scenes.Battle.Tutorial
 		/// Events start as empty delegates so they can be invoked without null checks; each new
 		/// drama resets them.
 		/// </summary>
-		public event Action DramaEndAction = () => { };
+		public event System.Action DramaEndAction = () => { };
 		public event Action<string> DramaTapAction = (string a) => { };
 		public event Action<string[]> DramaEventAction = (string[] a) => { };
 
@@ -83,7 +80,7 @@ namespace Peltevex.Scenes.Battle.Tutorial
 		/// Chat input stays disabled from here until Finalyze. DoInitialize runs last, so
 		/// subclasses see Data, Prefix and ID already set.
 		/// </summary>
-		public void Initialize(Control.Control control, SCInGameTutorial tutorialData)
+		public void Initialize(Control control, SCInGameTutorial tutorialData)
 		{
 			Initialize(control);
 			this.tutorialData_ = tutorialData;
@@ -220,7 +217,7 @@ namespace Peltevex.Scenes.Battle.Tutorial
 		/// isSendConnect false deletes the instance at once with no server call; otherwise the
 		/// instance is deleted only after the server call returns, after sendEndAction.
 		/// </summary>
-		protected void Finish(bool isSendTutorialId = false, Action sendEndAction = null, bool isSendConnect = true)
+		protected void Finish(bool isSendTutorialId = false, System.Action sendEndAction = null, bool isSendConnect = true)
 		{
 			if (ID != -128)
 			{
@@ -236,7 +233,7 @@ namespace Peltevex.Scenes.Battle.Tutorial
 				Singleton<Manager>.Instance.DeleteInstance(ID);
 				return;
 			}
-			Action sendEndAction2 = delegate
+			System.Action sendEndAction2 = delegate
 			{
 				if (sendEndAction != null)
 				{

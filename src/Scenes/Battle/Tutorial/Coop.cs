@@ -1,5 +1,5 @@
 using System;
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 
 namespace Peltevex.Scenes.Battle.Tutorial
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Peltevex.Game.Tutorial;
-using Peltevex.Scenes.Battle.Model;
 using Peltevex.Scenes.Battle.UI;
 
 namespace Peltevex.Scenes.Battle.Tutorial
@@ -23,7 +22,7 @@ namespace Peltevex.Scenes.Battle.Tutorial
 		/// True while server data for this tutorial is still present, meaning it has not been
 		/// finished yet.
 		/// </summary>
-		public static bool IsNotPlayed(Peltevex.Scenes.Battle.Model.Model model)
+		public static bool IsNotPlayed(Model model)
 		{
 			if (model.FindIngameTutorialData(TutorialId()) == null)
 			{

@@ -1,5 +1,5 @@
 using System;
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Peltevex.Scenes.Battle.UI;
@@ -11,7 +11,7 @@ namespace Peltevex.Scenes.Battle.Tutorial
 	/// </summary>
 	public class GD2 : Base
 	{
-		private Action tapAction_;
+		private System.Action tapAction_;
 
 		/// <summary>
 		/// Static, so other code can see the change dialog open through node 1; it is cleared when
@@ -24,14 +24,14 @@ namespace Peltevex.Scenes.Battle.Tutorial
 			return -128;
 		}
 
-		public void NextChangeDialog(Action tapAction)
+		public void NextChangeDialog(System.Action tapAction)
 		{
 			tapAction_ = tapAction;
 			IsChangeDlgPlaying = false;
 			EventSystem eventSystem = UnityEngine.Object.FindObjectOfType<EventSystem>();
 			// Input is blocked for one second while the dialog closes, then drama "003" plays.
 			eventSystem.enabled = false;
-			Control.StartCoroutine(BattleCommon.BattleCommon.WaitActionWithParam(1f, delegate
+			Control.StartCoroutine(BattleCommon.WaitActionWithParam(1f, delegate
 			{
 				eventSystem.enabled = true;
 				DramaCreateWithBlur(base.Model.DungeonTutorialPath, "003");

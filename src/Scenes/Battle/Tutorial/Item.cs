@@ -1,5 +1,5 @@
 using System;
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 using UnityEngine;
 using Peltevex.Scenes.Battle.UI;
 
@@ -10,7 +10,7 @@ namespace Peltevex.Scenes.Battle.Tutorial
 	/// </summary>
 	public class Item : Base
 	{
-		public Action MeunTap { get; set; }
+		public System.Action MeunTap { get; set; }
 
 		public static int TutorialId()
 		{
@@ -35,7 +35,7 @@ namespace Peltevex.Scenes.Battle.Tutorial
 					isActive = true
 				});
 				// After 0.8 seconds touch is blocked and cleared again before "002" starts.
-				Control.StartCoroutine(BattleCommon.BattleCommon.WaitActionWithParam(0.8f, delegate
+				Control.StartCoroutine(BattleCommon.WaitActionWithParam(0.8f, delegate
 				{
 					EventManager.SafeTrigger(new Peltevex.Scenes.Battle.UI.EventFrontTouchHandler
 					{

@@ -1,8 +1,6 @@
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 using Peltevex.Http.Devil;
-using Peltevex.Scenes.Battle.Model;
 using Peltevex.Scenes.Battle.UI;
-using Peltevex.Sys.Common;
 
 namespace Peltevex.Scenes.Battle.Tutorial
 {
@@ -33,7 +31,7 @@ namespace Peltevex.Scenes.Battle.Tutorial
 				// Input is blocked for one second so taps made during the scene transition cannot
 				// reach the next drama.
 				eventSystem.enabled = false;
-				Control.StartCoroutine(BattleCommon.BattleCommon.WaitActionWithParam(1f, delegate
+				Control.StartCoroutine(BattleCommon.WaitActionWithParam(1f, delegate
 				{
 					eventSystem.enabled = true;
 					UIView.SetTutorialLongPressTag(false, "003");
@@ -64,8 +62,8 @@ namespace Peltevex.Scenes.Battle.Tutorial
 			case "003":
 			{
 				UIView.SetTutorialLongPressTag(true, string.Empty);
-				Scene.OnAddScene("DevilSkillSimple", new Peltevex.Scenes.DevilSkillSimple.Argument(Action.unitEffect_.Unit.Skill[0]));
-				ViewOnDrama viewOnDrama = DramaCreateWithBlur("004");
+				Scene.OnAddScene("DevilSkillSimple", new Peltevex.Scenes.DevilSkillSimple.Argument(Action.unitEffect_.Unit.Skill[0], false));
+				Peltevex.Game.Drama.ViewOnDrama viewOnDrama = DramaCreateWithBlur("004");
 				viewOnDrama.OnActorChange = delegate(bool isChange)
 				{
 					viewOnDrama.DramaPlayer.BlackBG(isChange);

@@ -4,7 +4,6 @@ using Peltevex.Game.Tutorial;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Peltevex.Scenes.Battle.MenuWindow;
 using Peltevex.Scenes.Battle.UI;
 
 namespace Peltevex.Scenes.Battle.Tutorial

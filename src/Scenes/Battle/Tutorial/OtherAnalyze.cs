@@ -1,4 +1,4 @@
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 
 namespace Peltevex.Scenes.Battle.Tutorial
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using LightMode;
+using static Peltevex.Scenes.Battle.LightMode;
 using Peltevex.Common;
 using Peltevex.Sys.UI;
 

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Peltevex;
 using Peltevex.Game;
 using Peltevex.Game.Battle;
-using Peltevex.Game.Btl;
 using Peltevex.Game.Devil;
 using Peltevex.Common.Animation;
 
@@ -45,7 +44,7 @@ namespace Peltevex.Scenes.Battle.UI
 		private int flags_;
 
 		/// <summary>オープン終了時の関数.</summary>
-		private Action openFinishFunc_;
+		private System.Action openFinishFunc_;
         #endregion
 
         #region Define
@@ -164,7 +163,7 @@ namespace Peltevex.Scenes.Battle.UI
 
 		/// <summary>ビューを開く.</summary>
 		/// <param name="openFinish">オープンが終了した時のデリゲート.</param>
-		public void Open(Action openFinish = null)
+		public void Open(System.Action openFinish = null)
 		{
 			// Kept so the OpenFinish animation event can call it later.
 			openFinishFunc_ = openFinish;

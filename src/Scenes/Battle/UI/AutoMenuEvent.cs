@@ -13,8 +13,8 @@ namespace Peltevex.Scenes.Battle.UI
         /// <summary>
         /// These are plain delegate fields, so assigning with = drops any earlier handler.
         /// </summary>
-        public Action onMenuOpen;   // Auto表示
-        public Action onMenuClose;  // Auto非表示
+        public System.Action onMenuOpen;   // Auto表示
+        public System.Action onMenuClose;  // Auto非表示
         #endregion
 
         #region Public メソッド

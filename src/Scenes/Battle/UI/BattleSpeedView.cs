@@ -35,7 +35,7 @@ namespace Peltevex.Scenes.Battle.UI
     [SerializeField] private LightMode.Data lightMode_  = null;
 
 
-    public Action OnClick { set { SetClickListener( mButton, value ); } }
+    public System.Action OnClick { set { SetClickListener( mButton, value ); } }
 
 
     public static string PrefabName()

@@ -1,7 +1,6 @@
 using Peltevex.Http.Battle;
 using Peltevex.Http.Devil;
 using Peltevex.Http.DevilSkill;
-using Peltevex.Scenes.Battle.Event;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

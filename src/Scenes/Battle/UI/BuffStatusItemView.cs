@@ -24,7 +24,7 @@ namespace Peltevex.Scenes.Battle.UI
 
 		public static BuffStatusItemView Create(UnityEngine.Transform root)
 		{
-			var item = Sys.Manager.Create<BuffStatusItemView>(ResourcePath.createUI("battle_buff_icon"), root, "battle", (string)null, Layer.UI, false);
+			var item = Sys.UI.Manager.Create<BuffStatusItemView>(ResourcePath.createUI("battle_buff_icon"), root, "battle", (string)null, Layer.UI, false);
 			item.transform.localPosition = UnityEngine.Vector3.zero;
 			item.initialize();
 			return item;

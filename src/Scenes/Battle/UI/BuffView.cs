@@ -1,4 +1,3 @@
-using Peltevex.Scenes.Battle.Event;
 using UnityEngine;
 using Sys = Peltevex.Sys.UI;
 
@@ -31,9 +30,9 @@ namespace Peltevex.Scenes.Battle.UI
 
         public void Init()
         {
-            mAtk = Sys.Manager.Create<BuffElementView>(ResourcePath.createUI("battle_buff_offense"), transform, "battle", (string)null, TALVORA.uGUI.Layer.UI, false);
-            mVit = Sys.Manager.Create<BuffElementView>(ResourcePath.createUI("battle_buff_defense"), transform, "battle", (string)null, TALVORA.uGUI.Layer.UI, false);
-            mAgi = Sys.Manager.Create<BuffElementView>(ResourcePath.createUI("battle_buff_speed"), transform, "battle", (string)null, TALVORA.uGUI.Layer.UI, false);
+            mAtk = Sys.UI.Manager.Create<BuffElementView>(ResourcePath.createUI("battle_buff_offense"), transform, "battle", (string)null, TALVORA.uGUI.Layer.UI, false);
+            mVit = Sys.UI.Manager.Create<BuffElementView>(ResourcePath.createUI("battle_buff_defense"), transform, "battle", (string)null, TALVORA.uGUI.Layer.UI, false);
+            mAgi = Sys.UI.Manager.Create<BuffElementView>(ResourcePath.createUI("battle_buff_speed"), transform, "battle", (string)null, TALVORA.uGUI.Layer.UI, false);
 
             // Activating and deactivating once presumably runs each badge's Awake/Start, so its
             // event handler is wired before first use.

@@ -1,7 +1,3 @@
-using Peltevex.Http.Data;
-using Peltevex.Http.Library;
-using Peltevex.Http.Pickup;
-using Peltevex.Users.Lottery;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,13 +5,12 @@ using TALVORA.uGUI;
 using TALVORA.Common;
 using TALVORA.Scene;
 using Peltevex.Common;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
-using Peltevex.Users.Devil;
 using Sys_Sound_SE = Peltevex.Sys.Sound.SE;
-using Peltevex.Scenes.Battle.BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
+using Text = UnityEngine.UI.Text;
 using Http_Devil_SCDevil = Peltevex.Http.Devil.SCDevil;
-using SceneLibrary = Peltevex.Scenes.Library;
 using TALVORA.Text;
 using Tutorial = Peltevex.Scenes.Battle.Tutorial;
 

@@ -2,10 +2,8 @@ using TALVORA.Common;
 using System;
 using System.Collections;
 using System.Collections.Specialized;
-using Peltevex.Http.Data;
 using Peltevex.Http.DevilSkill;
-using Peltevex.Scenes.Battle.BattleCommon;
-using Peltevex.Scenes.Battle.Event;
+using static Peltevex.Scenes.Battle.BattleCommon;
 using Animation = UnityEngine.Animation;
 using Object = UnityEngine.Object;
 
@@ -264,19 +262,19 @@ namespace Peltevex.Scenes.Battle.UI
                 {
                     noneReservedList_.pushFront(view);
                 }
-                view.GetComponent<RectTransform>().setParent(transform);
+                ObjectUtil.setParent(view.GetComponent<RectTransform>(), transform);
                 view.clear();
                 view.gameObject.SetActive(false);
             }
 
-            var gameMgr = Singleton<GameManager>.Instance;
+            var gameMgr = BattleCommon.Singleton<GameManager>.Instance;
             for (int i = 0; i < trsSkillItemRootArray.Length; i++)
             {
                 var dbd = devil.BaseData;
                 // devil.Skill and BaseData.skl need at least as many entries as there are slot
                 // roots.
                 SCSkill s = devil.Skill[i];
-                var skill = Common.Context.FindDevilSkill(s.id);
+                var skill = gameMgr.BattleBD.FindDevilSkill(s.id);
                 SkillItemView viewItem = null;
                 int flag = 0;
 
@@ -303,7 +301,7 @@ namespace Peltevex.Scenes.Battle.UI
                 }
                 else if (skill.active != null)
                 {
-                    if (devil.Conditions.hasType(Peltevex.Scenes.Battle.Effect.CustomEffectConditionType.NOT_BUFF)) // バフ発動状態ではない
+                    if (devil.Conditions.hasType(Peltevex.Scenes.Battle.Const.Devil.BAD_STATUS_CLOSE)) // バフ発動状態ではない
                     {
                         // Unusable reasons are passed as bits 16 to 21 and combined with the slot
                         // index, so the index must stay below 1<<16. Only one of bits 19, 20, 16
@@ -328,7 +326,7 @@ namespace Peltevex.Scenes.Battle.UI
 
                     // The PVP restriction applies only in ranking battles and can be added to the
                     // other flags.
-                    if (battleType_ == (int)Packet.Type.Ranking)
+                    if (battleType_ == BATTLE_TYPE.PVP)
                     {
                         if (devil.IsPVPDisable(skill)) // PVPで無効
                         {
@@ -351,7 +349,7 @@ namespace Peltevex.Scenes.Battle.UI
                     }
                 }
 
-                viewItem.GetComponent<RectTransform>().setParent(trsSkillItemRootArray[i]);
+                ObjectUtil.setParent(viewItem.GetComponent<RectTransform>(), trsSkillItemRootArray[i]);
                 skillList_.pushFront(viewItem);
                 viewItem.Setup(devil, skill, i | flag);
                 viewItem.onClick = onClickSkillImpl;

@@ -6,9 +6,7 @@ using TALVORA.Common;
 using TALVORA.uGUI;
 using uTools;
 using Text = TALVORA.Text.Manager;
-using View = TALVORA.Mvc.View;
 
-using UI = Peltevex.Sys.UI.Manager;
 
 namespace Peltevex.Scenes.Battle.UI
 {
@@ -211,7 +209,7 @@ namespace Peltevex.Scenes.Battle.UI
                 resPath = ResourcePath.createUI("battle_enemy_gauge");
             }
 
-            var gauge = UI.Create<EnemyGaugeItemView>(resPath, root, "battle");
+            var gauge = Sys.UI.Manager.Create<EnemyGaugeItemView>(resPath, root, "battle");
             gauge.Setup(devil, target, isGateKeeper, targetAttributes, gaugeType);
             return gauge;
         }
@@ -297,7 +295,7 @@ namespace Peltevex.Scenes.Battle.UI
             }
         }
 
-        private IEnumerator delay(float delay, Action action)
+        private IEnumerator delay(float delay, System.Action action)
         {
             yield return new WaitForSeconds(delay);
             action.Invoke();

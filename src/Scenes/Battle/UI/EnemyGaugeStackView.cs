@@ -1,7 +1,6 @@
 using UnityEngine;
 using TALVORA.uGUI;
 
-using UI = Peltevex.Sys.UI.Manager;
 using System.Collections;
 using UnityEngine.UI;
 
@@ -17,7 +16,7 @@ namespace Peltevex.Scenes.Battle.UI
 
         public static EnemyGaugeStackView Create(Transform root, Color imageColor)
         {
-            var view = UI.Create<EnemyGaugeStackView>(ResourcePath.createUI("battle_gk_hp_stack"), root, "battle");
+            var view = Sys.UI.Manager.Create<EnemyGaugeStackView>(ResourcePath.createUI("battle_gk_hp_stack"), root, "battle");
             view.Setup();
             view.SetImageColor(imageColor);
 

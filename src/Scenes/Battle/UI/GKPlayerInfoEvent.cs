@@ -6,7 +6,7 @@ namespace Peltevex.Scenes.Battle.UI {
 	/// Relays a start-move animation event to the assigned action; an unset action is skipped.
 	/// </summary>
 	public class GKPlayerInfoEvent : MonoBehaviour{
-		public Action onStartMove;
+		public System.Action onStartMove;
 
 		public void OnStartMove(){
 			if(onStartMove != null){

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.uGUI;
 
-using View = TALVORA.Mvc.View;
 using Text = TALVORA.Text.Manager;
 
 using UI = Peltevex.Sys.UI.Manager;
@@ -23,7 +22,7 @@ namespace Peltevex.Scenes.Battle.UI {
         {
         }
 
-        public IEnumerator Initialize(string text, string tips, Action onEnd)
+        public IEnumerator Initialize(string text, string tips, System.Action onEnd)
         {
             Show();
             mIsClicked = false;

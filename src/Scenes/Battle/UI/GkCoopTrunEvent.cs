@@ -7,8 +7,8 @@ namespace Peltevex.Scenes.Battle.UI {
 	/// actions are skipped.
 	/// </summary>
 	public class GkCoopTrunEvent : MonoBehaviour{
-		public Action onUserAnimationEntryStartAction;
-		public Action onUserAnimationBeginAction;
+		public System.Action onUserAnimationEntryStartAction;
+		public System.Action onUserAnimationBeginAction;
 
 		public void onUserAnimationStart(){
 			if(onUserAnimationEntryStartAction != null){

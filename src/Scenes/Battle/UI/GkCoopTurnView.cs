@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using TALVORA;
 using TALVORA.uGUI;
-using TALVORA.uGUI.TextureEffect;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common;
@@ -40,7 +39,7 @@ namespace Peltevex.Scenes.Battle.UI {
 		/// <summary>
 		/// Write-only, because the action goes straight into the animation event relay.
 		/// </summary>
-		public Action onUserAnimationBegin{
+		public System.Action onUserAnimationBegin{
 			set{
 				animEvent.onUserAnimationBeginAction = value;
 			}
@@ -160,7 +159,7 @@ namespace Peltevex.Scenes.Battle.UI {
 			if(!isLastDamage){
 				ModelDevil target = coop.GetTarget();
 				long damage = -coop.GetDamage();
-				target.incHP(damage,false);
+				target.incHP((int)damage,false);
 				view3D.updateUnit(target,null,true);
 			}
         }

@@ -9,7 +9,7 @@ namespace Peltevex.Scenes.Battle.UI
     /// </summary>
     public class GkPlayerInfoRootEvent : MonoBehaviour
     {
-        public Action onEnd;
+        public System.Action onEnd;
         public void OnEnd()
         {
             if (onEnd != null)

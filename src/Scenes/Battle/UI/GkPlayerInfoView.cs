@@ -3,12 +3,10 @@ using Peltevex.Http.Battle;
 using Peltevex.Utility;
 using Peltevex.Sys.UI;
 using TALVORA.uGUI;
-using TALVORA.uGUI.TextureEffect;
 using UnityEngine;
 using UnityEngine.UI;
 using TALVORA;
 using Peltevex.Http;
-using TALVORA.uGUI.FlyText;
 using Peltevex.Scenes.Battle.Effect;
 
 namespace Peltevex.Scenes.Battle.UI

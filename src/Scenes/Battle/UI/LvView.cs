@@ -22,7 +22,7 @@ namespace Peltevex.Scenes.Battle.UI
             var path = ResourcePath.createUI("secret_enemylvup");
 
             // The popup is created on the UI layer under root.
-            var view = Manager.Create<LvView>(path, root, "battle",null,Layer.UI,false);
+            var view = Sys.UI.Manager.Create<LvView>(path, root, "battle",null,Layer.UI,false);
 
             view.Setup(devil, target);
 

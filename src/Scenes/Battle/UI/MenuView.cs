@@ -1,6 +1,5 @@
 using System;
 using TALVORA.uGUI;
-using TALVORA.uGUI.FlyText;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -10,7 +9,6 @@ using Peltevex.Http.Battle;
 using Peltevex.Scenes.Battle.UI.AnimEvent;
 using Peltevex.Sys.UI;
 using Peltevex.Utility;
-using Peltevex.WebAPI;
 
 namespace Peltevex.Scenes.Battle.UI
 {
@@ -24,7 +22,7 @@ namespace Peltevex.Scenes.Battle.UI
         private Animator animator_;
 
         [SerializeField]
-        private Menu animEvent_;
+        private AnimEvent.Menu animEvent_;
 
         [SerializeField]
         private Button btn_;
@@ -109,7 +107,7 @@ namespace Peltevex.Scenes.Battle.UI
             get { return gobBtnIcon_; }
         }
 
-        public Menu AnimEvent
+        public AnimEvent.Menu AnimEvent
         {
             get { return animEvent_; }
         }
@@ -122,11 +120,11 @@ namespace Peltevex.Scenes.Battle.UI
         public Action<bool> WallShowAction { get; set; }
 
 
-        public Action OnClickChange { set { SetClickListener(btnChange_, value); } }
+        public System.Action OnClickChange { set { SetClickListener(btnChange_, value); } }
 
-        public Action OnClickItem { set { SetClickListener(btnItem_, value); } }
+        public System.Action OnClickItem { set { SetClickListener(btnItem_, value); } }
 
-        public Action OnClickSituation
+        public System.Action OnClickSituation
         {
             set
             {
@@ -135,11 +133,11 @@ namespace Peltevex.Scenes.Battle.UI
             }
         }
 
-        public Action OnClickWithdraw { set { SetClickListener(btnWithDraw_, value); } }
+        public System.Action OnClickWithdraw { set { SetClickListener(btnWithDraw_, value); } }
 
-        public Action OnClickPark { set { SetClickListener(btnPark_, value); } }
+        public System.Action OnClickPark { set { SetClickListener(btnPark_, value); } }
 
-		public Action OnClickTalkAuto { set { SetClickListener(btnTalkAuto_, value); } }
+		public System.Action OnClickTalkAuto { set { SetClickListener(btnTalkAuto_, value); } }
 
 		public void SetParkEnable(bool isEnable) {
 			btnPark_.interactable = isEnable;

@@ -96,7 +96,7 @@ namespace Peltevex.Scenes.Battle.UI {
 			// z is forced to 0 so the effect sits on the UI plane whatever its prefab depth.
 			instantEffect.transform.position = new Vector3(instantEffect.transform.position.x, instantEffect.transform.position.y, 0f);
 
-			instantEffect.SetParticleOrderInLayer(Const.OrderInLayer.IconPressEffParticle);
+			BattleCommon.SetParticleOrderInLayer(instantEffect, Const.OrderInLayer.IconPressEffParticle);
 			var effectParticle = instantEffect.GetComponentInChildren<ParticleSystem>();
 			// Waits on the first ParticleSystem in the children only; a looping system would keep
 			// this coroutine waiting.

@@ -5,7 +5,6 @@ namespace Peltevex.Scenes.Battle.UI
 	using UnityEngine;
 	using UnityEngine.UI;
 
-	using Peltevex.Common.Utility;
 	using Peltevex.Scenes.Battle.UI.AnimEvent;
 
 	public class SecretIncView : Base<SecretIncView>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
 
 using Peltevex;
 using Peltevex.Utility;
@@ -215,7 +214,7 @@ namespace Peltevex.Scenes.Battle.UI {
 				btn.animator.SetTrigger( Highlighted );
 			}
 		}
-		public void Setup( ModelDevil unit, Http.DevilSkill.SCBD skill, int idx )
+		public void Setup( ModelDevil unit, Http.DevilSkill.SCObsBD skill, int idx )
 		{
             if(isPolygonalDisable_ && GameManager.IsLightMode && polygonal_ != null) {
                 polygonal_.enabled = false;
@@ -259,7 +258,7 @@ namespace Peltevex.Scenes.Battle.UI {
 				return;
 			}
 
-			Http.DevilSkill.SCActive active			= skill.active;
+			Http.DevilSkill.SCObsActive active			= skill.active;
 			// A locked passive skill still takes clicks, so OnClick can say why it's locked. An
 			// unlocked passive is not clickable.
 			if( skill.passive != null ) {
@@ -456,17 +455,17 @@ namespace Peltevex.Scenes.Battle.UI {
 			// The reason priority here differs from the one in Setup: closed comes first, and
 			// locked is checked before MP.
 			if( (skillIndex & Flag_Close) != 0 ) {
-				FlyText.View.Add (TALVORA.Text.Manager.GetText ("battle_condition_closed", unitName_));
+				Common.UI.FlyText.View.Add (TALVORA.Text.Manager.GetText ("battle_condition_closed", unitName_));
 			} else if( (skillIndex & Flag_PvpDisabled) != 0 ) {
-                FlyText.View.Add(TALVORA.Text.Manager.GetText("battle_action_short_pvp_disable"));
+                Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("battle_action_short_pvp_disable"));
             } else if( (skillIndex & Flag_OverUseLimit) != 0 ) {
-                FlyText.View.Add(TALVORA.Text.Manager.GetText("battle_fly_skill_limit_over"));
+                Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("battle_fly_skill_limit_over"));
             } else if ((skillIndex & Flag_HPNotEnough) != 0) {
-				FlyText.View.Add (TALVORA.Text.Manager.GetText ("battle_action_short_hp"));
+				Common.UI.FlyText.View.Add (TALVORA.Text.Manager.GetText ("battle_action_short_hp"));
 			} else if( (skillIndex & Flag_Locked) != 0 ) {
-				FlyText.View.Add (TALVORA.Text.Manager.GetText ("battle_action_short_arousal_disable"));
+				Common.UI.FlyText.View.Add (TALVORA.Text.Manager.GetText ("battle_action_short_arousal_disable"));
 			} else if( (skillIndex & Flag_MPNotEnough) != 0 ) {
-				FlyText.View.Add (TALVORA.Text.Manager.GetText ("battle_action_short_mp"));
+				Common.UI.FlyText.View.Add (TALVORA.Text.Manager.GetText ("battle_action_short_mp"));
             } else {
                 if (onClick != null) {
                     // The listener receives only the bare skill index, with the flag bits removed.

@@ -1,9 +1,5 @@
-using Devildom;
-using Devildom.Scenes.Battle.Event;
 using TALVORA;
-using TALVORA.Event;
 using TALVORA.uGUI;
-using TALVORA.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,8 +7,6 @@ using uTools;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common.UI;
-using Peltevex.Scenes.Battle.Event;
-using Peltevex.Scenes.Battle.Event.Client;
 using Peltevex.Sys.UI;
 using Peltevex.Utility;
 using Peltevex.Game.Devil;
@@ -210,7 +204,7 @@ namespace Peltevex.Scenes.Battle.UI
 		/// </summary>
 		public static StatusItemView Create(ModelDevil devil, Transform root)
 		{
-			StatusItemView statusItemView = Manager.Create<StatusItemView>(ResourcePath.createUI("battle_chara_status"), root, "battle", null, Layer.UI, false);
+			StatusItemView statusItemView = Sys.UI.Manager.Create<StatusItemView>(ResourcePath.createUI("battle_chara_status"), root, "battle", null, Layer.UI, false);
 			statusItemView.Setup(devil);
 			return statusItemView;
 		}
@@ -386,7 +380,7 @@ namespace Peltevex.Scenes.Battle.UI
             waitGauge.fillAmount = to;
 
             // ゲージがつかみ終わった時のアニメーション
-            Action tipAnimationStart = () => {
+            System.Action tipAnimationStart = () => {
                 var hpTip = isAscent ? hpRecoverEffectTip_ : hpDamageEffectTip_;
                 if (hpTip != null)
                 {
@@ -396,7 +390,7 @@ namespace Peltevex.Scenes.Battle.UI
             };
 
             // ベースのアニメーションを開始する
-            Action baseAnimationStart = () => {
+            System.Action baseAnimationStart = () => {
                 // The effects are null when Setup skipped creating them in light mode, so every
                 // effect action must tolerate null.
                 if (hpEffectBase == null)
@@ -416,7 +410,7 @@ namespace Peltevex.Scenes.Battle.UI
             };
 
             // ベースアニメーションの更新
-            Action updateEffectBase = () => {
+            System.Action updateEffectBase = () => {
                 if (hpEffectBase == null)
                 {
                     return;
@@ -589,7 +583,7 @@ namespace Peltevex.Scenes.Battle.UI
             // light mode created no tips, are skipped.
             var effectTips = isAscent ? mpRecoverEffectTips_ : (isMPCost ? mpUseEffectTips_ : mpDamageEffectTips_);
             // ゲージがつかみ終わった時のアニメーション
-            Action startTipAnimation = () => {
+            System.Action startTipAnimation = () => {
                 // Every kind of tip is stopped before replaying, so effects from an interrupted
                 // animation do not linger.
                 Action<List<MPEffectTip>> callback = (List<MPEffectTip> list) => {

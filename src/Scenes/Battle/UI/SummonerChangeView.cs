@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Peltevex.Sys.UI;
 using Peltevex.Scenes.Battle.UI.AnimEvent;
 using Peltevex.Utility;
-using Peltevex.Animation;
 
 namespace Peltevex.Scenes.Battle.UI
 {

@@ -20,7 +20,7 @@ namespace Peltevex.Scenes.Battle.UI
 		public static TalkFeelView Create(ModelDevil devil, Transform root, Transform target)
 		{
 			var path = ResourcePath.createUI("battle_talk_feel");
-			var view = Manager.Create<TalkFeelView>(path, root, "battle", null, Layer.UI);
+			var view = Sys.UI.Manager.Create<TalkFeelView>(path, root, "battle", null, Layer.UI);
 
 			view.Setup(devil, target);
 

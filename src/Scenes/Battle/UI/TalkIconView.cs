@@ -46,7 +46,7 @@ namespace Peltevex.Scenes.Battle.UI
         public static TalkIconView Create(ModelDevil devil, Transform root, Transform target)
         {
             var path = ResourcePath.createUI("battle_talk_icon");
-            var view = Manager.Create<TalkIconView>(path, root, "battle", null, Layer.UI);
+            var view = Sys.UI.Manager.Create<TalkIconView>(path, root, "battle", null, Layer.UI);
 
             view.Setup(devil, target);
 

@@ -16,7 +16,7 @@ namespace Peltevex.Scenes.Battle.UI
 
 		public static TargetView Create(Transform root, Transform target)
 		{
-			var view = Manager.Create<TargetView>(ResourcePath.createUI("battle_target"), root, "battle", null, Layer.UI);
+			var view = Sys.UI.Manager.Create<TargetView>(ResourcePath.createUI("battle_target"), root, "battle", null, Layer.UI);
 
 			view.Setup(target);
 

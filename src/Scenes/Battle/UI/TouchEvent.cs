@@ -14,8 +14,8 @@ namespace Peltevex.Scenes.Battle.UI
         private bool isPressing_;
 
         public Action<bool> OnPress;
-        public Action OnBeginPress;
-        public Action OnEndPress;
+        public System.Action OnBeginPress;
+        public System.Action OnEndPress;
 
         public bool IsPressing{
             get { return isPressing_; }

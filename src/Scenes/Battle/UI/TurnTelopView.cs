@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Peltevex.Common.UI;
 using Peltevex.Sys;
 using Peltevex.Sys.UI;
-using TALVORA.Sound;
 using TALVORA.uGUI;
 
 namespace Peltevex.Scenes.Battle.UI
@@ -158,7 +157,7 @@ namespace Peltevex.Scenes.Battle.UI
 		public static TurnTelopView Create(Transform root)
 		{
 			var path = ResourcePath.createUI("battle_turn_telop");
-			var view = Manager.Create<TurnTelopView>(path, root, "battle", null, Layer.UI);
+			var view = Sys.UI.Manager.Create<TurnTelopView>(path, root, "battle", null, Layer.UI);
 
 			// Activated once and then deactivated, so the object has gone through activation
 			// before its first Setup.

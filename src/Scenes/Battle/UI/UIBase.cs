@@ -37,7 +37,7 @@ namespace Peltevex.Scenes.Battle.UI
         #endregion
 
         #region テンプレート化、中でボタンのリスナを設定しています
-        public static void SetClickListener(Button button, Action action)
+        public static void SetClickListener(UnityEngine.UI.Button button, System.Action action)
         {
             // Existing listeners are removed first, so only the latest action stays attached. A
             // null action leaves the button with no listener.

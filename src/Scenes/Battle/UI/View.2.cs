@@ -3,40 +3,19 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using Peltevex.To;
 using Peltevex.Sys.Sound;
-using Peltevex.Http.Library;
 using TALVORA.Ab;
-using TALVORA.uGUI.Alert;
-using TALVORA.uGUI.Easing;
 using Peltevex.Http.Const;
 using Peltevex.Utility;
-using Peltevex.Scenes.Battle.Action.Physics;
-using Action = Peltevex.Scenes.Battle.Action.Action;
-using Peltevex.Common.String;
-using Peltevex.UI.Common;
 using Peltevex.Http;
 using Peltevex.Http.SummonerSkill;
 using Peltevex.Http.Summoner;
-using Peltevex.Http.Picture;
 using Peltevex.Scenes.Gacha;
-using Peltevex.Http.SecretDungeon;
-using Peltevex.Sys.Screen;
-using Peltevex.Common.String.Database;
 using Peltevex.Game.Battle;
 using Peltevex.Http.Battle;
 using Peltevex.Scenes.Battle.Talk;
-using Peltevex.Common.GameData.generic;
-using Peltevex.Common.Static;
-using Peltevex.Scenes.Battle.Gate;
-using ShurikenUtil;
-using Peltevex.Scenes.Battle.Action.Adapter;
+using static Peltevex.Common.Static;
 using System.Linq;
-using Peltevex.Common.Unit;
-using LitJson;
-using Peltevex.Scenes.Battle.Action;
-using Peltevex.Scenes.Battle.UI.Analyze.Status;
-using Peltevex.Utility.Json;
 
 namespace Peltevex.Scenes.Battle.UI
 {
@@ -127,7 +106,7 @@ namespace Peltevex.Scenes.Battle.UI
     [SerializeField]
     private UnityEngine.UI.CanvasScaler cvsScaler_ = default;
     [SerializeField]
-    private SetCanvasBounds cvsBounds_ = default;
+    private Common.UI.SetCanvasBounds cvsBounds_ = default;
     [SerializeField]
     private GameObject tutorial_auto_target;
 		[SerializeField]
@@ -289,7 +268,7 @@ namespace Peltevex.Scenes.Battle.UI
 
 		public WaveWipeControl WaveWipe { get { return mWaveWipe; } }
 
-		public SetCanvasBounds CvsBounds { get { return cvsBounds_; } }
+		public Common.UI.SetCanvasBounds CvsBounds { get { return cvsBounds_; } }
 
 		public UnityEngine.UI.CanvasScaler CvsScaler { get { return cvsScaler_; } }
 
@@ -465,7 +444,7 @@ namespace Peltevex.Scenes.Battle.UI
 			summonerSupportView_.gameObject.SetActive(false);
 
 			// ターゲット
-			targetView_ = TargetView.Create(TrsEffTarget);
+			targetView_ = TargetView.Create(TrsEffTarget, null);
 			// -1 hides the target marker and resets the remembered target index.
 			this.UpdateTargetView(-1);
 
@@ -1080,7 +1059,7 @@ namespace Peltevex.Scenes.Battle.UI
     }
 
     public IEnumerator StartWipeAndWave(ModelDevil devil, SummonSequence ss = null,
-							Peltevex.Scenes.Battle.Action.Physics.ViewCamera camera = null, bool isShort = false, bool isSkipWipe = false)
+							ViewCamera camera = null, bool isShort = false, bool isSkipWipe = false)
 		{
 			// The wipe starts and a full FadeTime (0.5 s) passes before the camera stops, so the
 			// wipe covers the cut.
@@ -1131,7 +1110,7 @@ namespace Peltevex.Scenes.Battle.UI
 			}
 		}
 
-		public IEnumerator StartSummonerCut(SummonSequence ss = null, Peltevex.Scenes.Battle.Action.Physics.ViewCamera camera = null, bool isSpecialCut = false)
+		public IEnumerator StartSummonerCut(SummonSequence ss = null, ViewCamera camera = null, bool isSpecialCut = false)
 		{
 			int orderInLayer = 0;
 			// The start view takes this canvas's sorting order; with no Canvas it uses 0.
@@ -1755,7 +1734,7 @@ namespace Peltevex.Scenes.Battle.UI
 			}
 		}
 
-		public IEnumerator WipeProcWaitForEnd(ModelDevil devil, System.Action onFadeInFinish)
+		public IEnumerator WipeProcWaitForEnd(ModelDevil devil, System.Action onFadeInFinish = null)
 		{
 			bool isFinish = false;
 			WipeProc(devil, onFadeInFinish, () => { isFinish = true; });
@@ -2053,7 +2032,7 @@ namespace Peltevex.Scenes.Battle.UI
 		{
 			if (AutoMode.Enable == true)
 			{
-				SE.Player.Play(Sound.SE_SYS_CMN.SYS_DLG_CLOSE);
+				Sys.Sound.SE.Player.Play(Sound.SE_SYS_CMN.SYS_DLG_CLOSE);
 			}
 		}
 

@@ -2,11 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.Ab;
 using Peltevex.Common;
-using Peltevex.Common.Static;
-using Peltevex.Definision;
-using Peltevex.Scenes.City.TalkGraph;
+using static Peltevex.Common.Static;
 using Peltevex.Scenes.Battle.Talk;
-using Peltevex.Scenes.Battle.Talk.Flow;
 using Peltevex.Scenes.Battle.Talk.UI;
 using Peltevex.Sys.Sound;
 

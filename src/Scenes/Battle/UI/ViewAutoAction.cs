@@ -1,13 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TALVORA.uGUI.Easing;
 using Peltevex.Common;
-using Peltevex.Common.Unit;
-using Peltevex.Definision;
-using Peltevex.Scenes.Battle.Action.Adapter;
-using Peltevex.Scenes.Battle.UI.Analyze.Status;
 using Context = Peltevex.Common.Context;
-using Peltevex.Scenes.Battle.Action.Physics;
 
 
 namespace Peltevex.Scenes.Battle.UI {

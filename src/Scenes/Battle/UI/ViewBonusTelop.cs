@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.Ab;
-using Peltevex.Scenes.Battle.Action.Physics;
 using Peltevex.Common;
 
 

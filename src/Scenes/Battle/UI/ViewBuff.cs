@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common;
-using Peltevex.Scenes.Battle.Action.Physics;
 
 namespace Peltevex.Scenes.Battle.UI
 {

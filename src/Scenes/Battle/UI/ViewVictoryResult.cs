@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using Peltevex.Common;
-using Peltevex.Common.String;
-using Peltevex.Definision;
 using Peltevex.Sys.Sound;
 
 

@@ -43,7 +43,7 @@ namespace Peltevex.Scenes.Battle.UI
         /// </summary>
         /// <param name="actNext">次のアクション.</param>
         /// <param name="actFinish">終了アクション.</param>
-        public void WipeStart(Action actNext, Action actFinish)
+        public void WipeStart(System.Action actNext, System.Action actFinish)
         {
             // Activate first so the Animator runs and can fire its animation events; a trigger set
             // on an inactive object would not play.

@@ -5,7 +5,6 @@ using Peltevex.Common.UI.Dialog;
 using Peltevex.Game.Drama;
 using Peltevex.Game.Tutorial;
 using Peltevex.Game.Party;
-using Peltevex.Http.LotteryCoin;
 using Peltevex.Http.Shop;
 using Peltevex.Http.Summoner;
 using Peltevex.Http.Tutorial;
@@ -85,17 +84,17 @@ namespace Peltevex.Scenes.BattleParkParty.SelectSummoner
 		{
 			if(string.IsNullOrEmpty(sceneId))
 			{
-				Manager.Back(result_);
+				Sys.Scene.Manager.Back(result_);
 			}
 			else
 			{
-				Manager.Change(sceneId, attr);
+				Sys.Scene.Manager.Change(sceneId, attr);
 			}
 		}
 
 		public void OnAddScene(string sceneId, object arg)
 		{
-			Manager.Add(sceneId, arg);
+			Sys.Scene.Manager.Add(sceneId, arg);
 		}
 
 		private void ReceiveArgument(string prevSceneId, Argument arg)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Peltevex.Scenes.Evolution;
 using Peltevex;
 using Peltevex.Http.Item;
 using Peltevex.Http.Prize;

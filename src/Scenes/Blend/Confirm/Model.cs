@@ -1,6 +1,5 @@
 using UnityEngine;
 using Peltevex.Http.Item;
-using Peltevex.Common.Master;
 
 namespace Peltevex.Scenes.Blend.Confirm{
 	/// <summary>

@@ -40,7 +40,7 @@ namespace Peltevex.Scenes.Buildup.UI
         /// destroyed. For example, 10 devils with idx 8 fill 2 slots and hide 6. The pool argument
         /// is not read.
         /// </summary>
-        public IconSBtnView[] Setup(SCDevil[] devils, int idx, long selected, SCParty party, IconSBtnView.ViewType type, IconSBtnView[] pool)
+        public IconSBtnView[] Setup(SCDevil[] devils, int idx, long selected, SCParty party, IconSBtnView.ViewType type, IconSBtnView[] pool = null)
         {
             for (int i = 0; i < NUM; i++)
             {

@@ -1,7 +1,4 @@
-using NCMB;
-using NCMB.Extensions;
 using TALVORA.Common;
-using TALVORA.General;
 using TALVORA.Http;
 using TALVORA.uGUI;
 using Peltevex.Common;

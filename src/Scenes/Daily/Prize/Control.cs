@@ -1,5 +1,3 @@
-using NCMB;
-using NCMB.Extensions;
 using TALVORA.Common;
 using TALVORA.Http;
 using TALVORA.Text;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Peltevex.Sys.UI;
 using TALVORA.uGUI;
 using TALVORA.Text;
-using Peltevex.Common.UI.Components;
 
 namespace Peltevex.Scenes.Daily.Prize
 {

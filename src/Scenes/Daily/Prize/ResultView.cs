@@ -6,7 +6,7 @@ using TALVORA.Scene;
 using TALVORA.uGUI;
 
 using Peltevex.Common;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
 using Peltevex.Http.Prize;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using TALVORA.uGUI;
-using TALVORA.Sound;
 using Peltevex.Common;
 using Peltevex.Common.Scene;
-using Peltevex.Common.UI.Components;
 using Peltevex.Sys.Scene;
 using Peltevex.Utility.MVC;
 using Peltevex.Common.UI;

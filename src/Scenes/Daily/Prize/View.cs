@@ -5,10 +5,9 @@ using Peltevex.Sys.UI;
 using TALVORA.uGUI;
 using Peltevex.Http.Prize;
 using Peltevex.Common.Animation;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 
 
-using ResourceManager = Peltevex.Sys.Resource.Manager;
 using Peltevex.Utility.MVC;
 
 namespace Peltevex.Scenes.Daily.Prize

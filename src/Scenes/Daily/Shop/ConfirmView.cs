@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Peltevex.Utility.MVC;
-using Peltevex.Common.UI.Components;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Sys.UI;
 using Peltevex.Common.Animation;
@@ -14,10 +13,9 @@ using TALVORA.Text;
 using TALVORA.Scene;
 
 using Peltevex.Common.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 
 
-using ResourceManager = Peltevex.Sys.Resource.Manager;
 using Peltevex.Game.Prize;
 using Peltevex.Http.Prize;
 

@@ -227,11 +227,11 @@ namespace Peltevex.Scenes.Daily.Shop
                 // keeps input free.
                 switch (prize.type)
                 {
-                    case (int)Game.Prize.TYPE.ITEM:
+                    case (int)Http.Prize.Type.Item:
                         scene_.OnAddScene("ItemSimple", new ItemSimple.Argument(prize, false));
                         isPressed = true;
                         break;
-                    case (int)Game.Prize.TYPE.DEVIL:
+                    case (int)Http.Prize.Type.Devil:
                         var devil = new Http.Devil.SCDevil();
                         var bd = Common.Context.FindDevil(prize.id);
                         devil.createFrom(bd);
@@ -240,7 +240,7 @@ namespace Peltevex.Scenes.Daily.Shop
                         scene_.OnAddScene("DevilSimple", new DevilSimple.Argument(devil, false));
                         isPressed = true;
                         break;
-                    case (int)Game.Prize.TYPE.MGTM:
+                    case (int)Http.Prize.Type.Magatama:
                         if (prize.mgtm != null)
                         {
                             scene_.OnAddScene("MagatamaSimple", new MagatamaSimple.Argument(prize.mgtm, false, false));

@@ -15,7 +15,7 @@ namespace Peltevex.Scenes.Devil.Advice
 			Game.Connect.Request(DevilAdviceRequest.Create(uniq), (res, res_code, error_msg) =>
 			{
 				var _res = res as DevilAdviceResponse;
-                error = !(res_code == Game.Code.SUCCESS);
+                error = !(res_code == 0);
                 if (callback != null)
 				{
 					callback(_res);

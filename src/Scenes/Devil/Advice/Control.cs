@@ -68,7 +68,7 @@ namespace Peltevex.Scenes.Devil.Advice
 							// the list tab, and a given tab gets the uniq appended.
 							if (trns.param == null || trns.param.Length == 0)
 							{
-								trns.param = new string[] { ((int)Game.Devil.Book.View.Tab.List).ToString(), model_.devil.uniq.ToString() };
+								trns.param = new string[] { "0", model_.devil.uniq.ToString() };
 							}
 							else if (trns.param != null && trns.param.Length == 1)
 							{

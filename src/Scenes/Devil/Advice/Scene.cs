@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using TALVORA.Mcrs;
 using TALVORA.uGUI;
 
 using Peltevex.Common.Scene;

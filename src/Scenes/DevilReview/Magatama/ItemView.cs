@@ -66,44 +66,29 @@ namespace Peltevex.Scenes.DevilReview.Magatama {
             txtEffect.text = Context.GetMagatamaEffectName(set_eff.type);
 			switch(set_eff.type)
 			{
-			case SCMagatamaEffect.Effect.HpAbs:
-			case SCMagatamaEffect.Effect.HpRate:
+			case (int)Http.Magatama.Effect.Inflate:
 				imgIcon.sprite = sprIconArray[(int)SpriteType.Hp];
 				break;
 
-			case SCMagatamaEffect.Effect.PhyAtkAbs:
-			case SCMagatamaEffect.Effect.PhyAtkRate:
+			case (int)Http.Magatama.Effect.ATK:
 				imgIcon.sprite = sprIconArray[(int)SpriteType.PhyAtk];
 				break;
 
-			case SCMagatamaEffect.Effect.PhyDefAbs:
-			case SCMagatamaEffect.Effect.PhyDefRate:
+			case (int)Http.Magatama.Effect.DEF:
 				imgIcon.sprite = sprIconArray[(int)SpriteType.PhyDef];
 				break;
 
-			case SCMagatamaEffect.Effect.MagAtkAbs:
-			case SCMagatamaEffect.Effect.MagAtkRate:
+			case (int)Http.Magatama.Effect.MAG:
 				imgIcon.sprite = sprIconArray[(int)SpriteType.MagAtk];
 				break;
 
-			case SCMagatamaEffect.Effect.MagDefAbs:
-			case SCMagatamaEffect.Effect.MagDefRate:
-				imgIcon.sprite = sprIconArray[(int)SpriteType.MagDef];
-				break;
-
-			case SCMagatamaEffect.Effect.HitAbs:
-			case SCMagatamaEffect.Effect.HitRate:
+			case (int)Http.Magatama.Effect.HIT:
 				imgIcon.sprite = sprIconArray[(int)SpriteType.Hit];
 				break;
 
-			case SCMagatamaEffect.Effect.EvaAbs:
-			case SCMagatamaEffect.Effect.EvaRate:
+			// Any effect type not listed leaves the prefab icon.
+			case (int)Http.Magatama.Effect.AVD:
 				imgIcon.sprite = sprIconArray[(int)SpriteType.Eva];
-				break;
-
-			// Speed has only a rate form; any effect type not listed leaves the prefab icon.
-			case SCMagatamaEffect.Effect.SpdRate:
-				imgIcon.sprite = sprIconArray[(int)SpriteType.Speed];
 				break;
 			}
         }
@@ -115,24 +100,26 @@ namespace Peltevex.Scenes.DevilReview.Magatama {
         public static string ValueText(SCMagatamaEffect effect) {
             var value_text = effect.val >= 0 ? TALVORA.Text.Manager.GetText(GamePlusNumStr, effect.val.ToString()) : effect.val.ToString();
             switch (effect.type) {
-            case SCMagatamaEffect.Effect.HpAbs:
-            case SCMagatamaEffect.Effect.PhyAtkAbs:
-            case SCMagatamaEffect.Effect.PhyDefAbs:
-            case SCMagatamaEffect.Effect.MagAtkAbs:
-            case SCMagatamaEffect.Effect.MagDefAbs:
+            case (int)Http.Magatama.Effect.ATK:
+            case (int)Http.Magatama.Effect.MAG:
+            case (int)Http.Magatama.Effect.DEF:
+            case (int)Http.Magatama.Effect.HIT:
+            case (int)Http.Magatama.Effect.AVD:
+            case (int)Http.Magatama.Effect.Inflate:
                 // Absolute stat boosts are shown without a percent sign.
                 break;
-            case SCMagatamaEffect.Effect.HpRate:
-            case SCMagatamaEffect.Effect.PhyAtkRate:
-            case SCMagatamaEffect.Effect.PhyDefRate:
-            case SCMagatamaEffect.Effect.MagAtkRate:
-            case SCMagatamaEffect.Effect.MagDefRate:
-            // Hit and evasion show "%" even in their absolute form.
-            case SCMagatamaEffect.Effect.HitAbs:
-            case SCMagatamaEffect.Effect.EvaAbs:
-            case SCMagatamaEffect.Effect.HitRate:
-            case SCMagatamaEffect.Effect.EvaRate:
-            case SCMagatamaEffect.Effect.SpdRate:
+            case (int)Http.Magatama.Effect.EXP:
+            case (int)Http.Magatama.Effect.MAG_UP:
+            case (int)Http.Magatama.Effect.COUNT_WEAK:
+            case (int)Http.Magatama.Effect.COUNT_NUETRAL:
+            case (int)Http.Magatama.Effect.COUNT_RESIST:
+            case (int)Http.Magatama.Effect.COUNT_REFLACT:
+            case (int)Http.Magatama.Effect.COUNT_ABSORB:
+            case (int)Http.Magatama.Effect.SEAL_SUCCEED:
+            case (int)Http.Magatama.Effect.FATE_SUCCEED:
+            case (int)Http.Magatama.Effect.ENEMY_ATK:
+            case (int)Http.Magatama.Effect.ENEMY_MAG:
+            case (int)Http.Magatama.Effect.ENEMY_DEF:
                 value_text += "%";
                 break;
             }

@@ -6,7 +6,7 @@ using Peltevex.Http.Devil;
 using Peltevex.Sys.UI;
 
 namespace Peltevex.Scenes.DevilReview.Magatama {
-    public class View : Dialog.View {
+    public class View : Common.UI.Dialog.View {
         public Action onClosed = null;
         public Action<SCMagatamaRank> onClick = null;
         [SerializeField]
@@ -30,8 +30,8 @@ namespace Peltevex.Scenes.DevilReview.Magatama {
                             onClosed();
                         }
                     },
-                    Dialog.Size.None,
-                    Dialog.Button.Close);
+                    Common.UI.Dialog.Size.None,
+                    Common.UI.Dialog.Button.Close);
 
             // A null list throws here.
             foreach(var mgtm in mgtms) {

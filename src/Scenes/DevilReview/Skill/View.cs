@@ -6,7 +6,7 @@ using Dialog = Peltevex.Common.UI.Dialog;
 
 namespace Peltevex.Scenes.DevilReview.Skill
 {
-	public class View : Dialog.View
+	public class View : Common.UI.Dialog.View
 	{
 		public System.Action onClosed;//閉じるリクエスト
 		public System.Action<SCSkillRank> onClick;
@@ -28,7 +28,7 @@ namespace Peltevex.Scenes.DevilReview.Skill
 				{
 					this.onClosed();
 				}
-			}, size: Dialog.Size.None, layout: new Button[] { Button.Close });
+			}, size: Common.UI.Dialog.Size.None, buttons: new Button[] { Button.Close });
 			// Makes one row per skill in array order, so rows follow the order of the array passed
 			// in.
 			for (int i = 0; i < skills.Length; i++) {

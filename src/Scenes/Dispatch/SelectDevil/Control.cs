@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using TALVORA.Common;
 using TALVORA.uGUI;
-using TALVORA.Log;
 using TALVORA.Touch;
 using Peltevex.Sys.UI;
 using Peltevex.Sys.Scene;
-using Peltevex.Sys.Point;
 using Peltevex.Sys.Sound.SE;
 using Peltevex.Game;
 using Peltevex.Game.Party;
@@ -16,7 +14,6 @@ using Peltevex.Common.UI;
 using Peltevex.Http.Party;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Dispatch;
-using Peltevex.Http.Common;
 
 namespace Peltevex.Scenes.Dispatch.SelectDevil
 {

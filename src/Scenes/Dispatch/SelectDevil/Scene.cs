@@ -55,24 +55,24 @@ namespace Peltevex.Scenes.Dispatch.SelectDevil
 		{
 			// Back also returns the response so the dispatch screen can rebuild its model.
 			result_.arg = model_.res;
-			Manager.Back(result_);
+			Sys.Scene.Manager.Back(result_);
 		}
 
 		public void OnNextScene(string sceneId = null, Attribute attr = null)
 		{
 			if(string.IsNullOrEmpty(sceneId))
 			{
-				Manager.Back(result_);
+				Sys.Scene.Manager.Back(result_);
 			}
 			else
 			{
-				Manager.Change(sceneId, attr);
+				Sys.Scene.Manager.Change(sceneId, attr);
 			}
 		}
 
 		public void OnAddScene(string sceneId, object arg = null)
 		{
-			Manager.Add(sceneId, arg);
+			Sys.Scene.Manager.Add(sceneId, arg);
 		}
 
 		#region Receive

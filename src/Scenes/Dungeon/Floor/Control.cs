@@ -65,7 +65,7 @@ namespace Peltevex.Scenes.Dungeon.Floor
 					// Re-entering the floor the party is already on is refused with a fly text.
 					if (floor == scene_.argument.nowFloor)
 					{
-						FlyText.View.Add(Manager.GetText("dungeon_select_floor_ng_same"));
+						Common.UI.FlyText.View.Add(Manager.GetText("dungeon_select_floor_ng_same"));
 						return;
 					}
 					var attr = Attribute.NoReturn;
@@ -109,10 +109,11 @@ namespace Peltevex.Scenes.Dungeon.Floor
 			// -1 means no choice yet; the dialog callback always writes 0, 1 or 2, which ends the
 			// wait.
 			int rep = -1;
-			Dialog.Argument arg = new Dialog.Argument(dialogClosedCallback: (int idx) => { rep = idx; },
-				dialogMessage: Manager.GetText("dungeon_leave_dlg_msg"),
-				dialogSize: Peltevex.Common.UI.Dialog.Size.M,
-				dialogButtons: Dungeon.CreateDialogButton(
+			Dialog.Argument arg = new Dialog.Argument(null,
+				Manager.GetText("dungeon_leave_dlg_msg"),
+				Peltevex.Common.UI.Dialog.Size.M,
+				(int idx) => { rep = idx; },
+				Dungeon.CreateDialogButton(
 					new Dungeon.DialogButtonParam(
 						ButtonCommon.Size.Medium,
 						ButtonCommon.Color.Blue,

@@ -173,7 +173,7 @@ namespace Peltevex.Scenes.Dungeon.Floor
 		{
 			if (is_lock)
 			{
-				FlyText.View.Add(TALVORA.Text.Manager.GetText("dungeon_select_floor_ng"));
+				Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("dungeon_select_floor_ng"));
 				return;
 			}
 			if (onBattle != null)

@@ -1,12 +1,9 @@
 using Peltevex.Common.UI;
 using Peltevex.Sys.UI;
-using TALVORA.Button;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System;
-using Peltevex.Utility.Extension;
-using Peltevex.Tutorial;
 
 namespace Peltevex.Scenes.Dungeon.Setting
 {

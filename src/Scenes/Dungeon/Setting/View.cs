@@ -1,12 +1,9 @@
 using Peltevex.Common.UI;
 using Peltevex.Sys.UI;
-using Peltevex.Utility.ShaderSet;
-using TALVORA.Button;
+using static Peltevex.Utility.ShaderSet;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common;
-using Peltevex.Utility.Extension;
-using Peltevex.Tutorial;
 
 namespace Peltevex.Scenes.Dungeon.Setting
 {

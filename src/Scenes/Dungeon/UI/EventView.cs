@@ -7,11 +7,9 @@ using Peltevex.Game.Drama;
 using Peltevex.Game.UserInfo;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Dungeon;
-using Peltevex.Time;
 using Peltevex.Utility;
 using Peltevex.Common;
 using UnityEngine;
-using UnityEngine.Animations;
 using UnityEngine.UI;
 using TALVORA.Touch;
 using TALVORA.Common;
@@ -175,7 +173,7 @@ namespace Peltevex.Scenes.Dungeon.UI {
 			canRestartUI = true;
 
 			btnWall.gameObject.SetActive(false);
-			trnDescription.destroyChildren();
+			ObjectUtil.destroyChildren(trnDescription);
 		}
 
 		private void Awake() {
@@ -226,7 +224,7 @@ namespace Peltevex.Scenes.Dungeon.UI {
 			// ルートごと
 			for (int i = 0; i < questionRoot.Length; i++) {
 				questionRoot[i].gameObject.SetActive(false);
-				questionRoot[i].destroyChildren();
+				ObjectUtil.destroyChildren(questionRoot[i]);
 			}
 
 			isQuestionClosing = false;
@@ -241,7 +239,7 @@ namespace Peltevex.Scenes.Dungeon.UI {
 
 		/// <summary>ソーシャルバトルの入力補助削除</summary>
 		public void DeleteSocialBattle() {
-			socialBattleRoot.destroyChildren();
+			ObjectUtil.destroyChildren(socialBattleRoot);
 		}
 
 		/// <summary>ソーシャルバトルの入力補助作成</summary>

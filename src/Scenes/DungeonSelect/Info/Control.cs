@@ -1,6 +1,5 @@
 using UnityEngine;
 using Peltevex.Common.UI;
-using Peltevex.Game.Marangue;
 using Peltevex.Http.Dungeon;
 
 namespace Peltevex.Scenes.DungeonSelect.Info

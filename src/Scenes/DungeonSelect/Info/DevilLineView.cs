@@ -1,7 +1,6 @@
 using TALVORA.Common;
 using System;
 using UnityEngine;
-using Peltevex.Common.Marangue;
 using Peltevex.Game.Devil;
 using Peltevex.Game.QuestList;
 using Peltevex.Http.Devil;

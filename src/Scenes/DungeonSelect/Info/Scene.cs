@@ -1,6 +1,5 @@
 using Peltevex.Sys.Scene;
 using Peltevex.Sys.Sound.BGM;
-using Peltevex.Sys.File;
 using System;
 using UnityEngine;
 using Peltevex.Common.Scene;

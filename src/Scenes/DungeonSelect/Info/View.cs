@@ -1,4 +1,3 @@
-using FullSerializer;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,7 +5,6 @@ using Peltevex.Common.UI;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Http.Dungeon;
 using Peltevex.Http.Magatama;
-using Peltevex.UI.CueSheet;
 using Peltevex.Utility.MVC;
 
 namespace Peltevex.Scenes.DungeonSelect.Info
@@ -62,13 +60,12 @@ namespace Peltevex.Scenes.DungeonSelect.Info
         /// </summary>
         public static View Create(SCInfo info)
         {
-            // Made on the overlay layer and kept across loads; the scene clears the group when
-            // destroyed.
+            // Made on the overlay layer; the scene clears the group when destroyed.
             View view = Sys.UI.Manager.Create<View>(
                 "Prefabs/DungeonSelect/Info/info_ui",
                 group:"dungeon_select_info",
                 layer:TALVORA.uGUI.Layer.Overlay,
-                dont_destroy_on_load:true);
+                disableFar:true);
             view.Setup(info);
             return view;
         }

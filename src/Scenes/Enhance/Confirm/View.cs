@@ -22,7 +22,7 @@ namespace Peltevex.Scenes.Enhance.Confirm {
 	public class View : Utility.MVC.View {
 		public Action onClickYes;
 		public Action onClickNo;
-		public Action<Devil.SCDevil> onLongPressItem;
+		public Action<Http.Devil.SCDevil> onLongPressItem;
 
 		[SerializeField] Animator anim;
 		[SerializeField] Transform[] btnRoot;
@@ -49,7 +49,7 @@ namespace Peltevex.Scenes.Enhance.Confirm {
         }
 
 		public static View Create(Model model, long[] ingredients, Dictionary<int,int> ingredientItems) {
-			var view = UI.Manager.Create<View>(
+			var view = Sys.UI.Manager.Create<View>(
 				"Prefabs/Enhance/enhance_confirm_ui", null, "enhance_confirm", null, Layer.UI);
 			view.model_ = model;
 			view.Setup(ingredients, ingredientItems);
@@ -179,7 +179,7 @@ namespace Peltevex.Scenes.Enhance.Confirm {
 			// item with num 3 fill slots 2, 3 and 4.
 			int num = ingr_devil_num;
 			for(int i = 0; i < devilItem.Length; ++i) {
-				var item = Devil.SCDevil.CreateFromDevilItem(devilItem[i]);
+				var item = Http.Devil.SCDevil.CreateFromDevilItem(devilItem[i]);
 				for(int n = num; n < num + devilItem[i].num; ++n) {
 					// Guards against item totals exceeding the slots sized from ingredientItems.
 					if(n < btns.Length) {
@@ -221,7 +221,7 @@ namespace Peltevex.Scenes.Enhance.Confirm {
 			// A locked ingredient blocks the power-up with a message instead of calling
 			// onClickYes.
 			if ( Array.Exists( btns, ( T ) => { return T.Devil.is_lck; } ) ) {
-				FlyText.View.Add( TALVORA.Text.Manager.GetText( "enhance_confirm_because_lock" ) );
+				Common.UI.FlyText.View.Add( TALVORA.Text.Manager.GetText( "enhance_confirm_because_lock" ) );
 				return;
 			}
 			if(onClickYes != null) {
@@ -233,7 +233,7 @@ namespace Peltevex.Scenes.Enhance.Confirm {
 				onClickNo();
 			}
 		}
-		void OnLongPressItem(Devil.SCDevil devil) {
+		void OnLongPressItem(Http.Devil.SCDevil devil) {
 			if(onLongPressItem != null) {
 				onLongPressItem(devil);
 			}

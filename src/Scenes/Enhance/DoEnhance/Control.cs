@@ -3,7 +3,6 @@ using System.Collections;
 using Peltevex.Game;
 using Peltevex.Common.UI;
 using Peltevex.Scenes.Buildup;
-using Peltevex.Scenes.Center;
 
 using Http = Peltevex.Http;
 using Devil = Peltevex.Http.Devil;
@@ -15,7 +14,7 @@ namespace Peltevex.Scenes.Enhance.DoEnhance {
     /// </summary>
     public class Control : MonoBehaviour {
         Scene scene_;
-		public Devil.SCDevil resultDevil;
+		public Http.Devil.SCDevil resultDevil;
         public Model model_;
         View view_;
         View3D view3D_;

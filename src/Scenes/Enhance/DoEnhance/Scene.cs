@@ -12,7 +12,6 @@ using Peltevex.Utility.MVC;
 using Peltevex.Http.Enhance;
 using TALVORA.Scene;
 using Peltevex.Common.UI;
-using Peltevex.Scenes.Mainmenu;
 
 namespace Peltevex.Scenes.Enhance.DoEnhance
 {
@@ -83,7 +82,7 @@ namespace Peltevex.Scenes.Enhance.DoEnhance
 			// Looks up the same bundle path as LoadAB so the bundle loaded there is released here.
 			SCBD devil = Context.FindDevil(model_.base_devil.id);
 			string path = "dvl_mdl_"+ devil.img +".prefab";
-			string bundlePath = TALVORA.Ab.Manager.GetData(path);
+			TALVORA.Ab.Data bundlePath = TALVORA.Ab.Manager.GetData(path);
 			TALVORA.Ab.Manager.Unload(bundlePath, false);
 		}
 
@@ -156,7 +155,7 @@ namespace Peltevex.Scenes.Enhance.DoEnhance
 		{
 			SCBD devil = Context.FindDevil(model_.base_devil.id);
 			string path = "dvl_mdl_"+ devil.img +".prefab";
-			string bundlePath = TALVORA.Ab.Manager.GetData(path);
+			TALVORA.Ab.Data bundlePath = TALVORA.Ab.Manager.GetData(path);
 			TALVORA.Ab.Manager.Load(bundlePath, null, false);
 
 

@@ -4,12 +4,7 @@ using UnityEngine.UI;
 using TALVORA.uGUI;
 using Peltevex.Utility.MVC;
 using Peltevex.Sys.UI;
-using TALVORA.Sys.Json;
-using BestHTTP;
-using Peltevex.Scenes.Enhance.DoEnhance.Animation;
 using TALVORA.Touch;
-using TALVORA.Sound.BGM;
-using TALVORA.Sound.VOICE;
 using Peltevex.Common.Animation;
 using Peltevex.Game.Facility;
 

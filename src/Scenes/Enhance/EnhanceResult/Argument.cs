@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TALVORA.Sys.Json;
 using Peltevex.Common;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Tutorial;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TALVORA.Sys.Json;
-using Peltevex.Game.EnhanceResult;
 using Peltevex.Http.Enhance;
 
 namespace Peltevex.Scenes.Enhance.EnhanceResult

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TALVORA.Sys.Json;
-using Peltevex.Game.Facility.Shop;
 using Peltevex.Http.Devil;
 
 

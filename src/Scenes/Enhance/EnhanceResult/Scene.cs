@@ -1,8 +1,6 @@
 using System;
 using TALVORA.Scene;
-using Peltevex.Scenes.Mainmenu;
 using Peltevex.Common;
-using TALVORA.Sys.Json;
 
 namespace Peltevex.Scenes.Enhance.EnhanceResult
 {

@@ -4,18 +4,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.uGUI;
 using Peltevex.Utility.MVC;
-using Peltevex.Game.Facility.Shop;
 using Peltevex.Sys.UI;
-using TALVORA.Sys.Json;
-using TALVORA.HTTP.Request;
-using BestHTTP;
-using Peltevex.Common.BlackFilter;
-using Peltevex.Game.Shared.IconImage.IconShopImage;
 using TALVORA.Common;
 using TALVORA.Touch;
-using TALVORA.Sound.VOICE;
 using Peltevex.Common.Animation;
-using Event = Peltevex.Common.Animation.Event;
 using Peltevex.Game.Facility;
 
 namespace Peltevex.Scenes.Enhance.EnhanceResult

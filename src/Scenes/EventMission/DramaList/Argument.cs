@@ -2,7 +2,6 @@ using UnityEngine;
 using TALVORA;
 using TALVORA.Common;
 using TALVORA.Http;
-using TALVORA.Log;
 using Peltevex.Common;
 
 namespace Peltevex.Scenes.EventMission.DramaList

@@ -2,9 +2,6 @@ using UnityEngine;
 using System;
 using TALVORA;
 using TALVORA.Common;
-using TALVORA.Log;
-using TALVORA.File;
-using TALVORA.HotFix;
 using Peltevex.Common;
 
 namespace Peltevex.Scenes.EventMission.Mission

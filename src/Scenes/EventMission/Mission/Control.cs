@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TALVORA;
 using TALVORA.Text;
 using TALVORA.Common;
-using TALVORA.Log;
 using Peltevex.Common;
 
 namespace Peltevex.Scenes.EventMission.Mission
@@ -70,7 +69,7 @@ namespace Peltevex.Scenes.EventMission.Mission
 						// The claim reply replaces the mission list and the view is redrawn from
 						// it.
 						model_.response.missions = _res.missions;
-						new Common.UI.Dialog.Control("", _res.dialog_msg);
+						new Common.UI.Dialog.Control("", _res.dialog_msg, null, null, Common.UI.Dialog.Size.Auto, Common.UI.Dialog.Button.Close);
 						view_.Refresh(model_);
 					}
 					else

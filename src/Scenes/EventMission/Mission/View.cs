@@ -26,7 +26,7 @@ namespace Peltevex.Scenes.EventMission.Mission {
     public void Refresh(Model model) {
       // Clear the old headline views first, because Setup only adds children and would otherwise
       // stack a second set under the first.
-      trsContent.clearChildren();
+      ObjectUtil.clearChildren(trsContent);
       Setup(model);
     }
     

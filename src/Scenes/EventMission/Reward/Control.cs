@@ -1,6 +1,5 @@
 using UnityEngine;
 using Peltevex.Http.EventMission;
-using Peltevex.Global.Define;
 using Peltevex.Game;
 
 namespace Peltevex.Scenes.EventMission.Reward

@@ -38,7 +38,7 @@ namespace Peltevex.Scenes.EventMission.Reward
       if(txtCollectValue != null) txtCollectValue.text = reward.need_event_item.ToString();
       // アイテム.
       if(trsPrize != null) {
-        trsPrize.clearChildren();
+        ObjectUtil.clearChildren(trsPrize);
         // Only the first prize is shown, so prizes must hold at least one entry.
         var prz = new Peltevex.Game.Prize.Control(reward.prizes[0], trsPrize, "eventmission_reward", true, false, false);
       }
@@ -50,7 +50,7 @@ namespace Peltevex.Scenes.EventMission.Reward
       // States without a case here, such as the ended state, keep the defaults: only the stamp
       // shows.
       switch(reward.state) { // 0.未達成 1.表示中 2.報酬受け取り済み 3.終了
-      case (int)Peltevex.Global.Define.Enum.EventMissionReword.UNARCHIVED:
+      case Peltevex.Server.Define.Game.EVENT_POINT_REWARD_STATE_PROGRESS:
         // An unreached reward shows its complete frame without the stamp only while the event
         // period is open.
         if(Peltevex.Game.EventMission.Utility.IsPeriod(model.evt_id)){
@@ -59,11 +59,11 @@ namespace Peltevex.Scenes.EventMission.Reward
         }
         break;
       
-      case (int)Peltevex.Global.Define.Enum.EventMissionReword.ARCHIVE:
+      case Peltevex.Server.Define.Game.EVENT_POINT_REWARD_STATE_ACHIEVED:
         is_get = true;
         break;
 
-      case (int)Peltevex.Global.Define.Enum.EventMissionReword.RECEIPT:
+      case Peltevex.Server.Define.Game.EVENT_POINT_REWARD_STATE_RECEIVED:
         is_complete = true;
         is_completeStamp = true;
         break;

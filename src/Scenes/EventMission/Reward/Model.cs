@@ -1,7 +1,5 @@
 using Peltevex.Utility.MVC;
-using Peltevex.Configuration.DB.TABLE;
 using Peltevex.Http.EventMission;
-using TALVORA.Lua;
 
 namespace Peltevex.Scenes.EventMission.Reward
 {

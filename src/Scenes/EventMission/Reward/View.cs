@@ -2,12 +2,9 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Peltevex.Common.Data;
 using SCTrns = Peltevex.Http.Game.SCTransition;
-using SCPayment = Peltevex.Http.Shop.Payment.SCPayment;
 using SCProductItem = Peltevex.Http.Shop.SCProductItem;
 using TALVORA.uGUI;
-using Peltevex.Global.Define;
 using Peltevex.Common.UI;
 using Peltevex.Http.EventMission;
 
@@ -94,7 +91,7 @@ namespace Peltevex.Scenes.EventMission.Reward {
         if(reward.need_event_item > total_event_item) {
           break;
         }
-        if(reward.state != (int)Peltevex.Global.Define.Enum.EventMissionReword.RECEIPT) {
+        if(reward.state != Peltevex.Server.Define.Game.EVENT_POINT_REWARD_STATE_RECEIVED) {
           break;
         }
         focus_idx = i;

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using Peltevex.Http.EventMission;
-using Peltevex.Global.Define;
 using Peltevex.Game;
-using SCDrama = Peltevex.Http.Drama.SCDrama;
 using SCProductItem = Peltevex.Http.Shop.SCProductItem;
 
 

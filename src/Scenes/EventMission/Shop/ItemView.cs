@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.Events;
-using Peltevex.Global.Define;
 using Peltevex.Http.Game;
 using Peltevex.Http.Prize;
 using Peltevex.Http.Shop;
-using Peltevex.Http.Shop.Payment;
 using TALVORA.uGUI;
 
 namespace Peltevex.Scenes.EventMission.Shop

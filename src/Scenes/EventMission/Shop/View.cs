@@ -42,8 +42,8 @@ namespace Peltevex.Scenes.EventMission.Shop
             // remove it all with one ClearGroup call.
             var view = Sys.UI.Manager.Create<View>(
                 "Prefabs/EventMission/Shop/evemt_trading _ui",
-                parent: null,
-                groupName: "eventmission_shop");
+                root: null,
+                group: "eventmission_shop");
 
             view.Setup(model);
 

@@ -179,9 +179,9 @@ namespace Peltevex.Scenes.Evolve.Confirm
                 bool close = false;
                 new global::Peltevex.Common.UI.Dialog.Control(
                     title:global::TALVORA.Text.Manager.GetText("evolve_devil_warning_title"),
-                    message:warn_msg,
-                    onChanged:null,
-                    onClosed:(_idx) =>
+                    msg:warn_msg,
+                    back:null,
+                    closed:(_idx) =>
                     {
                         // Button index 1 is Ok in the buttons array; Cancel, or any other close,
                         // leaves ok false.

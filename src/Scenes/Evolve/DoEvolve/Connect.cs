@@ -30,8 +30,7 @@ namespace Peltevex.Scenes.Evolve.DoEvolve
                     // its later steps.
                     error = !(_res_code == 0);
                     callback(_res as Http.Evolve.EvolveExecResponse, _res_code);
-                },
-                isMtc:true
+                }
             );
         }
 	}

@@ -3,7 +3,6 @@
 //
 
 using TALVORA.uGUI;
-using TALVORA.Voice;
 using UnityEngine;
 using Peltevex.Common;
 using Peltevex.Game.Facility;
@@ -11,7 +10,6 @@ using Peltevex.Http.Devil;
 using Peltevex.Sys.Scene;
 using Peltevex.Utility.MVC;
 
-using TALVORA.Log;
 
 namespace Peltevex.Scenes.Evolve.EvolveResult
 {
@@ -100,7 +98,7 @@ namespace Peltevex.Scenes.Evolve.EvolveResult
         void OnTutorialEnd(int idx)
         {
             Peltevex.Game.Tutorial.TutorialDramaConnect.InGameTutorialEnd(
-                Game.Tutorial.TutorialNo.StatusUpResult,
+                scene_.argument.igt.id,
                 false,
                 () => {
                     // After the tutorial, the scene switches to Facility with no return instead of

@@ -1,9 +1,7 @@
 ///
 /// 進化結果シーンのビュー
 /// 
-using TALVORA.Cutin;
 using TALVORA.uGUI;
-using TALVORA.Voice;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex.Common;

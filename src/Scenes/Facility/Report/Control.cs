@@ -3,7 +3,7 @@ using TALVORA.uGUI;
 using TALVORA.Scene;
 using TALVORA.Text;
 using Peltevex.Common.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Game.Drama;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -5,7 +5,6 @@ namespace Peltevex.Scenes.Friend.Party
     using Peltevex.Game;
     using Peltevex.Http.Friend;
     using Peltevex.Http.Devil;
-    using Peltevex.Http.PlayerInfo;
 
     public class Connect
     {

@@ -7,23 +7,15 @@ using Peltevex.Http.DevilSkill;
 using Peltevex.Game;
 using Peltevex.Game.Devil;
 using Peltevex.Scenes.Devil;
-using Peltevex.Scenes.Common;
 using Peltevex.Utility;
-using Peltevex.Http.Skill;
-using Peltevex.Sys.UI.View;
 using Peltevex.Sys.UI;
-using Peltevex.Sys.App.Worker;
 using TALVORA.uGUI;
 using Peltevex.Game.Drama;
-using Peltevex.Sys.Drama;
 using Peltevex.Common.UI;
 using Peltevex.Scenes.Home;
-using Peltevex.Sys.Audio;
 using TALVORA.Common;
-using Peltevex.Game.Stage;
 using Peltevex.Http.Offer;
 using TALVORA.Common.Json;
-using TALVORA.Err;
 using Peltevex.Game.Fusion;
 
 

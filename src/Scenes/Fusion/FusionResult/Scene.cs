@@ -106,7 +106,7 @@ namespace Peltevex.Scenes.Fusion.FusionResult
 			model_.FusionManager = argument.fusionMng;
 			model_.IsMulti = argument.isMulti;
 			model_.IsReview = argument.isReview;
-			model_.Initialize(argument.resultDevil.uniq);
+			model_.Initialize(argument.resultDevil, false);
 		}
 	}
 }

@@ -2,34 +2,26 @@ using UnityEngine;
 using System.Collections.Generic;
 using TALVORA.Scene;
 using TALVORA.uGUI;
-using TALVORA.uGUI.Effect;
 using TALVORA.Http;
 using TALVORA.Touch;
-using Peltevex.UI.Effect;
 using Peltevex.Common;
 using Peltevex.Common.Scene;
 using Peltevex.Common.UI;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Http.Devil;
 using Peltevex.Http.DevilSkill;
-using Peltevex.Definition.Game.Content.Type;
 using Peltevex.Http.Offer;
-using Peltevex.Http.Reward;
 using Peltevex.Http.Tutorial;
 using Peltevex.Http;
 using Peltevex.Http.Fusion;
-using Peltevex.Http.Arche;
-using Peltevex.Game.Arche;
 using Peltevex.Game.Fusion;
-using Peltevex.Game.Collect;
 using Peltevex.Game.Chat;
-using Peltevex.Game.DailyMission;
 using Peltevex.Game.Devil;
 using Peltevex.Game.Drama;
-using Peltevex.Game.Effect.View;
 using Peltevex.Game.DevilList;
 using Manager = Peltevex.Game.Fusion.Manager;
 using Recipe = Peltevex.Game.Fusion.Manager.Recipe;
+using SCBD = Peltevex.Http.Devil.SCBD;
 
 namespace Peltevex.Scenes.Fusion.Multi  {
 	public class Control : MonoBehaviour

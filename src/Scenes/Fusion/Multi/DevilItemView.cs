@@ -6,19 +6,14 @@ using Peltevex.Game.DevilList;
 using Peltevex.Game.Tutorial;
 using Peltevex.Http;
 using Peltevex.Http.Devil;
-using Peltevex.Http.Duel;
 using Peltevex.Game;
-using Peltevex.Game.Collect;
 using Peltevex.Game.Battle;
-using Peltevex.Game.Arche;
 using Peltevex.Game.Devil;
-using Peltevex.Game.Util;
 using Peltevex.Http.Battle;
 using Peltevex.Common;
-using Peltevex.Game.DevilSkill;
 using Peltevex.Game.Fusion;
-using Peltevex.Game.EX;
 using Manager = Peltevex.Game.Fusion.Manager;
+using SCDevil = Peltevex.Http.Devil.SCDevil;
 
 namespace Peltevex.Scenes.Fusion.Multi  {
 	public class DevilItemView : MonoBehaviour

@@ -61,7 +61,7 @@ namespace Peltevex.Scenes.Fusion.Multi
 
 			// Restart reruns the check because the fusion state may have changed while this row
 			// was off screen.
-			var enable = fusionMng.MultiFusionCheck(Recipe);
+			var enable = fusionMng.MultiFusionCheck(Recipe, false);
 			btnClick.image.material = enable ? normMat : greyMat;
 
 			resultDevilView.Enable(enable);
@@ -76,7 +76,7 @@ namespace Peltevex.Scenes.Fusion.Multi
 		{
 			Recipe = recipe;
 			SetupDevilButtons(recipe);
-			btnClick.image.material = fusionMng.MultiFusionCheck(Recipe) ? normMat : greyMat;
+			btnClick.image.material = fusionMng.MultiFusionCheck(Recipe, false) ? normMat : greyMat;
 		}
 
 		public void Setup(Recipe recipe, Game.Fusion.Manager fmng)
@@ -91,7 +91,7 @@ namespace Peltevex.Scenes.Fusion.Multi
 			SetupResultDevil(recipe.result_id);
 			SetupDevilButtons(recipe);
 
-			btnClick.image.material = fusionMng.MultiFusionCheck(Recipe) ? normMat : greyMat ;
+			btnClick.image.material = fusionMng.MultiFusionCheck(Recipe, false) ? normMat : greyMat ;
 
 			anim.SetTrigger("entry");
 
@@ -114,7 +114,7 @@ namespace Peltevex.Scenes.Fusion.Multi
 
 			// Only one reason is shown. Facility limit wins over the level cap, and the level cap
 			// wins over the level limit. Each of them clears the magnetite cost text.
-			if (fusionMng.MultiFusionCheck(Recipe))
+			if (fusionMng.MultiFusionCheck(Recipe, false))
 			{
 				resultDevilView.Enable(true);
 			}

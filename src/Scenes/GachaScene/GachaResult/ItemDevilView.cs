@@ -102,7 +102,7 @@ namespace Peltevex.Scenes.GachaScene.GachaResult{
 				// For skill cards, the first skill is always shown.
 				if( devil_master.skl.Length == 0 ) return;
 				int skill_idx = 0;
-				skill_icon0 = Peltevex.Game.Devil.SkillItemView.Create(devil.skl[ skill_idx ], null, 0, false, false, devil_master.skl[ skill_idx ].is_learn, devil_master.skl[ skill_idx ].is_awake, trs_skill0, entry_anim:"entry");
+				skill_icon0 = Peltevex.Game.Devil.SkillItemView.Create(devil.skl[ skill_idx ], null, 0, false, false, devil_master.skl[ skill_idx ].is_learn, devil_master.skl[ skill_idx ].is_awake, trs_skill0, animTrigger:"entry");
 				skill_icon0.onLongPress = delegate(int _idx, bool is_awk) {
 					if( onLongPressSkill != null ) onLongPressSkill(devil.skl[ skill_idx ], is_awk);
 				};
@@ -118,7 +118,7 @@ namespace Peltevex.Scenes.GachaScene.GachaResult{
 				if (skill_idx < 0)
 					return;
 				
-				skill_icon0 = Peltevex.Game.Devil.SkillItemView.Create(devil.skl[ skill_idx ], null, 0, false, false, devil_master.skl[ skill_idx ].is_learn, devil_master.skl[ skill_idx ].is_awake, trs_skill0, entry_anim:"entry");
+				skill_icon0 = Peltevex.Game.Devil.SkillItemView.Create(devil.skl[ skill_idx ], null, 0, false, false, devil_master.skl[ skill_idx ].is_learn, devil_master.skl[ skill_idx ].is_awake, trs_skill0, animTrigger:"entry");
 				skill_icon0.onLongPress = delegate(int _idx, bool is_awk) {
 					if( onLongPressSkill != null ) onLongPressSkill(devil.skl[ skill_idx ], is_awk);
 				};
@@ -132,7 +132,7 @@ namespace Peltevex.Scenes.GachaScene.GachaResult{
 					// A negative premium index ends setup and leaves the second slot's effects as
 					// they are.
 					if( skill_idx2 < 0 ) return;
-					skill_icon1 = Peltevex.Game.Devil.SkillItemView.Create( devil.skl[ skill_idx2 ], null, 0, false, true, devil_master.skl[ skill_idx2 ].is_learn, devil_master.skl[ skill_idx2 ].is_awake, trs_skill1, entry_anim:"entry");
+					skill_icon1 = Peltevex.Game.Devil.SkillItemView.Create( devil.skl[ skill_idx2 ], null, 0, false, true, devil_master.skl[ skill_idx2 ].is_learn, devil_master.skl[ skill_idx2 ].is_awake, trs_skill1, animTrigger:"entry");
 					skill_icon1.onLongPress = delegate(int _idx, bool is_awk) {
 						if( onLongPressSkill != null ) onLongPressSkill(devil.skl[ skill_idx2 ], is_awk);
 					};

@@ -10,7 +10,6 @@ using Peltevex.Game.Guild;
 using Peltevex.Http.Guild;
 
 using Peltevex.Utility;
-using Peltevex.Utility.Http;
 
 namespace Peltevex.Scenes.Guild.JoinList
 {

@@ -24,7 +24,7 @@ namespace Peltevex.Scenes.Guild.Menu
 		/// <summary>
 		///  コンストラクタ
 		/// </summary>
-		public Argument(int avator, int[] avatorList, int symbol, int[] symbolList, SCInfo info, SCMemberData[] members, SCMemberData[] applicants, SCInGameTutorial igt, string prg)
+		public Argument(int avator, int[] avatorList, int symbol, int[] symbolList, SCInfo info, SCMemberData[] members, SCMemberData[] applicants, SCInGameTutorial igt = null, string prg = null)
 		{
 			this.avator = avator;
 			this.avatorList = avatorList;

@@ -4,12 +4,12 @@ using TALVORA.uGUI;
 using UnityEngine;
 using Peltevex.Http;
 using Peltevex.Common.UI;
-using Dialog = Peltevex.Common.UI.Dialog;
 using Peltevex.Game.Guild.Member;
 using MemberView = Peltevex.Game.Guild.Member.View;
 using Peltevex.Http.Guild;
 
 namespace Peltevex.Scenes.Guild.Remove {
+	using Dialog = Peltevex.Common.UI.Dialog;
 	public class Control : MonoBehaviour {
 		/// <summary>
 		/// scene

@@ -1,9 +1,7 @@
-using TALVORA.Uploader;
 using System.Collections.Generic;
 using System.Linq;
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Common.UI.Sort;
 using Peltevex.Http;
 using Peltevex.Http.Guild;
 using MemberView = Peltevex.Game.Guild.Member.View;

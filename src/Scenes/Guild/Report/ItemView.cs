@@ -7,7 +7,6 @@ using TALVORA.Common.Time;
 using Peltevex.Http;
 using Peltevex.Http.Guild;
 using Peltevex.Sys.UI;
-using Peltevex.Sys.Drawer;
 
 namespace Peltevex.Scenes.Guild.Report {
 	public class ItemView : MonoBehaviour {

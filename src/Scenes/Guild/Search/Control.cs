@@ -62,7 +62,7 @@ namespace Peltevex.Scenes.Guild.Search
 					view.EntryFocus = 1;
 					view.ReloadFocus = 2;
 
-					IgtUtility.Play(model_.igt, 912, dialog_num: "001", onSkipCancel: (bool skip) =>
+					IgtUtility.Play(model_.igt, 912, "001", (bool skip) =>
 					{
 						StopControl();
 						IgtUtility.End(model_.igt, skip, () =>

@@ -7,7 +7,7 @@ using Peltevex.Common.UI.Dialog;
 
 namespace Peltevex.Scenes.Guild.Search
 {
-	public class FilterView : View
+	public class FilterView : Peltevex.Common.UI.Dialog.View
 	{
 		/// <summary>
 		/// Arguments are whether OK was pressed, the style bit mask, the entry bit mask and the

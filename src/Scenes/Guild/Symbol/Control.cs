@@ -63,7 +63,7 @@ namespace Peltevex.Scenes.Guild.Symbol
 				{
 					btnBack.SetInteractabled(false);
 
-					IgtUtility.Play(model_.igt, 602, dialog_num: "001", onSkipCancel: (bool _skip) =>
+					IgtUtility.Play(model_.igt, 602, "001", (bool _skip) =>
 					{
 						isIgtSkip = _skip;
 					}, layer: Layer.Overlay);

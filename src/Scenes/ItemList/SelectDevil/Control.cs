@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Peltevex.Sys;
 using Peltevex.Game;
-using DevilList = Peltevex.Game.DevilList;
 using Peltevex.Common.UI;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Common;
@@ -11,6 +10,8 @@ using NumSelectDialog = Peltevex.Common.UI.NumSelectDialog;
 
 namespace Peltevex.Scenes.ItemList.SelectDevil
 {
+	using View = Peltevex.Common.UI.Dialog.View;
+	using DevilList = Peltevex.Game.DevilList;
 	/// <summary>
 	/// Shows the owned monsters. A tap asks how many souls to use and confirms before the server
 	/// request. A long press opens the monster's detail scene.
@@ -121,7 +122,7 @@ namespace Peltevex.Scenes.ItemList.SelectDevil
                 {
                     desc = TALVORA.Text.Manager.GetText("item_list_dialog_use", TALVORA.Text.Manager.GetText("item_devil_soul", devil_data.name));
                 }
-                NumSelectDialog.Create(model_.max_num, PlayerInfo.ResourceType.None, desc, (int value) =>
+                NumSelectDialog.Create(model_.max_num, Game.PlayerInfo.ResourceType.None, desc, (int value) =>
                 {
                     // A value of 0 means the picker was cancelled, so nothing is confirmed or
                     // sent.

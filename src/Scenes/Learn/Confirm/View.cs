@@ -266,7 +266,7 @@ namespace Peltevex.Scenes.Learn.Confirm
             }
 
             // ポイント/報酬.
-            if (model_.IsItemTypeByDevilId(vanish_devil.id, SCDevil.ITEM_TYPE.W_SKILL_CARD))
+            if (model_.IsItemTypeByDevilId(vanish_devil.id, (int)Peltevex.Http.Item.SCDevilItem.DevilItemType.DEVIL_RANK_UP))
             {
                 // 素材がスキルカード「青」の場合はコスト情報は非表示.
                 iconBeforeValue.gameObject.SetActive(false);
@@ -290,7 +290,7 @@ namespace Peltevex.Scenes.Learn.Confirm
             // セリフ表示.
             Game.Facility.Serif.BuildupData bdata = Game.Facility.Serif.GetBuildupConfirm(Game.Facility.Serif.BuildupConfirm.DevilLearn);
             charaTxt.text = bdata.text;
-            if (charaRoot != null) charaView = Game.Facility.CharaView.Create(charaRoot, TALVORA.Text.Manager.GetText("buildup_chara_name"), Scenes.Buildup.Model.CharacterName, "idle", bdata.voice, bdata.text, Game.Facility.CharaView.Type.Left);
+            if (charaRoot != null) charaView = Game.Facility.CharaView.Create(charaRoot, TALVORA.Text.Manager.GetText("buildup_chara_name"), Scenes.Buildup.Model.CharacterName, "idle", bdata.voice, bdata.text, Game.Facility.CharaView.Type.Left, false);
         }
 
         private void OnClickYes()

@@ -40,7 +40,7 @@ namespace Peltevex.Scenes.Learn.DoLearn
         public static View Create(int devilId)
         {
             // Placed in the "learn_do_learn" group, which the scene clears when it is destroyed.
-            var view = Sys.UI.Manager.Create<View>("Prefabs/Learn/do_learn_ui", group_name: "learn_do_learn");
+            var view = Sys.UI.Manager.Create<View>("Prefabs/Learn/do_learn_ui", group: "learn_do_learn");
 
             view.Setup( devilId);
             return view;

@@ -6,7 +6,6 @@ using Peltevex.Game.Drama;
 using Peltevex.Http.Devil;
 using Peltevex.Http.DevilSkill;
 using Peltevex.Http.Tutorial;
-using Peltevex.Http.TutorialAction;
 
 namespace Peltevex.Scenes.Learn.LearnLvResult
 {
@@ -48,7 +47,7 @@ namespace Peltevex.Scenes.Learn.LearnLvResult
                 // The "learn_lv_result" group is cleared when the scene is destroyed.
                 Peltevex.Common.UI.InfoView.Create(
                     TALVORA.Text.Manager.GetText("learn_result_msg"),
-                    groupId: "learn_lv_result");
+                    group: "learn_lv_result");
             }
 
             // チュートリアル開始

@@ -99,7 +99,7 @@ namespace Peltevex.Scenes.Learn.LearnLvResult
             //シーン側のビューを指定しないといけないので指定しています
             var view = Sys.UI.Manager.Create<View>(
                 "Prefabs/Learn/learn_levelup_result_ui",
-                group_name: "learn_lv_result");
+                group: "learn_lv_result");
 
             // Setup runs before the caller can set callbacks, so it must not call onClickClose or
             // onSkill.
@@ -253,7 +253,7 @@ namespace Peltevex.Scenes.Learn.LearnLvResult
             }
 
             // Created under trnMsgRoot, so the Find paths below are relative to it.
-            var go = Sys.UI.Manager.Create(prefab_name, this.trnMsgRoot, group_name: "learn_result");
+            var go = Sys.UI.Manager.Create(prefab_name, this.trnMsgRoot, group: "learn_result");
 
             go.GetComponentInChildren<Animator>().SetTrigger("entry");
             if (isLevelUp)
@@ -289,17 +289,7 @@ namespace Peltevex.Scenes.Learn.LearnLvResult
             }
 
             // アイコン設定.
-            var icon = SkillItemView.Create(
-                skill: learnSkill,
-                devil: null,
-                skillIndex: skill_idx,
-                isAwk: false,
-                isLearn: false,
-                isLearnOnly: false,
-                isAwk_view: is_awk_view,
-                parent_tr: skillItemRoot,
-                animation_trigger: "entry",
-                is_animation_entry: true);
+            var icon = SkillItemView.Create(learnSkill, null, skill_idx, false, false, false, is_awk_view, skillItemRoot, "entry");
             // Tap and long press do the same thing.
             icon.onClick = icon.onLongPress = (int _idx, bool is_awk) =>
             {

@@ -1,6 +1,5 @@
 using Peltevex.Http.Devil;
 using Peltevex.Http.DevilSkill;
-using Peltevex.Http.Sinbi;
 using Peltevex.Http.Tutorial;
 
 namespace Peltevex.Scenes.Learn.LearnResult

@@ -6,7 +6,6 @@ using Peltevex.Game.Drama;
 using Peltevex.Http.Devil;
 using Peltevex.Http.DevilSkill;
 using Peltevex.Http.Tutorial;
-using Peltevex.Http.TutorialAction;
 
 namespace Peltevex.Scenes.Learn.LearnResult
 {
@@ -47,7 +46,7 @@ namespace Peltevex.Scenes.Learn.LearnResult
 
                 Peltevex.Common.UI.InfoView.Create(
                     TALVORA.Text.Manager.GetText("learn_result_msg"),
-                    groupId: "learn_result");
+                    group: "learn_result");
             }
 
 

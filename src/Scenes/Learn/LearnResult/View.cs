@@ -111,7 +111,7 @@ namespace Peltevex.Scenes.Learn.LearnResult
             //シーン側のビューを指定しないといけないので指定しています
             var view = Sys.UI.Manager.Create<View>(
                 "Prefabs/Learn/learn_result_ui",
-                group_name: "learn_result");
+                group: "learn_result");
 
             // Setup runs before callbacks are set, so it must not call them.
             view.Setup(before, after, learnSkill, skill_idx);
@@ -227,7 +227,7 @@ namespace Peltevex.Scenes.Learn.LearnResult
             }
 
             // Created under trnMsgRoot, so the Find paths below are relative to it.
-            var go = Sys.UI.Manager.Create(prefab_name, this.trnMsgRoot, group_name: "learn_result");
+            var go = Sys.UI.Manager.Create(prefab_name, this.trnMsgRoot, group: "learn_result");
 
             go.GetComponentInChildren<Animator>().SetTrigger("entry");
             if (isLevelUp)
@@ -251,17 +251,7 @@ namespace Peltevex.Scenes.Learn.LearnResult
         /// </summary>
         private void LearnSkillIconSetup(SCSkill learnSkill)
         {
-            var icon = SkillItemView.Create(
-                skill: learnSkill,
-                devil: null,
-                skillIndex: skill_idx,
-                isAwk: false,
-                isLearn: false,
-                isLearnOnly: false,
-                isAwk_view: false,
-                parent_tr: skillItemRoot,
-                animation_trigger: "entry",
-                is_animation_entry: true);
+            var icon = SkillItemView.Create(learnSkill, null, skill_idx, false, false, false, false, skillItemRoot, "entry");
             // Tap and long press both open the learned skill.
             icon.onClick = icon.onLongPress = (int _idx, bool is_awk) =>
             {
@@ -296,39 +286,19 @@ namespace Peltevex.Scenes.Learn.LearnResult
                 {
                     goSkills[i].SetActive(false);
                     goLearnSkills[i].SetActive(true);
-                    icon = SkillItemView.Create(
-                                skill: skills[i],
-                                devil: null,
-                                skillIndex: i,
-                                isAwk: is_awk,
-                                isLearn: src.skl[i].is_learn,
-                                isLearnOnly: is_learn_only,
-                                isAwk_view: src.skl[i].is_awake,
-                                parent_tr: effectSkillRoots[i],
-                                animation_trigger: "entry",
-                                is_animation_entry: true);
+                    icon = SkillItemView.Create(skills[i], null, i, is_awk, false, src.skl[i].is_learn, src.skl[i].is_awake, effectSkillRoots[i], "entry");
 
                 }
                 else
                 {
                     goLearnSkills[i].SetActive(false);
                     goSkills[i].SetActive(true);
-                    icon = SkillItemView.Create(
-                        skill: skills[i],
-                        devil: null,
-                        skillIndex: i,
-                        isAwk: is_awk,
-                        isLearn: src.skl[i].is_learn,
-                        isLearnOnly: is_learn_only,
-                        isAwk_view: src.skl[i].is_awake,
-                        parent_tr: skillRoots[i],
-                        animation_trigger: "entry",
-                        is_animation_entry: true);
+                    icon = SkillItemView.Create(skills[i], null, i, is_awk, false, src.skl[i].is_learn, src.skl[i].is_awake, skillRoots[i], "entry");
                 }
 
 
                 // _idx is the skillIndex given at creation, so it indexes the skills array here.
-                icon.onClick = icon.onLongPress = (int _idx, bool is_awk) =>
+                icon.onClick = icon.onLongPress = (int _idx, bool _is_awk) =>
                 {
                     if (this.onSkill != null)
                     {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Peltevex.Http.Master;
 
 namespace Peltevex.Scenes.Magatama.Detail
 {

@@ -1,4 +1,3 @@
-using TALVORA.Mst;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,7 +5,6 @@ using Peltevex.Common;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Magatama;
-using Peltevex.Http.Master;
 using Peltevex.Sys.UI;
 
 namespace Peltevex.Scenes.Magatama.Detail

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Peltevex.Common.UI;
 using Peltevex.Common;
 using TALVORA.Common;
-using TALVORA.Mst;
 
 using Peltevex.Http.Magatama;
 using Peltevex.Game;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Peltevex.Common.Menu;
 using Peltevex.Game.Drama;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Http.Magatama;

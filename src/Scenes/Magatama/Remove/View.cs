@@ -1,7 +1,6 @@
 using UnityEngine;
 using Peltevex.Common;
 using Peltevex.Common.UI;
-using Peltevex.Common.Menu;
 using Peltevex.Game.EventBonusBalloon;
 using Peltevex.Game.Facility;
 using Peltevex.Http.Devil;

@@ -1,5 +1,4 @@
 using Peltevex.Common;
-using Peltevex.Common.Menu;
 using Peltevex.Common.UI;
 using Peltevex.Game;
 using Peltevex.Game.Chat;

@@ -151,7 +151,7 @@ namespace Peltevex.Scenes.Magatama.SelectDevil
         {
             setDoneProgress(ProgressID_Connect, false);
 
-            connect_ = new Http.Devil.Connect();
+            connect_ = new Connect();
             connect_.RequestMagatama((res, res_code) =>
             {
                 if( res_code == 0 )

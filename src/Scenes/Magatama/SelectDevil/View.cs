@@ -128,7 +128,7 @@ namespace Peltevex.Scenes.Magatama.SelectDevil
         /// </summary>
         private void RefreshDevils(SCDevil[] devils) {
             rscr.Clear();
-            var viewtype = model.SortIndex == DevilList.Model.Sort.SkillPt ? IconSBtnView.ViewType.Deeping : IconSBtnView.ViewType.Param_all;
+            var viewtype = model.SortIndex == DevilList.Model.Sort.SkillPt ? IconSBtnView.ViewType.SkillPt : IconSBtnView.ViewType.Lv;
             // Ceiling division: 17 devils give (17+7)/8 = 3 rows; an empty array gives 0 rows.
             int num = (devils.Length + 8 - 1) / 8;
             rscr.onStartItem = rscr.onUpdateItem = (int idx, GameObject go) =>

@@ -12,7 +12,7 @@ namespace Peltevex.Scenes.Magatama.Set
     /// <summary>
     /// MagatamaシーンSet中のView.
     /// </summary>
-    public class View : Utility.MVC.View
+    public class View : Peltevex.Utility.MVC.View
     {
         // コールバックの型.
         public Action onClosed;

@@ -85,7 +85,7 @@ namespace Peltevex.Scenes.Magatama.UI
         /// <returns>生成したView.</returns>
         /// <param name="info">対象のマガタマのデータ.</param>
         /// <param name="parent">親.</param>
-        public static MagaItemView Create(Http.Magatama.SCMagatama info, Transform parent, bool is_new)
+        public static MagaItemView Create(Http.Magatama.SCMagatama info, Transform parent, bool is_new = false)
         {
             var view = Sys.UI.Manager.Create<MagaItemView>("Prefabs/Magatama/magatama_item", parent, "magatama", null, TALVORA.uGUI.Layer.UI, false);
 

@@ -6,7 +6,7 @@ using TALVORA.Text;
 using TALVORA.uGUI;
 using Peltevex.Common;
 using static Peltevex.Common.Static;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
 using Peltevex.Game.WebView;
 using Peltevex.Http.Item;

@@ -36,7 +36,7 @@ namespace Peltevex.Scenes.MagatamaBox.Confirm
 		/// of returning to the picker.
 		/// </summary>
 		private bool is_connect = false;
-		private Peltevex.Scenes.MagatamaBox.Connect connect_ = new Peltevex.Scenes.MagatamaBox.Connect();
+		private Connect connect_ = new Connect();
 
 		///////////////////////////////////////////////////////////////
 		// function

@@ -5,7 +5,7 @@ using TALVORA.Text;
 using TALVORA.uGUI;
 using Peltevex.Sys.UI;
 using Peltevex.Common;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using static Peltevex.Common.Static;
 using Peltevex.Common.UI;
 using Peltevex.Common.Animation;
@@ -17,6 +17,7 @@ using Peltevex.Scenes.MagatamaSimple;
 
 namespace Peltevex.Scenes.MagatamaBox.Confirm
 {
+	using Icon = Peltevex.Common.Static.Icon;
 	//================================================================================
 	/// <summary>ビュークラス</summary>
 	//================================================================================

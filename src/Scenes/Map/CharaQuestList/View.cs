@@ -10,6 +10,7 @@ using TALVORA.uGUI;
 
 namespace Peltevex.Scenes.Map.CharaQuestList
 {
+		using Manager = Peltevex.Sys.UI.Manager;
 		/// <summary>
 		/// Screen for the character quest list, shown as a reusable scroll list where each row
 		/// holds two quests.

@@ -5,7 +5,6 @@ namespace Peltevex.Scenes.Map.Panel
     using UnityEngine;
     using UnityEngine.UI; 
     using Peltevex.Common;
-    using Peltevex.Common.Net;
     using Peltevex.Common.UI;
     using Peltevex.Game.Dungeon;
     using Peltevex.Game.Drama;
@@ -18,7 +17,6 @@ namespace Peltevex.Scenes.Map.Panel
     using Peltevex.Http.Prize;
     using Peltevex.Http.Tutorial;
     using Peltevex.Sys.Scene;
-    using TALVORA.Mst;
     using TALVORA.uGUI;
     using Attribute = Peltevex.Sys.Scene.Attribute;
     using Dialog = Peltevex.Common.UI.Dialog;
@@ -324,7 +322,7 @@ namespace Peltevex.Scenes.Map.Panel
                             break;
                     }
                 }
-                else if(!Context.IsLock(Peltevex.Common.Tutorial.Unlock.ID.SpecialDungeon) && 
+                else if(!Context.IsLock(Peltevex.Server.Define.LockMenu.SPECIAL_DUNGEON_AWAKEN) && 
                     Context.IsInGameTutorialList(401)){
                     TutorialDramaConnect.InGameTutorialCheck(401,
                         (Peltevex.Http.Tutorial.IngameTutorialCheckResponse res, int res_code) =>
@@ -343,7 +341,7 @@ namespace Peltevex.Scenes.Map.Panel
                         });
 
                 }
-                else if(!Context.IsLock(Peltevex.Common.Tutorial.Unlock.ID.ParkTrial) &&
+                else if(!Context.IsLock(Peltevex.Server.Define.LockMenu.TOWER) &&
                     Context.IsInGameTutorialList(470)){
                     TutorialDramaConnect.InGameTutorialCheck(470,
                         (Peltevex.Http.Tutorial.IngameTutorialCheckResponse res, int res_code) =>

@@ -134,7 +134,7 @@ namespace Peltevex.Scenes.Map.Panel
 			if (ts_text != null) ts_text.text = TALVORA.Text.Manager.GetText("map_open_time_msg");
 			// The info panel is animated only once DG_INFO_LOCK is lifted, the same rule Setup
 			// uses for its entry triggers.
-			if(!Context.IsLock((int)Context.LockContents.DG_INFO_LOCK) && panelGDInfoAnim != null){
+			if(!Context.IsLock(Peltevex.Server.Define.LockMenu.GATE_DUNGEON) && panelGDInfoAnim != null){
 				panelGDInfoAnim.SetTrigger("open");
 			}
 			if(btnGD != null) btnGD.interactable = true;
@@ -145,7 +145,7 @@ namespace Peltevex.Scenes.Map.Panel
 			ts = open_ts;
 			if (restTimeView != null) restTimeView.Setup(ts, null, false, -1, Static.TimeFormat.HHMMSS);
 			if (ts_text != null) ts_text.text = TALVORA.Text.Manager.GetText("map_close_time_msg");
-			if(!Context.IsLock((int)Context.LockContents.DG_INFO_LOCK) && panelGDInfoAnim != null){
+			if(!Context.IsLock(Peltevex.Server.Define.LockMenu.GATE_DUNGEON) && panelGDInfoAnim != null){
 				panelGDInfoAnim.SetTrigger("close");
 			}
 			if(btnGD != null) btnGD.interactable = false;
@@ -209,7 +209,7 @@ namespace Peltevex.Scenes.Map.Panel
 		{
 			// During the GD entry tutorial, with GD still locked, the info button is hidden and
 			// gets no listener.
-			if (Context.IsLock ((int)Context.LockContents.GD_LOCK) == true && Context.IsInGameTutorialList ((int)Context.IGT_CODE.IGT_ENTRY_GD)) {
+			if (Context.IsLock (Peltevex.Server.Define.LockMenu.GATE_DUNGEON) == true && Context.IsInGameTutorialList (Peltevex.Server.Define.Tutorial.INGAME_GATEDUNGEON)) {
 				btnGDInfo.gameObject.SetActive (false);
 			} else {
 				btnGDInfo.onClick.AddListener (() => {
@@ -225,9 +225,9 @@ namespace Peltevex.Scenes.Map.Panel
 			btnReadBack.onClick.AddListener(() => { if (onReadBack != null) onReadBack(); });
 
 			// ロック確認
-			bool _lock = Context.IsLock((int)Context.LockContents.DEVIL_BUSTERS_REGULATION_INFO_LOCK) &&
-				Context.IsLock((int)Context.LockContents.DB_LOCK) &&
-				Context.IsLock((int)Context.LockContents.ARRIVAL_HEAVENS_JINGLE_LOCK);
+			bool _lock = Context.IsLock(Peltevex.Server.Define.LockMenu.SPECIAL_DUNGEON_AWAKEN) &&
+				Context.IsLock(Peltevex.Server.Define.LockMenu.SPECIAL_DUNGEON_SECRET) &&
+				Context.IsLock(Peltevex.Server.Define.LockMenu.SPECIAL_DUNGEON_MAGATAMA);
 
 			btnDB.interactable = !_lock;
 			lockDB.SetActive(_lock);
@@ -243,7 +243,7 @@ namespace Peltevex.Scenes.Map.Panel
 				};
 			}
 
-			bool pvpLock = Context.IsLock((int)Context.LockContents.PVP_LOCK);
+			bool pvpLock = Context.IsLock(Peltevex.Server.Define.LockMenu.PVP);
 
 			// PvpOpen also shows or hides the PvP countdown, before the end times below can
 			// override it.
@@ -251,7 +251,7 @@ namespace Peltevex.Scenes.Map.Panel
 			lockPVP.SetActive(pvpLock);
 
 			// 隠しダンジョン解放条件
-			bool lockFlgTower = Context.IsLock((int)Context.LockContents.TOWER_LOCK);
+			bool lockFlgTower = Context.IsLock(Peltevex.Server.Define.LockMenu.TOWER);
 			btnTower.interactable = !lockFlgTower;
 			lockTower.SetActive(lockFlgTower);
 
@@ -260,14 +260,14 @@ namespace Peltevex.Scenes.Map.Panel
 			{
 				ts = gd_end_ts;
 				btnGD.interactable = true;
-				if(!Context.IsLock((int)Context.LockContents.DG_INFO_LOCK)){
+				if(!Context.IsLock(Peltevex.Server.Define.LockMenu.GATE_DUNGEON)){
 					panelGDInfoAnim.SetTrigger("open_entry");
 				}
 				ts_text.text = TALVORA.Text.Manager.GetText("map_open_time_msg");
 
 				// With DG_INFO still locked and RESET_TIME unlocked, the countdown is hidden and
 				// no timeout callback is registered.
-				if(Context.IsLock((int)Context.LockContents.DG_INFO_LOCK) == true && Context.IsLock((int)Context.LockContents.RESET_TIME) == false){
+				if(Context.IsLock(Peltevex.Server.Define.LockMenu.GATE_DUNGEON) == true && Context.IsLock(Peltevex.Server.Define.LockMenu.GATE_DUNGEON) == false){
 					restTimeView.gameObject.SetActive(false);
 				}else{
 					restTimeView.gameObject.SetActive(true);
@@ -280,11 +280,11 @@ namespace Peltevex.Scenes.Map.Panel
 				}
 
 			}
-			else if(Context.IsLock((int)Context.LockContents.DG_INFO_LOCK) == true && Context.IsInGameTutorialList ((int)Context.IGT_CODE.IGT_ENTRY_GD)){
+			else if(Context.IsLock(Peltevex.Server.Define.LockMenu.GATE_DUNGEON) == true && Context.IsInGameTutorialList (Peltevex.Server.Define.Tutorial.INGAME_GATEDUNGEON)){
 				btnGD.interactable = false;
 				timeObj.SetActive(false);
 				lockGD.SetActive(true);
-				if(!Context.IsLock((int)Context.LockContents.DG_INFO_LOCK)){
+				if(!Context.IsLock(Peltevex.Server.Define.LockMenu.GATE_DUNGEON)){
 					panelGDInfoAnim.SetTrigger("close_entry");
 				}
 				ts_text.text = "";
@@ -296,12 +296,12 @@ namespace Peltevex.Scenes.Map.Panel
 				lock_icon.SetActive(false);
 				ts = gd_open_ts;
 				btnGD.interactable = false;
-				if(!Context.IsLock((int)Context.LockContents.DG_INFO_LOCK)){
+				if(!Context.IsLock(Peltevex.Server.Define.LockMenu.GATE_DUNGEON)){
 					panelGDInfoAnim.SetTrigger("close_entry");
 				}
 				ts_text.text = TALVORA.Text.Manager.GetText("map_close_time_msg");
 
-				if(Context.IsLock((int)Context.LockContents.DG_INFO_LOCK) == true && Context.IsLock((int)Context.LockContents.RESET_TIME) == false){
+				if(Context.IsLock(Peltevex.Server.Define.LockMenu.GATE_DUNGEON) == true && Context.IsLock(Peltevex.Server.Define.LockMenu.GATE_DUNGEON) == false){
 					restTimeView.gameObject.SetActive(false);
 				}else{
 					restTimeView.gameObject.SetActive(true);
@@ -316,7 +316,7 @@ namespace Peltevex.Scenes.Map.Panel
 				};
 			}
 
-			if(Context.IsLock((int)Context.LockContents.PVP_LOCK) == false){
+			if(Context.IsLock(Peltevex.Server.Define.LockMenu.PVP) == false){
 				// A value of 0 means the time is absent. When both are set, pvp_end_ts wins and
 				// the season end time is ignored.
 				if(pvp_end_ts!=0 || pvp_season_end_ts!=0 ){
@@ -350,16 +350,16 @@ namespace Peltevex.Scenes.Map.Panel
 				if (null != open_event && 0 < open_event.Length)
 				{
 					BadgeView.CreateWithId(trsEvBdgDevilBuster,		open_event,	new int[] { 
-										(int)SCBD.Event.devil_busters,
-										(int)SCBD.Event.devil_busters_class,
-										(int)SCBD.Event.devil_busters_shoking,
-										(int)SCBD.Event.devil_busters_point,
-										(int)SCBD.Event.devil_busters_effect,
+										Peltevex.Server.Define.Game.EVENT_TYPE_ALL_AWAKEN_QUEST_OPEN,
+										Peltevex.Server.Define.Game.EVENT_TYPE_AWAKEN_MATERIAL_DROP_UP,
+										Peltevex.Server.Define.Game.EVENT_TYPE_SECRET_QUEST_OPEN,
+										Peltevex.Server.Define.Game.EVENT_TYPE_LIMITED_SECRET_QUEST_OPEN,
+										Peltevex.Server.Define.Game.EVENT_TYPE_HERO_MISSION_OPEN,
 									}, 3);
-					BadgeView.CreateWithId(trsEvBdgGateDungeon,		open_event,	new int[] { (int)SCBD.Event.collaboration }, 4);
+					BadgeView.CreateWithId(trsEvBdgGateDungeon,		open_event,	new int[] { Peltevex.Server.Define.Game.EVENT_TYPE_GD_STAMINA_UP }, 4);
 					// Tower and story pass -1 instead of a list of event ids.
 					BadgeView.CreateWithId(trsEvBdgTower,			open_event,	-1, 6);
-					BadgeView.CreateWithId(trsEvBdgPVP,				open_event,	new int[] { (int)SCBD.Event.pvp }, 5);
+					BadgeView.CreateWithId(trsEvBdgPVP,				open_event,	new int[] { Peltevex.Server.Define.Game.EVENT_TYPE_PVP_RANKING }, 5);
 					BadgeView.CreateWithId(trsEvBdgStory,			open_event,	-1, 2);
 
 					tickerView = TickerView.CreateWithEvent(trsEvTicker, open_event);
@@ -386,7 +386,7 @@ namespace Peltevex.Scenes.Map.Panel
 			// 残り一日？
 			bool is_rest_time_one_day = Static.IsRestTimeOneDay (rest_time);
 			// 表示フォーマット切り替え
-			Static.TimeFormat time_format = is_rest_time_one_day ? Static.TimeFormat.DD_HHMM : Static.TimeFormat.DD;
+			Static.TimeFormat time_format = is_rest_time_one_day ? Static.TimeFormat.DHHMMSS : Static.TimeFormat.D;
 			// 文字列取得
 			string time_str = Static.RestTimeToString (rest_time, time_format);
 

@@ -40,7 +40,7 @@ namespace Peltevex.Scenes.Map.QuestList
 		/// Only dungeon, areaName, questID, argArea and quickStoryQuest are required. The rest
 		/// default to null, false or 0.
 		/// </summary>
-		public Argument(Http.Map.SCDungeon dungeon, string areaName, int questID, Scenes.Map.Argument argArea, Http.Map.SCQuickQuest quickStoryQuest, SCInGameTutorial igt = null, SCInGameTutorial igt_quest = null, SCPrize clear_reward = null, SCOffer offer = null, SCOfferGacha gacha_data = null, SCOfferGachaNext gacha_data_next = null, bool is_igt = false, int[] opn_smn_mission = null, int[] opn_smn_quest = null, int force_level = 0)
+		public Argument(Http.Map.SCDungeon dungeon, string areaName, int questID, Scenes.Map.Argument argArea, Http.Map.SCQuickQuest quickStoryQuest = null, SCInGameTutorial igt = null, SCInGameTutorial igt_quest = null, SCPrize clear_reward = null, SCOffer offer = null, SCOfferGacha gacha_data = null, SCOfferGachaNext gacha_data_next = null, bool is_igt = false, int[] opn_smn_mission = null, int[] opn_smn_quest = null, int force_level = 0)
 		{
 			this.dungeon = dungeon;
 			this.areaName = areaName;

@@ -124,7 +124,7 @@ public class Control : MonoBehaviour{
                 {
                     // Goes straight to party edit when that feature is locked or the quest does
                     // not use helpers; otherwise helper selection comes first.
-                    if (Peltevex.Common.Context.IsLock(Peltevex.Game.Locker.Lock.QuestPartyEdit) || !quest.is_hlp)
+                    if (Peltevex.Common.Context.IsLock(Peltevex.Server.Define.LockMenu.COOP_SELECT) || !quest.is_hlp)
                     {
                         attr.arg = new Scenes.BattleQuestParty.Argument(model_.Dungeon, quest, quest.name);
                         scene_.OnNextScene("BattleQuestParty", attr);

@@ -4,6 +4,7 @@ using Peltevex.Sys.Scene;
 using Peltevex.Http.Quest;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Prize;
+using SCQuickQuest = Peltevex.Http.Map.SCQuickQuest;
 
 namespace Peltevex.Scenes.Map.QuickList
 {

@@ -10,7 +10,6 @@ using Peltevex.Http;
 using Peltevex.Http.Setting;
 using Peltevex.Game.Setting;
 using Peltevex.Game;
-using Peltevex.Http.Title;
 
 namespace Peltevex.Scenes.Map.Setting
 {

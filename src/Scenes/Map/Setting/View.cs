@@ -8,7 +8,6 @@ using Peltevex.Common.UI.Dialog;
 using Peltevex.Http;
 using Peltevex.Http.Setting;
 using Peltevex.Game;
-using Peltevex.Game.Browser;
 
 using Peltevex.Utility;
 

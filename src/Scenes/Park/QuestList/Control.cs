@@ -40,11 +40,11 @@ namespace Peltevex.Scenes.Park.QuestList
             // the callbacks are wired at once.
             if (model_.IsGimmickTutorial())
             {
-                IgtCheck(IGI_ID.igt_ID_472);
+                IgtCheck(Peltevex.Server.Define.Tutorial.INGAME_TOWER_GIMMICK);
             }
             else if (model_.IsSelectTutorial())
             {
-                IgtCheck(IGI_ID.igt_ID_471);
+                IgtCheck(Peltevex.Server.Define.Tutorial.INGAME_TOWER_ROOT_SELECT);
             }
             else
             {

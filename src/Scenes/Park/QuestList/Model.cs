@@ -109,7 +109,7 @@ namespace Peltevex.Scenes.Park.QuestList
         public bool IsSelectTutorial()
         {
             // Throws if area.quests is null; Array.Exists needs a non-null array.
-            if (Array.Exists(area.quests, (T) => { return (T.is_opn && T.park_mis != null); }) && Common.Context.IsInGameTutorialList(IGI_ID.igt_ID_471))
+            if (Array.Exists(area.quests, (T) => { return (T.is_opn && T.park_mis != null); }) && Common.Context.IsInGameTutorialList(Peltevex.Server.Define.Tutorial.INGAME_TOWER_ROOT_SELECT))
             {
                 return true;
             }
@@ -118,7 +118,7 @@ namespace Peltevex.Scenes.Park.QuestList
 
         public bool IsGimmickTutorial()
         {
-            if (Common.Context.IsInGameTutorialList(IGI_ID.igt_ID_472))
+            if (Common.Context.IsInGameTutorialList(Peltevex.Server.Define.Tutorial.INGAME_TOWER_GIMMICK))
             {
                 return true;
             }

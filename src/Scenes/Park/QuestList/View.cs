@@ -282,7 +282,7 @@ namespace Peltevex.Scenes.Park.QuestList
         /// <param name="tutorialId"></param>
         public void OnTutorialStart(int tutorialId)
         {
-            if (tutorialId != IGI_ID.igt_ID_472)
+            if (tutorialId != Peltevex.Server.Define.Tutorial.INGAME_TOWER_GIMMICK)
             {
                 return;
             }
@@ -303,7 +303,7 @@ namespace Peltevex.Scenes.Park.QuestList
         /// <param name="tutorialId"></param>
         public void OnTutorialEnd(int tutorialId)
         {
-            if (tutorialId != IGI_ID.igt_ID_472)
+            if (tutorialId != Peltevex.Server.Define.Tutorial.INGAME_TOWER_GIMMICK)
             {
                 return;
             }

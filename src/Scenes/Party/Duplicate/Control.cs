@@ -1,30 +1,22 @@
 using TALVORA;
-using TALVORA.Match3;
-using TALVORA.Sound;
 using TALVORA.uGUI;
-using TALVORA.uGUI.Engine;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Peltevex.Game;
 using Peltevex.Game.Item;
 using Peltevex.Game.Party;
-using Peltevex.Game.Raid;
 using Peltevex.Http;
-using Peltevex.Http.Api.Data;
 using Peltevex.Http.Battle;
-using Peltevex.Http.Card;
 using Peltevex.Http.Devil;
+using SCDevil = Peltevex.Http.Devil.SCDevil;
 using Peltevex.Http.Party;
 using Peltevex.Http.Present;
 using Peltevex.Http.Quest;
-using Peltevex.Http.Raid;
-using Peltevex.Http.Reward;
 using Peltevex.Http.Summoner;
 using Peltevex.Sound;
 using Peltevex.Sys;
 using Peltevex.Sys.Scene;
-using Peltevex.Sys.Store;
 
 namespace Peltevex.Scenes.Party.Duplicate
 {

@@ -15,7 +15,6 @@ using Peltevex.Sys.UI;
 using Peltevex.Http;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Present;
-using Peltevex.Http.Reward;
 
 
 namespace Peltevex.Scenes.Party.Duplicate

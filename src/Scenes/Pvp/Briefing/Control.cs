@@ -4,9 +4,7 @@ using UnityEngine.UI;
 using TALVORA.Common;
 using TALVORA.Http;
 using TALVORA.uGUI;
-using TALVORA.Sound;
 using Peltevex.Common.UI;
-using Peltevex.DialogTemplate;
 using Peltevex.Sys.Scene;
 
 namespace Peltevex.Scenes.Pvp.Briefing
@@ -140,7 +138,7 @@ namespace Peltevex.Scenes.Pvp.Briefing
                 // 召喚士は、メインにセットされている召喚士を利用する
                 var  selectedParty = model_.GetSCParty(model_.MainPartySummoner);
                 var  attr          = Sys.Scene.Attribute.Backable;
-                attr.arg = new DevilSelect.Argument(pos, selectedParty, uniq, TALVORA.Text.Manager.GetText("devil_select_msg"), model_.igt);
+                attr.arg = new DevilSelect.Argument(pos, selectedParty, uniq, TALVORA.Text.Manager.GetText("devil_select_msg"), model_.igt, 0);
                 scene_.OnNextScene("DevilSelect", attr);
             };
 

@@ -2,16 +2,10 @@ using System;
 using UnityEngine;
 using TALVORA.Common;
 using TALVORA.Http;
-using TALVORA.Mercury;
-using TALVORA.Redmine;
-using SRF;
 using TALVORA.uGUI;
-using TALVORA.uGUI.UserData;
 using TALVORA.Scene;
 using TALVORA.Text;
 using TALVORA.Touch;
-using TALVORA.Mst;
-using TALVORA.Sound;
 
 namespace Peltevex.Scenes.Pvp.Defense
 {

@@ -137,11 +137,11 @@ namespace Peltevex.Scenes.Pvp.Defense
                     result_.type = model_.arg.type;
                     result_.normalizePos = model_.arg.normalizePos;
                 }
-                _ = Sys.Scene.Manager.Back(result_);
+                Sys.Scene.Manager.Back(result_);
             }
             else
             {
-                _ = Sys.Scene.Manager.Change(sceneId, attr);
+                Sys.Scene.Manager.Change(sceneId, attr);
             }
         }
 
@@ -152,7 +152,7 @@ namespace Peltevex.Scenes.Pvp.Defense
         /// <param name="arg">引数情報.</param>
         public void OnAddScene(string sceneId, object arg)
         {
-            _ = Sys.Scene.Manager.Add(sceneId, arg);
+            Sys.Scene.Manager.Add(sceneId, arg);
         }
 
         /// <summary>

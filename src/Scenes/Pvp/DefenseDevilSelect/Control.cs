@@ -8,6 +8,8 @@ using System;
 
 namespace Peltevex.Scenes.Pvp.DefenseDevilSelect
 {
+    using View = Peltevex.Game.DevilList.View;
+    using BG = Peltevex.Game.Party.BG;
     /// <summary>
     /// 防衛対象神姫選択コントロールクラス.
     /// </summary>

@@ -85,7 +85,7 @@ namespace Peltevex.Scenes.Pvp.DefenseDevilSelect
         {
             // The focus is written back into the scene argument so that entering again with that
             // argument restores the scroll position.
-            Sys.Scene.Attribute attr = base.attr;
+            TALVORA.Scene.Attribute attr = base.attr;
             Argument arg = attr.arg as Argument;
             if (arg != null)
             {
@@ -116,11 +116,11 @@ namespace Peltevex.Scenes.Pvp.DefenseDevilSelect
         {
             if (string.IsNullOrEmpty(sceneId))
             {
-                _ = Sys.Scene.Manager.Back(result_);
+                Sys.Scene.Manager.Back(result_);
             }
             else
             {
-                _ = Sys.Scene.Manager.Change(sceneId, attr);
+                Sys.Scene.Manager.Change(sceneId, attr);
             }
         }
 
@@ -131,7 +131,7 @@ namespace Peltevex.Scenes.Pvp.DefenseDevilSelect
         /// <param name="arg">引数情報.</param>
         public void OnAddScene(string sceneId, object arg)
         {
-            _ = Sys.Scene.Manager.Add(sceneId, arg);
+            Sys.Scene.Manager.Add(sceneId, arg);
         }
 
         /// <summary>

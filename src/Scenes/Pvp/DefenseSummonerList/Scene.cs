@@ -11,7 +11,6 @@ using Peltevex.Game;
 using Peltevex.Sys.Scene;
 using Peltevex.Game.SummonerList;
 using Peltevex.Common.UI;
-using Peltevex.Game.SummonerSlot;
 using Peltevex.Http.Tutorial;
 using Static = Peltevex.Common.Static;
 using Linq = System.Linq;

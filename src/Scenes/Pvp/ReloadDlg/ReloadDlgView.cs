@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Peltevex.Common;
 using Peltevex.Common.Animation;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Common.UI;
 using Peltevex.Game.Devil;
 using Peltevex.Game.PlayerInfo;

@@ -14,6 +14,7 @@ using Peltevex.Utility;
 
 namespace Peltevex.Scenes.Pvp.RewardDlg
 {
+	using Control = Peltevex.Game.Prize.Control;
 	/// <summary>
 	/// One reward row: a class tier with icon and name, or a rank index, followed by up to
 	/// items.Length prizes.

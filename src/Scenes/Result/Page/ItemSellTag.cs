@@ -6,6 +6,7 @@ using Peltevex.Common.UI;
 
 namespace Peltevex.Scenes.Result.Page
 {
+    using Manager = Peltevex.Sys.UI.Manager;
     public class ItemSellTag : MonoBehaviour
     {
         [SerializeField]

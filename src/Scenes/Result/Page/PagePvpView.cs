@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using TALVORA.Text;
 using TALVORA.uGUI;
-using TALVORA.HTTP;
 using Peltevex.Common;
 using Peltevex.Common.UI;
 using Peltevex.Common.Animation;
@@ -318,7 +317,7 @@ namespace Peltevex.Scenes.Result.Page
                         addPoint = ranking_point_after - value ;
                         Refresh() ;
 
-                        Peltevex.Sys.Sound.SE.Player.Play( tier_before < tier_after ? Peltevex.Sound.SE_SYS_CMN.DUEL_RESULT_MEDAL2 : Peltevex.Sound.SE_SYS_CMN.DUEL_RESULT_MEDAL1 ) ;
+                        Peltevex.Sys.Sound.SE.Player.Play( tier_before < tier_after ? Peltevex.Sound.SE_SYS_CMN.DUEL_TIER_RANKUP_ANM01 : Peltevex.Sound.SE_SYS_CMN.DUEL_RESULT_CNT_UP ) ;
                     } , ( int value ) => {
                         isDone = true ;
                     } );
@@ -400,7 +399,7 @@ namespace Peltevex.Scenes.Result.Page
 
 			var daily_bonus_dialog = Peltevex.Game.RewardDialog.View.Create( daily_bonus_reward , ( n ) => {
                 isDone = true ;
-            } , daily_bonus_after == 3 ? Peltevex.Game.RewardDialog.View.Type.BattleWinTime3 : Peltevex.Game.RewardDialog.View.Type.BattleWin , "result" ) ;
+            } , daily_bonus_after == 3 ? Peltevex.Game.RewardDialog.View.Type.PvpDailyBonus3 : Peltevex.Game.RewardDialog.View.Type.PvpDailyBonus7 , "result" ) ;
 
             daily_bonus_dialog.onLongPressItem = ( prize ) => {
                 // A long press on an empty prize does nothing.

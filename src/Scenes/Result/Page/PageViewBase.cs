@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TALVORA.HTTP;
 using Peltevex.Common;
-using Peltevex.Common.Schema;
 using Peltevex.Common.UI;
 using Peltevex.Http;
 using Peltevex.Http.Prize;
@@ -14,7 +12,6 @@ using Peltevex.Scenes.Battle;
 using Peltevex.Scenes.ItemSimple;
 using Peltevex.Game;
 using Peltevex.Game.Prize;
-using Peltevex.Game.Encyclopedia;
 
 namespace Peltevex.Scenes.Result.Page
 {

@@ -2,15 +2,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.Text;
 using TALVORA.uGUI;
-using TALVORA.HTTP;
 using Peltevex.Common.UI;
-using Peltevex.Common.Schema;
 using Peltevex.Http;
 using Peltevex.Http.Result;
 using Peltevex.Http.Summoner;
-using Peltevex.Http.Student;
 using Peltevex.Http.Devil;
-using Peltevex.Http.Skill;
 using Peltevex.Sys.UI;
 using Peltevex.Scenes.Dialog;
 using Peltevex.Game;
@@ -119,7 +115,7 @@ namespace Peltevex.Scenes.Result.Page
             assistDevilView = null ;
 			// The else branch is reached only when helper is null.
 			if( assist.helper != null ){
-				assistDevilView = Peltevex.Game.Devil.IconSView.Create( assist.helper , assistDevil , string.Empty , false ) ;
+				assistDevilView = Peltevex.Game.Devil.IconSView.Create( assist.helper , assistDevil , string.Empty ) ;
 			} else if( assist.helper.id != 0 ) {
 				assistDevilView = Peltevex.Game.Devil.IconSView.Create( assist.helper.id , assistDevil , string.Empty , true ) ;
 			}

@@ -118,7 +118,7 @@ namespace Peltevex.Scenes.Result.Page
             {
                 var bonus = (prizes[i].is_bonus) ? TALVORA.Text.Manager.GetText("battle_result_item_bonus") : string.Empty;
 
-                var ctrl = new Game.Prize.Control(prizes[i], this.trsItems[row], itemCountString: string.Empty, withDetail: true, withLayer: true, withDevilFirstTag: false, topTagText: bonus);
+                var ctrl = new Game.Prize.Control(prizes[i], this.trsItems[row], string.Empty, true, false, false, bonus);
                 // Index carries the absolute prize index; OnClickMagatama looks up
                 // dicIndexToPrizeCtrl with it.
                 ctrl.Index = i;
@@ -134,7 +134,7 @@ namespace Peltevex.Scenes.Result.Page
                     {
                         var disp = ItemTag.DispType.Item;
 
-                        if (prizes[i].type == ((int)PrizeType.DEVIL))
+                        if (prizes[i].type == ((int)Http.Prize.Type.Devil))
                         {
                             disp = ItemTag.DispType.Devil;
                         }
@@ -187,7 +187,7 @@ namespace Peltevex.Scenes.Result.Page
         {
             // While the feature is locked, the detail view opens without the sell option and with
             // no sell handler.
-            if (Peltevex.Common.Context.IsLock((int)Http.Unlock.SCUnlock.MAGATAMA))
+            if (Peltevex.Common.Context.IsLock(Peltevex.Server.Define.LockMenu.FACILITY_BUILDUP_MAGATAMA))
             {
                 MagatamaSimple.View.Create(magatama, false, false, model_.MagatamaSellRate);
                 return;

@@ -368,7 +368,7 @@ namespace Peltevex.Scenes.Shop.PackBuy
 			// received.
 			Peltevex.Http.Offer.SCOfferGacha dat = Peltevex.Common.InAppPurchase.Control.ofr_gch;
 			Peltevex.Http.Offer.SCOfferGachaNext dat2 = Peltevex.Common.InAppPurchase.Control.ofr_gch_next;
-			if(Common.Context.IsLock((int)Game.Lock.Type.StepGacha) == false && dat != null)
+			if(Common.Context.IsLock(Peltevex.Server.Define.LockMenu.LIMITED_OFFER) == false && dat != null)
 			{
 				// 次のオファーが有った場合、置き換える
 				if(dat2 != null && TALVORA.Common.Time.Manager.clientTime >= dat2.ofr_start_tm)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Peltevex.Game.Facility;
 using Peltevex.Http.Devil;
-using Peltevex.Http.DevilPresent;
 using Peltevex.Game.Devil;
 using Peltevex.Scenes.SkillPoint.Confirm;
 using Peltevex.Common.UI.Dialog;
@@ -150,7 +149,7 @@ namespace Peltevex.Scenes.SkillPoint.Confirm
                 // The message starts with a shared header and gets one line for each warning that
                 // applies, in a fixed order.
                 string warn_msg = TALVORA.Text.Manager.GetText("learn_point_devil_warning_msg");
-                if (warn_rare) warn_msg += TALVORA.Text.Manager.GetText("devil_warning_rare", Peltevex.Scenes.SkillPoint.Confirm.Model.DEVIL_RARITY_WARN);
+                if (warn_rare) warn_msg += TALVORA.Text.Manager.GetText("devil_warning_rare", Peltevex.Scenes.SkillPoint.Model.DEVIL_RARITY_WARN);
                 if (warn_lv) warn_msg += TALVORA.Text.Manager.GetText("devil_warning_lv");
                 if (warn_awaken) warn_msg += TALVORA.Text.Manager.GetText("devil_warning_awaken");
                 if (warn_maga) warn_msg += TALVORA.Text.Manager.GetText("devil_warning_maga");

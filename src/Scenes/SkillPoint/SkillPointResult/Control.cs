@@ -31,7 +31,7 @@ namespace Peltevex.Scenes.SkillPoint.SkillPointResult
 			if (view_ == null)
 			{
 				view_ = View.Create (scene_.argument.prevDevil, scene_.argument.resultDevil);
-				Peltevex.Common.UI.InfoView.Create (TALVORA.Text.Manager.GetText ("learn_point_result_msg"), uiGroup:"skill_point_result");
+				Peltevex.Common.UI.InfoView.Create (TALVORA.Text.Manager.GetText ("learn_point_result_msg"), group:"skill_point_result");
 
 				mode_.set (State.Wait);
 			}
@@ -56,10 +56,10 @@ namespace Peltevex.Scenes.SkillPoint.SkillPointResult
 					// drama 0.
 					int idx = 0;
 					view_.OnDramaStart (idx, View.DramaType.Tutorial);
-					Game.Drama.ViewOnDrama.Create(scene_.argument.igt, bgType: "005", onEndDrama: (is_skip) =>
+					Game.Drama.ViewOnDrama.Create(scene_.argument.igt, "005", (is_skip) =>
 						{
 							this.OnTutorialEnd(idx);
-						}, onTap: this.OnTutorialTap);
+						}, this.OnTutorialTap);
 				}
 
 				// Back is enabled only once the animation ends, so back cannot leave

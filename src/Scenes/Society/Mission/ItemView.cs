@@ -221,62 +221,62 @@ namespace Peltevex.Scenes.Society.Mission
 			 attr.clearStack = true;
 			 switch (category_key)
             {
-                case (int)Share.MISSION_CATEGORY.NONE:
+                case Peltevex.Server.Define.Game.MISSION_CATEGORY_NONE:
                     category_str = TALVORA.Text.Manager.GetText("mission_category_none");
                     break;
-                case (int)Share.MISSION_CATEGORY.USER_PARAM:
+                case Peltevex.Server.Define.Game.MISSION_CATEGORY_USER_PARAM:
                     category_str = TALVORA.Text.Manager.GetText("mission_category_user_param");
                     break;
-				case (int)Share.MISSION_CATEGORY.FAME:
+				case Peltevex.Server.Define.Game.MISSION_CATEGORY_FAME:
 					category_str = TALVORA.Text.Manager.GetText("mission_category_fame");
 					break;
-                case (int)Share.MISSION_CATEGORY.GET_CHARACTER:
+                case Peltevex.Server.Define.Game.MISSION_CATEGORY_SUMMONER:
                     category_str = TALVORA.Text.Manager.GetText("mission_category_summoner");
                     break;
-                case (int)Share.MISSION_CATEGORY.CLEAR_NORMAL_QUEST:
+                case Peltevex.Server.Define.Game.MISSION_CATEGORY_QUEST:
                     category_str = TALVORA.Text.Manager.GetText("mission_category_quest");
 					// Quest, dungeon and tower categories attach a default map argument to attr.
 					attr.arg = new Scenes.Map.Argument(null, null, 0, 0, false, null, null, false, false);
 					break;
-			    case (int)Share.MISSION_CATEGORY.CLEAR_DUNGEON:
+			    case Peltevex.Server.Define.Game.MISSION_CATEGORY_GATE_DUNGEON:
                     category_str = TALVORA.Text.Manager.GetText("mission_category_dungeon");
 					attr.arg = new Scenes.Map.Argument(null, null, 0, 0, false, null, null, false, false);
 					break;
-			    case (int)Share.MISSION_CATEGORY.CLEAR_ARENA:
+			    case Peltevex.Server.Define.Game.MISSION_CATEGORY_ARENA:
 				    category_str = TALVORA.Text.Manager.GetText("mission_category_arena");
 				    break;
-                case (int)Share.MISSION_CATEGORY.CHARA_FACILITY:
+                case Peltevex.Server.Define.Game.MISSION_CATEGORY_FACILITY:
                     category_str = TALVORA.Text.Manager.GetText("mission_category_facility");
                     break;
-                case (int)Share.MISSION_CATEGORY.CHARA_BUILDUP:
+                case Peltevex.Server.Define.Game.MISSION_CATEGORY_BUILDUP:
                     // Buildup, fusion and gacha switch attr to Backable, dropping the clearStack
                     // flag set above.
                     attr = Sys.Scene.Attribute.Backable;
                     category_str = TALVORA.Text.Manager.GetText("mission_category_buildup");
                     break;
-                case (int)Share.MISSION_CATEGORY.CHARA_FUSION:
+                case Peltevex.Server.Define.Game.MISSION_CATEGORY_FUSION:
                     attr = Sys.Scene.Attribute.Backable;
                     category_str = TALVORA.Text.Manager.GetText("mission_category_fusion");
                     break;
-                case (int)Share.MISSION_CATEGORY.FRIEND_NUM:
+                case Peltevex.Server.Define.Game.MISSION_CATEGORY_FRIEND:
                     category_str = TALVORA.Text.Manager.GetText("mission_category_friend");
                     break;
-                case (int)Share.MISSION_CATEGORY.GACHA:
+                case Peltevex.Server.Define.Game.MISSION_CATEGORY_GACHA:
                     attr = Sys.Scene.Attribute.Backable;
                     category_str = TALVORA.Text.Manager.GetText("mission_category_gacha");
                     break;
-                case (int)Share.MISSION_CATEGORY.PARTY:
+                case Peltevex.Server.Define.Game.MISSION_CATEGORY_PARTY:
                     category_str = TALVORA.Text.Manager.GetText("mission_category_party");
                     break;
-                case (int)Share.MISSION_CATEGORY.CLEAR_NORMAL_QUEST_EX15:
+                case Peltevex.Server.Define.Game.MISSION_CATEGORY_STORY:
 				    category_str = TALVORA.Text.Manager.GetText("mission_category_quest");
 				   attr.arg = new Scenes.Map.Argument(null, null, 0, 0, false, null, null, false, false);
 					break;
-			    case (int)Share.MISSION_CATEGORY.CLEAR_HARD_QUEST_EX610:
+			    case Peltevex.Server.Define.Game.MISSION_CATEGORY_SP_DUNGEON:
 					category_str = TALVORA.Text.Manager.GetText("mission_category_quest");
 					attr.arg = new Scenes.Map.Argument(null, null, 0, 0, false, null, null, false, false);
 				    break;
-			    case (int)Share.MISSION_CATEGORY.CHALLENGE_LABOURER:
+			    case Peltevex.Server.Define.Game.MISSION_CATEGORY_PARK:
                     category_str = TALVORA.Text.Manager.GetText("mission_category_tower");
 				    attr.arg = new Scenes.Map.Argument(null, null, 0, 0, false, null, null, false, false);
 				    break;
@@ -415,13 +415,13 @@ namespace Peltevex.Scenes.Society.Mission
             switch (prize.type)
             {
                 //CHARACTER
-                case (int)Http.Prize.PRIZE_TYPE.MI_CHARACTER:
+                case (int)Http.Prize.Type.Npc:
                 //CREST
-                case (int)Http.Prize.PRIZE_TYPE.CREST:
+                case (int)Http.Prize.Type.Rare_medal:
                 //MONEY
-                case (int)Http.Prize.PRIZE_TYPE.MI_MONEY:
+                case (int)Http.Prize.Type.Soul:
                     Common.Context.PrizeToName(prize, out phrase);
-                    is_num = prize.type == (int)Http.Prize.PRIZE_TYPE.MI_MONEY;
+                    is_num = prize.type == (int)Http.Prize.Type.Soul;
                     break;
             }
             return phrase;
@@ -433,7 +433,7 @@ namespace Peltevex.Scenes.Society.Mission
         /// </summary>
         private bool IsResource(Http.Prize.SCPrizeText prize)
         {
-			if (prize.type == (int)Http.Prize.PRIZE_TYPE.RESOURCE)
+			if (prize.type == (int)Http.Prize.Type.Stamina)
 				return true;
 
 	        switch (prize.id)

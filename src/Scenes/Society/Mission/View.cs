@@ -299,7 +299,7 @@ namespace Peltevex.Scenes.Society.Mission
 			this.tab.SetText((int)Tab.summoner, TALVORA.Text.Manager.GetText("mission_chara"));
 			// While gacha is locked, the daily and normal tabs are locked too; tapping shows the
 			// lock message.
-			if (Common.Context.IsLock((int)Share.LOCK_ID.GASYA))
+			if (Common.Context.IsLock(Peltevex.Server.Define.LockMenu.GACHA))
 			{
 				this.tab.SetLock((int)Tab.daily, () =>
 				{
@@ -310,7 +310,7 @@ namespace Peltevex.Scenes.Society.Mission
 					Common.Context.DispLockMsg();
 				});
 			}
-			if (Common.Context.IsLock((int)Share.LOCK_ID.PRINCESS_STORY))
+			if (Common.Context.IsLock(Peltevex.Server.Define.LockMenu.MISSION_SUMMONER))
 			{
 				this.tab.SetLock((int)Tab.summoner, () =>
 				{

@@ -8,6 +8,7 @@ using Peltevex.Game.Prize;
 using Peltevex.Sys.Sound;
 using View = Peltevex.Scenes.Society.Rankup.View;
 using PlayerInfo = Peltevex.Game.PlayerInfo;
+using SE = Peltevex.Sys.Sound.SE;
 
 namespace Peltevex.Scenes.Society.Rankup {
   public class ItemView : MonoBehaviour {

@@ -4,9 +4,7 @@ using UnityEngine.UI;
 using TALVORA.uGUI;
 using TALVORA.Scene;
 using Peltevex.Sys.UI;
-using Peltevex.Tutorial;
 using Peltevex.Utility;
-using Peltevex.Def;
 using Peltevex.Http;
 using Peltevex.Http.Tutorial;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Http.SpecialDungeon;
 using Peltevex.Sys.Scene;
 

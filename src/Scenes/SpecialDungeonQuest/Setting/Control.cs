@@ -1,5 +1,4 @@
 using UnityEngine;
-using Peltevex.Scenes.CommonSetting;
 using Peltevex.Http.Setting;
 using Peltevex.Common;
 using Peltevex.Common.UI;
@@ -9,6 +8,7 @@ using Peltevex.Game.Setting.Graphic;
 
 namespace Peltevex.Scenes.SpecialDungeonQuest.Setting
 {
+	using Dialog = Peltevex.Common.UI.Dialog;
 	public class Control : MonoBehaviour
 	{
 		Scene	scene_;

@@ -4,8 +4,6 @@ using Peltevex.Http;
 using Peltevex.Common.Scene;
 using Peltevex.Game.Setting;
 using Peltevex.Http.Setting;
-using Peltevex.Scenes.CommonSetting;
-using Peltevex.Game.Setting.Extra;
 using Peltevex.Sys.Scene;
 
 namespace Peltevex.Scenes.SpecialDungeonQuest.Setting

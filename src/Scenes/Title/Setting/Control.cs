@@ -5,7 +5,7 @@ using Peltevex.Common.UI.Dialog;
 using Peltevex.Game.Setting.Graphic;
 using Peltevex.Scenes.Home;
 using Peltevex.Sys.Sound;
-using Peltevex.Utility.ShaderSet;
+using static Peltevex.Utility.ShaderSet;
 using UnityEngine;
 
 namespace Peltevex.Scenes.Title.Setting

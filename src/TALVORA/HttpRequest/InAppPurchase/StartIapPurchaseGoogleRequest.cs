@@ -1,8 +1,6 @@
 using UnityEngine;
 using TALVORA.Http;
 using TALVORA.Common.Json;
-using TALVORA.Http.Api;
-using TALVORA.IncrementalUpdate;
 namespace TALVORA.HttpRequest.InAppPurchase
 {
     /// <summary>

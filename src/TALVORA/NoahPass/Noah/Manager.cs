@@ -5,7 +5,6 @@ using TALVORA;
 using TALVORA.Common;
 using TALVORA.Common.NativePlugin;
 using TALVORA.HttpRequest.Noah;
-using NP = NoahUnity.NoahPlugin;
 using UnityEngine;
 namespace TALVORA.NoahPass.Noah
 {

@@ -1,4 +1,3 @@
-using SGN.Log;
 using UnityEngine;
 using System;
 using TALVORA.Common;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using TALVORA.Common;
-using SGN.Log;
 
 namespace TALVORA.NoahPass.Pnote {
     /// <summary>

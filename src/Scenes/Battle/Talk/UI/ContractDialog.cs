@@ -2,12 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Text = TALVORA.Text.Manager;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using TALVORA.uGUI;
 using Peltevex.Common.UI;
 using Peltevex.Common.UI.Dialog;
-using Peltevex.Common.UI.Image;
-using Peltevex.Common.UI.Text;
 using Peltevex.Scenes.Battle.Talk.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Dialog = Peltevex.Common.UI.Dialog;
@@ -21,7 +19,7 @@ namespace Peltevex.Scenes.Battle.Talk.UI
 		/// </summary>
 		public const int BtnClickOK = 1;
 
-		private Dialog.View		view;
+		private Common.UI.Dialog.View		view;
 
 		private System.Action		onBack;
 		private System.Action<int>	onClosed;
@@ -35,14 +33,14 @@ namespace Peltevex.Scenes.Battle.Talk.UI
 
 			this.onBack		= back;
 			this.onClosed	= closed;
-			this.view = Dialog.View.Create( null, Text.GetText("battle_contract_use_text", contractNeed) ,this.OnClosed, Dialog.Size.S, TALVORA.uGUI.Layer.System, new Dialog.Button[0]);
+			this.view = Common.UI.Dialog.View.Create( null, Text.GetText("battle_contract_use_text", contractNeed) ,this.OnClosed, Common.UI.Dialog.Size.S, TALVORA.uGUI.Layer.System, new Common.UI.Dialog.Button[0]);
 			var btn = view.TrsButton2RootArray;
             ButtonCommon.Create(ButtonCommon.Size.Medium, ButtonCommon.Color.Blue, Text.GetText("common_cancel"), () => {
 				this.Close(-1);
-			} ,btn[0],se: Cue.DecideNormal);
+			} ,btn[0],cue: Cue.DecideNormal);
             ButtonResource.Create(Text.GetText("battle_contract_use_btn"), Text.GetText("game_icon_num", "item_ic_contract", contractNeed + ""), ButtonResource.TextColor.Normal, () => {
 				this.Close(1);
-            }, tgt:btn[1],style: ButtonResource.Size.Small, se: Cue.DecideNormal);
+            }, root:btn[1],btn_size: ButtonResource.Size.Small, cue: Cue.DecideNormal);
 			this.view.onClickWall	= () => {
 				if( this.onClickWall != null ) {
 					this.onClickWall();

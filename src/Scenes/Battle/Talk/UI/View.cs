@@ -11,7 +11,7 @@ using Peltevex.Game.Chat;
 using Peltevex.Http.Item;
 using Peltevex.Http.Prize;
 using Peltevex.Sys.Scene;
-using Peltevex.Scenes.Battle.Talk.Control;
+using static Peltevex.Scenes.Battle.Talk.Control;
 using Peltevex.Scenes.ItemSimple;
 using Peltevex.Sys.UI;
 using Peltevex.Scenes;
@@ -315,9 +315,9 @@ namespace Peltevex.Scenes.Battle.Talk.UI
 				{
 					id = id,
 					num = num,
-					type = (int)Static.PrizeType.Item,
+					type = (int)Peltevex.Http.Prize.Type.Item,
 				};
-				Peltevex.Sys.Scene.Manager.Add("ItemSimple", new Argument(prize, false));
+				Peltevex.Sys.Scene.Manager.Add("ItemSimple", new ItemSimple.Argument(prize, false));
 			});
 		}
 
@@ -367,9 +367,9 @@ namespace Peltevex.Scenes.Battle.Talk.UI
 				{
 					id = id,
 					num = num,
-					type = (int)Static.PrizeType.Item,
+					type = (int)Peltevex.Http.Prize.Type.Item,
 				};
-				Peltevex.Sys.Scene.Manager.Add("ItemSimple", new Argument(prize, false));
+				Peltevex.Sys.Scene.Manager.Add("ItemSimple", new ItemSimple.Argument(prize, false));
 			});
 		}
 

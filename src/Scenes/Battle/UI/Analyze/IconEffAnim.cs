@@ -1,5 +1,5 @@
 using System;
-using BattleCommon;
+using static Peltevex.Scenes.Battle.BattleCommon;
 using UnityEngine;
 
 namespace Peltevex.Scenes.Battle.UI.Analyze
@@ -10,7 +10,7 @@ namespace Peltevex.Scenes.Battle.UI.Analyze
 	public class IconEffAnim : MonoBehaviour
 	{
 		[NonSerialized]
-		public System.Action Finish = BattleCommon.BattleCommon.NoneAction;
+		public System.Action Finish = BattleCommon.NoneAction;
 
 		/// <summary>
 		/// Reached through an animation event, since nothing else calls this private method.

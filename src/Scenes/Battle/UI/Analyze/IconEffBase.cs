@@ -22,7 +22,7 @@ namespace Peltevex.Scenes.Battle.UI.Analyze
         /// <summary>
         /// アニメーション終了アクション
         /// </summary>
-        private Action finishAction_;
+        private System.Action finishAction_;
 
         /// <summary>
         /// アニメーション演出用コルーチン
@@ -57,7 +57,7 @@ namespace Peltevex.Scenes.Battle.UI.Analyze
         /// other path from running it again. Does nothing if no IconEffAnim is assigned, so finish
         /// is then never called.
         /// </summary>
-        public void SetAnimFinish(Action finishAction)
+        public void SetAnimFinish(System.Action finishAction)
         {
             if (iconEffAnim_ != null)
             {

@@ -84,28 +84,28 @@ namespace Peltevex.Scenes.Battle.UI.Analyze
         /// Switching off before switching on restarts an effect that is already playing and settles
         /// its old finish action first. The same pattern is used in the three methods below.
         /// </summary>
-        public void PlayDemerit(Action finish = null)
+        public void PlayDemerit(System.Action finish = null)
         {
             effDemerit_.SetActive(false);
             effDemerit_.SetActive(true);
             effDemerit_.SetAnimFinish(finish);
         }
 
-        public void PlayMerit(Action finish = null)
+        public void PlayMerit(System.Action finish = null)
         {
             effMerit_.SetActive(false);
             effMerit_.SetActive(true);
             effMerit_.SetAnimFinish(finish);
         }
 
-        public void PlayFound(Action finish = null)
+        public void PlayFound(System.Action finish = null)
         {
             effFound_.SetActive(false);
             effFound_.SetActive(true);
             effFound_.SetAnimFinish(finish);
         }
 
-        public void PlayFake(Action finish = null)
+        public void PlayFake(System.Action finish = null)
         {
             effFake_.SetActive(false);
             effFake_.SetActive(true);
@@ -125,7 +125,7 @@ namespace Peltevex.Scenes.Battle.UI.Analyze
         /// demerit when resisted in any way. Nothing plays for None or for unknown icons. Existing
         /// effects are always stopped first.
         /// </summary>
-        public void SetBlink(int attr, Action finish = null)
+        public void SetBlink(int attr, System.Action finish = null)
         {
             AllStop();
 

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 using Peltevex.Common.Animation;
 using Peltevex.Game.Battle;
-using Peltevex.Game.Master;
 using Peltevex.Sys;
 using Peltevex.Sys.UI;
 
@@ -169,7 +168,7 @@ namespace Peltevex.Scenes.Battle.UI.Analyze
             isInit_ = false;
         }
 
-        public void Open(ModelDevil devil, Action finishFunc = null)
+        public void Open(ModelDevil devil, System.Action finishFunc = null)
         {
             doOpen(devil, finishFunc, true);
         }
@@ -179,8 +178,8 @@ namespace Peltevex.Scenes.Battle.UI.Analyze
         /// new analyze process in the middle of a chain. finishFunc runs either at once or when the
         /// entry animation reports EntryFinish.
         /// </summary>
-        private void doOpen(ModelDevil devil, Action finishFunc, bool isRefresh) {
-            Action callFinish = () => {
+        private void doOpen(ModelDevil devil, System.Action finishFunc, bool isRefresh) {
+            System.Action callFinish = () => {
                 if (finishFunc != null) {
                     finishFunc();
                 }
@@ -338,7 +337,7 @@ namespace Peltevex.Scenes.Battle.UI.Analyze
             }
         }
 
-        private IEnumerator Delay(float delay, Action action)
+        private IEnumerator Delay(float delay, System.Action action)
         {
             yield return new WaitForSeconds(delay);
             action();

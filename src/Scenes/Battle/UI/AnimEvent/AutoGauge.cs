@@ -10,7 +10,7 @@ namespace Peltevex.Scenes.Battle.UI.AnimEvent
     public class AutoGauge : MonoBehaviour
     {
         [NonSerialized]
-        public Action OutEnd = BattleCommon.NoneAction;
+        public System.Action OutEnd = BattleCommon.NoneAction;
         private void OnOutEnd()
         {
             OutEnd();

@@ -10,28 +10,28 @@ namespace Peltevex.Scenes.Battle.UI.AnimEvent
     public class BtnSpeed : MonoBehaviour
     {
 		[NonSerialized]
-		public Action Entry = BattleCommon.NoneAction;
+		public System.Action Entry = BattleCommon.NoneAction;
 		private void OnEntry()
 		{
 			Entry();
 		}
 		
 		[NonSerialized]
-		public Action On = BattleCommon.NoneAction;
+		public System.Action On = BattleCommon.NoneAction;
 		private void OnOn()
 		{
 			On();
 		}
 		
 		[NonSerialized]
-		public Action Lock = BattleCommon.NoneAction;
+		public System.Action Lock = BattleCommon.NoneAction;
 		private void OnLock()
 		{
 			Lock();
 		}
 
         [NonSerialized]
-        public Action On3 = BattleCommon.NoneAction;
+        public System.Action On3 = BattleCommon.NoneAction;
         private void OnOn3()
         {
             if (On3 != null)

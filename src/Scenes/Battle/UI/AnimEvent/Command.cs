@@ -10,14 +10,14 @@ namespace Peltevex.Scenes.Battle.UI.AnimEvent
     public class Command : MonoBehaviour
     {
 		[NonSerialized]
-		public Action EntryEnd = BattleCommon.NoneAction;
+		public System.Action EntryEnd = BattleCommon.NoneAction;
 		private void OnEntryEnd()
 		{
 			EntryEnd();
 		}
 		
 		[NonSerialized]
-		public Action OutEnd = BattleCommon.NoneAction;
+		public System.Action OutEnd = BattleCommon.NoneAction;
 		private void OnOutEnd()
 		{
 			OutEnd();

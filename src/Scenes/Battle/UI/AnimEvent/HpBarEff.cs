@@ -9,7 +9,7 @@ namespace Peltevex.Scenes.Battle.UI.AnimEvent
     public class HpBarEff : MonoBehaviour
     {
 		[NonSerialized]
-		public Action OutEnd = BattleCommon.NoneAction;
+		public System.Action OutEnd = BattleCommon.NoneAction;
 		private void OnOutEnd()
 		{
 			OutEnd();

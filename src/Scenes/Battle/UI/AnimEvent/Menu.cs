@@ -13,11 +13,11 @@ namespace Peltevex.Scenes.Battle.UI.AnimEvent
         /// Setters only, so the owner can wire handlers but other code cannot read or fire them
         /// directly.
         /// </summary>
-        public Action WallOpen { private get; set; }
-        public Action WallClose { private get; set; }
-        public Action EntryEnd { private get; set; }
-        public Action Wait { private get; set; }
-        public Action Out { private get; set; }
+        public System.Action WallOpen { private get; set; }
+        public System.Action WallClose { private get; set; }
+        public System.Action EntryEnd { private get; set; }
+        public System.Action Wait { private get; set; }
+        public System.Action Out { private get; set; }
 
         public void OnWallOpen()
         {

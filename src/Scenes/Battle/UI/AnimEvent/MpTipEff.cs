@@ -13,7 +13,7 @@ namespace Peltevex.Scenes.Battle.UI.AnimEvent
         /// ever hitting null.
         /// </summary>
         [NonSerialized]
-        public Action OutEnd = BattleCommon.NoneAction;
+        public System.Action OutEnd = BattleCommon.NoneAction;
 
         private void OnOutEnd()
         {

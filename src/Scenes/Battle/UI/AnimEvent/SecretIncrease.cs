@@ -13,9 +13,9 @@ namespace Peltevex.Scenes.Battle.UI.AnimEvent
         /// unless someone assigns null.
         /// </summary>
         [NonSerialized]
-        public Action EntryEnd = BattleCommon.NoneAction;
+        public System.Action EntryEnd = BattleCommon.NoneAction;
         [NonSerialized]
-        public Action OutEnd = BattleCommon.NoneAction;
+        public System.Action OutEnd = BattleCommon.NoneAction;
 
         private void OnEntryEnd()
         {

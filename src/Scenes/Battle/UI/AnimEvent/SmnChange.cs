@@ -9,7 +9,7 @@ namespace Peltevex.Scenes.Battle.UI.AnimEvent
     public class SmnChange : MonoBehaviour
     {
         [NonSerialized]
-        public Action EntryEnd = BattleCommon.NoneAction;
+        public System.Action EntryEnd = BattleCommon.NoneAction;
 
         private void OnEntryEnd()
         {

@@ -13,13 +13,13 @@ namespace Peltevex.Scenes.Battle.UI.AnimEvent
         /// wiring without error.
         /// </summary>
         [NonSerialized]
-        public Action Entry = BattleCommon.NoneAction;
+        public System.Action Entry = BattleCommon.NoneAction;
 
         [NonSerialized]
-        public Action Stay = BattleCommon.NoneAction;
+        public System.Action Stay = BattleCommon.NoneAction;
 
         [NonSerialized]
-        public Action Out = BattleCommon.NoneAction;
+        public System.Action Out = BattleCommon.NoneAction;
 
         private void OnEntry()
         {

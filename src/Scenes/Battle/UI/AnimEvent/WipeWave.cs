@@ -8,7 +8,7 @@ namespace Peltevex.Scenes.Battle.UI.AnimEvent
     /// </summary>
     public class WipeWave : MonoBehaviour
     {
-        public Action FadeInFinish { private get; set; }
+        public System.Action FadeInFinish { private get; set; }
 
         public void OnFadeInFinish()
         {

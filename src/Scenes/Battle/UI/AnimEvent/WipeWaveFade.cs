@@ -9,10 +9,10 @@ namespace Peltevex.Scenes.Battle.UI.AnimEvent
     public class WipeWaveFade : MonoBehaviour
     {
         [NonSerialized]
-        public Action WipeNext = BattleCommon.NoneAction;
+        public System.Action WipeNext = BattleCommon.NoneAction;
 
         [NonSerialized]
-        public Action End = BattleCommon.NoneAction;
+        public System.Action End = BattleCommon.NoneAction;
 
         /// <summary>
         /// Called with no null check, so assigning null to a handler would throw when the event

@@ -4,7 +4,6 @@ using TALVORA.Common;
 using TALVORA.Http;
 using Peltevex.Utility;
 using System.Collections;
-using Peltevex.Utility.Animation;
 using UnityEngine.UI;
 using Peltevex.Sys;
 using TALVORA.uGUI;
@@ -138,8 +137,8 @@ namespace Peltevex.Scenes.Battle.UI.Assist
 
             // A missing skill gives null, which makes CreateSkillItem show the placeholder skill
             // entry.
-            Data.DevilSkill.SCBD skill1 = assists[0].skill_ != null ? Common.Context.FindDevilSkill(assists[0].skill_.id) : null;
-            Data.DevilSkill.SCBD skill2 = assists[1].skill_ != null ? Common.Context.FindDevilSkill(assists[1].skill_.id) : null;
+            Data.DevilSkill.SCObsBD skill1 = assists[0].skill_ != null ? gameManager.BattleBD.FindDevilSkill(assists[0].skill_.id) : null;
+            Data.DevilSkill.SCObsBD skill2 = assists[1].skill_ != null ? gameManager.BattleBD.FindDevilSkill(assists[1].skill_.id) : null;
             SkillItemView skillItem = this.CreateSkillItem(assists[0].devil_, skill1, rescuePanel.SkillRoot);
             SkillItemView otherItem = this.CreateSkillItem(assists[1].devil_, skill2, supportPanel.SkillRoot);
 
@@ -341,7 +340,7 @@ namespace Peltevex.Scenes.Battle.UI.Assist
         /// Shows the real skill when given one; otherwise a placeholder entry with guide styling
         /// and a 0 of 1 use count.
         /// </summary>
-        public SkillItemView CreateSkillItem(ModelDevil model, Data.DevilSkill.SCBD skill, Transform root)
+        public SkillItemView CreateSkillItem(ModelDevil model, Data.DevilSkill.SCObsBD skill, Transform root)
         {
             SkillItemView skillItem = null;
 

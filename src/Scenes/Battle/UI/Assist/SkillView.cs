@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Peltevex;
-using Peltevex.Game.Btl;
 using TALVORA.uGUI;
 using Peltevex.Game.Devil;
 
@@ -77,8 +76,8 @@ namespace Peltevex.Scenes.Battle.UI.Assist
 				yield return null;
 			}
 
-			// Raised only when the tutorial manager reports IsPlaying for EVENT_ID.NONE.
-			if (BattleCommon.Singleton<Peltevex.Scenes.Battle.Tutorial.Manager>.Instance.IsPlaying(EVENT_ID.NONE))
+			// Raised only while the assist tutorial (the event's only listener) is playing.
+			if (BattleCommon.Singleton<Peltevex.Scenes.Battle.Tutorial.Manager>.Instance.IsPlaying(Peltevex.Scenes.Battle.Tutorial.Assist.TutorialId()))
 			{
 				EventManager.SafeTrigger<EventAssistReceiveUIStay>(new EventAssistReceiveUIStay());
 			}

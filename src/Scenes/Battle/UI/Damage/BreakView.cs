@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.uGUI;
 
-using View = TALVORA.Mvc.View;
 using Text = TALVORA.Text.Manager;
 
 using UI = Peltevex.Sys.UI.Manager;

@@ -47,7 +47,7 @@ namespace Peltevex.Scenes.Battle.UI.GK {
 				animator_.SetTrigger("start");
 			}
 
-			StartCoroutine(BattleCommon.WaitActionWithParam(Time, new Action(() => {
+			StartCoroutine(BattleCommon.WaitActionWithParam(Time, new System.Action(() => {
 				if (animAction != null) {
 					animAction(false);
 				}

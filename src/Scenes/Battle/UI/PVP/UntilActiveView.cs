@@ -5,7 +5,6 @@ namespace Peltevex.Scenes.Battle.UI.PVP
 	using UnityEngine;
 	using UnityEngine.UI;
 
-	using Peltevex.Common.Utility;
 	using Peltevex.Scenes.Battle.UI.PVP.AnimEvent;
 
 	/// <summary>
@@ -23,7 +22,7 @@ namespace Peltevex.Scenes.Battle.UI.PVP
 		private Text txtSupport_ = null;
 
 		[SerializeField]
-		private global::LightMode.Data lightMode_ = null;
+		private LightMode.Data lightMode_ = null;
 
 		[SerializeField]
 		private UntilActive animEv_ = null;

@@ -3,7 +3,7 @@ namespace Peltevex.Scenes.Battle.UI.Situation
 	using UnityEngine;
 	using UnityEngine.UI;
 
-	using Peltevex.Const.Devil;
+	using static Peltevex.Scenes.Battle.Const.Devil;
 	/// <summary>
 	/// Cycles through the set harmful status flags, showing one icon every changeTime_ seconds of
 	/// unscaled time.
@@ -104,7 +104,7 @@ namespace Peltevex.Scenes.Battle.UI.Situation
 		void SetNext()
 		{
 			// 最初 または 状態を無くす場合
-			if (status_ == Status.None)
+			if (status_ == Status.Empty)
 			{
 				foreach (var node in nodes_)
 				{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Peltevex.Const.Devil;
+using static Peltevex.Scenes.Battle.Const.Devil;
 
 namespace Peltevex.Scenes.Battle.UI.Situation
 {

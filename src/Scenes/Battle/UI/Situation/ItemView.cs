@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.uGUI;
 using TALVORA.Common;
-using Cute;
 using Peltevex;
 using Peltevex.Scenes.Battle.UI.Damage;
 using Peltevex.Scenes.Battle.UI.Situation;

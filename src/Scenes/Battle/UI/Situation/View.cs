@@ -75,7 +75,7 @@ namespace Peltevex.Scenes.Battle.UI.Situation {
 			
 			gameObject.SetActive( true );
 			foreach ( Model.UnitInfo unit in playerInfos_ ) {
-				unit.Item.Refresh( unit );
+				unit.Item.Refresh( unit, false );
 				unit.OnEntry();
 			}
 			EnterEnemy();

@@ -4,10 +4,8 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using String = TALVORA.uGUI.Defines.String;
 using TALVORA.Common;
 using TALVORA.uGUI;
-using TALVORA.Enhance;
 using Peltevex.Game.PlayerInfo;
 
 namespace Peltevex.Scenes.Fusion.Double.Chart

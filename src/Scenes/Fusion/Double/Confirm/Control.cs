@@ -8,7 +8,6 @@ using Peltevex.Common;
 using Peltevex.Game.Drama;
 using Peltevex.Game.Fusion;
 using Peltevex.Scenes.DevilSimple;
-using Peltevex.Scenes.DevilSimple.Archive;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Common.UI.Dialog;
 using Peltevex.Sys.Scene;

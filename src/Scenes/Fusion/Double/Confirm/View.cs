@@ -4,20 +4,12 @@ using Peltevex.Common.UI;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Quest;
 using Peltevex.Game.Devil;
-using String = TALVORA.uGUI.Defines.String;
 using TALVORA.Common;
 using TALVORA.uGUI;
-using TALVORA.Enhance;
 using Peltevex.Game.PlayerInfo;
 using Peltevex.Sys.Scene;
 using UI = UnityEngine.UI;
-using Peltevex.Http.Quest.Category;
-using Peltevex.Http.Quest.Category.Devil;
-using Peltevex.Game.Stock;
 using Peltevex.Game.Fusion;
-using Peltevex.Common.UI.Toggle;
-using TUTORIAL_NODE = Peltevex.Common.TutorialNode.ID;
-using TutorialAnim = Peltevex.Common.TutorialAnimation;
 
 namespace Peltevex.Scenes.Fusion.Double.Confirm
 {

@@ -5,10 +5,6 @@ using Peltevex.Http.Fusion;
 using Peltevex.Http.Devil;
 using Peltevex.Sys.Scene;
 using Peltevex.Game.Player;
-using Peltevex.Application;
-using Peltevex.Application.BillingProduct;
-using Peltevex.Http.Shop.Total;
-using Peltevex.Application.EventCampaign;
 
 namespace Peltevex.Scenes.Fusion.Double.DoFusion
 {

@@ -1,21 +1,14 @@
 using System.Collections;
 using System.Collections.Generic;
-using TALVORA.Analysis;
 using System;
 using UnityEngine;
 using Peltevex.Common.Scene;
 using Peltevex.Common.UI;
 using Peltevex.Game.Drama;
 using Peltevex.Game.Fusion;
-using Peltevex.Http.Banner;
 using Peltevex.Http.Devil;
 using Peltevex.Http.Offer;
 using Peltevex.Scenes.DevilSimple;
-using Peltevex.Scenes.DevilSimple.Archive;
-using State = Peltevex.Http.Offer.SCOffer.State;
-using String = TALVORA.uGUI.Defines.String;
-using Gender = Peltevex.Http.Config.Gender;
-using GenderUtil = Peltevex.Http.Config.GenderUtil;
 
 namespace Peltevex.Scenes.Fusion.Double.DoFusion
 {

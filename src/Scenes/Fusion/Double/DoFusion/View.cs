@@ -62,7 +62,7 @@ namespace Peltevex.Scenes.Fusion.Double.DoFusion
             //Text表示
             trnSkit.gameObject.SetActive(true);
             dramaTextBox.ChangeText(str, false, -1, devil_name);
-            dramaTextBox.Show();
+            dramaTextBox.Show(true);
             dramaTextBox.ShowNextArrow(true);
             btnSkip.gameObject.SetActive(false);
 

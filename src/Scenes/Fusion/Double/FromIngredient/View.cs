@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using TALVORA.uGUI;
-using TALVORA.Mst;
 using TALVORA.Http;
 using TALVORA.Common;
 using Peltevex.Common;

@@ -7,17 +7,13 @@ using Peltevex.Common.UI;
 using Peltevex.Utility;
 using Peltevex.Utility.MVC;
 using Peltevex.Sys.UI;
-using Peltevex.Sys.UI.View;
-using Peltevex.Sys.Audio;
 using TALVORA;
 using TALVORA.Common;
 using TALVORA.Common.Json;
 using TALVORA.uGUI;
-using TALVORA.Mst;
 using Peltevex.Http.Devil;
 using Peltevex.Http;
 using Peltevex.Game.SortFilter;
-using Peltevex.Game.TransitionData;
 
 namespace Peltevex.Scenes.Fusion.Double.FromResult
 {

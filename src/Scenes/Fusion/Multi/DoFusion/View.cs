@@ -72,7 +72,7 @@ namespace Peltevex.Scenes.Fusion.Multi.DoFusion
 
 			devil_name = Common.Context.FindDevil(devilId).name;
 			// Setup must run before SetText, which writes to this box and uses devil_name.
-			dramaTextBox = Game.Drama.DramaTextBox.CreateWithoutNextArrow(string.Empty, false, trnTextRoot, 2, devil_name:devil_name);
+			dramaTextBox = Game.Drama.DramaTextBox.CreateWithoutNextArrow(string.Empty, false, trnTextRoot, 2, name:devil_name);
 		}
 
 		private void Awake()

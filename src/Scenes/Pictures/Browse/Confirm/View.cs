@@ -8,7 +8,7 @@ using Peltevex.Sound;
 using Peltevex.Utility;
 using Peltevex.Http.Devil;
 using TALVORA.uGUI;
-using Peltevex.Common.SE;
+using static Peltevex.Common.SE;
 using Peltevex.Game.Devil;
 using Peltevex.Sys.UI;
 using Peltevex.Utility.MVC;

@@ -4,7 +4,6 @@ using TALVORA.uGUI;
 using Peltevex.Http.Devil;
 using Peltevex.Scenes.DevilSimple;
 using Peltevex.Http.DevilSkill;
-using Peltevex.Sys.AR;
 using Peltevex.Utility;
 using Peltevex.Http.Tutorial;
 using Peltevex.Game.Fusion;

@@ -2,11 +2,6 @@ using System;
 using Peltevex.Http.Devil;
 using Peltevex.Game.Devil;
 using Peltevex.Sys.Scene;
-using Peltevex.Http.Service.Manager;
-using Peltevex.Game.External;
-using Constant = Peltevex.Common.Constant.Constant;
-using Peltevex.Game.Menu.Index;
-using GameEventID = Peltevex.Common.Define.GameEventID;
 using Pair = Peltevex.Game.Fusion.Manager.Pair;
 
 namespace Peltevex.Scenes.Fusion.Double.FromResult.SelectResult

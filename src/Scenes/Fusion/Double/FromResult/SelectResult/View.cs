@@ -7,7 +7,6 @@ using UnityEngine.Events;
 using Peltevex.Utility;
 using Peltevex.Utility.MVC;
 using Peltevex.Sys.UI;
-using Peltevex.Sys.UI.View;
 using TALVORA.uGUI;
 using Pair = Peltevex.Game.Fusion.Manager.Pair;
 using Peltevex.Game.Devil;
@@ -179,7 +178,7 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult.SelectResult
             pairs = fusionMng.ReverseSearch(res);
             for (int i = 0; i < pairs.Length; i++)
             {
-                var ld = fusionMng.SelectionPrioritySort(fusionMng.GetStockDevil(pairs[i].a));
+                var ld = fusionMng.SelectionPrioritySort(fusionMng.GetStockDevil(pairs[i].a, 0L));
                 var rd = fusionMng.SelectionPrioritySort(fusionMng.GetStockDevil(pairs[i].b, ld[0].uniq));
                 pairs[i].uniqA = ld[0].uniq;
                 pairs[i].uniqB = rd[0].uniq;
@@ -217,7 +216,7 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult.SelectResult
 
         private void DeleteArche()
         {
-            archeRoot.destroyChildren();
+            ObjectUtil.destroyChildren(archeRoot);
         }
         private void SetArche(int arche)
         {
@@ -298,7 +297,7 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult.SelectResult
                 skillView.Setup(scdevil, false, false, false);
 
                 var mag = fusionMng.getMagnetite(devilA, devilB);
-                bool is_fusion_check = fusionMng.FusionCheck(pair.Uniqs, pair.res, mag);
+                bool is_fusion_check = fusionMng.FusionCheck(pair.Uniqs, pair.res, mag, false);
                 if (is_fusion_check)
                 {
                     this.btnFusion.image.material = this.normMat;

@@ -1,0 +1,9 @@
+namespace Peltevex.Scenes.LoginBonus
+{
+    /// <summary>
+    /// 結果.
+    /// </summary>
+    public class Result
+    {
+    }
+}

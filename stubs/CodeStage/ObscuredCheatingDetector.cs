@@ -1,0 +1,61 @@
+// Stand-in for CodeStage Anti-Cheat Toolkit's ObscuredCheatingDetector (CodeStage.AntiCheat.Detectors).
+// StartDetection(callback) starts it and it never fires on its own: the callback runs only when an
+// obscured value is read whose plain copy differs from its hidden value. Dispose stops and removes it.
+using System;
+using UnityEngine;
+
+namespace CodeStage.AntiCheat.Detectors
+{
+	public class ObscuredCheatingDetector : MonoBehaviour
+	{
+		static ObscuredCheatingDetector instance;
+		Action detectionCallback;
+		bool running;
+
+		public static bool IsRunning { get { return instance != null && instance.running; } }
+
+		public static void StartDetection(Action callback)
+		{
+			if (instance == null)
+				instance = new GameObject("Anti-Cheat Toolkit Detectors").AddComponent<ObscuredCheatingDetector>();
+			instance.detectionCallback = callback;
+			instance.running = true;
+		}
+
+		public static void StopDetection()
+		{
+			if (instance != null)
+			{
+				instance.running = false;
+				instance.detectionCallback = null;
+			}
+		}
+
+		public static void Dispose()
+		{
+			if (instance == null)
+				return;
+			StopDetection();
+			Destroy(instance);
+			instance = null;
+		}
+
+		internal static void Report()
+		{
+			if (IsRunning && instance.detectionCallback != null)
+				instance.detectionCallback();
+		}
+
+		void Awake()
+		{
+			if (instance == null)
+				instance = this;
+		}
+
+		void OnDestroy()
+		{
+			if (instance == this)
+				instance = null;
+		}
+	}
+}

@@ -1,0 +1,118 @@
+// Stand-in for Unity's UnityEngine.Networking web requests: real HTTP through HttpJob.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine.Networking
+{
+    public class UploadHandler : IDisposable
+    {
+        internal byte[] data_;
+        public byte[] data { get { return data_; } }
+        public string contentType { get; set; }
+        public void Dispose() { }
+    }
+
+    public sealed class UploadHandlerRaw : UploadHandler
+    {
+        public UploadHandlerRaw(byte[] data) { data_ = data; }
+    }
+
+    public class DownloadHandler : IDisposable
+    {
+        internal byte[] data_;
+        public bool isDone { get; internal set; }
+        public byte[] data { get { return data_; } }
+        public string text { get { return data_ == null ? null : Encoding.UTF8.GetString(data_); } }
+        public void Dispose() { }
+    }
+
+    public sealed class DownloadHandlerBuffer : DownloadHandler { }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        public UnityWebRequest webRequest { get; internal set; }
+        internal override bool Poll() { return webRequest.Poll(); }
+    }
+
+    public class UnityWebRequest : IDisposable
+    {
+        readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        HttpJob job;
+        UnityWebRequestAsyncOperation op;
+        bool done;
+
+        public UnityWebRequest() { method = "GET"; }
+        public UnityWebRequest(string url) : this() { this.url = url; }
+        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+        {
+            this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler;
+        }
+
+        public string url { get; set; }
+        public string method { get; set; }
+        public int timeout { get; set; }
+        public UploadHandler uploadHandler { get; set; }
+        public DownloadHandler downloadHandler { get; set; }
+
+        public bool isDone { get { return done; } }
+        public bool isNetworkError { get { return done && job.networkError; } }
+        public bool isHttpError { get { return done && !job.networkError && job.status >= 400; } }
+        public string error
+        {
+            get
+            {
+                if (!done) return null;
+                if (job.networkError) return job.error;
+                if (job.status >= 400) return "HTTP/1.1 " + job.status + " " + job.reason;
+                return null;
+            }
+        }
+        public long responseCode { get { return done ? job.status : -1; } }
+
+        public void SetRequestHeader(string name, string value) { requestHeaders[name] = value; }
+        public string GetResponseHeader(string name) { string v; return done && job.headers.TryGetValue(name, out v) ? v : null; }
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            if (op != null) return op;
+            job = new HttpJob(method, url, requestHeaders, uploadHandler != null ? uploadHandler.data : null,
+                              uploadHandler != null ? uploadHandler.contentType : null, timeout);
+            op = new UnityWebRequestAsyncOperation { webRequest = this };
+            Engine.AddOperation(op);
+            return op;
+        }
+        public AsyncOperation Send() { return SendWebRequest(); }
+
+        internal bool Poll()
+        {
+            if (done) return true;
+            if (!job.Poll()) return false;
+            done = true;
+            if (downloadHandler != null && !job.networkError)
+            {
+                downloadHandler.data_ = job.body;
+                downloadHandler.isDone = true;
+            }
+            return true;
+        }
+
+        public void Abort() { if (job != null && !done) job.Abort(); }
+        public void Dispose() { }
+
+        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null); }
+        // like Unity, the string is URL-escaped as a whole
+        public static UnityWebRequest Post(string uri, string postData)
+        {
+            var data = string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData));
+            return new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(data) { contentType = "application/x-www-form-urlencoded" });
+        }
+        public static UnityWebRequest Post(string uri, WWWForm formData)
+        {
+            var r = new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data));
+            foreach (var h in formData.headers) r.SetRequestHeader(h.Key, h.Value);
+            return r;
+        }
+    }
+}
