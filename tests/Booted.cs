@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
 using ServerStandIn;
 using UnityEngine;
 
@@ -21,6 +25,31 @@ namespace Tests
 			Server.Start();
 			Host.BootScene.Create(Server.Address);
 			Server.AddKey(TALVORA.Http.Manager.DefaultEncryptKey);
+		}
+
+		// Each test runs as a new process of the game would: the calling test method is run again on
+		// the game's assemblies loaded afresh, so no static state carries over from an earlier test.
+		// Returns true in the outer call (the test is then done), false inside the fresh load.
+		public static bool Fresh(object test, [CallerMemberName] string method = null)
+		{
+			if (AssemblyLoadContext.GetLoadContext(typeof(Booted).Assembly) != AssemblyLoadContext.Default) return false;
+			var load = new FreshLoad();
+			var type = load.LoadFromAssemblyPath(typeof(Booted).Assembly.Location).GetType(test.GetType().FullName);
+			try { type.GetMethod(method).Invoke(Activator.CreateInstance(type), null); }
+			catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+			finally { load.Unload(); }
+			return true;
+		}
+
+		class FreshLoad : AssemblyLoadContext
+		{
+			public FreshLoad() : base(true) { }
+
+			protected override Assembly Load(AssemblyName name)
+			{
+				string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+				return name.Name == "Game" || name.Name == "Stubs" || name.Name == "Host" || name.Name == "Tests" ? LoadFromAssemblyPath(path) : null;
+			}
 		}
 
 		public static string Current

@@ -9,6 +9,7 @@ namespace Tests
 		[Fact]
 		public void BootRunsPrepareThenLogoThenCaution()
 		{
+			if (Booted.Fresh(this)) return;
 			var seen = new List<string>();
 			using (var game = new Booted())
 			{

@@ -1,6 +1,7 @@
 // Stand-in for the UniWebView plug-in (UniWebView, UniWebViewMessage, UniWebViewEdgeInsets ...). No page
 // is fetched or drawn and no browser is opened. Load / LoadHTMLString record what was asked and report
-// OnLoadComplete(success) on the component's next Update; Stop drops a load not yet reported. Show/Hide
+// OnLoadComplete(success) once a page's load time has passed (an HTML string: on the component's next
+// Update); Stop drops a load not yet reported. Show/Hide
 // only set Visible. Messages, key codes and close requests come only from a page, so they never fire.
 using System.Collections.Generic;
 using UnityEngine;
@@ -57,6 +58,7 @@ public class UniWebView : MonoBehaviour
 	readonly List<string> urlSchemes = new List<string> { "uniwebview" };
 	readonly Dictionary<string, string> headerFields = new Dictionary<string, string>();
 	bool loadPending;
+	float loadWait;   // a page comes over the network: it is not there at once
 
 	public bool Visible { get; private set; }
 	public string LoadedHtml { get; private set; }
@@ -69,6 +71,7 @@ public class UniWebView : MonoBehaviour
 	{
 		LoadedHtml = null;
 		loadPending = true;
+		loadWait = 0.5f;
 	}
 
 	public void LoadHTMLString(string htmlString, string baseUrl)
@@ -76,6 +79,7 @@ public class UniWebView : MonoBehaviour
 		url = baseUrl;
 		LoadedHtml = htmlString;
 		loadPending = true;
+		loadWait = 0;
 	}
 
 	public void Stop() { loadPending = false; }
@@ -89,7 +93,7 @@ public class UniWebView : MonoBehaviour
 
 	void Update()
 	{
-		if (!loadPending)
+		if (!loadPending || (loadWait -= Time.unscaledDeltaTime) > 0)
 			return;
 		loadPending = false;
 		if (OnLoadComplete != null)

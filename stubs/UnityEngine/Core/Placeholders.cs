@@ -11,6 +11,7 @@ namespace UnityEngine
     internal static class Placeholders
     {
         const int MaxDepth = 4;
+        const int ValueTableLength = 16;
         const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>();
         static readonly Type[] tooGeneral = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(ScriptableObject) };
@@ -79,7 +80,7 @@ namespace UnityEngine
                     }
                     else if (v != null) continue;
                     else if (ft == typeof(string)) f.SetValue(target, "");
-                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, BlankArray(ft.GetElementType(), f.Name, host, depth));
                     else if (Serializer.IsList(ft)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (!ft.IsValueType && !ft.IsAbstract && !ft.IsInterface && depth < MaxDepth && ft.IsDefined(typeof(SerializableAttribute), false)
                              && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
@@ -102,6 +103,17 @@ namespace UnityEngine
                 return Engine.AddComponent(g, ct);
             }
             return New(ft, name);
+        }
+
+        // an array of parts is empty, unless its name states how many it holds ("trsButton2RootArray": 2 blank parts)
+        static Array BlankArray(Type et, string name, GameObject host, int depth)
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(name, "[0-9]+(?=[^0-9]*$)");
+            int n = typeof(Object).IsAssignableFrom(et) && m.Success && depth < MaxDepth ? Math.Min(int.Parse(m.Value), 8) : 0;
+            if (et.IsPrimitive || et.IsEnum || et.Namespace == "UnityEngine" && et.IsValueType) n = ValueTableLength;   // a table of values (colors, sizes) indexed by the code
+            var a = Array.CreateInstance(et, n);
+            for (int i = 0; i < n; i++) a.SetValue(Blank(et, name + i, host, depth + 1), i);
+            return a;
         }
 
         // no parameterless constructor: the shortest one that accepts blank arguments
