@@ -39,5 +39,38 @@ namespace Tests
 				Assert.Equal("1", Static.GdprVersion);
 			}
 		}
+
+		// The missing art is supplied here: the stage scene's tagged root, the model prefab's 4 slots, and the
+		// clip events (the cutscene's end, -1, and the closing dialog's "out" clip).
+		[Fact]
+		public void BenchmarkMeasuresStoresQualityAndGoesToTitle()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = new Booted())
+			{
+				UnityEngine.SceneManagement.SceneManager.sceneLoaded += (s, m) => { if (s.name == "btl_stg_akiba_00") new GameObject("stage").tag = "scene_root"; };
+				var prefab = (GameObject)Resources.Load("Prefabs/Benchmark/benchmark_model");
+				var slots = Enumerable.Range(0, 4).Select(i => new GameObject("slot" + i).transform).ToArray();
+				foreach (var t in slots) t.SetParent(prefab.transform);
+				typeof(Peltevex.Scenes.Benchmark.ModelView).GetField("trsDevilRootArray", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+					.SetValue(prefab.GetComponent<Peltevex.Scenes.Benchmark.ModelView>(), slots);
+
+				Assert.True(game.RunTo("Caution", 900));
+				Assert.True(Engine.RunUntil(() => { Host.BootScene.Press("btn"); return Booted.Current == "Gdpr"; }, 300));
+				Assert.True(TapThrough("trsBtnRootOk", "Benchmark"));
+				Peltevex.Scenes.Benchmark.ModelView mv = null;
+				Assert.True(Engine.RunUntil(() => (mv = Object.FindObjectOfType<Peltevex.Scenes.Benchmark.ModelView>()) != null && mv.Ready, 600));
+				Engine.Run(10);
+				mv.GetComponentInChildren<Peltevex.Common.Animation.EventReceiver>(true).OnAnimationEvent(-1);
+
+				Peltevex.Common.UI.Dialog.View dialog = null;
+				Assert.True(Engine.RunUntil(() => (dialog = Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>()) != null, 60));
+				Assert.True(Host.BootScene.Press(dialog.Buttons[0].name + "/btn"));
+				dialog.GetComponentInChildren<Peltevex.Common.Animation.EventReceiver>(true).OnAnimationEvent(0);
+				Assert.True(game.RunTo("Title", 900));
+				Assert.Equal((int)Peltevex.Utility.ShaderSet.GraphicsQualityLevel.High, Static.GraphicSettingResult);
+				Assert.True(Static.Benchmark);
+			}
+		}
 	}
 }
