@@ -57,9 +57,21 @@ namespace Tests
 			get { var s = TALVORA.Scene.Manager.CurrentScene; return s == null ? null : s.GetType().Namespace.Substring("Peltevex.Scenes.".Length); }
 		}
 
+		// Runs frames until that scene is current, standing in for the wipe clips on the way: a wipe's
+		// clip sends 1 when its entry has covered the screen and 0 when its out has uncovered it.
 		public bool RunTo(string sceneId, int maxFrames = 600)
 		{
-			return Engine.RunUntil(() => Current == sceneId, maxFrames);
+			return Engine.RunUntil(() =>
+			{
+				foreach (var wipe in UnityEngine.Object.FindObjectsOfType<Peltevex.Common.SceneWipe>())
+				{
+					var played = wipe.GetComponentInChildren<Animator>(true).played;
+					if (wipe.IsDone || played.Count == 0) continue;
+					foreach (var r in wipe.GetComponentsInChildren<Peltevex.Common.Animation.EventReceiver>(true))
+						r.OnAnimationEvent(played[played.Count - 1] == "entry" ? 1 : 0);
+				}
+				return Current == sceneId;
+			}, maxFrames);
 		}
 
 		public void Dispose()

@@ -24,6 +24,15 @@ namespace Tests
 			return game;
 		}
 
+		public static Booted ToHome()
+		{
+			var game = ToTitle();
+			Assert.True(Host.BootScene.Press("title_ui/btnStart"));
+			Assert.True(game.RunTo("Home", 3000));
+			Engine.Run(30);
+			return game;
+		}
+
 		[Fact]
 		public void StartRegistersLogsInLoadsDataAndReachesHome()
 		{
