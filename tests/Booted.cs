@@ -17,12 +17,16 @@ namespace Tests
 	{
 		public readonly GameServer Server;
 
+		// Replies a test places before the boot (e.g. master data for Login/GetBaseData).
+		public static Action<GameServer> Replies;
+
 		public Booted()
 		{
 			Engine.Reset();
 			Engine.DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Server = new GameServer(Path.Combine(AppContext.BaseDirectory, "replies"));
 			Server.Start();
+			if (Replies != null) Replies(Server);
 			Host.BootScene.Create(Server.Address);
 			Server.AddKey(TALVORA.Http.Manager.DefaultEncryptKey);
 		}
@@ -63,14 +67,17 @@ namespace Tests
 		{
 			return Engine.RunUntil(() =>
 			{
+				bool wiping = false;   // done only once the scene's wipe has uncovered it too (its control starts then)
 				foreach (var wipe in UnityEngine.Object.FindObjectsOfType<Peltevex.Common.SceneWipe>())
 				{
 					var played = wipe.GetComponentInChildren<Animator>(true).played;
+					if (played.Count > 0 && played[played.Count - 1] == "entry") wiping = true;
 					if (wipe.IsDone || played.Count == 0) continue;
+					wiping = true;
 					foreach (var r in wipe.GetComponentsInChildren<Peltevex.Common.Animation.EventReceiver>(true))
 						r.OnAnimationEvent(played[played.Count - 1] == "entry" ? 1 : 0);
 				}
-				return Current == sceneId;
+				return Current == sceneId && !wiping;
 			}, maxFrames);
 		}
 

@@ -159,7 +159,7 @@ namespace Peltevex.Scenes.Setting
                 // retries the whole save.
                 if(_idx == 0)
                 {
-                    scene_.OnBackScene();
+                    scene_.BackScene();
                 }
                 else
                 {

@@ -111,8 +111,16 @@ namespace UnityEngine
             var m = System.Text.RegularExpressions.Regex.Match(name, "[0-9]+(?=[^0-9]*$)");
             int n = typeof(Object).IsAssignableFrom(et) && m.Success && depth < MaxDepth ? Math.Min(int.Parse(m.Value), 8) : 0;
             if (et.IsPrimitive || et.IsEnum || et.Namespace == "UnityEngine" && et.IsValueType) n = ValueTableLength;   // a table of values (colors, sizes) indexed by the code
+            if (et == typeof(UI.Toggle) && depth < MaxDepth) n = ValueTableLength;   // a row of choices the code indexes by the chosen value
+            if (!typeof(Object).IsAssignableFrom(et) && et.IsDefined(typeof(SerializableAttribute), false) && et.GetFields().Any(f => f.FieldType == typeof(UI.Toggle)) && depth < MaxDepth) n = ValueTableLength;   // entries holding a toggle: a row of tabs the code indexes by the chosen tab
             var a = Array.CreateInstance(et, n);
-            for (int i = 0; i < n; i++) a.SetValue(Blank(et, name + i, host, depth + 1), i);
+            for (int i = 0; i < n; i++)
+            {
+                if (typeof(Object).IsAssignableFrom(et) || et.IsValueType) { a.SetValue(Blank(et, name + i, host, depth + 1), i); continue; }
+                var e = Activator.CreateInstance(et, true);
+                FillObject(e, host, depth + 1);
+                a.SetValue(e, i);
+            }
             return a;
         }
 

@@ -1,0 +1,141 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using Peltevex.Common;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// Screens reached from Home: the News pop-up Home adds after login, the inventory and the present box.
+	public class ScreensATests
+	{
+		// Master data the screens read (an item, a gear box item, a devil race): Login lists all three types, so each is fetched.
+		// Set as Booted.Replies inside the fresh run, before LoginTests.ToHome().
+		internal static void MasterData(ServerStandIn.GameServer server)
+		{
+			var data = new[] {
+				"{\"item\":[{\"id\":1000,\"name\":\"Potion\",\"img\":\"1000\",\"desc\":\"Heals\"},{\"id\":2000,\"name\":\"Gear box\",\"effect_type\":19,\"param\":\"5\"}],\"prize\":[]}",
+				"{\"dvl\":[],\"dvl_race\":[{\"id\":1,\"name\":\"Fairy\",\"sort_id\":1}],\"dvl_lv\":[0]}",
+				"{\"gd_schedule\":[]}" };
+			var login = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Login.json"))
+				.Replace("{ \"type\": \"data3\"", "{ \"type\": \"data1\", \"version\": \"1\" }, { \"type\": \"data2\", \"version\": \"1\" }, { \"type\": \"data3\"");
+			server.Reply("Login", login);
+			server.Reply("GetBaseData", r => "{\"res_code\":0,\"data\":\"" + Gzip(data[r.Get("type")[4] - '1']) + "\"}");
+		}
+
+		static string Gzip(string text)
+		{
+			var bytes = new MemoryStream();
+			using (var gz = new GZipStream(bytes, CompressionLevel.Optimal)) gz.Write(Encoding.UTF8.GetBytes(text));
+			return Convert.ToBase64String(bytes.ToArray());
+		}
+
+		// Closes the News pop-up Home adds after login through its own close button, back to Home.
+		internal static void CloseNotice(Booted game)
+		{
+			Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+			Assert.True(game.RunTo("Home", 300));
+			Engine.Run(30);
+		}
+
+		static string[] Texts()
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
+		}
+
+		[Fact]
+		public void HomeAddsTheNewsPageWhichClosesBackToHome()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				Assert.Equal("Notice", Booted.Current);
+				var page = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Notice.View>().GetComponent<UniWebView>();
+				Assert.Equal(Static.NoticeURL + "all/", page.url);
+				Assert.True(page.Visible);
+				Assert.Equal("JSESSIONID=standin-session-1", page.HeaderFields["cookie"]);
+				CloseNotice(game);
+				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Notice.View>());
+				Assert.Contains("main_menu/btnItem", Host.BootScene.Buttons());
+			}
+		}
+
+		[Fact]
+		public void ItemButtonListsTheOwnedItemsAndUsesOne()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = MasterData;
+			using (var game = LoginTests.ToHome())
+			{
+				CloseNotice(game);
+				game.Server.Reply("ItemList", "{\"res_code\":0,\"item_list\":[{\"type\":2,\"id\":1000,\"num\":3,\"list_type\":1}],\"devils\":[],\"summoners\":[]}");
+				Assert.True(Host.BootScene.Press("main_menu/btnItem"));
+				Assert.True(game.RunTo("ItemList", 600));
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("ItemList"));
+				var texts = Texts();
+				Assert.Contains("Potion", texts);   // name and description from the master data, count from the reply
+				Assert.Contains("Heals", texts);
+				Assert.Contains("3", texts);
+				game.Server.Reply("ItemUse", "{\"res_code\":0,\"param1\":0}");
+				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/use_btn"));
+				Engine.Run(5);
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));   // the use dialog's decide button
+				Engine.Run(30);
+				var use = game.Server.Last("ItemUse");
+				Assert.Equal("1000", use.Get("id"));
+				Assert.Equal("1", use.Get("num"));
+				var done = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.True(Host.BootScene.Press(done.Buttons[0].name + "/btn"));   // the "used" message closes
+				foreach (var r in done.GetComponentsInChildren<Peltevex.Common.Animation.EventReceiver>(true)) r.OnAnimationEvent(0);
+				Engine.Run(5);
+				Assert.Contains("2", Texts());   // one used: the row's count drops
+				Assert.DoesNotContain("3", Texts());
+			}
+		}
+
+		[Fact]
+		public void PresentBoxClaimsAllButGearBoxes()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = MasterData;
+			using (var game = LoginTests.ToHome())
+			{
+				CloseNotice(game);
+				game.Server.Reply("PresentList", "{\"res_code\":0,\"present_list\":[{\"present_id\":77,\"type\":2,\"id\":1000,\"num\":5,\"message\":\"Thanks\"},"
+					+ "{\"present_id\":78,\"type\":2,\"id\":2000,\"num\":1}]}");
+				game.Server.Reply("PresentRecv", "{\"res_code\":0,\"present_list\":[{\"present_id\":78,\"type\":2,\"id\":2000,\"num\":1}],\"rec_list\":[{\"type\":2,\"id\":1000,\"num\":5}],\"is_receive_failed\":false}");
+				Assert.True(Host.BootScene.Press("home_ui/btn"));   // Home's first corner button: the present box
+				Assert.True(game.RunTo("Present", 600));
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("PresentList"));
+				var allGet = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "btn_all_get");
+				Assert.True(allGet.interactable);
+				Assert.Contains("Potion", Texts());   // its row: the item's name from the master data, the count from the reply
+				Assert.Contains("5", Texts());
+
+				Assert.True(Host.BootScene.Press("present_ui/btn_all_get"));
+				Engine.Run(5);
+				var confirm = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.True(Host.BootScene.Press(confirm.Buttons[1].name + "/btn"));   // OK
+				Engine.Run(30);
+				var recv = game.Server.Last("PresentRecv");
+				Assert.Equal(new[] { "77" }, recv.GetAll("uniq_id"));   // a gear box is opened on its own, never claimed with the rest
+				Assert.Equal("0", recv.Get("type"));   // the normal (not social) box
+
+				var prize = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.PrizeDialog>();
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // the received-prizes dialog closes at its clip's end
+				foreach (var r in prize.GetComponentsInChildren<Peltevex.Common.Animation.EventReceiver>(true)) r.OnAnimationEvent(0);
+				Engine.Run(5);
+				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.PrizeDialog>());
+				Assert.False(allGet.interactable);   // only the gear box is left
+				Assert.Contains("Gear box", Texts());
+				Assert.DoesNotContain("Potion", Texts());
+				Assert.Equal("Present", Booted.Current);
+			}
+		}
+	}
+}
