@@ -45,7 +45,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void GachaDrawsAfterConfirmAndShowsTheResultScene()
+		public void GachaDrawsAfterConfirmAndMovesToTheDrawScene()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = LoginTests.ToHome())
