@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
@@ -74,11 +75,36 @@ namespace Tests
 					if (played.Count > 0 && played[played.Count - 1] == "entry") wiping = true;
 					if (wipe.IsDone || played.Count == 0) continue;
 					wiping = true;
-					foreach (var r in wipe.GetComponentsInChildren<Peltevex.Common.Animation.EventReceiver>(true))
-						r.OnAnimationEvent(played[played.Count - 1] == "entry" ? 1 : 0);
+					ClipEnds(wipe, played[played.Count - 1] == "entry" ? 1 : 0);
 				}
 				return Current == sceneId && !wiping;
 			}, maxFrames);
+		}
+
+		// Closes the News pop-up that Home adds after login, through its own close button, back to Home.
+		public void CloseNotice()
+		{
+			Xunit.Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+			Xunit.Assert.True(RunTo("Home", 300));
+			Engine.Run(30);
+		}
+
+		// Stands in for the end of a view's clip: its animation-event receivers get the event the clip would send.
+		public static void ClipEnds(Component view, int id = 0)
+		{
+			foreach (var r in view.GetComponentsInChildren<Peltevex.Common.Animation.EventReceiver>(true)) r.OnAnimationEvent(id);
+		}
+
+		// Every text on screen.
+		public static string[] Texts()
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
+		}
+
+		// The texts of a view, shown or not.
+		public static string[] Texts(Component view)
+		{
+			return view.GetComponentsInChildren<UnityEngine.UI.Text>(true).Select(t => t.text).ToArray();
 		}
 
 		public void Dispose()

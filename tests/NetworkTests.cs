@@ -10,11 +10,6 @@ namespace Tests
 	// (by way of Game.Connect, as Home asks for its notifications), its dialogs, and the Json Reader's walk.
 	public class NetworkTests
 	{
-		static string[] Texts(Component view)
-		{
-			return view.GetComponentsInChildren<UnityEngine.UI.Text>(true).Select(t => t.text).ToArray();
-		}
-
 		static Dialog.View WaitDialog(Dialog.View after = null)
 		{
 			Dialog.View view = null;
@@ -25,7 +20,7 @@ namespace Tests
 		static void Close(Dialog.View view, int button = 0)
 		{
 			Assert.True(Host.BootScene.Press(view.Buttons[button].name + "/btn"));
-			foreach (var r in view.GetComponentsInChildren<Peltevex.Common.Animation.EventReceiver>(true)) r.OnAnimationEvent(0);
+			Booted.ClipEnds(view);
 			Engine.Run(2);
 		}
 
@@ -38,7 +33,7 @@ namespace Tests
 				game.Server.Reply("Login", "{\"res_code\": 10001, \"msg\": \"login refused\"}");
 				Assert.True(Host.BootScene.Press("title_ui/btnStart"));
 				var view = WaitDialog();
-				Assert.Contains("login refused", Texts(view));
+				Assert.Contains("login refused", Booted.Texts(view));
 				Assert.Equal("Title", Booted.Current);
 				Close(view);
 				Assert.True(game.RunTo("Logo", 300));
@@ -56,13 +51,13 @@ namespace Tests
 				game.Server.Reply("Notification", _ => null);   // unknown endpoint: 404
 				new Peltevex.Game.Notifications.Connect().RequestNotification(1, (res, c) => { got = res; code = c; });
 				var view = WaitDialog();
-				Assert.Contains(TALVORA.Text.Manager.GetText("common_connect_clienterror"), Texts(view));
+				Assert.Contains(TALVORA.Text.Manager.GetText("common_connect_clienterror"), Booted.Texts(view));
 				game.Server.Reply("Notification", "{\"res_code\": 0}");
 				Engine.DeltaTime = 6f;   // one frame outlasts the request's 5 s: its reply comes too late
 				Close(view);
 				view = WaitDialog(view);
 				Engine.DeltaTime = 1f / 30;
-				Assert.Contains(TALVORA.Text.Manager.GetText("common_connect_timeout"), Texts(view));
+				Assert.Contains(TALVORA.Text.Manager.GetText("common_connect_timeout"), Booted.Texts(view));
 				Assert.Equal(-1, code);
 				game.Server.Reply("Notification", "{\"notifications\": [{\"type\": 3}]}");   // no res_code counts as success
 				Close(view);
@@ -88,7 +83,7 @@ namespace Tests
 					Close(shown);
 				}
 				var last = WaitDialog(shown);
-				Assert.Contains(TALVORA.Text.Manager.GetText("common_connect_error_retry"), Texts(last));
+				Assert.Contains(TALVORA.Text.Manager.GetText("common_connect_error_retry"), Booted.Texts(last));
 				Close(last);
 				Engine.Run(5);
 				Assert.Equal(6, game.Server.Requests.Count(r => r.Name == "Notification"));

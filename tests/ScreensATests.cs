@@ -33,19 +33,6 @@ namespace Tests
 			return Convert.ToBase64String(bytes.ToArray());
 		}
 
-		// Closes the News pop-up Home adds after login through its own close button, back to Home.
-		internal static void CloseNotice(Booted game)
-		{
-			Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
-			Assert.True(game.RunTo("Home", 300));
-			Engine.Run(30);
-		}
-
-		static string[] Texts()
-		{
-			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
-		}
-
 		[Fact]
 		public void HomeAddsTheNewsPageWhichClosesBackToHome()
 		{
@@ -57,7 +44,7 @@ namespace Tests
 				Assert.Equal(Static.NoticeURL + "all/", page.url);
 				Assert.True(page.Visible);
 				Assert.Equal("JSESSIONID=standin-session-1", page.HeaderFields["cookie"]);
-				CloseNotice(game);
+				game.CloseNotice();
 				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Notice.View>());
 				Assert.Contains("main_menu/btnItem", Host.BootScene.Buttons());
 			}
@@ -70,13 +57,13 @@ namespace Tests
 			Booted.Replies = MasterData;
 			using (var game = LoginTests.ToHome())
 			{
-				CloseNotice(game);
+				game.CloseNotice();
 				game.Server.Reply("ItemList", "{\"res_code\":0,\"item_list\":[{\"type\":2,\"id\":1000,\"num\":3,\"list_type\":1}],\"devils\":[],\"summoners\":[]}");
 				Assert.True(Host.BootScene.Press("main_menu/btnItem"));
 				Assert.True(game.RunTo("ItemList", 600));
 				Engine.Run(30);
 				Assert.NotNull(game.Server.Last("ItemList"));
-				var texts = Texts();
+				var texts = Booted.Texts();
 				Assert.Contains("Potion", texts);   // name and description from the master data, count from the reply
 				Assert.Contains("Heals", texts);
 				Assert.Contains("3", texts);
@@ -90,10 +77,10 @@ namespace Tests
 				Assert.Equal("1", use.Get("num"));
 				var done = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
 				Assert.True(Host.BootScene.Press(done.Buttons[0].name + "/btn"));   // the "used" message closes
-				foreach (var r in done.GetComponentsInChildren<Peltevex.Common.Animation.EventReceiver>(true)) r.OnAnimationEvent(0);
+				Booted.ClipEnds(done);
 				Engine.Run(5);
-				Assert.Contains("2", Texts());   // one used: the row's count drops
-				Assert.DoesNotContain("3", Texts());
+				Assert.Contains("2", Booted.Texts());   // one used: the row's count drops
+				Assert.DoesNotContain("3", Booted.Texts());
 			}
 		}
 
@@ -104,7 +91,7 @@ namespace Tests
 			Booted.Replies = MasterData;
 			using (var game = LoginTests.ToHome())
 			{
-				CloseNotice(game);
+				game.CloseNotice();
 				game.Server.Reply("PresentList", "{\"res_code\":0,\"present_list\":[{\"present_id\":77,\"type\":2,\"id\":1000,\"num\":5,\"message\":\"Thanks\"},"
 					+ "{\"present_id\":78,\"type\":2,\"id\":2000,\"num\":1}]}");
 				game.Server.Reply("PresentRecv", "{\"res_code\":0,\"present_list\":[{\"present_id\":78,\"type\":2,\"id\":2000,\"num\":1}],\"rec_list\":[{\"type\":2,\"id\":1000,\"num\":5}],\"is_receive_failed\":false}");
@@ -114,8 +101,8 @@ namespace Tests
 				Assert.NotNull(game.Server.Last("PresentList"));
 				var allGet = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "btn_all_get");
 				Assert.True(allGet.interactable);
-				Assert.Contains("Potion", Texts());   // its row: the item's name from the master data, the count from the reply
-				Assert.Contains("5", Texts());
+				Assert.Contains("Potion", Booted.Texts());   // its row: the item's name from the master data, the count from the reply
+				Assert.Contains("5", Booted.Texts());
 
 				Assert.True(Host.BootScene.Press("present_ui/btn_all_get"));
 				Engine.Run(5);
@@ -128,12 +115,12 @@ namespace Tests
 
 				var prize = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.PrizeDialog>();
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // the received-prizes dialog closes at its clip's end
-				foreach (var r in prize.GetComponentsInChildren<Peltevex.Common.Animation.EventReceiver>(true)) r.OnAnimationEvent(0);
+				Booted.ClipEnds(prize);
 				Engine.Run(5);
 				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.PrizeDialog>());
 				Assert.False(allGet.interactable);   // only the gear box is left
-				Assert.Contains("Gear box", Texts());
-				Assert.DoesNotContain("Potion", Texts());
+				Assert.Contains("Gear box", Booted.Texts());
+				Assert.DoesNotContain("Potion", Booted.Texts());
 				Assert.Equal("Present", Booted.Current);
 			}
 		}

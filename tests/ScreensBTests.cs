@@ -10,9 +10,7 @@ namespace Tests
 	{
 		static void ToMenu(Booted game)
 		{
-			Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // Notice's close
-			Assert.True(game.RunTo("Home", 300));
-			Engine.Run(30);
+			game.CloseNotice();
 			Assert.True(Host.BootScene.Press("main_menu/btnMenu"));
 			Assert.True(Playing(game, "Menu"));
 		}
@@ -28,11 +26,6 @@ namespace Tests
 			Object.FindObjectOfType<Peltevex.Scenes.Menu.View>().onClickBtn((int)button);
 		}
 
-		static string[] Texts()
-		{
-			return Object.FindObjectsOfType<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
-		}
-
 		[Fact]
 		public void MenuShowsItsInfoAndGoesBackHome()
 		{
@@ -40,7 +33,7 @@ namespace Tests
 			using (var game = LoginTests.ToHome())
 			{
 				ToMenu(game);
-				Assert.Contains(TALVORA.Text.Manager.GetText("menu_msg"), Texts());
+				Assert.Contains(TALVORA.Text.Manager.GetText("menu_msg"), Booted.Texts());
 				Assert.True(Host.BootScene.Press("button_back/btn"));
 				Assert.True(game.RunTo("Home", 600));
 			}
@@ -59,7 +52,7 @@ namespace Tests
 				Choose(Peltevex.Scenes.Menu.Control.NextScene.Profile);
 				Assert.True(Playing(game, "Profile"));
 				Assert.NotNull(game.Server.Last("UserInfo"));
-				Assert.Contains(TALVORA.Text.Manager.GetText("profile_record_story_value", 23), Texts());
+				Assert.Contains(TALVORA.Text.Manager.GetText("profile_record_story_value", 23), Booted.Texts());
 				var name = Object.FindObjectsOfType<UnityEngine.UI.InputField>().First(f => f.name == "inpName");
 				Assert.Equal("Keeper", name.text);
 				name.text = "Newname";
@@ -112,12 +105,12 @@ namespace Tests
 				Assert.True(Engine.RunUntil(() => (dialog = Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>()) != null, 300));
 				Assert.Contains(TALVORA.Text.Manager.GetText("setting_connect_failure_txt"), dialog.GetComponentsInChildren<UnityEngine.UI.Text>(true).Select(t => t.text));
 				Assert.True(Host.BootScene.Press(dialog.Buttons[1].name + "/btn"));   // retry sends again
-				foreach (var r in dialog.GetComponentsInChildren<Peltevex.Common.Animation.EventReceiver>(true)) r.OnAnimationEvent(0);
+				Booted.ClipEnds(dialog);
 				var first = dialog;
 				Assert.True(Engine.RunUntil(() => (dialog = Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>()) != null && dialog != first, 300));
 				Assert.Equal(2, game.Server.Requests.Count(q => q.Name == "SettingSave"));
 				Assert.True(Host.BootScene.Press(dialog.Buttons[0].name + "/btn"));   // end leaves
-				foreach (var r in dialog.GetComponentsInChildren<Peltevex.Common.Animation.EventReceiver>(true)) r.OnAnimationEvent(0);
+				Booted.ClipEnds(dialog);
 				Assert.True(Playing(game, "Menu"));
 				Assert.Equal(2, game.Server.Requests.Count(q => q.Name == "SettingSave"));
 			}

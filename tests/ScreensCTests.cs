@@ -17,9 +17,7 @@ namespace Tests
 		static Booted ToHome()
 		{
 			var game = LoginTests.ToHome();
-			Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // the Notice pop-up's close
-			Assert.True(game.RunTo("Home", 300));
-			Engine.Run(30);
+			game.CloseNotice();
 			game.Server.Reply("Party", Party);
 			return game;
 		}

@@ -7,16 +7,9 @@ namespace Tests
 	// Shop, Gacha and Facility, reached from Home's footer once the Notice pop-up is closed.
 	public class ScreensDTests
 	{
-		static string[] Texts()
-		{
-			return Object.FindObjectsOfType<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
-		}
-
 		static void Footer(Booted game, string button)
 		{
-			Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // Notice's close button
-			Assert.True(game.RunTo("Home", 300));
-			Engine.Run(30);
+			game.CloseNotice();
 			Assert.True(Host.BootScene.Press("main_menu/" + button));
 		}
 
@@ -34,8 +27,8 @@ namespace Tests
 				Assert.True(game.RunTo("Shop", 900));
 				Engine.Run(60);
 				Assert.NotNull(game.Server.Last("Shop"));
-				Assert.Contains("7", Texts());   // usr.cp in the resource bar
-				Assert.Contains("shop_tab_item", Texts());
+				Assert.Contains("7", Booted.Texts());   // usr.cp in the resource bar
+				Assert.Contains("shop_tab_item", Booted.Texts());
 
 				Assert.True(Host.BootScene.Press("shop_ui/btn_gem"));
 				Engine.Run(30);
@@ -57,12 +50,12 @@ namespace Tests
 				Footer(game, "btnGacha");
 				Assert.True(game.RunTo("Gacha", 900));
 				Engine.Run(60);
-				Assert.Contains("Summon A", Texts());
-				Assert.Contains("50", Texts());   // material.own
+				Assert.Contains("Summon A", Booted.Texts());
+				Assert.Contains("50", Booted.Texts());   // material.own
 
 				Assert.True(Host.BootScene.Press("btnViewExec/btn"));   // single draw: the confirm dialog
 				Engine.Run(30);
-				Assert.Contains("gacha_confirm_ok", Texts());
+				Assert.Contains("gacha_confirm_ok", Booted.Texts());
 				Assert.Null(game.Server.Last("GachaExec"));
 				Assert.True(Host.BootScene.Press("btn_res_s/btn"));     // its OK
 				Assert.True(game.RunTo("GachaScene", 900));
@@ -83,7 +76,7 @@ namespace Tests
 				Assert.True(game.RunTo("Facility", 900));
 				Engine.Run(60);
 				Assert.NotNull(game.Server.Last("Facility"));
-				Assert.Contains("Welcome", Texts());
+				Assert.Contains("Welcome", Booted.Texts());
 				Assert.Contains("facility_ui/btnReport", Host.BootScene.Buttons());
 			}
 		}

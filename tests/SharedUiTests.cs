@@ -18,16 +18,6 @@ namespace Tests
 			return game;
 		}
 
-		static void ClipEnds(Component view, int id = 0)
-		{
-			foreach (var r in view.GetComponentsInChildren<EventReceiver>(true)) r.OnAnimationEvent(id);
-		}
-
-		static string[] Texts(Component view)
-		{
-			return view.GetComponentsInChildren<UnityEngine.UI.Text>(true).Select(t => t.text).ToArray();
-		}
-
 		[Fact]
 		public void DialogButtonCallsBackAndClosesWithItsIndex()
 		{
@@ -39,11 +29,11 @@ namespace Tests
 				buttons[1].onClick = () => clicked = 1;
 				var dialog = new Dialog.Control("title", "message", null, i => closed = i, Dialog.Size.M, buttons);
 				Engine.Run(2);
-				Assert.Contains("message", Texts(dialog.View));
+				Assert.Contains("message", Booted.Texts(dialog.View));
 				Assert.True(Host.BootScene.Press(dialog.View.Buttons[1].name + "/btn"));
 				Assert.Equal(1, clicked);
 				Assert.Contains("out", dialog.View.GetComponentInChildren<Animator>(true).played);
-				ClipEnds(dialog.View);
+				Booted.ClipEnds(dialog.View);
 				Assert.Equal(1, closed);
 			}
 		}
@@ -57,7 +47,7 @@ namespace Tests
 				game.Server.Reply("LoadInfo", "{\"res_code\": 1201, \"msg\": \"server error\"}");
 				Dialog.View view = null;
 				Assert.True(Engine.RunUntil(() => (view = Object.FindObjectOfType<Dialog.View>()) != null, 600));
-				Assert.Contains("server error", Texts(view));
+				Assert.Contains("server error", Booted.Texts(view));
 				game.Server.Unreply("LoadInfo");
 				game.Server.ClearRequests();
 				Assert.True(Host.BootScene.Press(view.Buttons[0].name + "/btn"));
@@ -121,10 +111,10 @@ namespace Tests
 				var wipe = Object.FindObjectsOfType<Peltevex.Common.SceneWipe>().Single(w => w.name.StartsWith("vortex_wipe"));
 				var anim = wipe.GetComponentInChildren<Animator>(true);
 				Assert.True(Engine.RunUntil(() => anim.played.Contains("entry"), 60));
-				ClipEnds(wipe, 1);
+				Booted.ClipEnds(wipe, 1);
 				Assert.True(Engine.RunUntil(() => anim.played.Contains("out"), 120));
 				Assert.NotSame(title, TALVORA.Scene.Manager.CurrentScene);
-				ClipEnds(wipe, 0);
+				Booted.ClipEnds(wipe, 0);
 				Assert.True(wipe.IsDone);
 				Assert.Contains(Sources("se_source"), s => s.player.CueId == (int)Peltevex.Sound.SE_SYS_CMN.SYS_SCN_CHANGE);
 			}
@@ -158,7 +148,7 @@ namespace Tests
 				Engine.Run(2);
 				var rows = view.GetComponentsInChildren<Peltevex.Game.Guild.Member.ItemView>();
 				Assert.Equal(names.Length, rows.Length);
-				for (int i = 0; i < rows.Length; i++) Assert.Contains(names[i], Texts(rows[i]));
+				for (int i = 0; i < rows.Length; i++) Assert.Contains(names[i], Booted.Texts(rows[i]));
 			}
 		}
 
