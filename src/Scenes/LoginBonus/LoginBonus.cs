@@ -1068,26 +1068,9 @@ namespace Peltevex.Scenes.LoginBonus
         }
     }
 
-    public class LBCommandPlayLimited : LBCommand
+    // 限定ページもイベントページと同じ流れで再生する
+    public class LBCommandPlayLimited : LBCommandPlayEvent
     {
-        public override void Init()
-        {
-            base.Init();
-
-            commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.STAMP_ANIM, lbPlayer));
-            commands.Add(LBCommand.CreateFactory(LBCommand.CommandType.NEXT_STAMP_ANIM, lbPlayer));
-        }
-
-        public override IEnumerator Proc()
-        {
-            int index = 0;
-            int.TryParse(param.Length > 0 ? param[0] : null, out index);
-            yield return lbPlayer.ChangePage(index);
-
-            yield return base.Proc();
-
-            yield return lbPlayer.TouchWaitPage();
-        }
     }
 
     public class LBCommandStampAnim : LBCommand
