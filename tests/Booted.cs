@@ -62,23 +62,10 @@ namespace Tests
 			get { var s = TALVORA.Scene.Manager.CurrentScene; return s == null ? null : s.GetType().Namespace.Substring("Peltevex.Scenes.".Length); }
 		}
 
-		// Runs frames until that scene is current, standing in for the wipe clips on the way: a wipe's
-		// clip sends 1 when its entry has covered the screen and 0 when its out has uncovered it.
+		// Runs frames until that scene is current and its wipe (played by the host's Clips) has uncovered it.
 		public bool RunTo(string sceneId, int maxFrames = 600)
 		{
-			return Engine.RunUntil(() =>
-			{
-				bool wiping = false;   // done only once the scene's wipe has uncovered it too (its control starts then)
-				foreach (var wipe in UnityEngine.Object.FindObjectsOfType<Peltevex.Common.SceneWipe>())
-				{
-					var played = wipe.GetComponentInChildren<Animator>(true).played;
-					if (played.Count > 0 && played[played.Count - 1] == "entry") wiping = true;
-					if (wipe.IsDone || played.Count == 0) continue;
-					wiping = true;
-					ClipEnds(wipe, played[played.Count - 1] == "entry" ? 1 : 0);
-				}
-				return Current == sceneId && !wiping;
-			}, maxFrames);
+			return Engine.RunUntil(() => Current == sceneId && !Host.Clips.Wiping(), maxFrames);
 		}
 
 		// Closes the News pop-up that Home adds after login, through its own close button, back to Home.

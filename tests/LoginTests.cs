@@ -78,7 +78,6 @@ namespace Tests
 				Assert.NotEqual(Peltevex.Utility.ShaderSet.GraphicsQualityLevel.High, Context.Instance.GraphicsQuality);
 				view.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).First(t => t.name == "tglQualityHigh").isOn = true;
 				Assert.True(Host.BootScene.Press(view.Buttons[0].name + "/btn"));
-				Booted.ClipEnds(view);
 				Engine.Run(30);
 				Assert.Equal((int)Peltevex.Utility.ShaderSet.GraphicsQualityLevel.High, Static.GraphicSettingResult);
 				Assert.Equal(Peltevex.Utility.ShaderSet.GraphicsQualityLevel.High, Context.Instance.GraphicsQuality);

@@ -20,7 +20,6 @@ namespace Tests
 		static void Close(Dialog.View view, int button = 0)
 		{
 			Assert.True(Host.BootScene.Press(view.Buttons[button].name + "/btn"));
-			Booted.ClipEnds(view);
 			Engine.Run(2);
 		}
 

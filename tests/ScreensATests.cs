@@ -1,8 +1,5 @@
 using System;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Text;
 using Peltevex.Common;
 using UnityEngine;
 using Xunit;
@@ -12,27 +9,6 @@ namespace Tests
 	// Screens reached from Home: the News pop-up Home adds after login, the inventory and the present box.
 	public class ScreensATests
 	{
-		// Master data the screens read (an item, a gear box item, a devil race): Login lists all three types, so each is fetched.
-		// Set as Booted.Replies inside the fresh run, before LoginTests.ToHome().
-		internal static void MasterData(ServerStandIn.GameServer server)
-		{
-			var data = new[] {
-				"{\"item\":[{\"id\":1000,\"name\":\"Potion\",\"img\":\"1000\",\"desc\":\"Heals\"},{\"id\":2000,\"name\":\"Gear box\",\"effect_type\":19,\"param\":\"5\"}],\"prize\":[]}",
-				"{\"dvl\":[],\"dvl_race\":[{\"id\":1,\"name\":\"Fairy\",\"sort_id\":1}],\"dvl_lv\":[0]}",
-				"{\"gd_schedule\":[]}" };
-			var login = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Login.json"))
-				.Replace("{ \"type\": \"data3\"", "{ \"type\": \"data1\", \"version\": \"1\" }, { \"type\": \"data2\", \"version\": \"1\" }, { \"type\": \"data3\"");
-			server.Reply("Login", login);
-			server.Reply("GetBaseData", r => "{\"res_code\":0,\"data\":\"" + Gzip(data[r.Get("type")[4] - '1']) + "\"}");
-		}
-
-		static string Gzip(string text)
-		{
-			var bytes = new MemoryStream();
-			using (var gz = new GZipStream(bytes, CompressionLevel.Optimal)) gz.Write(Encoding.UTF8.GetBytes(text));
-			return Convert.ToBase64String(bytes.ToArray());
-		}
-
 		[Fact]
 		public void HomeAddsTheNewsPageWhichClosesBackToHome()
 		{
@@ -54,7 +30,6 @@ namespace Tests
 		public void ItemButtonListsTheOwnedItemsAndUsesOne()
 		{
 			if (Booted.Fresh(this)) return;
-			Booted.Replies = MasterData;
 			using (var game = LoginTests.ToHome())
 			{
 				game.CloseNotice();
@@ -77,7 +52,6 @@ namespace Tests
 				Assert.Equal("1", use.Get("num"));
 				var done = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
 				Assert.True(Host.BootScene.Press(done.Buttons[0].name + "/btn"));   // the "used" message closes
-				Booted.ClipEnds(done);
 				Engine.Run(5);
 				Assert.Contains("2", Booted.Texts());   // one used: the row's count drops
 				Assert.DoesNotContain("3", Booted.Texts());
@@ -88,7 +62,6 @@ namespace Tests
 		public void PresentBoxClaimsAllButGearBoxes()
 		{
 			if (Booted.Fresh(this)) return;
-			Booted.Replies = MasterData;
 			using (var game = LoginTests.ToHome())
 			{
 				game.CloseNotice();

@@ -105,12 +105,10 @@ namespace Tests
 				Assert.True(Engine.RunUntil(() => (dialog = Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>()) != null, 300));
 				Assert.Contains(TALVORA.Text.Manager.GetText("setting_connect_failure_txt"), dialog.GetComponentsInChildren<UnityEngine.UI.Text>(true).Select(t => t.text));
 				Assert.True(Host.BootScene.Press(dialog.Buttons[1].name + "/btn"));   // retry sends again
-				Booted.ClipEnds(dialog);
 				var first = dialog;
 				Assert.True(Engine.RunUntil(() => (dialog = Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>()) != null && dialog != first, 300));
 				Assert.Equal(2, game.Server.Requests.Count(q => q.Name == "SettingSave"));
 				Assert.True(Host.BootScene.Press(dialog.Buttons[0].name + "/btn"));   // end leaves
-				Booted.ClipEnds(dialog);
 				Assert.True(Playing(game, "Menu"));
 				Assert.Equal(2, game.Server.Requests.Count(q => q.Name == "SettingSave"));
 			}

@@ -7,8 +7,8 @@ using Dialog = Peltevex.Common.UI.Dialog;
 
 namespace Tests
 {
-	// The shared UI every screen uses, on a game booted to Caution. The missing prefabs' clips fire no animation
-	// events, so a test fires the one a clip would end with (EventReceiver.OnAnimationEvent).
+	// The shared UI every screen uses, on a game booted to Caution. The host's Clips play the wipe's and the
+	// dialog's clips, as it does in a run.
 	public class SharedUiTests
 	{
 		static Booted Boot()
@@ -33,7 +33,7 @@ namespace Tests
 				Assert.True(Host.BootScene.Press(dialog.View.Buttons[1].name + "/btn"));
 				Assert.Equal(1, clicked);
 				Assert.Contains("out", dialog.View.GetComponentInChildren<Animator>(true).played);
-				Booted.ClipEnds(dialog.View);
+				Engine.Run(1);
 				Assert.Equal(1, closed);
 			}
 		}
@@ -110,11 +110,10 @@ namespace Tests
 				Peltevex.Sys.Scene.Manager.Change("Title", new Peltevex.Sys.Scene.Attribute { wipe = Peltevex.Sys.Scene.Wipe.Vortex });
 				var wipe = Object.FindObjectsOfType<Peltevex.Common.SceneWipe>().Single(w => w.name.StartsWith("vortex_wipe"));
 				var anim = wipe.GetComponentInChildren<Animator>(true);
-				Assert.True(Engine.RunUntil(() => anim.played.Contains("entry"), 60));
-				Booted.ClipEnds(wipe, 1);
 				Assert.True(Engine.RunUntil(() => anim.played.Contains("out"), 120));
+				Assert.Equal(new[] { "entry", "out" }, anim.played.Where(p => p == "entry" || p == "out"));
 				Assert.NotSame(title, TALVORA.Scene.Manager.CurrentScene);
-				Booted.ClipEnds(wipe, 0);
+				Engine.Run(1);
 				Assert.True(wipe.IsDone);
 				Assert.Contains(Sources("se_source"), s => s.player.CueId == (int)Peltevex.Sound.SE_SYS_CMN.SYS_SCN_CHANGE);
 			}

@@ -13,7 +13,9 @@
 //
 // Any path ending in <name>.do gets the reply for <name>; a name with no reply gets 404. In a reply
 // or placed text, the token {server} is replaced by Address, so GetUrl can hand out
-// "{server}sim/" and "{server}chat/". Nothing is accepted by default: purchase endpoints have no
+// "{server}sim/" and "{server}chat/". Master data is kept readable in data-folder/basedata/<type>/*.json
+// (each file a part of the tables, arrays joined); GetBaseData with that type answers it in the game's
+// format (base64 of its gzip). Nothing is accepted by default: purchase endpoints have no
 // reply unless a test places one.
 //
 // Protocol (as TALVORA.Http.Connection speaks it): fields form-encoded in the query (GET) or an
@@ -28,6 +30,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading;
 
@@ -290,7 +293,41 @@ namespace ServerStandIn
             if (reply != null) return reply(received);
             if (DataFolder == null) return null;
             string file = Path.Combine(DataFolder, received.Name + ".json");
-            return File.Exists(file) ? File.ReadAllText(file) : null;
+            if (File.Exists(file)) return File.ReadAllText(file);
+            string type = received.Get("type");
+            string folder = Path.Combine(DataFolder, "basedata", type ?? string.Empty);
+            if (received.Name != "GetBaseData" || type == null || !Directory.Exists(folder)) return null;
+            return "{\"res_code\":0,\"data\":\"" + Gzip(MasterData(folder)) + "\"}";
+        }
+
+        // The files of one master-data type, merged: each key's arrays are joined in file-name order.
+        static string MasterData(string folder)
+        {
+            var data = new JsonObject();
+            var files = Directory.GetFiles(folder, "*.json");
+            Array.Sort(files, StringComparer.Ordinal);
+            foreach (var file in files)
+            {
+                foreach (var pair in JsonNode.Parse(File.ReadAllText(file)).AsObject())
+                {
+                    var had = data[pair.Key] as JsonArray;
+                    var add = pair.Value == null ? null : pair.Value.DeepClone();
+                    if (had == null || !(add is JsonArray)) data[pair.Key] = add;
+                    else foreach (var item in add.AsArray()) had.Add(item.DeepClone());
+                }
+            }
+            return data.ToJsonString();
+        }
+
+        static string Gzip(string text)
+        {
+            var bytes = new MemoryStream();
+            using (var gz = new System.IO.Compression.GZipStream(bytes, System.IO.Compression.CompressionLevel.Optimal))
+            {
+                byte[] plain = Encoding.UTF8.GetBytes(text);
+                gz.Write(plain, 0, plain.Length);
+            }
+            return Convert.ToBase64String(bytes.ToArray());
         }
 
         byte[] FindFile(string path)
