@@ -59,7 +59,7 @@ namespace Tests
 				Assert.Equal("standin-chat-key", game.Server.Last("ChatStart").Get("key"));
 				Assert.Equal(100001, Static.UserID);
 				var level = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().First(t => t.name == "user_level");
-				Assert.Equal("1", level.text);   // Home.json's usr.lv
+				Assert.Equal("12", level.text);   // Home.json's usr.lv
 				Assert.Contains("main_menu/btnHome", Host.BootScene.Buttons());
 			}
 		}

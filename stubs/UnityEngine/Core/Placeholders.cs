@@ -112,6 +112,7 @@ namespace UnityEngine
             int n = typeof(Object).IsAssignableFrom(et) && m.Success && depth < MaxDepth ? Math.Min(int.Parse(m.Value), 8) : 0;
             if (et.IsPrimitive || et.IsEnum || et.Namespace == "UnityEngine" && et.IsValueType || et == typeof(Sprite)) n = ValueTableLength;   // a table of values (colors, sizes, sprites) indexed by the code
             if (et == typeof(UI.Toggle) && depth < MaxDepth) n = ValueTableLength;   // a row of choices the code indexes by the chosen value
+            if ((typeof(Transform).IsAssignableFrom(et) || typeof(UI.Graphic).IsAssignableFrom(et)) && n == 0 && depth < MaxDepth) n = ValueTableLength;   // a row of slots or images the code fills by position
             if (!typeof(Object).IsAssignableFrom(et) && et.IsDefined(typeof(SerializableAttribute), false) && et.GetFields().Any(f => f.FieldType == typeof(UI.Toggle)) && depth < MaxDepth) n = ValueTableLength;   // entries holding a toggle: a row of tabs the code indexes by the chosen tab
             var a = Array.CreateInstance(et, n);
             for (int i = 0; i < n; i++)
