@@ -60,7 +60,7 @@ namespace Peltevex.Scenes.Battle
 
         /// <summary>
         /// 状態ID(スキルデータの状態 type)。1～6 が状態異常、8～16 が良い状態で Devil の
-        /// BAD_STATUS_* / GOOD_STATUS_* と同じ値
+        /// BAD_STATUS_* / GOOD_STATUS_* と同じ値。SPIDER はスキルの bind で付く拘束
         /// </summary>
         public enum CONDITION
         {
@@ -81,7 +81,7 @@ namespace Peltevex.Scenes.Battle
             RIDIA = 15,
             GOOD_REPEL_ALMIGHTY = 16,
             ENDURE = 17,
-            SPIDER = 18,
+            SPIDER = BIND,
             SLEEP = 20,
             CONFUSION = 22,
             PETRIFICATION = 23,

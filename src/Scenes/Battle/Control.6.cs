@@ -34,7 +34,7 @@ namespace Peltevex.Scenes.Battle
             if (gameManager_.IsEnableAuto == false)
             {
                 AutoMode.Enable = false;
-                Common.Static.setPrefInt(Common.Static.PrefKey.QuestAutoModeType, (int)AutoMode.AutoType.Normal);
+                Common.Static.setPrefInt(Common.Static.PrefKey.QuestAutoModeType, (int)AutoMode.AutoType.Invalid);
             }
 
             conditionalManager_.BattleStart();

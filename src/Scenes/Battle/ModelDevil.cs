@@ -145,7 +145,10 @@ namespace Peltevex.Scenes.Battle
             {
                 public short type_;
                 public short value_;
+                /// <summary>残りターン。0 は時間では切れない</summary>
                 public int turn_;
+                /// <summary>掛かってから迎えた行動の数(回復率の段階)</summary>
+                public int elapsed_;
                 public bool isChantPlayer_;
                 public string name_;
             }
@@ -186,7 +189,8 @@ namespace Peltevex.Scenes.Battle
                 data.value_ = value;
                 data.isChantPlayer_ = isChantPlayer;
                 data.name_ = name;
-                data.turn_ = DefaultTurn(type);
+                data.turn_ = DefaultTurn(type, value);
+                data.elapsed_ = 0;
             }
 
             public void remove(short type)
@@ -209,7 +213,7 @@ namespace Peltevex.Scenes.Battle
                 var ret = new ConditionArray();
                 foreach (var data in list_)
                 {
-                    ret.list_.Add(new Data() { type_ = data.type_, value_ = data.value_, turn_ = data.turn_, isChantPlayer_ = data.isChantPlayer_, name_ = data.name_ });
+                    ret.list_.Add(new Data() { type_ = data.type_, value_ = data.value_, turn_ = data.turn_, elapsed_ = data.elapsed_, isChantPlayer_ = data.isChantPlayer_, name_ = data.name_ });
                 }
                 return ret;
             }
@@ -237,17 +241,18 @@ namespace Peltevex.Scenes.Battle
             }
 
             /// <summary>
-            /// 持続ターンは定数から。定数の無い状態は解除されるまで続く(0)
+            /// 呪いと衰弱の持続ターンは定数から、バリアとリディアは値が持続ターン。
+            /// 他は解除されるまで続く(0)
             /// </summary>
-            private static int DefaultTurn(short type)
+            private static int DefaultTurn(short type, short value)
             {
                 var consts = BattleCommon.Singleton<GameManager>.Instance.BattleBD.consts;
                 switch (type)
                 {
                     case Const.Devil.BAD_STATUS_CURSE: return consts.curse_turn_num;
                     case Const.Devil.BAD_STATUS_INFIRMITY: return consts.infirmity_turn_num;
-                    case Const.Devil.GOOD_STATUS_BARRIER: return consts.barrier_turn_num;
-                    case Const.Devil.GOOD_STATUS_REDIA: return consts.redia_turn_num;
+                    case Const.Devil.GOOD_STATUS_BARRIER:
+                    case Const.Devil.GOOD_STATUS_REDIA: return value;
                 }
                 return 0;
             }
@@ -473,7 +478,7 @@ namespace Peltevex.Scenes.Battle
             // 敵は PvP 以外ではMPを消費しない
             IsMPNoCost = !group.IsPlayer;
 
-            hp_ = data.hp > 0 ? (int)data.hp : (int)data.hpmx;
+            hp_ = data.hp;
             mp_ = data.mp;
 
             SetupSkills();
@@ -604,25 +609,64 @@ namespace Peltevex.Scenes.Battle
         public static bool hasGoodStatus_Redia(ModelDevil devil) { return devil.HasGoodRedia; }
 
         /// <summary>
-        /// 行動前に状態異常の持続を一つ進め、切れたものを返す
+        /// 行動前に状態異常を進め、治ったものを返す。呪いと衰弱は持続ターンで切れ、
+        /// 他は行動のたびに経過数ごとの回復率(Context.bad_status)で治る
         /// </summary>
         public List<Action.Condition> updateConditions()
         {
-            var ret = new List<Action.Condition>();
-            foreach (var data in conditions_.CountDown(data => isBadCondition(data.type_)))
+            var recovered = conditions_.CountDown(data => isBadCondition(data.type_));
+            for (int i = 0; i < conditions_.Size; ++i)
             {
+                var data = conditions_[i];
+                if (!isBadCondition(data.type_) || 0 < data.turn_)
+                {
+                    continue;
+                }
+                data.elapsed_++;
+                if (BattleCommon.Random.LE(RecoveryRate(data)))
+                {
+                    recovered.Add(data);
+                }
+            }
+
+            var ret = new List<Action.Condition>();
+            foreach (var data in recovered)
+            {
+                conditions_.remove(data.type_);
                 ret.Add(new Action.Condition() { type_ = data.type_, action_ = Action.Condition.Action_Remove, value_ = data.value_, name_ = data.name_ });
             }
             return ret;
         }
 
         /// <summary>
-        /// ターン終了時に良い状態の持続を一つ進め、切れた type を返す
+        /// 回復率(%)。経過数の段階(表の最後で止まる)に自分のパッシブを足し、相手の召喚士スキルを引く
+        /// </summary>
+        private float RecoveryRate(ConditionArray.Data data)
+        {
+            float rate = 0f;
+            var table = Common.Context.bad_status != null ? Array.Find(Common.Context.bad_status, bad => bad != null && bad.bad_id == data.type_) : null;
+            if (table != null && table.rate != null && 0 < table.rate.Length)
+            {
+                rate = table.rate[Mathf.Min(data.elapsed_, table.rate.Length) - 1];
+            }
+            rate += SkillPassive.BadStatusRecoveryRatio(this, data.type_);
+            var opposite = BattleCommon.Singleton<GameManager>.Instance.Model.GetOppGroup(this);
+            if (opposite != null)
+            {
+                rate -= SkillSummoner.BadStatusTurnExt(opposite.Summoner, data.type_);
+            }
+            return rate;
+        }
+
+        /// <summary>
+        /// ターン終了時に良い状態の持続を一つ進め、切れた type を返す。
+        /// バフと同じく、掛けた側の相手のターンの終わりに進む
         /// </summary>
         public List<int> updateGoodConditions()
         {
+            bool isPlayerTurn = BattleCommon.Singleton<GameManager>.Instance.IsPlayerTurn;
             var ret = new List<int>();
-            foreach (var data in conditions_.CountDown(data => !isBadCondition(data.type_)))
+            foreach (var data in conditions_.CountDown(data => !isBadCondition(data.type_) && data.isChantPlayer_ != isPlayerTurn))
             {
                 ret.Add(data.type_);
             }
@@ -651,7 +695,7 @@ namespace Peltevex.Scenes.Battle
         }
 
         /// <summary>
-        /// リジェネ(REDIA)中なら最大HPの定数割合を回復する
+        /// リディア中なら毎ターンと同じ量(DevilCalc.Ridea)を回復する
         /// </summary>
         public void procAutoRestore()
         {
@@ -659,7 +703,7 @@ namespace Peltevex.Scenes.Battle
             {
                 return;
             }
-            incHP(Number.truncate(HPMax * Number.percentToRatio((float)Consts.redia_heal_rate)), false);
+            incHP(DevilCalc.Ridea(this), false);
         }
         #endregion
 

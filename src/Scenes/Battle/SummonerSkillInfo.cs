@@ -9,7 +9,7 @@ namespace Peltevex.Scenes.Battle
     {
         UseItemPressturnHalf = ServerGame.SUMMONER_SKILL_TYPE_ITEM_USE_ICON_COST_HALF,
         MPCostCut = ServerGame.SUMMONER_SKILL_TYPE_SKILL_USE_NO_MP,
-        STATUS_ABN_DAMAGE = ServerGame.SUMMONER_SKILL_TYPE_POISON_DAMAGE_UP,
+        STATUS_ABN_DAMAGE = ServerGame.SUMMONER_SKILL_TYPE_BIND_DAMAGE_UP,
         FirstSteal = ServerGame.SUMMONER_SKILL_TYPE_WAVE_START_FIRST_ROB,
         WaveMoveHeal = ServerGame.SUMMONER_SKILL_TYPE_WAVE_HP_PERCENT_RECOVER,
         WaveMoveHealMP = ServerGame.SUMMONER_SKILL_TYPE_WAVE_MP_RECOVER,
@@ -27,7 +27,7 @@ namespace Peltevex.Scenes.Battle
         PoisonRateUp = ServerGame.SUMMONER_SKILL_TYPE_POISON_DAMAGE_UP,
         HealPlus = ServerGame.SUMMONER_SKILL_TYPE_HEAL_UP,
         PassPressCost = ServerGame.SUMMONER_SKILL_TYPE_PASS_ICON_COST_NONE,
-        ConditionPoisonExt = ServerGame.SUMMONER_SKILL_TYPE_GENERAL_PURPOSE_SKILL,
+        ConditionPoisonExt = ServerGame.SUMMONER_SKILL_TYPE_CLOSE_RECOVER_DOWN,
         PhysicalRateUp = ServerGame.SUMMONER_SKILL_TYPE_CHARGE_PHYSICAL_DAMAGE_UP,
         MagicRateUp = ServerGame.SUMMONER_SKILL_TYPE_CHARGE_MAGIC_DAMAGE_UP,
         CounterRateUp = ServerGame.SUMMONER_SKILL_TYPE_COUNTER_ATTACK_DAMAGE_UP,
