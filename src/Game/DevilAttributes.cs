@@ -317,12 +317,12 @@ namespace Peltevex.Game
         //ダンジョン内表示デビルのエフェクト位置リセット
         public void InitEffectScale()
         {
-            // The scale is measured against the last applied factor, so repeat calls scale only by
+            // The scale is measured against the one of the last call, so repeat calls scale only by
             // the change since then.
             float scaled = transform.lossyScale.x / prevScale;
             TALVORA.Art.Particle.Utility.ScaleParticle( transform, scaled );
             //エミターの大きさにあわせてオフセットも調整する
-            prevScale = scaled;
+            prevScale = transform.lossyScale.x;
 
             //マテリアルのスケーリングを変更
             Renderer[] renderers = GetComponentsInChildren<Renderer>();

@@ -19,9 +19,10 @@
 // reply unless a test places one.
 //
 // Protocol (as TALVORA.Http.Connection speaks it): fields form-encoded in the query (GET) or an
-// application/x-www-form-urlencoded body (POST); header User-Agent; cookie JSESSIONID=<sid> once
-// Login handed one out. A sealed request carries the single field "e" = Base64(IV + AES-128-CBC
-// cipher of the form text, PKCS7, key = MD5(UTF-8 key string)); its reply is sealed the same way.
+// application/x-www-form-urlencoded body (POST) or the parts of a multipart/form-data body (POST);
+// header User-Agent; cookie JSESSIONID=<sid> once Login handed one out. A sealed request carries
+// the single field "e" = Base64(IV + AES-128-CBC cipher of the form text, PKCS7, key = MD5(UTF-8
+// key string)); its reply is sealed the same way.
 // The server opens it with a key given by AddKey or an "ek" value it sent in an earlier reply.
 using System;
 using System.Collections.Generic;
@@ -211,12 +212,23 @@ namespace ServerStandIn
             var req = context.Request;
             string path = Uri.UnescapeDataString(req.Url.AbsolutePath).TrimStart('/');
             string form = req.Url.Query.Length > 1 ? req.Url.Query.Substring(1) : string.Empty;
+            List<KeyValuePair<string, string>> parts = null;
             if (req.HasEntityBody)
             {
-                using (var reader = new StreamReader(req.InputStream, Encoding.UTF8))
+                var boundary = Regex.Match(req.ContentType ?? string.Empty, "^multipart/form-data;.*boundary=\"?([^\";]+)");
+                if (boundary.Success)
                 {
-                    string body = reader.ReadToEnd();
-                    if (body.Length > 0) form = form.Length > 0 ? form + "&" + body : body;
+                    var raw = new MemoryStream();
+                    req.InputStream.CopyTo(raw);
+                    parts = Multipart(raw.ToArray(), boundary.Groups[1].Value);
+                }
+                else
+                {
+                    using (var reader = new StreamReader(req.InputStream, Encoding.UTF8))
+                    {
+                        string body = reader.ReadToEnd();
+                        if (body.Length > 0) form = form.Length > 0 ? form + "&" + body : body;
+                    }
                 }
             }
 
@@ -245,6 +257,7 @@ namespace ServerStandIn
                 received.Key = key;
                 fields = ParseForm(opened);
             }
+            if (parts != null) fields.AddRange(parts);
             received.Fields = fields;
 
             if (path.EndsWith(".do", StringComparison.Ordinal))
@@ -401,6 +414,22 @@ namespace ServerStandIn
                 string k = eq < 0 ? part : part.Substring(0, eq);
                 string v = eq < 0 ? string.Empty : part.Substring(eq + 1);
                 list.Add(new KeyValuePair<string, string>(Unescape(k), Unescape(v)));
+            }
+            return list;
+        }
+
+        // a multipart/form-data body: each part's name and text (a file part's bytes kept one char a byte)
+        static List<KeyValuePair<string, string>> Multipart(byte[] body, string boundary)
+        {
+            var list = new List<KeyValuePair<string, string>>();
+            foreach (string part in Encoding.Latin1.GetString(body).Split("--" + boundary))
+            {
+                int head = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                var name = head < 0 ? Match.Empty : Regex.Match(part.Substring(0, head), "name=\"([^\"]*)\"");
+                if (!name.Success) continue;
+                string value = part.Substring(head + 4, part.Length - head - 4 - (part.EndsWith("\r\n", StringComparison.Ordinal) ? 2 : 0));
+                if (part.Substring(0, head).IndexOf("filename=", StringComparison.Ordinal) < 0) value = Encoding.UTF8.GetString(Encoding.Latin1.GetBytes(value));
+                list.Add(new KeyValuePair<string, string>(name.Groups[1].Value, value));
             }
             return list;
         }

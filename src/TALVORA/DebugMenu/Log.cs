@@ -110,6 +110,7 @@ namespace TALVORA.DebugMenu
 		public void initialize_()
 		{
 			initialize_core_();
+			Application.logMessageReceived += cbLog_;
 
 			var m = Common.Singleton<Manager>.Instance;
 			panelError_ = m.addTab("Debug Log [Error]", (Window w) => onGui_(DebugLogType.Error));

@@ -176,5 +176,20 @@ namespace TALVORA.DebugMenu
 		{
 		}
 
+		///////////////////////////////////////////////////////////////////////////
+		private void OnGUI()
+		{
+			string[] titles = new string[tabs_.Count];
+			for( int i = 0; i < tabs_.Count; ++i )
+			{
+				titles[i] = tabs_[i].Title;
+			}
+
+			GUILayout.BeginVertical();
+			TabIndex = Common.FitGUI.SelectionGrid( TabIndex, titles, titles.Length );
+			tabs_[TabIndex].draw();
+			GUILayout.EndVertical();
+		}
+
 	}
 }

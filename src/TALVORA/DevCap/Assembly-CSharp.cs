@@ -204,6 +204,18 @@ namespace TALVORA.DevCap
         // 更新
         void Update()
         {
+            // トリガーされたらキャプチャしてアップロード
+            if (IsCaptureTriggerOn())
+            {
+                if (requireToken)
+                {
+                    StartCaptureAndUploadWithToken(Request.Create(), Request.Create());
+                }
+                else
+                {
+                    StartCaptureAndUpload(Request.Create());
+                }
+            }
         }
 
         // トークン取得開始
@@ -495,9 +507,9 @@ namespace TALVORA.DevCap
         // 有効判定
         static bool DevCapEnable
         {
-            // This always returns false, so Awake destroys every Manager and both public requests
+            // Without an upload address, Awake destroys every Manager and both public requests
             // return at once without calling the callback.
-            get { return false; }
+            get { return !string.IsNullOrEmpty(uploadURL); }
         }
 
         static string KeyToFieldValue(string fieldKey, Request request = null)

@@ -6,6 +6,17 @@ namespace UnityEngine
     public static class Application
     {
         public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        // each Debug line goes to the listeners as well; one that throws is reported on standard error
+        public static event LogCallback logMessageReceived;
+        internal static void Logged(string condition, string stackTrace, LogType type)
+        {
+            var l = logMessageReceived;
+            if (l == null) return;
+            try { l(condition, stackTrace, type); }
+            catch (System.Exception e) { System.Console.Error.WriteLine("[logMessageReceived] " + e); }
+        }
 
         public static string identifier { get { return Engine.Identifier; } }
         public static string version { get { return Engine.Version; } }

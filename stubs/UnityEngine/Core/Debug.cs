@@ -1,4 +1,4 @@
-// Stand-in for Unity's Debug: log lines go to standard output.
+// Stand-in for Unity's Debug: log lines go to standard output and to Application.logMessageReceived.
 using System;
 
 namespace UnityEngine
@@ -9,10 +9,11 @@ namespace UnityEngine
     {
         public static bool isDebugBuild { get; set; } = true;
 
-        internal static void Write(LogType type, string message)
+        internal static void Write(LogType type, string message, string stackTrace = "")
         {
             string prefix = type == LogType.Log ? "" : "[" + type + "] ";
             Console.Out.WriteLine(prefix + message);
+            Application.Logged(message, stackTrace, type);
         }
 
         public static void Log(object message) { Write(LogType.Log, Str(message)); }
@@ -23,7 +24,7 @@ namespace UnityEngine
         public static void LogError(object message) { Write(LogType.Error, Str(message)); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogException(Exception exception) { Write(LogType.Exception, exception.ToString()); }
+        public static void LogException(Exception exception) { Write(LogType.Exception, exception.ToString(), exception.StackTrace ?? ""); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Str(message)); }

@@ -40,6 +40,8 @@ namespace UnityEngine
             PollOperations();
             Coroutines.Tick(false);
             foreach (var b in Live()) if (b.started) Messages.Call(b, "LateUpdate");
+            foreach (var b in Live()) if (b.started) Messages.Call(b, "OnGUI");
+            GUI.EndPass();
             Coroutines.Tick(true);
             RunDestroys();
             Input.EndFrame();
