@@ -105,8 +105,8 @@ namespace Tests
 			formation.pos = slots;
 			formation.cameras = cameras;
 			formation.cameraOffsetPos = new[] { new Vector3(0, 0, -2), new Vector3(0, 0, -2) };
-			formation.uiAnims = new Animator[0];
-			formation.sceneName = "";
+			formation.uiAnims = new[] { new GameObject("ui", typeof(Animator)).GetComponent<Animator>() };
+			formation.sceneName = "home_stage";
 			formation.cameraType = HomeDevilFormation.CameraType.InFrontOfDevilHead;
 			formation.cameraIsRandomTarget = true;
 			formation.cameraChangeInterval = 1f;
@@ -114,6 +114,8 @@ namespace Tests
 			formation.cameraChangeFOV = new Vector2(40, 40);
 			cameras[0].fieldOfView = 60;
 			Engine.Run(5);
+			Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("home_stage").isLoaded);
+			Assert.Equal("entry", formation.uiAnims[0].played.Single());
 			for (int i = 0; i < 2; i++)
 			{
 				var devil = slots[i].GetComponentInChildren<DevilAttributes>();
@@ -202,21 +204,23 @@ namespace Tests
 			editor.cameraType_ = "preview";
 			editor.targetPC_ = Peltevex.Tools.CameraEditor.TargetPC.PC1;
 			editor.targetEnemy_VP_ = Peltevex.Tools.CameraEditor.TargetEnemy_VP.ENEMY2;
-			// Missing art: the clip (a camera over the chosen player's shoulder, looking at the chosen enemy).
-			var node = new Peltevex.Scenes.Battle.CameraAnimation.Node { origin_ = 2, target_ = 3, originOffset_ = new Vector3(0, 1, -2), fovy_ = 45, fovyMax_ = 60 };
+			// Missing art: the clip (a camera over the chosen player's shoulder, on the chosen enemy, its view fitted to all enemies).
+			var node = new Peltevex.Scenes.Battle.CameraAnimation.Node { origin_ = 2, target_ = 3, originOffset_ = new Vector3(0, 1, -2), fitTarget_ = 1, fovyMax_ = 90 };
 			editor.CameraManager.add("preview").add(node);
 			Engine.Run(3);
 			Assert.Equal(view.playerPositions_[1], view.playerUnits_[1].transform.parent);
 			Assert.Null(view.playerUnits_[2]);
 			Assert.Equal(view.playerPositions_[1].position + new Vector3(0, 1, -2), camera.transform.position);
-			Assert.Equal(45f, camera.GetComponent<Camera>().fieldOfView);
 			var look = view.enemyVPs_[2].position - camera.transform.position;
 			Assert.Equal(0f, Vector3.Angle(look, camera.transform.forward), 2);
+			float all = camera.GetComponent<Camera>().fieldOfView;
+			editor.deadEnemy_[0] = true;
+			Engine.Run(1);
+			Assert.False(view.enemyUnits_[0].activeSelf);
+			Assert.InRange(camera.GetComponent<Camera>().fieldOfView, 1f, all - 1);   // the dead one leaves the fit
 			editor.targetPC_ = Peltevex.Tools.CameraEditor.TargetPC.PC0;
-			editor.deadEnemy_[1] = true;
 			Engine.Run(1);
 			Assert.Equal(view.playerPositions_[0].position + new Vector3(0, 1, -2), camera.transform.position);
-			Assert.False(view.enemyUnits_[1].activeSelf);
 		}
 
 		// Missing art: the battle UI's summoner panel and its status row (five slots and the MP pop-up).
