@@ -76,9 +76,9 @@ namespace Peltevex.Scenes.Battle
 
         #region 内部クラス
         /// <summary>
-        /// バフ情報。値は段階数、ターンは残りターン
+        /// バフ情報。値は段階数、ターンは残りターン。Action.Effect に値で埋め込まれる
         /// </summary>
-        public class Buff
+        public struct Buff
         {
             public ObscuredSByte atk_;
             public ObscuredSByte vit_;
