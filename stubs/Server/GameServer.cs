@@ -14,7 +14,7 @@
 // Any path ending in <name>.do gets the reply for <name>; a name with no reply gets 404. In a reply
 // or placed text, the token {server} is replaced by Address, so GetUrl can hand out
 // "{server}sim/" and "{server}chat/". Master data is kept readable in data-folder/basedata/<type>/*.json
-// (each file a part of the tables, arrays joined); GetBaseData with that type answers it in the game's
+// (each file a part of the tables, arrays and objects joined); GetBaseData with that type answers it in the game's
 // format (base64 of its gzip). Nothing is accepted by default: purchase endpoints have no
 // reply unless a test places one.
 //
@@ -313,7 +313,7 @@ namespace ServerStandIn
             return "{\"res_code\":0,\"data\":\"" + Gzip(MasterData(folder)) + "\"}";
         }
 
-        // The files of one master-data type, merged: each key's arrays are joined in file-name order.
+        // The files of one master-data type, merged in file-name order: arrays are joined, objects merged key by key.
         static string MasterData(string folder)
         {
             var data = new JsonObject();
@@ -321,15 +321,21 @@ namespace ServerStandIn
             Array.Sort(files, StringComparer.Ordinal);
             foreach (var file in files)
             {
-                foreach (var pair in JsonNode.Parse(File.ReadAllText(file)).AsObject())
-                {
-                    var had = data[pair.Key] as JsonArray;
-                    var add = pair.Value == null ? null : pair.Value.DeepClone();
-                    if (had == null || !(add is JsonArray)) data[pair.Key] = add;
-                    else foreach (var item in add.AsArray()) had.Add(item.DeepClone());
-                }
+                Join(data, JsonNode.Parse(File.ReadAllText(file)).AsObject());
             }
             return data.ToJsonString();
+        }
+
+        static void Join(JsonObject data, JsonObject part)
+        {
+            foreach (var pair in part)
+            {
+                var had = data[pair.Key];
+                var add = pair.Value == null ? null : pair.Value.DeepClone();
+                if (had is JsonArray && add is JsonArray) foreach (var item in add.AsArray()) had.AsArray().Add(item.DeepClone());
+                else if (had is JsonObject && add is JsonObject) Join(had.AsObject(), add.AsObject());
+                else data[pair.Key] = add;
+            }
         }
 
         static string Gzip(string text)
