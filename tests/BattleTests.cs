@@ -155,5 +155,24 @@ namespace Tests
 			}
 			finally { EndInside(); }
 		}
+
+		[Fact]
+		public void ATapSkipsTheStartPresentationToTheFirstWave()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBattle())
+			try
+			{
+				Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.UI.BattleStartView>() != null, 300));
+				Engine.Run(30);
+				Assert.Equal("BattleStart", State());   // the summon presentation waits on its clips
+				Input.SetMouseButton(0, true);
+				Engine.Step();
+				Input.SetMouseButton(0, false);
+				Assert.True(Engine.RunUntil(() => State() == "WaveStart", 60));
+				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.UI.BattleStartView>());
+			}
+			finally { EndInside(); }
+		}
 	}
 }

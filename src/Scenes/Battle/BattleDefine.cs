@@ -184,11 +184,11 @@ namespace Peltevex.Scenes.Battle
     }
 
     /// <summary>
-    /// Control.flags_ (BitVector32) のマスク。Control の Flag* 定数(2,8,16,256,512)と重ならない
+    /// Control.flags_ (BitVector32) のマスク。BtnSkipPress は画面タップ (FLAG_START_TOUCH) と同じビット
     /// </summary>
     public enum BitFlag
     {
-        BtnSkipPress = 1,
+        BtnSkipPress = 2,
         DisableWipe = 4,
         ExcactionConnect = 32,
     }
