@@ -41,6 +41,11 @@ namespace Peltevex.Scenes.Devil {
 
 		public Control() : base() {}
 
+		public void OnCreate(Scene scene, Model model) {
+			etm = scene;
+			etn = model;
+		}
+
 		public void OnInit() {
 		}
 

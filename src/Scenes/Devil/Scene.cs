@@ -31,6 +31,7 @@ namespace Peltevex.Scenes.Devil {
 		public Scene() : base() {}
 
 		public override void OnInitScene() {
+			control_.OnCreate(this, model_);
 			control_.OnInit();
 
 			LoadAB();

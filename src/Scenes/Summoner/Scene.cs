@@ -178,16 +178,13 @@ namespace Peltevex.Scenes.Summoner
 			if (model_.startTab == View.Tab.None)
 				return;
 
-			// The progress is added before the cache check, yet it is only marked done inside a
-			// request callback.
-			addProgress(ProgressID_Connect);
-
 			if (model_.startTab == View.Tab.Awaken)
 			{
 				// 渡ってきたモンの覚醒情報を取る
 				SCSummoner summoner = model_.Summoners[model_.PartyIndex];
 				if (!model_.AwakenInfoCache.ContainsKey(summoner.uniq))
 				{
+					addProgress(ProgressID_Connect);
 					connect_.RequestSummonerAwakenInfo(summoner.uniq, (res, res_code) =>
 					{
 						//啓示情報取得エラー
@@ -215,6 +212,7 @@ namespace Peltevex.Scenes.Summoner
 				SCSummoner summoner = model_.Summoners[model_.PartyIndex];
 				if (!model_.DetailInfoCache.ContainsKey(summoner.id))
 				{
+					addProgress(ProgressID_Connect);
 					connect_.RequestSummonerDetailInfo(summoner.id, (res, res_code) =>
 					{
 						//エラー

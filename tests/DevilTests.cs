@@ -1,0 +1,339 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// Devils, their detail, reviews, compendium and summoners, from Home's footer on the example world
+	// (Party.json: 501 Pixie lv 12 … 505 Cerberus lv 30, awakened, with a gear on its head, 506 Valkyrie lv 40).
+	public class DevilTests
+	{
+		static Booted ToList()
+		{
+			var game = LoginTests.ToHome();
+			game.CloseNotice();
+			var skills = ((Component)Art.Field(Art.Prefab("Prefabs/Devil/devil_ui").GetComponent<Peltevex.Game.Devil.View>(), "viewSkill")).gameObject;
+			Art.Slots<Peltevex.Game.Devil.TabSkillView>(skills, "trsSkillArray", 3);
+			Art.Slots<Peltevex.Game.Devil.TabSkillView>(skills, "trsItemArray", 2);
+			Assert.True(Host.BootScene.Press("main_menu/btnDevil"));
+			Assert.True(game.RunTo("DevilList", 900));
+			Engine.Run(30);
+			return game;
+		}
+
+		// The detail of the listed devil of that level.
+		static Booted ToDevil(string level)
+		{
+			var game = ToList();
+			Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.gameObject.activeInHierarchy && Levels(v) == level));
+			Assert.True(game.RunTo("Devil", 900));
+			Engine.Run(30);
+			return game;
+		}
+
+		// Chooses a tab of the shown tab bar; the others go off first, as the bar's toggle group (art) turns them off.
+		static void Tab(int i)
+		{
+			var tab = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Tab>().Last(t => t.gameObject.activeInHierarchy);
+			var tabs = (Peltevex.Common.UI.Tab.Data[])Art.Field(tab, "tabs");
+			foreach (var t in tabs.Where((t, j) => j != i)) t.tgl.isOn = false;
+			tabs[i].tgl.isOn = true;
+			Engine.Run(30);
+		}
+
+		// The shown texts of that name, empty ones left out.
+		static string[] Shown(string name)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.name == name && t.text != "" && t.gameObject.activeInHierarchy).Select(t => t.text).ToArray();
+		}
+
+		[Fact]
+		public void DetailShowsStatusSkillsGearAndTheDescription()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToDevil("30"))   // Cerberus
+			{
+				Assert.Equal(new[] { "520" }, Shown("txtHp"));
+				Assert.Equal(new[] { "devil_resist_strong", "devil_resist_weak" }, new[] { "txtFire", "txtIce" }.Select(n => Shown(n).Single()));
+				Assert.Equal("Beast", Shown("txtRace").Single());
+
+				Tab(1);
+				Assert.Equal(new[] { "Strike", "Flame", "Fire Ward" }, Shown("txtName").Where(n => n != "Cerberus"));
+				Assert.Equal(new[] { "2", "4" }, Shown("txtMPCost"));   // Strike at level 3 costs one MP less
+
+				Tab(2);
+				Assert.Equal(new[] { "+5", "+30" }, Shown("txtValue"));   // the head gear's Attack and HP
+
+				Tab(3);
+				Assert.Equal("5", game.Server.Last("DevilDescription").Get("id"));
+				Assert.Contains("Guards the gate.", Shown("txtDesc"));
+			}
+		}
+
+		// The lock toggle sends the lock; when the server refuses, the toggle goes back to the devil's state.
+		[Fact]
+		public void LockIsSentAndARefusedLockTurnsTheToggleBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToDevil("30"))
+			{
+				var toggle = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Toggle>().Single(t => t.name == "tglLock");
+				toggle.isOn = true;
+				Engine.Run(10);
+				Assert.Equal(new[] { "505", "1" }, new[] { "uniq", "is_lock" }.Select(game.Server.Last("DevilLock").Get));
+
+				game.Server.Reply("DevilLock", "{\"res_code\":20001,\"msg\":\"Locked devils only.\"}");
+				toggle.isOn = false;
+				Engine.Run(10);
+				Assert.Equal("0", game.Server.Last("DevilLock").Get("is_lock"));
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+				Assert.True(toggle.isOn);
+			}
+		}
+
+		// A passive skill's resistance overrides the devil's own: Kodama, weak to Fire, learns Fire Ward.
+		[Fact]
+		public void APassiveResistanceOverridesTheShownResistance()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				var party = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Party.json"));
+				game.Server.Reply("Party", party.Replace("{ \"id\": 111, \"lv\": 1 } ]", "{ \"id\": 111, \"lv\": 1 }, { \"id\": 120, \"lv\": 1 } ]"));
+				game.CloseNotice();
+					Assert.True(Host.BootScene.Press("main_menu/btnDevil"));
+				Assert.True(game.RunTo("DevilList", 900));
+				Engine.Run(30);
+				Art.Tap(Art.With<Peltevex.Game.Devil.IconSBtnView>("8"));
+				Assert.True(game.RunTo("Devil", 900));
+				Engine.Run(30);
+				Assert.Equal(new[] { "devil_resist_strong", "devil_resist_strong" }, new[] { "txtFire", "txtForce" }.Select(n => Shown(n).Single()));
+			}
+		}
+
+		// Advice lists what the devil can do next: an open way leads to its screen with the devil, a closed one tells why.
+		[Fact]
+		public void AdviceLeadsToItsTargetsOrTellsWhyNot()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToDevil("30"))
+			{
+				Assert.True(Host.BootScene.Press("devil_ui/btnAdvice"));
+				Engine.Run(60);
+				Assert.Equal("Devil.Advice", Booted.Current);
+				Assert.Equal("505", game.Server.Last("DevilAdvice").Get("uniq"));
+				Assert.Equal(new[] { "Raise its level", "Evolve it" }, Shown("txtTitle"));
+
+				Assert.True(Host.BootScene.Press("devil_advice_item/btnInactive"));
+				Engine.Run(10);
+				Assert.Contains("Evolving needs level 40.", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+
+				Assert.True(Host.BootScene.Press("devil_advice_item/btnActive"));
+				Engine.Run(5);
+				Assert.Equal(505, ((Peltevex.Scenes.Enhance.Argument)TALVORA.Scene.Manager.NextScene.attr.arg).uniq);
+			}
+		}
+
+		// The levels on the listed devils' icons, in list order.
+		static string[] Levels()
+		{
+			return UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().Where(v => v.gameObject.activeInHierarchy).Select(Levels).ToArray();
+		}
+
+		static string Levels(Component icon)
+		{
+			return icon.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "txtLv").text;
+		}
+
+		// Turns on the shown toggle labelled with that text.
+		static void Toggle(string label)
+		{
+			UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.SortFilter.ItemView>().Single(v => v.gameObject.activeInHierarchy && Booted.Texts(v).Contains(label))
+				.GetComponentInChildren<UnityEngine.UI.Toggle>().isOn = true;
+		}
+
+		// The list's sort and filter dialog: by level, ascending, only the devils weak to Ice (Cerberus lv 30, Valkyrie lv 40).
+		[Fact]
+		public void ListSortsAndFiltersThroughSortFilter()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToList())
+			{
+				Assert.Equal(new[] { "40", "30", "18", "20", "8", "12" }, Levels());   // newest first
+				// the sort and filter items' prefabs hold their own views
+				Art.Prefab("Prefabs/SortFilter/sort_item").AddComponent<Peltevex.Scenes.SortFilter.SortItemView>();
+				Art.Prefab("Prefabs/SortFilter/filter_item").AddComponent<Peltevex.Scenes.SortFilter.FilterItemView>();
+				Assert.True(Host.BootScene.Press("btn_sort_filter/btnSort"));
+				Engine.Run(30);
+				Toggle("devil_sort_lv");
+				Assert.True(Host.BootScene.Press("sort_filter_ui/btnOrder"));   // ascending
+				Tab(1);
+				Toggle("devil_filter_ice_weak");
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Assert.True(game.RunTo("DevilList", 300));
+				Engine.Run(30);
+				Assert.Equal(new[] { "30", "40" }, Levels());
+			}
+		}
+
+		static Booted ToReview()
+		{
+			var game = ToDevil("30");
+			// the comment table's cell holds its row view
+			var table = Art.Field(Art.Prefab("Prefabs/DevilReview/devil_review_ui").GetComponent<Peltevex.Scenes.DevilReview.View>(), "tableView");
+			((GameObject)Art.Field(table, "cellBase")).AddComponent<Peltevex.Scenes.DevilReview.ItemView>();
+			Assert.True(Host.BootScene.Press("devil_ui/btnReview"));
+			Assert.True(game.RunTo("DevilReview", 900));
+			Engine.Run(30);
+			return game;
+		}
+
+		// The comment rows shown, each as "name: message (likes)".
+		static string[] Comments()
+		{
+			return UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.DevilReview.ItemView>().Where(v => v.gameObject.activeInHierarchy && v.Comment != null)
+				.OrderBy(v => v.transform.GetSiblingIndex()).Select(v => v.Comment.user_name + ": " + v.Comment.msg + " (" + v.Comment.like + ")").ToArray();
+		}
+
+		// Presses the button of that name on the shown comment row whose message it is.
+		static void OnRow(string msg, string button)
+		{
+			var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.DevilReview.ItemView>().Single(v => v.gameObject.activeInHierarchy && v.Comment != null && v.Comment.msg == msg);
+			var btn = row.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == button);
+			UnityEngine.EventSystems.ExecuteEvents.Execute(btn.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+			Engine.Run(10);
+		}
+
+		// Writes a review in the input field and ends the edit, as the keyboard's done key does.
+		static void Write(string text)
+		{
+			var input = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.InputField>().Single(i => i.gameObject.activeInHierarchy);
+			input.text = text;
+			input.onEndEdit.Invoke(text);
+			Engine.Run(10);
+		}
+
+		[Fact]
+		public void ReviewsListSendLikeAndDelete()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToReview())
+			{
+				Assert.Equal("5", game.Server.Last("DevilReview").Get("devil_id"));
+				Assert.Equal(new[] { "Kaede: Best guard dog there is. (12)", "Ren: Fire can't touch it. (1)", "Player: Mine reached level 30. (3)" }, Comments());
+				Tab(1);   // by likes
+				Assert.Equal(new[] { "Kaede: Best guard dog there is. (12)", "Kaede: Keep it away from ice. (8)", "Player: Mine reached level 30. (3)" }, Comments());
+				Tab(0);
+
+				Write("Three heads are better than one.");
+				Assert.Equal(new[] { "5", "Three heads are better than one.", "0" }, new[] { "devil_id", "msg", "is_open" }.Select(game.Server.Last("DevilReviewSend").Get));
+				Assert.Equal("Player: Three heads are better than one. (0)", Comments()[1]);
+
+				OnRow("Fire can't touch it.", "btnLike");
+				Assert.Equal("9003", game.Server.Last("DevilReviewLike").Get("msg_id"));
+				Assert.Contains("Ren: Fire can't touch it. (2)", Comments());
+
+				OnRow("Mine reached level 30.", "btnDelete");
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // the confirmation's OK
+				Engine.Run(30);
+				Assert.Equal("9002", game.Server.Last("DevilReviewDelete").Get("msg_id"));
+				Assert.DoesNotContain("Player: Mine reached level 30. (3)", Comments());
+			}
+		}
+
+		// The shown button of that name on the how-to row that carries the text.
+		static void OnHowToRow(string text, string button)
+		{
+			Art.Press(Art.With<Peltevex.Game.DevilHowTo.Other.ItemView>(text), button);
+			Engine.Run(10);
+		}
+
+		// How to get a devil: its quests lead to the map at that quest, a closed dungeon tells it is closed.
+		[Fact]
+		public void HowToLeadsToTheQuestAndTellsOfAClosedDungeon()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToDevil("30"))
+			{
+				Assert.True(Host.BootScene.Press("devil_ui/btnHowTo"));
+				Engine.Run(60);
+				Assert.Equal("5", game.Server.Last("DevilHowTo").Get("id"));
+				OnHowToRow("Underworld", "btnLock");
+				Assert.Contains("devil_howto_dungeon_lock", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+				OnHowToRow("The Gatekeeper", "btnGo");
+				Assert.Equal(1012, ((Peltevex.Scenes.Map.Argument)TALVORA.Scene.Manager.NextScene.attr.arg).quest_id);
+			}
+		}
+
+		// The compendium, from a devil's how-to: it opens on that devil, and a re-summon spends a ticket.
+		[Fact]
+		public void CompendiumResummonsWithATicket()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToDevil("12"))   // Pixie, whose archetype can be summoned from the compendium
+			{
+				var scroll = Art.Field(Art.Prefab("Prefabs/Pictures/Browse/browse_ui").GetComponent<Peltevex.Scenes.Pictures.View>(), "rscrV");
+				Art.Slots<Peltevex.Scenes.Pictures.LineView>((GameObject)Art.Field(scroll, "itemPrefab"), "devil_icon_trs", 3);
+				Assert.True(Host.BootScene.Press("devil_ui/btnHowTo"));
+				Engine.Run(60);
+				Tab(1);
+				OnHowToRow("devil_howto_picture_summon", "btnGo");
+				Assert.True(game.RunTo("Pictures", 900));
+				Engine.Run(30);
+				Assert.Equal("Pixie", UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilSimple.View>().GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "txtName").text);   // the focused devil
+				Assert.Equal("3", Shown("txtValue").Last());   // tickets
+
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));
+				Engine.Run(60);
+				Assert.Equal("Pictures.Browse.Confirm", Booted.Current);
+				Art.Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Pictures.Browse.Confirm.View>(), "btn");
+				Engine.Run(30);
+				Assert.Equal(new[] { "1", "0" }, new[] { "devil_id", "arche_type" }.Select(game.Server.Last("PicturesBrowseExec").Get));
+				Assert.Contains("pictures_connect_ok", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Pictures", 300));
+				Assert.Equal("2", Shown("txtValue").Last());
+			}
+		}
+
+		// A summoner's detail from the summoner list: skills (learning one), awakening, profile.
+		[Fact]
+		public void SummonerDetailLearnsASkillAndShowsAwakeningAndProfile()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				Assert.True(Host.BootScene.Press("main_menu/btnSummoner"));
+				Assert.True(game.RunTo("SummonerList", 900));
+				Engine.Run(30);
+				Art.Tap(Art.With<Peltevex.Game.SummonerList.ItemSummonerView>("12"));   // summoner 1, lv 12
+				Assert.True(game.RunTo("Summoner", 900));
+				Engine.Run(30);
+				Assert.Equal(new[] { "Vitality", "Might", "Scholar" }, Shown("txtSkillName"));
+				Assert.True(Host.BootScene.Press("item_sp/btnLearn"));   // Scholar, for 3 of the 3 points
+				Engine.Run(10);
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Engine.Run(60);
+				Assert.Equal(new[] { "301", "203" }, new[] { "uniq", "skill_id" }.Select(game.Server.Last("SummonerSkillLearn").Get));
+				Assert.Equal("0", Shown("txtSpNum").Single());
+				Assert.Equal(3, Booted.Texts().Count(t => t == "summoner_info_learnd"));
+
+				Tab(1);
+				Assert.Equal("301", game.Server.Last("SummonerAwakenInfo").Get("uniq"));
+				Assert.Equal("Party HP +5%", Shown("txtAwakenDesc").Single());
+				Assert.Contains("Clear The Gatekeeper.", Booted.Texts());
+				Tab(2);
+				Assert.Equal("1", game.Server.Last("SummonerDetailInfo").Get("id"));
+				Assert.Equal("Joined the agency this spring.", Shown("txtDesc").Single());
+			}
+		}
+	}
+}
