@@ -62,6 +62,7 @@ namespace Tests
 				Tab(1);
 				Assert.Equal(new[] { "Strike", "Flame", "Fire Ward" }, Shown("txtName").Where(n => n != "Cerberus"));
 				Assert.Equal(new[] { "2", "4" }, Shown("txtMPCost"));   // Strike at level 3 costs one MP less
+				Assert.True(((Component)Art.Field(Art.With<Peltevex.Game.Devil.SkillItemView>("Strike"), "imgTargetIcon")).gameObject.activeSelf);   // one foe
 
 				Tab(2);
 				Assert.Equal(new[] { "+5", "+30" }, Shown("txtValue"));   // the head gear's Attack and HP
@@ -246,6 +247,25 @@ namespace Tests
 			}
 		}
 
+		// An empty review is not sent; one sent open for a devil the player does not own gets a note.
+		[Fact]
+		public void AnEmptyReviewIsNotSentAndAnOpenOneOfAnUnownedDevilIsNoted()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToReview())
+			{
+				Write("");
+				Assert.Null(game.Server.Last("DevilReviewSend"));
+
+				var send = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "DevilReviewSend.json"));
+				game.Server.Reply("DevilReviewSend", send.Replace("\"is_unhas\": false", "\"is_unhas\": true"));
+				UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Toggle>().Single(t => t.name == "tglOpen").isOn = true;
+				Write("Three heads are better than one.");
+				Assert.Equal("1", game.Server.Last("DevilReviewSend").Get("is_open"));
+				Assert.Contains("devil_review_unhas_msg", Booted.Texts());
+			}
+		}
+
 		// The shown button of that name on the how-to row that carries the text.
 		static void OnHowToRow(string text, string button)
 		{
@@ -303,20 +323,27 @@ namespace Tests
 			}
 		}
 
+		// The detail of the listed summoner of that level.
+		static Booted ToSummoner(string level)
+		{
+			var game = LoginTests.ToHome();
+			game.CloseNotice();
+			Assert.True(Host.BootScene.Press("main_menu/btnSummoner"));
+			Assert.True(game.RunTo("SummonerList", 900));
+			Engine.Run(30);
+			Art.Tap(Art.With<Peltevex.Game.SummonerList.ItemSummonerView>(level));
+			Assert.True(game.RunTo("Summoner", 900));
+			Engine.Run(30);
+			return game;
+		}
+
 		// A summoner's detail from the summoner list: skills (learning one), awakening, profile.
 		[Fact]
 		public void SummonerDetailLearnsASkillAndShowsAwakeningAndProfile()
 		{
 			if (Booted.Fresh(this)) return;
-			using (var game = LoginTests.ToHome())
+			using (var game = ToSummoner("12"))   // summoner 1
 			{
-				game.CloseNotice();
-				Assert.True(Host.BootScene.Press("main_menu/btnSummoner"));
-				Assert.True(game.RunTo("SummonerList", 900));
-				Engine.Run(30);
-				Art.Tap(Art.With<Peltevex.Game.SummonerList.ItemSummonerView>("12"));   // summoner 1, lv 12
-				Assert.True(game.RunTo("Summoner", 900));
-				Engine.Run(30);
 				Assert.Equal(new[] { "Vitality", "Might", "Scholar" }, Shown("txtSkillName"));
 				Assert.True(Host.BootScene.Press("item_sp/btnLearn"));   // Scholar, for 3 of the 3 points
 				Engine.Run(10);
@@ -333,6 +360,84 @@ namespace Tests
 				Tab(2);
 				Assert.Equal("1", game.Server.Last("SummonerDetailInfo").Get("id"));
 				Assert.Equal("Joined the agency this spring.", Shown("txtDesc").Single());
+			}
+		}
+
+		// Closes a pop-up as a tap on its backdrop does; the closing clip's end event is missing art.
+		static void CloseBack<T>(Booted game, string scene) where T : Component
+		{
+			var view = UnityEngine.Object.FindObjectOfType<T>();
+			var wall = view.GetComponentInChildren<Peltevex.Common.UI.Wall>(true).GetComponentInChildren<UnityEngine.UI.Button>(true);
+			UnityEngine.EventSystems.ExecuteEvents.Execute(wall.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+			Engine.Run(5);
+			Booted.ClipEnds(view);
+			Assert.True(game.RunTo(scene, 300));
+			Engine.Run(30);
+		}
+
+		// A skill of the detail opens its pop-up: what each level adds, and the cost at the devil's level.
+		[Fact]
+		public void SkillDetailShowsWhatEachLevelAddsAndClosesBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToDevil("30"))
+			{
+				Tab(1);
+				Art.Tap(Art.With<Peltevex.Game.Devil.SkillItemView>("Strike"));
+				Engine.Run(30);
+				Assert.Equal("DevilSkillSimple", Booted.Current);
+				var texts = Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilSkillSimple.View>());
+				Assert.Equal(new[] { "Phys", "Strike", "Light Phys damage to one foe.", "2", "3" }, texts.Take(5));
+				Assert.Equal(new[] { "Damage +10%", "MP cost -1" }, texts.Where(t => t.Contains("+") || t.Contains("-")).Skip(1));
+				CloseBack<Peltevex.Scenes.DevilSkillSimple.View>(game, "Devil");
+			}
+		}
+
+		// The awakening item of the skill tab and the gear of the gear tab open their pop-ups, which close back.
+		[Fact]
+		public void ItemAndGearDetailsOpenFromTheDetailAndCloseBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToDevil("30"))
+			{
+				Tab(1);
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Prize.View>().First(v => v.gameObject.activeInHierarchy));
+				Engine.Run(30);
+				Assert.Equal(new[] { "Chaos relic", "Awakens a devil's chaos archetype." }, Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.ItemSimple.View>()));
+				CloseBack<Peltevex.Scenes.ItemSimple.View>(game, "Devil");
+
+				Tab(2);
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.MagatamaItemView>().First(v => v.gameObject.activeInHierarchy && !v.IsEmpty));
+				Engine.Run(30);
+				Assert.Equal("MagatamaSimple", Booted.Current);
+				Assert.Equal(new[] { "Warrior Crest", "+30", "HP", "+5", "Attack" }, Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.MagatamaSimple.View>()).Where(t => t != "" && t != "3").Take(5));
+				CloseBack<Peltevex.Scenes.MagatamaSimple.View>(game, "Devil");
+			}
+		}
+
+		// Summoner 3 has 1 point for a 3-point skill: the learning is refused in the Dialog scene, unsent;
+		// a learnt skill opens its pop-up.
+		[Fact]
+		public void TooFewPointsOpenTheDialogSceneAndALearntSkillItsPopUp()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToSummoner("7"))
+			{
+				Assert.True(Host.BootScene.Press("item_sp/btnLearn"));   // Scholar
+				Engine.Run(10);
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Engine.Run(30);
+				Assert.Equal("Dialog", Booted.Current);
+				Assert.Contains("summoner_info_learn_point_not_enough", Booted.Texts());
+				Assert.Null(game.Server.Last("SummonerSkillLearn"));
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Summoner", 300));
+				Engine.Run(30);
+
+				Art.Tap(Art.With<Peltevex.Scenes.Summoner.ItemSpView>("Fortune"));
+				Engine.Run(30);
+				Assert.Contains("Fortune", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SummonerSkillSimple.View>()));
+				CloseBack<Peltevex.Scenes.SummonerSkillSimple.View>(game, "Summoner");
 			}
 		}
 	}

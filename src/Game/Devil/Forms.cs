@@ -41,7 +41,7 @@ namespace Peltevex.Game.Devil
 			FRIEND_SINGLE	= Define.TARGET_TYPE_PARTY_SINGLE,
 			FRIEND_ALL		= Define.TARGET_TYPE_PARTY_ALL,
 			FRIEND_RANDOM	= Define.TARGET_TYPE_PARTY_RANDOM,
-			SELF			= Define.TARGET_TYPE_OWN,
+			SELF			= Define.TARGET_TYPE_ENEMY_SINGLE,	// 単体. スキル詳細と同じく0と3が単体
 		}
 	}
 }
