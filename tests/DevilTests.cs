@@ -440,5 +440,44 @@ namespace Tests
 				CloseBack<Peltevex.Scenes.SummonerSkillSimple.View>(game, "Summoner");
 			}
 		}
+
+		// A review shown open carries the reviewer's devil: it opens in the devil pop-up (DevilReviewInfo).
+		[Fact]
+		public void AReviewersDevilOpensInTheDevilPopUp()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToReview())
+			{
+				OnRow("Best guard dog there is.", "btnDevil");
+				Engine.Run(30);
+				Assert.Equal("9001", game.Server.Last("DevilReviewInfo").Get("msg_id"));
+				var texts = Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilSimple.View>());
+				Assert.Equal(new[] { "Cerberus", "Beast", "45", "", "780" }, texts.Take(5));
+				Assert.Contains("Fire Ward", texts);
+				CloseBack<Peltevex.Scenes.DevilSimple.View>(game, "DevilReview");
+			}
+		}
+
+		// The review's skill and gear rankings: no screen of the code opens them (shared/jobs.md §12), so they are added
+		// over the review as a caller would, with the lists the review screen keeps from its reply.
+		[Fact]
+		public void TheRankingsListSkillsAndGearByRank()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToReview())
+			{
+				var model = (Peltevex.Scenes.DevilReview.Model)Art.Field(TALVORA.Scene.Manager.CurrentScene, "model_");
+				Peltevex.Sys.Scene.Manager.Add("DevilReview.Skill", new Peltevex.Scenes.DevilReview.Skill.Argument(model.skills));
+				Engine.Run(30);
+				var skills = Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilReview.Skill.View>()).Where(t => t.EndsWith("%") || t == "Strike" || t == "Flame" || t == "Fire Ward");
+				Assert.Equal(new[] { "55%", "Strike", "30%", "Flame", "15%", "Fire Ward" }, skills);
+				Art.Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilReview.Skill.View>(), "btn");
+				Assert.True(game.RunTo("DevilReview", 300));
+
+				Peltevex.Sys.Scene.Manager.Add("DevilReview.Magatama", new Peltevex.Scenes.DevilReview.Magatama.Argument(model.mgtms));
+				Engine.Run(30);
+				Assert.Equal(new[] { "Warrior", "game_plus_num", "2", "Attack", "1", "70%" }, Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilReview.Magatama.View>()).Take(6));
+			}
+		}
 	}
 }

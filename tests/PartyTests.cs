@@ -160,5 +160,23 @@ namespace Tests
 				Assert.Contains("30", Booted.Texts(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().Single(v => v.gameObject.activeInHierarchy)));
 			}
 		}
+
+		// Holding a party devil opens its detail; back returns to the party edited.
+		[Fact]
+		public void HoldingAPartyDevilOpensItsDetail()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToEdit())
+			{
+				Art.Tap(Art.With<Peltevex.Game.Edit.DevilView>("Valkyrie"), true);
+				Assert.True(game.RunTo("Devil", 900));
+				Engine.Run(30);
+				Assert.Contains("Valkyrie", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Game.Devil.View>()));
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Edit", 900));
+				Engine.Run(30);
+				Assert.Equal(new[] { "Pixie", "Angel", "Cerberus", "Valkyrie" }, Slots());
+			}
+		}
 	}
 }
