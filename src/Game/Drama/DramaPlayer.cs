@@ -24,9 +24,9 @@ namespace Peltevex.Game.Drama
 		public const int Status_Proc = 1;
 		public const int Status_End = 2;
 
-		// DramaContextのflag_に立てるビット. DramaContext.Flag_*の上に重ねる.
-		public const int COMMAND_SKIP_RESET = 64;		// コマンド後のスキップ状態を戻さない
-		public const int BACKLOG_MODE = 128;			// バックログ再生中
+		// DramaContextのflag_に立てるビット.
+		public const int COMMAND_SKIP_RESET = DramaContext.Flag_Decode;	// 同じフレームで次のコマンドを読む
+		public const int BACKLOG_MODE = DramaContext.Flag_Skip;			// スキップ中. コマンドを溜めておく
 		public const int TALK_OUT_HISTORY = 256;		// 会話を履歴に残さない
 
 		// Prefetchの結果: 次のコマンドもナレーションで、テキストボックスを引き継ぐ
