@@ -290,7 +290,6 @@ namespace Tests
 			Assert.True(game.RunTo("Map.QuestList"));
 			Engine.Run(30);
 			UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Map.QuestList.View>().onQuest(dungeon.qsts[0]);
-			Assert.True(game.RunTo("Drama"));
 			return dungeon.qsts[0];
 		}
 
@@ -301,6 +300,7 @@ namespace Tests
 			using (var game = LoginTests.ToHome())
 			{
 				StartStoryQuest(game);
+				Assert.True(game.RunTo("Drama"));
 				Assert.Equal("story/main/001", game.Server.Last("Drama").Get("path"));
 				Assert.True(ReadUntil(() => Shows("Wake up."), 600));
 				Assert.True(Host.BootScene.Press("drama_menu_btn/buttonSkip_"));
@@ -325,12 +325,28 @@ namespace Tests
 			using (var game = LoginTests.ToHome())
 			{
 				StartStoryQuest(game);
+				Assert.True(game.RunTo("Drama"));
 				Assert.True(Engine.RunUntil(() => Shows("The city was quiet that night."), 300));
 				Engine.Run(200);
 				Assert.False(Shows("Wake up."));   // without auto a line waits for a tap
 				Assert.True(Host.BootScene.Press("drama_menu_btn/buttonAuto_"));
 				Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<DramaSelect>() != null, 1500));
 				Assert.True(Peltevex.Common.Static.getPrefBool(Peltevex.Common.Static.PrefKey.DramaAuto));
+			}
+		}
+
+		[Fact]
+		public void ADramaTheServerRefusesGoesBackToTheTitle()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.Server.Reply("Drama", "{\"res_code\":1,\"msg\":\"No such drama.\"}");
+				StartStoryQuest(game);
+				Assert.True(Engine.RunUntil(() => Shows("No such drama."), 300));   // the server's message
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Title", 900));
+				Assert.Null(game.Server.Last("DramaQuest"));
 			}
 		}
 
@@ -367,8 +383,10 @@ namespace Tests
 				Assert.True(Engine.RunUntil(() => viewer.drama_select_.btn_text_.text == "Play: /story/main/001", 900));
 				Assert.Equal("100001", game.Server.Last("DbgLogin").Get("account"));
 				Assert.NotNull(game.Server.Last("DramaFetchAll"));
+				Assert.Contains("tutorial", Booted.Texts());   // the categories, the first one's chapters and the first chapter's dramas
+				Assert.Contains("main", Booted.Texts());
 				var scene = viewer.drama_select_.GetComponentsInChildren<Peltevex.Tools.DramaViewer.DramaSelect.ScrollItem>().First(i => i.name_ == "002");
-				scene.onClick();
+				UnityEngine.EventSystems.ExecuteEvents.Execute(scene.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 				Assert.Equal("Play: /story/main/002", viewer.drama_select_.btn_text_.text);
 				UnityEngine.EventSystems.ExecuteEvents.Execute(viewer.drama_select_.buttonPlay_.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 				Assert.True(Engine.RunUntil(() => game.Server.Last("Drama") != null, 300));
