@@ -33,17 +33,14 @@ namespace Tests
 			using (var game = LoginTests.ToHome())
 			{
 				game.CloseNotice();
-				game.Server.Reply("ItemList", "{\"res_code\":0,\"item_list\":[{\"type\":2,\"id\":1000,\"num\":3,\"list_type\":1}],\"devils\":[],\"summoners\":[]}");
 				Assert.True(Host.BootScene.Press("main_menu/btnItem"));
 				Assert.True(game.RunTo("ItemList", 600));
 				Engine.Run(30);
 				Assert.NotNull(game.Server.Last("ItemList"));
-				var texts = Booted.Texts();
-				Assert.Contains("Potion", texts);   // name and description from the master data, count from the reply
-				Assert.Contains("Heals", texts);
-				Assert.Contains("3", texts);
-				game.Server.Reply("ItemUse", "{\"res_code\":0,\"param1\":0}");
-				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/use_btn"));
+				var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.ItemList.ItemView>().First(v => Booted.Texts(v).Contains("Potion"));
+				Assert.Contains("Heals", Booted.Texts(row));   // name and description from the master data, count from the reply
+				Assert.Contains("3", Booted.Texts(row));
+				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/use_btn"));   // the first row's
 				Engine.Run(5);
 				Assert.True(Host.BootScene.Press("btn_res_s/btn"));   // the use dialog's decide button
 				Engine.Run(30);
@@ -53,8 +50,8 @@ namespace Tests
 				var done = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
 				Assert.True(Host.BootScene.Press(done.Buttons[0].name + "/btn"));   // the "used" message closes
 				Engine.Run(5);
-				Assert.Contains("2", Booted.Texts());   // one used: the row's count drops
-				Assert.DoesNotContain("3", Booted.Texts());
+				Assert.Contains("2", Booted.Texts(row));   // one used: the row's count drops
+				Assert.DoesNotContain("3", Booted.Texts(row));
 			}
 		}
 
@@ -65,17 +62,14 @@ namespace Tests
 			using (var game = LoginTests.ToHome())
 			{
 				game.CloseNotice();
-				game.Server.Reply("PresentList", "{\"res_code\":0,\"present_list\":[{\"present_id\":77,\"type\":2,\"id\":1000,\"num\":5,\"message\":\"Thanks\"},"
-					+ "{\"present_id\":78,\"type\":2,\"id\":2000,\"num\":1}]}");
-				game.Server.Reply("PresentRecv", "{\"res_code\":0,\"present_list\":[{\"present_id\":78,\"type\":2,\"id\":2000,\"num\":1}],\"rec_list\":[{\"type\":2,\"id\":1000,\"num\":5}],\"is_receive_failed\":false}");
 				Assert.True(Host.BootScene.Press("home_ui/btn"));   // Home's first corner button: the present box
 				Assert.True(game.RunTo("Present", 600));
 				Engine.Run(30);
 				Assert.NotNull(game.Server.Last("PresentList"));
 				var allGet = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "btn_all_get");
 				Assert.True(allGet.interactable);
-				Assert.Contains("Potion", Booted.Texts());   // its row: the item's name from the master data, the count from the reply
-				Assert.Contains("5", Booted.Texts());
+				var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Present.ItemView>().First(v => Booted.Texts(v).Contains("Potion"));
+				Assert.Contains("5", Booted.Texts(row));   // the item's name from the master data, the count from the reply
 
 				Assert.True(Host.BootScene.Press("present_ui/btn_all_get"));
 				Engine.Run(5);

@@ -45,16 +45,13 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = LoginTests.ToHome())
 			{
-				game.Server.Reply("UserInfo", "{\"res_code\": 0, \"usr_smn_id\": 1, \"comment\": \"hello there\", \"usr\": {\"usr_id\": 100001, \"name\": \"Keeper\", \"lv\": 7}, \"record\": {\"story\": 23}, \"msgs\": [{\"type\": 1, \"title\": \"t\", \"msg\": \"m\"}], \"helper\": {\"id\": 1}, \"leader\": {\"id\": 1}}");
-				game.Server.Reply("UserRename", "{\"res_code\": 0}");
-				Peltevex.Common.Context.summoner = new[] { new Peltevex.Http.Summoner.SCBD { id = 1 } };   // the leader's master data (GetBaseData.json has none)
 				ToMenu(game);
 				Choose(Peltevex.Scenes.Menu.Control.NextScene.Profile);
 				Assert.True(Playing(game, "Profile"));
 				Assert.NotNull(game.Server.Last("UserInfo"));
 				Assert.Contains(TALVORA.Text.Manager.GetText("profile_record_story_value", 23), Booted.Texts());
 				var name = Object.FindObjectsOfType<UnityEngine.UI.InputField>().First(f => f.name == "inpName");
-				Assert.Equal("Keeper", name.text);
+				Assert.Equal("Player", name.text);
 				name.text = "Newname";
 				name.onEndEdit.Invoke("Newname");
 				Engine.Run(30);
@@ -69,8 +66,6 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = LoginTests.ToHome())
 			{
-				game.Server.Reply("Setting", "{\"res_code\": 0, \"setting_data\": {\"text_speed\": 2, \"push_ap\": 1, \"push_pp\": 0, \"volume_bgm\": 1, \"volume_se\": 0, \"volume_voice\": 1}}");
-				game.Server.Reply("SettingSave", "{\"res_code\": 0}");
 				ToMenu(game);
 				Choose(Peltevex.Scenes.Menu.Control.NextScene.Option);
 				Assert.True(Playing(game, "Setting"));
@@ -95,7 +90,6 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = LoginTests.ToHome())
 			{
-				game.Server.Reply("Setting", "{\"res_code\": 0, \"setting_data\": {\"text_speed\": 1}}");
 				game.Server.Reply("SettingSave", "{\"res_code\": 1201, \"msg\": \"server error\"}");
 				ToMenu(game);
 				Choose(Peltevex.Scenes.Menu.Control.NextScene.Option);
