@@ -106,6 +106,7 @@ namespace UnityEngine
         }
 
         // an array of parts is empty, unless its name states how many it holds ("trsButton2RootArray": 2 blank parts)
+        // or it is a table or row the code indexes (values, sprites, toggles, slots, images: 16 blank entries)
         static Array BlankArray(Type et, string name, GameObject host, int depth)
         {
             var m = System.Text.RegularExpressions.Regex.Match(name, "[0-9]+(?=[^0-9]*$)");
