@@ -41,6 +41,11 @@ namespace Peltevex.Scenes.Friend
                     this.model_.tutorial_data = res.igt;
                     this.model_.SortExec();
                 }
+                else
+                {
+                    // フレンドリストが無ければ画面を作れないのでタイトルへ戻る
+                    Peltevex.Common.Static.ReturnTitle();
+                }
                 setDoneProgress(ProgressID_Connect, true);
             });
         }
@@ -84,6 +89,7 @@ namespace Peltevex.Scenes.Friend
 
         protected override void OnOverrideDestroyScene()
         {
+            Game.Menu.BG.Remove();
             TALVORA.uGUI.Manager.ClearGroup("friend");
         }
 

@@ -27,7 +27,9 @@ namespace Peltevex.Scenes.Friend.Party
                 }
                 else
                 {
+                    // パーティが無ければ画面を作れないのでタイトルへ戻る
                     this.error_ = true;
+                    Peltevex.Common.Static.ReturnTitle();
                 }
                 setDoneProgress(ProgressID_Connect, true);
             });

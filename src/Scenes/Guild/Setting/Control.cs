@@ -26,7 +26,7 @@ namespace Peltevex.Scenes.Guild.Setting
 		{
 			if(view == null)
 			{
-				view = Peltevex.Game.Guild.Setting.View.Create("guild_setting", model_.info, model_.isLeader);
+				view = Peltevex.Game.Guild.Setting.View.Create("guild_setting", model_.info, model_.isLeader, false);
 
 				var msg = TALVORA.Text.Manager.GetText("guild_setting_info_msg");
 				Peltevex.Common.UI.InfoView.Create(msg, "guild_setting");

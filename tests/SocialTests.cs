@@ -1,0 +1,161 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using static Tests.Social;
+
+namespace Tests
+{
+	// What the social screens' tests share: taps on the view on top, typing, the common dialog's buttons.
+	public static class Social
+	{
+		// Taps the newest active button of that name or parent/name: the one on the view on top.
+		public static void Press(string name, int frames = 40)
+		{
+			ExecuteEvents.Execute(Button(name).gameObject, null, ExecuteEvents.pointerClickHandler);
+			Engine.Run(frames);
+		}
+
+		public static UnityEngine.UI.Button Button(string name)
+		{
+			var button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Where(b => b.gameObject.activeInHierarchy && (b.name == name
+				|| b.transform.parent != null && b.transform.parent.name + "/" + b.name == name)).OrderBy(b => b.GetInstanceID()).LastOrDefault();
+			Assert.True(button != null, "no button " + name);
+			return button;
+		}
+
+		// Taps an object that is not a button (a long-press area, an icon) by its name.
+		public static void Tap(string name, int frames = 40)
+		{
+			var target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
+				.Where(c => c.name == name && c.gameObject.activeInHierarchy && c is IPointerClickHandler).OrderBy(c => c.GetInstanceID()).LastOrDefault();
+			Assert.True(target != null, "nothing to tap " + name);
+			ExecuteEvents.Execute(target.gameObject, null, ExecuteEvents.pointerClickHandler);
+			Engine.Run(frames);
+		}
+
+		// Presses the newest common dialog's button: 0 the first (Close / Cancel), 1 the second (OK).
+		public static string[] Dialog(int button)
+		{
+			var dialog = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Dialog.View>().OrderBy(v => v.GetInstanceID()).Last();
+			var texts = Booted.Texts(dialog);
+			Press(dialog.Buttons[button].name + "/btn");
+			return texts;
+		}
+
+		// Types into a field and leaves it, as the keyboard's done key does.
+		public static void Type(string field, string text, int frames = 5)
+		{
+			var input = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.InputField>().Where(f => f.name == field).OrderBy(f => f.GetInstanceID()).Last();
+			input.ActivateInputField();
+			input.text = text;
+			input.DeactivateInputField();
+			Engine.Run(frames);
+		}
+
+		public static bool Shows(string text)
+		{
+			return Booted.Texts().Contains(text);
+		}
+
+		// Picks a tab of the Common.UI.Tab on screen; the tab prefab's toggle group (missing art) turns the others off.
+		public static void Tab(int i)
+		{
+			var toggles = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Tab>().OrderBy(t => t.GetInstanceID()).Last().GetComponentsInChildren<UnityEngine.UI.Toggle>();
+			foreach (var t in toggles.Where(t => t != toggles[i])) t.isOn = false;
+			toggles[i].isOn = true;
+			Engine.Run(5);
+		}
+
+		// Fills a prefab's array of slot transforms, as its art would.
+		public static void Slots<T>(string prefab, string field, int n) where T : Component
+		{
+			var slots = Enumerable.Range(0, n).Select(i => new GameObject(field + i).transform).ToArray();
+			typeof(T).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(((GameObject)Resources.Load(prefab)).GetComponent<T>(), slots);
+		}
+
+		public static void To(Booted game, string scene)
+		{
+			Assert.True(game.RunTo(scene, 900), "not at " + scene + " but " + Booted.Current);
+			Engine.Run(30);
+		}
+	}
+
+	// Another player's pop-up (PlayerSimple), opened from the friend screen on Host/replies' PlayerSimple.json:
+	// Akane, a friend, whose club Red Fox takes members without approval.
+	public class PlayerSimpleTests
+	{
+		static void OpenFirstPlayer(Booted game)
+		{
+			Tap("ev_long_press");   // the first row's player status
+			To(game, "PlayerSimple");
+		}
+
+		[Fact]
+		public void FriendsPopUpShowsThemAndRefusesAClubWhileThePlayerHasOne()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = FriendTests.ToFriend())
+			{
+				OpenFirstPlayer(game);
+				Assert.Equal("100002", game.Server.Last("PlayerSimple").Get("user_id"));
+				Assert.True(Shows("Akane") && Shows("Hello") && Shows("profile_law"));
+				Assert.False(Button("btn_request_friend").interactable);   // already friends
+				Press("btnGuild");
+				Assert.Contains("Red Fox", Dialog(1));   // join
+				Assert.Contains("guild_join_error_msg_joined", Dialog(0));   // Home.json: the player leads Night Owls
+				Assert.Null(game.Server.Last("GuildJoin"));
+				Dialog(0);
+				Press("wall/wall");
+				To(game, "Friend");
+			}
+		}
+
+		[Fact]
+		public void SearchedPlayersPopUpSendsAFriendRequestByTheSearchRoute()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = FriendTests.ToFriend())
+			{
+				Tab(3);
+				Type("inpSearch", "100005");
+				Press("friend_ui/btnSearch");
+				game.Server.Reply("PlayerSimple", "{\"res_code\":0,\"user_data\":{\"user_id\":100005,\"fid\":\"100005\",\"name\":\"Dana\",\"lv\":15,\"msg\":\"Looking for friends\",\"rank\":\"D\",\"summoner_id\":1}}");
+				OpenFirstPlayer(game);
+				var request = Button("btn_request_friend");
+				Assert.True(request.interactable);
+				Assert.False(Button("btnGuild").interactable);   // in no club
+				Press("btn_request_friend");
+				var offer = game.Server.Last("FriendOffer");
+				Assert.Equal("100005", offer.Get("user_id"));
+				Assert.Equal(Peltevex.Server.Define.Game.FRIEND_OFFER_ROUTE_SEARCH.ToString(), offer.Get("route"));
+				Assert.False(request.interactable);
+			}
+		}
+
+		[Fact]
+		public void APlayerOutsideAnyClubJoinsAFriendsOpenClubFromThePopUp()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				game.Server.Reply("Guild", "{\"res_code\":0,\"state\":0}");   // the club screen finds the player in none
+				Assert.True(Host.BootScene.Press("main_menu/btnGuild"));
+				To(game, "Guild");
+				Assert.False(Peltevex.Common.Static.IsGuild);
+				foreach (var b in ((GameObject)Resources.Load("Prefabs/Friend/item_btns")).GetComponent<Peltevex.Scenes.Friend.BtnView>().GetComponentsInChildren<UnityEngine.UI.Button>(true))
+					b.gameObject.SetActive(false);
+				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 6 });
+				To(game, "Friend");
+				OpenFirstPlayer(game);
+				Press("btnGuild");
+				Dialog(1);
+				Assert.Equal("601", game.Server.Last("GuildJoin").Get("id"));
+				Assert.Contains("guild_join_finished_free_msg", Dialog(0));
+			}
+		}
+	}
+}
