@@ -112,6 +112,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void FormationShowsTheFriendsPartyAndBackReturns()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToFriend())
+			{
+				Press("item_btns/btn_formation");
+				To(game, "Friend.Party");
+				Assert.Equal("100002", game.Server.Last("FriendParty").Get("user_id"));
+				Assert.True(Shows("Cerberus") && Shows("10") && Shows("Angel") && Shows("9"));   // both devils and their levels
+				Assert.True(Shows("Summoner") && Shows("12"));   // the summoner and theirs
+				Press("button_back/btn");
+				To(game, "Friend");
+			}
+		}
+
+		[Fact]
 		public void AFailedListReturnsToTitle()
 		{
 			if (Booted.Fresh(this)) return;

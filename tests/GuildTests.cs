@@ -75,6 +75,48 @@ namespace Tests
 		}
 
 		[Fact]
+		public void MemberListOpensAMembersPopUp()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGuild())
+			{
+				Press("guild_ui/btnMember");
+				To(game, "Guild.Member");
+				Assert.Equal("501", game.Server.Last("GuildMemberWatch").Get("id"));
+				Assert.True(Shows("guild_member_position_leader") && Shows("Player") && Shows("Akane") && Shows("Hi all"));
+				Tap("evt");   // the newest row's avatar: Akane's
+				To(game, "PlayerSimple");
+				Assert.Equal("100002", game.Server.Last("PlayerSimple").Get("user_id"));
+			}
+		}
+
+		[Fact]
+		public void LeaderPicksTheClubSymbolAndTheirOwnAvatarFromDevils()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToMenu())
+			{
+				Press("guild_menu_ui/btnLeaderSymbol");
+				To(game, "Guild.Symbol");
+				Assert.True(Shows("Fairy") && Shows("Spirit") && Shows("Divine") && Shows("Night"));   // the four candidates' races
+				Tap("evt");
+				Assert.Contains("guild_symbol_confirm_msg", Dialog(1));
+				var symbol = game.Server.Last("GuildSymbolSet");
+				Assert.Equal("501", symbol.Get("id"));
+				Assert.Contains(symbol.Get("symbol"), new[] { "1", "2", "3", "4" });   // one of the club's candidates
+				Assert.Contains("guild_symbol_finished_msg", Dialog(0));
+				To(game, "Guild.Menu");
+				Tap("evt");   // the player's avatar
+				To(game, "Guild.Avator");
+				Tap("evt");
+				Assert.Contains("guild_avator_confirm_msg", Dialog(1));
+				Assert.Contains(game.Server.Last("GuildAvatorSet").Get("avator"), new[] { "1", "2", "3" });
+				Assert.Contains("guild_avator_finished_msg", Dialog(0));
+				To(game, "Guild.Menu");
+			}
+		}
+
+		[Fact]
 		public void ApplicantsAreAcceptedRejectedAndAllRejected()
 		{
 			if (Booted.Fresh(this)) return;

@@ -68,14 +68,6 @@ namespace Tests
 			Engine.Run(5);
 		}
 
-		// Fills a prefab's array of slot transforms, as its art would.
-		public static void Slots<T>(string prefab, string field, int n) where T : Component
-		{
-			var slots = Enumerable.Range(0, n).Select(i => new GameObject(field + i).transform).ToArray();
-			typeof(T).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.SetValue(((GameObject)Resources.Load(prefab)).GetComponent<T>(), slots);
-		}
-
 		public static void To(Booted game, string scene)
 		{
 			Assert.True(game.RunTo(scene, 900), "not at " + scene + " but " + Booted.Current);
