@@ -23,7 +23,7 @@ namespace Tests
 		}
 
 		// The missing art is supplied here: a prefab's array of slots (transforms, images) or sprites.
-		static void Slots<T>(GameObject prefab, string field, int n) where T : Component
+		internal static void Slots<T>(GameObject prefab, string field, int n) where T : Component
 		{
 			var f = typeof(T).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 			var type = f.FieldType.GetElementType();
@@ -37,7 +37,7 @@ namespace Tests
 			f.SetValue(prefab.GetComponent<T>(), slots);
 		}
 
-		static GameObject Prefab(string path)
+		internal static GameObject Prefab(string path)
 		{
 			return (GameObject)Resources.Load(path);
 		}

@@ -7,7 +7,7 @@ namespace TALVORA.Common
 	/// <summary>
 	/// 状態遷移( ステートマシン )
 	/// 状態名に合わせた [状態]_Init / [状態]_Proc / [状態]_Term を持ち主から名前で探して呼ぶ。
-	///   set  : 次の proc で切り替える( 前の Term → 次の Init )
+	///   set  : 次の proc で切り替える( 前の Term → 次の Init、Init が次を設定すればそのまま続ける )
 	///   init : その場で切り替える
 	///   proc : 切り替えが無ければ現在の状態の Proc を呼ぶ
 	/// </summary>
@@ -71,8 +71,12 @@ namespace TALVORA.Common
 		{
 			if (isNext)
 			{
-				isNext = false;
-				change(next);
+				// Init で次の状態が設定されたら、同じ proc の中で続けて切り替える
+				while (isNext)
+				{
+					isNext = false;
+					change(next);
+				}
 				return;
 			}
 

@@ -1,4 +1,5 @@
-// Stand-in for Unity's AssetBundle: there are no engine assets, a bundle hands out blank placeholders.
+// Stand-in for Unity's AssetBundle: there are no engine assets, a bundle hands out blank placeholders;
+// a text asset asked of a bundle file is that file's own text (a text bundle is kept in its plainest form).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,7 @@ namespace UnityEngine
     public sealed class AssetBundle : Object
     {
         readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        string file;
 
         AssetBundle(string name) { this.name = name; }
 
@@ -30,7 +32,7 @@ namespace UnityEngine
         public static AssetBundle LoadFromFile(string path, uint crc, ulong offset)
         {
             if (string.IsNullOrEmpty(path) || !File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
-            return new AssetBundle(Path.GetFileName(path));
+            return new AssetBundle(Path.GetFileName(path)) { file = path };
         }
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return LoadFromFileAsync(path, 0, 0); }
         public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) { return LoadFromFileAsync(path, crc, 0); }
@@ -54,8 +56,9 @@ namespace UnityEngine
             Object o;
             if (!assets.TryGetValue(key, out o) || !Alive(o))
             {
-                var file = Path.GetFileNameWithoutExtension(name.Replace('\\', '/'));
-                o = Placeholders.New(type == typeof(Object) ? typeof(GameObject) : type, file);
+                var asset = Path.GetFileNameWithoutExtension(name.Replace('\\', '/'));
+                o = type == typeof(TextAsset) && file != null ? new TextAsset(File.ReadAllBytes(file), asset)
+                    : Placeholders.New(type == typeof(Object) ? typeof(GameObject) : type, asset);
                 assets[key] = o;
             }
             return o;

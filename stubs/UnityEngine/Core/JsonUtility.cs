@@ -87,7 +87,7 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json)) return null;
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            var obj = type.IsValueType ? Activator.CreateInstance(type) : Activator.CreateInstance(type, true);
+            var obj = New(type);
             using (var doc = Parse(json))
                 obj = ReadObject(doc.RootElement, obj, type, 0);
             return obj;
@@ -117,6 +117,13 @@ namespace UnityEngine
             var cb = obj as ISerializationCallbackReceiver;
             if (cb != null) cb.OnAfterDeserialize();
             return obj;
+        }
+
+        // Unity's serializer builds a class without a parameterless constructor too (no constructor runs)
+        static object New(Type t)
+        {
+            if (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(t, true);
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
         }
 
         // what Unity's serializer leaves in a field the JSON doesn't name: never null
@@ -171,7 +178,7 @@ namespace UnityEngine
                     return list;
                 }
                 if (v.ValueKind != JsonValueKind.Object) return cur ?? Blank(t, depth);
-                var obj = cur ?? (t.IsValueType ? Activator.CreateInstance(t) : Activator.CreateInstance(t, true));
+                var obj = cur ?? New(t);
                 return ReadObject(v, obj, t, depth);
             }
             catch (Exception ex) when (ex is FormatException || ex is InvalidOperationException || ex is OverflowException || ex is ArgumentException)

@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Tests
+{
+	// Home's jobs after login: the arrival pop-ups, the daily login bonus, banners, shortcuts, badges, jumps and feature locks.
+	public class HomeTests
+	{
+		// Logs in with the example world's Home reply plus the fields of this case (today's bonus, an offer ...).
+		static Booted ToHome(string home, Action<Booted> before = null)
+		{
+			var game = LoginTests.ToTitle();
+			var world = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Home.json")).TrimEnd();
+			game.Server.Reply("Home", world.Substring(0, world.LastIndexOf('}')) + ", " + home + "}");
+			if (before != null) before(game);
+			Assert.True(Host.BootScene.Press("title_ui/btnStart"));
+			Assert.True(game.RunTo("Home", 3000));
+			Engine.Run(30);
+			return game;
+		}
+
+		static string Items(int n)
+		{
+			return "[" + string.Join(",", Enumerable.Range(1, n).Select(i => "{\"type\":2,\"id\":1000,\"num\":" + i + "}")) + "]";
+		}
+
+		// The item slots of a login bonus page (its prefab's array).
+		static void PageArt<T>(string page) where T : Peltevex.Game.LoginBonus.PageBaseView
+		{
+			ScreensCTests.Slots<T>(ScreensCTests.Prefab("Prefabs/LoginBonus/" + page), "trsItems", 3);
+		}
+
+		// Plays the login bonus until it waits for the tap that turns the page: its clips (entries, stamps) end as the art's would.
+		static void PlayToTap()
+		{
+			for (int i = 0; i < 120; i++)
+			{
+				foreach (var v in UnityEngine.Object.FindObjectsOfType<Peltevex.Game.LoginBonus.View>()) Booted.ClipEnds(v);
+				Engine.Step();
+			}
+		}
+
+		static void Tap(string name)
+		{
+			var area = UnityEngine.Object.FindObjectsOfType<Peltevex.Utility.EventTrigger>().First(t => t.name == name && t.gameObject.activeInHierarchy);
+			ExecuteEvents.Execute(area.gameObject, null, ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.Execute(area.gameObject, null, ExecuteEvents.pointerUpHandler);
+		}
+
+		static Animator Anim(Component view, string field)
+		{
+			return (Animator)view.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view);
+		}
+
+		// The scenes the program asks for (changed to, or "+" added on top), in order.
+		static List<string> Asked()
+		{
+			var asked = new List<string>();
+			Peltevex.Sys.Scene.Manager.onChange += (id, attr) => asked.Add(id);
+			Peltevex.Sys.Scene.Manager.onAdd += (id, arg) => asked.Add("+" + id);
+			return asked;
+		}
+
+		[Fact]
+		public void ArrivalPopUpsOpenOneAfterAnother()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToHome("\"login_bonus\": {\"regular\": {\"type\":1,\"day\":1,\"items\":" + Items(3) + "}}, \"growup_offer_id\": 5", _ =>
+				Peltevex.Common.AR.TalkPlayerPrefs.SaveCompData(3, 1)))   // an AR talk event finished earlier, its reward not yet claimed
+			{
+				Assert.Equal(new[] { "3", "1" }, new[] { game.Server.Last("ARReward").Get("event_id"), game.Server.Last("ARReward").Get("is_place") });
+				Assert.Empty(Peltevex.Common.AR.TalkPlayerPrefs.GetCompList());   // claimed: the record goes
+				game.Server.Reply("GrowupOffer", "{\"res_code\":0,\"offer_data\":{\"uniq\":5,\"name\":\"Grow\",\"desc\":\"Grow up\",\"product_id\":\"p5\",\"prizes\":[]}}");
+				PageArt<Peltevex.Game.LoginBonus.PageRegularView>("login_bonus_regular");
+				Assert.Equal("Notice", Booted.Current);
+				game.CloseNotice();
+				Assert.Equal("LoginBonus", Booted.Current);
+				Assert.Null(game.Server.Last("GrowupOffer"));
+
+				PlayToTap();
+				Tap("touchNextArea");
+				Assert.True(game.RunTo("GrowupOffer", 300));
+				Engine.Run(30);
+				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>());   // the AR reward waits its turn
+
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Home", 300));
+				Engine.Run(10);
+				var reward = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.Contains(TALVORA.Text.Manager.GetText("ar_talk_get_reward", "Potion"), Booted.Texts(reward));
+				Assert.True(Host.BootScene.Press(reward.Buttons[0].name + "/btn"));
+				Engine.Run(30);
+				var asked = Asked();
+				Assert.True(Host.BootScene.Press("home_ui/btn"));   // the queue is done: Home's buttons lead on
+				Assert.Equal(new[] { "Present" }, asked);
+			}
+		}
+
+		[Fact]
+		public void LoginBonusStampsTodayAndClosesBackToHome()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToHome("\"login_bonus\": {\"regular\": {\"type\":1,\"day\":2,\"items\":" + Items(3) + "}}"))
+			{
+				PageArt<Peltevex.Game.LoginBonus.PageRegularView>("login_bonus_regular");
+				game.CloseNotice();
+				Assert.Equal("LoginBonus", Booted.Current);
+				PlayToTap();
+				var page = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.LoginBonus.PageRegularView>().Single(p => p.gameObject.activeInHierarchy && p.GetComponentInParent<Peltevex.Game.LoginBonus.View>() != null);
+				var days = page.GetComponentsInChildren<Peltevex.Game.LoginBonus.ItemView>();
+				Assert.Equal(new[] { "1", "2", "3" }, days.Select(d => Booted.Texts(d)[0]));   // each day's prize count
+				Assert.Equal(new[] { "entry" }, Anim(days[0], "animStamp").played);   // yesterday's stamp is already there
+				Assert.Equal(new[] { "entry" }, Anim(days[1], "animStamp").played);   // today's is stamped now
+				Assert.Empty(Anim(days[2], "animStamp").played);
+				Assert.Equal(new[] { "entry" }, Anim(days[2], "animNext").played);   // tomorrow's is marked next
+				Assert.Equal("LoginBonus", Booted.Current);
+
+				Tap("touchNextArea");
+				Assert.True(game.RunTo("Home", 300));
+				Assert.True(page == null);
+			}
+		}
+
+		[Fact]
+		public void LoginBonusPagesGoRegularThenEventsThenLimited()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToHome("\"login_bonus\": {\"regular\": {\"type\":1,\"day\":1,\"items\":" + Items(2) + "},"
+				+ "\"evts\": [{\"type\":4,\"day\":1,\"items\":" + Items(2) + "},{\"type\":8,\"day\":2,\"items\":" + Items(2) + "}]}"))
+			{
+				PageArt<Peltevex.Game.LoginBonus.PageRegularView>("login_bonus_regular");
+				PageArt<Peltevex.Game.LoginBonus.PageEventView>("login_bonus_comeback");
+				PageArt<Peltevex.Game.LoginBonus.PageEventView>("login_bonus_rookie");
+				game.CloseNotice();
+				var pages = new List<string>();
+				while (Booted.Current == "LoginBonus")
+				{
+					PlayToTap();
+					var page = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.LoginBonus.PageBaseView>().SingleOrDefault(p => p.GetComponentInParent<Peltevex.Game.LoginBonus.View>() != null);
+					if (page == null) break;
+					pages.Add(page.name);
+					Tap("touchNextArea");   // the page turns on a tap
+				}
+				Assert.Equal(new[] { "login_bonus_regular", "login_bonus_comeback", "login_bonus_rookie" }, pages);
+				Assert.True(game.RunTo("Home", 300));
+			}
+		}
+
+		[Fact]
+		public void HomeShowsBadgesAndNoticesAndItsBannersAndShortcutsLeadOn()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToHome("\"present_num\": 3, \"friend_request_count\": 2, \"banners\": [{\"img\":\"b1\",\"trns\":{\"id\":11,\"param\":[]}}]", g =>
+			{
+				ScreensCTests.Slots<Peltevex.Scenes.Home.View>(ScreensCTests.Prefab("Prefabs/Home/home_ui"), "bannerOffIcon", 1);   // the banner's page dots
+				g.Server.Reply("Notification", "{\"res_code\":0,\"notifications\":[{\"type\":1,\"value\":5,\"is_active\":true}]}");
+			}))
+			{
+				game.CloseNotice();
+				Assert.Equal(new[] { "3", "2" }, UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Badge>().Select(b => Booted.Texts(b)[0]));   // presents, friend requests
+				var notice = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Notifications.Notification>();
+				Assert.Equal("1", game.Server.Last("Notification").Get("type"));
+				Assert.Contains("5" + TALVORA.Text.Manager.GetText("home_notification_per"), Booted.Texts(notice));
+
+				var asked = Asked();
+				var banner = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Home.Banner>().Last();
+				ExecuteEvents.Execute(banner.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>().gameObject, null, ExecuteEvents.pointerClickHandler);
+				Assert.True(game.RunTo("Menu", 600));   // the banner's jump id 11
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Home", 600));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("mission_induction_daily/btn"));
+				Assert.Equal(new[] { "Menu", "Society.Mission" }, asked);   // Menu went back to Home
+				Assert.Equal(1, ((Peltevex.Scenes.Society.Mission.Argument)TALVORA.Scene.Manager.NextScene.attr.arg).first_tab);   // the daily tab
+			}
+		}
+
+		[Fact]
+		public void TransitionIdsOpenTheirScenes()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				var asked = Asked();
+				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 11 });
+				Assert.True(game.RunTo("Menu", 600));   // a jump really changes scene; from there the rest are asked for
+				for (int id = 1; id <= 200; id++)
+					Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = id });
+				Assert.Equal(new[] { "Menu", "Title", "+Notice", "+Help", "+Rule", "TransferEntry", "Friend", "Present", "Profile", "Setting", "Home", "Menu", "ItemList",
+					"Map", "Map", "SpecialDungeon", "Map", "Pvp", "Park", "SpecialDungeonList", "SpecialDungeonList", "SpecialDungeonQuest", "SpecialDungeonQuest",
+					"Facility", "Society", "Fusion", "Buildup", "Pictures", "Blend", "Dispatch", "Daily", "Shop",
+					"Society.Mission", "Society.Rankup", "Exchange", "Society.Mission", "Society.Mission", "Society.Mission", "Society.Mission",
+					"Enhance", "Evolve", "Awaken", "Magatama.SelectDevil", "Learn", "SkillPoint", "DevilSale", "Party", "Gacha", "Magatama.Equip", "Magatama.List" }, asked);
+			}
+		}
+
+		[Fact]
+		public void LockFlagsLockFooterButtonsAndJumps()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToHome("\"lock_flag\": " + ((1L << 5) | (1L << 3))))   // lock ids 6 (gacha) and 4 (friends)
+			{
+				game.CloseNotice();
+				var menu = UnityEngine.Object.FindObjectOfType<Peltevex.Game.MainMenu.View>();
+				var lockGacha = (GameObject)typeof(Peltevex.Game.MainMenu.View).GetField("goLockGacha", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(menu);
+				var lockShop = (GameObject)typeof(Peltevex.Game.MainMenu.View).GetField("goLockShop", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(menu);
+				Assert.True(lockGacha.activeSelf);
+				Assert.False(lockShop.activeSelf);
+				var asked = Asked();
+				Assert.True(Host.BootScene.Press("main_menu/btnGacha"));
+				Assert.Contains(TALVORA.Text.Manager.GetText("game_lock_msg"), Booted.Texts());   // the flying message (its fade ends next frame here)
+				Engine.Run(10);
+				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 80 });
+				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 6 });
+				Assert.Empty(asked);
+				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 38 });   // the shop is open
+				Assert.Equal(new[] { "Shop" }, asked);
+			}
+		}
+	}
+}
