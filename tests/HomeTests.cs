@@ -131,11 +131,13 @@ namespace Tests
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToHome("\"login_bonus\": {\"regular\": {\"type\":1,\"day\":1,\"items\":" + Items(2) + "},"
-				+ "\"evts\": [{\"type\":4,\"day\":1,\"items\":" + Items(2) + "},{\"type\":8,\"day\":2,\"items\":" + Items(2) + "}]}"))
+				+ "\"evts\": [{\"type\":4,\"day\":1,\"items\":" + Items(2) + "},{\"type\":8,\"day\":2,\"items\":" + Items(2) + "}],"
+				+ "\"limited\": [{\"type\":1,\"day\":1,\"title\":\"Week one\",\"items\":" + Items(2) + ",\"devil\":{\"id\":1}}]}"))
 			{
 				PageArt<Peltevex.Game.LoginBonus.PageRegularView>("login_bonus_regular");
 				PageArt<Peltevex.Game.LoginBonus.PageEventView>("login_bonus_comeback");
 				PageArt<Peltevex.Game.LoginBonus.PageEventView>("login_bonus_rookie");
+				PageArt<Peltevex.Game.LoginBonus.PageLimitedView>("login_bonus_limited");
 				game.CloseNotice();
 				var pages = new List<string>();
 				while (Booted.Current == "LoginBonus")
@@ -143,10 +145,10 @@ namespace Tests
 					PlayToTap();
 					var page = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.LoginBonus.PageBaseView>().SingleOrDefault(p => p.GetComponentInParent<Peltevex.Game.LoginBonus.View>() != null);
 					if (page == null) break;
-					pages.Add(page.name);
+					pages.Add(page.name + " " + string.Join(",", Booted.Texts(page).Where(t => t == "Week one")));
 					Tap("touchNextArea");   // the page turns on a tap
 				}
-				Assert.Equal(new[] { "login_bonus_regular", "login_bonus_comeback", "login_bonus_rookie" }, pages);
+				Assert.Equal(new[] { "login_bonus_regular ", "login_bonus_comeback ", "login_bonus_rookie ", "login_bonus_limited Week one" }, pages);
 				Assert.True(game.RunTo("Home", 300));
 			}
 		}
