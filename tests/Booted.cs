@@ -37,10 +37,16 @@ namespace Tests
 		// Returns true in the outer call (the test is then done), false inside the fresh load.
 		public static bool Fresh(object test, [CallerMemberName] string method = null)
 		{
+			return Fresh(test, null, method);
+		}
+
+		// The same for a theory: its row's values are handed on.
+		public static bool Fresh(object test, object[] row, [CallerMemberName] string method = null)
+		{
 			if (AssemblyLoadContext.GetLoadContext(typeof(Booted).Assembly) != AssemblyLoadContext.Default) return false;
 			var load = new FreshLoad();
 			var type = load.LoadFromAssemblyPath(typeof(Booted).Assembly.Location).GetType(test.GetType().FullName);
-			try { type.GetMethod(method).Invoke(Activator.CreateInstance(type), null); }
+			try { type.GetMethod(method).Invoke(Activator.CreateInstance(type), row); }
 			catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 			finally { load.Unload(); }
 			return true;
