@@ -12,7 +12,7 @@ namespace Tests
 	{
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-		// The missing art is supplied here: the map prefab's places of the areas 1-3, and the passer-by's four balloon places.
+		// The missing art is supplied here: the map prefab's places of the areas 1-3.
 		public static void MapArt()
 		{
 			var prefab = (GameObject)Resources.Load("Prefabs/Map/map_bg");
@@ -25,7 +25,6 @@ namespace Tests
 				places.SetValue(place, i);
 			}
 			field.SetValue(prefab.GetComponent<Peltevex.Scenes.Map.View>(), places);
-			Slots<Peltevex.Game.Social.TriManView>("Prefabs/Social/tri_man", "balloonRoots", 4);
 		}
 
 		// The missing art is supplied here: a prefab's array of slots.
@@ -45,22 +44,6 @@ namespace Tests
 		}
 
 		// Home's footer: "ev_story" opens the story map, "ev_map" the map with its mode panel.
-		// The same for the row prefab of a view's scrolled list.
-		public static void RowSlots<TView, TRow>(string path, string scroll, string field, int n) where TView : Component where TRow : Component
-		{
-			var list = typeof(TView).GetField(scroll, Any).GetValue(((GameObject)Resources.Load(path)).GetComponent<TView>());
-			var row = (GameObject)typeof(TALVORA.uGUI.ReuseScroll).GetField("itemPrefab", Any).GetValue(list);
-			var f = typeof(TRow).GetField(field, Any);
-			var slots = Array.CreateInstance(f.FieldType.GetElementType(), n);
-			for (int i = 0; i < n; i++)
-			{
-				var slot = new GameObject(field + i);
-				slot.transform.SetParent(row.transform);
-				slots.SetValue(slot.transform, i);
-			}
-			f.SetValue(row.GetComponent<TRow>(), slots);
-		}
-
 		public static Booted ToMap(string footer = "ev_story", string scene = "Map")
 		{
 			var game = LoginTests.ToHome();
@@ -233,7 +216,6 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToMap())
 			{
-				RowSlots<Peltevex.Scenes.Map.CharaQuestList.View, Peltevex.Game.CharaQuestList.LineView>("Prefabs/Map/CharaQuestList/chara_quest_list_ui", "rscrV", "chara_trs", 2);
 				Press(Views<Peltevex.Scenes.Map.ItemView>().Single(v => v.Dungeon.id == 3), "btn");
 				Assert.True(game.RunTo("Map.CharaQuestList", 300));
 				Engine.Run(10);

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Tests.MapTests;
+
+namespace Tests
+{
+	// From a quest of the story map to the fight: the helper (Helper.json), the party check (the player's parties of
+	// Party.json), boosts, auto-play and stamina recovery.
+	public class QuestPartyTests
+	{
+		const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+
+		// Quest 102 of the first area, its helper list, then the party check with the helper of that row.
+		static Booted ToParty(string helper = "itemViewExp/btn")
+		{
+			var game = ToQuestList();
+			// The missing art is supplied here: the auto-play button's "on" mark is hidden until the button is set.
+			((GameObject)typeof(Peltevex.Game.AutoPlay.ButtonView).GetField("goOn", Any).GetValue(((GameObject)Resources.Load("Prefabs/AutoPlay/autoplay_btn")).GetComponent<Peltevex.Game.AutoPlay.ButtonView>())).SetActive(false);
+			Press(Row(102), "btnQuest");
+			Assert.True(game.RunTo("Helper", 300));
+			Engine.Run(10);
+			Assert.True(Host.BootScene.Press(helper));
+			Assert.True(game.RunTo("BattleQuestParty", 300));
+			Engine.Run(10);
+			return game;
+		}
+
+		// A reply of the example world with the change a case makes.
+		static void Edit(string name, Func<string, string> edit)
+		{
+			var json = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", name + ".json"));
+			var before = Booted.Replies;
+			Booted.Replies = server => { if (before != null) before(server); server.Reply(name, edit(json)); };
+		}
+
+		// The scenes the game asks to change to, with their arguments.
+		static List<KeyValuePair<string, object>> Changes()
+		{
+			var changes = new List<KeyValuePair<string, object>>();
+			Peltevex.Sys.Scene.Manager.onChange += (id, attr) => changes.Add(new KeyValuePair<string, object>(id, attr.arg));
+			return changes;
+		}
+
+		[Fact]
+		public void AQuestsHelperAndPartyEnterTheBattleThroughLoading()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToParty())
+			{
+				Assert.Equal("102", game.Server.Last("Helper").Get("quest_id"));
+				Assert.Equal("102", game.Server.Last("Party").Get("quest_id"));
+				Assert.Contains("Into the alleys", Booted.Texts());
+
+				var changes = Changes();
+				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
+				Engine.Run(30);
+				var entry = game.Server.Last("BattleEntry");
+				Assert.Equal("102", entry.Get("stage"));
+				Assert.Equal("1", entry.Get("main_smn"));     // Party.json's leader
+				Assert.Equal("1", entry.Get("main_idx"));
+				Assert.Equal("200002", entry.Get("helper"));  // Aoi, the row picked
+				Assert.Equal("0", entry.Get("is_auto"));
+				var load = (Peltevex.Scenes.Load.Argument)changes.Single(c => c.Key == "Load").Value;
+				Assert.Equal("Battle", load.sceneId);
+				Assert.Equal(200002, ((Peltevex.Scenes.Battle.Argument)load.attr.arg).helper);
+			}
+		}
+
+		[Fact]
+		public void ThePartyCheckRefusesAnEmptyPartyAndWarnsOfAFullDevilBoxBeforeTheBattle()
+		{
+			if (Booted.Fresh(this)) return;
+			Edit("Party", json => json.Replace("[501, 503, 505, 506]", "[0, 0, 0, 0]").Replace("\"devil_max\": 100,", "\"devil_max\": 100, \"is_card_max\": true,"));
+			using (var game = ToParty())
+			{
+				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
+				Engine.Run(30);
+				Assert.Contains("battle_party_empty", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+
+				// the leader's second party
+				var party = Views<Peltevex.Game.BattleParty.ItemView>().Single();
+				var rows = (Array)typeof(Peltevex.Game.BattleParty.ItemView).GetField("partyIndex", Any).GetValue(party);
+				((UnityEngine.UI.Toggle)rows.GetValue(1).GetType().GetField("tgl").GetValue(rows.GetValue(1))).isOn = true;
+				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
+				Engine.Run(30);
+				Assert.Contains("quest_devil_full", Booted.Texts());
+				Assert.Null(game.Server.Last("BattleEntry"));
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Engine.Run(30);
+				Assert.Equal("2", game.Server.Last("BattleEntry").Get("main_idx"));
+			}
+		}
+
+		[Fact]
+		public void ADevilInBothPartiesOfATwoPartyQuestIsShownInsteadOfTheBattle()
+		{
+			if (Booted.Fresh(this)) return;
+			Edit("Map", json => json.Replace("\"pty\": 1, \"per_ap\": 6", "\"pty\": 2, \"per_ap\": 6"));
+			Edit("Party", json => json.Replace("{ \"idx\": 1, \"devils\": [502, 504, 0, 0] } ] }\n", "{ \"idx\": 1, \"devils\": [505, 504, 0, 0] } ] }\n"));
+			using (var game = ToParty())
+			{
+				Assert.Equal(2, Views<Peltevex.Game.BattleParty.ItemView>().Length);
+				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
+				Assert.True(game.RunTo("Party.Duplicate", 300));
+				Assert.Equal(new long[] { 505 }, Views<Peltevex.Scenes.Party.Duplicate.View>().Single().GetComponentsInChildren<Peltevex.Game.Devil.IconSView>().Select(v => ((Peltevex.Http.Devil.SCDevil)typeof(Peltevex.Game.Devil.IconSView).GetField("scDevil", Any).GetValue(v)).uniq));
+				Assert.Null(game.Server.Last("BattleEntry"));
+			}
+		}
+
+		[Fact]
+		public void AnotherSummonersPartyChosenForTheQuestIsKeptAndEntered()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToParty())
+			{
+				Assert.True(Host.BootScene.Press("battle_party_view_one/btnChangeL"));
+				Assert.True(game.RunTo("BattlePartySelect", 300));
+				Engine.Run(10);
+				Press(Views<Peltevex.Scenes.Party.ItemView>().Single(v => v.Party.summoner.id == 3), "btn");
+				Assert.True(game.RunTo("BattleQuestParty", 300));
+				Engine.Run(10);
+				Assert.Equal(3, PlayerPrefs.GetInt("QuestStoryParty1_1"));
+				Assert.Contains("Mentor", Booted.Texts());
+				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
+				Engine.Run(30);
+				Assert.Equal("3", game.Server.Last("BattleEntry").Get("main_smn"));
+			}
+		}
+
+		[Fact]
+		public void ThePartysInfoListsTheSummonersSkills()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToParty())
+			{
+				Assert.True(Host.BootScene.Press("battle_party_view_one/btnInfo"));
+				Assert.True(game.RunTo("BattlePartyInfo", 300));
+				Engine.Run(10);
+				var info = Booted.Texts(Views<Peltevex.Scenes.BattlePartyInfo.View>().Single());
+				Assert.Contains("Vitality", info);   // summoner 1's skills 201 and 202
+				Assert.Contains("Might", info);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("BattleQuestParty", 300));
+			}
+		}
+
+		[Fact]
+		public void ADevilPickedForASlotIsSetInTheParty()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToParty())
+			{
+				var first = Views<Peltevex.Game.BattleParty.DevilView>().Single(v => v.transform.parent.name == "trsDevilArray0");   // Pixie, 501
+				first.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>().OnPointerClick(null);
+				Assert.True(game.RunTo("BattleDevilSelect", 300));
+				Engine.Run(10);
+				Views<Peltevex.Game.Devil.IconSBtnView>().Single(v => v.Devil != null && v.Devil.uniq == 502).GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>().OnPointerClick(null);
+				Assert.True(game.RunTo("BattleQuestParty", 300));
+				var set = game.Server.Last("PartySet");
+				Assert.Equal(new[] { "1", "1", "0", "502", "1" }, new[] { "summoner", "party", "pos", "devil", "is_set" }.Select(set.Get));
+				var party = (Peltevex.Scenes.BattleQuestParty.Model)typeof(Peltevex.Scenes.BattleQuestParty.Scene).GetField("model_", Any).GetValue(TALVORA.Scene.Manager.CurrentScene);
+				Assert.Equal(new long[] { 502, 503, 505, 506 }, party.battleParties[0].Devils.Select(d => d.uniq));
+			}
+		}
+	}
+}
