@@ -27,22 +27,6 @@ namespace Tests
 			field.SetValue(prefab.GetComponent<Peltevex.Scenes.Map.View>(), places);
 		}
 
-		// The missing art is supplied here: a prefab's array of slots.
-		public static void Slots<T>(string path, string field, int n) where T : Component
-		{
-			var prefab = (GameObject)Resources.Load(path);
-			var f = typeof(T).GetField(field, Any);
-			var type = f.FieldType.GetElementType();
-			var slots = Array.CreateInstance(type, n);
-			for (int i = 0; i < n; i++)
-			{
-				var slot = new GameObject(field + i);
-				slot.transform.SetParent(prefab.transform);
-				slots.SetValue(type == typeof(Transform) ? (object)slot.transform : slot.AddComponent(type), i);
-			}
-			f.SetValue(prefab.GetComponent<T>(), slots);
-		}
-
 		// Home's footer: "ev_story" opens the story map, "ev_map" the map with its mode panel.
 		public static Booted ToMap(string footer = "ev_story", string scene = "Map")
 		{

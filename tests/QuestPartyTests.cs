@@ -13,16 +13,23 @@ namespace Tests
 	{
 		const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 
-		// Quest 102 of the first area, its helper list, then the party check with the helper of that row.
-		static Booted ToParty(string helper = "itemViewExp/btn")
+		// A quest of the first area, and its helper list.
+		static Booted ToHelper(int quest = 102)
 		{
 			var game = ToQuestList();
 			// The missing art is supplied here: the auto-play button's "on" mark is hidden until the button is set.
 			((GameObject)typeof(Peltevex.Game.AutoPlay.ButtonView).GetField("goOn", Any).GetValue(((GameObject)Resources.Load("Prefabs/AutoPlay/autoplay_btn")).GetComponent<Peltevex.Game.AutoPlay.ButtonView>())).SetActive(false);
-			Press(Row(102), "btnQuest");
+			Press(Row(quest), "btnQuest");
 			Assert.True(game.RunTo("Helper", 300));
 			Engine.Run(10);
-			Assert.True(Host.BootScene.Press(helper));
+			return game;
+		}
+
+		// Then the party check with Aoi, the first helper.
+		static Booted ToParty(int quest = 102)
+		{
+			var game = ToHelper(quest);
+			Assert.True(Host.BootScene.Press("itemViewExp/btn"));
 			Assert.True(game.RunTo("BattleQuestParty", 300));
 			Engine.Run(10);
 			return game;
@@ -165,6 +172,165 @@ namespace Tests
 				Assert.Equal(new[] { "1", "1", "0", "502", "1" }, new[] { "summoner", "party", "pos", "devil", "is_set" }.Select(set.Get));
 				var party = (Peltevex.Scenes.BattleQuestParty.Model)typeof(Peltevex.Scenes.BattleQuestParty.Scene).GetField("model_", Any).GetValue(TALVORA.Scene.Manager.CurrentScene);
 				Assert.Equal(new long[] { 502, 503, 505, 506 }, party.battleParties[0].Devils.Select(d => d.uniq));
+			}
+		}
+
+		[Fact]
+		public void ABoostIsUsedBeforeTheBattle()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToParty())
+			{
+				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBooks"));
+				Assert.True(game.RunTo("Boost", 300));
+				Engine.Run(10);
+				Assert.Equal("6", game.Server.Last("BoostList").Get("category"));   // the battle items
+				var books = Views<Peltevex.Scenes.Boost.ItemView>();
+				Assert.Equal(2, books.Length);
+				var book = books.Single(b => Booted.Texts(b).Contains("Book of insight"));
+				Assert.Contains("2", Booted.Texts(book));
+				Press(book, "use_btn");
+				Engine.Run(10);
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));   // the confirm's decide
+				Engine.Run(30);
+				Assert.Equal("4001", game.Server.Last("ItemUse").Get("id"));
+				Assert.Contains("item_list_normal_used", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+				Assert.Contains("1", Booted.Texts(book));   // one fewer left
+				Press(Views<Peltevex.Scenes.Boost.View>().Single().GetComponentInChildren<Peltevex.Common.UI.ButtonBack>(), "btn");
+				Assert.True(game.RunTo("BattleQuestParty", 300));
+			}
+		}
+
+		[Fact]
+		public void AutoPlayStartsFromTheCheckAndEndsFromItsReport()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToParty(quest: 101))   // cleared, so its auto-play is open
+			{
+				Assert.True(Host.BootScene.Press("autoplay_btn/btn"));
+				Engine.Run(10);
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // the auto-play setting's OK
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
+				Engine.Run(5);
+				Assert.Equal("1", game.Server.Last("BattleEntry").Get("is_auto"));
+				Assert.True(Peltevex.Game.AutoPlay.Model.isAutoPlay);
+				Assert.Equal(1, Peltevex.Game.AutoPlay.Model.Count);
+
+				var overlay = Views<Peltevex.Game.AutoPlay.View>().Single();
+				Booted.ClipEnds(overlay, 1);   // its entry clip's end
+				Press(overlay, "wall");
+				Engine.Run(5);
+				var report = Views<Peltevex.Game.AutoPlay.ReportView>().Single();
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // stop
+				Booted.ClipEnds(report);
+				Engine.Run(10);
+				Assert.Equal("0", game.Server.Last("AutoPlayEnd").Get("type"));
+				Assert.False(Peltevex.Game.AutoPlay.Model.isAutoPlay);
+			}
+		}
+
+		// Presses the button under that part of a view (e.g. the recovery dialog's item or gem button).
+		static void PressUnder(string part)
+		{
+			var root = Views<Transform>().Single(t => t.name == part && t.gameObject.activeInHierarchy);
+			var b = root.GetComponentsInChildren<UnityEngine.UI.Button>().First();
+			UnityEngine.EventSystems.ExecuteEvents.Execute(b.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+		}
+
+		[Fact]
+		public void AQuestShortOfApOffersTheRecoveryAndAnItemRestoresIt()
+		{
+			if (Booted.Fresh(this)) return;
+			Edit("Map", json => json.Replace("\"ap\": 50,", "\"ap\": 3, \"ap_itm\": 2,"));
+			using (var game = ToQuestList())
+			{
+				Press(Row(102), "btnQuest");   // 6 AP
+				Engine.Run(30);
+				Assert.Equal("Map.QuestList", Booted.Current);
+				Assert.Contains("game_fail_stamina_title", Booted.Texts());
+				PressUnder("trsBtn3ItemRoot");
+				Engine.Run(30);
+				Assert.Equal("1100", game.Server.Last("ItemUse").Get("id"));   // the AP potion
+				Assert.Equal(53, Peltevex.Game.PlayerInfo.Model.AP);
+				Assert.Equal(1, Peltevex.Game.PlayerInfo.Model.User.ap_itm);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // the result's close
+				Engine.Run(30);
+
+				Press(Row(102), "btnQuest");
+				Assert.True(game.RunTo("Helper", 300));
+			}
+		}
+
+		[Fact]
+		public void GemsRestoreApAndWithoutEnoughLeadToTheGemPurchase()
+		{
+			if (Booted.Fresh(this)) return;
+			Edit("Map", json => json.Replace("\"ap\": 50,", "\"ap\": 3,"));
+			Edit("UserRecoverAp", json => json.Replace("\"val\": 50", "\"val\": 2").Replace("\"cp_num\": 15", "\"cp_num\": 0"));
+			using (var game = ToQuestList())
+			{
+				Press(Row(102), "btnQuest");
+				Engine.Run(30);
+				PressUnder("trsBtn3CpRoot");
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("UserRecoverAp"));
+				Assert.Equal(5, Peltevex.Game.PlayerInfo.Model.AP);
+				Assert.Equal(0, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+
+				Press(Row(102), "btnQuest");   // still one AP short, and no gems left
+				Engine.Run(30);
+				PressUnder("trsBtn3CpRoot");
+				Engine.Run(30);
+				Assert.Contains("game_fail_cp_msg", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // to the gem purchase
+				Engine.Run(30);
+				var purchase = Views<Peltevex.Game.Recover.Purchase.View>().Single();
+				Press(purchase.GetComponentInChildren<Peltevex.Common.UI.ButtonBack>(), "btn");
+				Engine.Run(30);
+				Assert.Empty(Views<Peltevex.Game.Recover.Purchase.View>());
+				Assert.Equal(0, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.Equal(5, Peltevex.Game.PlayerInfo.Model.AP);
+			}
+		}
+
+		[Fact]
+		public void ApComesBackOnePointEachSpanUpToItsMax()
+		{
+			if (Booted.Fresh(this)) return;
+			// the server's clock, and AP 10 of 50 whose next point was due 400 s ago, at 180 s a point
+			Edit("Map", json => json.Replace("\"res_code\": 0,", "\"res_code\": 0, \"server_time\": 1700000000000,").Replace("\"ap\": 50,", "\"ap\": 10, \"ap_rec_ts\": 1699999600000,"));
+			using (var game = ToMap())
+			{
+				Engine.Run(60);
+				Assert.Equal(13, Peltevex.Game.PlayerInfo.Model.AP);   // due at -400, -220 and -40 s
+				long rest = Peltevex.Game.StaminaTimer.RestTimeAp;   // the next at +140 s, then 36 more spans
+				Assert.InRange(rest, (140 + 36 * 180 - 10) * 1000L, (140 + 36 * 180) * 1000L);
+			}
+		}
+
+		[Fact]
+		public void ALockedHelperIsRefusedAndTheQuestCanGoWithoutOne()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToHelper())
+			{
+				Assert.True(Host.BootScene.Press("itemViewExp/btnLock"));   // Ren's row is locked
+				Engine.Run(30);
+				Assert.Equal("Helper", Booted.Current);
+				Assert.Contains("helper_lock_msg", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("itemView/btn"));   // the row without a helper
+				Assert.True(game.RunTo("BattleQuestParty", 300));
+				Engine.Run(10);
+				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
+				Engine.Run(30);
+				Assert.Equal("0", game.Server.Last("BattleEntry").Get("helper"));
 			}
 		}
 	}
