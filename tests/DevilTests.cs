@@ -287,8 +287,10 @@ namespace Tests
 				Assert.Contains("devil_howto_dungeon_lock", Booted.Texts());
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Engine.Run(30);
+				MapTests.MapArt();
 				OnHowToRow("The Gatekeeper", "btnGo");
-				Assert.Equal(1012, ((Peltevex.Scenes.Map.Argument)TALVORA.Scene.Manager.NextScene.attr.arg).quest_id);
+				Assert.True(game.RunTo("Map.Panel", 900));   // the map, with its panel over it
+				Assert.Equal(1012, Art.Field(Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Map.Control>(), "model_"), "questID"));
 			}
 		}
 
@@ -477,6 +479,30 @@ namespace Tests
 				Peltevex.Sys.Scene.Manager.Add("DevilReview.Magatama", new Peltevex.Scenes.DevilReview.Magatama.Argument(model.mgtms));
 				Engine.Run(30);
 				Assert.Equal(new[] { "Warrior", "game_plus_num", "2", "Attack", "1", "70%" }, Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilReview.Magatama.View>()).Take(6));
+			}
+		}
+
+		// Another player's pop-up (from the friend list) loads their devil (UserDevilDetail) and their summoner (FriendParty) by user.
+		[Fact]
+		public void AnotherPlayersDevilAndSummonerPopUpsLoadThemByUser()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = FriendTests.ToFriend())
+			{
+				Social.Tap("ev_long_press");   // the first friend, Akane
+				Social.To(game, "PlayerSimple");
+				var player = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.PlayerSimple.View>();
+				Art.Tap(player.GetComponentInChildren<Peltevex.Game.Devil.IconSBtnView>());   // Akane's support devil
+				Social.To(game, "DevilSimple");
+				Assert.Equal(new[] { "100002", "7001" }, new[] { "user_id", "card_id" }.Select(game.Server.Last("UserDevilDetail").Get));
+				Assert.Equal(new[] { "Cerberus", "Beast", "10", "", "240" }, Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilSimple.View>()).Take(5));
+				CloseBack<Peltevex.Scenes.DevilSimple.View>(game, "PlayerSimple");
+
+				Art.Tap(player.GetComponentInChildren<Peltevex.Game.PlayerInfo.PlayerStatusView>(), true);
+				Social.To(game, "SummonerSimple");
+				Assert.Equal("100002", game.Server.Last("FriendParty").Get("user_id"));
+				Assert.Equal(new[] { "Summoner", "Akane", "12" }, Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SummonerSimple.View>()));   // the summoner the reply carries
+				CloseBack<Peltevex.Scenes.SummonerSimple.View>(game, "PlayerSimple");
 			}
 		}
 	}
