@@ -294,7 +294,7 @@ namespace Tests
 			}
 		}
 
-		// The compendium, from a devil's how-to: it opens on that devil, and a re-summon spends a ticket.
+		// The compendium, from a devil's how-to: it opens on that devil, a re-summon spends a ticket, and a listed devil opens its detail.
 		[Fact]
 		public void CompendiumResummonsWithATicket()
 		{
@@ -322,6 +322,13 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Assert.True(game.RunTo("Pictures", 300));
 				Assert.Equal("2", Shown("txtValue").Last());
+
+				Engine.Run(30);
+				// holding a listed devil opens its detail
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.GetComponentInParent<Peltevex.Scenes.Pictures.LineView>() != null), true);   // Pixie, first by number
+				Assert.True(game.RunTo("Devil", 900));
+				Assert.Contains("Pixie", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Game.Devil.View>()));
+				Assert.Equal("60", Shown("txtHp").Single());   // the compendium's devil, at the master data's level 1
 			}
 		}
 
@@ -450,12 +457,22 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToReview())
 			{
+				Art.Slots<Peltevex.Game.Devil.MagatamaView>("Prefabs/Devil/devil_magatama", "items", 5);   // head, arms, body, legs
 				OnRow("Best guard dog there is.", "btnDevil");
 				Engine.Run(30);
 				Assert.Equal("9001", game.Server.Last("DevilReviewInfo").Get("msg_id"));
 				var texts = Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilSimple.View>());
 				Assert.Equal(new[] { "Cerberus", "Beast", "45", "", "780" }, texts.Take(5));
 				Assert.Contains("Fire Ward", texts);
+
+				Art.Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilSimple.View>(), "btnInfo");   // the power and gear side
+				Engine.Run(5);
+				var gear = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.MagatamaItemView>().Where(v => v.gameObject.activeInHierarchy).ToArray();
+				Assert.Equal(new[] { true, true, true, false, true }, gear.Select(v => v.IsEmpty));   // its body gear
+				Art.Tap(gear[3]);
+				Engine.Run(30);
+				Assert.Contains("Warrior Mail", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.MagatamaSimple.View>()));
+				CloseBack<Peltevex.Scenes.MagatamaSimple.View>(game, "DevilSimple");
 				CloseBack<Peltevex.Scenes.DevilSimple.View>(game, "DevilReview");
 			}
 		}

@@ -24,13 +24,18 @@ namespace Tests
 			f.SetValue(go.GetComponent<T>(), slots);
 		}
 
-		// A new part under the prefab: a transform, a component, or an entry whose parts are filled in turn.
+		// A new part under the prefab: a transform, a view with its own parts (as its prefab would hold them), or an entry whose parts are filled in turn.
 		static object Part(Type type, string name, GameObject parent)
 		{
+			if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform))
+			{
+				var part = (Component)UnityEngine.Object.Instantiate(Prefab(name).GetComponent(type), parent.transform);
+				part.gameObject.SetActive(true);
+				return part;
+			}
 			var slot = new GameObject(name);
 			slot.transform.SetParent(parent.transform);
 			if (type == typeof(Transform)) return slot.transform;
-			if (typeof(Component).IsAssignableFrom(type)) return slot.AddComponent(type);
 			var entry = Activator.CreateInstance(type, true);
 			foreach (var f in type.GetFields().Where(f => typeof(Component).IsAssignableFrom(f.FieldType))) f.SetValue(entry, Part(f.FieldType, f.Name, slot));
 			return entry;
