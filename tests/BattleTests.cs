@@ -146,7 +146,7 @@ namespace Tests
 				Assert.Equal("0", entry.Get("is_auto"));
 				Assert.Equal("Battle", Booted.Current);
 				// the Load scene loaded what GetBattleAssetBundle listed from the reply: the stage, the party's and the enemies' models
-				foreach (var name in new[] { "st_001.unity", "dvl_mdl_imp.prefab", "dvl_mdl_oni.prefab", "dvl_mdl_slime.prefab", "vo_chr_smn_0001.acb" })
+				foreach (var name in new[] { "st_001.unity", "dvl_mdl_imp.prefab", "dvl_mdl_oni.prefab", "dvl_mdl_slime.prefab", "vo_chr_male.acb" })
 					Assert.True(TALVORA.Ab.Manager.GetData(name).IsLoaded, name);
 				var model = Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Model;
 				Assert.Equal(new[] { "Imp", "Imp", "Oni" }, Enumerable.Range(0, model.PlayerGroup.Length).Select(i => model.PlayerGroup[i].Name).OrderBy(n => n));

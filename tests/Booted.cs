@@ -102,6 +102,9 @@ namespace Tests
 
 		public void Dispose()
 		{
+			// a game that ends inside a battle releases what the battle scene's destruction would (Scene.OnDestroyScene)
+			if (!Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.IsNull())
+				Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Final();
 			Engine.Reset();
 			Server.Dispose();
 		}

@@ -287,7 +287,7 @@ namespace Tests
 				Assert.Contains("devil_howto_dungeon_lock", Booted.Texts());
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Engine.Run(30);
-				OnHowToRow("The Gatekeeper", "btnGo");
+				Art.Press(Art.With<Peltevex.Game.DevilHowTo.Other.ItemView>("The Gatekeeper"), "btnGo");
 				Assert.Equal(1012, ((Peltevex.Scenes.Map.Argument)TALVORA.Scene.Manager.NextScene.attr.arg).quest_id);
 			}
 		}
