@@ -75,8 +75,8 @@ namespace Tests
 		}
 	}
 
-	// Another player's pop-up (PlayerSimple), opened from the friend screen on Host/replies' PlayerSimple.json:
-	// Akane, a friend, whose club Red Fox takes members without approval.
+	// Another player's pop-up (PlayerSimple), from the friend screen (on PlayerSimple.json: Akane, a friend, whose club
+	// Red Fox takes members without approval), from a quest's helper list and from a status on the story map.
 	public class PlayerSimpleTests
 	{
 		static void OpenFirstPlayer(Booted game)
@@ -147,6 +147,81 @@ namespace Tests
 				Dialog(1);
 				Assert.Equal("601", game.Server.Last("GuildJoin").Get("id"));
 				Assert.Contains("guild_join_finished_free_msg", Dialog(0));
+			}
+		}
+
+		// Akane's status on the story map, which the player may like (react to) once.
+		const string Status = "{\"user_id\":100002,\"name\":\"Akane\",\"is_friend\":true,\"msg\":\"Cleared Old Town!\",\"stu\":\"Off to the tower\",\"uniq\":9001,\"rctn\":\"Nice!\",\"is_rctn\":true}";
+
+		// The story map (MapTests) with Akane's status and the likes the player has left today; her figure's tap opens her pop-up.
+		static Booted StatusOnTheMap(int likes, bool likable)
+		{
+			var status = Status.Replace("\"is_rctn\":true", "\"is_rctn\":" + (likable ? "true" : "false"));
+			var map = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "Map.json"))
+				.Replace("\"like_cnt\": 0,", "\"like_cnt\": " + likes + ",").Replace("\"acts\": []", "\"acts\": [" + status + "]");
+			Booted.Replies = server => server.Reply("Map", map);
+			var game = MapTests.ToMap();
+			// The map places its players' figures by its art (missing here); its own handler takes the tap on Akane's.
+			UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Map.View>().onTriManClick(0, new Peltevex.Http.Map.SCActivity(new TALVORA.Common.Json.Reader(status)));
+			To(game, "PlayerSimple");
+			return game;
+		}
+
+		[Fact]
+		public void LikingAStatusOnTheMapSendsTheSocialReward()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = StatusOnTheMap(3, true))
+			{
+				Assert.Equal("100002", game.Server.Last("PlayerSimple").Get("user_id"));
+				Assert.True(Shows("Off to the tower") && Shows("Nice!"));
+				Press("btnReaction");
+				var like = game.Server.Last("ActivitySocialRewardSend");
+				Assert.Equal(new[] { "100002", "9001" }, new[] { "tgt", "uniq" }.Select(like.Get));
+				To(game, "Map");   // where the reward flies from her figure (art that is missing here)
+			}
+		}
+
+		[Fact]
+		public void AStatusAlreadyLikedIsNotLikedAgain()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = StatusOnTheMap(3, false))
+			{
+				Press("btnReaction", 0);
+				Assert.True(Engine.RunUntil(() => Shows("map_reaction_already_faild"), 10));   // the passing message
+				Assert.Null(game.Server.Last("ActivitySocialRewardSend"));
+			}
+		}
+
+		[Fact]
+		public void WithNoLikesLeftNothingIsSent()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = StatusOnTheMap(0, true))
+			{
+				Press("btnReaction", 0);
+				Assert.True(Engine.RunUntil(() => Shows("map_reaction_times_faild"), 10));
+				Assert.Null(game.Server.Last("ActivitySocialRewardSend"));
+			}
+		}
+
+		[Fact]
+		public void AHelpersPopUpSendsAFriendRequestByTheRecommendRoute()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = MapTests.ToQuestList())
+			{
+				MapTests.Press(MapTests.Row(102), "btnQuest");
+				To(game, "Helper");
+				Tap("ev_long_press");   // the newest row's player: Ren (Helper.json), not yet a friend
+				To(game, "PlayerSimple");
+				Assert.Null(game.Server.Last("PlayerSimple"));   // the helper list hands over what it has
+				Assert.True(Shows("Ren"));
+				Press("btn_request_friend");
+				var offer = game.Server.Last("FriendOffer");
+				Assert.Equal("200003", offer.Get("user_id"));
+				Assert.Equal(Peltevex.Server.Define.Game.FRIEND_OFFER_ROUTE_RECOMMEND.ToString(), offer.Get("route"));
 			}
 		}
 	}
