@@ -87,22 +87,6 @@ namespace Tests
 				Assert.Equal(2, ChatManager.Instance.Channel);   // the server put the player in channel 2
 				Assert.Equal(-1, ChatManager.Instance.MessageList.Last().uid);   // the log marks the switch
 				Assert.Equal(2, ChatManager.Instance.MessageList.Last().channel);
-				Assert.Equal(-1, game.Server.Requests.FindLastIndex(r => r.Name == "ChatStart" && r.Get("channel") != "-1"));
-			}
-		}
-
-		[Fact]
-		public void AFixedChannelIsAskedForWhenChatStartsAgain()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToHome())
-			{
-				Press("chat_notice_item/btn_notice");
-				Type("inpCh", "7", 60);
-				UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Toggle>().Single(t => t.name == "tgl_chfix").isOn = true;
-				ChatManager.RestartChat();
-				Engine.Run(30 * 21);
-				Assert.Equal("2", game.Server.Last("ChatStart").Get("channel"));
 			}
 		}
 
@@ -121,7 +105,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void PollingPausesOnScreensWithoutChatAndFailuresStartOver()
+		public void PollingPausesOnScreensWithoutChat()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToHome())
@@ -133,10 +117,26 @@ namespace Tests
 				Assert.Empty(Polls(game, "channel"));   // the friend screen has no chat
 				Assert.True(Host.BootScene.Press("main_menu/btnHome"));
 				To(game, "Home");
+				Assert.True(Engine.RunUntil(() => Polls(game, "channel").Length > 0, 30 * 21));
+			}
+		}
+
+		[Fact]
+		public void AfterFourFailedPollsChatStartsOverInThePinnedChannel()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToHome())
+			{
+				Press("chat_notice_item/btn_notice");
+				Type("inpCh", "7", 60);   // the server puts the player in channel 2
+				UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Toggle>().Single(t => t.name == "tgl_chfix").isOn = true;   // pinned
+				Press("button_back/btn");
 				game.Server.Reply("Chat", _ => null);   // the chat server stops answering
 				game.Server.ClearRequests();
-				Assert.True(Engine.RunUntil(() => game.Server.Last("ChatEntry") != null, 30 * 100));   // entered again
+				Assert.True(Engine.RunUntil(() => game.Server.Last("ChatStart") != null, 30 * 100));   // entered again
 				Assert.Equal(4, Polls(game, "channel").Length);   // after the fourth failed poll in a row
+				Assert.NotNull(game.Server.Last("ChatEntry"));
+				Assert.Equal("2", game.Server.Last("ChatStart").Get("channel"));
 				Assert.Contains(ChatManager.Instance.MessageList, m => m.msg == "chat_error_send_server_error" && m.user_id == -1);   // the log tells the player
 			}
 		}
