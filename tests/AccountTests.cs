@@ -232,5 +232,51 @@ namespace Tests
 				Assert.True(game.RunTo("Title", 600));
 			}
 		}
+
+		static UnityEngine.UI.InputField Edit(string field, string text)
+		{
+			var input = Find<UnityEngine.UI.InputField>(field);
+			input.text = text;
+			input.onEndEdit.Invoke(text);
+			Engine.Run(30);
+			return input;
+		}
+
+		[Fact]
+		public void ProfileSendsTheEditedCommentAndGreeting()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToMenu())
+			{
+				Choose(Peltevex.Scenes.Menu.Control.NextScene.Profile);
+				Playing(game, "Profile");
+				Assert.Equal("Looking for friends.", Find<UnityEngine.UI.InputField>("inpComment").text);   // UserInfo's comment
+				Edit("inpComment", "Trading souls");
+				Assert.Equal("Trading souls", game.Server.Last("UserComment").Get("msg"));
+
+				var tabs = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Profile.View>().GetComponentInChildren<Peltevex.Common.UI.Tab>(true);
+				tabs.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Where(t => t.name == "tgl").ElementAt(1).isOn = true;   // the greetings tab
+				Engine.Run(10);
+				Assert.Equal("Nice to meet you.", Find<UnityEngine.UI.InputField>("inpMsg").text);
+				Edit("inpMsg", "See you there");
+				var sent = game.Server.Last("UserMessageEdit");
+				Assert.Equal(new[] { "1", "See you there" }, new[] { sent.Get("type"), sent.Get("msg") });
+			}
+		}
+
+		[Fact]
+		public void ProfileSendsNoEmptyName()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToMenu())
+			{
+				Choose(Peltevex.Scenes.Menu.Control.NextScene.Profile);
+				Playing(game, "Profile");
+				Edit("inpName", "");
+				Assert.Null(game.Server.Last("UserRename"));
+				Edit("inpName", "Keeper");   // control stayed: a name is sent
+				Assert.Equal("Keeper", game.Server.Last("UserRename").Get("name"));
+			}
+		}
 	}
 }

@@ -226,5 +226,106 @@ namespace Tests
 				Assert.Equal(new[] { "Shop" }, asked);
 			}
 		}
+
+		static void ItemTab(Peltevex.Scenes.ItemList.Tab tab)
+		{
+			var tabs = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.ItemList.View>().GetComponentsInChildren<Peltevex.Common.UI.Tab>(true).First();
+			tabs.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Where(t => t.name == "tgl").ElementAt((int)tab).isOn = true;
+			Engine.Run(10);
+		}
+
+		[Fact]
+		public void ItemListUsesADevilSoulOnTheChosenDevil()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToItemList())
+			{
+				ItemTab(Peltevex.Scenes.ItemList.Tab.devil_items);
+				Assert.Contains("Summons Pixie when enough are gathered.", Booted.Texts());   // the soul's row
+				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/use_btn"));
+				Assert.True(game.RunTo("ItemList.SelectDevil", 600));   // the owned Pixies to choose from
+				Engine.Run(30);
+				var pixie = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().Single(v => v.gameObject.activeInHierarchy);
+				ExecuteEvents.Execute(pixie.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>().gameObject, null, ExecuteEvents.pointerClickHandler);
+				Engine.Run(5);
+				var count = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.NumSelectDialog>();
+				Assert.True(Host.BootScene.Press("btn_inc"));   // two of the two souls
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Booted.ClipEnds(count);   // the count dialog's closing clip
+				Engine.Run(5);
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));   // the confirm dialog's decide
+				Engine.Run(30);
+				var use = game.Server.Last("DevilSoulUse");
+				Assert.Equal(new[] { "501", "2" }, new[] { use.Get("uniq_id"), use.Get("num") });
+				var done = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Dialog.View>().Last();
+				Assert.Contains(TALVORA.Text.Manager.GetText("item_list_use_soul", "Pixie", 2), Booted.Texts(done));
+				Assert.True(Host.BootScene.Press(done.Buttons[0].name + "/btn"));
+				Assert.True(game.RunTo("ItemList", 600));
+			}
+		}
+
+		static Booted ToItemList()
+		{
+			var game = LoginTests.ToHome();
+			game.CloseNotice();
+			Assert.True(Host.BootScene.Press("main_menu/btnItem"));
+			Assert.True(game.RunTo("ItemList", 600));
+			Engine.Run(30);
+			return game;
+		}
+
+		static void PressRow(string text)
+		{
+			var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.ItemList.ItemView>().Single(r => r.gameObject.activeInHierarchy && Booted.Texts(r).Contains(text));
+			ExecuteEvents.Execute(row.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "use_btn").gameObject, null, ExecuteEvents.pointerClickHandler);
+		}
+
+		[Fact]
+		public void ItemListResetsTheChosenSummonersSkillsWithTheResetOrb()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToItemList())
+			{
+				PressRow("Reset orb");
+				Assert.True(game.RunTo("ItemList.SelectSummoner", 600));
+				Engine.Run(30);
+				var summoner = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.SummonerList.ItemSummonerView>().Single(v => v.gameObject.activeInHierarchy);
+				ExecuteEvents.Execute(summoner.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>().gameObject, null, ExecuteEvents.pointerClickHandler);
+				Engine.Run(5);
+				Assert.Contains(TALVORA.Text.Manager.GetText("item_list_summoner_skl_reset_use"), Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));   // the confirm dialog's decide
+				Engine.Run(30);
+				Assert.Equal("301", game.Server.Last("SummonerSkillReset").Get("uniq_id"));
+				var done = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Dialog.View>().Last();
+				Assert.True(Host.BootScene.Press(done.Buttons[0].name + "/btn"));
+				Assert.True(game.RunTo("ItemList", 600));
+			}
+		}
+
+		[Fact]
+		public void ItemListSellsTheChosenCountOfAMaterial()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToItemList())
+			{
+				ItemTab(Peltevex.Scenes.ItemList.Tab.material_items);
+				PressRow("Skill stone");
+				Engine.Run(5);
+				var count = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.NumSelectDialog>();
+				Assert.True(Host.BootScene.Press("btn_inc"));
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Booted.ClipEnds(count);   // the count dialog's closing clip
+				Engine.Run(5);
+				Assert.Contains(TALVORA.Text.Manager.GetText("game_icon_num", "item_ic_gold", 100), Booted.Texts());   // 2 × 50
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));
+				Engine.Run(30);
+				var sell = game.Server.Last("ExchangeSell");
+				Assert.Equal(new[] { "24100", "2" }, new[] { sell.Get("id"), sell.Get("num") });
+				Assert.Equal(12500, Peltevex.Game.PlayerInfo.Model.Macca);   // the reply's macca
+				var done = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Dialog.View>().Last();
+				Assert.Contains(TALVORA.Text.Manager.GetText("item_list_sell", "Skill stone", 2, 500), Booted.Texts(done));
+				Assert.Contains("1", Booted.Texts());   // one stone left
+			}
+		}
 	}
 }
