@@ -215,7 +215,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = LoginTests.ToTitle())
 			{
-				ScreensCTests.Slots<Peltevex.Scenes.Download.View>(ScreensCTests.Prefab("Prefabs/Download/download_ui"), "imgGaugeArray", 10);   // the gauge's ten segments
+				Art.Slots<Peltevex.Scenes.Download.View>("Prefabs/Download/download_ui", "imgGaugeArray", 10);   // the gauge's ten segments
 				Assert.True(Host.BootScene.Press("title_ui/btnDownload"));
 				Assert.True(game.RunTo("Download", 600));
 				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Download.View>());   // the view's entry clip
