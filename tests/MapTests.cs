@@ -156,7 +156,7 @@ namespace Tests
 		public void StoryOnThePanelGoesBackToTheStoryMapAndAPlayingGateMustBeQuitFirst()
 		{
 			if (Booted.Fresh(this)) return;
-			Booted.Replies = server => server.Reply("Map", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "Map.json")).Replace("\"is_ply\": false", "\"is_ply\": true"));
+			Booted.Replies = server => server.Reply("Map", Json("Map").Replace("\"is_ply\": false", "\"is_ply\": true"));
 			using (var game = ToMap("ev_map", "Map.Panel"))
 			{
 				Assert.True(Host.BootScene.Press("map_btn/btnStory"));
@@ -247,6 +247,26 @@ namespace Tests
 				Assert.Contains("Warrior", texts);   // the gear series that drops
 				Assert.Equal(2, Views<Peltevex.Scenes.Drop.DevilView>().Count(v => v.GetComponentInChildren<Peltevex.Game.Devil.IconSView>() != null));
 			}
+		}
+
+		[Fact]
+		public void AGateTutorialTheMapBringsPlaysOnThePanel()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = server =>
+			{
+				server.Reply("Login", Json("Login").Replace("\"tutorial_step\": 0,", "\"tutorial_step\": 0, \"igt_list\": [1211],"));
+				server.Reply("Map", Json("Map").Replace("\"tips_lv\": 1,", "\"tips_lv\": 1, \"igt_dng\": { \"id\": 1211 },"));
+			};
+			using (var game = ToMap("ev_map", "Map.Panel"))
+			{
+				Assert.NotNull(UnityEngine.GameObject.Find("OnDrama"));
+			}
+		}
+
+		public static string Json(string name)
+		{
+			return System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", name + ".json"));
 		}
 	}
 }

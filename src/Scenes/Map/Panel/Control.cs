@@ -310,12 +310,10 @@ namespace Peltevex.Scenes.Map.Panel
                         case 1213:
                         case 1215:
                         case 1217:
-                            // This reads model_.Igt rather than Igt_dng, and this branch runs only
-                            // when Igt is null.
-                            Peltevex.Game.Drama.ViewOnDrama.Create(model_.Igt, "001",
+                            Peltevex.Game.Drama.ViewOnDrama.Create(model_.Igt_dng, "001",
                                 (is_skip) =>
                                 {
-                                    Peltevex.Game.Tutorial.TutorialDramaConnect.InGameTutorialEnd(model_.Igt.id, false);
+                                    Peltevex.Game.Tutorial.TutorialDramaConnect.InGameTutorialEnd(model_.Igt_dng.id, false);
                                 }, null, null, false);
                             break;
                         default:
