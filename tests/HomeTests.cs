@@ -32,7 +32,7 @@ namespace Tests
 		// The item slots of a login bonus page (its prefab's array).
 		static void PageArt<T>(string page) where T : Peltevex.Game.LoginBonus.PageBaseView
 		{
-			ScreensCTests.Slots<T>(ScreensCTests.Prefab("Prefabs/LoginBonus/" + page), "trsItems", 3);
+			Art.Slots<T>(Art.Prefab("Prefabs/LoginBonus/" + page), "trsItems", 3);
 		}
 
 		// Plays the login bonus until it waits for the tap that turns the page: its clips (entries, stamps) end as the art's would.
@@ -159,7 +159,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToHome("\"present_num\": 3, \"friend_request_count\": 2, \"banners\": [{\"img\":\"b1\",\"trns\":{\"id\":11,\"param\":[]}}]", g =>
 			{
-				ScreensCTests.Slots<Peltevex.Scenes.Home.View>(ScreensCTests.Prefab("Prefabs/Home/home_ui"), "bannerOffIcon", 1);   // the banner's page dots
+				Art.Slots<Peltevex.Scenes.Home.View>(Art.Prefab("Prefabs/Home/home_ui"), "bannerOffIcon", 1);   // the banner's page dots
 				g.Server.Reply("Notification", "{\"res_code\":0,\"notifications\":[{\"type\":1,\"value\":5,\"is_active\":true}]}");
 			}))
 			{

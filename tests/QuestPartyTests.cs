@@ -17,6 +17,8 @@ namespace Tests
 		static Booted ToHelper(int quest = 102)
 		{
 			var game = ToQuestList();
+			changes = new List<KeyValuePair<string, object>>();
+			Peltevex.Sys.Scene.Manager.onChange += (id, attr) => changes.Add(new KeyValuePair<string, object>(id, attr.arg));
 			// The missing art is supplied here: the auto-play button's "on" mark is hidden until the button is set.
 			((GameObject)typeof(Peltevex.Game.AutoPlay.ButtonView).GetField("goOn", Any).GetValue(((GameObject)Resources.Load("Prefabs/AutoPlay/autoplay_btn")).GetComponent<Peltevex.Game.AutoPlay.ButtonView>())).SetActive(false);
 			Press(Row(quest), "btnQuest");
@@ -44,11 +46,12 @@ namespace Tests
 		}
 
 		// The scenes the game asks to change to, with their arguments.
-		static List<KeyValuePair<string, object>> Changes()
+		static List<KeyValuePair<string, object>> changes;
+
+		// Runs until the battle's loading is requested: the fight that follows is the battle's own job, and its tests end it.
+		static void UntilLoad()
 		{
-			var changes = new List<KeyValuePair<string, object>>();
-			Peltevex.Sys.Scene.Manager.onChange += (id, attr) => changes.Add(new KeyValuePair<string, object>(id, attr.arg));
-			return changes;
+			Assert.True(Engine.RunUntil(() => changes.Any(c => c.Key == "Load"), 120));
 		}
 
 		[Fact]
@@ -61,9 +64,8 @@ namespace Tests
 				Assert.Equal("102", game.Server.Last("Party").Get("quest_id"));
 				Assert.Contains("Into the alleys", Booted.Texts());
 
-				var changes = Changes();
 				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
-				Engine.Run(30);
+				UntilLoad();
 				var entry = game.Server.Last("BattleEntry");
 				Assert.Equal("102", entry.Get("stage"));
 				Assert.Equal("1", entry.Get("main_smn"));     // Party.json's leader
@@ -98,7 +100,7 @@ namespace Tests
 				Assert.Contains("quest_devil_full", Booted.Texts());
 				Assert.Null(game.Server.Last("BattleEntry"));
 				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
-				Engine.Run(30);
+				UntilLoad();
 				Assert.Equal("2", game.Server.Last("BattleEntry").Get("main_idx"));
 			}
 		}
@@ -134,7 +136,7 @@ namespace Tests
 				Assert.Equal(3, PlayerPrefs.GetInt("QuestStoryParty1_1"));
 				Assert.Contains("Mentor", Booted.Texts());
 				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
-				Engine.Run(30);
+				UntilLoad();
 				Assert.Equal("3", game.Server.Last("BattleEntry").Get("main_smn"));
 			}
 		}
@@ -214,7 +216,7 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // the auto-play setting's OK
 				Engine.Run(30);
 				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
-				Engine.Run(5);
+				UntilLoad();
 				Assert.Equal("1", game.Server.Last("BattleEntry").Get("is_auto"));
 				Assert.True(Peltevex.Game.AutoPlay.Model.isAutoPlay);
 				Assert.Equal(1, Peltevex.Game.AutoPlay.Model.Count);
@@ -222,11 +224,11 @@ namespace Tests
 				var overlay = Views<Peltevex.Game.AutoPlay.View>().Single();
 				Booted.ClipEnds(overlay, 1);   // its entry clip's end
 				Press(overlay, "wall");
-				Engine.Run(5);
+				Engine.Run(1);
 				var report = Views<Peltevex.Game.AutoPlay.ReportView>().Single();
 				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // stop
 				Booted.ClipEnds(report);
-				Engine.Run(10);
+				Assert.True(Engine.RunUntil(() => game.Server.Last("AutoPlayEnd") != null, 30));
 				Assert.Equal("0", game.Server.Last("AutoPlayEnd").Get("type"));
 				Assert.False(Peltevex.Game.AutoPlay.Model.isAutoPlay);
 			}
@@ -329,7 +331,7 @@ namespace Tests
 				Assert.True(game.RunTo("BattleQuestParty", 300));
 				Engine.Run(10);
 				Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
-				Engine.Run(30);
+				UntilLoad();
 				Assert.Equal("0", game.Server.Last("BattleEntry").Get("helper"));
 			}
 		}
