@@ -143,7 +143,7 @@ namespace Peltevex.Scenes.BattleParkParty
 				party.data[0] = party_data;
 
 				Sys.Scene.Attribute attr = Sys.Scene.Attribute.Backable;
-				attr.arg = new BattleDevilSelect.Argument(null, model_.smns, pos, party, null, 0, selected_uniq, TALVORA.Text.Manager.GetText("devil_select_msg"), null, model_.progress, 0);
+				attr.arg = new BattleDevilSelect.Argument(null, model_.smns, pos, party, null, 0, selected_uniq, TALVORA.Text.Manager.GetText("devil_select_msg"), null, model_.progress, 0, is_connect: false);
 				scene_.OnNextScene("BattleDevilSelect", attr);
 			};
 

@@ -1,0 +1,230 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// The park (Transition 25) and PvP (Transition 24) from Home, on the example world's replies.
+	public class ParkPvpTests
+	{
+		static Booted ToHome()
+		{
+			var game = LoginTests.ToHome();
+			game.CloseNotice();
+			return game;
+		}
+
+		static Booted ToPvp()
+		{
+			return Pvp(ToHome());
+		}
+
+		static Booted Pvp(Booted game)
+		{
+			Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 24 });
+			Art.To(game, "Pvp");
+			return game;
+		}
+
+		[Fact]
+		public void PvpOpponentBriefingStartsAPvpBattle()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToPvp())
+			{
+				Assert.Contains("Rook", Booted.Texts());   // PvpOpponentGet's opponent
+				Assert.Contains("1250", Booted.Texts());   // the player's ranking points
+				Assert.True(Host.BootScene.Press("pvp_fight_item(Clone)(Clone)/btn"));
+				Art.To(game, "Pvp.Briefing");
+				Assert.Equal("200001", game.Server.Last("PvpBriefing").Get("user_id"));
+				Assert.Equal("127", game.Server.Last("Party").Get("menu_id"));
+
+				var load = Art.LoadRequested();
+				Assert.True(Host.BootScene.Press("pvp_party_ui/btnBattle"));
+				Engine.Run(30);
+				var entry = game.Server.Last("PvpBattleEntry");
+				Assert.Equal("200001", entry.Get("user_id"));
+				Assert.Equal("1", entry.Get("main_smn"));   // the leader's party (Party.json)
+				Assert.Equal("1", entry.Get("main_idx"));
+				Assert.Equal("0", entry.Get("is_defense_test"));
+				Assert.Equal("Battle", load());
+				Assert.Equal(4, Peltevex.Game.PlayerInfo.Model.User.pp);   // 5 less the opponent's use_point
+			}
+		}
+
+		[Fact]
+		public void PvpRivalLogAndRankingTabsLoadTheirLists()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToHome())
+			{
+				// The list items' devil slots and the ranking tab's types, as the prefabs hold them.
+				Art.Slots(Art.Prefab<Peltevex.Scenes.Pvp.ItemRivalView>("Prefabs/Pvp/pvp_rival"), "devils", 4);
+				Art.Slots(Art.Prefab<Peltevex.Scenes.Pvp.ItemLogView>("Prefabs/Pvp/pvp_log"), "devils", 4);
+				Art.Slots(Art.Prefab<Peltevex.Scenes.Pvp.ItemRankingView>("Prefabs/Pvp/pvp_ranking"), "devils", 4);
+				var types = Peltevex.Scenes.Pvp.View.RankingType.SeasonHigh;
+				Art.Set(Art.Prefab<Peltevex.Scenes.Pvp.View>("Prefabs/Pvp/pvp_ui"), "rankingTypes", new[] { types, types + 1, types + 2, types + 3 });
+				Pvp(game);
+
+				Art.Toggle("tab_four", 1);
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("PvpRivalGet"));
+				Assert.Contains("Lady of the Arena", Booted.Texts());
+
+				Art.Toggle("tab_four", 2);
+				Engine.Run(30);
+				Assert.Contains("Vex", Booted.Texts());
+				Assert.True(Host.BootScene.Press("pvp_log(Clone)(Clone)/btnChallengedParty"));
+				Art.To(game, "Pvp.ChallengedParty");
+				Assert.Equal("7001", game.Server.Last("PvpLogPartyGet").Get("uniq_id"));
+				Assert.Contains("Pixie", Booted.Texts());   // the party the opponent met
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Art.To(game, "Pvp");
+				Assert.Contains("pvp_info_log", Booted.Texts());   // back on the log tab it left from
+
+				Art.Toggle("tab_four", 3);
+				Engine.Run(30);
+				var season = game.Server.Last("PvpSeasonRankingGet");
+				Assert.Equal(new[] { "1", "10" }, new[] { season.Get("start"), season.Get("end") });
+				Assert.Contains("Crown", Booted.Texts());
+				Art.Toggle("tabRanking", 3);
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("PvpHistoryRankingGet"));
+				Assert.Contains("Old Champion", Booted.Texts());
+			}
+		}
+
+		[Fact]
+		public void PvpDefenceTeamIsChosenAndSavedOnLeaving()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToPvp())
+			{
+				Assert.True(Host.BootScene.Press("pvp_ui/btnDefenseDeck"));
+				Art.To(game, "Pvp.Defense");
+				Assert.NotNull(game.Server.Last("PvpDefenseParty"));
+
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[1]);
+				Art.To(game, "Pvp.DefenseDevilSelect");
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("8")));   // Kodama, lv 8
+				Art.To(game, "Pvp.Defense");
+				Assert.Contains("Kodama", Booted.Texts());
+
+				Art.Tap(UnityEngine.Object.FindObjectOfType<Peltevex.Game.SummonerList.ItemSummonerView>());
+				Art.To(game, "Pvp.DefenseSummonerList");
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.SummonerList.ItemSummonerView>().First(v => Booted.Texts(v).Contains("Mentor")));
+				Art.To(game, "Pvp.Defense");
+
+				Assert.Null(game.Server.Last("PvpDefensePartySet"));
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Art.To(game, "Pvp");
+				var set = game.Server.Last("PvpDefensePartySet");
+				Assert.Equal("303", set.Get("summoner"));
+				Assert.Equal(new[] { "501", "502", "0", "0" }, set.GetAll("devil"));
+			}
+		}
+
+		[Fact]
+		public void PvpDefenceRefusesASecondCopyOfADevilAndAnEmptyTeam()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToPvp())
+			{
+				// A second Pixie (id 1) beside the placed one, and nothing else.
+				game.Server.Reply("PvpDefenseParty", "{\"res_code\":0,\"devil_max\":100,\"devils\":[{\"id\":1,\"uniq\":501,\"lv\":12,\"skl\":[],\"mgtms\":[]},"
+					+ "{\"id\":1,\"uniq\":509,\"lv\":3,\"skl\":[],\"mgtms\":[]}],\"summoners\":[{\"id\":1,\"uniq\":301,\"level\":9,\"skl\":[],\"lineup\":[]}],"
+					+ "\"party\":{\"summoner\":1,\"data\":[{\"idx\":1,\"devils\":[501,0,0,0]}]}}");
+				Assert.True(Host.BootScene.Press("pvp_ui/btnDefenseDeck"));
+				Art.To(game, "Pvp.Defense");
+
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[1]);
+				Art.To(game, "Pvp.DefenseDevilSelect");
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("3")));
+				Art.To(game, "Dialog");
+				Assert.Contains("pvp_same_devil", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Art.To(game, "Pvp.Defense");
+
+				// Picking the placed devil again empties its slot; the empty team is not saved.
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[0]);
+				Art.To(game, "Pvp.DefenseDevilSelect");
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("12")));
+				Art.To(game, "Pvp.Defense");
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Art.To(game, "Dialog");
+				Assert.Contains("pvp_empty_party", Booted.Texts());
+				Assert.Null(game.Server.Last("PvpDefensePartySet"));
+			}
+		}
+
+		[Fact]
+		public void PvpRewardListShowsEachTierFromTheTopWithTheCursorOnThePlayersTier()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToHome())
+			{
+				game.Server.Reply("Pvp", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "Pvp.json"))
+					.Replace("\"reward_list\": []", "\"reward_list\": [{\"tier\":1,\"rank\":0,\"rewards\":[]},{\"tier\":2,\"rank\":0,\"rewards\":[]},{\"tier\":3,\"rank\":0,\"rewards\":[]},{\"tier\":4,\"rank\":0,\"rewards\":[]}]"));
+				Pvp(game);
+				Assert.True(Host.BootScene.Press("pvp_ui/btnRewardList"));
+				Engine.Run(10);
+
+				var rows = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Pvp.RewardDlg.ItemRewardView>();
+				Assert.Equal(new[] { "Gold I", "Silver I", "Bronze II", "Bronze I" }, rows.Select(r => Art.Field<UnityEngine.UI.Text>(r, "txtTierName").text));
+				Assert.Equal(new[] { "2000", "1500", "1000", "0" }, rows.Select(r => Art.Field<UnityEngine.UI.Text>(r.GetComponentInChildren<Peltevex.Game.Pvp.IconTierView>(), "txtPointValue").text));
+				// The player's tier (2, Bronze II) alone carries the cursor.
+				Assert.Equal(new[] { false, false, true, false }, rows.Select(r => Art.Field<Transform>(r, "trsCursorRoot").childCount > 0));
+			}
+		}
+
+		[Fact]
+		public void ParkAreaQuestRankingAndPartyWithItsSummonerStartABattle()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToHome())
+			{
+				// The park map's area slots and level tab bases, as its prefab holds them.
+				var map = Art.Prefab<Peltevex.Scenes.Park.View>("Prefabs/Park/park_ui");
+				Art.Slots(map, "selectablesBase", 3);
+				Art.Slots(map, "areaArray", 1);
+				Art.Field<Peltevex.Scenes.Park.View.ParkArea[]>(map, "areaArray")[0].id = 1;
+				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 25 });
+				Art.To(game, "Park");
+				Assert.Contains("Gate Plaza", Booted.Texts());
+
+				Assert.True(Host.BootScene.Press("park_area/btn"));
+				Art.To(game, "Park.QuestList");
+				Assert.Contains("Plaza Patrol", Booted.Texts());
+				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/btnInfo"));
+				Art.To(game, "DevilUseRanking");
+				var ranking = game.Server.Last("ParkRanking");
+				Assert.Equal(new[] { "1", "810101" }, new[] { ranking.Get("area_id"), ranking.Get("quest_id") });
+				Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.DevilUseRanking.ItemView>().Length);
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Art.To(game, "Park.QuestList");
+
+				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/btnQuest"));
+				Art.To(game, "BattleParkParty");
+				Art.Tap(UnityEngine.Object.FindObjectOfType<Peltevex.Game.SummonerList.ItemSummonerView>());
+				Art.To(game, "BattleParkParty.SelectSummoner");
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.SummonerList.ItemSummonerView>().First(v => Booted.Texts(v).Contains("Mentor")));
+				Art.To(game, "BattleParkParty");
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[0]);
+				Art.To(game, "BattleDevilSelect");
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("30")));   // Cerberus
+				Art.To(game, "BattleParkParty");
+				Assert.Contains("Cerberus", Booted.Texts());
+
+				var load = Art.LoadRequested();
+				Assert.True(Host.BootScene.Press("btn_res_l/btn"));
+				Engine.Run(30);
+				var entry = game.Server.Last("BattleEntry");
+				Assert.Equal("810101", entry.Get("stage"));
+				Assert.Equal("303", entry.Get("smn_id"));
+				Assert.Equal(new[] { "505", "0", "0", "0", "0" }, entry.GetAll("card_ids"));
+				Assert.Equal("Battle", load());
+			}
+		}
+	}
+}

@@ -1,0 +1,121 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// The special dungeons from Transition 22, on the example world's categories, trials and quests.
+	public class SpecialDungeonTests
+	{
+		static Booted ToList()
+		{
+			var game = LoginTests.ToHome();
+			game.CloseNotice();
+			Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 22 });
+			Art.To(game, "SpecialDungeon");
+			Art.Press<Peltevex.Game.SpecialDungeon.DungeonTypeItemView>("Trials that awaken your devils.");
+			Art.To(game, "SpecialDungeonList");
+			return game;
+		}
+
+		static void ToQuest(Booted game)
+		{
+			Art.Press<Peltevex.Game.SpecialDungeon.DungeonItemView>("Trial of Fire");
+			Art.To(game, "SpecialDungeonQuest");
+			Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SpecialDungeonQuest.View>());   // the entry clip's event fills the quest list
+			Engine.Run(5);
+		}
+
+		[Fact]
+		public void CategoryTrialQuestHelperAndPartyLeadIntoABattle()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToList())
+			{
+				Assert.Equal("1", game.Server.Last("SpecialDungeonList").Get("type"));
+				ToQuest(game);
+				Assert.Contains("Trial of Fire I", Booted.Texts());
+
+				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/btnQuest"));
+				Art.To(game, "SpecialDungeonHelper");
+				Assert.Equal("920101", game.Server.Last("Helper").Get("quest_id"));
+				Assert.Contains("Aide", Booted.Texts());
+				// The party screen's row of enemy icons, one for the trial's one enemy.
+				Art.Slots(Art.Prefab<Peltevex.Scenes.BattleSpecialDungeonParty.View>("Prefabs/BattleSpecialDungeonParty/battle_special_dungeon_party_ui"), "trsDevilRoot", 1);
+				Assert.True(Host.BootScene.Press("itemViewExp/btn"));
+				Art.To(game, "BattleSpecialDungeonParty");
+				Assert.Equal("920101", game.Server.Last("Party").Get("quest_id"));
+
+				var load = Art.LoadRequested();
+				Assert.True(Host.BootScene.Press("battle_special_dungeon_party_ui/btnBattle"));
+				Engine.Run(30);
+				var entry = game.Server.Last("BattleEntry");
+				Assert.Equal("920101", entry.Get("stage"));
+				Assert.Equal("1", entry.Get("main_smn"));   // the leader's party
+				Assert.Equal("200010", entry.Get("helper"));
+				Assert.Equal("Battle", load());
+			}
+		}
+
+		[Fact]
+		public void ClosedCategoryOpensItsLockDialog()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 22 });
+				Art.To(game, "SpecialDungeon");
+				Art.Press<Peltevex.Game.SpecialDungeon.DungeonTypeItemView>("Sealed records.");
+				Art.To(game, "SpecialDungeon.LockDialog");
+				Assert.Contains("special_dungeon_lock_close_title_sd_category_3", Booted.Texts());
+				Assert.True(Host.BootScene.Press("lock_dialog_ui/btnClose"));
+				Art.To(game, "SpecialDungeon");
+				Assert.Null(game.Server.Last("SpecialDungeonList"));
+			}
+		}
+
+		[Fact]
+		public void AwakeningCommandIsUsedAndOpensTheClosedTrial()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToList())
+			{
+				Assert.Single(Host.BootScene.Buttons().Where(b => b == "special_dungeon_list_item/btn"));   // Trial of Light is closed
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Prize.View>().First(v => v.transform.parent.name == "trs_awaken_item"));
+				Engine.Run(10);
+				Assert.Contains("item_list_use_check", Booted.Texts());
+
+				game.Server.Reply("ItemUse", "{\"res_code\":0,\"num\":0,\"time_awaken_comannd\":4102444800000,\"dungeons\":["
+					+ "{\"id\":201,\"name\":\"Trial of Fire\",\"is_open\":true,\"quests\":[]},{\"id\":203,\"name\":\"Trial of Light\",\"is_open\":true,\"quests\":[]}]}");
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));
+				Engine.Run(30);
+				var use = game.Server.Last("ItemUse");
+				Assert.Equal(new[] { "3200", "1" }, new[] { use.Get("id"), use.Get("num") });
+				Assert.Contains("special_dungeon_use_awaken_command_used", Booted.Texts());
+				Assert.Equal(2, Host.BootScene.Buttons().Count(b => b == "special_dungeon_list_item/btn"));
+			}
+		}
+
+		[Fact]
+		public void QuestSettingIsSavedAndItsUseRankingShown()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToList())
+			{
+				ToQuest(game);
+				Assert.True(Host.BootScene.Press("special_dungeon_quest_ui/btnSetting"));
+				Art.To(game, "SpecialDungeonQuest.Setting");
+				var setting = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Setting.Graphic.View>();
+				Assert.True(Host.BootScene.Press(setting.Buttons[0].name + "/btn"));
+				Art.To(game, "SpecialDungeonQuest");
+				Assert.NotNull(game.Server.Last("SettingSave"));
+
+				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/btnUsage"));
+				Art.To(game, "DevilUseRanking");
+				Assert.Contains("25", Booted.Texts());   // the one devil in the quest's usages: Angel, lv 25
+			}
+		}
+	}
+}
