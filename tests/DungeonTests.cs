@@ -395,5 +395,23 @@ namespace Tests
 				Assert.True(timer == null);
 			}
 		}
+
+		[Fact]
+		public void DarkZoneCostsNoExtraPointsWhenAPartyDevilsSkillAvoidsIt()
+		{
+			if (Booted.Fresh(this)) return;
+			// A dark zone east of the start; Cerberus (505, in the party) holds skill 120, the floor's dark-avoiding skill.
+			using (var game = ToFloor(ctx => { ctx["floor"]["unit"][5] = (1L << 19) | (1L << 15); ctx["darkzone_dmg"] = 2; ctx["skill_avoid_dark"] = new System.Text.Json.Nodes.JsonArray(120); }))
+			{
+				var icon = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Dungeon.PassiveSkillView>();   // the skill's icon on the floor UI
+				Assert.NotNull(icon);
+				Assert.True(Host.BootScene.Press("dungeon_ui/btnRight"));
+				Engine.Run(120);
+				Assert.Equal(new[] { 2, 1 }, At(Floor()));
+				Assert.Equal(4, Peltevex.Game.PlayerInfo.Model.Dp);   // the step's point only
+				Assert.Contains("skill", Art.Field<Animator>(icon, "anim").played);
+				Assert.Null(game.Server.Last("GateDungeonFloorUpdate"));
+			}
+		}
 	}
 }
