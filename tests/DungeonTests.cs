@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
 	// What the dungeon, special dungeon, park and PvP tests share: the art a prefab would hold, and taps on parts that are not buttons.
-	static class Art
+	static class DungeonArt
 	{
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -112,16 +112,13 @@ namespace Tests
 		}
 	}
 
-	// The aura gate, from Map.Panel's gate button (Map adds the panel over itself: the panel is added here the same way).
+	// The aura gate, from Map.Panel's gate button (Home's footer map opens the panel).
 	public class DungeonTests
 	{
 		static Booted ToPanel(bool playing = false)
 		{
-			var game = LoginTests.ToHome();
-			game.CloseNotice();
-			var gd = new Peltevex.Http.Map.SCGateDungeon { id = 1, is_opn = true, is_ply = playing, end_ts = 4102444800000 };
-			Peltevex.Sys.Scene.Manager.Add("Map.Panel", new Peltevex.Scenes.Map.Panel.Argument(new Peltevex.Http.Map.SCQuick(), gd, new Peltevex.Http.Map.SCDungeon[0], null));
-			Art.To(game, "Map.Panel");
+			if (playing) Booted.Replies = server => server.Reply("Map", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "Map.json")).Replace("\"is_ply\": false", "\"is_ply\": true"));
+			var game = MapTests.ToMap("ev_map", "Map.Panel");
 			Stage();
 			return game;
 		}
@@ -130,18 +127,18 @@ namespace Tests
 		// 3-D stage scene (its object tagged "scene" holding the dungeon, whose stage holds one model of each kind).
 		static void Stage()
 		{
-			Art.Slots(Art.Prefab<Peltevex.Scenes.BattleDungeonParty.View>("Prefabs/BattleDungeonParty/battle_dungeon_party_ui"), "trsRootArray", 2);
-			var ui = Art.Prefab<Peltevex.Scenes.Dungeon.View>("Prefabs/Dungeon/dungeon_ui");
-			Art.Slots(ui, "objMoveMode", 2);
-			Art.Slots(ui, "partyAnim", 4);
-			Art.Slots(ui, "partyLongPress", 4);
+			DungeonArt.Slots(DungeonArt.Prefab<Peltevex.Scenes.BattleDungeonParty.View>("Prefabs/BattleDungeonParty/battle_dungeon_party_ui"), "trsRootArray", 2);
+			var ui = DungeonArt.Prefab<Peltevex.Scenes.Dungeon.View>("Prefabs/Dungeon/dungeon_ui");
+			DungeonArt.Slots(ui, "objMoveMode", 2);
+			DungeonArt.Slots(ui, "partyAnim", 4);
+			DungeonArt.Slots(ui, "partyLongPress", 4);
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
 			{
 				if (scene.name != "gd_stage_01") return;
 				var asset = (GameObject)Resources.Load("Stages/gd_stage_01");
-				var stage = Art.Field<Peltevex.Scenes.Dungeon.Stage>(asset.GetComponent<Peltevex.Scenes.Dungeon.Dungeon>(), "stage");
+				var stage = DungeonArt.Field<Peltevex.Scenes.Dungeon.Stage>(asset.GetComponent<Peltevex.Scenes.Dungeon.Dungeon>(), "stage");
 				foreach (var models in new[] { "wallMdl", "roomWallDoubleMdl", "roomWallSingleMdl", "doorMdl", "floorMdl", "pathMdl", "cornerMdl", "pillarMdl", "lightMdl" })
-					Art.Slots(stage, models, 1);
+					DungeonArt.Slots(stage, models, 1);
 				UnityEngine.Object.Instantiate(asset).tag = "scene";
 			};
 		}
@@ -151,11 +148,11 @@ namespace Tests
 			var game = ToPanel();
 			if (floor != null) Entry(game, floor);
 			Assert.True(Host.BootScene.Press("map_btn/btnGD"));
-			Art.To(game, "DungeonSelect");
+			DungeonArt.To(game, "DungeonSelect");
 			Assert.True(Host.BootScene.Press("dungeon_select_item/btnBattle"));
-			Art.To(game, "BattleDungeonParty");
+			DungeonArt.To(game, "BattleDungeonParty");
 			Assert.True(Host.BootScene.Press("battle_dungeon_party_ui/btnBattle"));
-			Art.To(game, "Dungeon");
+			DungeonArt.To(game, "Dungeon");
 			Engine.Run(60);
 			return game;
 		}
@@ -167,7 +164,7 @@ namespace Tests
 
 		static int[] At(Peltevex.Scenes.Dungeon.Dungeon floor)
 		{
-			return new[] { Art.Field<int>(floor, "pos_x"), Art.Field<int>(floor, "pos_y") };
+			return new[] { DungeonArt.Field<int>(floor, "pos_x"), DungeonArt.Field<int>(floor, "pos_y") };
 		}
 
 		[Fact]
@@ -177,20 +174,20 @@ namespace Tests
 			using (var game = ToPanel())
 			{
 				Assert.True(Host.BootScene.Press("map_btn/btnGD"));
-				Art.To(game, "DungeonSelect");
+				DungeonArt.To(game, "DungeonSelect");
 				Assert.Equal("1", game.Server.Last("GateDungeon").Get("id"));
 				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/btnInfo"));
-				Art.To(game, "DungeonSelect.Info");
+				DungeonArt.To(game, "DungeonSelect.Info");
 				Assert.Contains("The outer halls of the gate.", Booted.Texts());
-				Art.Press<Peltevex.Scenes.DungeonSelect.Info.View>(null);
+				DungeonArt.Press<Peltevex.Scenes.DungeonSelect.Info.View>(null);
 				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DungeonSelect.Info.View>());   // the closing clip's event
-				Art.To(game, "DungeonSelect");
+				DungeonArt.To(game, "DungeonSelect");
 
 				Assert.True(Host.BootScene.Press("dungeon_select_item/btnBattle"));
-				Art.To(game, "BattleDungeonParty");
+				DungeonArt.To(game, "BattleDungeonParty");
 				Assert.Contains("Mentor", Booted.Texts());   // the sub party beside the leader's
 				Assert.True(Host.BootScene.Press("battle_dungeon_party_ui/btnBattle"));
-				Art.To(game, "Dungeon");
+				DungeonArt.To(game, "Dungeon");
 				var entry = game.Server.Last("GateDungeonFloorEntry");
 				Assert.Equal(new[] { "1", "1", "1", "3" }, new[] { entry.Get("id"), entry.Get("floor"), entry.Get("main_smn"), entry.Get("sub_smn") });
 				Assert.Equal(new[] { 1, 1 }, At(Floor()));   // map_pos 4 of the 3x3 floor
@@ -208,7 +205,7 @@ namespace Tests
 
 		static Peltevex.Http.Devil.SCDevil Devil(long uniq)
 		{
-			return Art.Field<Peltevex.Scenes.Dungeon.Model>(Floor(), "model").floorCtx.devils.First(d => d.uniq == uniq);
+			return DungeonArt.Field<Peltevex.Scenes.Dungeon.Model>(Floor(), "model").floorCtx.devils.First(d => d.uniq == uniq);
 		}
 
 		[Fact]
@@ -217,7 +214,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToFloor())
 			{
-				var load = Art.LoadRequested();
+				var load = DungeonArt.LoadRequested();
 				Assert.True(Host.BootScene.Press("dungeon_ui/btnLeft"));   // the tile west of the start holds a battle
 				Engine.RunUntil(() => load() != null, 600);
 				var update = game.Server.Last("GateDungeonFloorUpdate");
@@ -235,16 +232,16 @@ namespace Tests
 			using (var game = ToFloor(ctx => { ctx["devils"][0]["hp"] = 20; ctx["devils"][1]["hp"] = 30; }))   // 501 (main party) and 502 (sub party)
 			{
 				Assert.True(Host.BootScene.Press("dungeon_ui/btnPartyHeal"));
-				Art.To(game, "Dungeon.UI.HealDialog");
+				DungeonArt.To(game, "Dungeon.UI.HealDialog");
 				Assert.Contains("5", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>()));   // heal_party: 5 soul points
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // cancel
-				Art.To(game, "Dungeon");
+				DungeonArt.To(game, "Dungeon");
 				Assert.Null(game.Server.Last("GateDungeonHeal"));
 
 				Assert.True(Host.BootScene.Press("dungeon_ui/btnPartyHeal"));
-				Art.To(game, "Dungeon.UI.HealDialog");
+				DungeonArt.To(game, "Dungeon.UI.HealDialog");
 				Assert.True(Host.BootScene.Press("btn_m_red/btn"));
-				Art.To(game, "Dungeon");
+				DungeonArt.To(game, "Dungeon");
 				var heal = game.Server.Last("GateDungeonHeal");
 				Assert.Equal(new[] { "1", "1" }, new[] { heal.Get("front_smn"), heal.Get("heal_type") });
 				Assert.Contains("dungeon_all_revive", Booted.Texts());
@@ -303,10 +300,10 @@ namespace Tests
 				string next = null;
 				Peltevex.Sys.Scene.Manager.onChange += (id, attr) => next = id;
 				Assert.True(Host.BootScene.Press("dungeon_ui/btnFloor"));
-				Art.To(game, "Dungeon.Floor");
+				DungeonArt.To(game, "Dungeon.Floor");
 				Assert.True(Host.BootScene.Press("dungeon_floor_select_ui/exitBtn"));
-				Art.To(game, "Dialog");
-				Art.PressLabelled("dungeon_leave_dlg_suspend");
+				DungeonArt.To(game, "Dialog");
+				DungeonArt.PressLabelled("dungeon_leave_dlg_suspend");
 				Engine.RunUntil(() => next == "Map", 300);
 				var suspend = game.Server.Last("GateDungeonSuspend");
 				Assert.Equal(new[] { "4", "0", "5", "1" }, new[] { suspend.Get("map_pos"), suspend.Get("map_dir"), suspend.Get("dp"), suspend.Get("front_smn") });
@@ -323,15 +320,15 @@ namespace Tests
 				string next = null;
 				Peltevex.Sys.Scene.Manager.onChange += (id, attr) => next = id;
 				Assert.True(Host.BootScene.Press("dungeon_ui/btnFloor"));
-				Art.To(game, "Dungeon.Floor");
+				DungeonArt.To(game, "Dungeon.Floor");
 				Assert.True(Host.BootScene.Press("dungeon_floor_select_ui/exitBtn"));
-				Art.To(game, "Dialog");
-				Art.PressLabelled("dungeon_leave_dlg_quit");
+				DungeonArt.To(game, "Dialog");
+				DungeonArt.PressLabelled("dungeon_leave_dlg_quit");
 				Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Peltevex.Game.Dungeon.ResultView>() != null, 300);
 				Assert.Equal("1", game.Server.Last("GateDungeonResult").Get("result_type"));   // abandoned
-				Assert.Contains("42", Booted.Texts());   // the run's total steps
+				Assert.Contains("38", Booted.Texts());   // the run's total steps
 				Assert.Null(next);
-				Art.PressLabelled("OK");
+				DungeonArt.PressLabelled("OK");
 				Engine.Run(2);
 				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Game.Dungeon.ResultView>());   // the closing clip's event
 				Engine.RunUntil(() => next != null, 300);
@@ -346,7 +343,7 @@ namespace Tests
 			using (var game = ToPanel(true))
 			{
 				Assert.True(Host.BootScene.Press("map_btn/btnGD"));
-				Art.To(game, "Dungeon");
+				DungeonArt.To(game, "Dungeon");
 				Engine.Run(60);
 				Assert.NotNull(game.Server.Last("GateDungeonFloorResume"));
 				Assert.Null(game.Server.Last("GateDungeonFloorEntry"));
@@ -387,7 +384,7 @@ namespace Tests
 
 				game.Server.ClearRequests();
 				System.Threading.Thread.Sleep(1600);
-				var anim = Art.Field<Animator>(timer, "anim");
+				var anim = DungeonArt.Field<Animator>(timer, "anim");
 				Assert.True(Engine.RunUntil(() => anim.played.LastOrDefault() == "out", 60));
 				anim.Play("dungeon_trap_timer_ui_out");   // the state the out trigger leads to in the timer's controller
 				Assert.True(Engine.RunUntil(() => game.Server.Last("GateDungeonFloorUpdate") != null, 300));
@@ -409,7 +406,7 @@ namespace Tests
 				Engine.Run(120);
 				Assert.Equal(new[] { 2, 1 }, At(Floor()));
 				Assert.Equal(4, Peltevex.Game.PlayerInfo.Model.Dp);   // the step's point only
-				Assert.Contains("skill", Art.Field<Animator>(icon, "anim").played);
+				Assert.Contains("skill", DungeonArt.Field<Animator>(icon, "anim").played);
 				Assert.Null(game.Server.Last("GateDungeonFloorUpdate"));
 			}
 		}

@@ -23,7 +23,7 @@ namespace Tests
 		static Booted Pvp(Booted game)
 		{
 			Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 24 });
-			Art.To(game, "Pvp");
+			DungeonArt.To(game, "Pvp");
 			return game;
 		}
 
@@ -36,11 +36,11 @@ namespace Tests
 				Assert.Contains("Rook", Booted.Texts());   // PvpOpponentGet's opponent
 				Assert.Contains("1250", Booted.Texts());   // the player's ranking points
 				Assert.True(Host.BootScene.Press("pvp_fight_item(Clone)(Clone)/btn"));
-				Art.To(game, "Pvp.Briefing");
+				DungeonArt.To(game, "Pvp.Briefing");
 				Assert.Equal("200001", game.Server.Last("PvpBriefing").Get("user_id"));
 				Assert.Equal("127", game.Server.Last("Party").Get("menu_id"));
 
-				var load = Art.LoadRequested();
+				var load = DungeonArt.LoadRequested();
 				Assert.True(Host.BootScene.Press("pvp_party_ui/btnBattle"));
 				Engine.Run(30);
 				var entry = game.Server.Last("PvpBattleEntry");
@@ -60,35 +60,35 @@ namespace Tests
 			using (var game = ToHome())
 			{
 				// The list items' devil slots and the ranking tab's types, as the prefabs hold them.
-				Art.Slots(Art.Prefab<Peltevex.Scenes.Pvp.ItemRivalView>("Prefabs/Pvp/pvp_rival"), "devils", 4);
-				Art.Slots(Art.Prefab<Peltevex.Scenes.Pvp.ItemLogView>("Prefabs/Pvp/pvp_log"), "devils", 4);
-				Art.Slots(Art.Prefab<Peltevex.Scenes.Pvp.ItemRankingView>("Prefabs/Pvp/pvp_ranking"), "devils", 4);
+				DungeonArt.Slots(DungeonArt.Prefab<Peltevex.Scenes.Pvp.ItemRivalView>("Prefabs/Pvp/pvp_rival"), "devils", 4);
+				DungeonArt.Slots(DungeonArt.Prefab<Peltevex.Scenes.Pvp.ItemLogView>("Prefabs/Pvp/pvp_log"), "devils", 4);
+				DungeonArt.Slots(DungeonArt.Prefab<Peltevex.Scenes.Pvp.ItemRankingView>("Prefabs/Pvp/pvp_ranking"), "devils", 4);
 				var types = Peltevex.Scenes.Pvp.View.RankingType.SeasonHigh;
-				Art.Set(Art.Prefab<Peltevex.Scenes.Pvp.View>("Prefabs/Pvp/pvp_ui"), "rankingTypes", new[] { types, types + 1, types + 2, types + 3 });
+				DungeonArt.Set(DungeonArt.Prefab<Peltevex.Scenes.Pvp.View>("Prefabs/Pvp/pvp_ui"), "rankingTypes", new[] { types, types + 1, types + 2, types + 3 });
 				Pvp(game);
 
-				Art.Toggle("tab_four", 1);
+				DungeonArt.Toggle("tab_four", 1);
 				Engine.Run(30);
 				Assert.NotNull(game.Server.Last("PvpRivalGet"));
 				Assert.Contains("Lady of the Arena", Booted.Texts());
 
-				Art.Toggle("tab_four", 2);
+				DungeonArt.Toggle("tab_four", 2);
 				Engine.Run(30);
 				Assert.Contains("Vex", Booted.Texts());
 				Assert.True(Host.BootScene.Press("pvp_log(Clone)(Clone)/btnChallengedParty"));
-				Art.To(game, "Pvp.ChallengedParty");
+				DungeonArt.To(game, "Pvp.ChallengedParty");
 				Assert.Equal("7001", game.Server.Last("PvpLogPartyGet").Get("uniq_id"));
 				Assert.Contains("Pixie", Booted.Texts());   // the party the opponent met
 				Assert.True(Host.BootScene.Press("button_back/btn"));
-				Art.To(game, "Pvp");
+				DungeonArt.To(game, "Pvp");
 				Assert.Contains("pvp_info_log", Booted.Texts());   // back on the log tab it left from
 
-				Art.Toggle("tab_four", 3);
+				DungeonArt.Toggle("tab_four", 3);
 				Engine.Run(30);
 				var season = game.Server.Last("PvpSeasonRankingGet");
 				Assert.Equal(new[] { "1", "10" }, new[] { season.Get("start"), season.Get("end") });
 				Assert.Contains("Crown", Booted.Texts());
-				Art.Toggle("tabRanking", 3);
+				DungeonArt.Toggle("tabRanking", 3);
 				Engine.Run(30);
 				Assert.NotNull(game.Server.Last("PvpHistoryRankingGet"));
 				Assert.Contains("Old Champion", Booted.Texts());
@@ -102,23 +102,23 @@ namespace Tests
 			using (var game = ToPvp())
 			{
 				Assert.True(Host.BootScene.Press("pvp_ui/btnDefenseDeck"));
-				Art.To(game, "Pvp.Defense");
+				DungeonArt.To(game, "Pvp.Defense");
 				Assert.NotNull(game.Server.Last("PvpDefenseParty"));
 
-				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[1]);
-				Art.To(game, "Pvp.DefenseDevilSelect");
-				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("8")));   // Kodama, lv 8
-				Art.To(game, "Pvp.Defense");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[1]);
+				DungeonArt.To(game, "Pvp.DefenseDevilSelect");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("8")));   // Kodama, lv 8
+				DungeonArt.To(game, "Pvp.Defense");
 				Assert.Contains("Kodama", Booted.Texts());
 
-				Art.Tap(UnityEngine.Object.FindObjectOfType<Peltevex.Game.SummonerList.ItemSummonerView>());
-				Art.To(game, "Pvp.DefenseSummonerList");
-				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.SummonerList.ItemSummonerView>().First(v => Booted.Texts(v).Contains("Mentor")));
-				Art.To(game, "Pvp.Defense");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectOfType<Peltevex.Game.SummonerList.ItemSummonerView>());
+				DungeonArt.To(game, "Pvp.DefenseSummonerList");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.SummonerList.ItemSummonerView>().First(v => Booted.Texts(v).Contains("Mentor")));
+				DungeonArt.To(game, "Pvp.Defense");
 
 				Assert.Null(game.Server.Last("PvpDefensePartySet"));
 				Assert.True(Host.BootScene.Press("button_back/btn"));
-				Art.To(game, "Pvp");
+				DungeonArt.To(game, "Pvp");
 				var set = game.Server.Last("PvpDefensePartySet");
 				Assert.Equal("303", set.Get("summoner"));
 				Assert.Equal(new[] { "501", "502", "0", "0" }, set.GetAll("devil"));
@@ -136,23 +136,23 @@ namespace Tests
 					+ "{\"id\":1,\"uniq\":509,\"lv\":3,\"skl\":[],\"mgtms\":[]}],\"summoners\":[{\"id\":1,\"uniq\":301,\"level\":9,\"skl\":[],\"lineup\":[]}],"
 					+ "\"party\":{\"summoner\":1,\"data\":[{\"idx\":1,\"devils\":[501,0,0,0]}]}}");
 				Assert.True(Host.BootScene.Press("pvp_ui/btnDefenseDeck"));
-				Art.To(game, "Pvp.Defense");
+				DungeonArt.To(game, "Pvp.Defense");
 
-				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[1]);
-				Art.To(game, "Pvp.DefenseDevilSelect");
-				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("3")));
-				Art.To(game, "Dialog");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[1]);
+				DungeonArt.To(game, "Pvp.DefenseDevilSelect");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("3")));
+				DungeonArt.To(game, "Dialog");
 				Assert.Contains("pvp_same_devil", Booted.Texts());
 				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
-				Art.To(game, "Pvp.Defense");
+				DungeonArt.To(game, "Pvp.Defense");
 
 				// Picking the placed devil again empties its slot; the empty team is not saved.
-				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[0]);
-				Art.To(game, "Pvp.DefenseDevilSelect");
-				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("12")));
-				Art.To(game, "Pvp.Defense");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[0]);
+				DungeonArt.To(game, "Pvp.DefenseDevilSelect");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("12")));
+				DungeonArt.To(game, "Pvp.Defense");
 				Assert.True(Host.BootScene.Press("button_back/btn"));
-				Art.To(game, "Dialog");
+				DungeonArt.To(game, "Dialog");
 				Assert.Contains("pvp_empty_party", Booted.Texts());
 				Assert.Null(game.Server.Last("PvpDefensePartySet"));
 			}
@@ -171,10 +171,10 @@ namespace Tests
 				Engine.Run(10);
 
 				var rows = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Pvp.RewardDlg.ItemRewardView>();
-				Assert.Equal(new[] { "Gold I", "Silver I", "Bronze II", "Bronze I" }, rows.Select(r => Art.Field<UnityEngine.UI.Text>(r, "txtTierName").text));
-				Assert.Equal(new[] { "2000", "1500", "1000", "0" }, rows.Select(r => Art.Field<UnityEngine.UI.Text>(r.GetComponentInChildren<Peltevex.Game.Pvp.IconTierView>(), "txtPointValue").text));
+				Assert.Equal(new[] { "Gold I", "Silver I", "Bronze II", "Bronze I" }, rows.Select(r => DungeonArt.Field<UnityEngine.UI.Text>(r, "txtTierName").text));
+				Assert.Equal(new[] { "2000", "1500", "1000", "0" }, rows.Select(r => DungeonArt.Field<UnityEngine.UI.Text>(r.GetComponentInChildren<Peltevex.Game.Pvp.IconTierView>(), "txtPointValue").text));
 				// The player's tier (2, Bronze II) alone carries the cursor.
-				Assert.Equal(new[] { false, false, true, false }, rows.Select(r => Art.Field<Transform>(r, "trsCursorRoot").childCount > 0));
+				Assert.Equal(new[] { false, false, true, false }, rows.Select(r => DungeonArt.Field<Transform>(r, "trsCursorRoot").childCount > 0));
 			}
 		}
 
@@ -185,38 +185,38 @@ namespace Tests
 			using (var game = ToHome())
 			{
 				// The park map's area slots and level tab bases, as its prefab holds them.
-				var map = Art.Prefab<Peltevex.Scenes.Park.View>("Prefabs/Park/park_ui");
-				Art.Slots(map, "selectablesBase", 3);
-				Art.Slots(map, "areaArray", 1);
-				Art.Field<Peltevex.Scenes.Park.View.ParkArea[]>(map, "areaArray")[0].id = 1;
+				var map = DungeonArt.Prefab<Peltevex.Scenes.Park.View>("Prefabs/Park/park_ui");
+				DungeonArt.Slots(map, "selectablesBase", 3);
+				DungeonArt.Slots(map, "areaArray", 1);
+				DungeonArt.Field<Peltevex.Scenes.Park.View.ParkArea[]>(map, "areaArray")[0].id = 1;
 				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 25 });
-				Art.To(game, "Park");
+				DungeonArt.To(game, "Park");
 				Assert.Contains("Gate Plaza", Booted.Texts());
 
 				Assert.True(Host.BootScene.Press("park_area/btn"));
-				Art.To(game, "Park.QuestList");
+				DungeonArt.To(game, "Park.QuestList");
 				Assert.Contains("Plaza Patrol", Booted.Texts());
 				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/btnInfo"));
-				Art.To(game, "DevilUseRanking");
+				DungeonArt.To(game, "DevilUseRanking");
 				var ranking = game.Server.Last("ParkRanking");
 				Assert.Equal(new[] { "1", "810101" }, new[] { ranking.Get("area_id"), ranking.Get("quest_id") });
 				Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.DevilUseRanking.ItemView>().Length);
 				Assert.True(Host.BootScene.Press("button_back/btn"));
-				Art.To(game, "Park.QuestList");
+				DungeonArt.To(game, "Park.QuestList");
 
 				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/btnQuest"));
-				Art.To(game, "BattleParkParty");
-				Art.Tap(UnityEngine.Object.FindObjectOfType<Peltevex.Game.SummonerList.ItemSummonerView>());
-				Art.To(game, "BattleParkParty.SelectSummoner");
-				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.SummonerList.ItemSummonerView>().First(v => Booted.Texts(v).Contains("Mentor")));
-				Art.To(game, "BattleParkParty");
-				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[0]);
-				Art.To(game, "BattleDevilSelect");
-				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("30")));   // Cerberus
-				Art.To(game, "BattleParkParty");
+				DungeonArt.To(game, "BattleParkParty");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectOfType<Peltevex.Game.SummonerList.ItemSummonerView>());
+				DungeonArt.To(game, "BattleParkParty.SelectSummoner");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.SummonerList.ItemSummonerView>().First(v => Booted.Texts(v).Contains("Mentor")));
+				DungeonArt.To(game, "BattleParkParty");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Edit.DevilView>()[0]);
+				DungeonArt.To(game, "BattleDevilSelect");
+				DungeonArt.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => Booted.Texts(v).Contains("30")));   // Cerberus
+				DungeonArt.To(game, "BattleParkParty");
 				Assert.Contains("Cerberus", Booted.Texts());
 
-				var load = Art.LoadRequested();
+				var load = DungeonArt.LoadRequested();
 				Assert.True(Host.BootScene.Press("btn_res_l/btn"));
 				Engine.Run(30);
 				var entry = game.Server.Last("BattleEntry");

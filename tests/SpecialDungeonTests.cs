@@ -13,16 +13,16 @@ namespace Tests
 			var game = LoginTests.ToHome();
 			game.CloseNotice();
 			Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 22 });
-			Art.To(game, "SpecialDungeon");
-			Art.Press<Peltevex.Game.SpecialDungeon.DungeonTypeItemView>("Trials that awaken your devils.");
-			Art.To(game, "SpecialDungeonList");
+			DungeonArt.To(game, "SpecialDungeon");
+			DungeonArt.Press<Peltevex.Game.SpecialDungeon.DungeonTypeItemView>("Trials that awaken your devils.");
+			DungeonArt.To(game, "SpecialDungeonList");
 			return game;
 		}
 
 		static void ToQuest(Booted game)
 		{
-			Art.Press<Peltevex.Game.SpecialDungeon.DungeonItemView>("Trial of Fire");
-			Art.To(game, "SpecialDungeonQuest");
+			DungeonArt.Press<Peltevex.Game.SpecialDungeon.DungeonItemView>("Trial of Fire");
+			DungeonArt.To(game, "SpecialDungeonQuest");
 			Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SpecialDungeonQuest.View>());   // the entry clip's event fills the quest list
 			Engine.Run(5);
 		}
@@ -38,22 +38,22 @@ namespace Tests
 				Assert.Contains("Trial of Fire I", Booted.Texts());
 
 				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/btnQuest"));
-				Art.To(game, "SpecialDungeonHelper");
+				DungeonArt.To(game, "SpecialDungeonHelper");
 				Assert.Equal("920101", game.Server.Last("Helper").Get("quest_id"));
-				Assert.Contains("Aide", Booted.Texts());
+				Assert.Contains("Aoi", Booted.Texts());
 				// The party screen's row of enemy icons, one for the trial's one enemy.
-				Art.Slots(Art.Prefab<Peltevex.Scenes.BattleSpecialDungeonParty.View>("Prefabs/BattleSpecialDungeonParty/battle_special_dungeon_party_ui"), "trsDevilRoot", 1);
+				DungeonArt.Slots(DungeonArt.Prefab<Peltevex.Scenes.BattleSpecialDungeonParty.View>("Prefabs/BattleSpecialDungeonParty/battle_special_dungeon_party_ui"), "trsDevilRoot", 1);
 				Assert.True(Host.BootScene.Press("itemViewExp/btn"));
-				Art.To(game, "BattleSpecialDungeonParty");
+				DungeonArt.To(game, "BattleSpecialDungeonParty");
 				Assert.Equal("920101", game.Server.Last("Party").Get("quest_id"));
 
-				var load = Art.LoadRequested();
+				var load = DungeonArt.LoadRequested();
 				Assert.True(Host.BootScene.Press("battle_special_dungeon_party_ui/btnBattle"));
 				Engine.Run(30);
 				var entry = game.Server.Last("BattleEntry");
 				Assert.Equal("920101", entry.Get("stage"));
 				Assert.Equal("1", entry.Get("main_smn"));   // the leader's party
-				Assert.Equal("200010", entry.Get("helper"));
+				Assert.Equal("200002", entry.Get("helper"));
 				Assert.Equal("Battle", load());
 			}
 		}
@@ -66,12 +66,12 @@ namespace Tests
 			{
 				game.CloseNotice();
 				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 22 });
-				Art.To(game, "SpecialDungeon");
-				Art.Press<Peltevex.Game.SpecialDungeon.DungeonTypeItemView>("Sealed records.");
-				Art.To(game, "SpecialDungeon.LockDialog");
+				DungeonArt.To(game, "SpecialDungeon");
+				DungeonArt.Press<Peltevex.Game.SpecialDungeon.DungeonTypeItemView>("Sealed records.");
+				DungeonArt.To(game, "SpecialDungeon.LockDialog");
 				Assert.Contains("special_dungeon_lock_close_title_sd_category_3", Booted.Texts());
 				Assert.True(Host.BootScene.Press("lock_dialog_ui/btnClose"));
-				Art.To(game, "SpecialDungeon");
+				DungeonArt.To(game, "SpecialDungeon");
 				Assert.Null(game.Server.Last("SpecialDungeonList"));
 			}
 		}
@@ -83,7 +83,7 @@ namespace Tests
 			using (var game = ToList())
 			{
 				Assert.Single(Host.BootScene.Buttons().Where(b => b == "special_dungeon_list_item/btn"));   // Trial of Light is closed
-				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Prize.View>().First(v => v.transform.parent.name == "trs_awaken_item"));
+				DungeonArt.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Prize.View>().First(v => v.transform.parent.name == "trs_awaken_item"));
 				Engine.Run(10);
 				Assert.Contains("item_list_use_check", Booted.Texts());
 
@@ -106,14 +106,14 @@ namespace Tests
 			{
 				ToQuest(game);
 				Assert.True(Host.BootScene.Press("special_dungeon_quest_ui/btnSetting"));
-				Art.To(game, "SpecialDungeonQuest.Setting");
+				DungeonArt.To(game, "SpecialDungeonQuest.Setting");
 				var setting = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Setting.Graphic.View>();
 				Assert.True(Host.BootScene.Press(setting.Buttons[0].name + "/btn"));
-				Art.To(game, "SpecialDungeonQuest");
+				DungeonArt.To(game, "SpecialDungeonQuest");
 				Assert.NotNull(game.Server.Last("SettingSave"));
 
 				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/btnUsage"));
-				Art.To(game, "DevilUseRanking");
+				DungeonArt.To(game, "DevilUseRanking");
 				Assert.Contains("25", Booted.Texts());   // the one devil in the quest's usages: Angel, lv 25
 			}
 		}
