@@ -1,0 +1,152 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// Build-up (devil growth) from Home's footer: the hub and each chain from its menu to the result.
+	public class BuildupTests
+	{
+		public static GameObject Prefab(string path)
+		{
+			return (GameObject)Resources.Load(path);
+		}
+
+		public static object Field(object o, string name)
+		{
+			return o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(o);
+		}
+
+		// The missing art is supplied here: a prefab's array of n parts (blank objects, or for "-name" empty entries the code fills).
+		public static void Slots<T>(string prefab, int n, params string[] fields) where T : Component
+		{
+			var view = Prefab(prefab).GetComponent<T>();
+			foreach (var field in fields)
+			{
+				var f = typeof(T).GetField(field.TrimStart('-'), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+				var type = f.FieldType.GetElementType();
+				var slots = Array.CreateInstance(type, n);
+				for (int i = 0; i < n && !field.StartsWith("-"); i++)
+				{
+					var slot = new GameObject(field + i);
+					slot.transform.SetParent(view.transform);
+					slots.SetValue(type == typeof(GameObject) ? slot : type == typeof(Transform) ? slot.transform : (object)slot.AddComponent(type), i);
+				}
+				f.SetValue(view, slots);
+			}
+		}
+
+		// The missing art is supplied here: a prefab's rows of icon slots, row i holding i + 1 slots.
+		public static void Rows<T>(string prefab, string field) where T : Component
+		{
+			var rows = (Transform[])Field(Prefab(prefab).GetComponent<T>(), field);
+			for (int i = 0; i < rows.Length; i++)
+				for (int n = rows[i].childCount; n <= i; n++) new GameObject("slot" + n).transform.SetParent(rows[i]);
+		}
+
+		// Taps a devil's icon (its pointer handler), the first one of that uniq (the list's before a slot's).
+		public static void Tap(long uniq)
+		{
+			var icon = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == uniq);
+			var evt = icon.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>(true);
+			UnityEngine.EventSystems.ExecuteEvents.Execute(evt.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+			Engine.Run(5);
+		}
+
+		public static void Dump(string what)
+		{
+			Console.WriteLine(what + " CURRENT " + Booted.Current);
+			Console.WriteLine("BUTTONS " + string.Join(",", Host.BootScene.Buttons()));
+			Console.WriteLine("TEXTS " + string.Join("|", Booted.Texts().Where(t => t != "")));
+		}
+
+		// From Home's footer to the hub, with the art that the hub and its sub-screens lack.
+		public static Booted ToBuildup()
+		{
+			var game = LoginTests.ToHome();
+			game.CloseNotice();
+			// The 3-D stage: buildup.unity's root with its stage script, which the sub-screens find by tag and name.
+			var stage = Prefab("Stages/buildup");
+			stage.GetComponent<Peltevex.Scenes.Buildup.View3D>();
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "buildup") { var g = UnityEngine.Object.Instantiate(stage); g.name = "buildup"; g.tag = "scene"; } };
+			Slots<Peltevex.Scenes.Buildup.View>("Prefabs/Buildup/separate_buildup_ui", 6, "-btns", "-objLock", "-btnLock");
+			Slots<Peltevex.Scenes.Buildup.View>("Prefabs/Buildup/separate_buildup_ui", 2, "-nextBtns");
+			Assert.True(Host.BootScene.Press("main_menu/btnBuildup"));
+			Assert.True(game.RunTo("Buildup", 900));
+			Engine.Run(30);
+			return game;
+		}
+
+		// Presses the hub's menu button that sits under that root and waits for the scene it opens.
+		public static void Menu(Booted game, string root, string sceneId)
+		{
+			var button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "anim_root" && b.transform.parent.parent.name == root);
+			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+			Assert.True(game.RunTo(sceneId, 900));
+			Engine.Run(30);
+		}
+
+		static string[] Texts(string name)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.name == name).Select(t => t.text).ToArray();
+		}
+
+		[Fact]
+		public void HubOpensFromTheFooterAndItsHelpPageClosesBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Assert.NotNull(game.Server.Last("Buildup"));
+				Assert.Equal(new[] { "buildup_btn_1", "buildup_btn_2", "buildup_btn_3", "buildup_btn_4", "buildup_btn_6", "buildup_btn_7" }, Texts("txt_title").Where(t => t.StartsWith("buildup")).OrderBy(t => t));
+				Assert.True(Host.BootScene.Press("buildup/helpBtn"));
+				Assert.True(game.RunTo("BuildupHelp", 300));
+				Engine.Run(30);
+				var page = UnityEngine.Object.FindObjectOfType<Peltevex.Game.WebView.View>().GetComponent<UniWebView>();
+				Assert.Equal(Peltevex.Common.Static.HelpURL + "info/index_company.html", page.url);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Buildup", 300));
+			}
+		}
+
+		[Fact]
+		public void EnhanceFeedsADevilToTheBaseAndShowsTheResult()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Prefab("Prefabs/Enhance/enhance_ui").tag = "fusion_ui";   // the list's canvas, which the confirm screen finds by its tag
+				Slots<Peltevex.Scenes.Enhance.View>("Prefabs/Enhance/enhance_ui", 5, "btn_root");
+				Rows<Peltevex.Scenes.Enhance.Confirm.View>("Prefabs/Enhance/enhance_confirm_ui", "btnRoot");
+				Slots<Peltevex.Scenes.Enhance.EnhanceResult.View>("Prefabs/Enhance/enhance_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
+				Slots<Peltevex.Scenes.Enhance.EnhanceResult.View>("Prefabs/Enhance/enhance_result_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+				Menu(game, "enhance_root", "Enhance");
+				Assert.NotNull(game.Server.Last("Enhance"));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Enhance.View>();
+				((Animator)Field(view, "baseAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(502);
+				Tap(511);
+				Assert.Equal(new[] { "[cus icon=item_ic_macca]72" }, Texts("costTxt"));   // cost table 10 x level 8 x one devil, less the 10% discount
+				Assert.Equal(new[] { "8" }, Texts("nowLvNumTxt"));
+				Assert.Equal(new[] { "9" }, Texts("nxtLvNumTxt"));   // 700 + Pixie's 100 x (1 + 4 x 0.1) = 840 EXP
+				Assert.True(Host.BootScene.Press("enhance_ui/okBtn"));
+				Engine.Run(30);
+				Assert.Equal("Enhance.Confirm", Booted.Current);
+				Assert.True(Host.BootScene.Press("enhance_confirm_ui/btnYes"));
+				Assert.True(game.RunTo("Enhance.EnhanceResult", 600));
+				var exec = game.Server.Last("EnhanceExec");
+				Assert.Equal("502", exec.Get("base_devil"));
+				Assert.Equal(new[] { "511", "0", "0", "0", "0" }, exec.GetAll("ingredient_devils"));
+				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Enhance.EnhanceResult.View>());
+				Engine.Run(300);
+				Assert.Equal(new[] { "9" }, Texts("txtLvUpNum"));
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("Enhance", 300));
+				Engine.Run(30);
+				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>(), v => v.Devil != null && v.Devil.uniq == 511);   // the fodder is gone
+				Assert.Equal(new[] { "9" }, Texts("nowLvNumTxt"));
+			}
+		}
+	}
+}
