@@ -148,5 +148,50 @@ namespace Tests
 				Assert.Equal(new[] { "9" }, Texts("nowLvNumTxt"));
 			}
 		}
+
+		[Fact]
+		public void EvolveRaisesAMaxLevelDevilsRarityAndShowsTheResult()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Prefab("Prefabs/Evolve/evolve_ui").tag = "fusion_ui";   // the list's canvas, which the confirm screen finds by its tag
+				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 2, "rarityAnim", "evoRarityRoot");
+				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 5, "ingredientIconButtonRoot", "trsEmptyIcons");
+				Rows<Peltevex.Scenes.Evolve.Confirm.View>("Prefabs/Evolve/evolve_confirm_ui", "btnRoot");
+				Slots<Peltevex.Scenes.Evolve.EvolveResult.View>("Prefabs/Evolve/evolve_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
+				Slots<Peltevex.Scenes.Evolve.EvolveResult.View>("Prefabs/Evolve/evolve_result_ui", 5, "rarityAnim", "rarityAnimEventReceiver", "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+				Menu(game, "evolve_root", "Evolve");
+				Assert.NotNull(game.Server.Last("Evolve"));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.View>();
+				((Animator)Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(521);
+				Tap(502);
+				Assert.Equal(new[] { "[cus icon=item_ic_macca]500" }, Texts("costTxt"));   // cost table 500 x rarity 1
+				Assert.True(Host.BootScene.Press("evolve_ui/okBtn"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("evolve_confirm_ui/btnYes"));
+				Engine.Run(30);
+				var warning = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.Contains("evolve_devil_warning_msgdevil_warning_party", Booted.Texts(warning));   // Kodama sits in a party
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Assert.True(game.RunTo("Evolve.EvolveResult", 600));
+				var exec = game.Server.Last("EvolveExec");
+				Assert.Equal("521", exec.Get("base_devil"));
+				Assert.Equal(new[] { "502" }, exec.GetAll("ingredient_devils"));
+				var events = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.EvolveResult.AnimEventReceiver>();   // the entry clip's events
+				events.OnRarityAnimationStartEvent();
+				events.OnGaugeAnimationStartEvent();
+				events.OnEntryDoneEvent();
+				Engine.Run(300);
+				Assert.Contains("170", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.EvolveResult.View>()));
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("Evolve", 300));
+				Engine.Run(30);
+				var icons = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>();
+				Assert.DoesNotContain(icons, v => v.Devil != null && v.Devil.uniq == 502);   // the fodder is gone
+				Assert.Equal(2, icons.First(v => v.Devil != null && v.Devil.uniq == 521).Devil.rarity);
+			}
+		}
 	}
 }
