@@ -193,5 +193,42 @@ namespace Tests
 				Assert.Equal(2, icons.First(v => v.Devil != null && v.Devil.uniq == 521).Devil.rarity);
 			}
 		}
+
+		[Fact]
+		public void AwakenSpendsTheRelicsAndShowsTheResult()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Prefab("Prefabs/Awaken/awaken_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Slots<Peltevex.Scenes.Awaken.View>("Prefabs/Awaken/awaken_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+				Slots<Peltevex.Scenes.Awaken.AwakenResult.View>("Prefabs/Awaken/awaken_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
+				Slots<Peltevex.Scenes.Awaken.AwakenResult.View>("Prefabs/Awaken/awaken_result_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+				Menu(game, "awaken_root", "Awaken");
+				Assert.NotNull(game.Server.Last("Awaken"));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.View>();
+				((Animator)Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(501);
+				Assert.Contains("Flame", Booted.Texts());   // the skill its awakening releases
+				Assert.True(Host.BootScene.Press("awaken_ui/btnAwaken"));
+				Engine.Run(30);
+				Assert.Equal("Awaken.Confirm", Booted.Current);
+				Assert.True(Host.BootScene.Press("btnYes/btn"));
+				Assert.True(game.RunTo("Awaken.AwakenResult", 600));
+				var exec = game.Server.Last("AwakenExec");
+				Assert.Equal("501", exec.Get("devil"));
+				Assert.Equal("0", exec.Get("use_scroll"));
+				var events = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.AwakenResult.AnimEventReceiver>();   // the entry clip's events
+				events.OnGaugeAnimationStartEvent();
+				events.OnEntryDoneEvent();
+				Engine.Run(300);
+				Assert.Contains("132", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.AwakenResult.View>()));
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("Awaken", 300));
+				Engine.Run(30);
+				Assert.Equal(3, Peltevex.Game.PlayerInfo.Model.GetAwakeItem(28010));   // two of the five neutral relics spent
+				Assert.True(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 501).Devil.is_awk);
+			}
+		}
 	}
 }
