@@ -48,8 +48,13 @@ namespace Tests
 		// Taps a devil's icon (its pointer handler), the first one of that uniq (the list's before a slot's).
 		public static void Tap(long uniq)
 		{
-			var icon = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == uniq);
-			var evt = icon.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>(true);
+			Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == uniq));
+		}
+
+		// Taps an icon or a skill (its pointer handler).
+		public static void Tap(Component icon)
+		{
+			var evt = (Component)Field(icon, "evt");
 			UnityEngine.EventSystems.ExecuteEvents.Execute(evt.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 			Engine.Run(5);
 		}
@@ -78,12 +83,12 @@ namespace Tests
 			return game;
 		}
 
-		// Presses the hub's menu button that sits under that root and waits for the scene it opens.
+		// Presses the hub's menu button that sits under that root and waits for the scene it opens (or the two choices it shows).
 		public static void Menu(Booted game, string root, string sceneId)
 		{
 			var button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "anim_root" && b.transform.parent.parent.name == root);
 			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
-			Assert.True(game.RunTo(sceneId, 900));
+			Assert.True(sceneId == null || game.RunTo(sceneId, 900));
 			Engine.Run(30);
 		}
 
@@ -228,6 +233,47 @@ namespace Tests
 				Engine.Run(30);
 				Assert.Equal(3, Peltevex.Game.PlayerInfo.Model.GetAwakeItem(28010));   // two of the five neutral relics spent
 				Assert.True(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 501).Devil.is_awk);
+			}
+		}
+
+		[Fact]
+		public void LearnTeachesADonorsSkillToTheBaseAndShowsTheResult()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Prefab("Prefabs/Learn/learn_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Slots<Peltevex.Scenes.Learn.LearnResult.View>("Prefabs/Learn/learn_result_ui", 3, "goSkills", "goLearnSkills", "iconEffectAnims");
+				Menu(game, "learn_root", null);
+				Menu(game, "choose_00_root", "Learn");
+				Assert.NotNull(game.Server.Last("Learn"));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Learn.View>();
+				((Animator)Field(view, "devil_anim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(503);
+				Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.SkillItemView>().Single(v => v.Skill.id == 0));   // its empty learning slot
+				Assert.True(Host.BootScene.Press("learn_choose_menu_item/btnInherit"));
+				Engine.Run(10);
+				Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.SkillItemView>().Single(v => v.Skill.id == 107));   // Hex, which the other Angel holds
+				Assert.Equal(new[] { "10" }, Texts("aft_pt"));   // 30 points less Hex's 20
+				Tap(533);
+				var same = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.Contains("learn_same_devil_warn", Booted.Texts(same));   // the donor is an Angel too
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Engine.Run(30);
+				Assert.Equal("Learn.Confirm", Booted.Current);
+				Assert.True(Host.BootScene.Press("learn_confirm_ui/btnYes"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // the donor's own learnt skill is warned of
+				Assert.True(game.RunTo("Learn.LearnResult", 600));
+				var exec = game.Server.Last("LearnExec");
+				Assert.Equal(new[] { "503", "533", "0", "3", "107" }, new[] { "base_devil", "ingredient_devil", "skill_card", "skl_idx", "skl_id" }.Select(exec.Get));
+				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Learn.LearnResult.View>());
+				Engine.Run(100);
+				Assert.Contains("learn_skill_get", Booted.Texts());
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("Learn", 300));
+				Assert.DoesNotContain(Peltevex.Game.DevilList.Model.OrgDevils, d => d.uniq == 533);   // the donor is spent
+				Assert.Equal(107, Peltevex.Game.DevilList.Model.OrgDevils.Single(d => d.uniq == 503).skl[2].id);
 			}
 		}
 	}
