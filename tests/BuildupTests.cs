@@ -1,0 +1,280 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// Build-up (devil growth) from Home's footer: the hub and each chain from its menu to the result.
+	public class BuildupTests
+	{
+		public static GameObject Prefab(string path)
+		{
+			return (GameObject)Resources.Load(path);
+		}
+
+		public static object Field(object o, string name)
+		{
+			return o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(o);
+		}
+
+		// The missing art is supplied here: a prefab's array of n parts (blank objects, or for "-name" empty entries the code fills).
+		public static void Slots<T>(string prefab, int n, params string[] fields) where T : Component
+		{
+			var view = Prefab(prefab).GetComponent<T>();
+			foreach (var field in fields)
+			{
+				var f = typeof(T).GetField(field.TrimStart('-'), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+				var type = f.FieldType.GetElementType();
+				var slots = Array.CreateInstance(type, n);
+				for (int i = 0; i < n && !field.StartsWith("-"); i++)
+				{
+					var slot = new GameObject(field + i);
+					slot.transform.SetParent(view.transform);
+					slots.SetValue(type == typeof(GameObject) ? slot : type == typeof(Transform) ? slot.transform : (object)slot.AddComponent(type), i);
+				}
+				f.SetValue(view, slots);
+			}
+		}
+
+		// The missing art is supplied here: a prefab's rows of icon slots, row i holding i + 1 slots.
+		public static void Rows<T>(string prefab, string field) where T : Component
+		{
+			var rows = (Transform[])Field(Prefab(prefab).GetComponent<T>(), field);
+			for (int i = 0; i < rows.Length; i++)
+				for (int n = rows[i].childCount; n <= i; n++) new GameObject("slot" + n).transform.SetParent(rows[i]);
+		}
+
+		// Taps a devil's icon (its pointer handler), the first one of that uniq (the list's before a slot's).
+		public static void Tap(long uniq)
+		{
+			Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == uniq));
+		}
+
+		// Taps an icon or a skill (its pointer handler).
+		public static void Tap(Component icon)
+		{
+			var evt = (Component)Field(icon, "evt");
+			UnityEngine.EventSystems.ExecuteEvents.Execute(evt.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+			Engine.Run(5);
+		}
+
+		public static void Dump(string what)
+		{
+			Console.WriteLine(what + " CURRENT " + Booted.Current);
+			Console.WriteLine("BUTTONS " + string.Join(",", Host.BootScene.Buttons()));
+			Console.WriteLine("TEXTS " + string.Join("|", Booted.Texts().Where(t => t != "")));
+		}
+
+		// From Home's footer to the hub, with the art that the hub and its sub-screens lack.
+		public static Booted ToBuildup()
+		{
+			var game = LoginTests.ToHome();
+			game.CloseNotice();
+			// The 3-D stage: buildup.unity's root with its stage script, which the sub-screens find by tag and name.
+			var stage = Prefab("Stages/buildup");
+			stage.GetComponent<Peltevex.Scenes.Buildup.View3D>();
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "buildup") { var g = UnityEngine.Object.Instantiate(stage); g.name = "buildup"; g.tag = "scene"; } };
+			Slots<Peltevex.Scenes.Buildup.View>("Prefabs/Buildup/separate_buildup_ui", 6, "-btns", "-objLock", "-btnLock");
+			Slots<Peltevex.Scenes.Buildup.View>("Prefabs/Buildup/separate_buildup_ui", 2, "-nextBtns");
+			Assert.True(Host.BootScene.Press("main_menu/btnBuildup"));
+			Assert.True(game.RunTo("Buildup", 900));
+			Engine.Run(30);
+			return game;
+		}
+
+		// Presses the hub's menu button that sits under that root and waits for the scene it opens (or the two choices it shows).
+		public static void Menu(Booted game, string root, string sceneId)
+		{
+			var button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "anim_root" && b.transform.parent.parent.name == root);
+			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+			Assert.True(sceneId == null || game.RunTo(sceneId, 900));
+			Engine.Run(30);
+		}
+
+		static string[] Texts(string name)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.name == name).Select(t => t.text).ToArray();
+		}
+
+		[Fact]
+		public void HubOpensFromTheFooterAndItsHelpPageClosesBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Assert.NotNull(game.Server.Last("Buildup"));
+				Assert.Equal(new[] { "buildup_btn_1", "buildup_btn_2", "buildup_btn_3", "buildup_btn_4", "buildup_btn_6", "buildup_btn_7" }, Texts("txt_title").Where(t => t.StartsWith("buildup")).OrderBy(t => t));
+				Assert.True(Host.BootScene.Press("buildup/helpBtn"));
+				Assert.True(game.RunTo("BuildupHelp", 300));
+				Engine.Run(30);
+				var page = UnityEngine.Object.FindObjectOfType<Peltevex.Game.WebView.View>().GetComponent<UniWebView>();
+				Assert.Equal(Peltevex.Common.Static.HelpURL + "info/index_company.html", page.url);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Buildup", 300));
+			}
+		}
+
+		[Fact]
+		public void EnhanceFeedsADevilToTheBaseAndShowsTheResult()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Prefab("Prefabs/Enhance/enhance_ui").tag = "fusion_ui";   // the list's canvas, which the confirm screen finds by its tag
+				Slots<Peltevex.Scenes.Enhance.View>("Prefabs/Enhance/enhance_ui", 5, "btn_root");
+				Rows<Peltevex.Scenes.Enhance.Confirm.View>("Prefabs/Enhance/enhance_confirm_ui", "btnRoot");
+				Slots<Peltevex.Scenes.Enhance.EnhanceResult.View>("Prefabs/Enhance/enhance_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
+				Slots<Peltevex.Scenes.Enhance.EnhanceResult.View>("Prefabs/Enhance/enhance_result_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+				Menu(game, "enhance_root", "Enhance");
+				Assert.NotNull(game.Server.Last("Enhance"));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Enhance.View>();
+				((Animator)Field(view, "baseAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(502);
+				Tap(511);
+				Assert.Equal(new[] { "[cus icon=item_ic_macca]72" }, Texts("costTxt"));   // cost table 10 x level 8 x one devil, less the 10% discount
+				Assert.Equal(new[] { "8" }, Texts("nowLvNumTxt"));
+				Assert.Equal(new[] { "9" }, Texts("nxtLvNumTxt"));   // 700 + Pixie's 100 x (1 + 4 x 0.1) = 840 EXP
+				Assert.True(Host.BootScene.Press("enhance_ui/okBtn"));
+				Engine.Run(30);
+				Assert.Equal("Enhance.Confirm", Booted.Current);
+				Assert.True(Host.BootScene.Press("enhance_confirm_ui/btnYes"));
+				Assert.True(game.RunTo("Enhance.EnhanceResult", 600));
+				var exec = game.Server.Last("EnhanceExec");
+				Assert.Equal("502", exec.Get("base_devil"));
+				Assert.Equal(new[] { "511", "0", "0", "0", "0" }, exec.GetAll("ingredient_devils"));
+				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Enhance.EnhanceResult.View>());
+				Engine.Run(300);
+				Assert.Equal(new[] { "9" }, Texts("txtLvUpNum"));
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("Enhance", 300));
+				Engine.Run(30);
+				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>(), v => v.Devil != null && v.Devil.uniq == 511);   // the fodder is gone
+				Assert.Equal(new[] { "9" }, Texts("nowLvNumTxt"));
+			}
+		}
+
+		[Fact]
+		public void EvolveRaisesAMaxLevelDevilsRarityAndShowsTheResult()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Prefab("Prefabs/Evolve/evolve_ui").tag = "fusion_ui";   // the list's canvas, which the confirm screen finds by its tag
+				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 2, "rarityAnim", "evoRarityRoot");
+				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 5, "ingredientIconButtonRoot", "trsEmptyIcons");
+				Rows<Peltevex.Scenes.Evolve.Confirm.View>("Prefabs/Evolve/evolve_confirm_ui", "btnRoot");
+				Slots<Peltevex.Scenes.Evolve.EvolveResult.View>("Prefabs/Evolve/evolve_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
+				Slots<Peltevex.Scenes.Evolve.EvolveResult.View>("Prefabs/Evolve/evolve_result_ui", 5, "rarityAnim", "rarityAnimEventReceiver", "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+				Menu(game, "evolve_root", "Evolve");
+				Assert.NotNull(game.Server.Last("Evolve"));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.View>();
+				((Animator)Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(521);
+				Tap(502);
+				Assert.Equal(new[] { "[cus icon=item_ic_macca]500" }, Texts("costTxt"));   // cost table 500 x rarity 1
+				Assert.True(Host.BootScene.Press("evolve_ui/okBtn"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("evolve_confirm_ui/btnYes"));
+				Engine.Run(30);
+				var warning = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.Contains("evolve_devil_warning_msgdevil_warning_party", Booted.Texts(warning));   // Kodama sits in a party
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Assert.True(game.RunTo("Evolve.EvolveResult", 600));
+				var exec = game.Server.Last("EvolveExec");
+				Assert.Equal("521", exec.Get("base_devil"));
+				Assert.Equal(new[] { "502" }, exec.GetAll("ingredient_devils"));
+				var events = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.EvolveResult.AnimEventReceiver>();   // the entry clip's events
+				events.OnRarityAnimationStartEvent();
+				events.OnGaugeAnimationStartEvent();
+				events.OnEntryDoneEvent();
+				Engine.Run(300);
+				Assert.Contains("170", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.EvolveResult.View>()));
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("Evolve", 300));
+				Engine.Run(30);
+				var icons = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>();
+				Assert.DoesNotContain(icons, v => v.Devil != null && v.Devil.uniq == 502);   // the fodder is gone
+				Assert.Equal(2, icons.First(v => v.Devil != null && v.Devil.uniq == 521).Devil.rarity);
+			}
+		}
+
+		[Fact]
+		public void AwakenSpendsTheRelicsAndShowsTheResult()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Prefab("Prefabs/Awaken/awaken_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Slots<Peltevex.Scenes.Awaken.View>("Prefabs/Awaken/awaken_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+				Slots<Peltevex.Scenes.Awaken.AwakenResult.View>("Prefabs/Awaken/awaken_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
+				Slots<Peltevex.Scenes.Awaken.AwakenResult.View>("Prefabs/Awaken/awaken_result_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+				Menu(game, "awaken_root", "Awaken");
+				Assert.NotNull(game.Server.Last("Awaken"));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.View>();
+				((Animator)Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(501);
+				Assert.Contains("Flame", Booted.Texts());   // the skill its awakening releases
+				Assert.True(Host.BootScene.Press("awaken_ui/btnAwaken"));
+				Engine.Run(30);
+				Assert.Equal("Awaken.Confirm", Booted.Current);
+				Assert.True(Host.BootScene.Press("btnYes/btn"));
+				Assert.True(game.RunTo("Awaken.AwakenResult", 600));
+				var exec = game.Server.Last("AwakenExec");
+				Assert.Equal("501", exec.Get("devil"));
+				Assert.Equal("0", exec.Get("use_scroll"));
+				var events = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.AwakenResult.AnimEventReceiver>();   // the entry clip's events
+				events.OnGaugeAnimationStartEvent();
+				events.OnEntryDoneEvent();
+				Engine.Run(300);
+				Assert.Contains("132", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.AwakenResult.View>()));
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("Awaken", 300));
+				Engine.Run(30);
+				Assert.Equal(3, Peltevex.Game.PlayerInfo.Model.GetAwakeItem(28010));   // two of the five neutral relics spent
+				Assert.True(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 501).Devil.is_awk);
+			}
+		}
+
+		[Fact]
+		public void LearnTeachesADonorsSkillToTheBaseAndShowsTheResult()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Prefab("Prefabs/Learn/learn_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Slots<Peltevex.Scenes.Learn.LearnResult.View>("Prefabs/Learn/learn_result_ui", 3, "goSkills", "goLearnSkills", "iconEffectAnims");
+				Menu(game, "learn_root", null);
+				Menu(game, "choose_00_root", "Learn");
+				Assert.NotNull(game.Server.Last("Learn"));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Learn.View>();
+				((Animator)Field(view, "devil_anim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(503);
+				Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.SkillItemView>().Single(v => v.Skill.id == 0));   // its empty learning slot
+				Assert.True(Host.BootScene.Press("learn_choose_menu_item/btnInherit"));
+				Engine.Run(10);
+				Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.SkillItemView>().Single(v => v.Skill.id == 107));   // Hex, which the other Angel holds
+				Assert.Equal(new[] { "10" }, Texts("aft_pt"));   // 30 points less Hex's 20
+				Tap(533);
+				var same = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.Contains("learn_same_devil_warn", Booted.Texts(same));   // the donor is an Angel too
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Engine.Run(30);
+				Assert.Equal("Learn.Confirm", Booted.Current);
+				Assert.True(Host.BootScene.Press("learn_confirm_ui/btnYes"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // the donor's own learnt skill is warned of
+				Assert.True(game.RunTo("Learn.LearnResult", 600));
+				var exec = game.Server.Last("LearnExec");
+				Assert.Equal(new[] { "503", "533", "0", "3", "107" }, new[] { "base_devil", "ingredient_devil", "skill_card", "skl_idx", "skl_id" }.Select(exec.Get));
+				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Learn.LearnResult.View>());
+				Engine.Run(100);
+				Assert.Contains("learn_skill_get", Booted.Texts());
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("Learn", 300));
+				Assert.DoesNotContain(Peltevex.Game.DevilList.Model.OrgDevils, d => d.uniq == 533);   // the donor is spent
+				Assert.Equal(107, Peltevex.Game.DevilList.Model.OrgDevils.Single(d => d.uniq == 503).skl[2].id);
+			}
+		}
+	}
+}
