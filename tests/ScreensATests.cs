@@ -40,7 +40,7 @@ namespace Tests
 				var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.ItemList.ItemView>().First(v => Booted.Texts(v).Contains("Potion"));
 				Assert.Contains("Heals", Booted.Texts(row));   // name and description from the master data, count from the reply
 				Assert.Contains("3", Booted.Texts(row));
-				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/use_btn"));   // the first row's
+				Art.Press(row, "use_btn");
 				Engine.Run(5);
 				Assert.True(Host.BootScene.Press("btn_res_s/btn"));   // the use dialog's decide button
 				Engine.Run(30);
