@@ -288,7 +288,7 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Engine.Run(30);
 				OnHowToRow("The Gatekeeper", "btnGo");
-				Assert.Equal(1012, ((Peltevex.Scenes.Map.Argument)TALVORA.Scene.Manager.NextScene.attr.arg).quest_id);
+				Assert.Equal(1012, ((Peltevex.Scenes.Map.Argument)(TALVORA.Scene.Manager.NextScene ?? TALVORA.Scene.Manager.CurrentScene).attr.arg).quest_id);   // the change may have finished within the frames
 			}
 		}
 

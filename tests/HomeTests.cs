@@ -32,7 +32,7 @@ namespace Tests
 		// The item slots of a login bonus page (its prefab's array).
 		static void PageArt<T>(string page) where T : Peltevex.Game.LoginBonus.PageBaseView
 		{
-			ScreensCTests.Slots<T>(ScreensCTests.Prefab("Prefabs/LoginBonus/" + page), "trsItems", 3);
+			Art.Slots<T>("Prefabs/LoginBonus/" + page, "trsItems", 3);
 		}
 
 		// Plays the login bonus until it waits for the tap that turns the page: its clips (entries, stamps) end as the art's would.
@@ -50,11 +50,6 @@ namespace Tests
 			var area = UnityEngine.Object.FindObjectsOfType<Peltevex.Utility.EventTrigger>().First(t => t.name == name && t.gameObject.activeInHierarchy);
 			ExecuteEvents.Execute(area.gameObject, null, ExecuteEvents.pointerDownHandler);
 			ExecuteEvents.Execute(area.gameObject, null, ExecuteEvents.pointerUpHandler);
-		}
-
-		static Animator Anim(Component view, string field)
-		{
-			return (Animator)view.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view);
 		}
 
 		// The scenes the program asks for (changed to, or "+" added on top), in order.
@@ -114,10 +109,10 @@ namespace Tests
 				var page = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.LoginBonus.PageRegularView>().Single(p => p.gameObject.activeInHierarchy && p.GetComponentInParent<Peltevex.Game.LoginBonus.View>() != null);
 				var days = page.GetComponentsInChildren<Peltevex.Game.LoginBonus.ItemView>();
 				Assert.Equal(new[] { "1", "2", "3" }, days.Select(d => Booted.Texts(d)[0]));   // each day's prize count
-				Assert.Equal(new[] { "entry" }, Anim(days[0], "animStamp").played);   // yesterday's stamp is already there
-				Assert.Equal(new[] { "entry" }, Anim(days[1], "animStamp").played);   // today's is stamped now
-				Assert.Empty(Anim(days[2], "animStamp").played);
-				Assert.Equal(new[] { "entry" }, Anim(days[2], "animNext").played);   // tomorrow's is marked next
+				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[0], "animStamp")).played);   // yesterday's stamp is already there
+				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[1], "animStamp")).played);   // today's is stamped now
+				Assert.Empty(((Animator)Art.Field(days[2], "animStamp")).played);
+				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[2], "animNext")).played);   // tomorrow's is marked next
 				Assert.Equal("LoginBonus", Booted.Current);
 
 				Tap("touchNextArea");
@@ -159,7 +154,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToHome("\"present_num\": 3, \"friend_request_count\": 2, \"banners\": [{\"img\":\"b1\",\"trns\":{\"id\":11,\"param\":[]}}]", g =>
 			{
-				ScreensCTests.Slots<Peltevex.Scenes.Home.View>(ScreensCTests.Prefab("Prefabs/Home/home_ui"), "bannerOffIcon", 1);   // the banner's page dots
+				Art.Slots<Peltevex.Scenes.Home.View>("Prefabs/Home/home_ui", "bannerOffIcon", 1);   // the banner's page dots
 				g.Server.Reply("Notification", "{\"res_code\":0,\"notifications\":[{\"type\":1,\"value\":5,\"is_active\":true}]}");
 			}))
 			{
@@ -171,7 +166,7 @@ namespace Tests
 
 				var asked = Asked();
 				var banner = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Home.Banner>().Last();
-				ExecuteEvents.Execute(banner.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>().gameObject, null, ExecuteEvents.pointerClickHandler);
+				Art.Tap(banner);
 				Assert.True(game.RunTo("Menu", 600));   // the banner's jump id 11
 				Engine.Run(30);
 				Assert.True(Host.BootScene.Press("button_back/btn"));
@@ -246,7 +241,7 @@ namespace Tests
 				Assert.True(game.RunTo("ItemList.SelectDevil", 600));   // the owned Pixies to choose from
 				Engine.Run(30);
 				var pixie = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().Single(v => v.gameObject.activeInHierarchy);
-				ExecuteEvents.Execute(pixie.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>().gameObject, null, ExecuteEvents.pointerClickHandler);
+				Art.Tap(pixie);
 				Engine.Run(5);
 				var count = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.NumSelectDialog>();
 				Assert.True(Host.BootScene.Press("btn_inc"));   // two of the two souls
@@ -276,8 +271,7 @@ namespace Tests
 
 		static void PressRow(string text)
 		{
-			var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.ItemList.ItemView>().Single(r => r.gameObject.activeInHierarchy && Booted.Texts(r).Contains(text));
-			ExecuteEvents.Execute(row.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "use_btn").gameObject, null, ExecuteEvents.pointerClickHandler);
+			Art.Press(Art.With<Peltevex.Scenes.ItemList.ItemView>(text), "use_btn");
 		}
 
 		[Fact]
@@ -290,7 +284,7 @@ namespace Tests
 				Assert.True(game.RunTo("ItemList.SelectSummoner", 600));
 				Engine.Run(30);
 				var summoner = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.SummonerList.ItemSummonerView>().Single(v => v.gameObject.activeInHierarchy);
-				ExecuteEvents.Execute(summoner.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>().gameObject, null, ExecuteEvents.pointerClickHandler);
+				Art.Tap(summoner);
 				Engine.Run(5);
 				Assert.Contains(TALVORA.Text.Manager.GetText("item_list_summoner_skl_reset_use"), Booted.Texts());
 				Assert.True(Host.BootScene.Press("btn_res_s/btn"));   // the confirm dialog's decide
