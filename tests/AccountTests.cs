@@ -278,5 +278,26 @@ namespace Tests
 				Assert.Equal("Keeper", game.Server.Last("UserRename").Get("name"));
 			}
 		}
+
+		[Fact]
+		public void ShopsCommerceLawPageOpensItsAddressOnTopOfTheShop()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				Assert.True(Host.BootScene.Press("main_menu/btnShop"));
+				Playing(game, "Shop");
+				Assert.True(Host.BootScene.Press("shop_ui/btn_gem"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("purchase_dialog/btnCommerce"));
+				Playing(game, "Commerce");
+				var web = UnityEngine.Object.FindObjectOfType<Peltevex.Common.WebView.View>().GetComponent<UniWebView>();
+				Assert.Equal(Static.CommerceURL, web.url);
+				Assert.Equal(game.Server.Address + "web/law/", web.url);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Playing(game, "Shop");
+			}
+		}
 	}
 }

@@ -321,5 +321,53 @@ namespace Tests
 				Assert.Contains("1", Booted.Texts());   // one stone left
 			}
 		}
+
+		static Booted ToPresentTab(Peltevex.Scenes.Present.View.Tab tab)
+		{
+			var game = LoginTests.ToHome();
+			game.CloseNotice();
+			Assert.True(Host.BootScene.Press("home_ui/btn"));   // Home's first corner button: the present box
+			Assert.True(game.RunTo("Present", 600));
+			Engine.Run(30);
+			var tabs = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.View>().GetComponentsInChildren<Peltevex.Common.UI.Tab>(true).First();
+			tabs.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Where(t => t.name == "tgl").ElementAt((int)tab).isOn = true;
+			Engine.Run(30);
+			return game;
+		}
+
+		[Fact]
+		public void PresentSocialTabListsFriendsGiftsAndClaimsOne()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToPresentTab(Peltevex.Scenes.Present.View.Tab.social))
+			{
+				Assert.NotNull(game.Server.Last("PresentSocialList"));
+				var gift = Art.With<Peltevex.Scenes.Present.ItemView>("1");
+				Assert.Contains(TALVORA.Text.Manager.GetText("present_support"), Booted.Texts(gift));   // a friend's gift has the support title
+				Art.Press(gift, "btnPresent");
+				Engine.Run(5);
+				var confirm = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Dialog.View>().Last();
+				Assert.True(Host.BootScene.Press(confirm.Buttons[1].name + "/btn"));   // OK
+				Engine.Run(30);
+				var recv = game.Server.Last("PresentRecv");
+				Assert.Equal(new[] { "91" }, recv.GetAll("uniq_id"));   // that one gift
+				Assert.Equal("1", recv.Get("type"));   // from the social box
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.PrizeDialog>());
+			}
+		}
+
+		[Fact]
+		public void PresentLogTabShowsEarlierClaims()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToPresentTab(Peltevex.Scenes.Present.View.Tab.log))
+			{
+				Assert.NotNull(game.Server.Last("PresentLogList"));
+				var row = Art.With<Peltevex.Scenes.Present.ItemView>("Login bonus\n");
+				Assert.Contains("2", Booted.Texts(row));
+				Assert.Contains(TALVORA.Common.Time.UnixTime.ConvertDateTime(Peltevex.Common.Localize.Time.ChangeLocalTime(1765497600000)).ToString(TALVORA.Text.Manager.GetText("common_time_format")), Booted.Texts(row));
+				Assert.False(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "btn_all_get").interactable);   // nothing to claim in the log
+			}
+		}
 	}
 }
