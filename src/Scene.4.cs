@@ -215,7 +215,7 @@ namespace Peltevex
                     Game.Notifications.Connect notice = new Game.Notifications.Connect();
                     // Runs in parallel with the party request; the scene waits on both progress
                     // ids.
-                    notice.RequestNotification(2, (_res, _res_code) =>
+                    notice.RequestNotification(Server.Define.Game.NOTIFICATION_DISP_BATTLE, (_res, _res_code) =>
                     {
                         if (null != _res)
                         {

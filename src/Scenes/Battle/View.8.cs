@@ -407,7 +407,7 @@ namespace Peltevex.Scenes.Battle {
 
 				// With HitType.All only the first target creates the effect, and later targets
 				// reuse its EffectSet. With any other hit type each target gets its own effect.
-				if (skill.active.hit_effect_type != 1 || i <= 0) {
+				if (skill.active.hit_effect_type != Server.Define.Game.HIT_EFFECT_TYPE_FIELD || i <= 0) {
 					effectSet = createEffect(skill.active.hit_effect, targetGeom, target.SizeType2);
 				}
 
@@ -595,7 +595,7 @@ namespace Peltevex.Scenes.Battle {
 
 				action.setResultTarget(i);
 
-				if (skill.active.hit_effect_type != 1 || i <= 0) {
+				if (skill.active.hit_effect_type != Server.Define.Game.HIT_EFFECT_TYPE_FIELD || i <= 0) {
 					effectSet = createEffect(
 						skill.active.hit_effect,
 						targetGeom,

@@ -148,7 +148,7 @@ namespace Peltevex.Scenes.Helper
             {
                 scene_.OnAddScene("PlayerSimple", new PlayerSimple.Argument(
                     _friend.user_id,
-                    3,
+                    Server.Define.Game.FRIEND_OFFER_ROUTE_RECOMMEND,
                     _friend
                 ));
             };
