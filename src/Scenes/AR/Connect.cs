@@ -21,7 +21,7 @@ namespace Peltevex.Scenes.AR
         public void RequestDevilList(Action<ARDevilListResponse> callback,int is_ar = 0)
         {
             var request = ARDevilListRequest.Create();
-            // is_ar is ignored; the request always passes is_ar:true.
+            // is_ar is ignored.
             Peltevex.Game.Connect.Request(request,(Response _res,int _res_code,string _error_msg)=>{
                 var response = _res as ARDevilListResponse;
                 error = false;

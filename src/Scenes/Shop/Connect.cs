@@ -14,7 +14,7 @@ namespace Peltevex.Scenes.Shop {
                 // The callback runs on failure too, with message possibly null; callers should
                 // check error.
                 if (callback != null) callback(message);
-            });
+            }, false);
         }
     }
 }

@@ -64,8 +64,7 @@ namespace Peltevex.Scenes.DungeonSelect.Info
             View view = Sys.UI.Manager.Create<View>(
                 "Prefabs/DungeonSelect/Info/info_ui",
                 group:"dungeon_select_info",
-                layer:TALVORA.uGUI.Layer.Overlay,
-                disableFar:true);
+                layer:TALVORA.uGUI.Layer.Overlay);
             view.Setup(info);
             return view;
         }

@@ -286,14 +286,14 @@ namespace Peltevex.Scenes.Learn.LearnResult
                 {
                     goSkills[i].SetActive(false);
                     goLearnSkills[i].SetActive(true);
-                    icon = SkillItemView.Create(skills[i], null, i, is_awk, false, src.skl[i].is_learn, src.skl[i].is_awake, effectSkillRoots[i], "entry");
+                    icon = SkillItemView.Create(skills[i], null, i, is_awk, src.skl[i].is_learn, is_learn_only, src.skl[i].is_awake, effectSkillRoots[i], "entry");
 
                 }
                 else
                 {
                     goLearnSkills[i].SetActive(false);
                     goSkills[i].SetActive(true);
-                    icon = SkillItemView.Create(skills[i], null, i, is_awk, false, src.skl[i].is_learn, src.skl[i].is_awake, skillRoots[i], "entry");
+                    icon = SkillItemView.Create(skills[i], null, i, is_awk, src.skl[i].is_learn, is_learn_only, src.skl[i].is_awake, skillRoots[i], "entry");
                 }
 
 

@@ -115,7 +115,7 @@ namespace Peltevex.Scenes.Result.Page
             assistDevilView = null ;
 			// The else branch is reached only when helper is null.
 			if( assist.helper != null ){
-				assistDevilView = Peltevex.Game.Devil.IconSView.Create( assist.helper , assistDevil , string.Empty ) ;
+				assistDevilView = Peltevex.Game.Devil.IconSView.Create( assist.helper , assistDevil , string.Empty , false ) ;
 			} else if( assist.helper.id != 0 ) {
 				assistDevilView = Peltevex.Game.Devil.IconSView.Create( assist.helper.id , assistDevil , string.Empty , true ) ;
 			}
