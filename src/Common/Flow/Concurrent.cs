@@ -8,7 +8,6 @@ namespace Peltevex.Common.Flow {
 	public class Concurrent : EnumeratorSet {
 		private bool[] done_ = new bool[0];
 
-		public Concurrent() : base() {}
 		public Concurrent(int capacity) : base(capacity) {}
 
 		public override void Clear() {

@@ -8,7 +8,6 @@ namespace Peltevex.Common.Flow {
 	public class Sequence : EnumeratorSet {
 		private int index_;
 
-		public Sequence() : base() {}
 		public Sequence(int capacity) : base(capacity) {}
 
 		public override void Clear() {

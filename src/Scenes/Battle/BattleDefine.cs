@@ -10,13 +10,8 @@ namespace Peltevex.Scenes.Battle
     {
         public const int QUEST = ServerGame.BATTLE_TYPE_QUEST;
         public const int PVP = ServerGame.BATTLE_TYPE_PVP;
-        public const int PVP_RIVAL = ServerGame.BATTLE_TYPE_PVP_RIVAL;
         public const int GATE_DUNGEON = ServerGame.BATTLE_TYPE_GATE_DUNGEON;
-        public const int GATE_KEEPER = ServerGame.BATTLE_TYPE_GATE_KEEPER;
-        public const int GATE_DUNGEON_SOCIAL = ServerGame.BATTLE_TYPE_GATE_DUNGEON_SOCIAL;
         public const int SECRET = ServerGame.BATTLE_TYPE_SECRET;
-        public const int TOWER = ServerGame.BATTLE_TYPE_TOWER;
-        public const int PVP_DEFENSE_TEST = ServerGame.BATTLE_TYPE_PVP_DEFENSE_TEST;
         public const int TUTORIAL = 100;
         public const int MULTI_BOSS = 101;
     }

@@ -64,10 +64,6 @@ namespace Peltevex.Scenes.Battle
         public static class attr_resist_type
         {
             public const Resistance ATTR_RESIST_WEAK = Resistance.Weak;
-            public const Resistance ATTR_RESIST_STRONG = Resistance.Strong;
-            public const Resistance ATTR_RESIST_VOID = Resistance.Void;
-            public const Resistance ATTR_RESIST_REPEL = Resistance.Repel;
-            public const Resistance ATTR_RESIST_DRAIN = Resistance.Drain;
         }
 
         /// <summary>属性(1,2,4...128)</summary>
@@ -201,11 +197,6 @@ namespace Peltevex.Scenes.Battle
             public void clear()
             {
                 list_.Clear();
-            }
-
-            public void clearBad()
-            {
-                list_.RemoveAll(data => isBadCondition(data.type_));
             }
 
             public ConditionArray Clone()
@@ -482,10 +473,6 @@ namespace Peltevex.Scenes.Battle
             mp_ = data.mp;
 
             SetupSkills();
-        }
-
-        private ModelDevil()
-        {
         }
 
         private void SetupSkills()

@@ -83,18 +83,6 @@ namespace Peltevex.Scenes.Friend.Party
             Sys.Scene.Manager.Back();
         }
 
-        public void OnNextScene(string sceneId = null, Sys.Scene.Attribute attr = null)
-        {
-            if (string.IsNullOrEmpty(sceneId))
-            {
-                Sys.Scene.Manager.Back();
-            }
-            else
-            {
-                Sys.Scene.Manager.Change(sceneId, attr);
-            }
-        }
-
         public void OnAddScene(string sceneId, object arg)
         {
             Sys.Scene.Manager.Add(sceneId, arg);

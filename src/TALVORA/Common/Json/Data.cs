@@ -16,7 +16,6 @@ namespace TALVORA.Common.Json
 		private List<Data> list = null;
 		private string text = null;
 
-		public Type Type { get { return type; } }
 		public Dictionary<string, Data> Dict { get { return dict; } }
 		public List<Data> List { get { return list; } }
 
