@@ -1,8 +1,7 @@
 // Stand-in for the Noah SDK's JSON reader (NoahUnity.NewJSON): objects become Hashtable, arrays
 // ArrayList, numbers double, plus string, bool and null. Text that is not valid JSON gives null.
 using System.Collections;
-using System.Globalization;
-using System.Text;
+using System.Text.Json;
 
 namespace NoahUnity
 {
@@ -12,126 +11,37 @@ namespace NoahUnity
 		{
 			if (json == null)
 				return null;
-			int i = 0;
-			bool ok = true;
-			object value = Parse(json, ref i, ref ok);
-			Skip(json, ref i);
-			return ok && i == json.Length ? value : null;
-		}
-
-		static void Skip(string s, ref int i)
-		{
-			while (i < s.Length && char.IsWhiteSpace(s[i]))
-				i++;
-		}
-
-		static object Parse(string s, ref int i, ref bool ok)
-		{
-			Skip(s, ref i);
-			if (!ok || i >= s.Length) { ok = false; return null; }
-			char c = s[i];
-			if (c == '{')
+			try
 			{
-				var table = new Hashtable();
-				i++;
-				Skip(s, ref i);
-				if (i < s.Length && s[i] == '}') { i++; return table; }
-				while (ok)
-				{
-					Skip(s, ref i);
-					if (i >= s.Length || s[i] != '"') { ok = false; break; }
-					string key = ParseString(s, ref i, ref ok);
-					Skip(s, ref i);
-					if (i >= s.Length || s[i] != ':') { ok = false; break; }
-					i++;
-					table[key] = Parse(s, ref i, ref ok);
-					Skip(s, ref i);
-					if (i < s.Length && s[i] == ',') { i++; continue; }
-					if (i < s.Length && s[i] == '}') { i++; break; }
-					ok = false;
-				}
-				return table;
+				using (var doc = JsonDocument.Parse(json))
+					return Value(doc.RootElement);
 			}
-			if (c == '[')
+			catch (JsonException)
 			{
-				var list = new ArrayList();
-				i++;
-				Skip(s, ref i);
-				if (i < s.Length && s[i] == ']') { i++; return list; }
-				while (ok)
-				{
-					list.Add(Parse(s, ref i, ref ok));
-					Skip(s, ref i);
-					if (i < s.Length && s[i] == ',') { i++; continue; }
-					if (i < s.Length && s[i] == ']') { i++; break; }
-					ok = false;
-				}
-				return list;
-			}
-			if (c == '"')
-				return ParseString(s, ref i, ref ok);
-			if (Word(s, ref i, "true")) return true;
-			if (Word(s, ref i, "false")) return false;
-			if (Word(s, ref i, "null")) return null;
-			int start = i;
-			while (i < s.Length && "+-0123456789.eE".IndexOf(s[i]) >= 0)
-				i++;
-			double number;
-			if (i == start || !double.TryParse(s.Substring(start, i - start), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-			{
-				ok = false;
 				return null;
 			}
-			return number;
 		}
 
-		static bool Word(string s, ref int i, string word)
+		static object Value(JsonElement e)
 		{
-			if (string.CompareOrdinal(s, i, word, 0, word.Length) != 0)
-				return false;
-			i += word.Length;
-			return true;
-		}
-
-		static string ParseString(string s, ref int i, ref bool ok)
-		{
-			var sb = new StringBuilder();
-			i++;
-			while (i < s.Length)
+			switch (e.ValueKind)
 			{
-				char c = s[i++];
-				if (c == '"')
-					return sb.ToString();
-				if (c != '\\')
-				{
-					sb.Append(c);
-					continue;
-				}
-				if (i >= s.Length)
-					break;
-				char e = s[i++];
-				switch (e)
-				{
-					case 'b': sb.Append('\b'); break;
-					case 'f': sb.Append('\f'); break;
-					case 'n': sb.Append('\n'); break;
-					case 'r': sb.Append('\r'); break;
-					case 't': sb.Append('\t'); break;
-					case 'u':
-						int code;
-						if (i + 4 > s.Length || !int.TryParse(s.Substring(i, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out code))
-						{
-							ok = false;
-							return null;
-						}
-						sb.Append((char)code);
-						i += 4;
-						break;
-					default: sb.Append(e); break;
-				}
+				case JsonValueKind.Object:
+					var table = new Hashtable();
+					foreach (var p in e.EnumerateObject())
+						table[p.Name] = Value(p.Value);
+					return table;
+				case JsonValueKind.Array:
+					var list = new ArrayList();
+					foreach (var item in e.EnumerateArray())
+						list.Add(Value(item));
+					return list;
+				case JsonValueKind.String: return e.GetString();
+				case JsonValueKind.Number: return e.GetDouble();
+				case JsonValueKind.True: return true;
+				case JsonValueKind.False: return false;
+				default: return null;
 			}
-			ok = false;
-			return null;
 		}
 	}
 }
