@@ -25,11 +25,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static void SetNewCryptoKey(int newKey) { cryptoKey = newKey; }
 		public static int Encrypt(int value) { return Encrypt(value, 0); }
 		public static int Encrypt(int value, int key) { return value ^ (key == 0 ? cryptoKey : key); }
-		public static int Decrypt(int value, int key = 0) { return value ^ (key == 0 ? cryptoKey : key); }
 
-		public void ApplyNewCryptoKey() { if (currentCryptoKey != cryptoKey) { hiddenValue = Encrypt(GetDecrypted(), cryptoKey); currentCryptoKey = cryptoKey; } }
 		public void RandomizeCryptoKey() { int v = GetDecrypted(); currentCryptoKey = Keys.NewInt(); hiddenValue = v ^ currentCryptoKey; }
-		public int GetEncrypted() { ApplyNewCryptoKey(); return hiddenValue; }
 		public int GetDecrypted() { int v = hiddenValue ^ currentCryptoKey; if (v != fakeValue) ObscuredCheatingDetector.Report(); return v; }
 		/// <summary>True when the plain copy no longer matches the hidden value; report passes it to the detector.</summary>
 		public bool IsCheck(bool report) { bool cheated = (hiddenValue ^ currentCryptoKey) != fakeValue; if (cheated && report) ObscuredCheatingDetector.Report(); return cheated; }
@@ -43,7 +40,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public override bool Equals(object obj) { return obj is ObscuredInt o && Equals(o); }
 		public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
 		public override string ToString() { return GetDecrypted().ToString(); }
-		public string ToString(string format) { return GetDecrypted().ToString(format); }
 		public string ToString(string format, IFormatProvider provider) { return GetDecrypted().ToString(format, provider); }
 	}
 
@@ -58,23 +54,16 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static void SetNewCryptoKey(long newKey) { cryptoKey = newKey; }
 		public static long Encrypt(long value) { return Encrypt(value, 0); }
 		public static long Encrypt(long value, long key) { return value ^ (key == 0 ? cryptoKey : key); }
-		public static long Decrypt(long value, long key = 0) { return value ^ (key == 0 ? cryptoKey : key); }
 
-		public void ApplyNewCryptoKey() { if (currentCryptoKey != cryptoKey) { hiddenValue = Encrypt(GetDecrypted(), cryptoKey); currentCryptoKey = cryptoKey; } }
-		public void RandomizeCryptoKey() { long v = GetDecrypted(); currentCryptoKey = ((long)Keys.NewInt() << 32) | (uint)Keys.NewInt(); hiddenValue = v ^ currentCryptoKey; }
-		public long GetEncrypted() { ApplyNewCryptoKey(); return hiddenValue; }
 		public long GetDecrypted() { long v = hiddenValue ^ currentCryptoKey; if (v != fakeValue) ObscuredCheatingDetector.Report(); return v; }
 
 		public static implicit operator ObscuredLong(long value) { return new ObscuredLong(value); }
 		public static implicit operator long(ObscuredLong value) { return value.GetDecrypted(); }
-		public static ObscuredLong operator ++(ObscuredLong v) { return v.GetDecrypted() + 1; }
-		public static ObscuredLong operator --(ObscuredLong v) { return v.GetDecrypted() - 1; }
 
 		public bool Equals(ObscuredLong other) { return GetDecrypted() == other.GetDecrypted(); }
 		public override bool Equals(object obj) { return obj is ObscuredLong o && Equals(o); }
 		public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
 		public override string ToString() { return GetDecrypted().ToString(); }
-		public string ToString(string format) { return GetDecrypted().ToString(format); }
 		public string ToString(string format, IFormatProvider provider) { return GetDecrypted().ToString(format, provider); }
 	}
 
@@ -90,21 +79,15 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static short EncryptDecrypt(short value) { return EncryptDecrypt(value, 0); }
 		public static short EncryptDecrypt(short value, short key) { return (short)(value ^ (key == 0 ? cryptoKey : key)); }
 
-		public void ApplyNewCryptoKey() { if (currentCryptoKey != cryptoKey) { hiddenValue = EncryptDecrypt(GetDecrypted(), cryptoKey); currentCryptoKey = cryptoKey; } }
-		public void RandomizeCryptoKey() { short v = GetDecrypted(); currentCryptoKey = (short)(Keys.NewInt() & 0x7fff | 1); hiddenValue = (short)(v ^ currentCryptoKey); }
-		public short GetEncrypted() { ApplyNewCryptoKey(); return hiddenValue; }
 		public short GetDecrypted() { short v = (short)(hiddenValue ^ currentCryptoKey); if (v != fakeValue) ObscuredCheatingDetector.Report(); return v; }
 
 		public static implicit operator ObscuredShort(short value) { return new ObscuredShort(value); }
 		public static implicit operator short(ObscuredShort value) { return value.GetDecrypted(); }
-		public static ObscuredShort operator ++(ObscuredShort v) { return (short)(v.GetDecrypted() + 1); }
-		public static ObscuredShort operator --(ObscuredShort v) { return (short)(v.GetDecrypted() - 1); }
 
 		public bool Equals(ObscuredShort other) { return GetDecrypted() == other.GetDecrypted(); }
 		public override bool Equals(object obj) { return obj is ObscuredShort o && Equals(o); }
 		public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
 		public override string ToString() { return GetDecrypted().ToString(); }
-		public string ToString(string format) { return GetDecrypted().ToString(format); }
 		public string ToString(string format, IFormatProvider provider) { return GetDecrypted().ToString(format, provider); }
 	}
 
@@ -120,21 +103,15 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static byte EncryptDecrypt(byte value) { return EncryptDecrypt(value, 0); }
 		public static byte EncryptDecrypt(byte value, byte key) { return (byte)(value ^ (key == 0 ? cryptoKey : key)); }
 
-		public void ApplyNewCryptoKey() { if (currentCryptoKey != cryptoKey) { hiddenValue = EncryptDecrypt(GetDecrypted(), cryptoKey); currentCryptoKey = cryptoKey; } }
-		public void RandomizeCryptoKey() { byte v = GetDecrypted(); currentCryptoKey = (byte)(Keys.NewInt() & 0xff | 1); hiddenValue = (byte)(v ^ currentCryptoKey); }
-		public byte GetEncrypted() { ApplyNewCryptoKey(); return hiddenValue; }
 		public byte GetDecrypted() { byte v = (byte)(hiddenValue ^ currentCryptoKey); if (v != fakeValue) ObscuredCheatingDetector.Report(); return v; }
 
 		public static implicit operator ObscuredByte(byte value) { return new ObscuredByte(value); }
 		public static implicit operator byte(ObscuredByte value) { return value.GetDecrypted(); }
-		public static ObscuredByte operator ++(ObscuredByte v) { return (byte)(v.GetDecrypted() + 1); }
-		public static ObscuredByte operator --(ObscuredByte v) { return (byte)(v.GetDecrypted() - 1); }
 
 		public bool Equals(ObscuredByte other) { return GetDecrypted() == other.GetDecrypted(); }
 		public override bool Equals(object obj) { return obj is ObscuredByte o && Equals(o); }
 		public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
 		public override string ToString() { return GetDecrypted().ToString(); }
-		public string ToString(string format) { return GetDecrypted().ToString(format); }
 		public string ToString(string format, IFormatProvider provider) { return GetDecrypted().ToString(format, provider); }
 	}
 
@@ -150,21 +127,16 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static sbyte EncryptDecrypt(sbyte value) { return EncryptDecrypt(value, 0); }
 		public static sbyte EncryptDecrypt(sbyte value, sbyte key) { return (sbyte)(value ^ (key == 0 ? cryptoKey : key)); }
 
-		public void ApplyNewCryptoKey() { if (currentCryptoKey != cryptoKey) { hiddenValue = EncryptDecrypt(GetDecrypted(), cryptoKey); currentCryptoKey = cryptoKey; } }
-		public void RandomizeCryptoKey() { sbyte v = GetDecrypted(); currentCryptoKey = (sbyte)(Keys.NewInt() & 0x7f | 1); hiddenValue = (sbyte)(v ^ currentCryptoKey); }
-		public sbyte GetEncrypted() { ApplyNewCryptoKey(); return hiddenValue; }
 		public sbyte GetDecrypted() { sbyte v = (sbyte)(hiddenValue ^ currentCryptoKey); if (v != fakeValue) ObscuredCheatingDetector.Report(); return v; }
 
 		public static implicit operator ObscuredSByte(sbyte value) { return new ObscuredSByte(value); }
 		public static implicit operator sbyte(ObscuredSByte value) { return value.GetDecrypted(); }
 		public static ObscuredSByte operator ++(ObscuredSByte v) { return (sbyte)(v.GetDecrypted() + 1); }
-		public static ObscuredSByte operator --(ObscuredSByte v) { return (sbyte)(v.GetDecrypted() - 1); }
 
 		public bool Equals(ObscuredSByte other) { return GetDecrypted() == other.GetDecrypted(); }
 		public override bool Equals(object obj) { return obj is ObscuredSByte o && Equals(o); }
 		public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
 		public override string ToString() { return GetDecrypted().ToString(); }
-		public string ToString(string format) { return GetDecrypted().ToString(format); }
 		public string ToString(string format, IFormatProvider provider) { return GetDecrypted().ToString(format, provider); }
 	}
 
@@ -182,11 +154,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		/// <summary>false is stored as the key itself, true as the key with bit 8 set.</summary>
 		public static int Encrypt(bool value) { return Encrypt(value, 0); }
 		public static int Encrypt(bool value, byte key) { return (value ? 0x100 : 0) ^ (key == 0 ? cryptoKey : key); }
-		public static bool Decrypt(int value, byte key = 0) { return (value ^ (key == 0 ? cryptoKey : key)) != 0; }
 
-		public void ApplyNewCryptoKey() { if (currentCryptoKey != cryptoKey) { hiddenValue = Encrypt(GetDecrypted(), cryptoKey); currentCryptoKey = cryptoKey; } }
-		public void RandomizeCryptoKey() { bool v = GetDecrypted(); currentCryptoKey = (byte)(Keys.NewInt() & 0xff | 1); hiddenValue = (v ? 0x100 : 0) ^ currentCryptoKey; }
-		public int GetEncrypted() { ApplyNewCryptoKey(); return hiddenValue; }
 		public bool GetDecrypted() { bool v = (hiddenValue ^ currentCryptoKey) != 0; if (v != fakeValue) ObscuredCheatingDetector.Report(); return v; }
 
 		public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
@@ -211,11 +179,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		/// <summary>The float's bits XOR-ed with the key.</summary>
 		public static int Encrypt(float value) { return Encrypt(value, 0); }
 		public static int Encrypt(float value, int key) { return BitConverter.SingleToInt32Bits(value) ^ (key == 0 ? cryptoKey : key); }
-		public static float Decrypt(int value, int key = 0) { return BitConverter.Int32BitsToSingle(value ^ (key == 0 ? cryptoKey : key)); }
 
-		public void ApplyNewCryptoKey() { if (currentCryptoKey != cryptoKey) { hiddenValue = Encrypt(GetDecrypted(), cryptoKey); currentCryptoKey = cryptoKey; } }
-		public void RandomizeCryptoKey() { float v = GetDecrypted(); currentCryptoKey = Keys.NewInt(); hiddenValue = Encrypt(v, currentCryptoKey); }
-		public int GetEncrypted() { ApplyNewCryptoKey(); return hiddenValue; }
 		public float GetDecrypted()
 		{
 			float v = BitConverter.Int32BitsToSingle(hiddenValue ^ currentCryptoKey);
@@ -225,14 +189,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
 		public static implicit operator float(ObscuredFloat value) { return value.GetDecrypted(); }
-		public static ObscuredFloat operator ++(ObscuredFloat v) { return v.GetDecrypted() + 1; }
-		public static ObscuredFloat operator --(ObscuredFloat v) { return v.GetDecrypted() - 1; }
 
 		public bool Equals(ObscuredFloat other) { return GetDecrypted().Equals(other.GetDecrypted()); }
 		public override bool Equals(object obj) { return obj is ObscuredFloat o && Equals(o); }
 		public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
 		public override string ToString() { return GetDecrypted().ToString(); }
-		public string ToString(string format) { return GetDecrypted().ToString(format); }
 		public string ToString(string format, IFormatProvider provider) { return GetDecrypted().ToString(format, provider); }
 	}
 
@@ -243,17 +204,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		long currentCryptoKey, hiddenValue;
 		double fakeValue;
 
-		ObscuredDouble(double value) { currentCryptoKey = cryptoKey; hiddenValue = Encrypt(value, cryptoKey); fakeValue = value; }
-
 		public static void SetNewCryptoKey(long newKey) { cryptoKey = newKey; }
 		/// <summary>The double's bits XOR-ed with the key.</summary>
 		public static long Encrypt(double value) { return Encrypt(value, 0); }
 		public static long Encrypt(double value, long key) { return BitConverter.DoubleToInt64Bits(value) ^ (key == 0 ? cryptoKey : key); }
-		public static double Decrypt(long value, long key = 0) { return BitConverter.Int64BitsToDouble(value ^ (key == 0 ? cryptoKey : key)); }
 
-		public void ApplyNewCryptoKey() { if (currentCryptoKey != cryptoKey) { hiddenValue = Encrypt(GetDecrypted(), cryptoKey); currentCryptoKey = cryptoKey; } }
-		public void RandomizeCryptoKey() { double v = GetDecrypted(); currentCryptoKey = ((long)Keys.NewInt() << 32) | (uint)Keys.NewInt(); hiddenValue = Encrypt(v, currentCryptoKey); }
-		public long GetEncrypted() { ApplyNewCryptoKey(); return hiddenValue; }
 		public double GetDecrypted()
 		{
 			double v = BitConverter.Int64BitsToDouble(hiddenValue ^ currentCryptoKey);
@@ -261,16 +216,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return v;
 		}
 
-		public static implicit operator ObscuredDouble(double value) { return new ObscuredDouble(value); }
-		public static implicit operator double(ObscuredDouble value) { return value.GetDecrypted(); }
-		public static ObscuredDouble operator ++(ObscuredDouble v) { return v.GetDecrypted() + 1; }
-		public static ObscuredDouble operator --(ObscuredDouble v) { return v.GetDecrypted() - 1; }
-
 		public bool Equals(ObscuredDouble other) { return GetDecrypted().Equals(other.GetDecrypted()); }
 		public override bool Equals(object obj) { return obj is ObscuredDouble o && Equals(o); }
 		public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
 		public override string ToString() { return GetDecrypted().ToString(); }
-		public string ToString(string format) { return GetDecrypted().ToString(format); }
 		public string ToString(string format, IFormatProvider provider) { return GetDecrypted().ToString(format, provider); }
 	}
 }

@@ -61,9 +61,7 @@ public static class CriAtomEx
 
 	public struct CueInfo
 	{
-		public int id;
 		public string name;
-		public long length;
 	}
 }
 

@@ -12,20 +12,16 @@ namespace Facebook.Unity
 	public interface IResult
 	{
 		string Error { get; }
-		bool Cancelled { get; }
-		string RawResult { get; }
 	}
 
 	public interface ILoginResult : IResult
 	{
-		AccessToken AccessToken { get; }
 	}
 
 	public class AccessToken
 	{
 		public static AccessToken CurrentAccessToken { get; private set; }
 
-		public string TokenString { get; private set; }
 		public string UserId { get; private set; }
 	}
 
@@ -52,9 +48,6 @@ namespace Facebook.Unity
 		class LoginResult : ILoginResult
 		{
 			public string Error { get { return "Facebook sign-in is not available"; } }
-			public bool Cancelled { get { return true; } }
-			public string RawResult { get { return "{\"cancelled\":true}"; } }
-			public AccessToken AccessToken { get { return null; } }
 		}
 	}
 }

@@ -115,6 +115,5 @@ namespace Spine
 
 	public class AtlasPage
 	{
-		public string name;
 	}
 }

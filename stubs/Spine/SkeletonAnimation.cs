@@ -36,8 +36,6 @@ namespace Spine.Unity
 			}
 		}
 
-		public AnimationState AnimationState { get { return state; } }
-
 		public Skeleton Skeleton
 		{
 			get

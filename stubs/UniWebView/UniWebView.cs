@@ -25,7 +25,6 @@ public class UniWebViewEdgeInsets
 
 public struct UniWebViewMessage
 {
-	public string rawMessage;
 	public string scheme;
 	public string path;
 	public Dictionary<string, string> args;
@@ -62,7 +61,6 @@ public class UniWebView : MonoBehaviour
 
 	public bool Visible { get; private set; }
 	public string LoadedHtml { get; private set; }
-	public IList<string> UrlSchemes { get { return urlSchemes; } }
 	public IDictionary<string, string> HeaderFields { get { return headerFields; } }
 	public bool TransparentBackground { get; private set; }
 	public Color BackgroundColor { get; private set; } = Color.white;
@@ -85,7 +83,6 @@ public class UniWebView : MonoBehaviour
 	public void Stop() { loadPending = false; }
 	public void CleanCache() { }
 	public void Show(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f) { Visible = true; }
-	public void Hide(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f) { Visible = false; }
 	public void AddUrlScheme(string scheme) { if (!urlSchemes.Contains(scheme)) urlSchemes.Add(scheme); }
 	public void SetHeaderField(string key, string value) { headerFields[key] = value; }
 	public void SetTransparentBackground(bool transparent) { TransparentBackground = transparent; }

@@ -16,7 +16,6 @@ namespace UnityEngine
         public int shortNameHash { get { return name_; } }
         public float normalizedTime { get { return 1f; } }
         public float length { get { return 1f; } }
-        public bool loop { get { return false; } }
         public float speed { get { return 1f; } }
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == name_ || h == fullPath_; }
     }
@@ -60,7 +59,6 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public AnimatorCullingMode cullingMode { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
-        public bool isInitialized { get { return true; } }
         public AnimatorControllerParameter[] parameters { get { return new AnimatorControllerParameter[0]; } }
         public int parameterCount { get { return 0; } }
 
@@ -110,28 +108,18 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime) { Enter(stateName, StringToHash(stateName), layer); }
-        public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
-        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
         public void Play(int stateNameHash, int layer, float normalizedTime) { Enter(null, stateNameHash, layer); }
-        public void CrossFade(string stateName, float normalizedTransitionDuration) { Play(stateName, -1); }
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { Play(stateName, layer); }
 
         // without the controller the state a trigger leads to is unknown: it counts as a state of the trigger's name
         public void SetTrigger(string name) { Enter(name, StringToHash(name), 0); }
         public void SetTrigger(int id) { Enter(null, id, 0); }
         public void ResetTrigger(string name) { }
-        public void ResetTrigger(int id) { }
 
-        public void SetBool(string name, bool value) { bools[StringToHash(name)] = value; }
         public void SetBool(int id, bool value) { bools[id] = value; }
         public void SetInteger(string name, int value) { ints[StringToHash(name)] = value; }
         public int GetInteger(string name) { int v; return ints.TryGetValue(StringToHash(name), out v) ? v : 0; }
         public void SetFloat(string name, float value) { floats[StringToHash(name)] = value; }
-        public void SetFloat(int id, float value) { floats[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { float v; return floats.TryGetValue(id, out v) ? v : 0f; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { State s; current.TryGetValue(layerIndex, out s); return Info(s); }
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }

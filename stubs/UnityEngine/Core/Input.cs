@@ -5,14 +5,8 @@ namespace UnityEngine
 {
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
     }
 
     public struct LocationInfo
@@ -45,7 +39,6 @@ namespace UnityEngine
         public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.Portrait;
         public static LocationService location { get; } = new LocationService();
 
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
         public static bool GetMouseButton(int button) { return mouse[button]; }
@@ -55,8 +48,6 @@ namespace UnityEngine
 
         // host/tests: a key pressed for the coming frame (down in it, up in the frame after)
         public static void PressKey(KeyCode key) { keysDown.Add(key); keys.Add(key); pendingRelease.Add(key); }
-        // host/tests: the touches seen from the coming frame on (none: no touch)
-        public static void SetTouches(params Touch[] touches) { touches_.Clear(); if (touches != null) touches_.AddRange(touches); }
         // host/tests: a mouse button goes down or up for the coming frame
         public static void SetMouseButton(int button, bool pressed)
         {
@@ -64,7 +55,6 @@ namespace UnityEngine
             if (!pressed && mouse[button]) mouseUp[button] = true;
             mouse[button] = pressed;
         }
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
         static readonly List<KeyCode> pendingRelease = new List<KeyCode>();
 
         internal static void Clear()

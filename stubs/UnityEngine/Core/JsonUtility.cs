@@ -92,12 +92,6 @@ namespace UnityEngine
                 obj = ReadObject(doc.RootElement, obj, type, 0);
             return obj;
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-            using (var doc = Parse(json))
-                ReadObject(doc.RootElement, objectToOverwrite, objectToOverwrite.GetType(), 0);
-        }
 
         static JsonDocument Parse(string json)
         {

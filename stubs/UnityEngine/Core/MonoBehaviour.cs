@@ -30,7 +30,5 @@ namespace UnityEngine
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
         public void Invoke(string methodName, float time) { Coroutines.AddInvoke(this, methodName, time); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -24,7 +24,6 @@ namespace UnityEngine
             }
         }
         public byte[] bytes { get { return bytes_; } }
-        public long dataSize { get { return bytes_.LongLength; } }
         public override string ToString() { return text; }
     }
 
@@ -98,27 +97,11 @@ namespace UnityEngine
         }
 
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             var r = new ResourceRequest { asset_ = Load(path, type) };
             r.Finish();
             return r;
-        }
-
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-        public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            path = (path ?? "").Replace('\\', '/').Trim('/');
-            var prefix = path.Length == 0 ? "" : path + "/";
-            var list = new List<Object>();
-            if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
-                foreach (var r in Texts().Where(x => Base(x.Key) == path || Base(x.Key).StartsWith(prefix)).OrderBy(x => x.Key, StringComparer.Ordinal))
-                    list.Add(ReadText(r));
-            var arr = Array.CreateInstance(systemTypeInstance, list.Count);
-            for (int i = 0; i < list.Count; i++) arr.SetValue(list[i], i);
-            return (Object[])arr;
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return AsyncOperation.Done(); }

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 640;
         public static int height { get; set; } = 1136;
-        public static float dpi { get; set; } = 326f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static int sleepTimeout { get; set; } = -2;
         public static bool fullScreen { get; set; } = true;

@@ -9,7 +9,6 @@ namespace UnityEngine
 
         public static float time { get { return time_; } }
         public static float deltaTime { get { return Engine.DeltaTime * timeScale_; } }
-        public static float unscaledTime { get { return unscaledTime_; } }
         public static float unscaledDeltaTime { get { return Engine.DeltaTime; } }
         public static float realtimeSinceStartup { get { return realtime_; } }
         public static int frameCount { get { return frameCount_; } }

@@ -95,7 +95,6 @@ namespace UnityEngine
         public string url { get; private set; }
         public bool isDone { get { return done; } }
         public override bool keepWaiting { get { return !done; } }
-        public float progress { get { return done ? 1f : 0f; } }
         public string error
         {
             get
@@ -106,7 +105,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public byte[] bytes { get { return done ? job.body : new byte[0]; } }
         public string text { get { return done ? Encoding.UTF8.GetString(job.body) : ""; } }
         public Dictionary<string, string> responseHeaders
         {

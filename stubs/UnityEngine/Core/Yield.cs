@@ -40,7 +40,6 @@ namespace UnityEngine
     {
         float until = -1;
         public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
         public override bool keepWaiting
         {
             get
@@ -71,15 +70,8 @@ namespace UnityEngine
         internal float progress_;
         bool allow = true;
         Action<AsyncOperation> completed_;
-        public event Action<AsyncOperation> completed
-        {
-            add { if (done) value(this); else completed_ += value; }
-            remove { completed_ -= value; }
-        }
 
         public virtual bool isDone { get { return done; } }
-        public virtual float progress { get { return done ? 1f : progress_; } }
-        public int priority { get; set; }
         public bool allowSceneActivation { get { return allow; } set { allow = value; } }
 
         // called once a frame by the engine while pending; returns true when finished

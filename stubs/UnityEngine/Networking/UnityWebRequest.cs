@@ -43,12 +43,7 @@ namespace UnityEngine.Networking
         bool done;
 
         public UnityWebRequest() { method = "GET"; }
-        public UnityWebRequest(string url) : this() { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
-        {
-            this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler;
-        }
 
         public string url { get; set; }
         public string method { get; set; }
@@ -57,8 +52,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
 
         public bool isDone { get { return done; } }
-        public bool isNetworkError { get { return done && job.networkError; } }
-        public bool isHttpError { get { return done && !job.networkError && job.status >= 400; } }
         public string error
         {
             get
@@ -72,7 +65,6 @@ namespace UnityEngine.Networking
         public long responseCode { get { return done ? job.status : -1; } }
 
         public void SetRequestHeader(string name, string value) { requestHeaders[name] = value; }
-        public string GetResponseHeader(string name) { string v; return done && job.headers.TryGetValue(name, out v) ? v : null; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -83,7 +75,6 @@ namespace UnityEngine.Networking
             Engine.AddOperation(op);
             return op;
         }
-        public AsyncOperation Send() { return SendWebRequest(); }
 
         internal bool Poll()
         {
@@ -100,19 +91,5 @@ namespace UnityEngine.Networking
 
         public void Abort() { if (job != null && !done) job.Abort(); }
         public void Dispose() { }
-
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null); }
-        // like Unity, the string is URL-escaped as a whole
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var data = string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData));
-            return new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(data) { contentType = "application/x-www-form-urlencoded" });
-        }
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            var r = new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data));
-            foreach (var h in formData.headers) r.SetRequestHeader(h.Key, h.Value);
-            return r;
-        }
     }
 }

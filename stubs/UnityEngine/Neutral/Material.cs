@@ -103,8 +103,6 @@ namespace UnityEngine
         public float GetFloat(int nameID) => store.Get(nameID, 0f);
         public void SetInt(string name, int value) => SetFloat(name, value);
         public void SetInt(int nameID, int value) => SetFloat(nameID, value);
-        public int GetInt(string name) => (int)GetFloat(name);
-        public int GetInt(int nameID) => (int)GetFloat(nameID);
         public void SetColor(string name, Color value) => store.Set(Shader.PropertyToID(name), value);
         public void SetColor(int nameID, Color value) => store.Set(nameID, value);
         public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
@@ -126,11 +124,9 @@ namespace UnityEngine
     {
         internal readonly PropertyStore store = new PropertyStore();
 
-        public void SetFloat(string name, float value) => store.Set(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => store.Set(nameID, value);
         public void SetColor(string name, Color value) => store.Set(Shader.PropertyToID(name), value);
         public void SetColor(int nameID, Color value) => store.Set(nameID, value);
-        public void SetVector(string name, Vector4 value) => store.Set(Shader.PropertyToID(name), value);
         public void SetVector(int nameID, Vector4 value) => store.Set(nameID, value);
     }
 }

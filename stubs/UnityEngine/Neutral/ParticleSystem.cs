@@ -37,7 +37,6 @@ namespace UnityEngine
         public void Play() { time = 0f; }
         public void Stop() { time = 0f; }
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { time = 0f; }
-        public void Clear() { }
         public void Simulate(float t, bool withChildren) { time = Math.Min(t, data.duration); }
         public int GetParticles(Particle[] particles) => 0;
         public void SetParticles(Particle[] particles, int size) { }

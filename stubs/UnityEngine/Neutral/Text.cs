@@ -10,9 +10,6 @@ namespace UnityEngine
         public Vector4 tangent;
         public Color32 color;
         public Vector4 uv0;
-        public Vector4 uv1;
-        public Vector4 uv2;
-        public Vector4 uv3;
 
         public static UIVertex simpleVert = new UIVertex
         {
@@ -25,7 +22,6 @@ namespace UnityEngine
     public sealed class Font : Object
     {
         public Font() { }
-        public Font(string name) { this.name = name; }
 
         public bool dynamic => true;
         public int fontSize => 16;
@@ -50,7 +46,6 @@ namespace UnityEngine
         public HorizontalWrapMode horizontalOverflow;
         public Vector2 generationExtents;
         public Vector2 pivot;
-        public bool generateOutOfBounds;
     }
 
     public sealed class TextGenerator

@@ -14,11 +14,8 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { handle_ = handle; }
         internal SceneManager.Data data { get { return SceneManager.Get(handle_); } }
 
-        public int handle { get { return handle_; } }
         public string name { get { var d = data; return d != null ? d.name : null; } }
-        public int buildIndex { get { var d = data; return d != null ? d.buildIndex : -1; } }
         public bool isLoaded { get { var d = data; return d != null && d.loaded; } }
-        public bool IsValid() { return data != null; }
         public GameObject[] GetRootGameObjects()
         {
             int h = handle_;
@@ -27,8 +24,6 @@ namespace UnityEngine.SceneManagement
         public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
         public override int GetHashCode() { return handle_; }
         public override bool Equals(object other) { return other is Scene && ((Scene)other).handle_ == handle_; }
-        public static bool operator ==(Scene a, Scene b) { return a.handle_ == b.handle_; }
-        public static bool operator !=(Scene a, Scene b) { return a.handle_ != b.handle_; }
     }
 
     public static class SceneManager
@@ -60,7 +55,6 @@ namespace UnityEngine.SceneManagement
             if (handle == Engine.DontDestroyOnLoadHandle) return dontDestroy;
             return scenes.FirstOrDefault(s => s.handle == handle);
         }
-        internal static Scene ByHandle(int handle) { return new Scene(handle); }
 
         public static int sceneCount { get { return scenes.Count; } }
         public static Scene GetActiveScene() { return new Scene(Engine.ActiveSceneHandle); }
@@ -68,20 +62,8 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByName(string name) { var d = scenes.FirstOrDefault(s => s.name == name); return new Scene(d != null ? d.handle : 0); }
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.AddOperation(new LoadOperation(sceneName, -1, mode)); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Engine.AddOperation(new LoadOperation(null, sceneBuildIndex, mode)); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { var op = new LoadOperation(sceneName, -1, mode); Engine.AddOperation(op); return op; }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { var op = new LoadOperation(null, sceneBuildIndex, mode); Engine.AddOperation(op); return op; }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            if (!scene.IsValid() || scenes.Count <= 1) return null;
-            Unload(scene.data);
-            return AsyncOperation.Done();
-        }
 
         static void Unload(Data d)
         {

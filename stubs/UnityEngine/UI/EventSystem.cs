@@ -8,13 +8,10 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; }
 
         public GameObject firstSelectedGameObject;
-        public bool sendNavigationEvents = true;
-        public int pixelDragThreshold = 10;
         GameObject m_Selected;
         bool m_Selecting;
 
         public GameObject currentSelectedGameObject { get { return m_Selected; } }
-        public bool alreadySelecting { get { return m_Selecting; } }
 
         public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
@@ -25,14 +22,6 @@ namespace UnityEngine.EventSystems
             m_Selected = selected;
             ExecuteEvents.Execute(m_Selected, pointer, ExecuteEvents.selectHandler);
             m_Selecting = false;
-        }
-
-        public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
-
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
         }
 
         protected override void Start()

@@ -24,7 +24,6 @@ namespace UnityEngine.UI
             get { return m_Material != null ? m_Material : defaultMaterial; }
             set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); }
         }
-        public virtual Material materialForRendering { get { return material; } }
         public virtual Texture mainTexture { get { return null; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
@@ -36,10 +35,6 @@ namespace UnityEngine.UI
         public virtual void SetMaterialDirty() { }
         public virtual void SetNativeSize() { }
 
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
-        }
         // The fade is not played: the canvas renderer takes its end value at once.
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
         {
@@ -74,6 +69,5 @@ namespace UnityEngine.UI
     public abstract class MaskableGraphic : Graphic
     {
         [SerializeField] bool m_Maskable = true;
-        public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
     }
 }

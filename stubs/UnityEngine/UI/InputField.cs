@@ -43,12 +43,7 @@ namespace UnityEngine.UI
             }
             set { m_Placeholder = value; UpdateLabel(); }
         }
-        public ContentType contentType { get { return m_ContentType; } set { m_ContentType = value; } }
-        public LineType lineType { get { return m_LineType; } set { m_LineType = value; } }
-        public bool multiLine { get { return m_LineType != LineType.SingleLine; } }
-        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public OnValidateInput onValidateInput { get { return m_OnValidateInput; } set { m_OnValidateInput = value; } }
         public bool isFocused { get { return m_AllowInput; } }
         public bool wasCanceled { get { return m_WasCanceled; } }
@@ -58,7 +53,6 @@ namespace UnityEngine.UI
             get { return m_Text; }
             set { SetText(value, true); }
         }
-        public void SetTextWithoutNotify(string input) { SetText(input, false); }
 
         // As Unity does, the new text goes through onValidateInput character by character, within the character limit.
         void SetText(string value, bool sendCallback)

@@ -15,10 +15,6 @@ namespace UnityEngine.UI
 {
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
-
-        public bool ignoreReversedGraphics = true;
-        public BlockingObjects blockingObjects = BlockingObjects.None;
         public override Camera eventCamera { get { return null; } }
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
     }

@@ -7,19 +7,12 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        int m_Mask;
-
         // Unity's built-in layers; user layers are given numbers on first use.
         static readonly Dictionary<string, int> layers = new Dictionary<string, int>
         {
             { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
         };
         static int nextLayer = 8;
-
-        public int value { get => m_Mask; set => m_Mask = value; }
-
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
         public static int NameToLayer(string layerName)
         {
@@ -35,7 +28,6 @@ namespace UnityEngine
                 return l;
             }
         }
-
 
         public static int GetMask(params string[] layerNames)
         {

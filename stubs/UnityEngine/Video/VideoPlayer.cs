@@ -10,7 +10,6 @@ namespace UnityEngine.Video
 
         public string url { get; set; }
         public bool isPrepared { get; private set; }
-        public bool isPlaying => false;
         public long frame { get; private set; } = -1;
         public ulong frameCount => 0;
 
