@@ -50,6 +50,11 @@ namespace Peltevex.Scenes.AR
 
         public void OnStart()
         {
+            // A refused camera leaves the list unfetched; the scene then shows only its close dialog.
+            if (model_.Devil_data == null)
+            {
+                return;
+            }
             if (view_ == null)
             {
                 m_original_plane = (GameObject)TALVORA.Ab.Manager.LoadAsset("eff_ar_deco_recognized.prefab");
@@ -155,6 +160,8 @@ namespace Peltevex.Scenes.AR
 
             view_.onClickBackBtn = () =>
             {
+                // 戻り先が受け取る前に編成用の一覧を元に戻す
+                model_.ResetList();
                 scene_.OnNextScene();
             };
 
@@ -257,7 +264,6 @@ namespace Peltevex.Scenes.AR
         {
             m_placeBtn = btn;
             m_placeDevil = devil;
-            result_.uniq = devil.uniq;
             if (m_trackedPlane.Count > 0)
             {
                 view_.TextEntry(TALVORA.Text.Manager.GetText("ar_summon_place"));

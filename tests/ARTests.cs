@@ -1,0 +1,321 @@
+using System.Linq;
+using Peltevex.Scenes.AR;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// AR (jobs.md §9): from the town or a devil's detail a devil is summoned onto the plane that the
+	// device's camera found, resized with two fingers and photographed. The device is the stand-in's:
+	// not AR capable unless a test makes it so, as a device would be.
+	public class ARTests
+	{
+		// An AR-capable device: Android 8 with ARCore installed.
+		static void Capable()
+		{
+			AndroidJavaObject.Device["android.os.Build$VERSION.SDK_INT"] = 26;
+			GoogleARCore.Session.SetCapable();
+		}
+
+		// The missing art: the AR screen's devil slots, and no slot chosen in the prefab.
+		static void Slots()
+		{
+			var ui = Art.Prefab("Prefabs/AR/ar_ui");
+			var view = ui.GetComponent<View>();
+			view.m_selectedBtn = null;
+			for (int i = 0; i < 3; i++)
+			{
+				var slot = new GameObject("devil_ic_btn_root" + i);
+				slot.transform.SetParent(ui.transform);
+				view.devil_ic_btn_roots.Add(slot.transform);
+			}
+		}
+
+		// The missing art: the devil model's camera target node, once its bundle has loaded.
+		static void Model(string img)
+		{
+			Assert.True(Engine.RunUntil(() => TALVORA.Ab.Manager.LoadAsset("dvl_mdl_" + img + ".prefab") != null, 600));
+			new GameObject("camera_target").transform.SetParent(((GameObject)TALVORA.Ab.Manager.LoadAsset("dvl_mdl_" + img + ".prefab")).transform);
+		}
+
+		// A finger put down on the screen there and lifted.
+		static void Touch(Component target, Vector2 at)
+		{
+			Input.SetTouches(new UnityEngine.Touch { phase = TouchPhase.Began, position = at });
+			UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+			UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+			Input.SetTouches();
+		}
+
+		static Booted ToAR(bool wait = true)
+		{
+			var game = LoginTests.ToHome();
+			game.CloseNotice();
+			Slots();
+			Assert.True(Host.BootScene.Press("main_menu/btnFacility"));
+			Assert.True(game.RunTo("Facility", 900));
+			Engine.Run(30);
+			Assert.True(Host.BootScene.Press("facility_ui/ArButoon"));
+			Engine.Run(30);
+			if (wait)
+			{
+				Assert.True(game.RunTo("AR", 900));
+				Engine.Run(30);
+			}
+			return game;
+		}
+
+		// The device finds a floor 1 m below it, 2 m ahead.
+		static void Floor()
+		{
+			GoogleARCore.Session.FindPlane(new Vector3(0f, -1f, 2f), 4f, 4f);
+			Engine.Run(10);
+		}
+
+		[Fact]
+		public void TheTownSummonsAListedDevilOntoTheFoundFloorResizesAndPhotographsIt()
+		{
+			if (Booted.Fresh(this)) return;
+			Capable();
+			using (var game = ToAR())
+			{
+				Assert.NotNull(game.Server.Last("ARDevilList"));
+				Assert.Equal("1", game.Server.Last("Home").Get("is_ar"));
+				var view = Object.FindObjectOfType<View>();
+				Art.Tap(view.DevilIcBtns[0]);   // the first slot opens the list of met devils
+				Engine.Run(10);
+				Art.Tap(view.LineViews[0].GetComponentsInChildren<Peltevex.Game.Devil.IconSBtnView>()[0]);   // Pixie
+				Engine.Run(10);
+				Assert.Equal(1, view.DevilIcBtns[0].Devil.id);
+				Floor();
+				Assert.Contains("ar_summon_place", Booted.Texts());
+
+				Touch(view.BackTouchHandler, new Vector2(Screen.width / 2, Screen.height / 5));
+				Model("0001");
+				Engine.Run(60);
+				Assert.Equal("1", game.Server.Last("DevilSummonAR").Get("id"));
+				var model = Object.FindObjectOfType<ModelView>();
+				Assert.Equal(2.89f, model.transform.position.z, 2);   // where the touch's ray meets the floor
+				Assert.DoesNotContain("ar_summon_place", Booted.Texts());
+
+				Assert.True(Host.BootScene.Press("edit_btn_item/m_btn"));   // resize: two fingers move 192 px apart on a 640 px screen
+				Input.SetTouches(new UnityEngine.Touch { position = new Vector2(200, 300) }, new UnityEngine.Touch { position = new Vector2(300, 300) });
+				Engine.Run(1);
+				Input.SetTouches(new UnityEngine.Touch { position = new Vector2(104, 300) }, new UnityEngine.Touch { position = new Vector2(396, 300) });
+				Engine.Run(1);
+				Input.SetTouches();
+				Assert.Equal(1.3f, model.transform.localScale.x, 3);
+
+				Assert.True(Host.BootScene.Press("ar_ui/m_capture_btn"));
+				Engine.Run(10);
+				Assert.True(view.isConfirmShow);
+				Assert.NotNull(view.GetCaptureImg());
+				Assert.Contains("ar_ui/m_twitter_btn", Host.BootScene.Buttons());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // cancel the photo
+				Engine.Run(10);
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Facility", 900));
+			}
+		}
+
+		[Fact]
+		public void ADevilsDetailBringsItsDevilToBePlacedAndGetsItBackSelected()
+		{
+			if (Booted.Fresh(this)) return;
+			Capable();
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				Slots();
+				Assert.True(Host.BootScene.Press("main_menu/btnDevil"));
+				Assert.True(game.RunTo("DevilList", 900));
+				Engine.Run(30);
+				Art.Tap(Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.gameObject.activeInHierarchy && v.Devil.uniq == 501));   // Pixie
+				Model("0001");
+				Assert.True(game.RunTo("Devil", 900));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("devil_ui/btnAR"));
+				Assert.True(game.RunTo("AR", 900));
+				Engine.Run(30);
+
+				var view = Object.FindObjectOfType<View>();
+				Assert.Equal(501, view.DevilIcBtns[0].Devil.uniq);
+				Floor();
+				Assert.Contains("ar_summon_place", Booted.Texts());
+				Touch(view.BackTouchHandler, new Vector2(Screen.width / 2, Screen.height / 5));
+				Model("0001");
+				Engine.Run(10);
+				Assert.Equal("1", game.Server.Last("DevilSummonAR").Get("id"));
+
+				Art.Tap(view.DevilIcBtns[0]);   // another devil from the list in its place
+				Engine.Run(10);
+				Art.Tap(view.LineViews[0].GetComponentsInChildren<Peltevex.Game.Devil.IconSBtnView>().First(i => i.Devil.id == 2));
+				Engine.Run(10);
+				Touch(view.BackTouchHandler, new Vector2(Screen.width / 2, Screen.height / 5));
+				Engine.Run(10);
+				Assert.Equal("2", game.Server.Last("DevilSummonAR").Get("id"));
+
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Devil", 900));
+				Engine.Run(30);
+				Assert.Equal(501, ((Peltevex.Http.Devil.SCDevil)Art.Field(Object.FindObjectOfType<Peltevex.Game.Devil.View>(), "curDevil")).uniq);
+			}
+		}
+
+		// A touch on the talk screen, after the second that each step of the talk waits.
+		static void Talk()
+		{
+			Touch(Object.FindObjectOfType<Peltevex.Scenes.ARTalkTGS.TalkView>().BackTouchHandler, new Vector2(Screen.width / 2, Screen.height / 5));
+			Engine.Run(40);
+		}
+
+		// Title's AR talk event with Pixie, whom this device recognised on an earlier visit (the photo
+		// recognition asks a fixed outside service, which no run here calls): Pixie is summoned onto the
+		// floor, asks for a photo, the card gets its stamp and, the card full, the reward is kept for Home
+		// to claim at the next login.
+		[Fact]
+		public void TitlesTalkEventSummonsTheRecognisedDevilStampsTheCardAndHomeClaimsTheReward()
+		{
+			if (Booted.Fresh(this)) return;
+			Capable();
+			using (var game = LoginTests.ToTitle())
+			{
+				Peltevex.Common.AR.TalkPlayerPrefs.FinishTutorial();
+				Peltevex.Common.AR.TalkPlayerPrefs.FinishTutorialFirst();
+				Peltevex.Common.AR.TalkPlayerPrefs.SaveDetectingDevil(1);
+				Assert.True(Host.BootScene.Press("ar_btn/m_btn"));
+				Assert.True(game.RunTo("ARTalkTGS", 900));
+				Engine.Run(30);
+				Assert.Equal("1", game.Server.Last("ARTalkEvent").Get("lang"));
+				Assert.Contains("ar_talk_dialog_start", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // go on with Pixie
+				Engine.Run(40);
+				Talk();
+				Assert.Contains("A flower, how sweet.", Booted.Texts());
+				Talk();
+				Floor();
+				Touch(Object.FindObjectOfType<Peltevex.Scenes.ARTalkTGS.TalkView>().BackTouchHandler, new Vector2(Screen.width / 2, Screen.height / 5));
+				Model("0001");
+				Engine.Run(200);
+				Assert.Equal(2.89f, Object.FindObjectOfType<Peltevex.Scenes.ARTalkTGS.ModelView>().transform.position.z, 2);
+				Assert.Contains("Take my picture!", Booted.Texts());   // photo_incidence 100: always a photo
+				Talk();
+				Talk();
+				Assert.True(Host.BootScene.Press("ar_talk_ui/m_capture_btn"));
+				Engine.Run(20);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // the photo taken, its preview closed
+				Engine.Run(40);
+				Assert.Contains("Do I look pretty?", Booted.Texts());
+				Talk();
+				Talk();
+				Assert.Contains("Let's meet again.", Booted.Texts());
+				Talk();
+				Engine.Run(300);
+				Assert.Contains("1 / 1", Booted.Texts());
+				Assert.True(Peltevex.Common.AR.TalkPlayerPrefs.IsTalkFlg(1));
+				Assert.Equal(1, Peltevex.Common.AR.TalkPlayerPrefs.GetCompList().Single().id);
+
+				Assert.True(Host.BootScene.Press("button_next/btn"));   // the event anew
+				Assert.True(game.RunTo("ARTalkTGS", 900));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Engine.Run(10);
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Assert.True(game.RunTo("Title", 900));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("title_ui/btnStart"));
+				Assert.True(game.RunTo("Home", 3000));
+				Engine.Run(30);
+				Assert.Equal("1", game.Server.Last("ARReward").Get("event_id"));
+				Assert.Equal("0", game.Server.Last("ARReward").Get("is_place"));
+				Assert.Empty(Peltevex.Common.AR.TalkPlayerPrefs.GetCompList());
+				game.CloseNotice();
+				Assert.Contains(Booted.Texts(), t => t.StartsWith("ar_talk_get_reward"));
+			}
+		}
+
+		// Without an AR-capable device the town and Title offer no AR, and Home tells the server so.
+		[Fact]
+		public void ADeviceWithoutAROffersNoAR()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToTitle())
+			{
+				Assert.DoesNotContain("ar_btn/m_btn", Host.BootScene.Buttons());
+				Assert.True(Host.BootScene.Press("title_ui/btnStart"));
+				Assert.True(game.RunTo("Home", 3000));
+				Engine.Run(30);
+				Assert.Equal("0", game.Server.Last("Home").Get("is_ar"));
+				game.CloseNotice();
+				Assert.True(Host.BootScene.Press("main_menu/btnFacility"));
+				Assert.True(game.RunTo("Facility", 900));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("facility_ui/ArButoon"));   // the prefab's button, which the town leaves hidden and unheard
+				Engine.Run(30);
+				Assert.Equal("Facility", Booted.Current);
+				Assert.Null(game.Server.Last("ARDevilList"));
+			}
+		}
+
+		// A camera the player refuses (asked when the AR screen opens; the answer comes when the app is
+		// back in front): the screen tells so and its close goes back, having fetched nothing.
+		[Fact]
+		public void ARefusedCameraClosesTheARScreen()
+		{
+			if (Booted.Fresh(this)) return;
+			Capable();
+			AndroidJavaObject.Device["checkSelfPermission android.permission.CAMERA"] = -1;
+			using (var game = ToAR(false))
+			{
+				Engine.Pause(true);
+				Engine.Pause(false);
+				Assert.True(game.RunTo("AR", 900));
+				Engine.Run(30);
+				Assert.Null(game.Server.Last("ARDevilList"));
+				Assert.Contains("ar_camera_permission_error", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Facility", 900));
+			}
+		}
+
+		[Fact]
+		public void ARefusedCameraClosesTheTalkEvent()
+		{
+			if (Booted.Fresh(this)) return;
+			Capable();
+			AndroidJavaObject.Device["checkSelfPermission android.permission.CAMERA"] = -1;
+			using (var game = LoginTests.ToTitle())
+			{
+				Assert.True(Host.BootScene.Press("ar_btn/m_btn"));
+				Assert.True(game.RunTo("ARTalkTGS", 900));
+				Engine.Run(30);
+				Engine.Pause(true);
+				Engine.Pause(false);
+				Engine.Run(30);
+				Assert.Contains("ar_camera_permission_error", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Title", 900));
+			}
+		}
+
+		// The first visit plays the event's tutorial (its parts 1 to 3, the stamp card shown between them)
+		// and keeps on the device that it was seen; the card counts the stamps kept there.
+		[Fact]
+		public void TheFirstVisitPlaysTheTutorialAndTheCardCountsTheStampsKept()
+		{
+			if (Booted.Fresh(this)) return;
+			Capable();
+			using (var game = LoginTests.ToTitle())
+			{
+				Peltevex.Common.AR.TalkPlayerPrefs.SaveTalkSuccess(1);   // Pixie's stamp, from an earlier visit
+				Assert.True(Host.BootScene.Press("ar_btn/m_btn"));
+				Assert.True(game.RunTo("ARTalkTGS", 900));
+				Engine.Run(120);
+				Assert.Equal(new[] { "1", "2", "3" }, game.Server.Requests.Where(r => r.Name == "ARTalkEventTutorial").Select(r => r.Get("suffix")));
+				Assert.True(Peltevex.Common.AR.TalkPlayerPrefs.isFinishTutorialFirst());
+				Assert.False(Peltevex.Common.AR.TalkPlayerPrefs.isFinishTutorial());
+				Assert.Contains("1 / 1", Booted.Texts());
+			}
+		}
+	}
+}
