@@ -335,5 +335,27 @@ namespace Tests
 				Assert.Equal("0", game.Server.Last("BattleEntry").Get("helper"));
 			}
 		}
+
+		[Fact]
+		public void BpShortForAPvpFightIsRestoredWithGems()
+		{
+			if (Booted.Fresh(this)) return;
+			Edit("Map", json => json.Replace("\"pp\": 5,", "\"pp\": 0,"));
+			using (var game = ToMap("ev_map", "Map.Panel"))
+			{
+				Assert.True(Host.BootScene.Press("map_btn/btnPVP"));
+				Assert.True(game.RunTo("Pvp", 900));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("pvp_fight_item(Clone)(Clone)/btn"));   // Rook, for 1 BP
+				Engine.Run(30);
+				Assert.Null(game.Server.Last("PvpBriefing"));
+				Assert.Contains("game_fail_pvp_stamina_title", Booted.Texts());
+				PressUnder("trsBtn3CpRoot");
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("UserRecoverBp"));
+				Assert.Equal(5, Peltevex.Game.PlayerInfo.Model.User.pp);   // UserRecoverBp.json's val
+				Assert.Equal(15, Peltevex.Game.PlayerInfo.Model.User.cp);
+			}
+		}
 	}
 }
