@@ -52,11 +52,6 @@ namespace Tests
 			ExecuteEvents.Execute(area.gameObject, null, ExecuteEvents.pointerUpHandler);
 		}
 
-		static Animator Anim(Component view, string field)
-		{
-			return (Animator)view.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view);
-		}
-
 		// The scenes the program asks for (changed to, or "+" added on top), in order.
 		static List<string> Asked()
 		{
@@ -114,10 +109,10 @@ namespace Tests
 				var page = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.LoginBonus.PageRegularView>().Single(p => p.gameObject.activeInHierarchy && p.GetComponentInParent<Peltevex.Game.LoginBonus.View>() != null);
 				var days = page.GetComponentsInChildren<Peltevex.Game.LoginBonus.ItemView>();
 				Assert.Equal(new[] { "1", "2", "3" }, days.Select(d => Booted.Texts(d)[0]));   // each day's prize count
-				Assert.Equal(new[] { "entry" }, Anim(days[0], "animStamp").played);   // yesterday's stamp is already there
-				Assert.Equal(new[] { "entry" }, Anim(days[1], "animStamp").played);   // today's is stamped now
-				Assert.Empty(Anim(days[2], "animStamp").played);
-				Assert.Equal(new[] { "entry" }, Anim(days[2], "animNext").played);   // tomorrow's is marked next
+				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[0], "animStamp")).played);   // yesterday's stamp is already there
+				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[1], "animStamp")).played);   // today's is stamped now
+				Assert.Empty(((Animator)Art.Field(days[2], "animStamp")).played);
+				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[2], "animNext")).played);   // tomorrow's is marked next
 				Assert.Equal("LoginBonus", Booted.Current);
 
 				Tap("touchNextArea");
@@ -171,7 +166,7 @@ namespace Tests
 
 				var asked = Asked();
 				var banner = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Home.Banner>().Last();
-				ExecuteEvents.Execute(banner.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>().gameObject, null, ExecuteEvents.pointerClickHandler);
+				Art.Tap(banner);
 				Assert.True(game.RunTo("Menu", 600));   // the banner's jump id 11
 				Engine.Run(30);
 				Assert.True(Host.BootScene.Press("button_back/btn"));
@@ -246,7 +241,7 @@ namespace Tests
 				Assert.True(game.RunTo("ItemList.SelectDevil", 600));   // the owned Pixies to choose from
 				Engine.Run(30);
 				var pixie = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().Single(v => v.gameObject.activeInHierarchy);
-				ExecuteEvents.Execute(pixie.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>().gameObject, null, ExecuteEvents.pointerClickHandler);
+				Art.Tap(pixie);
 				Engine.Run(5);
 				var count = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.NumSelectDialog>();
 				Assert.True(Host.BootScene.Press("btn_inc"));   // two of the two souls
@@ -276,8 +271,7 @@ namespace Tests
 
 		static void PressRow(string text)
 		{
-			var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.ItemList.ItemView>().Single(r => r.gameObject.activeInHierarchy && Booted.Texts(r).Contains(text));
-			ExecuteEvents.Execute(row.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "use_btn").gameObject, null, ExecuteEvents.pointerClickHandler);
+			Art.Press(Art.With<Peltevex.Scenes.ItemList.ItemView>(text), "use_btn");
 		}
 
 		[Fact]
@@ -290,7 +284,7 @@ namespace Tests
 				Assert.True(game.RunTo("ItemList.SelectSummoner", 600));
 				Engine.Run(30);
 				var summoner = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.SummonerList.ItemSummonerView>().Single(v => v.gameObject.activeInHierarchy);
-				ExecuteEvents.Execute(summoner.GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>().gameObject, null, ExecuteEvents.pointerClickHandler);
+				Art.Tap(summoner);
 				Engine.Run(5);
 				Assert.Contains(TALVORA.Text.Manager.GetText("item_list_summoner_skl_reset_use"), Booted.Texts());
 				Assert.True(Host.BootScene.Press("btn_res_s/btn"));   // the confirm dialog's decide
@@ -325,6 +319,54 @@ namespace Tests
 				var done = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Dialog.View>().Last();
 				Assert.Contains(TALVORA.Text.Manager.GetText("item_list_sell", "Skill stone", 2, 500), Booted.Texts(done));
 				Assert.Contains("1", Booted.Texts());   // one stone left
+			}
+		}
+
+		static Booted ToPresentTab(Peltevex.Scenes.Present.View.Tab tab)
+		{
+			var game = LoginTests.ToHome();
+			game.CloseNotice();
+			Assert.True(Host.BootScene.Press("home_ui/btn"));   // Home's first corner button: the present box
+			Assert.True(game.RunTo("Present", 600));
+			Engine.Run(30);
+			var tabs = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.View>().GetComponentsInChildren<Peltevex.Common.UI.Tab>(true).First();
+			tabs.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Where(t => t.name == "tgl").ElementAt((int)tab).isOn = true;
+			Engine.Run(30);
+			return game;
+		}
+
+		[Fact]
+		public void PresentSocialTabListsFriendsGiftsAndClaimsOne()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToPresentTab(Peltevex.Scenes.Present.View.Tab.social))
+			{
+				Assert.NotNull(game.Server.Last("PresentSocialList"));
+				var gift = Art.With<Peltevex.Scenes.Present.ItemView>("1");
+				Assert.Contains(TALVORA.Text.Manager.GetText("present_support"), Booted.Texts(gift));   // a friend's gift has the support title
+				Art.Press(gift, "btnPresent");
+				Engine.Run(5);
+				var confirm = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Dialog.View>().Last();
+				Assert.True(Host.BootScene.Press(confirm.Buttons[1].name + "/btn"));   // OK
+				Engine.Run(30);
+				var recv = game.Server.Last("PresentRecv");
+				Assert.Equal(new[] { "91" }, recv.GetAll("uniq_id"));   // that one gift
+				Assert.Equal("1", recv.Get("type"));   // from the social box
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.PrizeDialog>());
+			}
+		}
+
+		[Fact]
+		public void PresentLogTabShowsEarlierClaims()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToPresentTab(Peltevex.Scenes.Present.View.Tab.log))
+			{
+				Assert.NotNull(game.Server.Last("PresentLogList"));
+				var row = Art.With<Peltevex.Scenes.Present.ItemView>("Login bonus\n");
+				Assert.Contains("2", Booted.Texts(row));
+				Assert.Contains(TALVORA.Common.Time.UnixTime.ConvertDateTime(Peltevex.Common.Localize.Time.ChangeLocalTime(1765497600000)).ToString(TALVORA.Text.Manager.GetText("common_time_format")), Booted.Texts(row));
+				Assert.False(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "btn_all_get").interactable);   // nothing to claim in the log
 			}
 		}
 	}
