@@ -12,7 +12,7 @@ namespace Tests
 		// What the quest party screen does on its battle button (BattleQuestParty.Control.MoveBattle): BattleEntry, then Load → Battle.
 		static void Entry(int quest)
 		{
-			new Peltevex.Scenes.Battle.Connect().RequestEntry(quest, 1, 0, 1, 0, 0, (res, code, msg) =>
+			new Peltevex.Scenes.Battle.Connect().RequestEntry(quest, 1, 0, 2, 0, 0, (res, code, msg) =>
 			{
 				var entry = (Peltevex.Http.Battle.BattleEntryResponse)res;
 				var next = Peltevex.Sys.Scene.Attribute.NoReturnNoAnim;
@@ -29,12 +29,12 @@ namespace Tests
 			});
 		}
 
-		// The missing art: the battle view prefab's unit positions, and the 3-D stage scene's camera (with its child camera), stage view and effect pools.
+		// The missing art: the battle view prefab's unit positions (the formations place them), and the 3-D stage scene's camera (with its child camera), stage view and effect pools.
 		static void Stage()
 		{
 			var view = Resources.Load<GameObject>("Prefabs/Battle/view").GetComponent<Peltevex.Scenes.Battle.View>();
 			view.playerPositions_ = Enumerable.Range(0, 5).Select(i => new GameObject("player" + i).transform).ToArray();
-			view.enemyPositions_ = Enumerable.Range(0, 5).Select(i => new GameObject("enemy" + i).transform).ToArray();
+			view.enemyPositions_ = Enumerable.Range(0, 7).Select(i => new GameObject("enemy" + i).transform).ToArray();   // as many as the enemy formation's slots
 			foreach (var t in view.playerPositions_.Concat(view.enemyPositions_)) t.SetParent(view.transform);
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
 			{
@@ -102,6 +102,75 @@ namespace Tests
 			Slots(Ui<Peltevex.Scenes.Battle.UI.Situation.View>("battle_situation"), "playerRoot_", 9);
 			Slots(Ui<Peltevex.Scenes.Battle.UI.Situation.View>("battle_situation"), "enemyRoot_", 7);
 			Slots(Part(Ui<Peltevex.Scenes.Battle.UI.View>("battle_ui"), "viewStatus"), "transforms_", 5);
+			Slots(Ui<Peltevex.Scenes.Battle.UI.View>("battle_ui"), "gobEffTargets_", 5);
+			Slots(Ui<Peltevex.Scenes.Battle.UI.CommandView>("battle_command"), "trsSkillItemRootArray", 2);
+			// the damage pop-ups' digit rows (number/digit_0r/<place value>) and captions
+			foreach (var name in new[] { "normal", "critical", "gkme", "negative", "weakpoint", "healing", "healing_mp" })
+			{
+				var popup = (GameObject)Resources.Load(Peltevex.Scenes.Battle.ResourcePath.createUI("battle_damage_" + name));
+				var number = new GameObject("number").transform;
+				number.SetParent(popup.transform);
+				for (int r = 1; r <= 5; r++)
+				{
+					var row = new GameObject("digit_0" + r).transform;
+					row.SetParent(number);
+					for (int c = 0, place = 1; c < r; c++, place *= 10) new GameObject(place.ToString(), typeof(UnityEngine.UI.Text)).transform.SetParent(row);
+				}
+				foreach (var t in new[] { "txt_main", "txt_sub" }) new GameObject(t, typeof(UnityEngine.UI.Text)).transform.SetParent(popup.transform);
+			}
+		}
+
+		// The missing art: the summon sequence clip's events (a devil out of each gate, then the last cut) and its end blend, already at its end.
+		static void SummonClip()
+		{
+			var seq = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.SummonSequence>();
+			if (seq == null || seq.IsLastCut) return;
+			var curve = new AnimationCurve();
+			curve.AddKey(new Keyframe(0, 1));
+			Set(seq, "cameraEndInterpolate", curve);
+			for (int i = 0; i < seq.devilCount; i++) seq.SendMessage("SummonDevil", i);
+			seq.SendMessage("BeginLastCut");
+		}
+
+		// Runs the battle until done, with the summon clip's events as the clip would send them.
+		static bool Play(Func<bool> done, int frames)
+		{
+			return Engine.RunUntil(() => { if (State() == "WaveStart") SummonClip(); return done(); }, frames);
+		}
+
+		// Runs until the next devil's command panel is up.
+		static bool Command(int frames = 600)
+		{
+			return Play(() => State() == "PlayerCommand" && Battle().ViewUI.isCommandInitialized(), frames);
+		}
+
+		// Each devil passes at its command, until done.
+		static bool Pass(Func<bool> done, int frames)
+		{
+			return Play(() => { if (Command(0)) Host.BootScene.Press("battle_btn_pass/btn_"); return done(); }, frames);
+		}
+
+		static Peltevex.Scenes.Battle.Model Model()
+		{
+			return Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Model;
+		}
+
+		// Presses the command panel's button of the acting devil's skill of that name.
+		static void Skill(string name)
+		{
+			var view = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Battle.UI.SkillItemView>().Single(v => Booted.Texts(v).Contains(name));
+			UnityEngine.EventSystems.ExecuteEvents.Execute(view.GetComponentInChildren<UnityEngine.UI.Button>().gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+		}
+
+		// Taps the screen where the enemy in that slot stands.
+		static void TapEnemy(int slot)
+		{
+			var view = Battle().View3D;
+			Input.mousePosition = Camera.main.WorldToScreenPoint(view.enemyPositions_[slot].position + Vector3.up * view.TouchAreaOffsetY);
+			Input.SetMouseButton(0, true);
+			Engine.Step();
+			Input.SetMouseButton(0, false);
+			Engine.Run(2);
 		}
 
 		static Peltevex.Scenes.Battle.Control Battle()
@@ -123,8 +192,30 @@ namespace Tests
 			Stage();
 			BattleUi();
 			Entry(11);
-			Models("imp", "oni", "slime");
+			Models("0002", "0003", "0004", "slime", "goblin");
 			Assert.True(Engine.RunUntil(() => State() == "BattleStart", 900));
+			Cameras();
+			return game;
+		}
+
+		// The missing art: the battle's camera clips (Resources Animations/Battle/cameras), a still shot each.
+		static void Cameras()
+		{
+			var manager = Battle().View3D.viewCameara.Manager;
+			foreach (Peltevex.Scenes.Battle.CameraType t in Enum.GetValues(typeof(Peltevex.Scenes.Battle.CameraType)))
+				manager.add(Peltevex.Scenes.Battle.CameraTypeName.get(t)).add(new Peltevex.Scenes.Battle.CameraAnimation.Node { originOffset_ = new Vector3(0, 3, -12), fovy_ = 45, fovyMax_ = 90 });
+		}
+
+		// A tap skips the start presentation; then the first devil's command waits.
+		static Booted ToCommand()
+		{
+			var game = ToBattle();
+			Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.UI.BattleStartView>() != null, 300));
+			Engine.Run(30);
+			Input.SetMouseButton(0, true);
+			Engine.Step();
+			Input.SetMouseButton(0, false);
+			Assert.True(Command());
 			return game;
 		}
 
@@ -142,14 +233,14 @@ namespace Tests
 			try
 			{
 				var entry = game.Server.Last("BattleEntry");
-				Assert.Equal(new[] { "11", "1", "0", "1" }, new[] { entry.Get("stage"), entry.Get("main_smn"), entry.Get("sub_smn"), entry.Get("main_idx") });
+				Assert.Equal(new[] { "11", "1", "0", "2" }, new[] { entry.Get("stage"), entry.Get("main_smn"), entry.Get("sub_smn"), entry.Get("main_idx") });
 				Assert.Equal("0", entry.Get("is_auto"));
 				Assert.Equal("Battle", Booted.Current);
 				// the Load scene loaded what GetBattleAssetBundle listed from the reply: the stage, the party's and the enemies' models
-				foreach (var name in new[] { "st_001.unity", "dvl_mdl_imp.prefab", "dvl_mdl_oni.prefab", "dvl_mdl_slime.prefab", "vo_chr_smn_0001.acb" })
+				foreach (var name in new[] { "st_001.unity", "dvl_mdl_0002.prefab", "dvl_mdl_0003.prefab", "dvl_mdl_0004.prefab", "dvl_mdl_slime.prefab", "vo_chr_smn_0001.acb" })
 					Assert.True(TALVORA.Ab.Manager.GetData(name).IsLoaded, name);
 				var model = Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Model;
-				Assert.Equal(new[] { "Imp", "Imp", "Oni" }, Enumerable.Range(0, model.PlayerGroup.Length).Select(i => model.PlayerGroup[i].Name).OrderBy(n => n));
+				Assert.Equal(new[] { "Angel", "Kodama", "Lilim" }, Enumerable.Range(0, model.PlayerGroup.Length).Select(i => model.PlayerGroup[i].Name).OrderBy(n => n));
 				Assert.Equal("Slime", model.EnemyGroup[0].Name);
 				Assert.Equal(1, model.Wave);
 			}
@@ -171,6 +262,34 @@ namespace Tests
 				Input.SetMouseButton(0, false);
 				Assert.True(Engine.RunUntil(() => State() == "WaveStart", 60));
 				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.UI.BattleStartView>());
+			}
+			finally { EndInside(); }
+		}
+
+		[Fact]
+		public void ThePlayerPicksATargetAndASkillSpendsPressTurnsAndTheEnemiesAct()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToCommand())
+			try
+			{
+				var model = Model();
+				Assert.Equal(6, model.PlayerGroup.PressTurn.Count);   // a full icon (2 halves) a devil
+				TapEnemy(1);
+				Assert.Equal(1, Battle().TargetEnemyIndex);
+				Skill("Hex");   // the most agile, Lilim, acts first
+				Assert.True(Play(() => State() == "PlayerAction", 10));
+				Assert.True(Command());
+				Assert.Equal(new[] { 300, 406 }, new[] { model.EnemyGroup[0].HP, model.EnemyGroup[1].HP });
+				Assert.Equal(4, model.PlayerGroup.PressTurn.Count);
+				Assert.True(Host.BootScene.Press("battle_btn_pass/btn_"));   // Kodama passes: half an icon
+				Assert.True(Play(() => model.PlayerGroup.PressTurn.Count == 3, 300));
+				// the others pass (the helper Angel acts on its own) until the icons are spent; then the enemies act
+				Assert.True(Pass(() => State() == "EnemyStart", 1500));
+				Assert.True(Command(900));
+				Assert.Equal(2, Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Turn);
+				Assert.True(Enumerable.Range(0, model.PlayerGroup.Length).Sum(i => model.PlayerGroup[i].HPMax - model.PlayerGroup[i].HP) > 0);
+				Assert.Equal(6, model.PlayerGroup.PressTurn.Count);
 			}
 			finally { EndInside(); }
 		}

@@ -184,12 +184,12 @@ namespace Peltevex.Scenes.Battle
     }
 
     /// <summary>
-    /// Control.flags_ (BitVector32) のマスク。BtnSkipPress は画面タップ (FLAG_START_TOUCH) と同じビット
+    /// Control.flags_ (BitVector32) のマスク。BtnSkipPress は画面タップ (FLAG_START_TOUCH) と同じビット、ExcactionConnect は次ウェーブ受信 (FlagNextBattleReceived) と同じビット
     /// </summary>
     public enum BitFlag
     {
         BtnSkipPress = 2,
         DisableWipe = 4,
-        ExcactionConnect = 32,
+        ExcactionConnect = 16,
     }
 }
