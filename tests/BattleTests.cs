@@ -9,24 +9,22 @@ namespace Tests
 	// The battle from a quest party screen: BattleEntry, Load, Battle.
 	public class BattleTests
 	{
-		// What the quest party screen does on its battle button (BattleQuestParty.Control.MoveBattle): BattleEntry, then Load → Battle.
-		static void Entry(int quest)
+		// From the story map's first quest and its helper Aoi (an Angel) to the party screen, the leader's second party (Lilim, Kodama) chosen.
+		static Booted ToParty()
 		{
-			new Peltevex.Scenes.Battle.Connect().RequestEntry(quest, 1, 0, 2, 0, 0, (res, code, msg) =>
-			{
-				var entry = (Peltevex.Http.Battle.BattleEntryResponse)res;
-				var next = Peltevex.Sys.Scene.Attribute.NoReturnNoAnim;
-				var arg = new Peltevex.Scenes.Battle.Argument(res, quest, "Area", 1, 0, 0, false, false, false, false);
-				arg.SetDrop(true, true);
-				arg.SetQuest(1);
-				next.arg = arg;
-				var attr = Peltevex.Sys.Scene.Attribute.Backable;
-				attr.unload = true;
-				attr.wipe = Peltevex.Sys.Scene.Wipe.Battle;
-				attr.arg = new Peltevex.Scenes.Load.Argument(Peltevex.Game.Load.Model.GetBattleAssetBundle(entry.btl_bd, entry.stage_name, entry.parties,
-					entry.enemies, entry.enemy_src, entry.item, entry.helper, entry.smn_skl_support_list), "Battle", next);
-				Peltevex.Sys.Scene.Manager.Change("Load", attr, null);
-			});
+			var game = MapTests.ToQuestList();
+			// the missing art: the auto-play button's "on" mark, hidden until the button is set
+			((GameObject)Part(((GameObject)Resources.Load("Prefabs/AutoPlay/autoplay_btn")).GetComponent<Peltevex.Game.AutoPlay.ButtonView>(), "goOn")).SetActive(false);
+			MapTests.Press(MapTests.Row(102), "btnQuest");
+			Assert.True(game.RunTo("Helper", 300));
+			Engine.Run(10);
+			Assert.True(Host.BootScene.Press("itemViewExp/btn"));
+			Assert.True(game.RunTo("BattleQuestParty", 300));
+			Engine.Run(10);
+			var party = MapTests.Views<Peltevex.Game.BattleParty.ItemView>().Single();
+			var rows = (Array)Part(party, "partyIndex");
+			((UnityEngine.UI.Toggle)rows.GetValue(1).GetType().GetField("tgl").GetValue(rows.GetValue(1))).isOn = true;
+			return game;
 		}
 
 		// The missing art: the battle view prefab's unit positions (the formations place them), and the 3-D stage scene's camera (with its child camera), stage view and effect pools.
@@ -184,14 +182,13 @@ namespace Tests
 			return c == null ? null : Enum.GetName(typeof(Peltevex.Scenes.Battle.Control).GetNestedType("State", Any), ((TALVORA.Common.Mode)Part(c, "mode_")).get());
 		}
 
-		// From Home to a battle as the quest party screen starts one, with the art the stage and views lack.
+		// The party screen's battle button (BattleEntry, then Load → Battle), with the art the stage and views lack.
 		static Booted ToBattle()
 		{
-			var game = LoginTests.ToHome();
-			game.CloseNotice();
+			var game = ToParty();
 			Stage();
 			BattleUi();
-			Entry(11);
+			Assert.True(Host.BootScene.Press("battle_quest_party_ui/btnBattle"));
 			Models("0002", "0003", "0004", "slime", "goblin");
 			Assert.True(Engine.RunUntil(() => State() == "BattleStart", 900));
 			Cameras();
@@ -233,7 +230,7 @@ namespace Tests
 			try
 			{
 				var entry = game.Server.Last("BattleEntry");
-				Assert.Equal(new[] { "11", "1", "0", "2" }, new[] { entry.Get("stage"), entry.Get("main_smn"), entry.Get("sub_smn"), entry.Get("main_idx") });
+				Assert.Equal(new[] { "102", "1", "0", "2", "200002" }, new[] { entry.Get("stage"), entry.Get("main_smn"), entry.Get("sub_smn"), entry.Get("main_idx"), entry.Get("helper") });
 				Assert.Equal("0", entry.Get("is_auto"));
 				Assert.Equal("Battle", Booted.Current);
 				// the Load scene loaded what GetBattleAssetBundle listed from the reply: the stage, the party's and the enemies' models
