@@ -276,5 +276,41 @@ namespace Tests
 				Assert.Equal(107, Peltevex.Game.DevilList.Model.OrgDevils.Single(d => d.uniq == 503).skl[2].id);
 			}
 		}
+
+		[Fact]
+		public void SkillPointTurnsFodderIntoTheBasesSkillPoints()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Prefab("Prefabs/SkillPoint/learn_point_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Rows<Peltevex.Scenes.SkillPoint.Confirm.View>("Prefabs/SkillPoint/learn_point_confirm_ui", "btnRoot");
+				Menu(game, "learn_root", null);
+				Menu(game, "choose_01_root", "SkillPoint");
+				Assert.NotNull(game.Server.Last("LearnPointGet"));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SkillPoint.View>();
+				((Animator)Field(view, "baseDevilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(503);
+				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>(), v => v.Devil != null && v.Devil.uniq == 511);   // a Pixie gives an Angel no points: not offered
+				Tap(533);
+				Tap(504);
+				Assert.Equal(new[] { "29" }, Texts("afterSkillPointText"));   // 20, + 5 + grade 10 / 5 for the same devil, + 2 for the same rarity
+				Assert.True(Host.BootScene.Press("learn_point_ui/okButton"));
+				Engine.Run(30);
+				Assert.Equal("SkillPoint.Confirm", Booted.Current);
+				Assert.True(Host.BootScene.Press("learn_point_confirm_ui/btnYes"));
+				Engine.Run(30);
+				Assert.True(game.RunTo("SkillPoint.SkillPointResult", 600));
+				Engine.Run(60);
+				Assert.Contains("learn_point_get", Booted.Texts());
+				var exec = game.Server.Last("LearnPointGetExec");
+				Assert.Equal("503", exec.Get("base_devil"));
+				Assert.Equal(new[] { "533", "504" }, exec.GetAll("ingredient_devils"));
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("SkillPoint", 300));
+				Assert.Equal(new long[] { 503, 511 }, Peltevex.Game.DevilList.Model.OrgDevils.Select(d => d.uniq).OrderBy(u => u));   // the fodder is spent
+				Assert.Equal(29, Peltevex.Game.DevilList.Model.OrgDevils.Single(d => d.uniq == 503).spt);
+			}
+		}
 	}
 }
