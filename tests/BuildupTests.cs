@@ -312,5 +312,29 @@ namespace Tests
 				Assert.Equal(29, Peltevex.Game.DevilList.Model.OrgDevils.Single(d => d.uniq == 503).spt);
 			}
 		}
+
+		[Fact]
+		public void DevilSaleSellsTheChosenDevilsForMaccaAndTickets()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Menu(game, "dvl_sale_root", "DevilSale");
+				Assert.NotNull(game.Server.Last("DevilSale"));
+				Tap(511);
+				Tap(505);
+				Assert.Equal(new[] { "+600", "+1" }, Booted.Texts().Where(t => t.StartsWith("+")));   // grade 2: 100; grade 30: 500 and a ticket
+				Assert.True(Host.BootScene.Press("devil_sale_ui/okBtn"));
+				Engine.Run(30);
+				Assert.Equal("DevilSale.Confirm", Booted.Current);
+				Assert.True(Host.BootScene.Press("devil_sale_confirm_ui/btnYes"));
+				Engine.Run(60);
+				Assert.Equal(new[] { "511", "505" }, game.Server.Last("DevilSaleExec").GetAll("devils"));
+				Assert.Equal(new[] { "600 Macca", "1 ticket" }, Booted.Texts().Where(t => t.Contains(" ") && !t.StartsWith("[")));   // the prizes dialog
+				Assert.Equal(12600, Peltevex.Game.PlayerInfo.Model.User.mc);
+				Assert.Equal(1, Peltevex.Game.PlayerInfo.Model.Ticket);
+				Assert.Equal(new long[] { 503, 504 }, Peltevex.Game.DevilList.Model.OrgDevils.Select(d => d.uniq).OrderBy(u => u));
+			}
+		}
 	}
 }
