@@ -29,9 +29,8 @@ namespace Tests
 				var slots = Array.CreateInstance(type, n);
 				for (int i = 0; i < n && !field.StartsWith("-"); i++)
 				{
-					var slot = new GameObject(field + i);
-					slot.transform.SetParent(view.transform);
-					slots.SetValue(type == typeof(GameObject) ? slot : type == typeof(Transform) ? slot.transform : (object)slot.AddComponent(type), i);
+					var slot = view.transform.Find(field + i).gameObject;   // a blank part of the placeholder prefab
+					slots.SetValue(type == typeof(GameObject) ? slot : type == typeof(Transform) ? slot.transform : (object)slot.GetComponent(type), i);
 				}
 				f.SetValue(view, slots);
 			}
@@ -57,6 +56,13 @@ namespace Tests
 			var evt = (Component)Field(icon, "evt");
 			UnityEngine.EventSystems.ExecuteEvents.Execute(evt.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 			Engine.Run(5);
+		}
+
+		// Presses the button of that "parent/name" inside a view (where other screens under it have one of the same name).
+		public static void Press(Component view, string name)
+		{
+			var button = view.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.transform.parent.name + "/" + b.name == name);
+			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 		}
 
 		public static void Dump(string what)

@@ -1,0 +1,142 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Tests.BuildupTests;
+
+namespace Tests
+{
+	// Gear (magatama) from the build-up hub's gear choice: the devil to equip, the gear list and what they lead to.
+	public class MagatamaTests
+	{
+		// The missing art is supplied here: the gear list's six part tabs (five parts and all).
+		static void Parts()
+		{
+			var view = Prefab("Prefabs/Magatama/magatama_list_ui").GetComponent<Peltevex.Scenes.Magatama.List.View>();
+			var parts = new Peltevex.Scenes.Magatama.List.View.Part[6];
+			for (int i = 0; i < parts.Length; i++)
+			{
+				var tab = new GameObject("part" + i);
+				tab.transform.SetParent(view.transform);
+				parts[i] = new Peltevex.Scenes.Magatama.List.View.Part { btn = tab.AddComponent<UnityEngine.UI.Button>(), anim = tab.AddComponent<Animator>(), num = new GameObject("num").AddComponent<UnityEngine.UI.Text>() };
+				parts[i].num.transform.SetParent(tab.transform);
+			}
+			typeof(Peltevex.Scenes.Magatama.List.View).GetField("parts", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(view, parts);
+		}
+
+		// The missing art is supplied here: the equip screen's five part slots and stats, and its two gear dialogs.
+		static void Slots()
+		{
+			Slots<Peltevex.Scenes.Magatama.Equip.View>("Prefabs/Magatama/magatama_equip_ui", 5, "txt_title", "txt_value", "txt_plus", "base_maga_root", "maga_icon_anim", "maga_base_anim", "maga_icon", "maga_back",
+				"maga_lv_txt", "maga_lv_val", "maga_rare", "maga_btns", "goEmpty", "rimgEmpty");
+			Slots<Peltevex.Scenes.Magatama.Equip.View>("Prefabs/Magatama/magatama_equip_ui", 2, "maga_dlg");
+		}
+
+		static string[] Texts(string name)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.name == name).Select(t => t.text).ToArray();
+		}
+
+		static void ToList(Booted game)
+		{
+			Parts();
+			Menu(game, "magatama_root", null);
+			Menu(game, "choose_01_root", "Magatama.List");
+		}
+
+		[Fact]
+		public void ListEnhancesAGem()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				ToList(game);
+				Assert.Equal("0", game.Server.Last("Magatama").Get("is_equip"));
+				Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Magatama.UI.MagaItemView>().First(v => v.Uniq == 705));
+				Assert.True(Host.BootScene.Press("maga_dlg/btnEnhance"));
+				Engine.Run(30);
+				Assert.Equal("Magatama.Enhance", Booted.Current);
+				Assert.Contains("[cus icon=item_ic_macca]120", Booted.Texts());   // enhace_cost_1 at level 1
+				Assert.Contains("+12", Booted.Texts());   // HP 10 + the next level's 12
+				Assert.True(Host.BootScene.Press("magatama_enhance/btnYes"));
+				Engine.Run(30);
+				var enhance = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.Enhance.View>();
+				Booted.ClipEnds(enhance);
+				var clip = (Animator)Field(enhance, "anim");   // the enhance clip's event, then its controller returning to rest
+				clip.Play("maga_enhance_confirm_ui_eff_return");
+				Engine.Run(2);
+				clip.Play("maga_enhance_confirm_ui_stay");
+				Engine.Run(60);
+				Assert.Equal(new[] { "705", "0" }, new[] { "mgtm", "tut_devil" }.Select(game.Server.Last("MagatamaEnhance").Get));
+				Assert.Contains("[cus icon=item_ic_macca]140", Booted.Texts(enhance));   // the next level's cost: the screen stays for another
+				Assert.Equal(11900, Peltevex.Game.PlayerInfo.Model.User.mc);
+				Press(enhance, "button_back/btn");
+				Assert.True(game.RunTo("Magatama.List", 300));
+				Engine.Run(30);
+				Assert.Equal(new[] { "1", "2", "2", "3", "5" }, Texts("lvVal").OrderBy(t => t));   // the crest's row now at level 2
+			}
+		}
+
+		// From the hub's gear choice to the equip screen of that devil, with the gear dialog layer idle.
+		static void ToEquip(Booted game, long uniq)
+		{
+			Slots();
+			Menu(game, "magatama_root", null);
+			Menu(game, "choose_00_root", "Magatama.SelectDevil");
+			Tap(uniq);
+			Assert.True(game.RunTo("Magatama.Equip", 300));
+			Engine.Run(30);
+			((Animator)Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.Equip.View>(), "anim")).Play("list_dlg_wait", 1);   // the gear dialog layer's idle state, its controller's default
+		}
+
+		[Fact]
+		public void EquipSetsAGemInTheChosenDevilsSlot()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				ToEquip(game, 501);
+				Assert.Equal("1", game.Server.Last("Magatama").Get("is_equip"));
+				Assert.Contains("Pixie", Booted.Texts());
+				Assert.True(Host.BootScene.Press("magatama_equip_ui/maga_btns0"));   // the empty head slot lists the head gear not worn
+				Engine.Run(10);
+				Assert.Equal(new long[] { 705 }, UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Magatama.UI.MagaItemView>().Select(v => v.Uniq));
+				Tap(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.UI.MagaItemView>());
+				Assert.Contains("Warrior Crest", Booted.Texts());
+				Assert.True(Host.BootScene.Press("maga_dlg1/btnSet"));
+				Engine.Run(30);
+				Assert.Equal("Magatama.Set", Booted.Current);
+				Assert.Equal(new[] { "705" }, game.Server.Last("MagatamaChecked").GetAll("chk_mgtms"));   // the new gear, once seen
+				Assert.True(Host.BootScene.Press("magatama_set/btnYes"));
+				Assert.True(game.RunTo("Magatama.Equip", 300));
+				var set = game.Server.Last("MagatamaSet");
+				Assert.Equal(new[] { "501", "1", "705" }, new[] { "devil_uniq", "part", "mgtm" }.Select(set.Get));
+				Assert.Contains("130", Booted.Texts());   // Pixie's HP with the crest on
+			}
+		}
+
+		[Fact]
+		public void EquipRemovesAWornGemForItsRarityCost()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				ToEquip(game, 506);
+				Assert.True(Host.BootScene.Press("magatama_equip_ui/maga_btns3"));   // the body slot, which wears the rarity-2 mail
+				Engine.Run(10);
+				Assert.Contains("Warrior Mail", Booted.Texts());
+				Assert.True(Host.BootScene.Press("maga_dlg0/btnSet"));   // worn gear: its dialog's set button takes it off
+				Engine.Run(30);
+				Assert.Equal("Magatama.Remove", Booted.Current);
+				Assert.Contains("[cus icon=item_ic_macca]100", Booted.Texts());   // mgtm_prm's remove cost for rarity 2
+				Assert.True(Host.BootScene.Press("magatama_remove/btnYes"));
+				Assert.True(game.RunTo("Magatama.Equip", 300));
+				Engine.Run(30);
+				var remove = game.Server.Last("MagatamaRemove");
+				Assert.Equal(new[] { "506", "4" }, new[] { "devil_uniq", "part" }.Select(remove.Get));
+				Assert.Equal(11900, Peltevex.Game.PlayerInfo.Model.User.mc);
+				Assert.Contains("650", Booted.Texts());
+			}
+		}
+	}
+}
