@@ -77,6 +77,77 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void ListSellsAGemWithTheSellBonus()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				ToList(game);
+				Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Magatama.UI.MagaItemView>().First(v => v.Uniq == 704));
+				Assert.True(Host.BootScene.Press("maga_dlg/btnSell"));
+				Engine.Run(30);
+				Assert.Equal("Magatama.Sell", Booted.Current);
+				Assert.Contains("[cus icon=item_ic_macca]220", Booted.Texts());   // price 200 and the 10% sell bonus
+				Assert.True(Host.BootScene.Press("magatama_sell/btnYes"));
+				Engine.Run(30);
+				Assert.Equal(new[] { "704" }, game.Server.Last("MagatamaSell").GetAll("mgtms"));
+				var done = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.True(Host.BootScene.Press(done.Buttons[0].name + "/btn"));
+				Assert.True(game.RunTo("Magatama.List", 300));
+				Assert.Equal(12220, Peltevex.Game.PlayerInfo.Model.User.mc);   // the price the server paid
+				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Magatama.UI.MagaItemView>(), v => v.Uniq == 704);
+			}
+		}
+
+		[Fact]
+		public void BundleSaleSellsThePartsUnwornGems()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				ToList(game);
+				var list = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.List.View>();
+				((Animator)Field(list, "anim")).Play("maga_sell_mode_off", 2);   // the sell-mode layer's idle state, its controller's default
+				Assert.True(Host.BootScene.Press("magatama_list_ui/part0"));   // the head tab: the worn crest 701 and the spare 705
+				Engine.Run(10);
+				Assert.True(Host.BootScene.Press("magatama_list_ui/sell_mode_btn"));
+				Engine.Run(10);
+				Assert.True(Host.BootScene.Press("magatama_list_ui/bundlesale_btn"));
+				Engine.Run(30);
+				Assert.Equal("Magatama.BundleSale", Booted.Current);
+				Assert.Contains("[cus icon=item_ic_macca]110", Booted.Texts());   // the spare crest's 100 and the 10% bonus: the worn one is kept
+				game.Server.Reply("MagatamaSell", "{\"res_code\":0,\"price\":110}");
+				Assert.True(Host.BootScene.Press("magatama_sell/btnYes"));
+				Engine.Run(30);
+				Assert.Equal(new[] { "705" }, game.Server.Last("MagatamaSell").GetAll("mgtms"));
+				var done = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.Contains("magatama_sell_result", Booted.Texts(done));
+				Assert.True(Host.BootScene.Press(done.Buttons[0].name + "/btn"));
+				Assert.True(game.RunTo("Magatama.List", 300));
+				Engine.Run(30);
+				Assert.Equal(12110, Peltevex.Game.PlayerInfo.Model.User.mc);
+				Assert.Equal(new long[] { 701 }, UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Magatama.UI.MagaItemView>().Select(v => v.Uniq));
+			}
+		}
+
+		[Fact]
+		public void SeriesEffectListShowsEachSeriesAndClosesBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				ToList(game);
+				Assert.True(Host.BootScene.Press("magatama_list_ui/set_eff_list_btn"));
+				Engine.Run(30);
+				Assert.Equal("Magatama.SeriesEffectList", Booted.Current);
+				var dialog = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.SeriesEffectList.View>();
+				Assert.Equal(new[] { "Sage", "Warrior" }, Texts("seriesName").OrderBy(t => t));   // the master data's two series
+				Press(dialog, "button_back/btn");
+				Assert.True(game.RunTo("Magatama.List", 300));
+			}
+		}
+
 		// From the hub's gear choice to the equip screen of that devil, with the gear dialog layer idle.
 		static void ToEquip(Booted game, long uniq)
 		{

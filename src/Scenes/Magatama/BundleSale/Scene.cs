@@ -72,13 +72,14 @@ namespace Peltevex.Scenes.Magatama.BundleSale
 
 		private void ReceiveArgument(string prevSceneId, Argument arg)
 		{
-			model_.mgtms = arg.mgtms;
+			// 装備中の魔石は売却できないので除く
+			model_.mgtms = System.Array.FindAll(arg.mgtms, T => !T.equip);
 			model_.sell_bonus_rate = arg.sell_bonus_rate;
 
 			// 売却予定金額とレアリティ毎の個数
 			model_.price = 0;
 			model_.rarityDict = new SortedDictionary<int, int>();
-			foreach (var mag in arg.mgtms) {
+			foreach (var mag in model_.mgtms) {
 				model_.price += mag.prc;
 
 				var bd = Common.Context.FindMagatama(mag.id);
