@@ -113,7 +113,7 @@ namespace Peltevex.Game.Fusion
 				int index = raceA * size + raceB;
 				int start = raceA * (raceA + 1) / 2;
 				index -= start;
-				return (0 <= index && index < tbl.Length) ? tbl[index] : 0;
+				return (0 <= raceA && raceB < size) ? tbl[index] : 0;
             }
 
 			public int Size { get { return size; } }
