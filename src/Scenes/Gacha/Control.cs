@@ -359,7 +359,7 @@ namespace Peltevex.Scenes.Gacha
 
                 // Exchanges use a separate request and stay on this screen; other categories go on
                 // to the result scene.
-                if (gacha.category == (int)Model.Category.Exchange)
+                if (model_.nowCategory == Model.Category.Exchange)
                 {
                     scene_.OnStopControl();
                     connect.RequestExchangeExec(gacha.id, (_res, res_code) =>

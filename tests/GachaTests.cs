@@ -1,0 +1,95 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Peltevex.Scenes.GachaScene;
+
+namespace Tests
+{
+	// The gacha from Home's footer: its list (Gacha.json: 21 gems, 22 medals, 23 shards), the lineup page, the shard
+	// exchange, and a draw's reveal and result list.
+	public class GachaTests
+	{
+		static Booted ToGacha()
+		{
+			var game = LoginTests.ToHome();
+			// The draw scene's 3-D stage (art): the "gacha" scene's root tagged "scene", holding the reveal's View3D.
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "gacha") Object.Instantiate(Art.Prefab("gacha").GetComponent<View3D>()).tag = "scene"; };
+			game.CloseNotice();
+			Assert.True(Host.BootScene.Press("main_menu/btnGacha"));
+			Assert.True(game.RunTo("Gacha", 900));
+			Engine.Run(60);
+			return game;
+		}
+
+		// The end of a clip of the reveal (art): its receiver gets the clip's event.
+		static void ClipEnds(Component view, string receiver, int id = 0)
+		{
+			((Peltevex.Common.Animation.EventReceiver)Art.Field(view, receiver)).OnAnimationEvent(id);
+			Engine.Run(10);
+		}
+
+		[Fact]
+		public void DrawRevealsEachDevilThenListsThemAndGoesBackToTheList()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGacha())
+			{
+				Assert.True(Host.BootScene.Press("btnViewExec/btn"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));
+				Assert.True(game.RunTo("GachaScene", 900));
+				Engine.Run(30);
+				Booted.ClipEnds(Object.FindObjectOfType<View3D>(), 1);   // the 3-D summoning clip's end (art)
+				var view = Object.FindObjectOfType<View>();
+				foreach (var greeting in new[] { "I shall keep you company.", "The forest greets you." })   // GachaExec.json: Lilim, then Kodama
+				{
+					ClipEnds(view, "anim_event");   // the devil's entry clip
+					Assert.Contains(greeting, Booted.Texts());
+					Assert.True(Host.BootScene.Press("gacha_result_ui/btn_next_wall"));
+					ClipEnds(view, "anim_anim_event");   // its exit clip
+				}
+				Assert.True(game.RunTo("GachaScene.GachaResult", 300));
+				var list = Object.FindObjectOfType<Peltevex.Scenes.GachaScene.GachaResult.View>();
+				Assert.Equal(new long[] { 507, 508 }, list.GetComponentsInChildren<Peltevex.Game.Devil.IconSBtnView>().Select(i => (long)i.Devil.uniq));
+				Assert.NotNull(Peltevex.Game.DevilList.Model.GetDevil(508));   // now owned
+				Assert.True(Host.BootScene.Press("gacha_10exec_premier_result_list_ui/btn"));
+				Assert.True(game.RunTo("Gacha", 600));
+			}
+		}
+		[Fact]
+		public void LineupOpensTheDrawsPageAndClosesBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGacha())
+			{
+				Assert.True(Host.BootScene.Press("gacha_premium_item(Clone)(Clone)/btnDetail"));
+				Assert.True(game.RunTo("GachaLineup", 300));
+				var page = Object.FindObjectOfType<Peltevex.Game.WebView.View>().GetComponent<UniWebView>();
+				Assert.Equal(game.Server.Address + "webview/GachaLineupView.do?id=21&lang=" + Peltevex.Common.Static.LanguageServerCode, page.url);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Gacha", 300));
+			}
+		}
+
+		[Fact]
+		public void ExchangeTurnsShardsIntoADevil()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGacha())
+			{
+				var tab = Object.FindObjectsOfType<Peltevex.Common.UI.Tab>().Single(t => t.gameObject.activeInHierarchy);
+				((Peltevex.Common.UI.Tab.Data[])Art.Field(tab, "tabs"))[2].tgl.isOn = true;   // the exchange tab
+				Engine.Run(30);
+				Assert.Contains("25", Booted.Texts());   // shards owned
+				Assert.True(Host.BootScene.Press("btnViewExec/btn"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));
+				Engine.Run(60);
+				Assert.Equal("23", game.Server.Last("ExchangeExec").Get("id"));
+				Assert.Contains("gacha_exchange_exec_msg", Booted.Texts());
+				Assert.Contains("15", Booted.Texts());   // 25 less the 10 spent
+				Assert.Equal(6, Peltevex.Game.DevilList.Model.GetDevil(509).id);   // the Valkyrie is owned
+			}
+		}
+	}
+}
