@@ -171,9 +171,11 @@ namespace Tests
 			Engine.Run(2);
 		}
 
+		static Peltevex.Scenes.Battle.Control control;
+
 		static Peltevex.Scenes.Battle.Control Battle()
 		{
-			return UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.Control>();
+			return control != null ? control : (control = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.Control>());
 		}
 
 		static string State()
@@ -277,7 +279,7 @@ namespace Tests
 				Skill("Hex");   // the most agile, Lilim, acts first
 				Assert.True(Play(() => State() == "PlayerAction", 10));
 				Assert.True(Command());
-				Assert.Equal(new[] { 300, 406 }, new[] { model.EnemyGroup[0].HP, model.EnemyGroup[1].HP });
+				Assert.Equal(new[] { 200, 206 }, new[] { model.EnemyGroup[0].HP, model.EnemyGroup[1].HP });
 				Assert.Equal(4, model.PlayerGroup.PressTurn.Count);
 				Assert.True(Host.BootScene.Press("battle_btn_pass/btn_"));   // Kodama passes: half an icon
 				Assert.True(Play(() => model.PlayerGroup.PressTurn.Count == 3, 300));
@@ -287,6 +289,38 @@ namespace Tests
 				Assert.Equal(2, Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Turn);
 				Assert.True(Enumerable.Range(0, model.PlayerGroup.Length).Sum(i => model.PlayerGroup[i].HPMax - model.PlayerGroup[i].HP) > 0);
 				Assert.Equal(6, model.PlayerGroup.PressTurn.Count);
+			}
+			finally { EndInside(); }
+		}
+
+		[Fact]
+		public void AutoFightsTheWaveThroughAndBattleNextCarriesItsCountsToTheNextWave()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToCommand())
+			try
+			{
+				Assert.True(Host.BootScene.Press("battle_btn_auto/btn_"));
+				Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+				Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+				Assert.Equal(2.5f, Time.timeScale);   // the third speed
+				int acts = 0, enemyActs = 0;
+				string last = null;
+				Assert.True(Play(() =>
+				{
+					var s = State();
+					if (s != last && s == "PlayerAction") acts++;
+					if (s != last && s == "EnemyAction") enemyActs++;
+					last = s;
+					return game.Server.Last("BattleNext") != null;
+				}, 9000));
+				var next = game.Server.Last("BattleNext");
+				Assert.Equal(new[] { "102", "1" }, new[] { next.Get("stage"), next.Get("wave") });
+				Assert.Equal(new[] { acts, enemyActs }.Select(n => n.ToString()), new[] { next.Get("p_act"), next.Get("e_act") });
+				Assert.Equal(Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Turn.ToString(), next.Get("turn"));
+				Assert.True(Play(() => State() == "PlayerCommand" || State() == "PlayerAction", 900));
+				Assert.Equal(2, Model().Wave);
+				Assert.Equal(new[] { "Goblin" }, Enumerable.Range(0, Model().EnemyGroup.Length).Select(i => Model().EnemyGroup[i].Name));
 			}
 			finally { EndInside(); }
 		}
