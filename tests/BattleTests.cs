@@ -64,7 +64,7 @@ namespace Tests
 		// The missing art: a prefab part's array of n blank slots (transforms, game objects or components).
 		static void Slots(object part, string field, int n)
 		{
-			var f = part.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+			var f = Field(part, field);
 			var type = f.FieldType.GetElementType();
 			var slots = Array.CreateInstance(type, n);
 			for (int i = 0; i < n; i++)
@@ -78,14 +78,21 @@ namespace Tests
 
 		const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
 
+		// A field of the object's class or of a class it derives from.
+		static System.Reflection.FieldInfo Field(object owner, string name)
+		{
+			for (var t = owner.GetType(); ; t = t.BaseType)
+				if (t.GetField(name, Any) != null) return t.GetField(name, Any);
+		}
+
 		static void Set(object owner, string field, object value)
 		{
-			owner.GetType().GetField(field, Any).SetValue(owner, value);
+			Field(owner, field).SetValue(owner, value);
 		}
 
 		static object Part(object owner, string field)
 		{
-			return owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(owner);
+			return Field(owner, field).GetValue(owner);
 		}
 
 		static T Ui<T>(string name) where T : Component
@@ -323,6 +330,61 @@ namespace Tests
 				Assert.Equal(new[] { "Goblin" }, Enumerable.Range(0, Model().EnemyGroup.Length).Select(i => Model().EnemyGroup[i].Name));
 			}
 			finally { EndInside(); }
+		}
+
+		// A quest of one wave: the reply's wave count is all that changes.
+		static void OneWave()
+		{
+			Booted.Replies = server => server.Reply("BattleEntry", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "BattleEntry.json")).Replace("\"wave_max\": 2", "\"wave_max\": 1"));
+		}
+
+		// Auto mode at the third speed.
+		static void Auto()
+		{
+			Assert.True(Host.BootScene.Press("battle_btn_auto/btn_"));
+			Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+			Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+		}
+
+		// The missing art: an animator controller's move to the state its view waits for.
+		static void Reach(Component view, string state)
+		{
+			((Animator)Part(view, "anim")).Play(state);
+			Engine.Run(90);
+		}
+
+		[Fact]
+		public void AWinSendsBattleResultAndTheResultShowsTheRewardsAndLevelUpsThenTheQuestList()
+		{
+			if (Booted.Fresh(this)) return;
+			OneWave();
+			using (var game = ToCommand())
+			{
+				// the missing art: the result's four devil places
+				Slots(((GameObject)Resources.Load("Prefabs/Result/result_solo")).GetComponent<Peltevex.Scenes.Result.ViewSolo>(), "devilRoot4_1", 4);
+				Auto();
+				Assert.True(Play(() => game.RunTo("Result", 1), 9000));
+				var sent = game.Server.Last("BattleResult");
+				Assert.Equal(new[] { "102", "1", "0", "0" }, new[] { sent.Get("stage"), sent.Get("result"), sent.Get("mem_cnt"), sent.Get("dtcr_err") });
+				Engine.Run(30);
+				Reach(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Result.View>(), "result_solo_a_stay");
+				Assert.Contains("Summoner", Booted.Texts());
+				Assert.Contains("280", Booted.Texts());   // the summoner's exp to the next level after the 120 gained
+				Assert.True(Host.BootScene.Press("result_solo/btnNext"));
+				Engine.Run(10);
+				foreach (var devil in UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Result.DevilView>()) Reach(devil, "result_chara_stay");
+				var kodama = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Result.DevilView>().Single(v => Booted.Texts(v).Contains("Kodama"));
+				Assert.Contains("9", Booted.Texts(kodama));   // a level up from 8
+				Assert.NotNull(kodama.GetComponentInChildren<Peltevex.Scenes.Result.LevelUpView>());
+				Assert.True(Host.BootScene.Press("result_solo/btnNext"));
+				Engine.Run(60);
+				Assert.Contains("Sora", Booted.Texts());   // the assist, a stranger: offered friendship
+				Assert.True(Host.BootScene.Press("result_assist/btnFriendOffer"));
+				Engine.Run(30);
+				Assert.Equal("200004", game.Server.Last("FriendOffer").Get("user_id"));
+				Assert.True(Host.BootScene.Press("result_solo/btnNext"));
+				Assert.True(game.RunTo("Map.QuestList", 600));
+			}
 		}
 	}
 }

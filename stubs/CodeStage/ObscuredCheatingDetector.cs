@@ -1,6 +1,7 @@
 // Stand-in for CodeStage Anti-Cheat Toolkit's ObscuredCheatingDetector (CodeStage.AntiCheat.Detectors).
 // StartDetection(callback) starts it and it never fires on its own: the callback runs only when an
 // obscured value is read whose plain copy differs from its hidden value. Dispose stops and removes it.
+// As the toolkit's detectors keep alive by default, the running one survives scene loads.
 using System;
 using UnityEngine;
 
@@ -17,7 +18,7 @@ namespace CodeStage.AntiCheat.Detectors
 		public static void StartDetection(Action callback)
 		{
 			if (instance == null)
-				instance = new GameObject("Anti-Cheat Toolkit Detectors").AddComponent<ObscuredCheatingDetector>();
+				new GameObject("Anti-Cheat Toolkit Detectors").AddComponent<ObscuredCheatingDetector>();
 			instance.detectionCallback = callback;
 			instance.running = true;
 		}
@@ -49,7 +50,10 @@ namespace CodeStage.AntiCheat.Detectors
 		void Awake()
 		{
 			if (instance == null)
+			{
 				instance = this;
+				DontDestroyOnLoad(gameObject);
+			}
 		}
 
 		void OnDestroy()
