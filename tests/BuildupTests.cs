@@ -21,7 +21,12 @@ namespace Tests
 		// The missing art is supplied here: a prefab's array of n parts (blank objects, or for "-name" empty entries the code fills).
 		public static void Slots<T>(string prefab, int n, params string[] fields) where T : Component
 		{
-			var view = Prefab(prefab).GetComponent<T>();
+			Slots<T>(Prefab(prefab), n, fields);
+		}
+
+		public static void Slots<T>(GameObject prefab, int n, params string[] fields) where T : Component
+		{
+			var view = prefab.GetComponent<T>();
 			foreach (var field in fields)
 			{
 				var f = typeof(T).GetField(field.TrimStart('-'), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);

@@ -148,6 +148,91 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void GearBoxFromTheItemsOpensIntoAGem()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				Assert.True(Host.BootScene.Press("main_menu/btnItem"));
+				Assert.True(game.RunTo("ItemList", 600));
+				Engine.Run(30);
+				var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.ItemList.ItemView>().First(v => Booted.Texts(v).Contains("Gear box"));
+				Press(row, "itemPrefab(Clone)/use_btn");
+				Engine.Run(30);
+				Assert.Equal("MagatamaBox.Confirm", Booted.Current);   // box 5 has no part or series choice
+				Assert.True(Host.BootScene.Press("magatama_box_confirm_ui/btn_decision"));
+				Engine.Run(30);
+				var use = game.Server.Last("ItemUse");
+				Assert.Equal(new[] { "2000", "1" }, new[] { "id", "num" }.Select(use.Get));
+				Assert.Contains("Sage Bracer", Booted.Texts());   // the gem it gave
+				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.MagatamaBox.Confirm.View>());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // close
+				Assert.True(game.RunTo("ItemList", 300));
+			}
+		}
+
+		// The missing art is supplied here: the chosen box's five part buttons.
+		static void PartButtons()
+		{
+			var view = Prefab("Prefabs/MagatamaBox/magatama_box_select_ui").GetComponent<Peltevex.Scenes.MagatamaBox.View>();
+			var parts = Array.CreateInstance(typeof(Peltevex.Scenes.MagatamaBox.View).GetNestedType("PartButton", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic), 5);
+			for (int i = 0; i < parts.Length; i++)
+			{
+				var part = view.transform.Find("part" + i).gameObject;
+				var entry = Activator.CreateInstance(parts.GetType().GetElementType(), true);
+				entry.GetType().GetField("btn").SetValue(entry, part.GetComponent<UnityEngine.UI.Button>());
+				entry.GetType().GetField("anim").SetValue(entry, part.GetComponent<Animator>());
+				parts.SetValue(entry, i);
+			}
+			typeof(Peltevex.Scenes.MagatamaBox.View).GetField("parts", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(view, parts);
+			Slots<Peltevex.Scenes.MagatamaBox.LineView>((GameObject)Field(Field(view, "rscr"), "itemPrefab"), 2, "alpha_items");   // and its series rows' two masks
+		}
+
+		[Fact]
+		public void ChosenGearBoxFromThePresentsOpensIntoTheChosenPartAndSeries()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				PartButtons();
+				Assert.True(Host.BootScene.Press("home_ui/btn"));   // Home's first corner button: the present box
+				Assert.True(game.RunTo("Present", 600));
+				Engine.Run(30);
+				var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Present.ItemView>().First(v => Booted.Texts(v).Contains("Chosen gear box"));
+				Press(row, "itemPrefab(Clone)/btnPresent");
+				Assert.True(game.RunTo("MagatamaBox", 300));   // box 6 lets the part and series be chosen
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("magatama_box_select_ui/btn_rate"));
+				Assert.True(game.RunTo("MagatamaBox.Rate", 300));
+				var page = UnityEngine.Object.FindObjectOfType<Peltevex.Game.WebView.View>().GetComponent<UniWebView>();
+				Assert.StartsWith(TALVORA.Http.Manager.ServerRoot["sim"] + "webview/MagatamaLineupView.do?id=2001&category=2&lang=", page.url);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("MagatamaBox", 300));
+				Assert.True(Host.BootScene.Press("magatama_box_select_ui/btn_decision"));
+				Engine.Run(5);
+				Assert.Equal("MagatamaBox", Booted.Current);   // refused without a part and a series
+				Assert.True(Host.BootScene.Press("magatama_box_select_ui/part4"));   // legs
+				var sage = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.MagatamaBox.ItemView>().First(v => (int)Field(v, "series_id") == 2);
+				Press(sage, sage.name + "/btn");
+				Assert.True(Host.BootScene.Press("magatama_box_select_ui/btn_decision"));
+				Engine.Run(30);
+				Assert.Equal("MagatamaBox.Confirm", Booted.Current);
+				Assert.Contains("Legs", Booted.Texts());
+				Assert.Contains("Sage", Booted.Texts());
+				Assert.True(Host.BootScene.Press("magatama_box_confirm_ui/btn_decision"));
+				Engine.Run(30);
+				var recv = game.Server.Last("PresentRecv");
+				Assert.Equal(new[] { "79", "5", "2" }, new[] { "uniq_id", "part", "series_id" }.Select(recv.Get));
+				Assert.Contains("Sage Greaves", Booted.Texts());
+				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.MagatamaBox.Confirm.View>());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // close
+				Assert.True(game.RunTo("Present", 300));
+			}
+		}
+
 		// From the hub's gear choice to the equip screen of that devil, with the gear dialog layer idle.
 		static void ToEquip(Booted game, long uniq)
 		{
