@@ -165,48 +165,87 @@ namespace Tests
 			}
 		}
 
+		// Evolve from the hub: Pixie 521 at its level cap, Kodama 502 as fodder, through Confirm's warning to the result's stats.
+		static void ToEvolveResult(Booted game)
+		{
+			Prefab("Prefabs/Evolve/evolve_ui").tag = "fusion_ui";   // the list's canvas, which the confirm screen finds by its tag
+			Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 2, "rarityAnim", "evoRarityRoot");
+			Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 5, "ingredientIconButtonRoot", "trsEmptyIcons");
+			Rows<Peltevex.Scenes.Evolve.Confirm.View>("Prefabs/Evolve/evolve_confirm_ui", "btnRoot");
+			Slots<Peltevex.Scenes.Evolve.EvolveResult.View>("Prefabs/Evolve/evolve_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
+			Slots<Peltevex.Scenes.Evolve.EvolveResult.View>("Prefabs/Evolve/evolve_result_ui", 5, "rarityAnim", "rarityAnimEventReceiver", "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+			Menu(game, "evolve_root", "Evolve");
+			var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.View>();
+			((Animator)Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+			Tap(521);
+			Tap(502);
+			Assert.Equal(new[] { "[cus icon=item_ic_macca]500" }, Texts("costTxt"));   // cost table 500 x rarity 1
+			Assert.True(Host.BootScene.Press("evolve_ui/okBtn"));
+			Engine.Run(30);
+			Assert.True(Host.BootScene.Press("evolve_confirm_ui/btnYes"));
+			Engine.Run(30);
+			var warning = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+			Assert.Contains("evolve_devil_warning_msgdevil_warning_party", Booted.Texts(warning));   // Kodama sits in a party
+			Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+			Assert.True(game.RunTo("Evolve.EvolveResult", 600));
+			var events = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.EvolveResult.AnimEventReceiver>();   // the entry clip's events
+			events.OnRarityAnimationStartEvent();
+			events.OnGaugeAnimationStartEvent();
+			events.OnEntryDoneEvent();
+			Engine.Run(300);
+			Assert.Contains("170", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.EvolveResult.View>()));
+		}
+
 		[Fact]
 		public void EvolveRaisesAMaxLevelDevilsRarityAndShowsTheResult()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
-				Prefab("Prefabs/Evolve/evolve_ui").tag = "fusion_ui";   // the list's canvas, which the confirm screen finds by its tag
-				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 2, "rarityAnim", "evoRarityRoot");
-				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 5, "ingredientIconButtonRoot", "trsEmptyIcons");
-				Rows<Peltevex.Scenes.Evolve.Confirm.View>("Prefabs/Evolve/evolve_confirm_ui", "btnRoot");
-				Slots<Peltevex.Scenes.Evolve.EvolveResult.View>("Prefabs/Evolve/evolve_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
-				Slots<Peltevex.Scenes.Evolve.EvolveResult.View>("Prefabs/Evolve/evolve_result_ui", 5, "rarityAnim", "rarityAnimEventReceiver", "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
-				Menu(game, "evolve_root", "Evolve");
+				ToEvolveResult(game);
 				Assert.NotNull(game.Server.Last("Evolve"));
-				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.View>();
-				((Animator)Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
-				Tap(521);
-				Tap(502);
-				Assert.Equal(new[] { "[cus icon=item_ic_macca]500" }, Texts("costTxt"));   // cost table 500 x rarity 1
-				Assert.True(Host.BootScene.Press("evolve_ui/okBtn"));
-				Engine.Run(30);
-				Assert.True(Host.BootScene.Press("evolve_confirm_ui/btnYes"));
-				Engine.Run(30);
-				var warning = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
-				Assert.Contains("evolve_devil_warning_msgdevil_warning_party", Booted.Texts(warning));   // Kodama sits in a party
-				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
-				Assert.True(game.RunTo("Evolve.EvolveResult", 600));
 				var exec = game.Server.Last("EvolveExec");
 				Assert.Equal("521", exec.Get("base_devil"));
 				Assert.Equal(new[] { "502" }, exec.GetAll("ingredient_devils"));
-				var events = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.EvolveResult.AnimEventReceiver>();   // the entry clip's events
-				events.OnRarityAnimationStartEvent();
-				events.OnGaugeAnimationStartEvent();
-				events.OnEntryDoneEvent();
-				Engine.Run(300);
-				Assert.Contains("170", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.EvolveResult.View>()));
 				Assert.True(Host.BootScene.Press("button_next/btn"));
 				Assert.True(game.RunTo("Evolve", 300));
 				Engine.Run(30);
 				var icons = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>();
 				Assert.DoesNotContain(icons, v => v.Devil != null && v.Devil.uniq == 502);   // the fodder is gone
 				Assert.Equal(2, icons.First(v => v.Devil != null && v.Devil.uniq == 521).Devil.rarity);
+			}
+		}
+
+		// The bonus page's clips end as the art's would.
+		static void PlayBonus()
+		{
+			for (int i = 0; i < 120; i++)
+			{
+				foreach (var v in UnityEngine.Object.FindObjectsOfType<Peltevex.Game.LoginBonus.View>()) Booted.ClipEnds(v);
+				Engine.Step();
+			}
+		}
+
+		[Fact]
+		public void EvolveWithALimitedBonusPlaysItsPageBeforeGoingBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				game.Server.Reply("EvolveExec", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "EvolveExec.json")).Replace("\"is_review\"",
+					"\"limited_bonus\": {\"type\":1,\"day\":1,\"title\":\"Evolved\",\"items\":[{\"type\":2,\"id\":1000,\"num\":1},{\"type\":2,\"id\":1000,\"num\":2}],\"devil\":{\"id\":1}}, \"is_review\""));
+				Art.Slots<Peltevex.Game.LoginBonus.PageLimitedView>("Prefabs/LoginBonus/login_bonus_limited", "trsItems", 2);
+				ToEvolveResult(game);
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("Evolve.EvolveLimitedBonus", 300));
+				PlayBonus();
+				Assert.Contains("Evolved", Booted.Texts());
+				var area = UnityEngine.Object.FindObjectsOfType<Peltevex.Utility.EventTrigger>().First(t => t.name == "touchNextBackArea");
+				UnityEngine.EventSystems.ExecuteEvents.Execute(area.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+				UnityEngine.EventSystems.ExecuteEvents.Execute(area.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+				PlayBonus();
+				Assert.True(game.RunTo("Evolve", 300));   // the bonus page goes back past the result
+				Assert.Equal(2, Peltevex.Game.DevilList.Model.OrgDevils.Single(d => d.uniq == 521).rarity);
 			}
 		}
 
@@ -345,6 +384,42 @@ namespace Tests
 				Assert.Equal(12600, Peltevex.Game.PlayerInfo.Model.User.mc);
 				Assert.Equal(1, Peltevex.Game.PlayerInfo.Model.Ticket);
 				Assert.Equal(new long[] { 503, 504 }, Peltevex.Game.DevilList.Model.OrgDevils.Select(d => d.uniq).OrderBy(u => u));
+			}
+		}
+
+		[Fact]
+		public void LearnRanksUpASkillFromADonorWithItAndShowsTheLevelResult()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Prefab("Prefabs/Learn/learn_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Menu(game, "learn_root", null);
+				Menu(game, "choose_00_root", "Learn");
+				((Animator)Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Learn.View>(), "devil_anim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(503);
+				Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.SkillItemView>().Single(v => v.Skill.id == 110));   // Mend at level 2
+				Assert.True(Host.BootScene.Press("learn_choose_menu_item/btnLvUp"));
+				Engine.Run(10);
+				Assert.Equal(new[] { "20" }, Texts("aft_pt"));   // 30 points less the 10 that level 2 needs
+				Tap(534);
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // the donor is an Angel too
+				Engine.Run(30);
+				Assert.Equal("Learn.Confirm", Booted.Current);
+				Assert.Contains("MP cost -1", Booted.Texts());   // what level 3 adds
+				game.Server.Reply("LearnExec", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "LearnExec.json"))
+					.Replace("{ \"id\": 110, \"lv\": 2 }, { \"id\": 107, \"lv\": 1 }", "{ \"id\": 110, \"lv\": 3 }, { \"id\": 0, \"lv\": 0 }"));
+				Assert.True(Host.BootScene.Press("learn_confirm_ui/btnYes"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // the donor's own learnt skill is warned of
+				Assert.True(game.RunTo("Learn.LearnLvResult", 600));
+				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Learn.LearnLvResult.View>());
+				Engine.Run(100);
+				Assert.Contains("learn_skill_lvup", Booted.Texts());
+				Assert.Equal(new[] { "503", "534", "2", "110" }, new[] { "base_devil", "ingredient_devil", "skl_idx", "skl_id" }.Select(game.Server.Last("LearnExec").Get));
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("Learn", 300));
+				Assert.Equal(3, Peltevex.Game.DevilList.Model.OrgDevils.Single(d => d.uniq == 503).skl[1].lv);
 			}
 		}
 	}
