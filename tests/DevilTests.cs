@@ -287,12 +287,14 @@ namespace Tests
 				Assert.Contains("devil_howto_dungeon_lock", Booted.Texts());
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Engine.Run(30);
-				Art.Press(Art.With<Peltevex.Game.DevilHowTo.Other.ItemView>("The Gatekeeper"), "btnGo");
-				Assert.Equal(1012, ((Peltevex.Scenes.Map.Argument)TALVORA.Scene.Manager.NextScene.attr.arg).quest_id);
+				MapTests.MapArt();
+				OnHowToRow("The Gatekeeper", "btnGo");
+				Assert.True(game.RunTo("Map.Panel", 900));   // the map, with its panel over it
+				Assert.Equal(1012, Art.Field(Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Map.Control>(), "model_"), "questID"));
 			}
 		}
 
-		// The compendium, from a devil's how-to: it opens on that devil, and a re-summon spends a ticket.
+		// The compendium, from a devil's how-to: it opens on that devil, a re-summon spends a ticket, and a listed devil opens its detail.
 		[Fact]
 		public void CompendiumResummonsWithATicket()
 		{
@@ -320,6 +322,13 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Assert.True(game.RunTo("Pictures", 300));
 				Assert.Equal("2", Shown("txtValue").Last());
+
+				Engine.Run(30);
+				// holding a listed devil opens its detail
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.GetComponentInParent<Peltevex.Scenes.Pictures.LineView>() != null), true);   // Pixie, first by number
+				Assert.True(game.RunTo("Devil", 900));
+				Assert.Contains("Pixie", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Game.Devil.View>()));
+				Assert.Equal("60", Shown("txtHp").Single());   // the compendium's devil, at the master data's level 1
 			}
 		}
 
@@ -438,6 +447,79 @@ namespace Tests
 				Engine.Run(30);
 				Assert.Contains("Fortune", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SummonerSkillSimple.View>()));
 				CloseBack<Peltevex.Scenes.SummonerSkillSimple.View>(game, "Summoner");
+			}
+		}
+
+		// A review shown open carries the reviewer's devil: it opens in the devil pop-up (DevilReviewInfo).
+		[Fact]
+		public void AReviewersDevilOpensInTheDevilPopUp()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToReview())
+			{
+				Art.Slots<Peltevex.Game.Devil.MagatamaView>("Prefabs/Devil/devil_magatama", "items", 5);   // head, arms, body, legs
+				OnRow("Best guard dog there is.", "btnDevil");
+				Engine.Run(30);
+				Assert.Equal("9001", game.Server.Last("DevilReviewInfo").Get("msg_id"));
+				var texts = Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilSimple.View>());
+				Assert.Equal(new[] { "Cerberus", "Beast", "45", "", "780" }, texts.Take(5));
+				Assert.Contains("Fire Ward", texts);
+
+				Art.Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilSimple.View>(), "btnInfo");   // the power and gear side
+				Engine.Run(5);
+				var gear = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.MagatamaItemView>().Where(v => v.gameObject.activeInHierarchy).ToArray();
+				Assert.Equal(new[] { true, true, true, false, true }, gear.Select(v => v.IsEmpty));   // its body gear
+				Art.Tap(gear[3]);
+				Engine.Run(30);
+				Assert.Contains("Warrior Mail", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.MagatamaSimple.View>()));
+				CloseBack<Peltevex.Scenes.MagatamaSimple.View>(game, "DevilSimple");
+				CloseBack<Peltevex.Scenes.DevilSimple.View>(game, "DevilReview");
+			}
+		}
+
+		// The review's skill and gear rankings: no screen of the code opens them (shared/jobs.md §12), so they are added
+		// over the review as a caller would, with the lists the review screen keeps from its reply.
+		[Fact]
+		public void TheRankingsListSkillsAndGearByRank()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToReview())
+			{
+				var model = (Peltevex.Scenes.DevilReview.Model)Art.Field(TALVORA.Scene.Manager.CurrentScene, "model_");
+				Peltevex.Sys.Scene.Manager.Add("DevilReview.Skill", new Peltevex.Scenes.DevilReview.Skill.Argument(model.skills));
+				Engine.Run(30);
+				var skills = Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilReview.Skill.View>()).Where(t => t.EndsWith("%") || t == "Strike" || t == "Flame" || t == "Fire Ward");
+				Assert.Equal(new[] { "55%", "Strike", "30%", "Flame", "15%", "Fire Ward" }, skills);
+				Art.Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilReview.Skill.View>(), "btn");
+				Assert.True(game.RunTo("DevilReview", 300));
+
+				Peltevex.Sys.Scene.Manager.Add("DevilReview.Magatama", new Peltevex.Scenes.DevilReview.Magatama.Argument(model.mgtms));
+				Engine.Run(30);
+				Assert.Equal(new[] { "Warrior", "game_plus_num", "2", "Attack", "1", "70%" }, Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilReview.Magatama.View>()).Take(6));
+			}
+		}
+
+		// Another player's pop-up (from the friend list) loads their devil (UserDevilDetail) and their summoner (FriendParty) by user.
+		[Fact]
+		public void AnotherPlayersDevilAndSummonerPopUpsLoadThemByUser()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = FriendTests.ToFriend())
+			{
+				Social.Tap("ev_long_press");   // the first friend, Akane
+				Social.To(game, "PlayerSimple");
+				var player = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.PlayerSimple.View>();
+				Art.Tap(player.GetComponentInChildren<Peltevex.Game.Devil.IconSBtnView>());   // Akane's support devil
+				Social.To(game, "DevilSimple");
+				Assert.Equal(new[] { "100002", "7001" }, new[] { "user_id", "card_id" }.Select(game.Server.Last("UserDevilDetail").Get));
+				Assert.Equal(new[] { "Cerberus", "Beast", "10", "", "240" }, Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilSimple.View>()).Take(5));
+				CloseBack<Peltevex.Scenes.DevilSimple.View>(game, "PlayerSimple");
+
+				Art.Tap(player.GetComponentInChildren<Peltevex.Game.PlayerInfo.PlayerStatusView>(), true);
+				Social.To(game, "SummonerSimple");
+				Assert.Equal("100002", game.Server.Last("FriendParty").Get("user_id"));
+				Assert.Equal(new[] { "Summoner", "Akane", "12" }, Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SummonerSimple.View>()));   // the summoner the reply carries
+				CloseBack<Peltevex.Scenes.SummonerSimple.View>(game, "PlayerSimple");
 			}
 		}
 	}

@@ -24,13 +24,18 @@ namespace Tests
 			f.SetValue(go.GetComponent<T>(), slots);
 		}
 
-		// A new part under the prefab: a transform, a component, or an entry whose parts are filled in turn.
+		// A new part under the prefab: a transform, a view with its own parts (as its prefab would hold them), or an entry whose parts are filled in turn.
 		static object Part(Type type, string name, GameObject parent)
 		{
+			if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform))
+			{
+				var part = (Component)UnityEngine.Object.Instantiate(Prefab(name).GetComponent(type), parent.transform);
+				part.gameObject.SetActive(true);
+				return part;
+			}
 			var slot = new GameObject(name);
 			slot.transform.SetParent(parent.transform);
 			if (type == typeof(Transform)) return slot.transform;
-			if (typeof(Component).IsAssignableFrom(type)) return slot.AddComponent(type);
 			var entry = Activator.CreateInstance(type, true);
 			foreach (var f in type.GetFields().Where(f => typeof(Component).IsAssignableFrom(f.FieldType))) f.SetValue(entry, Part(f.FieldType, f.Name, slot));
 			return entry;
@@ -158,6 +163,24 @@ namespace Tests
 				Engine.Run(30);
 				Assert.Equal("505", game.Server.Last("HelperSet").Get("uniq"));
 				Assert.Contains("30", Booted.Texts(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().Single(v => v.gameObject.activeInHierarchy)));
+			}
+		}
+
+		// Holding a party devil opens its detail; back returns to the party edited.
+		[Fact]
+		public void HoldingAPartyDevilOpensItsDetail()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToEdit())
+			{
+				Art.Tap(Art.With<Peltevex.Game.Edit.DevilView>("Valkyrie"), true);
+				Assert.True(game.RunTo("Devil", 900));
+				Engine.Run(30);
+				Assert.Contains("Valkyrie", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Game.Devil.View>()));
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Edit", 900));
+				Engine.Run(30);
+				Assert.Equal(new[] { "Pixie", "Angel", "Cerberus", "Valkyrie" }, Slots());
 			}
 		}
 	}
