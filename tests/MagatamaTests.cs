@@ -158,6 +158,9 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("main_menu/btnItem"));
 				Assert.True(game.RunTo("ItemList", 600));
 				Engine.Run(30);
+				var scroll = (TALVORA.uGUI.ReuseScroll)Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.ItemList.View>(), "rscrV");
+				scroll.GetComponent<UnityEngine.UI.ScrollRect>().content.anchoredPosition = new Vector2(0, 10000);   // scrolled to the list's end
+				Engine.Run(5);
 				var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.ItemList.ItemView>().First(v => Booted.Texts(v).Contains("Gear box"));
 				Press(row, "itemPrefab(Clone)/use_btn");
 				Engine.Run(30);
