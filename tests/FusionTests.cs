@@ -78,10 +78,10 @@ namespace Tests
 			Console.WriteLine("TEXTS " + string.Join("|", Booted.Texts().Where(t => t != "")));
 		}
 
-		// The icons shown in the lists, by uniq.
-		static long[] Shown()
+		// The icons shown in the lists (or in one view), by uniq.
+		static long[] Shown(Component view = null)
 		{
-			return UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().Where(v => v.gameObject.activeInHierarchy && v.Devil != null).Select(v => v.Devil.uniq).Distinct().OrderBy(u => u).ToArray();
+			return (view == null ? UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>() : view.GetComponentsInChildren<Peltevex.Game.Devil.IconSBtnView>()).Where(v => v.gameObject.activeInHierarchy && v.Devil != null).Select(v => v.Devil.uniq).Distinct().OrderBy(u => u).ToArray();
 		}
 
 		// The reveal runs out its eleven seconds (its camera clip is art) and a tap on the greeting opens the result.
@@ -133,7 +133,47 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("devil_ui/btnExit"));
 				Assert.True(game.RunTo("Fusion.Double.FromIngredient", 300));
 				Engine.Run(30);
-				Assert.Equal(new long[] { 503, 504, 505, 506, 507 }, Shown());
+				Assert.Equal(new long[] { 503, 504, 505, 506, 507, 511 }, Shown());
+			}
+		}
+
+		[Fact]
+		public void FusingTowardAChosenResultSwapsAnIngredient()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToFusion())
+			{
+				var row = Art.Prefab("Prefabs/Fusion/Double/FromResult/select_result_ui").GetComponent<Peltevex.Scenes.Fusion.Double.FromResult.SelectResult.View>();
+				Art.Slots<Peltevex.Scenes.Fusion.Double.FromResult.SelectResult.ItemView>((GameObject)Art.Field(row.Rscr, "itemPrefab"), "changeBtn", 2);
+				Scroll<Peltevex.Scenes.Fusion.Double.FromResult.SelectResult.View>("Prefabs/Fusion/Double/FromResult/select_result_ui");
+				var menu = Find<Peltevex.Scenes.Fusion.View>();
+				Click(menu, "btnTwo");
+				Click(menu, "btnResult");
+				Assert.True(game.RunTo("Fusion.Double.FromResult", 300));
+				Engine.Run(30);
+				Art.Tap(Art.With<Peltevex.Scenes.Fusion.Double.FromResult.ItemView>("Cerberus"));
+				Assert.True(game.RunTo("Fusion.Double.FromResult.SelectResult", 300));
+				Engine.Run(30);
+				var pair = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Fusion.Double.FromResult.SelectResult.ItemView>().Single(v => v.Pair != null && v.Pair.a == 1);   // Pixie and Kodama, besides Kodama and Lilim
+				Tap(511);   // the Pixie picked first, the lowest level: swap it
+				Assert.True(game.RunTo("Fusion.Double.ChangeDevil", 300));
+				Engine.Run(30);
+				Assert.Equal(new long[] { 501, 511 }, Shown(Find<Peltevex.Scenes.Fusion.Double.ChangeDevil.View>()));
+				Tap(501);
+				Assert.True(game.RunTo("Fusion.Double.FromResult.SelectResult", 300));
+				Engine.Run(30);
+				((UnityEngine.UI.Toggle)Art.Field(pair, "tglClick")).isOn = true;
+				Engine.Run(10);
+				Click(Find<Peltevex.Scenes.Fusion.Double.FromResult.SelectResult.View>(), "btnFusion");
+				Assert.True(game.RunTo("Fusion.Double.Confirm", 300));
+				Engine.Run(30);
+				Click(Find<Peltevex.Scenes.Fusion.Double.Confirm.View>(), "btnYes");
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Assert.True(game.RunTo("Fusion.Double.DoFusion", 300));
+				Assert.Equal(new[] { "501", "502", "5" }, new[] { "uniq_a", "uniq_b", "id" }.Select(game.Server.Last("FusionExec").Get));
+				Reveal(game, "I am Cerberus. Henceforth I guard you.");
+				Assert.True(Host.BootScene.Press("devil_ui/btnExit"));
+				Assert.True(game.RunTo("Fusion.Double.FromResult", 300));
 			}
 		}
 	}
