@@ -176,5 +176,42 @@ namespace Tests
 				Assert.True(game.RunTo("Fusion.Double.FromResult", 300));
 			}
 		}
+
+		[Fact]
+		public void MultiFusionUsesARecipeWithASwappedIngredientAndLeadsBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToFusion())
+			{
+				Scroll<Peltevex.Scenes.Fusion.Multi.View>("Prefabs/Fusion/Multi/fusion_multi_ui");
+				Click(Find<Peltevex.Scenes.Fusion.View>(), "btnMulti");
+				Assert.True(game.RunTo("Fusion.Multi", 300));
+				Engine.Run(30);
+				Click(UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Fusion.Multi.DevilItemView>().First(v => Shown(v).Contains(511)), "changeBtn");
+				Assert.True(game.RunTo("Fusion.Multi.ChangeDevil", 300));
+				Engine.Run(30);
+				Assert.Equal(new long[] { 501, 511 }, Shown(Find<Peltevex.Scenes.Fusion.Multi.ChangeDevil.View>()));
+				Tap(501);
+				Assert.True(game.RunTo("Fusion.Multi", 300));
+				Engine.Run(30);
+				var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Fusion.Multi.ItemView>().Single(v => v.Recipe != null && v.Recipe.recipe_id == 1002);
+				Click(row, "btnClick");
+				Assert.True(game.RunTo("Fusion.Multi.Confirm", 300));
+				Engine.Run(30);
+				Click(Find<Peltevex.Scenes.Fusion.Multi.Confirm.View>(), "btnYes");
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Assert.True(game.RunTo("Fusion.Multi.DoFusion", 300));
+				Assert.Equal("1002", game.Server.Last("MultiFusionExec").Get("recipe_id"));
+				Assert.Equal(new[] { "501", "502", "504" }, game.Server.Last("MultiFusionExec").GetAll("uniqs"));
+				Reveal(game, "Valkyrie rides at your side.");
+				Assert.Contains("fusion_multi_fusion_result_info", Booted.Texts());
+				Assert.Contains("4200", Booted.Texts());   // the recipe's 800 spent
+				Assert.True(Host.BootScene.Press("devil_ui/btnExit"));
+				Assert.True(game.RunTo("Fusion.Multi", 300));
+				Engine.Run(30);
+				row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Fusion.Multi.ItemView>().Single(v => v.Recipe != null && v.Recipe.recipe_id == 1002);
+				Assert.Equal(new long[] { 0, 511 }, Shown(row));   // the recipe again, from what is left: Kodama and Lilim are gone, their slots empty
+			}
+		}
 	}
 }
