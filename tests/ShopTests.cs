@@ -4,6 +4,8 @@ using Xunit;
 
 namespace Tests
 {
+	// The shop from Home's footer (Shop.json: a gem pack, three items, a farm plot) and the gem purchase, whose store
+	// is the billing stand-in (stubs/Billing: unpaid unless a test says otherwise).
 	public class ShopTests
 	{
 		static Booted ToShop()
@@ -112,6 +114,110 @@ namespace Tests
 				Assert.Equal(270, Peltevex.Game.PlayerInfo.Model.User.cp);
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // the bought dialog
 				Assert.True(game.RunTo("Shop", 300));
+			}
+		}
+
+		// The gem purchase from the shop, by a player whose age is on record (Login's is_age_entry) or not.
+		static Booted ToGems(bool ageEntered = true)
+		{
+			if (ageEntered) Booted.Replies = server => server.Reply("Login", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies", "Login.json")).Replace("{", "{ \"is_age_entry\": true,"));
+			var game = ToShop();
+			Assert.True(Host.BootScene.Press("shop_ui/btn_gem"));
+			Engine.Run(30);
+			return game;
+		}
+
+		static void BuyGems()
+		{
+			Art.Press(Art.With<Peltevex.Game.Recover.Purchase.ItemView>("100 gems"), "btn");
+			Engine.Run(60);
+		}
+
+		[Fact]
+		public void GemsAreNotBoughtWhileTheStoreIsUnpaid()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGems())
+			{
+				BuyGems();
+				var start = game.Server.Last("StartIapPurchaseGoogle");
+				Assert.Equal(new[] { "gems_100", "2", "2" }, new[] { start.Get("product_id"), start.Get("platform"), start.Get("store") });
+				Assert.Equal("standin-purchase-1", Billing.Store.Started.Single().Value);   // the store was asked with the server's purchase id
+				Assert.Null(game.Server.Last("CompleteIapPurchaseGoogle"));   // no receipt
+				Assert.Equal(300, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.DoesNotContain("purchase_success", Booted.Texts());
+				BuyGems();   // the list takes a purchase again
+				Assert.Equal(2, Billing.Store.Started.Count);
+			}
+		}
+
+		[Fact]
+		public void ACancelInTheStoreAbortsThePurchaseOnTheServer()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGems())
+			{
+				Billing.Store.Answer = Billing.Store.Outcome.Cancelled;
+				BuyGems();
+				Assert.Equal("gems_100", game.Server.Last("AbortIapPurchaseGoogle").Get("product_id"));
+				Assert.Null(game.Server.Last("CompleteIapPurchaseGoogle"));
+				Assert.Contains("purchase_dialog/btnCommerce", Host.BootScene.Buttons());   // back on the list
+			}
+		}
+
+		[Fact]
+		public void TheServerChecksTheReceiptOfAPaidPurchase()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGems())
+			{
+				Billing.Store.Answer = Billing.Store.Outcome.Paid;
+				game.Server.Reply("CompleteIapPurchaseGoogle", "{ \"res_code\": 30002, \"msg\": \"This receipt was not accepted.\" }");
+				BuyGems();
+				Assert.Contains("standin-order-1", game.Server.Last("CompleteIapPurchaseGoogle").Get("receipt_data"));
+				Assert.Contains("This receipt was not accepted.", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+				Assert.Empty(Billing.Store.Consumed);   // the store keeps the purchase
+				Assert.Equal(300, Peltevex.Game.PlayerInfo.Model.User.cp);
+
+				game.Server.Reply("CompleteIapPurchaseGoogle", "{ \"res_code\": 0, \"cp\": 400, \"cp_destination\": 0 }");
+				BuyGems();
+				Assert.Equal(new[] { "standin-order-2" }, Billing.Store.Consumed);
+				Assert.Equal(400, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.Contains("purchase_success", Booted.Texts());
+			}
+		}
+
+		[Fact]
+		public void AnUnderAgePlayerEntersTheAgeAndNeedsTheServersConsent()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGems(false))
+			{
+				BuyGems();
+				Assert.Contains("purchase_age_need_entry", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Engine.Run(30);
+				var age = Object.FindObjectOfType<Peltevex.Game.Recover.Purchase.Age.View>();
+				((UnityEngine.UI.InputField)Art.Field(age, "inpYear")).text = "2012";
+				((UnityEngine.UI.InputField)Art.Field(age, "inpMonth")).text = "4";
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Engine.Run(30);
+				var entry = game.Server.Last("UserAgeChangeExec");
+				Assert.Equal(new[] { "2012", "4", "1" }, new[] { entry.Get("year"), entry.Get("month"), entry.Get("day") });
+				Assert.Contains("purchase_age_complete", Booted.Texts());
+				Assert.Equal(5000, Peltevex.Common.Context.purchaseLimit);
+				Assert.Null(game.Server.Last("StartIapPurchaseGoogle"));   // the age entry buys nothing
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+
+				game.Server.Reply("StartIapPurchaseGoogle", "{ \"res_code\": 0, \"need_parental_confirm\": 1, \"item_id\": \"gems_100\", \"uniq_id\": \"standin-purchase-2\" }");
+				game.Server.Reply("ConfirmIapUnderAge", "{ \"res_code\": 30001, \"msg\": \"A parent must agree first.\" }");
+				BuyGems();
+				Assert.Equal("standin-purchase-2", game.Server.Last("ConfirmIapUnderAge").Get("uuid"));
+				Assert.Contains("A parent must agree first.", Booted.Texts());
+				Assert.Empty(Billing.Store.Started);   // the store is not asked
 			}
 		}
 	}

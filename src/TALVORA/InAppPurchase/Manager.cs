@@ -10,9 +10,11 @@ namespace TALVORA.InAppPurchase {
 /// アプリ内課金の管理
 ///   初期化 : サーバーの商品一覧(CpProductList) → ストアの初期化(NativePlugin.Create) →
 ///            ストアの商品情報(RequestProductsData) が揃えば準備完了。
-///   購入   : StartIapPurchase でサーバーから uniq_id をもらい、確認(PurchaseConfirmDelegate)の後
-///            ストアに購入を頼む。ストアから成功が届いたらレシートを CompleteIapPurchase で
+///   購入   : StartIapPurchase でサーバーから uniq_id をもらいストアに購入を頼む。保護者の同意が
+///            要る時( need_parental_confirm )は確認(PurchaseConfirmDelegate)の後 ConfirmIapUnderAge で
+///            サーバーに認められてから。ストアから成功が届いたらレシートを CompleteIapPurchase で
 ///            サーバーに送り、認められた時だけ成功(PurchaseSuccessDelegate)にする。
+///            ストアで買われなかった購入は AbortIapPurchase でサーバーに知らせる。
 ///   ストアからの知らせは、InitInfo で名前を渡したこのオブジェクトの OnXxx で受ける。
 /// </summary>
 public class Manager : Singleton<Manager> {
@@ -131,14 +133,13 @@ public class Manager : Singleton<Manager> {
 			(Response res, int res_code, string error_msg) => {
 				StartIapPurchaseGoogleResponse r = res as StartIapPurchaseGoogleResponse;
 				if (res_code != 0 || r == null) {
-					purchasingProductId_ = null;
-					Aborted(null, PURCHASE_START_RESULT.FAILED);
+					Failed(res_code, error_msg);
 					return;
 				}
 				NativePlugin.ProductInfo pinfo = new NativePlugin.ProductInfo();
 				NativePlugin.GetProductInfo(productId, ref pinfo);
-				if (PurchaseConfirmDelegate != null) {
-					PurchaseConfirmDelegate(pinfo, r.uniq_id, AcceptPurchase, DenyPurchase);
+				if (r.need_parental_confirm != 0 && PurchaseConfirmDelegate != null) {
+					PurchaseConfirmDelegate(pinfo, r.uniq_id, ConfirmUnderAge, DenyPurchase);
 				} else {
 					AcceptPurchase(r.uniq_id);
 				}
@@ -203,10 +204,9 @@ public class Manager : Singleton<Manager> {
 	}
 
 	public void OnPurchaseFailure(string message) {
+		string productId = purchasingProductId_;
 		purchasingProductId_ = null;
-		if (PurchaseErrorDelegate != null) {
-			PurchaseErrorDelegate(null, -1, new Exception(message));
-		}
+		Abort(productId, string.Empty, PURCHASE_START_RESULT.ABORTED);
 	}
 
 	public void OnPurchaseDeferred(string message) {
@@ -285,6 +285,28 @@ public class Manager : Singleton<Manager> {
 		if (!NativePlugin.SelectProduct(productId, uniq_id)) {
 			purchasingProductId_ = null;
 			Abort(productId, string.Empty, PURCHASE_START_RESULT.BLOCKED);
+		}
+	}
+
+	/// <summary>
+	/// 保護者の同意をサーバーに確かめてから購入( 認められなければ購入しない )
+	/// </summary>
+	private void ConfirmUnderAge(string uniq_id) {
+		httpRequestFunc_(ConfirmIapUnderAgeRequest.Create(uniq_id),
+			(Response res, int res_code, string error_msg) => {
+				ConfirmIapUnderAgeResponse r = res as ConfirmIapUnderAgeResponse;
+				if (res_code != 0 || r == null) {
+					Failed(res_code, error_msg);
+					return;
+				}
+				AcceptPurchase(r.uniq_id);
+			}, true, false);
+	}
+
+	private void Failed(int res_code, string error_msg) {
+		purchasingProductId_ = null;
+		if (PurchaseErrorDelegate != null) {
+			PurchaseErrorDelegate(null, res_code, new Exception(error_msg));
 		}
 	}
 
