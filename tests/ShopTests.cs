@@ -19,7 +19,7 @@ namespace Tests
 			return game;
 		}
 
-		// The pack dialog's slots (art): a part for each pack, with its prize patterns of one to three places.
+		// The pack dialog's slots (art): a part for each pack, with its prize patterns.
 		public static void OfferArt(string prefab, int packs)
 		{
 			var go = Art.Prefab(prefab);
@@ -27,9 +27,30 @@ namespace Tests
 			foreach (var item in (Peltevex.Game.Offer.View.DialogItem[])Art.Field(go.GetComponent<Peltevex.Game.Offer.View>(), "items"))
 			{
 				item.go_prize = Place(go, "go_prize").gameObject;
-				item.trs_pattern = Enumerable.Range(1, 3).Select(n => new Peltevex.Game.Offer.View.TrsPattern { trs_prize = Enumerable.Range(0, n)
-					.Select(i => new Peltevex.Game.Offer.View.TrsPrize { trs = Place(go, "prize"), name = Place(go, "name").gameObject.AddComponent<UnityEngine.UI.Text>() }).ToArray() }).ToArray();
+				item.trs_pattern = (Peltevex.Game.Offer.View.TrsPattern[])Patterns(typeof(Peltevex.Game.Offer.View.TrsPattern), go);
 			}
+		}
+
+		// A prefab's prize patterns (art): pattern n holds n+1 places, each a transform with its name.
+		static System.Array Patterns(System.Type pattern, GameObject go)
+		{
+			var field = pattern.GetField("trs_prize");
+			var prize = field.FieldType.GetElementType();
+			var patterns = System.Array.CreateInstance(pattern, 3);
+			for (int n = 0; n < 3; n++)
+			{
+				var places = System.Array.CreateInstance(prize, n + 1);
+				for (int i = 0; i <= n; i++)
+				{
+					var place = System.Activator.CreateInstance(prize);
+					prize.GetField("trs").SetValue(place, Place(go, "prize"));
+					prize.GetField("name").SetValue(place, Place(go, "name").gameObject.AddComponent<UnityEngine.UI.Text>());
+					places.SetValue(place, i);
+				}
+				patterns.SetValue(System.Activator.CreateInstance(pattern), n);
+				field.SetValue(patterns.GetValue(n), places);
+			}
+			return patterns;
 		}
 
 		static Transform Place(GameObject parent, string name)
@@ -120,7 +141,7 @@ namespace Tests
 		// The gem purchase from the shop, by a player whose age is on record (Login's is_age_entry) or not.
 		static Booted ToGems(bool ageEntered = true)
 		{
-			if (ageEntered) Booted.Replies = server => server.Reply("Login", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies", "Login.json")).Replace("{", "{ \"is_age_entry\": true,"));
+			if (ageEntered) Booted.Replies = server => server.Reply("Login", With("Login", "is_age_entry", "true"));
 			var game = ToShop();
 			Assert.True(Host.BootScene.Press("shop_ui/btn_gem"));
 			Engine.Run(30);
@@ -218,6 +239,84 @@ namespace Tests
 				Assert.Equal("standin-purchase-2", game.Server.Last("ConfirmIapUnderAge").Get("uuid"));
 				Assert.Contains("A parent must agree first.", Booted.Texts());
 				Assert.Empty(Billing.Store.Started);   // the store is not asked
+			}
+		}
+
+		[Fact]
+		public void SpecialOfferSellsAPackAndListsTheGrowthOffer()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToShop())
+			{
+				var card = Art.Prefab("Prefabs/SpecialOffer/special_offer_item").GetComponent<Peltevex.Scenes.SpecialOffer.ItemView>();
+				typeof(Peltevex.Scenes.SpecialOffer.ItemView).GetField("trs_pattern", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+					.SetValue(card, Patterns(typeof(Peltevex.Scenes.SpecialOffer.ItemView.TrsPattern), card.gameObject));   // an offer card's prize patterns (art)
+				Assert.True(Host.BootScene.Press("button_special_shop/btn"));   // Shop.json's is_ofr
+				Assert.True(game.RunTo("SpecialOffer", 300));
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("SpecialShop"));
+				Assert.Contains("Fusion ticket", Booted.Texts());   // the kit's prizes
+				Assert.Contains("200", Booted.Texts());   // the growth pass's reward at rank 20
+				Art.Press(Art.With<Peltevex.Scenes.SpecialOffer.ItemView>("Fusion ticket"), "btn");
+				Engine.Run(30);
+				Buy<Peltevex.Common.UI.PaymentDialog>();
+				Assert.Equal(new[] { "31", "1" }, new[] { game.Server.Last("ShopBuy").Get("uniq"), game.Server.Last("ShopBuy").Get("offer_flag") });
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Shop", 300));
+				Assert.Equal(270, Peltevex.Game.PlayerInfo.Model.User.cp);
+			}
+		}
+
+		// The world's reply with one more field.
+		static string With(string reply, string field, string json)
+		{
+			return "{ \"" + field + "\": " + json + "," + System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies", reply + ".json")).TrimStart().Substring(1);
+		}
+
+		static Booted HomeWith(string field, string json)
+		{
+			Booted.Replies = server => server.Reply("Home", With("Home", field, json));
+			return LoginTests.ToHome();
+		}
+
+		[Fact]
+		public void GrowthOfferOpensFromHomeAndAsksTheAgeBeforeItsPurchase()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = HomeWith("growup_offer_id", "41"))
+			{
+				game.CloseNotice();
+				Assert.True(game.RunTo("GrowupOffer", 300));
+				Engine.Run(30);
+				Assert.Equal("41", game.Server.Last("GrowupOffer").Get("uniq"));
+				Assert.Contains("Gems at every rank.", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_res_l/btn"));
+				Engine.Run(30);
+				Assert.Contains("purchase_age_need_entry", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Home", 300));
+			}
+		}
+
+		[Fact]
+		public void HomesOfferPopUpSellsItsPackForGems()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = HomeWith("offer", "{ \"name\": \"Welcome offer\", \"type\": 1, \"pcks\": [ { \"uniq\": 51, \"name\": \"Starter kit\", \"desc\": \"Stones to grow a devil.\", \"img\": \"pack_51\", \"price\": 30, \"price_type\": 1, \"end_ts\": 0, \"prizes\": [ { \"type\": 2, \"id\": 22100, \"num\": 3 } ] } ] }"))
+			{
+				OfferArt("Prefabs/Offer/offer_dialog_one", 1);
+				game.CloseNotice();
+				Assert.Contains("Stones to grow a devil.", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_res_l/btn"));
+				Engine.Run(30);
+				Buy<Peltevex.Common.UI.PaymentDialog>();
+				Assert.Equal(new[] { "51", "1" }, new[] { game.Server.Last("ShopBuy").Get("uniq"), game.Server.Last("ShopBuy").Get("offer_flag") });
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+				Assert.Equal(270, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.Null(Object.FindObjectOfType<Peltevex.Game.Offer.View>());   // the pop-up is closed
 			}
 		}
 	}
