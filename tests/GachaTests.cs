@@ -91,5 +91,28 @@ namespace Tests
 				Assert.Equal(6, Peltevex.Game.DevilList.Model.GetDevil(509).id);   // the Valkyrie is owned
 			}
 		}
+
+		[Fact]
+		public void MedalDrawPlaysItsRevealAtOnceAndListsTheDevils()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGacha())
+			{
+				Art.Slots<Peltevex.Scenes.GachaScene.GachaResult.View>("Prefabs/GachaScene/gacha_10exec_prize_result_ui", "trs_devils", 10);   // the list's ten places (art)
+				var tab = Object.FindObjectsOfType<Peltevex.Common.UI.Tab>().Single(t => t.gameObject.activeInHierarchy);
+				((Peltevex.Common.UI.Tab.Data[])Art.Field(tab, "tabs"))[1].tgl.isOn = true;   // the medal tab
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("btnViewExec/btn"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));
+				Assert.True(game.RunTo("GachaScene", 900));
+				Assert.Equal("22", game.Server.Last("GachaExec").Get("id"));
+				Engine.Run(30);
+				Booted.ClipEnds(Object.FindObjectOfType<View3D>(), 2);   // the 3-D clip's end (art)
+				Assert.True(game.RunTo("GachaScene.GachaResult", 300));
+				var list = Object.FindObjectOfType<Peltevex.Scenes.GachaScene.GachaResult.View>();
+				Assert.Equal(new long[] { 507, 508 }, list.GetComponentsInChildren<Peltevex.Game.Devil.IconSBtnView>().Select(i => (long)i.Devil.uniq));
+			}
+		}
 	}
 }
