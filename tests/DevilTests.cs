@@ -34,7 +34,7 @@ namespace Tests
 		}
 
 		// Chooses a tab of the shown tab bar; the others go off first, as the bar's toggle group (art) turns them off.
-		static void Tab(int i)
+		public static void Tab(int i)
 		{
 			var tab = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Tab>().Last(t => t.gameObject.activeInHierarchy);
 			var tabs = (Peltevex.Common.UI.Tab.Data[])Art.Field(tab, "tabs");

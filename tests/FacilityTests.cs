@@ -41,9 +41,21 @@ namespace Tests
 			return ((View.ResourceFacility[])Art.Field(UnityEngine.Object.FindObjectOfType<View>(), "resourceFacs"))[id - 7];
 		}
 
-		static void Execute(Component button)
+		public static void Execute(Component button)
 		{
 			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+		}
+
+		// A fly text shows that message within a second (it fades at once: its tween is a stand-in).
+		public static bool Flies(string text)
+		{
+			return Engine.RunUntil(() => Booted.Texts().Contains(text), 30);
+		}
+
+		// Presses the button under the view whose parent has that name (a resource button "btn_res_s", a dialog's "btn_m_blue").
+		public static void PressIn(Component view, string parent)
+		{
+			Execute(view.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.transform.parent.name == parent));
 		}
 
 		// Each building leads to its own scene (their jobs are those scenes' own).
@@ -108,7 +120,7 @@ namespace Tests
 				Engine.Run(30);
 				Assert.Contains("facility_ug_confirm_title", Booted.Texts());
 				Assert.Null(game.Server.Last("FacilityLevelUp"));
-				Execute(UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>().GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.transform.parent.name == "btn_res_s"));
+				PressIn(UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>(), "btn_res_s");
 				Engine.Run(30);
 				Assert.Equal("7", game.Server.Last("FacilityLevelUp").Get("id"));
 				Assert.Equal(9600, Peltevex.Game.PlayerInfo.Model.User.mc);
