@@ -210,5 +210,128 @@ namespace Tests
 				Assert.Equal("Facility", Booted.Current);
 			}
 		}
+
+		static Booted ToBlend()
+		{
+			var game = ToFacility();
+			Art.Slots<Peltevex.Scenes.Blend.View>("Prefabs/Blend/blend_ui", "list_root", 2);   // the blend screen's groups: neutral and law relics
+			Art.Slots<Peltevex.Scenes.Blend.ListView>("Prefabs/Blend/blend_list_item", "item_root", 3);   // a group's three grades
+			Enter(9);
+			Assert.True(game.RunTo("Blend", 900));
+			Engine.Run(30);
+			return game;
+		}
+
+		// The relic of that id in the blend screen's groups, chosen.
+		static void Choose(int id)
+		{
+			var item = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Blend.ItemView>().First(v => (int)Art.Field(v, "item_id") == id);
+			Execute((Component)Art.Field(item, "item_btn"));
+			Engine.Run(30);
+		}
+
+		[Fact]
+		public void BlendMakesTheChosenRelicFromThreeLesserOnes()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBlend())
+			{
+				Choose(28020);
+				Assert.Contains("blend_upper", Booted.Texts());   // three 28010 make one
+				Assert.Contains("blend_lower", Booted.Texts());   // one 28030 makes three
+				PressIn(Art.With<Peltevex.Scenes.Blend.RawView>("blend_upper"), "btn_res_s");
+				Assert.True(game.RunTo("Blend.Confirm", 300));
+				PressIn(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Blend.Confirm.View>(), "btn_res_s");
+				Engine.Run(30);
+				Assert.Equal("28010", game.Server.Last("BlendExec").Get("before_item_id"));
+				Assert.Equal("28020", game.Server.Last("BlendExec").Get("after_item_id"));
+				Assert.Equal(11500, Peltevex.Game.PlayerInfo.Model.User.mc);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // blend_create_end
+				Assert.True(game.RunTo("Blend", 300));
+				Engine.Run(10);
+				var counts = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Blend.ItemView>().Select(v => ((UnityEngine.UI.Text)Art.Field(v, "item_num_text")).text);
+				Assert.Equal(new[] { "1", "1", "1", "0", "0", "0" }, counts);
+			}
+		}
+
+		// A recipe short of its material or of Macca says which, and opens no confirmation.
+		[Fact]
+		public void ARecipeShortOfItsMaterialIsRefused()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBlend())
+			{
+				Choose(28030);   // three 28020, of which none is held
+				PressIn(Art.With<Peltevex.Scenes.Blend.RawView>("blend_upper"), "btn_res_s");
+				Assert.True(Flies("game_less_item"));
+				Engine.Run(30);
+				Assert.Equal("Blend", Booted.Current);
+			}
+		}
+
+		static Booted ToDispatch(string dispatch = null)
+		{
+			var game = ToFacility();
+			if (dispatch != null) game.Server.Reply("Dispatch", dispatch);
+			Enter(11);
+			Assert.True(game.RunTo("Dispatch", 900));
+			Engine.Run(30);
+			return game;
+		}
+
+		[Fact]
+		public void DispatchCollectsTheFinishedTasksReward()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToDispatch())
+			{
+				Assert.True(Host.BootScene.Press("dispatch_ui/receive_btn"));
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("DispatchReward"));
+				Assert.Contains("[cus icon=item_ic_22100]Growth stone", Booted.Texts());
+				Assert.Contains("3", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Dispatch.View>()));   // the next task's reward: three skill stones
+			}
+		}
+
+		[Fact]
+		public void ADevilChosenForAnEmptySlotIsSentOut()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToDispatch())
+			{
+				var slots = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>();
+				Assert.Equal(new long[] { 502 }, slots.Where(v => v.Devil != null).Select(v => v.Devil.uniq));
+				Art.Tap(slots.First(v => v.Devil == null));
+				Assert.True(game.RunTo("Dispatch.SelectDevil", 900));
+				Engine.Run(30);
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.gameObject.activeInHierarchy && v.Devil != null && v.Devil.uniq == 501));
+				Assert.True(game.RunTo("Dispatch", 900));
+				Engine.Run(30);
+				Assert.Equal("501", game.Server.Last("DispatchSet").Get("uniq"));
+				Assert.Equal("0", game.Server.Last("DispatchSet").Get("is_remove"));
+				Assert.Equal(new long[] { 501, 502 }, UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().Where(v => v.Devil != null).Select(v => v.Devil.uniq).OrderBy(u => u));
+			}
+		}
+
+		// A task still under way can't be collected; with its notice turned on, the notice is set for when it completes.
+		[Fact]
+		public void ATaskUnderWayIsNotCollectedAndItsNoticeWaitsForItsEnd()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToFacility())
+			{
+				long end = TALVORA.Common.Time.Manager.clientTime + 2 * 3600000;
+				game.Server.Reply("Dispatch", MapTests.Json("Dispatch").Replace("\"exp\": 100, \"exp_max\": 100, \"comp_ts\": 0", "\"exp\": 40, \"exp_max\": 100, \"comp_ts\": " + end));
+				Peltevex.Common.Static.setPrefBool(Peltevex.Common.Static.PrefKey.PushDispatchComplete, true);   // the player's notice setting
+				Enter(11);
+				Assert.True(game.RunTo("Dispatch", 900));
+				Engine.Run(30);
+				var notice = Sega.PnoteUnity.Pnote.Instance.LocalPushes[(int)Peltevex.Game.Push.Type.DispatchComplete];
+				Assert.InRange((notice.time - DateTime.Now).TotalMinutes, 119, 121);
+				Assert.True(Host.BootScene.Press("dispatch_ui/receive_btn"));
+				Engine.Run(30);
+				Assert.Null(game.Server.Last("DispatchReward"));
+			}
+		}
 	}
 }

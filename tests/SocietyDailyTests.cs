@@ -118,7 +118,7 @@ namespace Tests
 			}
 		}
 
-		// A sold-out item or one dearer than the points held is not offered; the PvP tab buys through the buy dialog.
+		// A sold-out item or one dearer than the fame held is not offered.
 		[Fact]
 		public void ExchangeLimitsAndPointsKeepAnItemFromBeingBought()
 		{
@@ -133,12 +133,33 @@ namespace Tests
 				FacilityTests.PressIn(Art.With<Peltevex.Scenes.Exchange.ItemView>("One gear box."), "btn_res_s");   // 300 fame of 120
 				Assert.True(FacilityTests.Flies("game_less_fame"));
 				Assert.Empty(UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.PaymentDialog>());
+				Assert.Null(game.Server.Last("SocietyExchangeExec"));
+			}
+		}
 
+		[Fact]
+		public void ThePvpTabTradesPvpPointsThroughTheBuyDialog()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToSociety())
+			{
+				Assert.True(Host.BootScene.Press("society_ui/btnExchange"));
+				Assert.True(game.RunTo("Exchange", 900));
+				Engine.Run(30);
 				DevilTests.Tab(1);
 				Assert.NotNull(game.Server.Last("PvpExchange"));
 				Assert.Equal(120, Peltevex.Game.PlayerInfo.Model.User.pvppt);
+				FacilityTests.PressIn(Art.With<Peltevex.Scenes.Exchange.ItemView>("Ten growth stones."), "btn_res_s");   // 1 of 1 this week
+				Assert.True(FacilityTests.Flies("game_less_exchange_limit"));
 				FacilityTests.PressIn(Art.With<Peltevex.Scenes.Exchange.ItemView>("Two potions."), "btn_res_s");
 				Assert.True(game.RunTo("BuyDialog", 300));
+				Engine.Run(30);
+				FacilityTests.PressIn(Shown<Peltevex.Common.UI.PaymentDialog>(), "btn_res_s");
+				Assert.True(game.RunTo("Exchange", 300));
+				Engine.Run(30);
+				Assert.Equal("301", game.Server.Last("PvpExchangeExec").Get("uniq"));
+				Assert.Contains("shop_exchange_dialog_title", Booted.Texts());
+				Assert.Equal(20, Peltevex.Game.PlayerInfo.Model.User.pvppt);
 			}
 		}
 

@@ -14,7 +14,7 @@
 // Any path ending in <name>.do gets the reply for <name>; a name with no reply gets 404. In a reply
 // or placed text, the token {server} is replaced by Address, so GetUrl can hand out
 // "{server}sim/" and "{server}chat/". Master data is kept readable in data-folder/basedata/<type>/*.json
-// (each file a part of the tables, arrays and objects joined); GetBaseData with that type answers it in the game's
+// (each file a part of the tables, arrays and objects joined, {server} replaced too); GetBaseData with that type answers it in the game's
 // format (base64 of its gzip). Nothing is accepted by default: purchase endpoints have no
 // reply unless a test places one.
 //
@@ -310,7 +310,7 @@ namespace ServerStandIn
             string type = received.Get("type");
             string folder = Path.Combine(DataFolder, "basedata", type ?? string.Empty);
             if (received.Name != "GetBaseData" || type == null || !Directory.Exists(folder)) return null;
-            return "{\"res_code\":0,\"data\":\"" + Gzip(MasterData(folder)) + "\"}";
+            return "{\"res_code\":0,\"data\":\"" + Gzip(MasterData(folder).Replace(ServerToken, Address)) + "\"}";
         }
 
         // The files of one master-data type, merged in file-name order: arrays are joined, objects merged key by key.
