@@ -108,6 +108,7 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
+        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime) { Enter(stateName, StringToHash(stateName), layer); }
         public void Play(int stateNameHash, int layer, float normalizedTime) { Enter(null, stateNameHash, layer); }
 

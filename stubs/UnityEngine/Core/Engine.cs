@@ -61,6 +61,13 @@ namespace UnityEngine
             return done();
         }
 
+        // the app goes to the background (true) or comes back (false): OnApplicationFocus / OnApplicationPause
+        public static void Pause(bool paused)
+        {
+            Messages.Broadcast("OnApplicationFocus", !paused);
+            Messages.Broadcast("OnApplicationPause", paused);
+        }
+
         public static void Reset()
         {
             foreach (var g in roots.ToArray()) DestroyNow(g);

@@ -48,6 +48,8 @@ namespace UnityEngine
 
         // host/tests: a key pressed for the coming frame (down in it, up in the frame after)
         public static void PressKey(KeyCode key) { keysDown.Add(key); keys.Add(key); pendingRelease.Add(key); }
+        // host/tests: the touches seen from the coming frame on (none: no touch)
+        public static void SetTouches(params Touch[] touches) { touches_.Clear(); if (touches != null) touches_.AddRange(touches); }
         // host/tests: a mouse button goes down or up for the coming frame
         public static void SetMouseButton(int button, bool pressed)
         {
