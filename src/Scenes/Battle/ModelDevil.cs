@@ -46,12 +46,12 @@ namespace Peltevex.Scenes.Battle
         /// <summary>状態ID(ConditionArray に入る type)</summary>
         public enum Conditional
         {
-            Poison = 1,
-            Bind = 2,
-            Charm = 3,
-            Close = 4,
-            Curse = 5,
-            Infirmity = 6,
+            Poison = Const.Devil.BAD_STATUS_POISON,
+            Bind = Const.Devil.BAD_STATUS_BIND,
+            Charm = Const.Devil.BAD_STATUS_CHARM,
+            Close = Const.Devil.BAD_STATUS_CLOSE,
+            Curse = Const.Devil.BAD_STATUS_CURSE,
+            Infirmity = Const.Devil.BAD_STATUS_INFIRMITY,
             SummonerSkill_STATUS_ABN_DAMAGE = (int)Const.CONDITION.SPIDER,
         }
 
@@ -119,21 +119,21 @@ namespace Peltevex.Scenes.Battle
         {
             public enum ConditionType
             {
-                Poison = 1,
-                Bind = 2,
-                Charm = 3,
-                Close = 4,
-                Curse = 5,
-                Infirmity = 6,
-                RepelPhy = 8,
-                RepelMag = 9,
-                AvoidDeath = 10,
-                ChargePhy = 11,
-                ChargeMag = 12,
-                ForceCri = 13,
-                Barrier = 14,
-                Redia = 15,
-                RepelAll = 16,
+                Poison = Const.Devil.BAD_STATUS_POISON,
+                Bind = Const.Devil.BAD_STATUS_BIND,
+                Charm = Const.Devil.BAD_STATUS_CHARM,
+                Close = Const.Devil.BAD_STATUS_CLOSE,
+                Curse = Const.Devil.BAD_STATUS_CURSE,
+                Infirmity = Const.Devil.BAD_STATUS_INFIRMITY,
+                RepelPhy = Const.Devil.GOOD_STATUS_REPEL_PHYSICAL,
+                RepelMag = Const.Devil.GOOD_STATUS_REPEL_MAGIC,
+                AvoidDeath = Const.Devil.GOOD_STATUS_AVOID_DEATH,
+                ChargePhy = Const.Devil.GOOD_STATUS_CHARGE_PHYSICAL,
+                ChargeMag = Const.Devil.GOOD_STATUS_CHARGE_MAGIC,
+                ForceCri = Const.Devil.GOOD_STATUS_FORCE_CRITICAL,
+                Barrier = Const.Devil.GOOD_STATUS_BARRIER,
+                Redia = Const.Devil.GOOD_STATUS_REDIA,
+                RepelAll = Const.Devil.GOOD_STATUS_REPEL_ALMIGHTY,
                 Ocean = 19,
             }
 
