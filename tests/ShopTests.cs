@@ -31,6 +31,14 @@ namespace Tests
 			}
 		}
 
+		// A special offer card's prize patterns (art).
+		static void CardArt()
+		{
+			var card = Art.Prefab("Prefabs/SpecialOffer/special_offer_item").GetComponent<Peltevex.Scenes.SpecialOffer.ItemView>();
+			typeof(Peltevex.Scenes.SpecialOffer.ItemView).GetField("trs_pattern", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(card, Patterns(typeof(Peltevex.Scenes.SpecialOffer.ItemView.TrsPattern), card.gameObject));
+		}
+
 		// A prefab's prize patterns (art): pattern n holds n+1 places, each a transform with its name.
 		static System.Array Patterns(System.Type pattern, GameObject go)
 		{
@@ -248,9 +256,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToShop())
 			{
-				var card = Art.Prefab("Prefabs/SpecialOffer/special_offer_item").GetComponent<Peltevex.Scenes.SpecialOffer.ItemView>();
-				typeof(Peltevex.Scenes.SpecialOffer.ItemView).GetField("trs_pattern", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-					.SetValue(card, Patterns(typeof(Peltevex.Scenes.SpecialOffer.ItemView.TrsPattern), card.gameObject));   // an offer card's prize patterns (art)
+				CardArt();
 				Assert.True(Host.BootScene.Press("button_special_shop/btn"));   // Shop.json's is_ofr
 				Assert.True(game.RunTo("SpecialOffer", 300));
 				Engine.Run(30);
@@ -277,6 +283,43 @@ namespace Tests
 		{
 			Booted.Replies = server => server.Reply("Home", With("Home", field, json));
 			return LoginTests.ToHome();
+		}
+
+		[Fact]
+		public void SpecialOfferOpensFromHomesButtonAndClosesBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = HomeWith("is_ofr", "true"))
+			{
+				CardArt();
+				game.CloseNotice();
+				Assert.True(Host.BootScene.Press("button_special_shop/btn"));   // shown with Home's is_ofr
+				Assert.True(game.RunTo("SpecialOffer", 300));
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("SpecialShop"));
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Home", 300));
+			}
+		}
+
+		[Fact]
+		public void HomesRecommendedPackOpensThePackPurchase()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = HomeWith("reccomend_item", "{ \"uniq\": 13, \"name\": \"Growth stones\", \"img\": \"item_22100\", \"desc\": \"Five growth stones.\", \"price\": 500, \"price_type\": 2, \"list_type\": 2, \"prizes\": [ { \"type\": 2, \"id\": 22100, \"num\": 5 } ] }"))
+			{
+				OfferArt("Prefabs/Offer/offer_dialog_one", 1);
+				game.CloseNotice();
+				Assert.True(game.RunTo("Shop.PackBuy", 300));
+				Engine.Run(30);
+				Assert.Contains("Five growth stones.", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_res_l/btn"));
+				Engine.Run(30);
+				Buy<Peltevex.Common.UI.PaymentDialog>();   // paid in Macca
+				Assert.Equal("13", game.Server.Last("ShopBuy").Get("uniq"));
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Home", 300));
+			}
 		}
 
 		[Fact]
