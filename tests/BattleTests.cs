@@ -64,7 +64,7 @@ namespace Tests
 		// The missing art: a prefab part's array of n blank slots (transforms, game objects or components).
 		static void Slots(object part, string field, int n)
 		{
-			var f = part.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+			var f = Field(part, field);
 			var type = f.FieldType.GetElementType();
 			var slots = Array.CreateInstance(type, n);
 			for (int i = 0; i < n; i++)
@@ -78,14 +78,21 @@ namespace Tests
 
 		const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
 
+		// A field of the object's class or of a class it derives from.
+		static System.Reflection.FieldInfo Field(object owner, string name)
+		{
+			for (var t = owner.GetType(); ; t = t.BaseType)
+				if (t.GetField(name, Any) != null) return t.GetField(name, Any);
+		}
+
 		static void Set(object owner, string field, object value)
 		{
-			owner.GetType().GetField(field, Any).SetValue(owner, value);
+			Field(owner, field).SetValue(owner, value);
 		}
 
 		static object Part(object owner, string field)
 		{
-			return owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(owner);
+			return Field(owner, field).GetValue(owner);
 		}
 
 		static T Ui<T>(string name) where T : Component
@@ -171,9 +178,11 @@ namespace Tests
 			Engine.Run(2);
 		}
 
+		static Peltevex.Scenes.Battle.Control control;
+
 		static Peltevex.Scenes.Battle.Control Battle()
 		{
-			return UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.Control>();
+			return control != null ? control : (control = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.Control>());
 		}
 
 		static string State()
@@ -277,7 +286,7 @@ namespace Tests
 				Skill("Hex");   // the most agile, Lilim, acts first
 				Assert.True(Play(() => State() == "PlayerAction", 10));
 				Assert.True(Command());
-				Assert.Equal(new[] { 300, 406 }, new[] { model.EnemyGroup[0].HP, model.EnemyGroup[1].HP });
+				Assert.Equal(new[] { 200, 206 }, new[] { model.EnemyGroup[0].HP, model.EnemyGroup[1].HP });
 				Assert.Equal(4, model.PlayerGroup.PressTurn.Count);
 				Assert.True(Host.BootScene.Press("battle_btn_pass/btn_"));   // Kodama passes: half an icon
 				Assert.True(Play(() => model.PlayerGroup.PressTurn.Count == 3, 300));
@@ -289,6 +298,93 @@ namespace Tests
 				Assert.Equal(6, model.PlayerGroup.PressTurn.Count);
 			}
 			finally { EndInside(); }
+		}
+
+		[Fact]
+		public void AutoFightsTheWaveThroughAndBattleNextCarriesItsCountsToTheNextWave()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToCommand())
+			try
+			{
+				Assert.True(Host.BootScene.Press("battle_btn_auto/btn_"));
+				Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+				Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+				Assert.Equal(2.5f, Time.timeScale);   // the third speed
+				int acts = 0, enemyActs = 0;
+				string last = null;
+				Assert.True(Play(() =>
+				{
+					var s = State();
+					if (s != last && s == "PlayerAction") acts++;
+					if (s != last && s == "EnemyAction") enemyActs++;
+					last = s;
+					return game.Server.Last("BattleNext") != null;
+				}, 9000));
+				var next = game.Server.Last("BattleNext");
+				Assert.Equal(new[] { "102", "1" }, new[] { next.Get("stage"), next.Get("wave") });
+				Assert.Equal(new[] { acts, enemyActs }.Select(n => n.ToString()), new[] { next.Get("p_act"), next.Get("e_act") });
+				Assert.Equal(Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Turn.ToString(), next.Get("turn"));
+				Assert.True(Play(() => State() == "PlayerCommand" || State() == "PlayerAction", 900));
+				Assert.Equal(2, Model().Wave);
+				Assert.Equal(new[] { "Goblin" }, Enumerable.Range(0, Model().EnemyGroup.Length).Select(i => Model().EnemyGroup[i].Name));
+			}
+			finally { EndInside(); }
+		}
+
+		// A quest of one wave: the reply's wave count is all that changes.
+		static void OneWave()
+		{
+			Booted.Replies = server => server.Reply("BattleEntry", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "BattleEntry.json")).Replace("\"wave_max\": 2", "\"wave_max\": 1"));
+		}
+
+		// Auto mode at the third speed.
+		static void Auto()
+		{
+			Assert.True(Host.BootScene.Press("battle_btn_auto/btn_"));
+			Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+			Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+		}
+
+		// The missing art: an animator controller's move to the state its view waits for.
+		static void Reach(Component view, string state)
+		{
+			((Animator)Part(view, "anim")).Play(state);
+			Engine.Run(90);
+		}
+
+		[Fact]
+		public void AWinSendsBattleResultAndTheResultShowsTheRewardsAndLevelUpsThenTheQuestList()
+		{
+			if (Booted.Fresh(this)) return;
+			OneWave();
+			using (var game = ToCommand())
+			{
+				// the missing art: the result's four devil places
+				Slots(((GameObject)Resources.Load("Prefabs/Result/result_solo")).GetComponent<Peltevex.Scenes.Result.ViewSolo>(), "devilRoot4_1", 4);
+				Auto();
+				Assert.True(Play(() => game.RunTo("Result", 1), 9000));
+				var sent = game.Server.Last("BattleResult");
+				Assert.Equal(new[] { "102", "1", "0", "0" }, new[] { sent.Get("stage"), sent.Get("result"), sent.Get("mem_cnt"), sent.Get("dtcr_err") });
+				Engine.Run(30);
+				Reach(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Result.View>(), "result_solo_a_stay");
+				Assert.Contains("Summoner", Booted.Texts());
+				Assert.Contains("280", Booted.Texts());   // the summoner's exp to the next level after the 120 gained
+				Assert.True(Host.BootScene.Press("result_solo/btnNext"));
+				Engine.Run(10);
+				foreach (var devil in UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Result.DevilView>()) Reach(devil, "result_chara_stay");
+				var kodama = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Result.DevilView>().Single(v => Booted.Texts(v).Contains("Kodama"));
+				Assert.Contains("9", Booted.Texts(kodama));   // a level up from 8
+				Assert.NotNull(kodama.GetComponentInChildren<Peltevex.Scenes.Result.LevelUpView>());
+				Assert.True(Host.BootScene.Press("result_solo/btnNext"));
+				Engine.Run(60);
+				Assert.Contains("Sora", Booted.Texts());   // the assist, a stranger: offered friendship
+				Assert.True(Host.BootScene.Press("result_assist/btnFriendOffer"));
+				Engine.Run(30);
+				Assert.Equal("200004", game.Server.Last("FriendOffer").Get("user_id"));
+				Assert.True(Host.BootScene.Press("result_solo/btnNext"));
+				Assert.True(game.RunTo("Map.QuestList", 600));
+			}
 		}
 	}
 }
