@@ -77,9 +77,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToGacha())
 			{
-				var tab = Object.FindObjectsOfType<Peltevex.Common.UI.Tab>().Single(t => t.gameObject.activeInHierarchy);
-				((Peltevex.Common.UI.Tab.Data[])Art.Field(tab, "tabs"))[2].tgl.isOn = true;   // the exchange tab
-				Engine.Run(30);
+				DevilTests.Tab(2);   // the exchange tab
 				Assert.Contains("25", Booted.Texts());   // shards owned
 				Assert.True(Host.BootScene.Press("btnViewExec/btn"));
 				Engine.Run(30);
@@ -99,9 +97,7 @@ namespace Tests
 			using (var game = ToGacha())
 			{
 				Art.Slots<Peltevex.Scenes.GachaScene.GachaResult.View>("Prefabs/GachaScene/gacha_10exec_prize_result_ui", "trs_devils", 10);   // the list's ten places (art)
-				var tab = Object.FindObjectsOfType<Peltevex.Common.UI.Tab>().Single(t => t.gameObject.activeInHierarchy);
-				((Peltevex.Common.UI.Tab.Data[])Art.Field(tab, "tabs"))[1].tgl.isOn = true;   // the medal tab
-				Engine.Run(30);
+				DevilTests.Tab(1);   // the medal tab
 				Assert.True(Host.BootScene.Press("btnViewExec/btn"));
 				Engine.Run(30);
 				Assert.True(Host.BootScene.Press("btn_res_s/btn"));

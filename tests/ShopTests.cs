@@ -68,15 +68,6 @@ namespace Tests
 			return place;
 		}
 
-		static void Tab(int i)
-		{
-			var tab = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Tab>().Single(t => t.gameObject.activeInHierarchy);
-			var tabs = (Peltevex.Common.UI.Tab.Data[])Art.Field(tab, "tabs");
-			foreach (var t in tabs.Where((t, j) => j != i)) t.tgl.isOn = false;
-			tabs[i].tgl.isOn = true;
-			Engine.Run(30);
-		}
-
 		// The shown dialog of that type: its buy button.
 		static void Buy<T>() where T : Component
 		{
@@ -91,9 +82,9 @@ namespace Tests
 			using (var game = ToShop())
 			{
 				Assert.Contains("Gem pack", Booted.Texts());
-				Tab(1);
+				DevilTests.Tab(1);
 				Assert.Equal(new[] { "AP potion", "Growth stones", "Gear box" }, Names());
-				Tab(2);
+				DevilTests.Tab(2);
 				Assert.Equal(new[] { "Farm plot" }, Names());
 			}
 		}
@@ -109,7 +100,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToShop())
 			{
-				Tab(1);
+				DevilTests.Tab(1);
 				Art.Press(Art.With<Peltevex.Game.Shop.ItemView>("AP potion"), "btn");
 				Assert.True(game.RunTo("Shop.PackBuy", 300));
 				Engine.Run(30);
@@ -133,7 +124,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToShop())
 			{
-				Tab(2);
+				DevilTests.Tab(2);
 				Art.Press(Art.With<Peltevex.Game.Shop.ItemView>("Farm plot"), "btn");
 				Assert.True(game.RunTo("BuyDialog", 300));
 				Engine.Run(30);
@@ -160,6 +151,23 @@ namespace Tests
 		{
 			Art.Press(Art.With<Peltevex.Game.Recover.Purchase.ItemView>("100 gems"), "btn");
 			Engine.Run(60);
+		}
+
+		// The PvP tab's trade through the BuyDialog (PvpExchangeExec) runs in SocietyDailyTests; the shop opens the same exchange.
+		[Fact]
+		public void ExchangeOpensFromTheShopOnTheSocietysTab()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToShop())
+			{
+				Assert.True(Host.BootScene.Press("shop_ui/btn_exchange"));
+				Assert.True(game.RunTo("Exchange", 600));
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("SocietyExchange"));   // lock 40 (PvP) is open
+				Assert.Null(game.Server.Last("PvpExchange"));
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Shop", 600));
+			}
 		}
 
 		[Fact]
