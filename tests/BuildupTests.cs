@@ -29,9 +29,8 @@ namespace Tests
 				var slots = Array.CreateInstance(type, n);
 				for (int i = 0; i < n && !field.StartsWith("-"); i++)
 				{
-					var slot = new GameObject(field + i);
-					slot.transform.SetParent(view.transform);
-					slots.SetValue(type == typeof(GameObject) ? slot : type == typeof(Transform) ? slot.transform : (object)slot.AddComponent(type), i);
+					var slot = view.transform.Find(field + i).gameObject;   // a blank part of the placeholder prefab
+					slots.SetValue(type == typeof(GameObject) ? slot : type == typeof(Transform) ? slot.transform : (object)slot.GetComponent(type), i);
 				}
 				f.SetValue(view, slots);
 			}
@@ -57,6 +56,13 @@ namespace Tests
 			var evt = (Component)Field(icon, "evt");
 			UnityEngine.EventSystems.ExecuteEvents.Execute(evt.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 			Engine.Run(5);
+		}
+
+		// Presses the button of that "parent/name" inside a view (where other screens under it have one of the same name).
+		public static void Press(Component view, string name)
+		{
+			var button = view.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.transform.parent.name + "/" + b.name == name);
+			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 		}
 
 		public static void Dump(string what)
@@ -274,6 +280,66 @@ namespace Tests
 				Assert.True(game.RunTo("Learn", 300));
 				Assert.DoesNotContain(Peltevex.Game.DevilList.Model.OrgDevils, d => d.uniq == 533);   // the donor is spent
 				Assert.Equal(107, Peltevex.Game.DevilList.Model.OrgDevils.Single(d => d.uniq == 503).skl[2].id);
+			}
+		}
+
+		[Fact]
+		public void SkillPointTurnsFodderIntoTheBasesSkillPoints()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Prefab("Prefabs/SkillPoint/learn_point_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Rows<Peltevex.Scenes.SkillPoint.Confirm.View>("Prefabs/SkillPoint/learn_point_confirm_ui", "btnRoot");
+				Menu(game, "learn_root", null);
+				Menu(game, "choose_01_root", "SkillPoint");
+				Assert.NotNull(game.Server.Last("LearnPointGet"));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SkillPoint.View>();
+				((Animator)Field(view, "baseDevilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(503);
+				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>(), v => v.Devil != null && v.Devil.uniq == 511);   // a Pixie gives an Angel no points: not offered
+				Tap(533);
+				Tap(504);
+				Assert.Equal(new[] { "29" }, Texts("afterSkillPointText"));   // 20, + 5 + grade 10 / 5 for the same devil, + 2 for the same rarity
+				Assert.True(Host.BootScene.Press("learn_point_ui/okButton"));
+				Engine.Run(30);
+				Assert.Equal("SkillPoint.Confirm", Booted.Current);
+				Assert.True(Host.BootScene.Press("learn_point_confirm_ui/btnYes"));
+				Engine.Run(30);
+				Assert.True(game.RunTo("SkillPoint.SkillPointResult", 600));
+				Engine.Run(60);
+				Assert.Contains("learn_point_get", Booted.Texts());
+				var exec = game.Server.Last("LearnPointGetExec");
+				Assert.Equal("503", exec.Get("base_devil"));
+				Assert.Equal(new[] { "533", "504" }, exec.GetAll("ingredient_devils"));
+				Assert.True(Host.BootScene.Press("button_next/btn"));
+				Assert.True(game.RunTo("SkillPoint", 300));
+				Assert.Equal(new long[] { 503, 511 }, Peltevex.Game.DevilList.Model.OrgDevils.Select(d => d.uniq).OrderBy(u => u));   // the fodder is spent
+				Assert.Equal(29, Peltevex.Game.DevilList.Model.OrgDevils.Single(d => d.uniq == 503).spt);
+			}
+		}
+
+		[Fact]
+		public void DevilSaleSellsTheChosenDevilsForMaccaAndTickets()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Menu(game, "dvl_sale_root", "DevilSale");
+				Assert.NotNull(game.Server.Last("DevilSale"));
+				Tap(511);
+				Tap(505);
+				Assert.Equal(new[] { "+600", "+1" }, Booted.Texts().Where(t => t.StartsWith("+")));   // grade 2: 100; grade 30: 500 and a ticket
+				Assert.True(Host.BootScene.Press("devil_sale_ui/okBtn"));
+				Engine.Run(30);
+				Assert.Equal("DevilSale.Confirm", Booted.Current);
+				Assert.True(Host.BootScene.Press("devil_sale_confirm_ui/btnYes"));
+				Engine.Run(60);
+				Assert.Equal(new[] { "511", "505" }, game.Server.Last("DevilSaleExec").GetAll("devils"));
+				Assert.Equal(new[] { "600 Macca", "1 ticket" }, Booted.Texts().Where(t => t.Contains(" ") && !t.StartsWith("[")));   // the prizes dialog
+				Assert.Equal(12600, Peltevex.Game.PlayerInfo.Model.User.mc);
+				Assert.Equal(1, Peltevex.Game.PlayerInfo.Model.Ticket);
+				Assert.Equal(new long[] { 503, 504 }, Peltevex.Game.DevilList.Model.OrgDevils.Select(d => d.uniq).OrderBy(u => u));
 			}
 		}
 	}
