@@ -386,5 +386,58 @@ namespace Tests
 				Assert.True(game.RunTo("Map.QuestList", 600));
 			}
 		}
+
+		[Fact]
+		public void AfterADefeatTheGameOverContinuesForGemsWithBattleContinueAndTheFightGoesOn()
+		{
+			if (Booted.Fresh(this)) return;
+			// enemies far too strong for the party
+			Booted.Replies = server => server.Reply("BattleEntry", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "BattleEntry.json")).Replace("\"patk\": 40,", "\"patk\": 900,").Replace("\"patk\": 70,", "\"patk\": 900,"));
+			using (var game = ToCommand())
+			try
+			{
+				// the missing art: the continue screen's two answers (no, yes), each a root with its button
+				var ask = ((GameObject)Resources.Load("Prefabs/Battle/UI/battle_continue_ui")).GetComponent<Peltevex.Scenes.Battle.GameOver.View>().Event;
+				var answers = Array.CreateInstance(Field(ask, "selectBtns_").FieldType.GetElementType(), 2);
+				for (int i = 0; i < 2; i++)
+				{
+					var answer = Activator.CreateInstance(answers.GetType().GetElementType(), true);
+					var root = new GameObject(i == 0 ? "no" : "yes");
+					root.transform.SetParent(ask.transform);
+					Set(answer, "type_", Enum.ToObject(Field(answer, "type_").FieldType, i + 1));
+					Set(answer, "root_", root);
+					Set(answer, "animator_", root.AddComponent<Animator>());
+					Set(answer, "btn_", new GameObject("btn", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>());
+					((Component)Part(answer, "btn_")).transform.SetParent(root.transform);
+					Set(answer, "txtDesign_", root.AddComponent<UnityEngine.UI.Text>());
+					answers.SetValue(answer, i);
+				}
+				Set(ask, "selectBtns_", answers);
+				Assert.True(Pass(() => State() == "ResultLose", 4000));
+				Assert.True(Model().PlayerGroup.isAllDead());
+				Engine.Run(60);
+				UnityEngine.EventSystems.ExecuteEvents.Execute(Battle().ViewUI.FrontTouchHandler.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);   // a tap past the defeat
+				Assert.True(Engine.RunUntil(() => Booted.Current == "Battle.GameOver", 300));
+				Engine.Run(30);
+				var over = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.GameOver.View>();
+				((Animator)Part(over, "animator_")).Play("battle_continue_stay");   // the missing art: the screen's entry clip
+				for (int i = 0; i < 2; i++)   // "revive?" and the fallen party, each waits for a tap
+				{
+					Engine.Run(30);
+					Assert.True(Host.BootScene.Press("eventView_/btnWall_"));
+				}
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("yes/btn"));
+				Assert.True(Engine.RunUntil(() => game.Server.Last("BattleContinue") != null, 120));
+				Assert.Equal("0", game.Server.Last("BattleContinue").Get("type"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("eventView_/btnWall_"));   // "revived"
+				Assert.True(Command(900));
+				Assert.Equal("Battle", Booted.Current);
+				Assert.Equal(295, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.True(Enumerable.Range(0, Model().PlayerGroup.Length).All(i => Model().PlayerGroup[i].HP == Model().PlayerGroup[i].HPMax));
+			}
+			finally { EndInside(); }
+		}
 	}
 }
