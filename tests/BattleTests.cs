@@ -28,7 +28,7 @@ namespace Tests
 		}
 
 		// The missing art: the battle view prefab's unit positions (the formations place them), and the 3-D stage scene's camera (with its child camera), stage view and effect pools.
-		static void Stage()
+		internal static void Stage()
 		{
 			var view = Resources.Load<GameObject>("Prefabs/Battle/view").GetComponent<Peltevex.Scenes.Battle.View>();
 			view.playerPositions_ = Enumerable.Range(0, 5).Select(i => new GameObject("player" + i).transform).ToArray();
@@ -50,7 +50,7 @@ namespace Tests
 		}
 
 		// The missing art: each devil model's camera target node and attributes (ground, head, chest), once the Load scene has loaded its bundle.
-		static void Models(params string[] imgs)
+		internal static void Models(params string[] imgs)
 		{
 			foreach (var img in imgs)
 			{
@@ -78,7 +78,7 @@ namespace Tests
 
 		const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
 
-		static void Set(object owner, string field, object value)
+		internal static void Set(object owner, string field, object value)
 		{
 			owner.GetType().GetField(field, Any).SetValue(owner, value);
 		}
@@ -94,7 +94,7 @@ namespace Tests
 		}
 
 		// The battle UI prefabs' slot arrays.
-		static void BattleUi()
+		internal static void BattleUi()
 		{
 			Slots(Part(Ui<Peltevex.Scenes.Battle.UI.View>("battle_ui"), "battleSimpleInfo_"), "mRoots", 5);
 			Slots(Ui<Peltevex.Scenes.Battle.UI.Situation.View>("battle_situation"), "playerRoot_", 9);
@@ -131,7 +131,7 @@ namespace Tests
 		}
 
 		// Runs the battle until done, with the summon clip's events as the clip would send them.
-		static bool Play(Func<bool> done, int frames)
+		internal static bool Play(Func<bool> done, int frames)
 		{
 			return Engine.RunUntil(() => { if (State() == "WaveStart") SummonClip(); return done(); }, frames);
 		}
@@ -148,7 +148,7 @@ namespace Tests
 			return Play(() => { if (Command(0)) Host.BootScene.Press("battle_btn_pass/btn_"); return done(); }, frames);
 		}
 
-		static Peltevex.Scenes.Battle.Model Model()
+		internal static Peltevex.Scenes.Battle.Model Model()
 		{
 			return Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Model;
 		}
@@ -173,12 +173,12 @@ namespace Tests
 
 		static Peltevex.Scenes.Battle.Control control;
 
-		static Peltevex.Scenes.Battle.Control Battle()
+		internal static Peltevex.Scenes.Battle.Control Battle()
 		{
 			return control != null ? control : (control = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.Control>());
 		}
 
-		static string State()
+		internal static string State()
 		{
 			var c = Battle();
 			return c == null ? null : Enum.GetName(typeof(Peltevex.Scenes.Battle.Control).GetNestedType("State", Any), ((TALVORA.Common.Mode)Part(c, "mode_")).get());
@@ -198,7 +198,7 @@ namespace Tests
 		}
 
 		// The missing art: the battle's camera clips (Resources Animations/Battle/cameras), a still shot each.
-		static void Cameras()
+		internal static void Cameras()
 		{
 			var manager = Battle().View3D.viewCameara.Manager;
 			foreach (Peltevex.Scenes.Battle.CameraType t in Enum.GetValues(typeof(Peltevex.Scenes.Battle.CameraType)))
@@ -206,7 +206,7 @@ namespace Tests
 		}
 
 		// A tap skips the start presentation; then the first devil's command waits.
-		static Booted ToCommand()
+		internal static Booted ToCommand()
 		{
 			var game = ToBattle();
 			Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.UI.BattleStartView>() != null, 300));

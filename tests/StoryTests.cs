@@ -27,7 +27,7 @@ namespace Tests
 		// The missing art is supplied here: the drama prefab's three portrait slots (right, left, centre) and tutorial
 		// message roots, the choice panel's rows of slots, the tutorial pointers' texts, the text log's row, the tutorial's
 		// tagged target (the drama menu button) and the naming screen's name label, which the prefab makes the field's text.
-		static void Art()
+		internal static void Art()
 		{
 			var player = Prefab<DramaPlayer>("Drama/drama_ui");
 			Set(player, "actor_", Parts(player, "actor_", 3).Select(t => t.GetComponent<DramaActor>()).ToArray());

@@ -1,6 +1,7 @@
 // Stand-in for CodeStage Anti-Cheat Toolkit's ObscuredCheatingDetector (CodeStage.AntiCheat.Detectors).
 // StartDetection(callback) starts it and it never fires on its own: the callback runs only when an
 // obscured value is read whose plain copy differs from its hidden value. Dispose stops and removes it.
+// Like the toolkit's detectors (Keep Alive on by default), a detector on a root object survives scene loads.
 using System;
 using UnityEngine;
 
@@ -50,6 +51,8 @@ namespace CodeStage.AntiCheat.Detectors
 		{
 			if (instance == null)
 				instance = this;
+			if (transform.parent == null)
+				DontDestroyOnLoad(gameObject);
 		}
 
 		void OnDestroy()

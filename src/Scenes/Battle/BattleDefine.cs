@@ -3,26 +3,26 @@ using ServerGame = Peltevex.Server.Define.Game;
 namespace Peltevex.Scenes.Battle
 {
     /// <summary>
-    /// 戦闘種類(Model.BattleType)。サーバーの BATTLE_TYPE_* と同じ番号。
-    /// チュートリアルと複数ボスはクライアントだけの種類
+    /// 戦闘種類(Model.BattleType)。QUEST〜TUTORIAL は Scene が Model.initialize に渡す Game.Battle.Type の番号、
+    /// それ以外はサーバーの BATTLE_TYPE_* (battle_type) と同じ番号。複数ボスはクライアントだけの種類
     /// </summary>
     public static class BATTLE_TYPE
     {
-        public const int QUEST = ServerGame.BATTLE_TYPE_QUEST;
-        public const int PVP = ServerGame.BATTLE_TYPE_PVP;
+        public const int QUEST = Game.Battle.Type.Quest;
+        public const int GATE_DUNGEON = Game.Battle.Type.Dungeon;
+        public const int PVP = Game.Battle.Type.Pvp;
+        public const int TUTORIAL = Game.Battle.Type.Tutorial;
         public const int PVP_RIVAL = ServerGame.BATTLE_TYPE_PVP_RIVAL;
-        public const int GATE_DUNGEON = ServerGame.BATTLE_TYPE_GATE_DUNGEON;
         public const int GATE_KEEPER = ServerGame.BATTLE_TYPE_GATE_KEEPER;
         public const int GATE_DUNGEON_SOCIAL = ServerGame.BATTLE_TYPE_GATE_DUNGEON_SOCIAL;
         public const int SECRET = ServerGame.BATTLE_TYPE_SECRET;
         public const int TOWER = ServerGame.BATTLE_TYPE_TOWER;
         public const int PVP_DEFENSE_TEST = ServerGame.BATTLE_TYPE_PVP_DEFENSE_TEST;
-        public const int TUTORIAL = 100;
         public const int MULTI_BOSS = 101;
     }
 
     /// <summary>
-    /// Model の判定で使う種類。番号は BATTLE_TYPE / サーバーの定数と同じ
+    /// Model の判定で使う種類。番号は BATTLE_TYPE と同じ
     /// </summary>
     public static class EnumBattle
     {
