@@ -8,20 +8,10 @@ namespace Tests
 	// Build-up (devil growth) from Home's footer: the hub and each chain from its menu to the result.
 	public class BuildupTests
 	{
-		public static GameObject Prefab(string path)
-		{
-			return (GameObject)Resources.Load(path);
-		}
-
-		public static object Field(object o, string name)
-		{
-			return o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(o);
-		}
-
 		// The missing art is supplied here: a prefab's array of n parts (blank objects, or for "-name" empty entries the code fills).
 		public static void Slots<T>(string prefab, int n, params string[] fields) where T : Component
 		{
-			Slots<T>(Prefab(prefab), n, fields);
+			Slots<T>(Art.Prefab(prefab), n, fields);
 		}
 
 		public static void Slots<T>(GameObject prefab, int n, params string[] fields) where T : Component
@@ -44,9 +34,17 @@ namespace Tests
 		// The missing art is supplied here: a prefab's rows of icon slots, row i holding i + 1 slots.
 		public static void Rows<T>(string prefab, string field) where T : Component
 		{
-			var rows = (Transform[])Field(Prefab(prefab).GetComponent<T>(), field);
+			var rows = (Transform[])Art.Field(Art.Prefab(prefab).GetComponent<T>(), field);
 			for (int i = 0; i < rows.Length; i++)
 				for (int n = rows[i].childCount; n <= i; n++) new GameObject("slot" + n).transform.SetParent(rows[i]);
+		}
+
+		// The missing art is supplied here: a list view whose content field is its scroll's content.
+		static void Content<T>(string prefab, string content, string scroll) where T : Component
+		{
+			var view = Art.Prefab(prefab).GetComponent<T>();
+			var rect = ((Component)Art.Field(view, scroll)).GetComponent<UnityEngine.UI.ScrollRect>();
+			typeof(T).GetField(content, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(view, rect.content);
 		}
 
 		// Taps a devil's icon (its pointer handler), the first one of that uniq (the list's before a slot's).
@@ -58,7 +56,7 @@ namespace Tests
 		// Taps an icon or a skill (its pointer handler).
 		public static void Tap(Component icon)
 		{
-			var evt = (Component)Field(icon, "evt");
+			var evt = (Component)Art.Field(icon, "evt");
 			UnityEngine.EventSystems.ExecuteEvents.Execute(evt.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 			Engine.Run(5);
 		}
@@ -83,11 +81,21 @@ namespace Tests
 			var game = LoginTests.ToHome();
 			game.CloseNotice();
 			// The 3-D stage: buildup.unity's root with its stage script, which the sub-screens find by tag and name.
-			var stage = Prefab("Stages/buildup");
+			var stage = Art.Prefab("Stages/buildup");
 			stage.GetComponent<Peltevex.Scenes.Buildup.View3D>();
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "buildup") { var g = UnityEngine.Object.Instantiate(stage); g.name = "buildup"; g.tag = "scene"; } };
 			Slots<Peltevex.Scenes.Buildup.View>("Prefabs/Buildup/separate_buildup_ui", 6, "-btns", "-objLock", "-btnLock");
 			Slots<Peltevex.Scenes.Buildup.View>("Prefabs/Buildup/separate_buildup_ui", 2, "-nextBtns");
+			Content<Peltevex.Scenes.Enhance.View>("Prefabs/Enhance/enhance_ui", "content", "rscr");
+			Content<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", "content", "rscr");
+			Content<Peltevex.Scenes.Awaken.View>("Prefabs/Awaken/awaken_ui", "content", "rscr");
+			Content<Peltevex.Scenes.Learn.View>("Prefabs/Learn/learn_ui", "content_devil", "rscr");
+			Content<Peltevex.Scenes.Learn.View>("Prefabs/Learn/learn_ui", "content_material", "rscr_mat");
+			Content<Peltevex.Scenes.Learn.View>("Prefabs/Learn/learn_ui", "content_skill", "rscr_skill");
+			Content<Peltevex.Scenes.SkillPoint.View>("Prefabs/SkillPoint/learn_point_ui", "devilListRoot", "rscr");
+			Content<Peltevex.Scenes.DevilSale.View>("Prefabs/DevilSale/devil_sale_ui", "content", "rscr");
+			Content<Peltevex.Scenes.Magatama.List.View>("Prefabs/Magatama/magatama_list_ui", "content_maga", "rscr");
+			Content<Peltevex.Scenes.Magatama.Equip.View>("Prefabs/Magatama/magatama_equip_ui", "content_maga", "rscr");
 			Assert.True(Host.BootScene.Press("main_menu/btnBuildup"));
 			Assert.True(game.RunTo("Buildup", 900));
 			Engine.Run(30);
@@ -132,7 +140,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
-				Prefab("Prefabs/Enhance/enhance_ui").tag = "fusion_ui";   // the list's canvas, which the confirm screen finds by its tag
+				Art.Prefab("Prefabs/Enhance/enhance_ui").tag = "fusion_ui";   // the list's canvas, which the confirm screen finds by its tag
 				Slots<Peltevex.Scenes.Enhance.View>("Prefabs/Enhance/enhance_ui", 5, "btn_root");
 				Rows<Peltevex.Scenes.Enhance.Confirm.View>("Prefabs/Enhance/enhance_confirm_ui", "btnRoot");
 				Slots<Peltevex.Scenes.Enhance.EnhanceResult.View>("Prefabs/Enhance/enhance_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
@@ -140,7 +148,7 @@ namespace Tests
 				Menu(game, "enhance_root", "Enhance");
 				Assert.NotNull(game.Server.Last("Enhance"));
 				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Enhance.View>();
-				((Animator)Field(view, "baseAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				((Animator)Art.Field(view, "baseAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
 				Tap(502);
 				Tap(511);
 				Assert.Equal(new[] { "[cus icon=item_ic_macca]72" }, Texts("costTxt"));   // cost table 10 x level 8 x one devil, less the 10% discount
@@ -165,10 +173,45 @@ namespace Tests
 			}
 		}
 
+		// Whether that message flies by (its fade ends the frame after it shows here).
+		public static bool Flies(string key)
+		{
+			return Booted.Texts().Contains(key) || Engine.RunUntil(() => Booted.Texts().Contains(key), 300);
+		}
+
+		static string Json(string name)
+		{
+			return System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", name + ".json"));
+		}
+
+		[Fact]
+		public void EnhanceRefusesLockedFodderAndAnEmptyFeedAndCapsTheLevelPreview()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				game.Server.Reply("Enhance", Json("Enhance").Replace("\"rare_tbl\": [100,", "\"rare_tbl\": [100000,"));   // a rarity-1 devil feeds far past the cap
+				Menu(game, "enhance_root", "Enhance");
+				((Animator)Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Enhance.View>(), "baseAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Assert.True(Host.BootScene.Press("enhance_ui/okBtn"));
+				Assert.True(Flies("enhance_select_base"));
+				Tap(502);
+				var locked = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 503);
+				Art.Tap(locked);
+				Assert.True(Flies("enhance_because_lock"));   // the locked Angel stays out of the slots
+				Assert.True(Host.BootScene.Press("enhance_ui/okBtn"));
+				Assert.True(Flies("enhance_select_ingredient"));
+				Assert.Equal("Enhance", Booted.Current);
+				Tap(511);
+				Assert.Equal(new[] { "20" }, Texts("nxtLvNumTxt"));   // rarity 1's level cap
+				Assert.Null(game.Server.Last("EnhanceExec"));
+			}
+		}
+
 		// Evolve from the hub: Pixie 521 at its level cap, Kodama 502 as fodder, through Confirm's warning to the result's stats.
 		static void ToEvolveResult(Booted game)
 		{
-			Prefab("Prefabs/Evolve/evolve_ui").tag = "fusion_ui";   // the list's canvas, which the confirm screen finds by its tag
+			Art.Prefab("Prefabs/Evolve/evolve_ui").tag = "fusion_ui";   // the list's canvas, which the confirm screen finds by its tag
 			Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 2, "rarityAnim", "evoRarityRoot");
 			Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 5, "ingredientIconButtonRoot", "trsEmptyIcons");
 			Rows<Peltevex.Scenes.Evolve.Confirm.View>("Prefabs/Evolve/evolve_confirm_ui", "btnRoot");
@@ -176,7 +219,7 @@ namespace Tests
 			Slots<Peltevex.Scenes.Evolve.EvolveResult.View>("Prefabs/Evolve/evolve_result_ui", 5, "rarityAnim", "rarityAnimEventReceiver", "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
 			Menu(game, "evolve_root", "Evolve");
 			var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.View>();
-			((Animator)Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+			((Animator)Art.Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
 			Tap(521);
 			Tap(502);
 			Assert.Equal(new[] { "[cus icon=item_ic_macca]500" }, Texts("costTxt"));   // cost table 500 x rarity 1
@@ -255,14 +298,14 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
-				Prefab("Prefabs/Awaken/awaken_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Art.Prefab("Prefabs/Awaken/awaken_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
 				Slots<Peltevex.Scenes.Awaken.View>("Prefabs/Awaken/awaken_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
 				Slots<Peltevex.Scenes.Awaken.AwakenResult.View>("Prefabs/Awaken/awaken_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
 				Slots<Peltevex.Scenes.Awaken.AwakenResult.View>("Prefabs/Awaken/awaken_result_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
 				Menu(game, "awaken_root", "Awaken");
 				Assert.NotNull(game.Server.Last("Awaken"));
 				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.View>();
-				((Animator)Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				((Animator)Art.Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
 				Tap(501);
 				Assert.Contains("Flame", Booted.Texts());   // the skill its awakening releases
 				Assert.True(Host.BootScene.Press("awaken_ui/btnAwaken"));
@@ -292,13 +335,13 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
-				Prefab("Prefabs/Learn/learn_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Art.Prefab("Prefabs/Learn/learn_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
 				Slots<Peltevex.Scenes.Learn.LearnResult.View>("Prefabs/Learn/learn_result_ui", 3, "goSkills", "goLearnSkills", "iconEffectAnims");
 				Menu(game, "learn_root", null);
 				Menu(game, "choose_00_root", "Learn");
 				Assert.NotNull(game.Server.Last("Learn"));
 				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Learn.View>();
-				((Animator)Field(view, "devil_anim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				((Animator)Art.Field(view, "devil_anim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
 				Tap(503);
 				Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.SkillItemView>().Single(v => v.Skill.id == 0));   // its empty learning slot
 				Assert.True(Host.BootScene.Press("learn_choose_menu_item/btnInherit"));
@@ -333,13 +376,13 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
-				Prefab("Prefabs/SkillPoint/learn_point_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Art.Prefab("Prefabs/SkillPoint/learn_point_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
 				Rows<Peltevex.Scenes.SkillPoint.Confirm.View>("Prefabs/SkillPoint/learn_point_confirm_ui", "btnRoot");
 				Menu(game, "learn_root", null);
 				Menu(game, "choose_01_root", "SkillPoint");
 				Assert.NotNull(game.Server.Last("LearnPointGet"));
 				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SkillPoint.View>();
-				((Animator)Field(view, "baseDevilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				((Animator)Art.Field(view, "baseDevilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
 				Tap(503);
 				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>(), v => v.Devil != null && v.Devil.uniq == 511);   // a Pixie gives an Angel no points: not offered
 				Tap(533);
@@ -393,10 +436,10 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
-				Prefab("Prefabs/Learn/learn_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Art.Prefab("Prefabs/Learn/learn_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
 				Menu(game, "learn_root", null);
 				Menu(game, "choose_00_root", "Learn");
-				((Animator)Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Learn.View>(), "devil_anim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				((Animator)Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Learn.View>(), "devil_anim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
 				Tap(503);
 				Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.SkillItemView>().Single(v => v.Skill.id == 110));   // Mend at level 2
 				Assert.True(Host.BootScene.Press("learn_choose_menu_item/btnLvUp"));

@@ -12,7 +12,7 @@ namespace Tests
 		// The missing art is supplied here: the gear list's six part tabs (five parts and all).
 		static void Parts()
 		{
-			var view = Prefab("Prefabs/Magatama/magatama_list_ui").GetComponent<Peltevex.Scenes.Magatama.List.View>();
+			var view = Art.Prefab("Prefabs/Magatama/magatama_list_ui").GetComponent<Peltevex.Scenes.Magatama.List.View>();
 			var parts = new Peltevex.Scenes.Magatama.List.View.Part[6];
 			for (int i = 0; i < parts.Length; i++)
 			{
@@ -62,7 +62,7 @@ namespace Tests
 				Engine.Run(30);
 				var enhance = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.Enhance.View>();
 				Booted.ClipEnds(enhance);
-				var clip = (Animator)Field(enhance, "anim");   // the enhance clip's event, then its controller returning to rest
+				var clip = (Animator)Art.Field(enhance, "anim");   // the enhance clip's event, then its controller returning to rest
 				clip.Play("maga_enhance_confirm_ui_eff_return");
 				Engine.Run(2);
 				clip.Play("maga_enhance_confirm_ui_stay");
@@ -108,7 +108,7 @@ namespace Tests
 			{
 				ToList(game);
 				var list = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.List.View>();
-				((Animator)Field(list, "anim")).Play("maga_sell_mode_off", 2);   // the sell-mode layer's idle state, its controller's default
+				((Animator)Art.Field(list, "anim")).Play("maga_sell_mode_off", 2);   // the sell-mode layer's idle state, its controller's default
 				Assert.True(Host.BootScene.Press("magatama_list_ui/part0"));   // the head tab: the worn crest 701 and the spare 705
 				Engine.Run(10);
 				Assert.True(Host.BootScene.Press("magatama_list_ui/sell_mode_btn"));
@@ -158,7 +158,7 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("main_menu/btnItem"));
 				Assert.True(game.RunTo("ItemList", 600));
 				Engine.Run(30);
-				var scroll = (TALVORA.uGUI.ReuseScroll)Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.ItemList.View>(), "rscrV");
+				var scroll = (TALVORA.uGUI.ReuseScroll)Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.ItemList.View>(), "rscrV");
 				scroll.GetComponent<UnityEngine.UI.ScrollRect>().content.anchoredPosition = new Vector2(0, 10000);   // scrolled to the list's end
 				Engine.Run(5);
 				var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.ItemList.ItemView>().First(v => Booted.Texts(v).Contains("Gear box"));
@@ -179,7 +179,7 @@ namespace Tests
 		// The missing art is supplied here: the chosen box's five part buttons.
 		static void PartButtons()
 		{
-			var view = Prefab("Prefabs/MagatamaBox/magatama_box_select_ui").GetComponent<Peltevex.Scenes.MagatamaBox.View>();
+			var view = Art.Prefab("Prefabs/MagatamaBox/magatama_box_select_ui").GetComponent<Peltevex.Scenes.MagatamaBox.View>();
 			var parts = Array.CreateInstance(typeof(Peltevex.Scenes.MagatamaBox.View).GetNestedType("PartButton", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic), 5);
 			for (int i = 0; i < parts.Length; i++)
 			{
@@ -190,7 +190,7 @@ namespace Tests
 				parts.SetValue(entry, i);
 			}
 			typeof(Peltevex.Scenes.MagatamaBox.View).GetField("parts", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(view, parts);
-			Slots<Peltevex.Scenes.MagatamaBox.LineView>((GameObject)Field(Field(view, "rscr"), "itemPrefab"), 2, "alpha_items");   // and its series rows' two masks
+			Slots<Peltevex.Scenes.MagatamaBox.LineView>((GameObject)Art.Field(Art.Field(view, "rscr"), "itemPrefab"), 2, "alpha_items");   // and its series rows' two masks
 		}
 
 		[Fact]
@@ -218,7 +218,7 @@ namespace Tests
 				Engine.Run(5);
 				Assert.Equal("MagatamaBox", Booted.Current);   // refused without a part and a series
 				Assert.True(Host.BootScene.Press("magatama_box_select_ui/part4"));   // legs
-				var sage = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.MagatamaBox.ItemView>().First(v => (int)Field(v, "series_id") == 2);
+				var sage = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.MagatamaBox.ItemView>().First(v => (int)Art.Field(v, "series_id") == 2);
 				Press(sage, sage.name + "/btn");
 				Assert.True(Host.BootScene.Press("magatama_box_select_ui/btn_decision"));
 				Engine.Run(30);
@@ -245,7 +245,7 @@ namespace Tests
 			Tap(uniq);
 			Assert.True(game.RunTo("Magatama.Equip", 300));
 			Engine.Run(30);
-			((Animator)Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.Equip.View>(), "anim")).Play("list_dlg_wait", 1);   // the gear dialog layer's idle state, its controller's default
+			((Animator)Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.Equip.View>(), "anim")).Play("list_dlg_wait", 1);   // the gear dialog layer's idle state, its controller's default
 		}
 
 		[Fact]
