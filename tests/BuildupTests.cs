@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Dialog = Peltevex.Common.UI.Dialog;
 
 namespace Tests
 {
@@ -75,11 +76,9 @@ namespace Tests
 			Console.WriteLine("TEXTS " + string.Join("|", Booted.Texts().Where(t => t != "")));
 		}
 
-		// From Home's footer to the hub, with the art that the hub and its sub-screens lack.
-		public static Booted ToBuildup()
+		// The art that the hub and its sub-screens lack.
+		public static void BuildupArt()
 		{
-			var game = LoginTests.ToHome();
-			game.CloseNotice();
 			// The 3-D stage: buildup.unity's root with its stage script, which the sub-screens find by tag and name.
 			var stage = Art.Prefab("Stages/buildup");
 			stage.GetComponent<Peltevex.Scenes.Buildup.View3D>();
@@ -96,6 +95,14 @@ namespace Tests
 			Content<Peltevex.Scenes.DevilSale.View>("Prefabs/DevilSale/devil_sale_ui", "content", "rscr");
 			Content<Peltevex.Scenes.Magatama.List.View>("Prefabs/Magatama/magatama_list_ui", "content_maga", "rscr");
 			Content<Peltevex.Scenes.Magatama.Equip.View>("Prefabs/Magatama/magatama_equip_ui", "content_maga", "rscr");
+		}
+
+		// From Home's footer to the hub, with the art that the hub and its sub-screens lack.
+		public static Booted ToBuildup()
+		{
+			var game = LoginTests.ToHome();
+			game.CloseNotice();
+			BuildupArt();
 			Assert.True(Host.BootScene.Press("main_menu/btnBuildup"));
 			Assert.True(game.RunTo("Buildup", 900));
 			Engine.Run(30);
@@ -131,6 +138,43 @@ namespace Tests
 				Assert.Equal(Peltevex.Common.Static.HelpURL + "info/index_company.html", page.url);
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Assert.True(game.RunTo("Buildup", 300));
+			}
+		}
+
+		[Fact]
+		public void HubGoesBackToTheTitleWhenTheServerRefusesIt()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				game.Server.Reply("Buildup", "{\"res_code\": 1201, \"msg\": \"server error\"}");
+				Assert.True(Host.BootScene.Press("main_menu/btnBuildup"));
+				Dialog.View dialog = null;
+				Assert.True(Engine.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<Dialog.View>()) != null, 600));
+				Assert.True(Host.BootScene.Press(dialog.Buttons[0].name + "/btn"));
+				Assert.True(game.RunTo("Title", 900));
+			}
+		}
+
+		[Fact]
+		public void JumpIdsOpenTheSubScreensWithTheirDevilAndLockedOnesStayPut()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				BuildupArt();
+				game.Server.Reply("Enhance", Json("Enhance").Replace("\"res_code\": 0,", "\"res_code\": 0, \"lock_flag\": " + (1L << 41) + ","));   // lock id 42, devil sale, comes locked
+				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 61, param = new[] { "502" } });   // enhance, Kodama as the base
+				Assert.True(game.RunTo("Enhance", 900));
+				Engine.Run(30);
+				Assert.Equal(new[] { "Kodama" }, Texts("txtName"));
+				Assert.Equal(new[] { "8" }, Texts("nowLvNumTxt"));
+				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 68 });
+				Assert.True(Flies(TALVORA.Text.Manager.GetText("game_lock_msg")));
+				Engine.Run(30);
+				Assert.Equal("Enhance", Booted.Current);
 			}
 		}
 
@@ -237,6 +281,42 @@ namespace Tests
 			events.OnEntryDoneEvent();
 			Engine.Run(300);
 			Assert.Contains("170", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.EvolveResult.View>()));
+		}
+
+		[Fact]
+		public void EvolveRefusesABaseBelowItsLevelCapAndTooFewFodder()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 2, "rarityAnim", "evoRarityRoot");
+				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 5, "ingredientIconButtonRoot", "trsEmptyIcons");
+				Menu(game, "evolve_root", "Evolve");
+				((Animator)Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Evolve.View>(), "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 502));
+				Assert.True(Flies("evolve_because_level_not_enough"));   // Kodama is level 8 of 20
+				Tap(521);
+				Assert.True(Host.BootScene.Press("evolve_ui/okBtn"));
+				Assert.True(Flies("evolve_select_ingr"));   // rarity 1 needs one fodder
+				Engine.Run(30);
+				Assert.Equal("Evolve", Booted.Current);
+			}
+		}
+
+		[Fact]
+		public void DevilSaleRefusesLockedDevilsAndAnEmptySale()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Menu(game, "dvl_sale_root", "DevilSale");
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 503));
+				Assert.True(Flies("devil_sale_ng_lock"));
+				Assert.True(Host.BootScene.Press("devil_sale_ui/okBtn"));
+				Engine.Run(30);
+				Assert.Equal("DevilSale", Booted.Current);
+				Assert.Null(game.Server.Last("DevilSaleExec"));
+			}
 		}
 
 		[Fact]

@@ -132,6 +132,29 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SellModeRefusesWornGemsAndBundleSaleWhileGemsAreChosen()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				ToList(game);
+				((Animator)Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.List.View>(), "anim")).Play("maga_sell_mode_off", 2);   // the sell-mode layer's idle state, its controller's default
+				Assert.True(Host.BootScene.Press("magatama_list_ui/sell_mode_btn"));
+				Engine.Run(10);
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Magatama.UI.MagaItemView>().First(v => v.Uniq == 701));
+				Assert.True(Flies("magatama_select_equip_ng"));   // the crest Cerberus wears
+				Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Magatama.UI.MagaItemView>().First(v => v.Uniq == 703));
+				Assert.True(Host.BootScene.Press("magatama_list_ui/bundlesale_btn"));
+				Engine.Run(30);
+				Assert.Equal("Magatama.List", Booted.Current);   // a chosen gem sells on its own
+				Assert.True(Host.BootScene.Press("magatama_list_ui/sell_btn"));
+				Engine.Run(30);
+				Assert.Equal("Magatama.Sell", Booted.Current);
+				Assert.Contains("[cus icon=item_ic_macca]330", Booted.Texts());   // the bracer's 300 and the 10% bonus
+			}
+		}
+
+		[Fact]
 		public void SeriesEffectListShowsEachSeriesAndClosesBack()
 		{
 			if (Booted.Fresh(this)) return;
