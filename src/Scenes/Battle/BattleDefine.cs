@@ -12,12 +12,7 @@ namespace Peltevex.Scenes.Battle
         public const int GATE_DUNGEON = Game.Battle.Type.Dungeon;
         public const int PVP = Game.Battle.Type.Pvp;
         public const int TUTORIAL = Game.Battle.Type.Tutorial;
-        public const int PVP_RIVAL = ServerGame.BATTLE_TYPE_PVP_RIVAL;
-        public const int GATE_KEEPER = ServerGame.BATTLE_TYPE_GATE_KEEPER;
-        public const int GATE_DUNGEON_SOCIAL = ServerGame.BATTLE_TYPE_GATE_DUNGEON_SOCIAL;
         public const int SECRET = ServerGame.BATTLE_TYPE_SECRET;
-        public const int TOWER = ServerGame.BATTLE_TYPE_TOWER;
-        public const int PVP_DEFENSE_TEST = ServerGame.BATTLE_TYPE_PVP_DEFENSE_TEST;
         public const int MULTI_BOSS = 101;
     }
 
