@@ -4,6 +4,8 @@ using Xunit;
 
 namespace Tests
 {
+	// The shop from Home's footer (Shop.json: a gem pack, three items, a farm plot) and the gem purchase, whose store
+	// is the billing stand-in (stubs/Billing: unpaid unless a test says otherwise).
 	public class ShopTests
 	{
 		static Booted ToShop()
@@ -17,7 +19,7 @@ namespace Tests
 			return game;
 		}
 
-		// The pack dialog's slots (art): a part for each pack, with its prize patterns of one to three places.
+		// The pack dialog's slots (art): a part for each pack, with its prize patterns.
 		public static void OfferArt(string prefab, int packs)
 		{
 			var go = Art.Prefab(prefab);
@@ -25,9 +27,30 @@ namespace Tests
 			foreach (var item in (Peltevex.Game.Offer.View.DialogItem[])Art.Field(go.GetComponent<Peltevex.Game.Offer.View>(), "items"))
 			{
 				item.go_prize = Place(go, "go_prize").gameObject;
-				item.trs_pattern = Enumerable.Range(1, 3).Select(n => new Peltevex.Game.Offer.View.TrsPattern { trs_prize = Enumerable.Range(0, n)
-					.Select(i => new Peltevex.Game.Offer.View.TrsPrize { trs = Place(go, "prize"), name = Place(go, "name").gameObject.AddComponent<UnityEngine.UI.Text>() }).ToArray() }).ToArray();
+				item.trs_pattern = (Peltevex.Game.Offer.View.TrsPattern[])Patterns(typeof(Peltevex.Game.Offer.View.TrsPattern), go);
 			}
+		}
+
+		// A prefab's prize patterns (art): pattern n holds n+1 places, each a transform with its name.
+		static System.Array Patterns(System.Type pattern, GameObject go)
+		{
+			var field = pattern.GetField("trs_prize");
+			var prize = field.FieldType.GetElementType();
+			var patterns = System.Array.CreateInstance(pattern, 3);
+			for (int n = 0; n < 3; n++)
+			{
+				var places = System.Array.CreateInstance(prize, n + 1);
+				for (int i = 0; i <= n; i++)
+				{
+					var place = System.Activator.CreateInstance(prize);
+					prize.GetField("trs").SetValue(place, Place(go, "prize"));
+					prize.GetField("name").SetValue(place, Place(go, "name").gameObject.AddComponent<UnityEngine.UI.Text>());
+					places.SetValue(place, i);
+				}
+				patterns.SetValue(System.Activator.CreateInstance(pattern), n);
+				field.SetValue(patterns.GetValue(n), places);
+			}
+			return patterns;
 		}
 
 		static Transform Place(GameObject parent, string name)
@@ -112,6 +135,188 @@ namespace Tests
 				Assert.Equal(270, Peltevex.Game.PlayerInfo.Model.User.cp);
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // the bought dialog
 				Assert.True(game.RunTo("Shop", 300));
+			}
+		}
+
+		// The gem purchase from the shop, by a player whose age is on record (Login's is_age_entry) or not.
+		static Booted ToGems(bool ageEntered = true)
+		{
+			if (ageEntered) Booted.Replies = server => server.Reply("Login", With("Login", "is_age_entry", "true"));
+			var game = ToShop();
+			Assert.True(Host.BootScene.Press("shop_ui/btn_gem"));
+			Engine.Run(30);
+			return game;
+		}
+
+		static void BuyGems()
+		{
+			Art.Press(Art.With<Peltevex.Game.Recover.Purchase.ItemView>("100 gems"), "btn");
+			Engine.Run(60);
+		}
+
+		[Fact]
+		public void GemsAreNotBoughtWhileTheStoreIsUnpaid()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGems())
+			{
+				BuyGems();
+				var start = game.Server.Last("StartIapPurchaseGoogle");
+				Assert.Equal(new[] { "gems_100", "2", "2" }, new[] { start.Get("product_id"), start.Get("platform"), start.Get("store") });
+				Assert.Equal("standin-purchase-1", Billing.Store.Started.Single().Value);   // the store was asked with the server's purchase id
+				Assert.Null(game.Server.Last("CompleteIapPurchaseGoogle"));   // no receipt
+				Assert.Equal(300, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.DoesNotContain("purchase_success", Booted.Texts());
+				BuyGems();   // the list takes a purchase again
+				Assert.Equal(2, Billing.Store.Started.Count);
+			}
+		}
+
+		[Fact]
+		public void ACancelInTheStoreAbortsThePurchaseOnTheServer()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGems())
+			{
+				Billing.Store.Answer = Billing.Store.Outcome.Cancelled;
+				BuyGems();
+				Assert.Equal("gems_100", game.Server.Last("AbortIapPurchaseGoogle").Get("product_id"));
+				Assert.Null(game.Server.Last("CompleteIapPurchaseGoogle"));
+				Assert.Contains("purchase_dialog/btnCommerce", Host.BootScene.Buttons());   // back on the list
+			}
+		}
+
+		[Fact]
+		public void TheServerChecksTheReceiptOfAPaidPurchase()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGems())
+			{
+				Billing.Store.Answer = Billing.Store.Outcome.Paid;
+				game.Server.Reply("CompleteIapPurchaseGoogle", "{ \"res_code\": 30002, \"msg\": \"This receipt was not accepted.\" }");
+				BuyGems();
+				Assert.Contains("standin-order-1", game.Server.Last("CompleteIapPurchaseGoogle").Get("receipt_data"));
+				Assert.Contains("This receipt was not accepted.", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+				Assert.Empty(Billing.Store.Consumed);   // the store keeps the purchase
+				Assert.Equal(300, Peltevex.Game.PlayerInfo.Model.User.cp);
+
+				game.Server.Reply("CompleteIapPurchaseGoogle", "{ \"res_code\": 0, \"cp\": 400, \"cp_destination\": 0 }");
+				BuyGems();
+				Assert.Equal(new[] { "standin-order-2" }, Billing.Store.Consumed);
+				Assert.Equal(400, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.Contains("purchase_success", Booted.Texts());
+			}
+		}
+
+		[Fact]
+		public void AnUnderAgePlayerEntersTheAgeAndNeedsTheServersConsent()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGems(false))
+			{
+				BuyGems();
+				Assert.Contains("purchase_age_need_entry", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Engine.Run(30);
+				var age = Object.FindObjectOfType<Peltevex.Game.Recover.Purchase.Age.View>();
+				((UnityEngine.UI.InputField)Art.Field(age, "inpYear")).text = "2012";
+				((UnityEngine.UI.InputField)Art.Field(age, "inpMonth")).text = "4";
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Engine.Run(30);
+				var entry = game.Server.Last("UserAgeChangeExec");
+				Assert.Equal(new[] { "2012", "4", "1" }, new[] { entry.Get("year"), entry.Get("month"), entry.Get("day") });
+				Assert.Contains("purchase_age_complete", Booted.Texts());
+				Assert.Equal(5000, Peltevex.Common.Context.purchaseLimit);
+				Assert.Null(game.Server.Last("StartIapPurchaseGoogle"));   // the age entry buys nothing
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+
+				game.Server.Reply("StartIapPurchaseGoogle", "{ \"res_code\": 0, \"need_parental_confirm\": 1, \"item_id\": \"gems_100\", \"uniq_id\": \"standin-purchase-2\" }");
+				game.Server.Reply("ConfirmIapUnderAge", "{ \"res_code\": 30001, \"msg\": \"A parent must agree first.\" }");
+				BuyGems();
+				Assert.Equal("standin-purchase-2", game.Server.Last("ConfirmIapUnderAge").Get("uuid"));
+				Assert.Contains("A parent must agree first.", Booted.Texts());
+				Assert.Empty(Billing.Store.Started);   // the store is not asked
+			}
+		}
+
+		[Fact]
+		public void SpecialOfferSellsAPackAndListsTheGrowthOffer()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToShop())
+			{
+				var card = Art.Prefab("Prefabs/SpecialOffer/special_offer_item").GetComponent<Peltevex.Scenes.SpecialOffer.ItemView>();
+				typeof(Peltevex.Scenes.SpecialOffer.ItemView).GetField("trs_pattern", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+					.SetValue(card, Patterns(typeof(Peltevex.Scenes.SpecialOffer.ItemView.TrsPattern), card.gameObject));   // an offer card's prize patterns (art)
+				Assert.True(Host.BootScene.Press("button_special_shop/btn"));   // Shop.json's is_ofr
+				Assert.True(game.RunTo("SpecialOffer", 300));
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("SpecialShop"));
+				Assert.Contains("Fusion ticket", Booted.Texts());   // the kit's prizes
+				Assert.Contains("200", Booted.Texts());   // the growth pass's reward at rank 20
+				Art.Press(Art.With<Peltevex.Scenes.SpecialOffer.ItemView>("Fusion ticket"), "btn");
+				Engine.Run(30);
+				Buy<Peltevex.Common.UI.PaymentDialog>();
+				Assert.Equal(new[] { "31", "1" }, new[] { game.Server.Last("ShopBuy").Get("uniq"), game.Server.Last("ShopBuy").Get("offer_flag") });
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Shop", 300));
+				Assert.Equal(270, Peltevex.Game.PlayerInfo.Model.User.cp);
+			}
+		}
+
+		// The world's reply with one more field.
+		static string With(string reply, string field, string json)
+		{
+			return "{ \"" + field + "\": " + json + "," + System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies", reply + ".json")).TrimStart().Substring(1);
+		}
+
+		static Booted HomeWith(string field, string json)
+		{
+			Booted.Replies = server => server.Reply("Home", With("Home", field, json));
+			return LoginTests.ToHome();
+		}
+
+		[Fact]
+		public void GrowthOfferOpensFromHomeAndAsksTheAgeBeforeItsPurchase()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = HomeWith("growup_offer_id", "41"))
+			{
+				game.CloseNotice();
+				Assert.True(game.RunTo("GrowupOffer", 300));
+				Engine.Run(30);
+				Assert.Equal("41", game.Server.Last("GrowupOffer").Get("uniq"));
+				Assert.Contains("Gems at every rank.", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_res_l/btn"));
+				Engine.Run(30);
+				Assert.Contains("purchase_age_need_entry", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Home", 300));
+			}
+		}
+
+		[Fact]
+		public void HomesOfferPopUpSellsItsPackForGems()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = HomeWith("offer", "{ \"name\": \"Welcome offer\", \"type\": 1, \"pcks\": [ { \"uniq\": 51, \"name\": \"Starter kit\", \"desc\": \"Stones to grow a devil.\", \"img\": \"pack_51\", \"price\": 30, \"price_type\": 1, \"end_ts\": 0, \"prizes\": [ { \"type\": 2, \"id\": 22100, \"num\": 3 } ] } ] }"))
+			{
+				OfferArt("Prefabs/Offer/offer_dialog_one", 1);
+				game.CloseNotice();
+				Assert.Contains("Stones to grow a devil.", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_res_l/btn"));
+				Engine.Run(30);
+				Buy<Peltevex.Common.UI.PaymentDialog>();
+				Assert.Equal(new[] { "51", "1" }, new[] { game.Server.Last("ShopBuy").Get("uniq"), game.Server.Last("ShopBuy").Get("offer_flag") });
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+				Assert.Equal(270, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.Null(Object.FindObjectOfType<Peltevex.Game.Offer.View>());   // the pop-up is closed
 			}
 		}
 	}
