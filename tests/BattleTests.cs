@@ -28,7 +28,7 @@ namespace Tests
 		}
 
 		// The missing art: the battle view prefab's unit positions (the formations place them), and the 3-D stage scene's camera (with its child camera), stage view and effect pools.
-		static void Stage()
+		internal static void Stage()
 		{
 			var view = Resources.Load<GameObject>("Prefabs/Battle/view").GetComponent<Peltevex.Scenes.Battle.View>();
 			view.playerPositions_ = Enumerable.Range(0, 5).Select(i => new GameObject("player" + i).transform).ToArray();
@@ -50,7 +50,7 @@ namespace Tests
 		}
 
 		// The missing art: each devil model's camera target node and attributes (ground, head, chest), once the Load scene has loaded its bundle.
-		static void Models(params string[] imgs)
+		internal static void Models(params string[] imgs)
 		{
 			foreach (var img in imgs)
 			{
@@ -85,7 +85,7 @@ namespace Tests
 				if (t.GetField(name, Any) != null) return t.GetField(name, Any);
 		}
 
-		static void Set(object owner, string field, object value)
+		internal static void Set(object owner, string field, object value)
 		{
 			Field(owner, field).SetValue(owner, value);
 		}
@@ -101,7 +101,7 @@ namespace Tests
 		}
 
 		// The battle UI prefabs' slot arrays.
-		static void BattleUi()
+		internal static void BattleUi()
 		{
 			Slots(Part(Ui<Peltevex.Scenes.Battle.UI.View>("battle_ui"), "battleSimpleInfo_"), "mRoots", 5);
 			Slots(Ui<Peltevex.Scenes.Battle.UI.Situation.View>("battle_situation"), "playerRoot_", 9);
@@ -138,7 +138,7 @@ namespace Tests
 		}
 
 		// Runs the battle until done, with the summon clip's events as the clip would send them.
-		static bool Play(Func<bool> done, int frames)
+		internal static bool Play(Func<bool> done, int frames)
 		{
 			return Engine.RunUntil(() => { if (State() == "WaveStart") SummonClip(); return done(); }, frames);
 		}
@@ -155,7 +155,7 @@ namespace Tests
 			return Play(() => { if (Command(0)) Host.BootScene.Press("battle_btn_pass/btn_"); return done(); }, frames);
 		}
 
-		static Peltevex.Scenes.Battle.Model Model()
+		internal static Peltevex.Scenes.Battle.Model Model()
 		{
 			return Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Model;
 		}
@@ -180,12 +180,12 @@ namespace Tests
 
 		static Peltevex.Scenes.Battle.Control control;
 
-		static Peltevex.Scenes.Battle.Control Battle()
+		internal static Peltevex.Scenes.Battle.Control Battle()
 		{
 			return control != null ? control : (control = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.Control>());
 		}
 
-		static string State()
+		internal static string State()
 		{
 			var c = Battle();
 			return c == null ? null : Enum.GetName(typeof(Peltevex.Scenes.Battle.Control).GetNestedType("State", Any), ((TALVORA.Common.Mode)Part(c, "mode_")).get());
@@ -205,7 +205,7 @@ namespace Tests
 		}
 
 		// The missing art: the battle's camera clips (Resources Animations/Battle/cameras), a still shot each.
-		static void Cameras()
+		internal static void Cameras()
 		{
 			var manager = Battle().View3D.viewCameara.Manager;
 			foreach (Peltevex.Scenes.Battle.CameraType t in Enum.GetValues(typeof(Peltevex.Scenes.Battle.CameraType)))
@@ -213,7 +213,7 @@ namespace Tests
 		}
 
 		// A tap skips the start presentation; then the first devil's command waits.
-		static Booted ToCommand()
+		internal static Booted ToCommand()
 		{
 			var game = ToBattle();
 			Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.UI.BattleStartView>() != null, 300));
@@ -385,6 +385,59 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("result_solo/btnNext"));
 				Assert.True(game.RunTo("Map.QuestList", 600));
 			}
+		}
+
+		[Fact]
+		public void AfterADefeatTheGameOverContinuesForGemsWithBattleContinueAndTheFightGoesOn()
+		{
+			if (Booted.Fresh(this)) return;
+			// enemies far too strong for the party
+			Booted.Replies = server => server.Reply("BattleEntry", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "BattleEntry.json")).Replace("\"patk\": 40,", "\"patk\": 900,").Replace("\"patk\": 70,", "\"patk\": 900,"));
+			using (var game = ToCommand())
+			try
+			{
+				// the missing art: the continue screen's two answers (no, yes), each a root with its button
+				var ask = ((GameObject)Resources.Load("Prefabs/Battle/UI/battle_continue_ui")).GetComponent<Peltevex.Scenes.Battle.GameOver.View>().Event;
+				var answers = Array.CreateInstance(Field(ask, "selectBtns_").FieldType.GetElementType(), 2);
+				for (int i = 0; i < 2; i++)
+				{
+					var answer = Activator.CreateInstance(answers.GetType().GetElementType(), true);
+					var root = new GameObject(i == 0 ? "no" : "yes");
+					root.transform.SetParent(ask.transform);
+					Set(answer, "type_", Enum.ToObject(Field(answer, "type_").FieldType, i + 1));
+					Set(answer, "root_", root);
+					Set(answer, "animator_", root.AddComponent<Animator>());
+					Set(answer, "btn_", new GameObject("btn", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>());
+					((Component)Part(answer, "btn_")).transform.SetParent(root.transform);
+					Set(answer, "txtDesign_", root.AddComponent<UnityEngine.UI.Text>());
+					answers.SetValue(answer, i);
+				}
+				Set(ask, "selectBtns_", answers);
+				Assert.True(Pass(() => State() == "ResultLose", 4000));
+				Assert.True(Model().PlayerGroup.isAllDead());
+				Engine.Run(60);
+				UnityEngine.EventSystems.ExecuteEvents.Execute(Battle().ViewUI.FrontTouchHandler.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);   // a tap past the defeat
+				Assert.True(Engine.RunUntil(() => Booted.Current == "Battle.GameOver", 300));
+				Engine.Run(30);
+				var over = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.GameOver.View>();
+				((Animator)Part(over, "animator_")).Play("battle_continue_stay");   // the missing art: the screen's entry clip
+				for (int i = 0; i < 2; i++)   // "revive?" and the fallen party, each waits for a tap
+				{
+					Engine.Run(30);
+					Assert.True(Host.BootScene.Press("eventView_/btnWall_"));
+				}
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("yes/btn"));
+				Assert.True(Engine.RunUntil(() => game.Server.Last("BattleContinue") != null, 120));
+				Assert.Equal("0", game.Server.Last("BattleContinue").Get("type"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("eventView_/btnWall_"));   // "revived"
+				Assert.True(Command(900));
+				Assert.Equal("Battle", Booted.Current);
+				Assert.Equal(295, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.True(Enumerable.Range(0, Model().PlayerGroup.Length).All(i => Model().PlayerGroup[i].HP == Model().PlayerGroup[i].HPMax));
+			}
+			finally { EndInside(); }
 		}
 	}
 }

@@ -31,6 +31,14 @@ namespace Tests
 			}
 		}
 
+		// A special offer card's prize patterns (art).
+		static void CardArt()
+		{
+			var card = Art.Prefab("Prefabs/SpecialOffer/special_offer_item").GetComponent<Peltevex.Scenes.SpecialOffer.ItemView>();
+			typeof(Peltevex.Scenes.SpecialOffer.ItemView).GetField("trs_pattern", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(card, Patterns(typeof(Peltevex.Scenes.SpecialOffer.ItemView.TrsPattern), card.gameObject));
+		}
+
 		// A prefab's prize patterns (art): pattern n holds n+1 places, each a transform with its name.
 		static System.Array Patterns(System.Type pattern, GameObject go)
 		{
@@ -60,15 +68,6 @@ namespace Tests
 			return place;
 		}
 
-		static void Tab(int i)
-		{
-			var tab = UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Tab>().Single(t => t.gameObject.activeInHierarchy);
-			var tabs = (Peltevex.Common.UI.Tab.Data[])Art.Field(tab, "tabs");
-			foreach (var t in tabs.Where((t, j) => j != i)) t.tgl.isOn = false;
-			tabs[i].tgl.isOn = true;
-			Engine.Run(30);
-		}
-
 		// The shown dialog of that type: its buy button.
 		static void Buy<T>() where T : Component
 		{
@@ -83,9 +82,9 @@ namespace Tests
 			using (var game = ToShop())
 			{
 				Assert.Contains("Gem pack", Booted.Texts());
-				Tab(1);
+				DevilTests.Tab(1);
 				Assert.Equal(new[] { "AP potion", "Growth stones", "Gear box" }, Names());
-				Tab(2);
+				DevilTests.Tab(2);
 				Assert.Equal(new[] { "Farm plot" }, Names());
 			}
 		}
@@ -101,7 +100,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToShop())
 			{
-				Tab(1);
+				DevilTests.Tab(1);
 				Art.Press(Art.With<Peltevex.Game.Shop.ItemView>("AP potion"), "btn");
 				Assert.True(game.RunTo("Shop.PackBuy", 300));
 				Engine.Run(30);
@@ -125,7 +124,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToShop())
 			{
-				Tab(2);
+				DevilTests.Tab(2);
 				Art.Press(Art.With<Peltevex.Game.Shop.ItemView>("Farm plot"), "btn");
 				Assert.True(game.RunTo("BuyDialog", 300));
 				Engine.Run(30);
@@ -152,6 +151,23 @@ namespace Tests
 		{
 			Art.Press(Art.With<Peltevex.Game.Recover.Purchase.ItemView>("100 gems"), "btn");
 			Engine.Run(60);
+		}
+
+		// The PvP tab's trade through the BuyDialog (PvpExchangeExec) runs in SocietyDailyTests; the shop opens the same exchange.
+		[Fact]
+		public void ExchangeOpensFromTheShopOnTheSocietysTab()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToShop())
+			{
+				Assert.True(Host.BootScene.Press("shop_ui/btn_exchange"));
+				Assert.True(game.RunTo("Exchange", 600));
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("SocietyExchange"));   // lock 40 (PvP) is open
+				Assert.Null(game.Server.Last("PvpExchange"));
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Shop", 600));
+			}
 		}
 
 		[Fact]
@@ -248,9 +264,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToShop())
 			{
-				var card = Art.Prefab("Prefabs/SpecialOffer/special_offer_item").GetComponent<Peltevex.Scenes.SpecialOffer.ItemView>();
-				typeof(Peltevex.Scenes.SpecialOffer.ItemView).GetField("trs_pattern", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-					.SetValue(card, Patterns(typeof(Peltevex.Scenes.SpecialOffer.ItemView.TrsPattern), card.gameObject));   // an offer card's prize patterns (art)
+				CardArt();
 				Assert.True(Host.BootScene.Press("button_special_shop/btn"));   // Shop.json's is_ofr
 				Assert.True(game.RunTo("SpecialOffer", 300));
 				Engine.Run(30);
@@ -277,6 +291,43 @@ namespace Tests
 		{
 			Booted.Replies = server => server.Reply("Home", With("Home", field, json));
 			return LoginTests.ToHome();
+		}
+
+		[Fact]
+		public void SpecialOfferOpensFromHomesButtonAndClosesBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = HomeWith("is_ofr", "true"))
+			{
+				CardArt();
+				game.CloseNotice();
+				Assert.True(Host.BootScene.Press("button_special_shop/btn"));   // shown with Home's is_ofr
+				Assert.True(game.RunTo("SpecialOffer", 300));
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("SpecialShop"));
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Home", 300));
+			}
+		}
+
+		[Fact]
+		public void HomesRecommendedPackOpensThePackPurchase()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = HomeWith("reccomend_item", "{ \"uniq\": 13, \"name\": \"Growth stones\", \"img\": \"item_22100\", \"desc\": \"Five growth stones.\", \"price\": 500, \"price_type\": 2, \"list_type\": 2, \"prizes\": [ { \"type\": 2, \"id\": 22100, \"num\": 5 } ] }"))
+			{
+				OfferArt("Prefabs/Offer/offer_dialog_one", 1);
+				game.CloseNotice();
+				Assert.True(game.RunTo("Shop.PackBuy", 300));
+				Engine.Run(30);
+				Assert.Contains("Five growth stones.", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_res_l/btn"));
+				Engine.Run(30);
+				Buy<Peltevex.Common.UI.PaymentDialog>();   // paid in Macca
+				Assert.Equal("13", game.Server.Last("ShopBuy").Get("uniq"));
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Home", 300));
+			}
 		}
 
 		[Fact]
