@@ -347,7 +347,7 @@ namespace Tests
 		}
 
 		// The missing art: an animator controller's move to the state its view waits for.
-		static void Reach(Component view, string state)
+		internal static void Reach(Component view, string state)
 		{
 			((Animator)Part(view, "anim")).Play(state);
 			Engine.Run(90);

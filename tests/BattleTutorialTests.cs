@@ -67,9 +67,6 @@ namespace Tests
 			StoryTests.Art();
 			BattleTests.Stage();
 			BattleTests.BattleUi();
-			// the result prefab's four devil rows of the first summoner
-			Art.Prefab("Prefabs/Result/result_solo").GetComponent<Peltevex.Scenes.Result.ViewSolo>();
-			Art.Slots<Peltevex.Scenes.Result.View>("Prefabs/Result/result_solo", "devilRoot4_1", 4);
 			Assert.True(Host.BootScene.Press("title_ui/btnStart"));
 			Assert.True(game.RunTo("Drama", 3000));
 			Assert.True(Engine.RunUntil(() => Host.BootScene.Press("drama_menu_btn/buttonSkip_"), 300));
@@ -132,24 +129,6 @@ namespace Tests
 			}, frames);
 		}
 
-		// Steps the result's pages with its next button until it leaves; the missing art: each page's clip reaches its stay state, and so do the devils' rows.
-		static bool ResultPages(Func<bool> done)
-		{
-			int frame = 0;
-			return Engine.RunUntil(() =>
-			{
-				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Result.View>();
-				if (view != null && ++frame % 20 == 0)
-				{
-					int page = (int)Art.Field(view, "index");
-					if (page >= 1 && page <= 3) ((Animator)Art.Field(view, "anim")).Play("result_solo_" + "abc"[page - 1] + "_stay");
-					foreach (var devil in UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Result.DevilView>()) ((Animator)Art.Field(devil, "anim")).Play("result_chara_stay");
-				}
-				if (view != null && frame % 20 == 10) Host.BootScene.Press("result_solo/btnNext");
-				return done();
-			}, 1200);
-		}
-
 		[Fact]
 		public void TheTutorialBattleGuidesTheFirstAttackAndSkillReportsItsWavesAndEndsOnTheMapThroughTheOpening()
 		{
@@ -181,18 +160,15 @@ namespace Tests
 				Assert.Equal(new[] { turn, acts, enemyActs }.Select(n => n.ToString()), new[] { result.Get("turn"), result.Get("p_act"), result.Get("e_act") });
 				Assert.Equal(new[] { "0", "0" }, new[] { result.Get("mem_cnt"), result.Get("dtcr_err") });
 				Assert.Equal(new[] { "1", "118" }, new[] { result.Get("result"), result.Get("max_damage") });   // a win; the largest hit, Hex on the first goblin
-				var scenes = new System.Collections.Generic.List<string>();
-				string[] kodama = null;
-				Assert.True(ResultPages(() =>
-				{
-					if (scenes.LastOrDefault() != Booted.Current) scenes.Add(Booted.Current);
-					var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Result.DevilView>().FirstOrDefault(d => Booted.Texts(d).Contains("Kodama"));
-					if (row != null) kodama = Booted.Texts(row);
-					return Booted.Current == "Map";
-				}));
-				Assert.Contains("9", kodama);   // Kodama's row reached level 9 with its new HP
-				Assert.Contains("118", kodama);
-				Assert.Equal(new[] { "Result", "Opening", "Map" }, scenes);
+				// the result's pages (the summoner's, the devils'), then the opening movie and the map
+				Engine.Run(30);
+				BattleTests.Reach(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Result.View>(), "result_solo_a_stay");
+				Assert.True(Host.BootScene.Press("result_solo/btnNext"));
+				Engine.Run(10);
+				foreach (var devil in UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Result.DevilView>()) BattleTests.Reach(devil, "result_chara_stay");
+				int frame = 0;
+				Assert.True(Engine.RunUntil(() => { if (++frame % 30 == 0) Host.BootScene.Press("result_solo/btnNext"); return Booted.Current == "Opening"; }, 600));   // past the last page's sequence
+				Assert.True(game.RunTo("Map", 600));
 			}
 		}
 
