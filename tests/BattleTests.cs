@@ -439,5 +439,49 @@ namespace Tests
 			}
 			finally { EndInside(); }
 		}
+
+		// A tap on the battle screen's background (the talk reads it to go on).
+		static void TapScreen()
+		{
+			UnityEngine.EventSystems.ExecuteEvents.Execute(Battle().ViewUI.BackTouchHandler.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+			Engine.Run(5);
+		}
+
+		static void Click(Component button)
+		{
+			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+		}
+
+		[Fact]
+		public void TalkingToTheSlimeAsksAQuestionAndItsAnswerWinsItOverWithBattleTalk()
+		{
+			if (Booted.Fresh(this)) return;
+			// a quest whose Slime can be talked to: the icon over it opens the talk
+			Booted.Replies = server => server.Reply("BattleEntry", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "BattleEntry.json")).Replace("\"talk_tgt\": 0,\n  \"talk_start_type\": 0,", "\"talk_tgt\": 1,\n  \"talk_start_type\": 1,"));
+			using (var game = ToCommand())
+			try
+			{
+				Slots(Ui<Peltevex.Scenes.Battle.Talk.UI.View>("battle_talk"), "buttonRoot", 5);   // the missing art: the talk's five answer places
+				Click(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.UI.TalkIconView>().GetComponentInChildren<UnityEngine.UI.Button>(true));
+				Assert.True(Engine.RunUntil(() => game.Server.Last("BattleTalk") != null, 60));
+				Assert.Equal(new[] { "1", "0", "1" }, new[] { game.Server.Last("BattleTalk").Get("tgt"), game.Server.Last("BattleTalk").Get("select"), game.Server.Last("BattleTalk").Get("talk_type") });
+				Engine.Run(100);   // the greeting, then the camera on the Slime
+				TapScreen();   // the line at once
+				Assert.Contains("A summoner? What do you want with me?", Booted.Texts());
+				TapScreen();
+				var join = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Battle.Talk.UI.BattleTalkButton>().Single(b => b.text.text == "Join me.");
+				// the Slime's answer to "Join me."
+				game.Server.Reply("BattleTalk", "{\"res_code\":0,\"talk_list\":[{\"msg\":\"Fine. I'm yours.\",\"is_character_talk\":true}],\"need_contract\":{\"id\":0,\"num\":0},\"score\":100,\"result\":1}");
+				Click(join.button);
+				Assert.True(Engine.RunUntil(() => game.Server.Last("BattleTalk").Get("select") == "1", 120));
+				Engine.Run(10);
+				TapScreen();
+				Assert.Contains("Fine. I'm yours.", Booted.Texts());
+				TapScreen();
+				Assert.True(Command(900));
+				Assert.Equal(2, Model().EnemyGroup[0].DefeatType);   // gone over to the party
+			}
+			finally { EndInside(); }
+		}
 	}
 }
