@@ -386,5 +386,102 @@ namespace Tests
 				Assert.True(game.RunTo("Map.QuestList", 600));
 			}
 		}
+
+		[Fact]
+		public void AfterADefeatTheGameOverContinuesForGemsWithBattleContinueAndTheFightGoesOn()
+		{
+			if (Booted.Fresh(this)) return;
+			// enemies far too strong for the party
+			Booted.Replies = server => server.Reply("BattleEntry", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "BattleEntry.json")).Replace("\"patk\": 40,", "\"patk\": 900,").Replace("\"patk\": 70,", "\"patk\": 900,"));
+			using (var game = ToCommand())
+			try
+			{
+				// the missing art: the continue screen's two answers (no, yes), each a root with its button
+				var ask = ((GameObject)Resources.Load("Prefabs/Battle/UI/battle_continue_ui")).GetComponent<Peltevex.Scenes.Battle.GameOver.View>().Event;
+				var answers = Array.CreateInstance(Field(ask, "selectBtns_").FieldType.GetElementType(), 2);
+				for (int i = 0; i < 2; i++)
+				{
+					var answer = Activator.CreateInstance(answers.GetType().GetElementType(), true);
+					var root = new GameObject(i == 0 ? "no" : "yes");
+					root.transform.SetParent(ask.transform);
+					Set(answer, "type_", Enum.ToObject(Field(answer, "type_").FieldType, i + 1));
+					Set(answer, "root_", root);
+					Set(answer, "animator_", root.AddComponent<Animator>());
+					Set(answer, "btn_", new GameObject("btn", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>());
+					((Component)Part(answer, "btn_")).transform.SetParent(root.transform);
+					Set(answer, "txtDesign_", root.AddComponent<UnityEngine.UI.Text>());
+					answers.SetValue(answer, i);
+				}
+				Set(ask, "selectBtns_", answers);
+				Assert.True(Pass(() => State() == "ResultLose", 4000));
+				Assert.True(Model().PlayerGroup.isAllDead());
+				Engine.Run(60);
+				UnityEngine.EventSystems.ExecuteEvents.Execute(Battle().ViewUI.FrontTouchHandler.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);   // a tap past the defeat
+				Assert.True(Engine.RunUntil(() => Booted.Current == "Battle.GameOver", 300));
+				Engine.Run(30);
+				var over = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.GameOver.View>();
+				((Animator)Part(over, "animator_")).Play("battle_continue_stay");   // the missing art: the screen's entry clip
+				for (int i = 0; i < 2; i++)   // "revive?" and the fallen party, each waits for a tap
+				{
+					Engine.Run(30);
+					Assert.True(Host.BootScene.Press("eventView_/btnWall_"));
+				}
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("yes/btn"));
+				Assert.True(Engine.RunUntil(() => game.Server.Last("BattleContinue") != null, 120));
+				Assert.Equal("0", game.Server.Last("BattleContinue").Get("type"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("eventView_/btnWall_"));   // "revived"
+				Assert.True(Command(900));
+				Assert.Equal("Battle", Booted.Current);
+				Assert.Equal(295, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.True(Enumerable.Range(0, Model().PlayerGroup.Length).All(i => Model().PlayerGroup[i].HP == Model().PlayerGroup[i].HPMax));
+			}
+			finally { EndInside(); }
+		}
+
+		// A tap on the battle screen's background (the talk reads it to go on).
+		static void TapScreen()
+		{
+			UnityEngine.EventSystems.ExecuteEvents.Execute(Battle().ViewUI.BackTouchHandler.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+			Engine.Run(5);
+		}
+
+		static void Click(Component button)
+		{
+			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+		}
+
+		[Fact]
+		public void TalkingToTheSlimeAsksAQuestionAndItsAnswerWinsItOverWithBattleTalk()
+		{
+			if (Booted.Fresh(this)) return;
+			// a quest whose Slime can be talked to: the icon over it opens the talk
+			Booted.Replies = server => server.Reply("BattleEntry", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "BattleEntry.json")).Replace("\"talk_tgt\": 0,\n  \"talk_start_type\": 0,", "\"talk_tgt\": 1,\n  \"talk_start_type\": 1,"));
+			using (var game = ToCommand())
+			try
+			{
+				Slots(Ui<Peltevex.Scenes.Battle.Talk.UI.View>("battle_talk"), "buttonRoot", 5);   // the missing art: the talk's five answer places
+				Click(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.UI.TalkIconView>().GetComponentInChildren<UnityEngine.UI.Button>(true));
+				Assert.True(Engine.RunUntil(() => game.Server.Last("BattleTalk") != null, 60));
+				Assert.Equal(new[] { "1", "0", "1" }, new[] { game.Server.Last("BattleTalk").Get("tgt"), game.Server.Last("BattleTalk").Get("select"), game.Server.Last("BattleTalk").Get("talk_type") });
+				Engine.Run(100);   // the greeting, then the camera on the Slime
+				TapScreen();   // the line at once
+				Assert.Contains("A summoner? What do you want with me?", Booted.Texts());
+				TapScreen();
+				var join = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Battle.Talk.UI.BattleTalkButton>().Single(b => b.text.text == "Join me.");
+				// the Slime's answer to "Join me."
+				game.Server.Reply("BattleTalk", "{\"res_code\":0,\"talk_list\":[{\"msg\":\"Fine. I'm yours.\",\"is_character_talk\":true}],\"need_contract\":{\"id\":0,\"num\":0},\"score\":100,\"result\":1}");
+				Click(join.button);
+				Assert.True(Engine.RunUntil(() => game.Server.Last("BattleTalk").Get("select") == "1", 120));
+				Engine.Run(10);
+				TapScreen();
+				Assert.Contains("Fine. I'm yours.", Booted.Texts());
+				TapScreen();
+				Assert.True(Command(900));
+				Assert.Equal(2, Model().EnemyGroup[0].DefeatType);   // gone over to the party
+			}
+			finally { EndInside(); }
+		}
 	}
 }
