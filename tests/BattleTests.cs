@@ -483,5 +483,33 @@ namespace Tests
 			}
 			finally { EndInside(); }
 		}
+
+		[Fact]
+		public void APotionFromTheItemMenuHealsTheAllyTappedAndIsCountedAsUsed()
+		{
+			if (Booted.Fresh(this)) return;
+			// a wounded Kodama
+			Booted.Replies = server => server.Reply("BattleEntry", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "BattleEntry.json")).Replace("\"hp\": 110,", "\"hp\": 60,"));
+			using (var game = ToCommand())
+			try
+			{
+				Assert.True(Host.BootScene.Press("battle_menu/btnItem_"));
+				Assert.True(game.RunTo("BattleItem", 60));
+				Assert.Contains("Potion", Booted.Texts());
+				Click(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.BattleItem.ItemView>().GetComponentInChildren<Peltevex.Common.UI.LongPressEvent>());
+				Assert.True(Play(() => State() == "TargetSelectPlayer", 120));   // the potion is for one ally
+				Engine.Run(10);
+				var kodama = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Battle.UI.StatusItemView>().Single(v => Booted.Texts(v).Contains("Kodama"));
+				var touch = (Component)Part(kodama, "eventTrigger");
+				UnityEngine.EventSystems.ExecuteEvents.Execute(touch.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+				Click(touch);
+				Assert.True(Play(() => State() == "PlayerAction", 30));
+				Assert.True(Command());
+				Assert.True(Model().PlayerGroup.getUnitByIndex(1).HP > 60);
+				Assert.Equal(2, (int)Model().BattleItem.Single().Num);
+				Assert.Equal(new[] { "1000:1" }, Model().UseItem.Select(i => i.id + ":" + i.num));   // what BattleNext and BattleResult send as used
+			}
+			finally { EndInside(); }
+		}
 	}
 }
