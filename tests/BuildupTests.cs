@@ -69,13 +69,6 @@ namespace Tests
 			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 		}
 
-		public static void Dump(string what)
-		{
-			Console.WriteLine(what + " CURRENT " + Booted.Current);
-			Console.WriteLine("BUTTONS " + string.Join(",", Host.BootScene.Buttons()));
-			Console.WriteLine("TEXTS " + string.Join("|", Booted.Texts().Where(t => t != "")));
-		}
-
 		// The art that the hub and its sub-screens lack.
 		public static void BuildupArt()
 		{
@@ -124,7 +117,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void HubOpensFromTheFooterAndItsHelpPageClosesBack()
+		public void HubOpensFromTheFooterShowsItsHelpPageAndGoesBackHome()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
@@ -138,6 +131,9 @@ namespace Tests
 				Assert.Equal(Peltevex.Common.Static.HelpURL + "info/index_company.html", page.url);
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Assert.True(game.RunTo("Buildup", 300));
+				Engine.Run(30);
+				Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Buildup.View>(), "button_back/btn");
+				Assert.True(game.RunTo("Home", 600));   // back where the footer was pressed
 			}
 		}
 
@@ -355,7 +351,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
-				game.Server.Reply("EvolveExec", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "EvolveExec.json")).Replace("\"is_review\"",
+				game.Server.Reply("EvolveExec", Json("EvolveExec").Replace("\"is_review\"",
 					"\"limited_bonus\": {\"type\":1,\"day\":1,\"title\":\"Evolved\",\"items\":[{\"type\":2,\"id\":1000,\"num\":1},{\"type\":2,\"id\":1000,\"num\":2}],\"devil\":{\"id\":1}}, \"is_review\""));
 				Art.Slots<Peltevex.Game.LoginBonus.PageLimitedView>("Prefabs/LoginBonus/login_bonus_limited", "trsItems", 2);
 				ToEvolveResult(game);
@@ -530,7 +526,7 @@ namespace Tests
 				Engine.Run(30);
 				Assert.Equal("Learn.Confirm", Booted.Current);
 				Assert.Contains("MP cost -1", Booted.Texts());   // what level 3 adds
-				game.Server.Reply("LearnExec", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "LearnExec.json"))
+				game.Server.Reply("LearnExec", Json("LearnExec")
 					.Replace("{ \"id\": 110, \"lv\": 2 }, { \"id\": 107, \"lv\": 1 }", "{ \"id\": 110, \"lv\": 3 }, { \"id\": 0, \"lv\": 0 }"));
 				Assert.True(Host.BootScene.Press("learn_confirm_ui/btnYes"));
 				Engine.Run(30);
