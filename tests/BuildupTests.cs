@@ -116,6 +116,17 @@ namespace Tests
 			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.name == name).Select(t => t.text).ToArray();
 		}
 
+		// Whether that message flies by (its fade ends the frame after it shows here).
+		public static bool Flies(string key)
+		{
+			return Booted.Texts().Contains(key) || Engine.RunUntil(() => Booted.Texts().Contains(key), 300);
+		}
+
+		static string Json(string name)
+		{
+			return System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", name + ".json"));
+		}
+
 		[Fact]
 		public void HubOpensFromTheFooterShowsItsHelpPageAndGoesBackHome()
 		{
@@ -213,17 +224,6 @@ namespace Tests
 			}
 		}
 
-		// Whether that message flies by (its fade ends the frame after it shows here).
-		public static bool Flies(string key)
-		{
-			return Booted.Texts().Contains(key) || Engine.RunUntil(() => Booted.Texts().Contains(key), 300);
-		}
-
-		static string Json(string name)
-		{
-			return System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", name + ".json"));
-		}
-
 		[Fact]
 		public void EnhanceRefusesLockedFodderAndAnEmptyFeedAndCapsTheLevelPreview()
 		{
@@ -236,8 +236,7 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("enhance_ui/okBtn"));
 				Assert.True(Flies("enhance_select_base"));
 				Tap(502);
-				var locked = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 503);
-				Art.Tap(locked);
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 503));
 				Assert.True(Flies("enhance_because_lock"));   // the locked Angel stays out of the slots
 				Assert.True(Host.BootScene.Press("enhance_ui/okBtn"));
 				Assert.True(Flies("enhance_select_ingredient"));

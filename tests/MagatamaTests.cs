@@ -9,27 +9,20 @@ namespace Tests
 	// Gear (magatama) from the build-up hub's gear choice: the devil to equip, the gear list and what they lead to.
 	public class MagatamaTests
 	{
-		// The missing art is supplied here: the gear list's six part tabs (five parts and all).
-		static void Parts()
-		{
-			var view = Art.Prefab("Prefabs/Magatama/magatama_list_ui").GetComponent<Peltevex.Scenes.Magatama.List.View>();
-			var parts = new Peltevex.Scenes.Magatama.List.View.Part[6];
-			for (int i = 0; i < parts.Length; i++)
-			{
-				var tab = new GameObject("part" + i);
-				tab.transform.SetParent(view.transform);
-				parts[i] = new Peltevex.Scenes.Magatama.List.View.Part { btn = tab.AddComponent<UnityEngine.UI.Button>(), anim = tab.AddComponent<Animator>(), num = new GameObject("num").AddComponent<UnityEngine.UI.Text>() };
-				parts[i].num.transform.SetParent(tab.transform);
-			}
-			typeof(Peltevex.Scenes.Magatama.List.View).GetField("parts", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(view, parts);
-		}
-
 		// The missing art is supplied here: the equip screen's five part slots and stats, and its two gear dialogs.
 		static void Slots()
 		{
 			Slots<Peltevex.Scenes.Magatama.Equip.View>("Prefabs/Magatama/magatama_equip_ui", 5, "txt_title", "txt_value", "txt_plus", "base_maga_root", "maga_icon_anim", "maga_base_anim", "maga_icon", "maga_back",
 				"maga_lv_txt", "maga_lv_val", "maga_rare", "maga_btns", "goEmpty", "rimgEmpty");
 			Slots<Peltevex.Scenes.Magatama.Equip.View>("Prefabs/Magatama/magatama_equip_ui", 2, "maga_dlg");
+		}
+
+		// Presses a view's part button (its prefab's entry i).
+		static void Part(Component view, int i)
+		{
+			var button = (UnityEngine.UI.Button)Art.Field(((Array)Art.Field(view, "parts")).GetValue(i), "btn");
+			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+			Engine.Run(10);
 		}
 
 		static string[] Texts(string name)
@@ -39,7 +32,7 @@ namespace Tests
 
 		static void ToList(Booted game)
 		{
-			Parts();
+			Art.Slots<Peltevex.Scenes.Magatama.List.View>("Prefabs/Magatama/magatama_list_ui", "parts", 6);   // the gear list's part tabs (five parts and all)
 			Menu(game, "magatama_root", null);
 			Menu(game, "choose_01_root", "Magatama.List");
 		}
@@ -109,8 +102,7 @@ namespace Tests
 				ToList(game);
 				var list = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.List.View>();
 				((Animator)Art.Field(list, "anim")).Play("maga_sell_mode_off", 2);   // the sell-mode layer's idle state, its controller's default
-				Assert.True(Host.BootScene.Press("magatama_list_ui/part0"));   // the head tab: the worn crest 701 and the spare 705
-				Engine.Run(10);
+				Part(list, 0);   // the head tab: the worn crest 701 and the spare 705
 				Assert.True(Host.BootScene.Press("magatama_list_ui/sell_mode_btn"));
 				Engine.Run(10);
 				Assert.True(Host.BootScene.Press("magatama_list_ui/bundlesale_btn"));
@@ -199,21 +191,11 @@ namespace Tests
 			}
 		}
 
-		// The missing art is supplied here: the chosen box's five part buttons.
+		// The missing art is supplied here: the chosen box's five part buttons and its series rows' two masks.
 		static void PartButtons()
 		{
-			var view = Art.Prefab("Prefabs/MagatamaBox/magatama_box_select_ui").GetComponent<Peltevex.Scenes.MagatamaBox.View>();
-			var parts = Array.CreateInstance(typeof(Peltevex.Scenes.MagatamaBox.View).GetNestedType("PartButton", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic), 5);
-			for (int i = 0; i < parts.Length; i++)
-			{
-				var part = view.transform.Find("part" + i).gameObject;
-				var entry = Activator.CreateInstance(parts.GetType().GetElementType(), true);
-				entry.GetType().GetField("btn").SetValue(entry, part.GetComponent<UnityEngine.UI.Button>());
-				entry.GetType().GetField("anim").SetValue(entry, part.GetComponent<Animator>());
-				parts.SetValue(entry, i);
-			}
-			typeof(Peltevex.Scenes.MagatamaBox.View).GetField("parts", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(view, parts);
-			Slots<Peltevex.Scenes.MagatamaBox.LineView>((GameObject)Art.Field(Art.Field(view, "rscr"), "itemPrefab"), 2, "alpha_items");   // and its series rows' two masks
+			Art.Slots<Peltevex.Scenes.MagatamaBox.View>("Prefabs/MagatamaBox/magatama_box_select_ui", "parts", 5);
+			Slots<Peltevex.Scenes.MagatamaBox.LineView>((GameObject)Art.Field(Art.Field(Art.Prefab("Prefabs/MagatamaBox/magatama_box_select_ui").GetComponent<Peltevex.Scenes.MagatamaBox.View>(), "rscr"), "itemPrefab"), 2, "alpha_items");
 		}
 
 		[Fact]
@@ -240,7 +222,7 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("magatama_box_select_ui/btn_decision"));
 				Engine.Run(5);
 				Assert.Equal("MagatamaBox", Booted.Current);   // refused without a part and a series
-				Assert.True(Host.BootScene.Press("magatama_box_select_ui/part4"));   // legs
+				Part(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.MagatamaBox.View>(), 4);   // legs
 				var sage = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.MagatamaBox.ItemView>().First(v => (int)Art.Field(v, "series_id") == 2);
 				Press(sage, sage.name + "/btn");
 				Assert.True(Host.BootScene.Press("magatama_box_select_ui/btn_decision"));
