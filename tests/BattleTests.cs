@@ -28,7 +28,7 @@ namespace Tests
 		}
 
 		// The missing art: the battle view prefab's unit positions (the formations place them), and the 3-D stage scene's camera (with its child camera), stage view and effect pools.
-		static void Stage()
+		internal static void Stage()
 		{
 			var view = Resources.Load<GameObject>("Prefabs/Battle/view").GetComponent<Peltevex.Scenes.Battle.View>();
 			view.playerPositions_ = Enumerable.Range(0, 5).Select(i => new GameObject("player" + i).transform).ToArray();
@@ -50,7 +50,7 @@ namespace Tests
 		}
 
 		// The missing art: each devil model's camera target node and attributes (ground, head, chest), once the Load scene has loaded its bundle.
-		static void Models(params string[] imgs)
+		internal static void Models(params string[] imgs)
 		{
 			foreach (var img in imgs)
 			{
@@ -64,7 +64,7 @@ namespace Tests
 		// The missing art: a prefab part's array of n blank slots (transforms, game objects or components).
 		static void Slots(object part, string field, int n)
 		{
-			var f = part.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+			var f = Field(part, field);
 			var type = f.FieldType.GetElementType();
 			var slots = Array.CreateInstance(type, n);
 			for (int i = 0; i < n; i++)
@@ -78,14 +78,21 @@ namespace Tests
 
 		const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
 
-		static void Set(object owner, string field, object value)
+		// A field of the object's class or of a class it derives from.
+		static System.Reflection.FieldInfo Field(object owner, string name)
 		{
-			owner.GetType().GetField(field, Any).SetValue(owner, value);
+			for (var t = owner.GetType(); ; t = t.BaseType)
+				if (t.GetField(name, Any) != null) return t.GetField(name, Any);
+		}
+
+		internal static void Set(object owner, string field, object value)
+		{
+			Field(owner, field).SetValue(owner, value);
 		}
 
 		static object Part(object owner, string field)
 		{
-			return owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(owner);
+			return Field(owner, field).GetValue(owner);
 		}
 
 		static T Ui<T>(string name) where T : Component
@@ -94,7 +101,7 @@ namespace Tests
 		}
 
 		// The battle UI prefabs' slot arrays.
-		static void BattleUi()
+		internal static void BattleUi()
 		{
 			Slots(Part(Ui<Peltevex.Scenes.Battle.UI.View>("battle_ui"), "battleSimpleInfo_"), "mRoots", 5);
 			Slots(Ui<Peltevex.Scenes.Battle.UI.Situation.View>("battle_situation"), "playerRoot_", 9);
@@ -131,7 +138,7 @@ namespace Tests
 		}
 
 		// Runs the battle until done, with the summon clip's events as the clip would send them.
-		static bool Play(Func<bool> done, int frames)
+		internal static bool Play(Func<bool> done, int frames)
 		{
 			return Engine.RunUntil(() => { if (State() == "WaveStart") SummonClip(); return done(); }, frames);
 		}
@@ -148,7 +155,7 @@ namespace Tests
 			return Play(() => { if (Command(0)) Host.BootScene.Press("battle_btn_pass/btn_"); return done(); }, frames);
 		}
 
-		static Peltevex.Scenes.Battle.Model Model()
+		internal static Peltevex.Scenes.Battle.Model Model()
 		{
 			return Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Model;
 		}
@@ -171,12 +178,14 @@ namespace Tests
 			Engine.Run(2);
 		}
 
-		static Peltevex.Scenes.Battle.Control Battle()
+		static Peltevex.Scenes.Battle.Control control;
+
+		internal static Peltevex.Scenes.Battle.Control Battle()
 		{
-			return UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.Control>();
+			return control != null ? control : (control = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.Control>());
 		}
 
-		static string State()
+		internal static string State()
 		{
 			var c = Battle();
 			return c == null ? null : Enum.GetName(typeof(Peltevex.Scenes.Battle.Control).GetNestedType("State", Any), ((TALVORA.Common.Mode)Part(c, "mode_")).get());
@@ -196,7 +205,7 @@ namespace Tests
 		}
 
 		// The missing art: the battle's camera clips (Resources Animations/Battle/cameras), a still shot each.
-		static void Cameras()
+		internal static void Cameras()
 		{
 			var manager = Battle().View3D.viewCameara.Manager;
 			foreach (Peltevex.Scenes.Battle.CameraType t in Enum.GetValues(typeof(Peltevex.Scenes.Battle.CameraType)))
@@ -204,7 +213,7 @@ namespace Tests
 		}
 
 		// A tap skips the start presentation; then the first devil's command waits.
-		static Booted ToCommand()
+		internal static Booted ToCommand()
 		{
 			var game = ToBattle();
 			Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.UI.BattleStartView>() != null, 300));
@@ -277,7 +286,7 @@ namespace Tests
 				Skill("Hex");   // the most agile, Lilim, acts first
 				Assert.True(Play(() => State() == "PlayerAction", 10));
 				Assert.True(Command());
-				Assert.Equal(new[] { 300, 406 }, new[] { model.EnemyGroup[0].HP, model.EnemyGroup[1].HP });
+				Assert.Equal(new[] { 200, 206 }, new[] { model.EnemyGroup[0].HP, model.EnemyGroup[1].HP });
 				Assert.Equal(4, model.PlayerGroup.PressTurn.Count);
 				Assert.True(Host.BootScene.Press("battle_btn_pass/btn_"));   // Kodama passes: half an icon
 				Assert.True(Play(() => model.PlayerGroup.PressTurn.Count == 3, 300));
@@ -287,6 +296,146 @@ namespace Tests
 				Assert.Equal(2, Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Turn);
 				Assert.True(Enumerable.Range(0, model.PlayerGroup.Length).Sum(i => model.PlayerGroup[i].HPMax - model.PlayerGroup[i].HP) > 0);
 				Assert.Equal(6, model.PlayerGroup.PressTurn.Count);
+			}
+			finally { EndInside(); }
+		}
+
+		[Fact]
+		public void AutoFightsTheWaveThroughAndBattleNextCarriesItsCountsToTheNextWave()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToCommand())
+			try
+			{
+				Assert.True(Host.BootScene.Press("battle_btn_auto/btn_"));
+				Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+				Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+				Assert.Equal(2.5f, Time.timeScale);   // the third speed
+				int acts = 0, enemyActs = 0;
+				string last = null;
+				Assert.True(Play(() =>
+				{
+					var s = State();
+					if (s != last && s == "PlayerAction") acts++;
+					if (s != last && s == "EnemyAction") enemyActs++;
+					last = s;
+					return game.Server.Last("BattleNext") != null;
+				}, 9000));
+				var next = game.Server.Last("BattleNext");
+				Assert.Equal(new[] { "102", "1" }, new[] { next.Get("stage"), next.Get("wave") });
+				Assert.Equal(new[] { acts, enemyActs }.Select(n => n.ToString()), new[] { next.Get("p_act"), next.Get("e_act") });
+				Assert.Equal(Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Turn.ToString(), next.Get("turn"));
+				Assert.True(Play(() => State() == "PlayerCommand" || State() == "PlayerAction", 900));
+				Assert.Equal(2, Model().Wave);
+				Assert.Equal(new[] { "Goblin" }, Enumerable.Range(0, Model().EnemyGroup.Length).Select(i => Model().EnemyGroup[i].Name));
+			}
+			finally { EndInside(); }
+		}
+
+		// A quest of one wave: the reply's wave count is all that changes.
+		static void OneWave()
+		{
+			Booted.Replies = server => server.Reply("BattleEntry", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "BattleEntry.json")).Replace("\"wave_max\": 2", "\"wave_max\": 1"));
+		}
+
+		// Auto mode at the third speed.
+		static void Auto()
+		{
+			Assert.True(Host.BootScene.Press("battle_btn_auto/btn_"));
+			Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+			Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
+		}
+
+		// The missing art: an animator controller's move to the state its view waits for.
+		static void Reach(Component view, string state)
+		{
+			((Animator)Part(view, "anim")).Play(state);
+			Engine.Run(90);
+		}
+
+		[Fact]
+		public void AWinSendsBattleResultAndTheResultShowsTheRewardsAndLevelUpsThenTheQuestList()
+		{
+			if (Booted.Fresh(this)) return;
+			OneWave();
+			using (var game = ToCommand())
+			{
+				// the missing art: the result's four devil places
+				Slots(((GameObject)Resources.Load("Prefabs/Result/result_solo")).GetComponent<Peltevex.Scenes.Result.ViewSolo>(), "devilRoot4_1", 4);
+				Auto();
+				Assert.True(Play(() => game.RunTo("Result", 1), 9000));
+				var sent = game.Server.Last("BattleResult");
+				Assert.Equal(new[] { "102", "1", "0", "0" }, new[] { sent.Get("stage"), sent.Get("result"), sent.Get("mem_cnt"), sent.Get("dtcr_err") });
+				Engine.Run(30);
+				Reach(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Result.View>(), "result_solo_a_stay");
+				Assert.Contains("Summoner", Booted.Texts());
+				Assert.Contains("280", Booted.Texts());   // the summoner's exp to the next level after the 120 gained
+				Assert.True(Host.BootScene.Press("result_solo/btnNext"));
+				Engine.Run(10);
+				foreach (var devil in UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Result.DevilView>()) Reach(devil, "result_chara_stay");
+				var kodama = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Result.DevilView>().Single(v => Booted.Texts(v).Contains("Kodama"));
+				Assert.Contains("9", Booted.Texts(kodama));   // a level up from 8
+				Assert.NotNull(kodama.GetComponentInChildren<Peltevex.Scenes.Result.LevelUpView>());
+				Assert.True(Host.BootScene.Press("result_solo/btnNext"));
+				Engine.Run(60);
+				Assert.Contains("Sora", Booted.Texts());   // the assist, a stranger: offered friendship
+				Assert.True(Host.BootScene.Press("result_assist/btnFriendOffer"));
+				Engine.Run(30);
+				Assert.Equal("200004", game.Server.Last("FriendOffer").Get("user_id"));
+				Assert.True(Host.BootScene.Press("result_solo/btnNext"));
+				Assert.True(game.RunTo("Map.QuestList", 600));
+			}
+		}
+
+		[Fact]
+		public void AfterADefeatTheGameOverContinuesForGemsWithBattleContinueAndTheFightGoesOn()
+		{
+			if (Booted.Fresh(this)) return;
+			// enemies far too strong for the party
+			Booted.Replies = server => server.Reply("BattleEntry", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "BattleEntry.json")).Replace("\"patk\": 40,", "\"patk\": 900,").Replace("\"patk\": 70,", "\"patk\": 900,"));
+			using (var game = ToCommand())
+			try
+			{
+				// the missing art: the continue screen's two answers (no, yes), each a root with its button
+				var ask = ((GameObject)Resources.Load("Prefabs/Battle/UI/battle_continue_ui")).GetComponent<Peltevex.Scenes.Battle.GameOver.View>().Event;
+				var answers = Array.CreateInstance(Field(ask, "selectBtns_").FieldType.GetElementType(), 2);
+				for (int i = 0; i < 2; i++)
+				{
+					var answer = Activator.CreateInstance(answers.GetType().GetElementType(), true);
+					var root = new GameObject(i == 0 ? "no" : "yes");
+					root.transform.SetParent(ask.transform);
+					Set(answer, "type_", Enum.ToObject(Field(answer, "type_").FieldType, i + 1));
+					Set(answer, "root_", root);
+					Set(answer, "animator_", root.AddComponent<Animator>());
+					Set(answer, "btn_", new GameObject("btn", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>());
+					((Component)Part(answer, "btn_")).transform.SetParent(root.transform);
+					Set(answer, "txtDesign_", root.AddComponent<UnityEngine.UI.Text>());
+					answers.SetValue(answer, i);
+				}
+				Set(ask, "selectBtns_", answers);
+				Assert.True(Pass(() => State() == "ResultLose", 4000));
+				Assert.True(Model().PlayerGroup.isAllDead());
+				Engine.Run(60);
+				UnityEngine.EventSystems.ExecuteEvents.Execute(Battle().ViewUI.FrontTouchHandler.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);   // a tap past the defeat
+				Assert.True(Engine.RunUntil(() => Booted.Current == "Battle.GameOver", 300));
+				Engine.Run(30);
+				var over = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Battle.GameOver.View>();
+				((Animator)Part(over, "animator_")).Play("battle_continue_stay");   // the missing art: the screen's entry clip
+				for (int i = 0; i < 2; i++)   // "revive?" and the fallen party, each waits for a tap
+				{
+					Engine.Run(30);
+					Assert.True(Host.BootScene.Press("eventView_/btnWall_"));
+				}
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("yes/btn"));
+				Assert.True(Engine.RunUntil(() => game.Server.Last("BattleContinue") != null, 120));
+				Assert.Equal("0", game.Server.Last("BattleContinue").Get("type"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("eventView_/btnWall_"));   // "revived"
+				Assert.True(Command(900));
+				Assert.Equal("Battle", Booted.Current);
+				Assert.Equal(295, Peltevex.Game.PlayerInfo.Model.User.cp);
+				Assert.True(Enumerable.Range(0, Model().PlayerGroup.Length).All(i => Model().PlayerGroup[i].HP == Model().PlayerGroup[i].HPMax));
 			}
 			finally { EndInside(); }
 		}

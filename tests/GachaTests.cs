@@ -77,9 +77,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToGacha())
 			{
-				var tab = Object.FindObjectsOfType<Peltevex.Common.UI.Tab>().Single(t => t.gameObject.activeInHierarchy);
-				((Peltevex.Common.UI.Tab.Data[])Art.Field(tab, "tabs"))[2].tgl.isOn = true;   // the exchange tab
-				Engine.Run(30);
+				DevilTests.Tab(2);   // the exchange tab
 				Assert.Contains("25", Booted.Texts());   // shards owned
 				Assert.True(Host.BootScene.Press("btnViewExec/btn"));
 				Engine.Run(30);
@@ -89,6 +87,27 @@ namespace Tests
 				Assert.Contains("gacha_exchange_exec_msg", Booted.Texts());
 				Assert.Contains("15", Booted.Texts());   // 25 less the 10 spent
 				Assert.Equal(6, Peltevex.Game.DevilList.Model.GetDevil(509).id);   // the Valkyrie is owned
+			}
+		}
+
+		[Fact]
+		public void MedalDrawPlaysItsRevealAtOnceAndListsTheDevils()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGacha())
+			{
+				Art.Slots<Peltevex.Scenes.GachaScene.GachaResult.View>("Prefabs/GachaScene/gacha_10exec_prize_result_ui", "trs_devils", 10);   // the list's ten places (art)
+				DevilTests.Tab(1);   // the medal tab
+				Assert.True(Host.BootScene.Press("btnViewExec/btn"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));
+				Assert.True(game.RunTo("GachaScene", 900));
+				Assert.Equal("22", game.Server.Last("GachaExec").Get("id"));
+				Engine.Run(30);
+				Booted.ClipEnds(Object.FindObjectOfType<View3D>(), 2);   // the 3-D clip's end (art)
+				Assert.True(game.RunTo("GachaScene.GachaResult", 300));
+				var list = Object.FindObjectOfType<Peltevex.Scenes.GachaScene.GachaResult.View>();
+				Assert.Equal(new long[] { 507, 508 }, list.GetComponentsInChildren<Peltevex.Game.Devil.IconSBtnView>().Select(i => (long)i.Devil.uniq));
 			}
 		}
 	}
