@@ -69,13 +69,6 @@ namespace Tests
 			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 		}
 
-		public static void Dump(string what)
-		{
-			Console.WriteLine(what + " CURRENT " + Booted.Current);
-			Console.WriteLine("BUTTONS " + string.Join(",", Host.BootScene.Buttons()));
-			Console.WriteLine("TEXTS " + string.Join("|", Booted.Texts().Where(t => t != "")));
-		}
-
 		// The art that the hub and its sub-screens lack.
 		public static void BuildupArt()
 		{
@@ -123,8 +116,19 @@ namespace Tests
 			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.name == name).Select(t => t.text).ToArray();
 		}
 
+		// Whether that message flies by (its fade ends the frame after it shows here).
+		public static bool Flies(string key)
+		{
+			return Booted.Texts().Contains(key) || Engine.RunUntil(() => Booted.Texts().Contains(key), 300);
+		}
+
+		static string Json(string name)
+		{
+			return System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", name + ".json"));
+		}
+
 		[Fact]
-		public void HubOpensFromTheFooterAndItsHelpPageClosesBack()
+		public void HubOpensFromTheFooterShowsItsHelpPageAndGoesBackHome()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
@@ -138,6 +142,9 @@ namespace Tests
 				Assert.Equal(Peltevex.Common.Static.HelpURL + "info/index_company.html", page.url);
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Assert.True(game.RunTo("Buildup", 300));
+				Engine.Run(30);
+				Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Buildup.View>(), "button_back/btn");
+				Assert.True(game.RunTo("Home", 600));   // back where the footer was pressed
 			}
 		}
 
@@ -217,17 +224,6 @@ namespace Tests
 			}
 		}
 
-		// Whether that message flies by (its fade ends the frame after it shows here).
-		public static bool Flies(string key)
-		{
-			return Booted.Texts().Contains(key) || Engine.RunUntil(() => Booted.Texts().Contains(key), 300);
-		}
-
-		static string Json(string name)
-		{
-			return System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", name + ".json"));
-		}
-
 		[Fact]
 		public void EnhanceRefusesLockedFodderAndAnEmptyFeedAndCapsTheLevelPreview()
 		{
@@ -240,8 +236,7 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("enhance_ui/okBtn"));
 				Assert.True(Flies("enhance_select_base"));
 				Tap(502);
-				var locked = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 503);
-				Art.Tap(locked);
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 503));
 				Assert.True(Flies("enhance_because_lock"));   // the locked Angel stays out of the slots
 				Assert.True(Host.BootScene.Press("enhance_ui/okBtn"));
 				Assert.True(Flies("enhance_select_ingredient"));
@@ -355,7 +350,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
-				game.Server.Reply("EvolveExec", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "EvolveExec.json")).Replace("\"is_review\"",
+				game.Server.Reply("EvolveExec", Json("EvolveExec").Replace("\"is_review\"",
 					"\"limited_bonus\": {\"type\":1,\"day\":1,\"title\":\"Evolved\",\"items\":[{\"type\":2,\"id\":1000,\"num\":1},{\"type\":2,\"id\":1000,\"num\":2}],\"devil\":{\"id\":1}}, \"is_review\""));
 				Art.Slots<Peltevex.Game.LoginBonus.PageLimitedView>("Prefabs/LoginBonus/login_bonus_limited", "trsItems", 2);
 				ToEvolveResult(game);
@@ -530,7 +525,7 @@ namespace Tests
 				Engine.Run(30);
 				Assert.Equal("Learn.Confirm", Booted.Current);
 				Assert.Contains("MP cost -1", Booted.Texts());   // what level 3 adds
-				game.Server.Reply("LearnExec", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "LearnExec.json"))
+				game.Server.Reply("LearnExec", Json("LearnExec")
 					.Replace("{ \"id\": 110, \"lv\": 2 }, { \"id\": 107, \"lv\": 1 }", "{ \"id\": 110, \"lv\": 3 }, { \"id\": 0, \"lv\": 0 }"));
 				Assert.True(Host.BootScene.Press("learn_confirm_ui/btnYes"));
 				Engine.Run(30);
