@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	// Parts that the other areas' jobs start only on their own cases: the in-game tutorials (Game/Tutorial).
+	// Parts that the screens start only on their own cases: an in-game tutorial (Game/Tutorial), the game master's message at login (Game/GMDialog).
 	public class LooseTests
 	{
 		// The club chat's guide (in-game tutorial 112) that the log plays once while the server lists it at login.
@@ -33,6 +33,28 @@ namespace Tests
 				Assert.Equal("0", end.Get("is_skip"));
 				Assert.False(Peltevex.Common.Context.IsInGameTutorialList(112));
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<Peltevex.Game.ChatLog.View>());   // the log stays open under its guide
+			}
+		}
+
+		// A message of the game master's at login holds the start until its box is ticked and it is closed.
+		[Fact]
+		public void AGameMastersMessageAtLoginClosesOnlyOnceItsBoxIsTicked()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = s => s.Reply("Login", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Login.json"))
+				.Replace("\"tutorial_step\": 0", "\"tutorial_step\": 0, \"gm_msg\": \"Servers close at 15:00.\""));
+			using (var game = LoginTests.ToTitle())
+			{
+				Assert.True(Host.BootScene.Press("title_ui/btnStart"));
+				Assert.True(Engine.RunUntil(() => Booted.Texts().Contains("Servers close at 15:00."), 600));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(60);
+				Assert.Null(game.Server.Last("GetBaseData"));   // the close button waits for the box
+				Assert.True(Host.BootScene.Press("gm_dialog/tgl"));
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("Home", 3000));
+				Assert.NotNull(game.Server.Last("GetBaseData"));
 			}
 		}
 
