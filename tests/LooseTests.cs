@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	// Parts that the screens start only on their own cases: an in-game tutorial (Game/Tutorial), the game master's message at login (Game/GMDialog).
+	// Parts that the screens start only on their own cases: an in-game tutorial (Game/Tutorial), the game master's message at login (Game/GMDialog), the chat log's rows.
 	public class LooseTests
 	{
 		// The club chat's guide (in-game tutorial 112) that the log plays once while the server lists it at login.
@@ -55,6 +55,40 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Assert.True(game.RunTo("Home", 3000));
 				Assert.NotNull(game.Server.Last("GetBaseData"));
+			}
+		}
+
+		// The chat log's rows (Game/ChatLog.ItemView): another's line in the others' balloon, one's own in one's own; a tap on a
+		// sender opens their profile.
+		[Fact]
+		public void TheChatLogListsTheRoomsLinesAndASendersTapOpensTheirProfile()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				// the log's rows (art): their heights in the list's height, and their prefab, a cell view with its two balloons
+				var table = (Peltevex.Game.ChatLog.TableView)Art.Field(Art.Prefab("Prefabs/ChatLog/chat_log_ui").GetComponent<Peltevex.Game.ChatLog.View>(), "tableView");
+				foreach (var size in new[] { "boxSize", "chSize" }) typeof(Peltevex.Game.ChatLog.TableView).GetField(size, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(table, 100f);
+				table.CachedScrollRect.viewport.sizeDelta = new Vector2(600, 800);
+				var cell = (GameObject)Art.Field(table, "cellBase");
+				cell.AddComponent<Peltevex.Game.ChatLog.ItemView>();
+				Art.Slots<Peltevex.Game.ChatLog.ItemView>(cell, "balloonViewArray", 2);
+				game.Server.Reply("Chat", "{\"res_code\":0,\"interval\":20,\"channel\":1,\"chat\":["
+					+ "{\"uid\":11,\"cat\":\"w\",\"user_id\":100002,\"user\":\"Akane\",\"level\":12,\"icon_id\":1,\"msg\":\"Hello there\",\"msg_ts\":1,\"msg_type\":0},"
+					+ "{\"uid\":12,\"cat\":\"w\",\"user_id\":100001,\"user\":\"Player\",\"level\":12,\"icon_id\":1,\"msg\":\"Hi Akane\",\"msg_ts\":2,\"msg_type\":0}]}");
+				Assert.True(Engine.RunUntil(() => Peltevex.Sys.Chat.ChatManager.Instance.MessageList.Any(m => m.msg == "Hi Akane"), 30 * 21));
+				Assert.True(Host.BootScene.Press("chat_notice_item/btn_notice"));
+				Engine.Run(30);
+				var balloons = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.ChatLog.BalloonView>();
+				var akane = balloons.Single(b => Booted.Texts(b).Contains("Hello there"));
+				var own = balloons.Single(b => Booted.Texts(b).Contains("Hi Akane"));
+				Assert.Contains("Akane", Booted.Texts(akane));
+				Assert.StartsWith("balloonViewArray0", akane.name);   // the others' balloon
+				Assert.StartsWith("balloonViewArray1", own.name);   // one's own
+				Art.Press(akane, "user_btn");
+				Assert.True(Engine.RunUntil(() => game.Server.Last("PlayerSimple") != null, 300));
+				Assert.Equal("100002", game.Server.Last("PlayerSimple").Get("user_id"));
 			}
 		}
 
