@@ -122,7 +122,7 @@ namespace Tests
 			return Booted.Texts().Contains(key) || Engine.RunUntil(() => Booted.Texts().Contains(key), 300);
 		}
 
-		static string Json(string name)
+		public static string Json(string name)
 		{
 			return System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", name + ".json"));
 		}
@@ -225,16 +225,19 @@ namespace Tests
 		}
 
 		[Fact]
-		public void EnhanceRefusesLockedFodderAndAnEmptyFeedAndCapsTheLevelPreview()
+		public void EnhanceRefusesLockedFodderAnEmptyFeedAndShortMaccaAndCapsTheLevelPreview()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
-				game.Server.Reply("Enhance", Json("Enhance").Replace("\"rare_tbl\": [100,", "\"rare_tbl\": [100000,"));   // a rarity-1 devil feeds far past the cap
+				game.Server.Reply("Enhance", Json("Enhance").Replace("\"rare_tbl\": [100,", "\"rare_tbl\": [100000,")   // a rarity-1 devil feeds far past the cap
+					.Replace("\"num\": 12000", "\"num\": 50").Replace("\"uniq\": 504, \"rarity\": 2, \"lv\": 18", "\"uniq\": 504, \"rarity\": 2, \"lv\": 30"));
 				Menu(game, "enhance_root", "Enhance");
 				((Animator)Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Enhance.View>(), "baseAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
 				Assert.True(Host.BootScene.Press("enhance_ui/okBtn"));
 				Assert.True(Flies("enhance_select_base"));
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 504));
+				Assert.True(Flies("enhance_because_level_max"));   // rarity 2's cap, 30: no base
 				Tap(502);
 				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 503));
 				Assert.True(Flies("enhance_because_lock"));   // the locked Angel stays out of the slots
@@ -243,6 +246,8 @@ namespace Tests
 				Assert.Equal("Enhance", Booted.Current);
 				Tap(511);
 				Assert.Equal(new[] { "20" }, Texts("nxtLvNumTxt"));   // rarity 1's level cap
+				Assert.True(Host.BootScene.Press("enhance_ui/okBtn"));
+				Assert.True(Flies("enhance_money_not_enough"));   // 72 Macca of 50
 				Assert.Null(game.Server.Last("EnhanceExec"));
 			}
 		}
@@ -279,11 +284,12 @@ namespace Tests
 		}
 
 		[Fact]
-		public void EvolveRefusesABaseBelowItsLevelCapAndTooFewFodder()
+		public void EvolveRefusesABaseBelowItsLevelCapTooFewFodderAndShortMacca()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
+				game.Server.Reply("Evolve", Json("Evolve").Replace("\"num\": 12000", "\"num\": 100"));
 				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 2, "rarityAnim", "evoRarityRoot");
 				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 5, "ingredientIconButtonRoot", "trsEmptyIcons");
 				Menu(game, "evolve_root", "Evolve");
@@ -293,8 +299,12 @@ namespace Tests
 				Tap(521);
 				Assert.True(Host.BootScene.Press("evolve_ui/okBtn"));
 				Assert.True(Flies("evolve_select_ingr"));   // rarity 1 needs one fodder
+				Tap(502);
+				Assert.True(Host.BootScene.Press("evolve_ui/okBtn"));
+				Assert.True(Flies("evolve_money_short"));   // 500 Macca of 100
 				Engine.Run(30);
 				Assert.Equal("Evolve", Booted.Current);
+				Assert.Null(game.Server.Last("EvolveExec"));
 			}
 		}
 
@@ -405,6 +415,26 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AwakenRefusesWithoutABaseOrItsRelics()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				Slots<Peltevex.Scenes.Awaken.View>("Prefabs/Awaken/awaken_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+				Menu(game, "awaken_root", "Awaken");
+				((Animator)Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.View>(), "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Assert.True(Host.BootScene.Press("awaken_ui/btnAwaken"));
+				Assert.True(Flies("awaken_select_base"));
+				Tap(503);
+				Assert.True(Host.BootScene.Press("awaken_ui/btnAwaken"));
+				Assert.True(Flies("awaken_ng"));   // one of the three dark relics
+				Engine.Run(30);
+				Assert.Equal("Awaken", Booted.Current);
+				Assert.Null(game.Server.Last("AwakenExec"));
+			}
+		}
+
+		[Fact]
 		public void LearnTeachesADonorsSkillToTheBaseAndShowsTheResult()
 		{
 			if (Booted.Fresh(this)) return;
@@ -442,6 +472,26 @@ namespace Tests
 				Assert.True(game.RunTo("Learn", 300));
 				Assert.DoesNotContain(Peltevex.Game.DevilList.Model.OrgDevils, d => d.uniq == 533);   // the donor is spent
 				Assert.Equal(107, Peltevex.Game.DevilList.Model.OrgDevils.Single(d => d.uniq == 503).skl[2].id);
+			}
+		}
+
+		[Fact]
+		public void LearnRefusesASkillTheBasesPointsDoNotCover()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				game.Server.Reply("Learn", Json("Learn").Replace("\"spt\": 30", "\"spt\": 10"));
+				Menu(game, "learn_root", null);
+				Menu(game, "choose_00_root", "Learn");
+				((Animator)Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Learn.View>(), "devil_anim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(503);
+				Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.SkillItemView>().Single(v => v.Skill.id == 0));
+				Assert.True(Host.BootScene.Press("learn_choose_menu_item/btnInherit"));
+				Engine.Run(10);
+				var hex = (Component)Art.Field(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.SkillItemView>().Single(v => v.Skill.id == 107), "evt");
+				UnityEngine.EventSystems.ExecuteEvents.Execute(hex.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+				Assert.True(Flies("learn_pnt_not_enough"));   // Hex needs 20
 			}
 		}
 

@@ -109,6 +109,7 @@ namespace Tests
 				Engine.Run(30);
 				Assert.Equal("Magatama.BundleSale", Booted.Current);
 				Assert.Contains("[cus icon=item_ic_macca]110", Booted.Texts());   // the spare crest's 100 and the 10% bonus: the worn one is kept
+				Assert.Equal(new[] { "magatama_bundlesale_confirm_rarity" }, Texts("txtRarityValue"));   // one line a rarity: the crest's 1 alone
 				game.Server.Reply("MagatamaSell", "{\"res_code\":0,\"price\":110}");
 				Assert.True(Host.BootScene.Press("magatama_sell/btnYes"));
 				Engine.Run(30);
@@ -180,6 +181,7 @@ namespace Tests
 				Press(row, "itemPrefab(Clone)/use_btn");
 				Engine.Run(30);
 				Assert.Equal("MagatamaBox.Confirm", Booted.Current);   // box 5 has no part or series choice
+				Assert.False(Host.BootScene.Press("magatama_box_confirm_ui/btn_rate"));   // box 5 is not one sold: no rates to show
 				Assert.True(Host.BootScene.Press("magatama_box_confirm_ui/btn_decision"));
 				Engine.Run(30);
 				var use = game.Server.Last("ItemUse");
@@ -230,6 +232,10 @@ namespace Tests
 				Assert.Equal("MagatamaBox.Confirm", Booted.Current);
 				Assert.Contains("Legs", Booted.Texts());
 				Assert.Contains("Sage", Booted.Texts());
+				Assert.True(Host.BootScene.Press("magatama_box_confirm_ui/btn_rate"));   // the confirm screen's own rates button
+				Assert.True(game.RunTo("MagatamaBox.Rate", 300));
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("MagatamaBox.Confirm", 300));
 				Assert.True(Host.BootScene.Press("magatama_box_confirm_ui/btn_decision"));
 				Engine.Run(30);
 				var recv = game.Server.Last("PresentRecv");
@@ -276,6 +282,42 @@ namespace Tests
 				var set = game.Server.Last("MagatamaSet");
 				Assert.Equal(new[] { "501", "1", "705" }, new[] { "devil_uniq", "part", "mgtm" }.Select(set.Get));
 				Assert.Contains("130", Booted.Texts());   // Pixie's HP with the crest on
+			}
+		}
+
+		[Fact]
+		public void GearScreensRefuseShortMaccaAndAGemAtItsLevelCap()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				game.Server.Reply("Magatama", Json("Magatama").Replace("\"num\": 12000", "\"num\": 50").Replace("\"uniq\": 702, \"lv\": 5", "\"uniq\": 702, \"lv\": 12"));   // the mail at rarity 2's cap
+				ToEquip(game, 506);
+				Assert.True(Host.BootScene.Press("magatama_equip_ui/maga_btns3"));
+				Engine.Run(10);
+				Assert.True(Host.BootScene.Press("maga_dlg0/btnSet"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("magatama_remove/btnYes"));
+				Assert.True(Flies("magatama_remove_money_not_enough"));   // 100 to take it off
+				Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.Remove.View>(), "button_back/btn");
+				Assert.True(game.RunTo("Magatama.Equip", 300));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("maga_dlg0/btnEnhance"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("magatama_enhance/btnYes"));
+				Assert.True(Flies("magatama_enhance_max_level"));
+				Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.Enhance.View>(), "button_back/btn");
+				Assert.True(game.RunTo("Magatama.Equip", 300));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("magatama_equip_ui/maga_btns0"));   // the spare crest, 120 to raise
+				Engine.Run(10);
+				Tap(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.UI.MagaItemView>());
+				Assert.True(Host.BootScene.Press("maga_dlg1/btnEnhance"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("magatama_enhance/btnYes"));
+				Assert.True(Flies("magatama_enhance_money_not_enough"));
+				Assert.Null(game.Server.Last("MagatamaRemove"));
+				Assert.Null(game.Server.Last("MagatamaEnhance"));
 			}
 		}
 
