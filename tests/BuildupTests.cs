@@ -182,6 +182,18 @@ namespace Tests
 				Assert.True(Flies(TALVORA.Text.Manager.GetText("game_lock_msg")));
 				Engine.Run(30);
 				Assert.Equal("Enhance", Booted.Current);
+				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 2, "rarityAnim", "evoRarityRoot");
+				Slots<Peltevex.Scenes.Evolve.View>("Prefabs/Evolve/evolve_ui", 5, "ingredientIconButtonRoot", "trsEmptyIcons");
+				Slots<Peltevex.Scenes.Awaken.View>("Prefabs/Awaken/awaken_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+				MagatamaTests.Slots();
+				foreach (var (id, scene, uniq, field, name) in new[] { (62, "Evolve", "521", "TxtBaseDevilName", "Pixie"), (63, "Awaken", "501", "txtBaseDevilName", "Pixie"),
+					(66, "Learn", "503", "txtName", "Angel"), (67, "SkillPoint", "503", "txtName", "Angel"), (160, "Magatama.Equip", "506", "dvlName", "Valkyrie") })
+				{
+					Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = id, param = new[] { uniq } });
+					Assert.True(game.RunTo(scene, 900));
+					Engine.Run(30);
+					Assert.Contains(name, Texts(field));   // the base panel holds the devil the jump names
+				}
 			}
 		}
 
@@ -377,40 +389,59 @@ namespace Tests
 			}
 		}
 
+		// Awaken from the hub: Pixie 501 through that button and the Confirm's yes to the result, and back to the list.
+		static void Awaken(Booted game, string button, string yes)
+		{
+			Art.Prefab("Prefabs/Awaken/awaken_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+			Slots<Peltevex.Scenes.Awaken.View>("Prefabs/Awaken/awaken_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+			Slots<Peltevex.Scenes.Awaken.AwakenResult.View>("Prefabs/Awaken/awaken_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
+			Slots<Peltevex.Scenes.Awaken.AwakenResult.View>("Prefabs/Awaken/awaken_result_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
+			Menu(game, "awaken_root", "Awaken");
+			Assert.NotNull(game.Server.Last("Awaken"));
+			var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.View>();
+			((Animator)Art.Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+			Tap(501);
+			Assert.Contains("Flame", Booted.Texts());   // the skill its awakening releases
+			Assert.True(Host.BootScene.Press(button));
+			Engine.Run(30);
+			Assert.Equal("Awaken.Confirm", Booted.Current);
+			Assert.True(Host.BootScene.Press(yes));
+			Assert.True(game.RunTo("Awaken.AwakenResult", 600));
+			Assert.Equal("501", game.Server.Last("AwakenExec").Get("devil"));
+			var events = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.AwakenResult.AnimEventReceiver>();   // the entry clip's events
+			events.OnGaugeAnimationStartEvent();
+			events.OnEntryDoneEvent();
+			Engine.Run(300);
+			Assert.Contains("132", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.AwakenResult.View>()));
+			Assert.True(Host.BootScene.Press("button_next/btn"));
+			Assert.True(game.RunTo("Awaken", 300));
+			Engine.Run(30);
+			Assert.True(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 501).Devil.is_awk);
+		}
+
 		[Fact]
 		public void AwakenSpendsTheRelicsAndShowsTheResult()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
-				Art.Prefab("Prefabs/Awaken/awaken_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
-				Slots<Peltevex.Scenes.Awaken.View>("Prefabs/Awaken/awaken_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
-				Slots<Peltevex.Scenes.Awaken.AwakenResult.View>("Prefabs/Awaken/awaken_result_ui", 4, "txtBattleStats", "txtBattleStatsInc", "trnBattleStatsUp");
-				Slots<Peltevex.Scenes.Awaken.AwakenResult.View>("Prefabs/Awaken/awaken_result_ui", 5, "txtCharaStats", "txtCharaStatsInc", "imgCharaStatsGauge", "imgCharaStatsGaugeEx", "imgCharaStatsIncGauge", "imgCharaStatsIncGaugeEx");
-				Menu(game, "awaken_root", "Awaken");
-				Assert.NotNull(game.Server.Last("Awaken"));
-				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.View>();
-				((Animator)Art.Field(view, "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
-				Tap(501);
-				Assert.Contains("Flame", Booted.Texts());   // the skill its awakening releases
-				Assert.True(Host.BootScene.Press("awaken_ui/btnAwaken"));
-				Engine.Run(30);
-				Assert.Equal("Awaken.Confirm", Booted.Current);
-				Assert.True(Host.BootScene.Press("btnYes/btn"));
-				Assert.True(game.RunTo("Awaken.AwakenResult", 600));
-				var exec = game.Server.Last("AwakenExec");
-				Assert.Equal("501", exec.Get("devil"));
-				Assert.Equal("0", exec.Get("use_scroll"));
-				var events = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.AwakenResult.AnimEventReceiver>();   // the entry clip's events
-				events.OnGaugeAnimationStartEvent();
-				events.OnEntryDoneEvent();
-				Engine.Run(300);
-				Assert.Contains("132", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.AwakenResult.View>()));
-				Assert.True(Host.BootScene.Press("button_next/btn"));
-				Assert.True(game.RunTo("Awaken", 300));
-				Engine.Run(30);
+				Awaken(game, "awaken_ui/btnAwaken", "btnYes/btn");
+				Assert.Equal("0", game.Server.Last("AwakenExec").Get("use_scroll"));
 				Assert.Equal(3, Peltevex.Game.PlayerInfo.Model.GetAwakeItem(28010));   // two of the five neutral relics spent
-				Assert.True(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 501).Devil.is_awk);
+			}
+		}
+
+		[Fact]
+		public void AwakenWithTheScrollSpendsItInsteadOfTheRelics()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				game.Server.Reply("Awaken", Json("Awaken").Replace("{ \"id\": 28040, \"num\": 1 }", "{ \"id\": 28040, \"num\": 1 }, { \"id\": 4200, \"num\": 1 }"));
+				Awaken(game, "awaken_ui/btnAwakenItem", "btn_res_s/btn");   // the scroll's cost button in place of yes
+				Assert.Equal("1", game.Server.Last("AwakenExec").Get("use_scroll"));
+				Assert.Equal(0, Peltevex.Game.PlayerInfo.Model.GetAwakeItem(4200));
+				Assert.Equal(5, Peltevex.Game.PlayerInfo.Model.GetAwakeItem(28010));
 			}
 		}
 
@@ -425,9 +456,13 @@ namespace Tests
 				((Animator)Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Awaken.View>(), "devilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
 				Assert.True(Host.BootScene.Press("awaken_ui/btnAwaken"));
 				Assert.True(Flies("awaken_select_base"));
+				Assert.True(Host.BootScene.Press("awaken_ui/btnAwakenItem"));
+				Assert.True(Flies("awaken_select_base"));
 				Tap(503);
 				Assert.True(Host.BootScene.Press("awaken_ui/btnAwaken"));
 				Assert.True(Flies("awaken_ng"));   // one of the three dark relics
+				Assert.True(Host.BootScene.Press("awaken_ui/btnAwakenItem"));
+				Assert.True(Flies("awaken_no_secret_item"));
 				Engine.Run(30);
 				Assert.Equal("Awaken", Booted.Current);
 				Assert.Null(game.Server.Last("AwakenExec"));

@@ -10,7 +10,7 @@ namespace Tests
 	public class MagatamaTests
 	{
 		// The missing art is supplied here: the equip screen's five part slots and stats, and its two gear dialogs.
-		static void Slots()
+		internal static void Slots()
 		{
 			Slots<Peltevex.Scenes.Magatama.Equip.View>("Prefabs/Magatama/magatama_equip_ui", 5, "txt_title", "txt_value", "txt_plus", "base_maga_root", "maga_icon_anim", "maga_base_anim", "maga_icon", "maga_back",
 				"maga_lv_txt", "maga_lv_val", "maga_rare", "maga_btns", "goEmpty", "rimgEmpty");
