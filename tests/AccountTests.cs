@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	// Account and system screens from Title and the main menu: transfers, the profile's texts, web pages, the opening movie, downloads.
+	// Account and system screens from Title and the main menu: transfers, the profile, settings, web pages, the opening movie, downloads.
 	public class AccountTests
 	{
 		static T Find<T>(string name) where T : Component
@@ -134,13 +134,14 @@ namespace Tests
 			}
 		}
 
-		// Each page the menu adds loads its address (or, for the copyright, its text) in the web view and closes back to the menu.
+		// Each page the menu adds loads its address (or, for the copyright, its text) in the web view and closes back to the menu, whose back goes Home.
 		[Fact]
 		public void MenuWebPagesOpenTheirAddressesAndCloseBack()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToMenu())
 			{
+				Assert.Contains(TALVORA.Text.Manager.GetText("menu_msg"), Booted.Texts());
 				var pages = new[] {
 					Tuple.Create(Peltevex.Scenes.Menu.Control.NextScene.Rule, "Rule", Static.RuleURL),
 					Tuple.Create(Peltevex.Scenes.Menu.Control.NextScene.Credit, "Credit", Static.CreditURL),
@@ -159,6 +160,8 @@ namespace Tests
 					Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // its close button
 					Playing(game, "Menu");
 				}
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Home", 600));
 			}
 		}
 
@@ -265,17 +268,63 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ProfileSendsNoEmptyName()
+		public void ProfileShowsUserInfoAndRenamesButSendsNoEmptyName()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToMenu())
 			{
 				Choose(Peltevex.Scenes.Menu.Control.NextScene.Profile);
 				Playing(game, "Profile");
+				Assert.NotNull(game.Server.Last("UserInfo"));
+				Assert.Contains(TALVORA.Text.Manager.GetText("profile_record_story_value", 23), Booted.Texts());
+				Assert.Equal("Player", Find<UnityEngine.UI.InputField>("inpName").text);
 				Edit("inpName", "");
 				Assert.Null(game.Server.Last("UserRename"));
 				Edit("inpName", "Keeper");   // control stayed: a name is sent
 				Assert.Equal("Keeper", game.Server.Last("UserRename").Get("name"));
+				Assert.Equal("Keeper", Peltevex.Game.PlayerInfo.Model.User.name);
+			}
+		}
+
+		[Fact]
+		public void SettingShowsServerSettingsAndSavesThemOnBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToMenu())
+			{
+				Choose(Peltevex.Scenes.Menu.Control.NextScene.Option);
+				Playing(game, "Setting");
+				var tabs = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Setting.View>().GetComponentInChildren<Peltevex.Common.UI.Tab>(true);
+				tabs.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Where(t => t.name == "tgl").ElementAt(1).isOn = true;   // the Sound tab
+				var bgm = Find<UnityEngine.UI.Slider>("slider_bgm_sound");
+				Assert.Equal(1f, bgm.value);   // the missing prefab's slider keeps Unity's 0..1 range
+				bgm.value = 0f;
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Playing(game, "Menu");
+				var save = game.Server.Last("SettingSave");
+				Assert.Equal(new[] { "0", "1", "0", "2" }, new[] { "volume_bgm", "push_ap", "push_pp", "text_speed" }.Select(save.Get));
+			}
+		}
+
+		[Fact]
+		public void SettingSaveFailureOffersRetryAndLeavesWithoutSaving()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToMenu())
+			{
+				game.Server.Reply("SettingSave", "{\"res_code\": 1201, \"msg\": \"server error\"}");
+				Choose(Peltevex.Scenes.Menu.Control.NextScene.Option);
+				Playing(game, "Setting");
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				var dialog = Dialog();
+				Assert.Contains(TALVORA.Text.Manager.GetText("setting_connect_failure_txt"), Booted.Texts(dialog));
+				var first = dialog;
+				Close(first, 1);   // retry sends again
+				Assert.True(Engine.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>()) != null && dialog != first, 300));
+				Assert.Equal(2, game.Server.Requests.Count(q => q.Name == "SettingSave"));
+				Close(dialog);   // end leaves
+				Playing(game, "Menu");
+				Assert.Equal(2, game.Server.Requests.Count(q => q.Name == "SettingSave"));
 			}
 		}
 

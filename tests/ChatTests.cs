@@ -53,7 +53,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheLogPostsAMessageOnTheNextPollButNotAnEmptyOne()
+		public void TheLogPostsToTheWorldAndTheClubRoomButNotAnEmptyLine()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToHome())
@@ -66,41 +66,12 @@ namespace Tests
 				Type("inpTalk", "hi all", 30);
 				Assert.Equal(new[] { "hi all" }, Polls(game, "message"));   // sent at once, not after 20 s
 				Assert.Equal("w", game.Server.Last("Chat").Get("category"));
-				Press("button_back/btn");
-				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Game.ChatLog.View>());
-			}
-		}
-
-		[Fact]
-		public void TheLogSwitchesChannelAndTakesTheChannelTheServerGives()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToHome())
-			{
-				Press("chat_notice_item/btn_notice");
-				Type("inpCh", "0", 30);   // no channel 0
-				Assert.Null(game.Server.Last("ChatChannelChange"));
-				Type("inpCh", "7", 60);
-				var change = game.Server.Last("ChatChannelChange");
-				Assert.Equal("w", change.Get("category"));
-				Assert.Equal("7", change.Get("channel"));
-				Assert.Equal(2, ChatManager.Instance.Channel);   // the server put the player in channel 2
-				Assert.Equal(-1, ChatManager.Instance.MessageList.Last().uid);   // the log marks the switch
-				Assert.Equal(2, ChatManager.Instance.MessageList.Last().channel);
-			}
-		}
-
-		[Fact]
-		public void TheGuildTabPostsToTheClubRoom()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToHome())
-			{
-				Press("chat_notice_item/btn_notice");
 				Tab(1);   // Home.json: the player is in a club, so the log has a guild tab
 				Type("inpTalk", "hello club", 30);
 				var said = game.Server.Last("Chat");
 				Assert.Equal(new[] { ChatManager.CATEGORY_GUILD, "-1", "hello club" }, new[] { "category", "channel", "message" }.Select(said.Get));
+				Press("button_back/btn");
+				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Game.ChatLog.View>());
 			}
 		}
 
@@ -113,8 +84,8 @@ namespace Tests
 				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 6 });
 				To(game, "Friend");
 				game.Server.ClearRequests();
-				Engine.Run(30 * 45);
-				Assert.Empty(Polls(game, "channel"));   // the friend screen has no chat
+				Engine.Run(30 * 25);
+				Assert.Empty(Polls(game, "channel"));   // the friend screen has no chat (a running poll would come within its 20 s)
 				Assert.True(Host.BootScene.Press("main_menu/btnHome"));
 				To(game, "Home");
 				Assert.True(Engine.RunUntil(() => Polls(game, "channel").Length > 0, 30 * 21));
@@ -122,13 +93,20 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AfterFourFailedPollsChatStartsOverInThePinnedChannel()
+		public void TheLogSwitchesChannelAndAfterFourFailedPollsChatStartsOverInThePinnedOne()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToHome())
 			{
 				Press("chat_notice_item/btn_notice");
-				Type("inpCh", "7", 60);   // the server puts the player in channel 2
+				Type("inpCh", "0", 30);   // no channel 0
+				Assert.Null(game.Server.Last("ChatChannelChange"));
+				Type("inpCh", "7", 60);
+				var change = game.Server.Last("ChatChannelChange");
+				Assert.Equal(new[] { "w", "7" }, new[] { "category", "channel" }.Select(change.Get));
+				Assert.Equal(2, ChatManager.Instance.Channel);   // the server put the player in channel 2
+				Assert.Equal(-1, ChatManager.Instance.MessageList.Last().uid);   // the log marks the switch
+				Assert.Equal(2, ChatManager.Instance.MessageList.Last().channel);
 				UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Toggle>().Single(t => t.name == "tgl_chfix").isOn = true;   // pinned
 				Press("button_back/btn");
 				game.Server.Reply("Chat", _ => null);   // the chat server stops answering

@@ -179,6 +179,31 @@ namespace Tests
 				Assert.True(game.RunTo("DevilList", 300));
 				Engine.Run(30);
 				Assert.Equal(new[] { "30", "40" }, Levels());
+
+				Assert.Null(game.Server.Last("DevilWatch"));
+				Assert.True(Host.BootScene.Press("main_menu/btnHome"));
+				Assert.True(game.RunTo("Home", 900));
+				Engine.Run(10);
+				Assert.Equal(new[] { "501" }, game.Server.Last("DevilWatch").GetAll("uniq"));   // the one new devil is reported seen
+			}
+		}
+
+		// Box capacity up from the list (its cost and sizes come with Login): the confirmed dialog sends the exec and raises the max.
+		[Fact]
+		public void ListCapacityUpSendsTheExecAndRaisesTheMax()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToList())
+			{
+				Assert.True(Host.BootScene.Press("devil_list_ui/btnCardCapacityUp"));
+				Engine.Run(30);
+				Assert.Equal(new[] { "110" }, Shown("txtAfter"));
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));   // the dialog's pay button
+				Engine.Run(30);
+				Assert.NotNull(game.Server.Last("DevilCardCapacityUpExec"));
+				Assert.Equal(110, Peltevex.Game.DevilList.Model.DevilMax);
+				Assert.Equal(120, Peltevex.Common.Context.capacity_up.after);   // the next offer
+				Assert.Contains("devil_card_capacity_up_success", Shown("txtMsg"));
 			}
 		}
 
@@ -340,6 +365,7 @@ namespace Tests
 			Assert.True(Host.BootScene.Press("main_menu/btnSummoner"));
 			Assert.True(game.RunTo("SummonerList", 900));
 			Engine.Run(30);
+			Assert.Equal(new[] { "7", "12" }, Shown("levelNum"));   // every summoner, by level, lowest first (the saved default)
 			Art.Tap(Art.With<Peltevex.Game.SummonerList.ItemSummonerView>(level));
 			Assert.True(game.RunTo("Summoner", 900));
 			Engine.Run(30);

@@ -58,17 +58,13 @@ namespace Tests
 			Execute(view.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.transform.parent.name == parent));
 		}
 
-		// Each building leads to its own scene (their jobs are those scenes' own).
+		// Each building leads to its own scene (their jobs are those scenes' own); Society, Blend, Dispatch and Daily are entered by their own tests.
 		[Theory]
 		[InlineData(1, "Gacha")]
 		[InlineData(2, "Buildup")]
 		[InlineData(3, "Fusion")]
-		[InlineData(4, "Society")]
 		[InlineData(5, "Pictures")]
 		[InlineData(6, "Shop")]
-		[InlineData(9, "Blend")]
-		[InlineData(11, "Dispatch")]
-		[InlineData(12, "Daily")]
 		public void EachBuildingLeadsToItsScene(int id, string scene)
 		{
 			if (Booted.Fresh(this, new object[] { id, scene })) return;
@@ -83,11 +79,12 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheFullMineIsHarvestedIntoThePlayersMacca()
+		public void TheFullMineIsHarvestedIntoThePlayersMaccaAndOnceEmptyOpensItsLevelUp()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToFacility())
 			{
+				Assert.Contains("Welcome back to the town.", Booted.Texts());
 				Assert.True(Mine(7).isDisp);
 				Assert.True(Mine(7).trsMax.gameObject.activeSelf);   // full
 				Enter(7);
@@ -99,18 +96,8 @@ namespace Tests
 				Assert.False(Mine(7).isDisp);
 				Engine.Run(90);
 				Assert.False(Mine(7).isDisp);   // empty again: no bubble
-			}
-		}
 
-		[Fact]
-		public void AnEmptyMineOpensItsLevelUpWhichPaysForTheNextLevel()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToFacility())
-			{
-				Enter(7);   // harvested first
-				Engine.Run(120);
-				Enter(7);
+				Enter(7);   // the empty mine opens its level-up, which pays for the next level
 				Engine.Run(30);
 				Assert.Contains("3000 Macca", Booted.Texts());
 				Assert.Contains("250 Macca an hour", Booted.Texts());
@@ -231,11 +218,17 @@ namespace Tests
 		}
 
 		[Fact]
-		public void BlendMakesTheChosenRelicFromThreeLesserOnes()
+		public void BlendMakesTheChosenRelicFromThreeLesserOnesAndRefusesOneShortOfThem()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBlend())
 			{
+				Choose(28030);   // three 28020, of which none is held: refused, no confirmation
+				PressIn(Art.With<Peltevex.Scenes.Blend.RawView>("blend_upper"), "btn_res_s");
+				Assert.True(Flies("game_less_item"));
+				Engine.Run(30);
+				Assert.Equal("Blend", Booted.Current);
+
 				Choose(28020);
 				Assert.Contains("blend_upper", Booted.Texts());   // three 28010 make one
 				Assert.Contains("blend_lower", Booted.Texts());   // one 28030 makes three
@@ -251,21 +244,6 @@ namespace Tests
 				Engine.Run(10);
 				var counts = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Blend.ItemView>().Select(v => ((UnityEngine.UI.Text)Art.Field(v, "item_num_text")).text);
 				Assert.Equal(new[] { "1", "1", "1", "0", "0", "0" }, counts);
-			}
-		}
-
-		// A recipe short of its material or of Macca says which, and opens no confirmation.
-		[Fact]
-		public void ARecipeShortOfItsMaterialIsRefused()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToBlend())
-			{
-				Choose(28030);   // three 28020, of which none is held
-				PressIn(Art.With<Peltevex.Scenes.Blend.RawView>("blend_upper"), "btn_res_s");
-				Assert.True(Flies("game_less_item"));
-				Engine.Run(30);
-				Assert.Equal("Blend", Booted.Current);
 			}
 		}
 

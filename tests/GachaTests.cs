@@ -34,10 +34,14 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToGacha())
 			{
-				Assert.True(Host.BootScene.Press("btnViewExec/btn"));
+				Assert.Contains("Devil Summon", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btnViewExec/btn"));   // single draw: the confirm dialog
 				Engine.Run(30);
-				Assert.True(Host.BootScene.Press("btn_res_s/btn"));
+				Assert.Contains("gacha_confirm_ok", Booted.Texts());
+				Assert.Null(game.Server.Last("GachaExec"));
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));   // its OK
 				Assert.True(game.RunTo("GachaScene", 900));
+				Assert.Equal(new[] { "21", "0" }, new[] { "id", "multi" }.Select(game.Server.Last("GachaExec").Get));
 				Engine.Run(30);
 				Booted.ClipEnds(Object.FindObjectOfType<View3D>(), 1);   // the 3-D summoning clip's end (art)
 				var view = Object.FindObjectOfType<View>();

@@ -55,9 +55,9 @@ namespace Tests
 				typeof(Peltevex.Scenes.Benchmark.ModelView).GetField("trsDevilRootArray", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 					.SetValue(prefab.GetComponent<Peltevex.Scenes.Benchmark.ModelView>(), slots);
 
+				Static.GdprVersion = "1";   // agreed earlier (GetUrl.json's gdpr_ver): Caution's tap leads straight to the benchmark
 				Assert.True(game.RunTo("Caution", 900));
-				Assert.True(Engine.RunUntil(() => { Host.BootScene.Press("btn"); return Booted.Current == "Gdpr"; }, 300));
-				Assert.True(TapThrough("trsBtnRootOk", "Benchmark"));
+				Assert.True(Engine.RunUntil(() => { Host.BootScene.Press("btn"); return Booted.Current == "Benchmark"; }, 300));
 				Peltevex.Scenes.Benchmark.ModelView mv = null;
 				Assert.True(Engine.RunUntil(() => (mv = Object.FindObjectOfType<Peltevex.Scenes.Benchmark.ModelView>()) != null && mv.Ready, 600));
 				Engine.Run(10);

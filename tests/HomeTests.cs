@@ -72,8 +72,13 @@ namespace Tests
 				Assert.Empty(Peltevex.Common.AR.TalkPlayerPrefs.GetCompList());   // claimed: the record goes
 				game.Server.Reply("GrowupOffer", "{\"res_code\":0,\"offer_data\":{\"uniq\":5,\"name\":\"Grow\",\"desc\":\"Grow up\",\"product_id\":\"p5\",\"prizes\":[]}}");
 				PageArt<Peltevex.Game.LoginBonus.PageRegularView>("login_bonus_regular");
-				Assert.Equal("Notice", Booted.Current);
+				Assert.Equal("Notice", Booted.Current);   // the news page first, on the session's cookie
+				var page = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Notice.View>().GetComponent<UniWebView>();
+				Assert.Equal(Peltevex.Common.Static.NoticeURL + "all/", page.url);
+				Assert.True(page.Visible);
+				Assert.Equal("JSESSIONID=standin-session-1", page.HeaderFields["cookie"]);
 				game.CloseNotice();
+				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Notice.View>());
 				Assert.Equal("LoginBonus", Booted.Current);
 				Assert.Null(game.Server.Last("GrowupOffer"));
 
@@ -97,35 +102,10 @@ namespace Tests
 		}
 
 		[Fact]
-		public void LoginBonusStampsTodayAndClosesBackToHome()
+		public void LoginBonusStampsTodayAndItsPagesGoRegularThenEventsThenLimitedBackToHome()
 		{
 			if (Booted.Fresh(this)) return;
-			using (var game = ToHome("\"login_bonus\": {\"regular\": {\"type\":1,\"day\":2,\"items\":" + Items(3) + "}}"))
-			{
-				PageArt<Peltevex.Game.LoginBonus.PageRegularView>("login_bonus_regular");
-				game.CloseNotice();
-				Assert.Equal("LoginBonus", Booted.Current);
-				PlayToTap();
-				var page = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.LoginBonus.PageRegularView>().Single(p => p.gameObject.activeInHierarchy && p.GetComponentInParent<Peltevex.Game.LoginBonus.View>() != null);
-				var days = page.GetComponentsInChildren<Peltevex.Game.LoginBonus.ItemView>();
-				Assert.Equal(new[] { "1", "2", "3" }, days.Select(d => Booted.Texts(d)[0]));   // each day's prize count
-				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[0], "animStamp")).played);   // yesterday's stamp is already there
-				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[1], "animStamp")).played);   // today's is stamped now
-				Assert.Empty(((Animator)Art.Field(days[2], "animStamp")).played);
-				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[2], "animNext")).played);   // tomorrow's is marked next
-				Assert.Equal("LoginBonus", Booted.Current);
-
-				Tap("touchNextArea");
-				Assert.True(game.RunTo("Home", 300));
-				Assert.True(page == null);
-			}
-		}
-
-		[Fact]
-		public void LoginBonusPagesGoRegularThenEventsThenLimited()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToHome("\"login_bonus\": {\"regular\": {\"type\":1,\"day\":1,\"items\":" + Items(2) + "},"
+			using (var game = ToHome("\"login_bonus\": {\"regular\": {\"type\":1,\"day\":2,\"items\":" + Items(3) + "},"
 				+ "\"evts\": [{\"type\":4,\"day\":1,\"items\":" + Items(2) + "},{\"type\":8,\"day\":2,\"items\":" + Items(2) + "}],"
 				+ "\"limited\": [{\"type\":1,\"day\":1,\"title\":\"Week one\",\"items\":" + Items(2) + ",\"devil\":{\"id\":1}}]}"))
 			{
@@ -134,6 +114,15 @@ namespace Tests
 				PageArt<Peltevex.Game.LoginBonus.PageEventView>("login_bonus_rookie");
 				PageArt<Peltevex.Game.LoginBonus.PageLimitedView>("login_bonus_limited");
 				game.CloseNotice();
+				Assert.Equal("LoginBonus", Booted.Current);
+				PlayToTap();
+				var regular = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.LoginBonus.PageRegularView>().Single(p => p.gameObject.activeInHierarchy && p.GetComponentInParent<Peltevex.Game.LoginBonus.View>() != null);
+				var days = regular.GetComponentsInChildren<Peltevex.Game.LoginBonus.ItemView>();
+				Assert.Equal(new[] { "1", "2", "3" }, days.Select(d => Booted.Texts(d)[0]));   // each day's prize count
+				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[0], "animStamp")).played);   // yesterday's stamp is already there
+				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[1], "animStamp")).played);   // today's is stamped now
+				Assert.Empty(((Animator)Art.Field(days[2], "animStamp")).played);
+				Assert.Equal(new[] { "entry" }, ((Animator)Art.Field(days[2], "animNext")).played);   // tomorrow's is marked next
 				var pages = new List<string>();
 				while (Booted.Current == "LoginBonus")
 				{
@@ -145,6 +134,7 @@ namespace Tests
 				}
 				Assert.Equal(new[] { "login_bonus_regular ", "login_bonus_comeback ", "login_bonus_rookie ", "login_bonus_limited Week one" }, pages);
 				Assert.True(game.RunTo("Home", 300));
+				Assert.True(regular == null);   // the bonus went with its pages
 			}
 		}
 
@@ -227,6 +217,30 @@ namespace Tests
 			var tabs = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.ItemList.View>().GetComponentsInChildren<Peltevex.Common.UI.Tab>(true).First();
 			tabs.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Where(t => t.name == "tgl").ElementAt((int)tab).isOn = true;
 			Engine.Run(10);
+		}
+
+		[Fact]
+		public void ItemListUsesAnItemAndItsRowsCountDrops()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToItemList())
+			{
+				Assert.NotNull(game.Server.Last("ItemList"));
+				var row = Art.With<Peltevex.Scenes.ItemList.ItemView>("Potion");
+				Assert.Contains("Heals", Booted.Texts(row));   // name and description from the master data, count from the reply
+				Assert.Contains("3", Booted.Texts(row));
+				Art.Press(row, "use_btn");
+				Engine.Run(5);
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));   // the use dialog's decide button
+				Engine.Run(30);
+				var use = game.Server.Last("ItemUse");
+				Assert.Equal(new[] { "1000", "1" }, new[] { use.Get("id"), use.Get("num") });
+				var done = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.True(Host.BootScene.Press(done.Buttons[0].name + "/btn"));   // the "used" message closes
+				Engine.Run(5);
+				Assert.Contains("2", Booted.Texts(row));   // one used: the row's count drops
+				Assert.DoesNotContain("3", Booted.Texts(row));
+			}
 		}
 
 		[Fact]
@@ -333,6 +347,37 @@ namespace Tests
 			tabs.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Where(t => t.name == "tgl").ElementAt((int)tab).isOn = true;
 			Engine.Run(30);
 			return game;
+		}
+
+		[Fact]
+		public void PresentBoxClaimsAllButGearBoxes()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToPresentTab(Peltevex.Scenes.Present.View.Tab.normal))
+			{
+				Assert.NotNull(game.Server.Last("PresentList"));
+				var allGet = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "btn_all_get");
+				Assert.True(allGet.interactable);
+				Assert.Contains("5", Booted.Texts(Art.With<Peltevex.Scenes.Present.ItemView>("Potion")));   // the item's name from the master data, the count from the reply
+				Assert.True(Host.BootScene.Press("present_ui/btn_all_get"));
+				Engine.Run(5);
+				var confirm = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.True(Host.BootScene.Press(confirm.Buttons[1].name + "/btn"));   // OK
+				Engine.Run(30);
+				var recv = game.Server.Last("PresentRecv");
+				Assert.Equal(new[] { "77" }, recv.GetAll("uniq_id"));   // a gear box is opened on its own, never claimed with the rest
+				Assert.Equal("0", recv.Get("type"));   // the normal (not social) box
+
+				var prize = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.PrizeDialog>();
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // the received-prizes dialog closes at its clip's end
+				Booted.ClipEnds(prize);
+				Engine.Run(5);
+				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.PrizeDialog>());
+				Assert.False(allGet.interactable);   // only the gear box is left
+				Assert.Contains("Gear box", Booted.Texts());
+				Assert.DoesNotContain("Potion", Booted.Texts());
+				Assert.Equal("Present", Booted.Current);
+			}
 		}
 
 		[Fact]

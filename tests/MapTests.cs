@@ -68,7 +68,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void StoryListsTheAreasAndOpensTheCurrentAreasQuests()
+		public void StoryListsTheAreasAndTheCurrentAreasQuestsMarkedClearedOrLocked()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToMap())
@@ -84,15 +84,8 @@ namespace Tests
 				Engine.Run(10);
 				Assert.Equal(new[] { 101, 102, 103 }, Views<Peltevex.Game.QuestList.Normal.ItemView>().Select(v => v.Quest.id).OrderBy(i => i));
 				Assert.Contains("Into the alleys", Booted.Texts());
-			}
-		}
 
-		[Fact]
-		public void QuestRowsMarkTheClearedAndTheLockedQuestsAndALockedOneDoesNotStart()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToQuestList())
-			{
+				// the rows mark the cleared and the locked quests, and a locked one does not start
 				Func<int, string, bool> shown = (quest, mark) => ((GameObject)typeof(Peltevex.Game.QuestList.Normal.ItemView).GetField(mark, Any).GetValue(Row(quest))).activeSelf;
 				Assert.True(shown(101, "goClear"));
 				Assert.False(shown(102, "goClear"));
@@ -132,13 +125,10 @@ namespace Tests
 			}
 		}
 
-		// Each mode of the panel leads to its own scene (their jobs are those scenes' own).
+		// Each mode of the panel leads to its own scene (their jobs are those scenes' own); the gate, PvP and read-back are entered by their own tests.
 		[Theory]
-		[InlineData("btnGD", "DungeonSelect")]
-		[InlineData("btnPVP", "Pvp")]
 		[InlineData("btnTower", "Park")]
 		[InlineData("btnDB", "SpecialDungeon")]
-		[InlineData("btnReadBack", "ReadBack")]
 		public void EachPanelModeLeadsToItsScene(string button, string scene)
 		{
 			if (Booted.Fresh(this, new object[] { button, scene })) return;

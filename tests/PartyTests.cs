@@ -86,6 +86,21 @@ namespace Tests
 			return game;
 		}
 
+		[Fact]
+		public void PartyShowsEachSummonersPartyAndSetsTheLeader()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToParty())
+			{
+				Assert.Equal("70", game.Server.Last("Party").Get("menu_id"));
+				Assert.Equal(new[] { "12", "7" }, UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.name == "levelNum").Select(t => t.text).OrderBy(t => t));
+				Assert.True(Host.BootScene.Press("party_item/unleader"));   // only summoner 3's row offers it
+				Engine.Run(30);
+				Assert.Equal("3", game.Server.Last("PartyLeaderSet").Get("summoner"));
+				Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Party.ItemView>().Single(v => v.Party.isLeader).Party.summoner.id);
+			}
+		}
+
 		// The name shown on each devil tile of the edited party ("" for an empty slot).
 		static string[] Slots()
 		{

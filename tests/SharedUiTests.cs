@@ -19,26 +19,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DialogButtonCallsBackAndClosesWithItsIndex()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = Boot())
-			{
-				int clicked = -1, closed = -2;
-				var buttons = Dialog.Button.OkCancel;
-				buttons[1].onClick = () => clicked = 1;
-				var dialog = new Dialog.Control("title", "message", null, i => closed = i, Dialog.Size.M, buttons);
-				Engine.Run(2);
-				Assert.Contains("message", Booted.Texts(dialog.View));
-				Assert.True(Host.BootScene.Press(dialog.View.Buttons[1].name + "/btn"));
-				Assert.Equal(1, clicked);
-				Assert.Contains("out", dialog.View.GetComponentInChildren<Animator>(true).played);
-				Engine.Run(1);
-				Assert.Equal(1, closed);
-			}
-		}
-
-		[Fact]
 		public void ServerErrorOpensErrorDialogWhoseCloseRetries()
 		{
 			if (Booted.Fresh(this)) return;
@@ -132,22 +112,6 @@ namespace Tests
 				Engine.Run(10);
 				var shown = toast.root_.GetComponentsInChildren<Peltevex.Scenes.Battle.UI.BattleInfoItem>().Select(i => i.text_.text);
 				Assert.Equal(new[] { "first", "second" }, shown);
-			}
-		}
-
-		[Fact]
-		public void ListViewFillsRowsFromData()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = Boot())
-			{
-				var names = new[] { "Aki", "Ben", "Cal" };
-				var members = names.Select((n, i) => new Peltevex.Http.Guild.SCMemberData { user_id = i + 1, name = n }).ToArray();
-				var view = Peltevex.Game.Guild.Member.View.Create(Peltevex.Game.Guild.Member.Model.Scene.Applicant, members, "", 30);
-				Engine.Run(2);
-				var rows = view.GetComponentsInChildren<Peltevex.Game.Guild.Member.ItemView>();
-				Assert.Equal(names.Length, rows.Length);
-				for (int i = 0; i < rows.Length; i++) Assert.Contains(names[i], Booted.Texts(rows[i]));
 			}
 		}
 

@@ -82,6 +82,7 @@ namespace Tests
 			using (var game = ToShop())
 			{
 				Assert.Contains("Gem pack", Booted.Texts());
+				Assert.Contains("300", Booted.Texts());   // usr.cp in the resource bar
 				DevilTests.Tab(1);
 				Assert.Equal(new[] { "AP potion", "Growth stones", "Gear box" }, Names());
 				DevilTests.Tab(2);

@@ -98,7 +98,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheAcademysExchangeTradesFameForItems()
+		public void TheAcademysExchangeTradesFameForItemsWithinItsLimits()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToSociety())
@@ -107,6 +107,12 @@ namespace Tests
 				Assert.True(game.RunTo("Exchange", 900));
 				Engine.Run(30);
 				Assert.Equal(120, Peltevex.Game.PlayerInfo.Model.User.fame);
+				// a sold-out item or one dearer than the fame held is not offered
+				FacilityTests.PressIn(Art.With<Peltevex.Scenes.Exchange.ItemView>("Five growth stones."), "btn_res_s");   // 2 of 2 bought
+				Assert.True(FacilityTests.Flies("game_less_exchange_limit"));
+				FacilityTests.PressIn(Art.With<Peltevex.Scenes.Exchange.ItemView>("One gear box."), "btn_res_s");   // 300 fame of 120
+				Assert.True(FacilityTests.Flies("game_less_fame"));
+				Assert.Empty(UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.PaymentDialog>());
 				FacilityTests.PressIn(Art.With<Peltevex.Scenes.Exchange.ItemView>("Three potions."), "btn_res_s");
 				Engine.Run(30);
 				Assert.Null(game.Server.Last("SocietyExchangeExec"));
@@ -115,25 +121,6 @@ namespace Tests
 				Assert.Equal("201", game.Server.Last("SocietyExchangeExec").Get("uniq"));
 				Assert.Contains("society_exchange_end", Booted.Texts());
 				Assert.Equal(20, Peltevex.Game.PlayerInfo.Model.User.fame);
-			}
-		}
-
-		// A sold-out item or one dearer than the fame held is not offered.
-		[Fact]
-		public void ExchangeLimitsAndPointsKeepAnItemFromBeingBought()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToSociety())
-			{
-				Assert.True(Host.BootScene.Press("society_ui/btnExchange"));
-				Assert.True(game.RunTo("Exchange", 900));
-				Engine.Run(30);
-				FacilityTests.PressIn(Art.With<Peltevex.Scenes.Exchange.ItemView>("Five growth stones."), "btn_res_s");   // 2 of 2 bought
-				Assert.True(FacilityTests.Flies("game_less_exchange_limit"));
-				FacilityTests.PressIn(Art.With<Peltevex.Scenes.Exchange.ItemView>("One gear box."), "btn_res_s");   // 300 fame of 120
-				Assert.True(FacilityTests.Flies("game_less_fame"));
-				Assert.Empty(UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.PaymentDialog>());
-				Assert.Null(game.Server.Last("SocietyExchangeExec"));
 			}
 		}
 
