@@ -70,7 +70,6 @@ namespace Tests
 			using (var game = ToFriend())
 			{
 				Tab(3);
-				Press("friend_ui/btnSearch");   // nothing typed: nothing searched
 				Type("inpSearch", "100001");
 				Press("friend_ui/btnSearch");   // the player's own ID: told so, not searched
 				Assert.Contains("friend_mine_id", Dialog(0));

@@ -20,10 +20,9 @@ namespace Billing
 
 		public static Outcome Answer = Outcome.Unpaid;
 
-		// What the game asked for: each purchase started (product id, the server's unique id), the key set.
+		// What the game asked for: each purchase started (product id, the server's unique id).
 		public static readonly List<KeyValuePair<string, string>> Started = new List<KeyValuePair<string, string>>();
 		public static readonly List<string> Consumed = new List<string>();
-		public static string PublicKey;
 
 		static readonly Dictionary<string, string> transactions = new Dictionary<string, string>();
 		static readonly Queue<KeyValuePair<string, string>> answers = new Queue<KeyValuePair<string, string>>();
@@ -36,9 +35,6 @@ namespace Billing
 		{
 			switch (method)
 			{
-				case "SetPublicKey":
-					PublicKey = (string)args[0];
-					return null;
 				case "Initialize":
 					receiver = (string)args[0];
 					callbacks = Array.ConvertAll(args, a => a as string);

@@ -145,10 +145,9 @@ namespace Peltevex.Scenes.Friend
             // ボタンは onXxx を押した時に読むので、後から差し替えられる
             this.btnSearch.onClick.AddListener(() =>
             {
-                // 何も入力されていなければ検索しない
-                var fid = this.inpSearch.text;
-                if (this.onSearch != null && !string.IsNullOrEmpty(fid))
+                if (this.onSearch != null)
                 {
+                    var fid = this.inpSearch.text;
                     this.onSearch(fid, fid != this.my_fid);
                 }
             });
