@@ -550,7 +550,7 @@ namespace Peltevex.Scenes.Battle
             return isDeadOnce_;
         }
 
-        /// <summary>行動できるか(魅了・拘束・封印中でも行動はする、石化等の無い時)</summary>
+        /// <summary>行動できるか(拘束・睡眠中は行動しない。魅了・封印中は行動する)</summary>
         public bool IsActable()
         {
             return !IsDead() && (getConditionFlags() & (CONDITION_STUN | CONDITION_SLEEP)) == 0;
