@@ -220,6 +220,7 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("enhance_ui/okBtn"));
 				Engine.Run(30);
 				Assert.Equal("Enhance.Confirm", Booted.Current);
+				game.Server.Reply("EnhanceExec", Json("EnhanceExec").Replace("\"success\": false", "\"success\": true"));   // a great success
 				Assert.True(Host.BootScene.Press("enhance_confirm_ui/btnYes"));
 				Assert.True(game.RunTo("Enhance.EnhanceResult", 600));
 				var exec = game.Server.Last("EnhanceExec");
@@ -228,6 +229,7 @@ namespace Tests
 				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Enhance.EnhanceResult.View>());
 				Engine.Run(300);
 				Assert.Equal(new[] { "9" }, Texts("txtLvUpNum"));
+				Assert.Contains("enhance_great_success", Booted.Texts());
 				Assert.True(Host.BootScene.Press("button_next/btn"));
 				Assert.True(game.RunTo("Enhance", 300));
 				Engine.Run(30);
@@ -321,17 +323,28 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DevilSaleRefusesLockedDevilsAndAnEmptySale()
+		public void DevilSaleRefusesLockedDevilsAndAnEmptySaleAndKeepsAWarnedOneOnCancel()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToBuildup())
 			{
+				game.Server.Reply("DevilSale", Json("DevilSale").Replace("\"parties\": [503]", "\"parties\": [503, 504]"));
 				Menu(game, "dvl_sale_root", "DevilSale");
 				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.Devil != null && v.Devil.uniq == 503));
 				Assert.True(Flies("devil_sale_ng_lock"));
 				Assert.True(Host.BootScene.Press("devil_sale_ui/okBtn"));
 				Engine.Run(30);
 				Assert.Equal("DevilSale", Booted.Current);
+				Tap(504);
+				Assert.True(Host.BootScene.Press("devil_sale_ui/okBtn"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("devil_sale_confirm_ui/btnYes"));
+				Engine.Run(30);
+				var warning = UnityEngine.Object.FindObjectOfType<Dialog.View>();
+				Assert.Contains("devil_sale_devil_warning_msgdevil_warning_party", Booted.Texts(warning));   // Lilim sits in a party
+				Assert.True(Host.BootScene.Press(warning.Buttons[0].name + "/btn"));   // cancel
+				Engine.Run(30);
+				Assert.Equal("DevilSale.Confirm", Booted.Current);
 				Assert.Null(game.Server.Last("DevilSaleExec"));
 			}
 		}
