@@ -194,6 +194,12 @@ namespace Tests
 					Engine.Run(30);
 					Assert.Contains(name, Texts(field));   // the base panel holds the devil the jump names
 				}
+				Art.Slots<Peltevex.Scenes.Magatama.List.View>("Prefabs/Magatama/magatama_list_ui", "parts", 6);   // the gear list's part tabs
+				foreach (var (id, scene) in new[] { (64, "Magatama.SelectDevil"), (161, "Magatama.List") })
+				{
+					Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = id });
+					Assert.True(game.RunTo(scene, 900));
+				}
 			}
 		}
 
