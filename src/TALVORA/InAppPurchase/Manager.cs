@@ -204,9 +204,7 @@ public class Manager : Singleton<Manager> {
 	}
 
 	public void OnPurchaseFailure(string message) {
-		string productId = purchasingProductId_;
-		purchasingProductId_ = null;
-		Abort(productId, string.Empty, PURCHASE_START_RESULT.ABORTED);
+		DenyPurchase(null);
 	}
 
 	public void OnPurchaseDeferred(string message) {

@@ -60,7 +60,8 @@ namespace Peltevex.Scenes.DungeonSelect.Info
         /// </summary>
         public static View Create(SCInfo info)
         {
-            // Made on the overlay layer; the scene clears the group when destroyed.
+            // Made on the overlay layer and kept across loads; the scene clears the group when
+            // destroyed.
             View view = Sys.UI.Manager.Create<View>(
                 "Prefabs/DungeonSelect/Info/info_ui",
                 group:"dungeon_select_info",
