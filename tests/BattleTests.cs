@@ -90,7 +90,7 @@ namespace Tests
 			Field(owner, field).SetValue(owner, value);
 		}
 
-		static object Part(object owner, string field)
+		internal static object Part(object owner, string field)
 		{
 			return Field(owner, field).GetValue(owner);
 		}
@@ -144,13 +144,13 @@ namespace Tests
 		}
 
 		// Runs until the next devil's command panel is up.
-		static bool Command(int frames = 600)
+		internal static bool Command(int frames = 600)
 		{
 			return Play(() => State() == "PlayerCommand" && Battle().ViewUI.isCommandInitialized(), frames);
 		}
 
 		// Each devil passes at its command, until done.
-		static bool Pass(Func<bool> done, int frames)
+		internal static bool Pass(Func<bool> done, int frames)
 		{
 			return Play(() => { if (Command(0)) Host.BootScene.Press("battle_btn_pass/btn_"); return done(); }, frames);
 		}
@@ -161,14 +161,14 @@ namespace Tests
 		}
 
 		// Presses the command panel's button of the acting devil's skill of that name.
-		static void Skill(string name)
+		internal static void Skill(string name)
 		{
 			var view = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Battle.UI.SkillItemView>().Single(v => Booted.Texts(v).Contains(name));
 			UnityEngine.EventSystems.ExecuteEvents.Execute(view.GetComponentInChildren<UnityEngine.UI.Button>().gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 		}
 
 		// Taps the screen where the enemy in that slot stands.
-		static void TapEnemy(int slot)
+		internal static void TapEnemy(int slot)
 		{
 			var view = Battle().View3D;
 			Input.mousePosition = Camera.main.WorldToScreenPoint(view.enemyPositions_[slot].position + Vector3.up * view.TouchAreaOffsetY);
@@ -226,7 +226,7 @@ namespace Tests
 		}
 
 		// A test that ends inside the battle releases what the battle scene's destruction would (Scene.OnDestroyScene), before the engine goes.
-		static void EndInside()
+		internal static void EndInside()
 		{
 			Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Final();
 		}
@@ -339,7 +339,7 @@ namespace Tests
 		}
 
 		// Auto mode at the third speed.
-		static void Auto()
+		internal static void Auto()
 		{
 			Assert.True(Host.BootScene.Press("battle_btn_auto/btn_"));
 			Assert.True(Host.BootScene.Press("battle_btn_speed/mButton"));
@@ -441,13 +441,13 @@ namespace Tests
 		}
 
 		// A tap on the battle screen's background (the talk reads it to go on).
-		static void TapScreen()
+		internal static void TapScreen()
 		{
 			UnityEngine.EventSystems.ExecuteEvents.Execute(Battle().ViewUI.BackTouchHandler.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
 			Engine.Run(5);
 		}
 
-		static void Click(Component button)
+		internal static void Click(Component button)
 		{
 			UnityEngine.EventSystems.ExecuteEvents.Execute(button.gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 		}

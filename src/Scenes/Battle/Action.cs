@@ -1191,7 +1191,7 @@ namespace Peltevex.Scenes.Battle {
 			public void SetAttack( ModelDevil devil )
 			{
 				Type = CommandType.Attack;
-				// Air is the default attack attribute. It is replaced only when a devil is given.
+				// Physical is the default attack attribute. It is replaced only when a devil is given.
 				attr_ = Game.Attribute.Phy;
 				if( devil != null ) {
 					// 攻撃系
