@@ -24,7 +24,7 @@ namespace Tests
 		}
 
 		// The detail of the listed devil of that level.
-		static Booted ToDevil(string level)
+		internal static Booted ToDevil(string level)
 		{
 			var game = ToList();
 			Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.gameObject.activeInHierarchy && Levels(v) == level));

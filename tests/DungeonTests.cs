@@ -115,7 +115,7 @@ namespace Tests
 	// The aura gate, from Map.Panel's gate button (Home's footer map opens the panel).
 	public class DungeonTests
 	{
-		static Booted ToPanel(bool playing = false)
+		internal static Booted ToPanel(bool playing = false)
 		{
 			if (playing) Booted.Replies = server => server.Reply("Map", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "Map.json")).Replace("\"is_ply\": false", "\"is_ply\": true"));
 			var game = MapTests.ToMap("ev_map", "Map.Panel");

@@ -6,7 +6,8 @@ using Xunit;
 
 namespace Tests
 {
-	// Parts that the screens start only on their own cases: an in-game tutorial (Game/Tutorial), the game master's message at login (Game/GMDialog), the chat log's rows.
+	// Parts that the screens start only on their own cases: an in-game tutorial (Game/Tutorial), the game master's message at login (Game/GMDialog), the chat log's rows,
+	// Home's season reward, prize of the day and draw notice, the devil detail's help, the gate's moon schedule.
 	public class LooseTests
 	{
 		// The club chat's guide (in-game tutorial 112) that the log plays once while the server lists it at login.
@@ -89,6 +90,115 @@ namespace Tests
 				Art.Press(akane, "user_btn");
 				Assert.True(Engine.RunUntil(() => game.Server.Last("PlayerSimple") != null, 300));
 				Assert.Equal("100002", game.Server.Last("PlayerSimple").Get("user_id"));
+			}
+		}
+
+		// A season's rank reward at Home (Scenes/Home/PvpTierView, PvpRankItem, PvpRewardItemsView): the dialog after the news shows
+		// the rank, the message and the prize; a tap plays it out and Home goes on.
+		[Fact]
+		public void HomeShowsTheSeasonsRankRewardAndATapClosesIt()
+		{
+			if (Booted.Fresh(this)) return;
+			var home = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Home.json")).TrimEnd();
+			Booted.Replies = s => s.Reply("Home", home.Substring(0, home.LastIndexOf('}'))
+				+ ", \"rank_reward\": {\"rank\": 7, \"msg\": \"You placed 7th this season.\", \"rewards\": [{\"type\": 2, \"id\": 1000, \"num\": 3}]}}");
+			using (var game = LoginTests.ToHome())
+			{
+				Art.Slots<Peltevex.Scenes.Home.PvpRewardItemsView>("Prefabs/Home/tier_reward_one_item", "trsItems", 1);   // the prize's slot (art)
+				game.CloseNotice();
+				Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Home.PvpTierView>() != null, 300));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Home.PvpTierView>();
+				Assert.Contains("You placed 7th this season.", Booted.Texts(view));
+				Assert.Contains("7", Booted.Texts(view.GetComponentInChildren<Peltevex.Scenes.Home.PvpRankItem>()));
+				Assert.NotNull(view.GetComponentInChildren<Peltevex.Scenes.Home.PvpRewardItemsView>().GetComponentInChildren<Peltevex.Game.Prize.View>());
+				Art.Press(view, "wall");
+				Booted.ClipEnds(view);   // the out clip's event (art)
+				Engine.Run(10);
+				Assert.True(view == null);
+			}
+		}
+
+		// A bought pack's prize of the day at Home (Game/RewardDialog.View): its dialog after the news holds the prize, and its close
+		// button plays it out.
+		[Fact]
+		public void HomeGivesABoughtPacksPrizeOfTheDayInTheRewardDialog()
+		{
+			if (Booted.Fresh(this)) return;
+			var home = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Home.json")).TrimEnd();
+			Booted.Replies = s => s.Reply("Home", home.Substring(0, home.LastIndexOf('}'))
+				+ ", \"daily_prizes\": [{\"name\": \"Gem Pack\", \"prize\": [{\"type\": 2, \"id\": 1000, \"num\": 3}], \"term_end_ts\": 4102444800000}]}");
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Peltevex.Game.RewardDialog.View>() != null, 300));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Game.RewardDialog.View>();
+				Assert.Contains("3", Booted.Texts(view.GetComponentInChildren<Peltevex.Game.Prize.View>()));
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Booted.ClipEnds(view);   // the out clip's event (art)
+				Engine.Run(10);
+				Assert.True(view == null);
+			}
+		}
+
+		// A limited draw's notice at Home (Scenes/Home/NoticeOffer): the offer of the Home reply shows its time left, and a tap opens
+		// the draws.
+		[Fact]
+		public void HomesLimitedDrawNoticeShowsItsTimeLeftAndOpensTheDraws()
+		{
+			if (Booted.Fresh(this)) return;
+			var home = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Home.json")).TrimEnd();
+			Booted.Replies = s => s.Reply("Home", home.Substring(0, home.LastIndexOf('}'))
+				+ ", \"ofr_gch\": {\"ofr_name\": \"Night draw\", \"img\": \"\", \"end_ts\": 4102444800000}}");
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				var notice = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Home.NoticeOffer>();
+				Assert.Contains(Booted.Texts(notice), t => t.Length > 0);   // the days left
+				Art.Press(notice, "btn");
+				Assert.True(game.RunTo("Gacha", 900));
+			}
+		}
+
+		// The devil detail's help marks (Game/Devil/HelpView): held, a mark shows its note over a wall; let go, the note plays out.
+		[Fact]
+		public void TheDevilDetailsHelpShowsWhileItsMarkIsHeld()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = DevilTests.ToDevil("30"))
+			{
+				var detail = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Devil.View>();
+				var mark = ((Component)Art.Field(detail, "evtHelpResist")).gameObject;
+				var wall = (GameObject)Art.Field(detail, "goHelpWall");
+				UnityEngine.EventSystems.ExecuteEvents.Execute(mark, null, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+				var help = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Devil.HelpView>();
+				Assert.Same(Art.Field(detail, "trsHelpResistRoot"), help.transform.parent);
+				Assert.True(wall.activeSelf);
+				UnityEngine.EventSystems.ExecuteEvents.Execute(mark, null, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+				Booted.ClipEnds(help);   // the out clip's event (art)
+				Engine.Run(5);
+				Assert.True(help == null);
+				Assert.False(wall.activeSelf);
+			}
+		}
+
+		// The gate's moon schedule (Game/Dungeon/MoonScheduleView): a tap on the gate's moon lists the ages ahead that bring an
+		// effect (the full moon on the way up and on the way down), and its close button shuts it.
+		[Fact]
+		public void TheGatesMoonListsTheAgesAheadWithTheirEffects()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = DungeonTests.ToPanel())
+			{
+				Assert.True(Host.BootScene.Press("map_btn/btnGD"));
+				DungeonArt.To(game, "DungeonSelect");
+				Art.Press(UnityEngine.Object.FindObjectOfType<Peltevex.Game.Dungeon.MoonView>(), "btn");
+				var schedule = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Dungeon.MoonScheduleView>();
+				var rows = schedule.GetComponentsInChildren<Peltevex.Game.Dungeon.MoonScheduleItemView>();
+				Assert.Equal(2, rows.Length);
+				Assert.All(rows, r => Assert.Contains("Traps hit harder", Booted.Texts(r)));
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(5);
+				Assert.True(schedule == null);
 			}
 		}
 
