@@ -24,7 +24,7 @@ namespace Tests
 		}
 
 		// The detail of the listed devil of that level.
-		static Booted ToDevil(string level)
+		public static Booted ToDevil(string level)
 		{
 			var game = ToList();
 			Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().First(v => v.gameObject.activeInHierarchy && Levels(v) == level));
@@ -100,17 +100,10 @@ namespace Tests
 		public void APassiveResistanceOverridesTheShownResistance()
 		{
 			if (Booted.Fresh(this)) return;
-			using (var game = LoginTests.ToHome())
+			var party = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Party.json"));
+			Booted.Replies = server => server.Reply("Party", party.Replace("{ \"id\": 111, \"lv\": 1 } ]", "{ \"id\": 111, \"lv\": 1 }, { \"id\": 120, \"lv\": 1 } ]"));
+			using (var game = ToDevil("8"))
 			{
-				var party = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Party.json"));
-				game.Server.Reply("Party", party.Replace("{ \"id\": 111, \"lv\": 1 } ]", "{ \"id\": 111, \"lv\": 1 }, { \"id\": 120, \"lv\": 1 } ]"));
-				game.CloseNotice();
-					Assert.True(Host.BootScene.Press("main_menu/btnDevil"));
-				Assert.True(game.RunTo("DevilList", 900));
-				Engine.Run(30);
-				Art.Tap(Art.With<Peltevex.Game.Devil.IconSBtnView>("8"));
-				Assert.True(game.RunTo("Devil", 900));
-				Engine.Run(30);
 				Assert.Equal(new[] { "devil_resist_strong", "devil_resist_strong" }, new[] { "txtFire", "txtForce" }.Select(n => Shown(n).Single()));
 			}
 		}

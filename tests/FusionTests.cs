@@ -287,16 +287,9 @@ namespace Tests
 		public void HowToOpensTheMenuOnTheTwoDevilChoices()
 		{
 			if (Booted.Fresh(this)) return;
-			using (var game = LoginTests.ToHome())
+			using (var game = DevilTests.ToDevil("30"))   // Cerberus
 			{
-				game.CloseNotice();
 				Stage();
-				Assert.True(Host.BootScene.Press("main_menu/btnDevil"));
-				Assert.True(game.RunTo("DevilList", 900));
-				Engine.Run(30);
-				Tap(505);
-				Assert.True(game.RunTo("Devil", 900));
-				Engine.Run(30);
 				Assert.True(Host.BootScene.Press("devil_ui/btnHowTo"));
 				Engine.Run(60);
 				var tabs = (Peltevex.Common.UI.Tab.Data[])Art.Field(UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Tab>().Last(t => t.gameObject.activeInHierarchy), "tabs");

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -122,23 +121,6 @@ namespace Tests
 				Engine.Run(60);
 				Assert.Equal("Map", Booted.Current);
 				Assert.NotNull(UnityEngine.GameObject.Find("OnDrama"));   // the map's tutorial drama 011 once the story area is in focus
-			}
-		}
-
-		// Each mode of the panel leads to its own scene (their jobs are those scenes' own); the gate, PvP and read-back are entered by their own tests.
-		[Theory]
-		[InlineData("btnTower", "Park")]
-		[InlineData("btnDB", "SpecialDungeon")]
-		public void EachPanelModeLeadsToItsScene(string button, string scene)
-		{
-			if (Booted.Fresh(this, new object[] { button, scene })) return;
-			using (var game = ToMap("ev_map", "Map.Panel"))
-			{
-				var changes = new List<string>();
-				Peltevex.Sys.Scene.Manager.onChange += (id, attr) => changes.Add(id);
-				Assert.True(Host.BootScene.Press("map_btn/" + button));
-				Engine.Run(2);
-				Assert.Equal(new[] { scene }, changes);
 			}
 		}
 

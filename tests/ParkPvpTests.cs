@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-	// The park (Transition 25) and PvP (Transition 24) from Home, on the example world's replies.
+	// The park (from the map's panel) and PvP (Transition 24) from Home, on the example world's replies.
 	public class ParkPvpTests
 	{
 		static Booted ToHome()
@@ -182,14 +182,14 @@ namespace Tests
 		public void ParkAreaQuestRankingAndPartyWithItsSummonerStartABattle()
 		{
 			if (Booted.Fresh(this)) return;
-			using (var game = ToHome())
+			using (var game = MapTests.ToMap("ev_map", "Map.Panel"))
 			{
 				// The park map's area slots and level tab bases, as its prefab holds them.
 				var map = DungeonArt.Prefab<Peltevex.Scenes.Park.View>("Prefabs/Park/park_ui");
 				DungeonArt.Slots(map, "selectablesBase", 3);
 				DungeonArt.Slots(map, "areaArray", 1);
 				DungeonArt.Field<Peltevex.Scenes.Park.View.ParkArea[]>(map, "areaArray")[0].id = 1;
-				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 25 });
+				Assert.True(Host.BootScene.Press("map_btn/btnTower"));   // the map panel's park
 				DungeonArt.To(game, "Park");
 				Assert.Contains("Gate Plaza", Booted.Texts());
 

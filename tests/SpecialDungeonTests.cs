@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-	// The special dungeons from Transition 22, on the example world's categories, trials and quests.
+	// The special dungeons from Transition 22 (and the map panel), on the example world's categories, trials and quests.
 	public class SpecialDungeonTests
 	{
 		static Booted ToList()
@@ -62,10 +62,9 @@ namespace Tests
 		public void ClosedCategoryOpensItsLockDialog()
 		{
 			if (Booted.Fresh(this)) return;
-			using (var game = LoginTests.ToHome())
+			using (var game = MapTests.ToMap("ev_map", "Map.Panel"))
 			{
-				game.CloseNotice();
-				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 22 });
+				Assert.True(Host.BootScene.Press("map_btn/btnDB"));   // the map panel's special dungeons
 				DungeonArt.To(game, "SpecialDungeon");
 				DungeonArt.Press<Peltevex.Game.SpecialDungeon.DungeonTypeItemView>("Sealed records.");
 				DungeonArt.To(game, "SpecialDungeon.LockDialog");
