@@ -50,7 +50,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TitleTransferRestoresTheAccountWithIdAndPassword()
+		public void TitleTransferRestoresTheAccountWithIdAndPasswordButNotWithFacebook()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = LoginTests.ToTitle())
@@ -58,7 +58,12 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("title_ui/btnAccountTransfer"));
 				Engine.Run(30);
 				Assert.Equal("Transfer", Booted.Current);
-				Assert.True(Host.BootScene.Press("transfer_title_ui/btnID"));
+				Assert.True(Host.BootScene.Press("transfer_title_ui/btnFacebook"));
+				var failed = Dialog();   // the stand-in signs nobody in to Facebook
+				Assert.Contains(TALVORA.Text.Manager.GetText("transfer_facebook_error_msg"), Booted.Texts(failed));
+				Assert.Null(game.Server.Last("AccountTransferFacebook"));
+				Close(failed);
+				Assert.True(Host.BootScene.Press("transfer_title_ui/btnID"));   // control is back
 				Find<UnityEngine.UI.InputField>("inpID").text = "JW4NB8CZ3P";
 				Find<UnityEngine.UI.InputField>("inpPW").text = "secret12";
 				Assert.True(Host.BootScene.Press("transfer_title_ui/btnTransfer"));
@@ -76,26 +81,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TransferWithFacebookEndsInTheSignInErrorDialog()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = LoginTests.ToTitle())
-			{
-				Assert.True(Host.BootScene.Press("title_ui/btnAccountTransfer"));
-				Engine.Run(30);
-				Assert.True(Host.BootScene.Press("transfer_title_ui/btnFacebook"));
-				var dialog = Dialog();   // the stand-in signs nobody in
-				Assert.Contains(TALVORA.Text.Manager.GetText("transfer_facebook_error_msg"), Booted.Texts(dialog));
-				Assert.Null(game.Server.Last("AccountTransferFacebook"));
-				Close(dialog);
-				Assert.True(Host.BootScene.Press("transfer_title_ui/btnFacebook"));   // control is back: it can be tried again
-				Assert.NotNull(Dialog());
-				Assert.Equal("Transfer", Booted.Current);
-			}
-		}
-
-		[Fact]
-		public void MenuTransferEntryRegistersAPasswordForTheAccountsId()
+		public void MenuTransferEntryRegistersAPasswordOfSixCharactersOrMoreForTheAccountsId()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToMenu())
@@ -103,6 +89,12 @@ namespace Tests
 				Choose(Peltevex.Scenes.Menu.Control.NextScene.Transfer);
 				Playing(game, "TransferEntry");
 				Assert.Contains("QX7RT2M9KD", Booted.Texts());   // the ID RegistAccount handed out
+				Find<UnityEngine.UI.InputField>("inpPassword").text = "abc12";
+				Assert.True(Host.BootScene.Press("data_transfer_ui/btnEntry"));
+				var refused = Dialog();   // fewer than six characters
+				Assert.Contains(TALVORA.Text.Manager.GetText("transfer_setting_error_pw_msg"), Booted.Texts(refused));
+				Assert.Null(game.Server.Last("AccountTransferPasswordRegist"));
+				Close(refused);
 				Find<UnityEngine.UI.InputField>("inpPassword").text = "secret12";
 				Assert.True(Host.BootScene.Press("data_transfer_ui/btnEntry"));
 				var dialog = Dialog();
@@ -116,27 +108,9 @@ namespace Tests
 			}
 		}
 
+		// Each page the menu adds loads its address (or, for the copyright, its text) in the web view and closes back to the menu; its links open theirs outside; its back goes Home.
 		[Fact]
-		public void TransferEntryRefusesAPasswordOfFewerThanSixCharacters()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToMenu())
-			{
-				Choose(Peltevex.Scenes.Menu.Control.NextScene.Transfer);
-				Playing(game, "TransferEntry");
-				Find<UnityEngine.UI.InputField>("inpPassword").text = "abc12";
-				Assert.True(Host.BootScene.Press("data_transfer_ui/btnEntry"));
-				var dialog = Dialog();
-				Assert.Contains(TALVORA.Text.Manager.GetText("transfer_setting_error_pw_msg"), Booted.Texts(dialog));
-				Assert.Null(game.Server.Last("AccountTransferPasswordRegist"));
-				Close(dialog);
-				Assert.Equal("TransferEntry", Booted.Current);
-			}
-		}
-
-		// Each page the menu adds loads its address (or, for the copyright, its text) in the web view and closes back to the menu, whose back goes Home.
-		[Fact]
-		public void MenuWebPagesOpenTheirAddressesAndCloseBack()
+		public void MenuWebPagesAndLinksOpenTheirAddressesAndTheMenuGoesBackHome()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToMenu())
@@ -160,26 +134,18 @@ namespace Tests
 					Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // its close button
 					Playing(game, "Menu");
 				}
-				Assert.True(Host.BootScene.Press("button_back/btn"));
-				Assert.True(game.RunTo("Home", 600));
-			}
-		}
 
-		[Fact]
-		public void MenuInviteOpensTheInviteAddressTheServerHandsOut()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToMenu())
-			{
-				var opened = new List<string>();
+				var opened = new List<string>();   // the invite and GDPR pages open outside the game
 				Application.logMessageReceived += (line, stack, type) => { if (line.StartsWith("Application.OpenURL: ")) opened.Add(line.Substring(21)); };
 				Choose(Peltevex.Scenes.Menu.Control.NextScene.Invite);
 				Engine.Run(30);
 				Assert.NotNull(game.Server.Last("AtomInvite"));
-				Assert.Equal(new[] { game.Server.Address + "invite/100001" }, opened);
+				Assert.Equal(new[] { game.Server.Address + "invite/100001" }, opened);   // the address the server handed out
 				Choose(Peltevex.Scenes.Menu.Control.NextScene.Gdpr);   // control came back; the GDPR page carries the account and ad id
 				Assert.Equal(Static.GdprURL + "?guid=100001&adid=" + Static.adid, opened.Last());
 				Assert.Equal(game.Server.Address + "gdpr/", Static.GdprURL);
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Assert.True(game.RunTo("Home", 600));
 			}
 		}
 
@@ -246,29 +212,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ProfileSendsTheEditedCommentAndGreeting()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToMenu())
-			{
-				Choose(Peltevex.Scenes.Menu.Control.NextScene.Profile);
-				Playing(game, "Profile");
-				Assert.Equal("Looking for friends.", Find<UnityEngine.UI.InputField>("inpComment").text);   // UserInfo's comment
-				Edit("inpComment", "Trading souls");
-				Assert.Equal("Trading souls", game.Server.Last("UserComment").Get("msg"));
-
-				var tabs = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Profile.View>().GetComponentInChildren<Peltevex.Common.UI.Tab>(true);
-				tabs.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Where(t => t.name == "tgl").ElementAt(1).isOn = true;   // the greetings tab
-				Engine.Run(10);
-				Assert.Equal("Nice to meet you.", Find<UnityEngine.UI.InputField>("inpMsg").text);
-				Edit("inpMsg", "See you there");
-				var sent = game.Server.Last("UserMessageEdit");
-				Assert.Equal(new[] { "1", "See you there" }, new[] { sent.Get("type"), sent.Get("msg") });
-			}
-		}
-
-		[Fact]
-		public void ProfileShowsUserInfoAndRenamesButSendsNoEmptyName()
+		public void ProfileShowsUserInfoAndSendsTheNameCommentAndGreetingButNoEmptyName()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToMenu())
@@ -283,6 +227,17 @@ namespace Tests
 				Edit("inpName", "Keeper");   // control stayed: a name is sent
 				Assert.Equal("Keeper", game.Server.Last("UserRename").Get("name"));
 				Assert.Equal("Keeper", Peltevex.Game.PlayerInfo.Model.User.name);
+
+				Assert.Equal("Looking for friends.", Find<UnityEngine.UI.InputField>("inpComment").text);   // UserInfo's comment
+				Edit("inpComment", "Trading souls");
+				Assert.Equal("Trading souls", game.Server.Last("UserComment").Get("msg"));
+				var tabs = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Profile.View>().GetComponentInChildren<Peltevex.Common.UI.Tab>(true);
+				tabs.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Where(t => t.name == "tgl").ElementAt(1).isOn = true;   // the greetings tab
+				Engine.Run(10);
+				Assert.Equal("Nice to meet you.", Find<UnityEngine.UI.InputField>("inpMsg").text);
+				Edit("inpMsg", "See you there");
+				var sent = game.Server.Last("UserMessageEdit");
+				Assert.Equal(new[] { "1", "See you there" }, new[] { sent.Get("type"), sent.Get("msg") });
 			}
 		}
 

@@ -70,7 +70,6 @@ namespace Tests
 			{
 				Assert.Equal(new[] { "3", "1" }, new[] { game.Server.Last("ARReward").Get("event_id"), game.Server.Last("ARReward").Get("is_place") });
 				Assert.Empty(Peltevex.Common.AR.TalkPlayerPrefs.GetCompList());   // claimed: the record goes
-				game.Server.Reply("GrowupOffer", "{\"res_code\":0,\"offer_data\":{\"uniq\":5,\"name\":\"Grow\",\"desc\":\"Grow up\",\"product_id\":\"p5\",\"prizes\":[]}}");
 				PageArt<Peltevex.Game.LoginBonus.PageRegularView>("login_bonus_regular");
 				Assert.Equal("Notice", Booted.Current);   // the news page first, on the session's cookie
 				var page = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Notice.View>().GetComponent<UniWebView>();
@@ -85,6 +84,13 @@ namespace Tests
 				PlayToTap();
 				Tap("touchNextArea");
 				Assert.True(game.RunTo("GrowupOffer", 300));
+				Engine.Run(30);
+				Assert.Equal("5", game.Server.Last("GrowupOffer").Get("uniq"));
+				Assert.Contains("Gems at every rank.", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_res_l/btn"));   // its purchase asks the age first
+				Engine.Run(30);
+				Assert.Contains("purchase_age_need_entry", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Engine.Run(30);
 				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>());   // the AR reward waits its turn
 
@@ -343,10 +349,15 @@ namespace Tests
 			Assert.True(Host.BootScene.Press("home_ui/btn"));   // Home's first corner button: the present box
 			Assert.True(game.RunTo("Present", 600));
 			Engine.Run(30);
+			PresentTab(tab);
+			return game;
+		}
+
+		static void PresentTab(Peltevex.Scenes.Present.View.Tab tab)
+		{
 			var tabs = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.View>().GetComponentsInChildren<Peltevex.Common.UI.Tab>(true).First();
 			tabs.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Where(t => t.name == "tgl").ElementAt((int)tab).isOn = true;
 			Engine.Run(30);
-			return game;
 		}
 
 		[Fact]
@@ -381,11 +392,18 @@ namespace Tests
 		}
 
 		[Fact]
-		public void PresentSocialTabListsFriendsGiftsAndClaimsOne()
+		public void PresentLogTabShowsEarlierClaimsAndTheSocialTabClaimsAFriendsGift()
 		{
 			if (Booted.Fresh(this)) return;
-			using (var game = ToPresentTab(Peltevex.Scenes.Present.View.Tab.social))
+			using (var game = ToPresentTab(Peltevex.Scenes.Present.View.Tab.log))
 			{
+				Assert.NotNull(game.Server.Last("PresentLogList"));   // the log tab shows earlier claims
+				var row = Art.With<Peltevex.Scenes.Present.ItemView>("Login bonus\n");
+				Assert.Contains("2", Booted.Texts(row));
+				Assert.Contains(TALVORA.Common.Time.UnixTime.ConvertDateTime(Peltevex.Common.Localize.Time.ChangeLocalTime(1765497600000)).ToString(TALVORA.Text.Manager.GetText("common_time_format")), Booted.Texts(row));
+				Assert.False(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "btn_all_get").interactable);   // nothing to claim in the log
+
+				PresentTab(Peltevex.Scenes.Present.View.Tab.social);
 				Assert.NotNull(game.Server.Last("PresentSocialList"));
 				var gift = Art.With<Peltevex.Scenes.Present.ItemView>("1");
 				Assert.Contains(TALVORA.Text.Manager.GetText("present_support"), Booted.Texts(gift));   // a friend's gift has the support title
@@ -398,20 +416,6 @@ namespace Tests
 				Assert.Equal(new[] { "91" }, recv.GetAll("uniq_id"));   // that one gift
 				Assert.Equal("1", recv.Get("type"));   // from the social box
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.PrizeDialog>());
-			}
-		}
-
-		[Fact]
-		public void PresentLogTabShowsEarlierClaims()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToPresentTab(Peltevex.Scenes.Present.View.Tab.log))
-			{
-				Assert.NotNull(game.Server.Last("PresentLogList"));
-				var row = Art.With<Peltevex.Scenes.Present.ItemView>("Login bonus\n");
-				Assert.Contains("2", Booted.Texts(row));
-				Assert.Contains(TALVORA.Common.Time.UnixTime.ConvertDateTime(Peltevex.Common.Localize.Time.ChangeLocalTime(1765497600000)).ToString(TALVORA.Text.Manager.GetText("common_time_format")), Booted.Texts(row));
-				Assert.False(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "btn_all_get").interactable);   // nothing to claim in the log
 			}
 		}
 	}

@@ -332,27 +332,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void GrowthOfferOpensFromHomeAndAsksTheAgeBeforeItsPurchase()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = HomeWith("growup_offer_id", "41"))
-			{
-				game.CloseNotice();
-				Assert.True(game.RunTo("GrowupOffer", 300));
-				Engine.Run(30);
-				Assert.Equal("41", game.Server.Last("GrowupOffer").Get("uniq"));
-				Assert.Contains("Gems at every rank.", Booted.Texts());
-				Assert.True(Host.BootScene.Press("btn_res_l/btn"));
-				Engine.Run(30);
-				Assert.Contains("purchase_age_need_entry", Booted.Texts());
-				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
-				Engine.Run(30);
-				Assert.True(Host.BootScene.Press("button_back/btn"));
-				Assert.True(game.RunTo("Home", 300));
-			}
-		}
-
-		[Fact]
 		public void HomesOfferPopUpSellsItsPackForGems()
 		{
 			if (Booted.Fresh(this)) return;
