@@ -20,7 +20,8 @@ namespace Tests
 		const string Skills = "\"dvl_skl\":[{\"id\":1,\"name\":\"Sweep\",\"active\":{\"category\":1,\"attr\":1,\"target\":1,\"damage\":{\"power\":1,\"atk_coef\":1}}},"
 			+ "{\"id\":2,\"name\":\"Venom\",\"active\":{\"category\":2,\"attr\":0,\"target\":0,\"bad\":{\"poison\":100,\"bind\":100}}},"
 			+ "{\"id\":3,\"name\":\"Tarukaja\",\"active\":{\"category\":0,\"target\":3,\"buff\":{\"atk\":1,\"turn\":2}}},"
-			+ "{\"id\":4,\"name\":\"Barrier\",\"active\":{\"category\":0,\"target\":6,\"good\":{\"good_barrier\":true}}}],"
+			+ "{\"id\":4,\"name\":\"Barrier\",\"active\":{\"category\":0,\"target\":6,\"good\":{\"good_barrier\":true}}},"
+			+ "{\"id\":5,\"name\":\"Zio\",\"active\":{\"category\":2,\"attr\":8,\"target\":0,\"cost_type\":1,\"cost\":10,\"skl_levels\":[{\"level\":2,\"aff_list\":[{\"affect_type\":6,\"param1\":4}]}]}}],"
 			+ "\"smn_skl\":[{\"id\":9001,\"name\":\"Spirit\",\"type\":49,\"param1\":100,\"param2\":50}]";
 
 		static string Devil(int uniq, int agi, string extra = "")
@@ -36,10 +37,10 @@ namespace Tests
 			+ "{\"id\":205,\"uniq\":15,\"lv\":1,\"hp\":300,\"hpmx\":300,\"str\":100,\"vit\":40,\"agi\":5,\"pressturn\":1,\"dr\":1}]";
 
 		// A quest battle as BattleEntry answers it: three devils and a summoner against five enemies, wave 1 of 2.
-		static Model Battle()
+		static Model Battle(string lead = null)
 		{
 			var json = "{\"res_code\":0,\"wave\":1,\"wave_max\":2,\"is_change\":false,\"is_talk\":true,\"is_continue\":true,"
-				+ "\"parties\":[{\"summoner\":{\"id\":1,\"uniq\":1,\"skl\":[9001]},\"devils\":[" + Devil(1, 50) + "," + Devil(2, 40) + "," + Devil(3, 30) + "]}],"
+				+ "\"parties\":[{\"summoner\":{\"id\":1,\"uniq\":1,\"skl\":[9001]},\"devils\":[" + (lead ?? Devil(1, 50)) + "," + Devil(2, 40) + "," + Devil(3, 30) + "]}],"
 				+ "\"enemies\":" + Enemies + ",\"btl_bd\":{" + Skills + "," + Consts + "}}";
 			var model = new Model();
 			model.initialize(BATTLE_TYPE.QUEST, new Peltevex.Http.Battle.BattleEntryResponse(new Reader(json)));
@@ -48,11 +49,11 @@ namespace Tests
 		}
 
 		// Runs the check on a fresh battle and ends it as the battle scene does (GameManager.Final).
-		static void Run(System.Action<Model> check)
+		static void Run(System.Action<Model> check, string lead = null)
 		{
 			using (LoginTests.ToHome())
 			{
-				var model = Battle();
+				var model = Battle(lead);
 				try { check(model); }
 				finally { BattleCommon.Singleton<GameManager>.Instance.Final(); }
 			}
@@ -189,6 +190,21 @@ namespace Tests
 				model.PlayerGroup.updateGoodConditions();
 				Assert.False(unit.HasGoodBarrier);
 			});
+		}
+
+		[Fact]
+		public void ASkillsLevelLowersItsMPCost()
+		{
+			if (Booted.Fresh(this)) return;
+			// Pixie (core) knows Zio at level 2, whose level entry takes 4 off its 10 MP.
+			Run(model =>
+			{
+				var unit = model.PlayerGroup[0];
+				var zio = BattleCommon.Singleton<GameManager>.Instance.BattleBD.FindDevilSkill(5);
+				Assert.Equal(6, unit.GetSkillTotalCost(zio));
+				unit.SkillCostCalc(zio);
+				Assert.Equal(44, unit.MP);
+			}, "{\"id\":1,\"uniq\":1,\"lv\":1,\"hp\":200,\"hpmx\":200,\"mp\":50,\"mpmx\":50,\"agi\":50,\"pressturn\":1,\"skl\":[{\"id\":5,\"lv\":2}]}");
 		}
 
 		[Fact]

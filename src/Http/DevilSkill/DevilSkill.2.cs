@@ -1188,7 +1188,7 @@ namespace Peltevex.Http.DevilSkill
 		/// スキル効果タイプ(affect_type). 1～7はサーバーのSKILL_LEVEL_AFFECT_*と同じ
 		/// </summary>
 		public enum Type {
-			SECRET_ART = 8,	// 秘術の秘式(使用回数の上限を下げる)
+			SECRET_ART = Peltevex.Server.Define.Game.SKILL_LEVEL_AFFECT_MP_REDUCE,	// 秘術の秘式(消費MPを下げる)
 		}
 		/// <summary>
 		/// スキル効果タイプ
