@@ -143,7 +143,7 @@ namespace Tests
 			};
 		}
 
-		static Booted ToFloor(Action<System.Text.Json.Nodes.JsonNode> floor = null)
+		internal static Booted ToFloor(Action<System.Text.Json.Nodes.JsonNode> floor = null)
 		{
 			var game = ToPanel();
 			if (floor != null) Entry(game, floor);
