@@ -50,7 +50,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DetailShowsStatusSkillsGearAndTheDescription()
+		public void DetailShowsStatusSkillsGearAndTheDescriptionAndSendsTheLock()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToDevil("30"))   // Cerberus
@@ -70,21 +70,12 @@ namespace Tests
 				Tab(3);
 				Assert.Equal("5", game.Server.Last("DevilDescription").Get("id"));
 				Assert.Contains("Guards the gate.", Shown("txtDesc"));
-			}
-		}
 
-		// The lock toggle sends the lock; when the server refuses, the toggle goes back to the devil's state.
-		[Fact]
-		public void LockIsSentAndARefusedLockTurnsTheToggleBack()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToDevil("30"))
-			{
+				// the lock toggle sends the lock; when the server refuses, the toggle goes back to the devil's state
 				var toggle = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Toggle>().Single(t => t.name == "tglLock");
 				toggle.isOn = true;
 				Engine.Run(10);
 				Assert.Equal(new[] { "505", "1" }, new[] { "uniq", "is_lock" }.Select(game.Server.Last("DevilLock").Get));
-
 				game.Server.Reply("DevilLock", "{\"res_code\":20001,\"msg\":\"Locked devils only.\"}");
 				toggle.isOn = false;
 				Engine.Run(10);

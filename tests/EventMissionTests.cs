@@ -27,8 +27,9 @@ namespace Tests
 			Engine.Run(30);
 		}
 
+		// The top shows its menus and shards; a mission under way with a jump leads to where it is done, an achieved one is received, a received one shows complete.
 		[Fact]
-		public void HomesShortcutOpensTheEventWithItsMenusAndShards()
+		public void HomesShortcutOpensTheEventWhoseMissionsShowTheirStateAreReceivedAndJump()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToEvent())
@@ -40,17 +41,12 @@ namespace Tests
 				Assert.Contains("Gather moon shards in the festival's missions.", Booted.Texts(top));
 				Assert.Contains("120", Booted.Texts(top));   // shards held
 				Assert.Contains("450", Booted.Texts(top));   // shards gathered in all
-			}
-		}
 
-		[Fact]
-		public void AnAchievedEventMissionIsReceived()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToEvent())
-			{
 				Open(game, "event_mission_top_mission", "EventMission.Mission");
 				Assert.Equal("901", game.Server.Last("EventMissionMissionGet").Get("event_id"));
+				var done = Art.With<Peltevex.Scenes.EventMission.Mission.ItemView>("Enter the festival");
+				Assert.True(((Component)Art.Field(done, "trsComplete")).gameObject.activeSelf);
+				Assert.False(((Component)Art.Field(done, "trsGo")).gameObject.activeSelf);
 				var daily = Art.With<Peltevex.Scenes.EventMission.Mission.ItemView>("Win three battles today");
 				Assert.True(((Component)Art.Field(daily, "trsGet")).gameObject.activeSelf);
 				Art.Press(daily, "btnGet");
@@ -60,20 +56,7 @@ namespace Tests
 				daily = Art.With<Peltevex.Scenes.EventMission.Mission.ItemView>("Win three battles today");
 				Assert.True(((Component)Art.Field(daily, "trsComplete")).gameObject.activeSelf);
 				Assert.False(((Component)Art.Field(daily, "trsGet")).gameObject.activeSelf);
-			}
-		}
 
-		// A mission under way with a jump leads to where it is done; a received one shows complete.
-		[Fact]
-		public void EventMissionsShowTheirStateAndJump()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToEvent())
-			{
-				Open(game, "event_mission_top_mission", "EventMission.Mission");
-				var done = Art.With<Peltevex.Scenes.EventMission.Mission.ItemView>("Enter the festival");
-				Assert.True(((Component)Art.Field(done, "trsComplete")).gameObject.activeSelf);
-				Assert.False(((Component)Art.Field(done, "trsGo")).gameObject.activeSelf);
 				var changes = new List<string>();
 				Peltevex.Sys.Scene.Manager.onChange += (s, attr) => changes.Add(s);
 				Art.Press(Art.With<Peltevex.Scenes.EventMission.Mission.ItemView>("Clear five festival quests"), "btnGo");

@@ -39,7 +39,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ClubHomeShowsTheClubAndTheLeaderPostsAReport()
+		public void ClubHomeShowsTheClubTheLeaderPostsAReportAndItsLogAndReportsAreMarkedSeen()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToGuild())
@@ -53,16 +53,8 @@ namespace Tests
 				Assert.Equal("501", report.Get("id"));
 				Assert.Equal("Raid tonight", report.Get("msg"));
 				Assert.True(Shows("Raid tonight"));
-			}
-		}
 
-		[Fact]
-		public void LogAndReportPagesTellTheServerTheyWereSeen()
-		{
-			if (Booted.Fresh(this)) return;
-			using (var game = ToGuild())
-			{
-				Press("guild_ui/btnLog");
+				Press("guild_ui/btnLog");   // the log and report pages tell the server they were seen
 				Assert.Equal("501", game.Server.Last("GuildLogWatch").Get("id"));
 				Assert.True(Shows("Akane joined"));
 				Press("button_back/btn");
