@@ -7,7 +7,8 @@ using Xunit;
 namespace Tests
 {
 	// Parts that the screens start only on their own cases: an in-game tutorial (Game/Tutorial), the game master's message at login (Game/GMDialog), the chat log's rows,
-	// Home's season reward, prize of the day and draw notice, the devil detail's help, the gate's moon schedule.
+	// Home's season rewards, prize of the day, draw notice and event badge, the devil detail's help, the gate's moon schedule, the
+	// tutorial's last step in the town.
 	public class LooseTests
 	{
 		// The club chat's guide (in-game tutorial 112) that the log plays once while the server lists it at login.
@@ -200,6 +201,51 @@ namespace Tests
 				Engine.Run(5);
 				Assert.True(schedule == null);
 			}
+		}
+
+		// The tutorial's step 6 comes back to the town through TutorialFacility (Http/Tutorial): drama 018 points at the menu's
+		// open button, 019 follows, and its end reports the tutorial done (TutorialFinish).
+		[Fact]
+		public void TheTutorialsLastStepOpensTheTownThroughTutorialFacilityAndEndsWithTutorialFinish()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = s => s.Reply("Login", MapTests.Json("Login").Replace("\"tutorial_step\": 0", "\"tutorial_step\": 6, \"tutorial_prefix\": \"tutorial/\""));
+			using (var game = LoginTests.ToTitle())
+			{
+				game.Server.Reply("Drama", r => "{\"res_code\":0,\"texts\":[{\"id\":1,\"text\":\"" + r.Get("path") + "\"}],\"commands\":[{\"command\":4,\"param0\":\"1\"}"
+					+ (r.Get("path").EndsWith("018") ? ",{\"command\":19,\"param0\":\"tgt_node_0\",\"param1\":\"0\"}" : "") + "]}");
+				StoryTests.Art();
+				Assert.True(Host.BootScene.Press("title_ui/btnStart"));
+				Assert.True(game.RunTo("Facility", 3000));
+				Assert.NotNull(game.Server.Last("TutorialFacility"));
+				Assert.Null(game.Server.Last("Facility"));
+				int frame = 0;
+				Assert.True(Engine.RunUntil(() => { if (++frame % 20 == 0) Tap(); if (frame % 20 == 10) Wipe(); return game.Server.Last("TutorialFinish") != null; }, 2400));
+				Assert.EndsWith("019", game.Server.Last("Drama").Get("path"));
+				Assert.Equal("0", game.Server.Last("TutorialFinish").Get("step"));
+			}
+		}
+
+		// Home's event shortcut (Game/Home/ShortCutControl) badges the event that the Home reply's list of badges (Http/EventMission/SCBadge) marks.
+		[Fact]
+		public void HomesEventShortcutShowsTheBadgeTheServerMarks()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = s => s.Reply("Home", MapTests.Json("Home").Replace("\"is_daily_badge\": true", "\"is_daily_badge\": true, \"event_badges\": [{\"id\": 901, \"is_badge\": true}]"));
+			using (var game = LoginTests.ToHome())
+			{
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Home.EventMissionView>();
+				Assert.True(((Transform)Art.Field(view, "trsBadge")).gameObject.activeSelf);
+			}
+		}
+
+		// A tap on the target a tutorial drama points at, through its wipe.
+		static void Wipe()
+		{
+			var wipe = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Tutorial.Wipe>();
+			if (wipe == null) return;
+			((Animator)Art.Field(wipe, "anim")).Play("tuto_wipe_stay");   // the wipe's clip reaches its stay state (art)
+			UnityEngine.EventSystems.ExecuteEvents.Execute(((Component)Art.Field(wipe, "btn")).gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 		}
 
 		static void Tap()
