@@ -8,7 +8,7 @@ namespace Tests
 {
 	// Parts that the screens start only on their own cases: an in-game tutorial (Game/Tutorial), the game master's message at login (Game/GMDialog), the chat log's rows,
 	// Home's season rewards, prize of the day, draw notice and event badge, the devil detail's help, the gate's moon schedule, the
-	// tutorial's last step in the town.
+	// tutorial's last step in the town, the park's drop list.
 	public class LooseTests
 	{
 		// The club chat's guide (in-game tutorial 112) that the log plays once while the server lists it at login.
@@ -112,6 +112,31 @@ namespace Tests
 				Assert.Contains("You placed 7th this season.", Booted.Texts(view));
 				Assert.Contains("7", Booted.Texts(view.GetComponentInChildren<Peltevex.Scenes.Home.PvpRankItem>()));
 				Assert.NotNull(view.GetComponentInChildren<Peltevex.Scenes.Home.PvpRewardItemsView>().GetComponentInChildren<Peltevex.Game.Prize.View>());
+				Art.Press(view, "wall");
+				Booted.ClipEnds(view);   // the out clip's event (art)
+				Engine.Run(10);
+				Assert.True(view == null);
+			}
+		}
+
+		// A season's tier reward at Home (Scenes/Home/PvpTierView's tier path): the dialog shows the master data's tier with the
+		// points and the message, and a tap plays it out.
+		[Fact]
+		public void HomeShowsTheSeasonsTierRewardAndATapClosesIt()
+		{
+			if (Booted.Fresh(this)) return;
+			var home = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Home.json")).TrimEnd();
+			Booted.Replies = s => s.Reply("Home", home.Substring(0, home.LastIndexOf('}'))
+				+ ", \"tier_reward\": {\"tier\": 3, \"ranking_point\": 1600, \"msg\": \"You reached Silver I.\", \"rewards\": [{\"type\": 2, \"id\": 1000, \"num\": 3}]}}");
+			using (var game = LoginTests.ToHome())
+			{
+				Art.Slots<Peltevex.Scenes.Home.PvpRewardItemsView>("Prefabs/Home/tier_reward_one_item", "trsItems", 1);   // the prize's slot (art)
+				game.CloseNotice();
+				Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Home.PvpTierView>() != null, 300));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Home.PvpTierView>();
+				Assert.Contains("You reached Silver I.", Booted.Texts(view));
+				Assert.Contains("1600", Booted.Texts(view.GetComponentInChildren<Peltevex.Game.Pvp.IconTierView>()));
+				Assert.NotNull(view.GetComponentInChildren<Peltevex.Game.Prize.View>());
 				Art.Press(view, "wall");
 				Booted.ClipEnds(view);   // the out clip's event (art)
 				Engine.Run(10);
@@ -236,6 +261,37 @@ namespace Tests
 			{
 				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Home.EventMissionView>();
 				Assert.True(((Transform)Art.Field(view, "trsBadge")).gameObject.activeSelf);
+			}
+		}
+
+		// The park's drop list (Scenes/Park/DropListView, DropItemView): the level's first quest's prize for the whole area and
+		// each area's boss with its prize; its back button closes it.
+		[Fact]
+		public void TheParksDropListShowsTheAreasPrizeAndItsBossAndClosesOnBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = MapTests.ToMap("ev_map", "Map.Panel"))
+			{
+				game.Server.Reply("Park", MapTests.Json("Park").Replace("\"num\": 500 } }", "\"num\": 500 } },"
+					+ " { \"id\": 810102, \"name\": \"Keeper's Den\", \"level\": 1, \"devil\": { \"id\": 30, \"lv\": 20, \"rarity\": 3 }, \"clear_reward\": { \"type\": 2, \"id\": 200, \"num\": 300 } }"));
+				var map = DungeonArt.Prefab<Peltevex.Scenes.Park.View>("Prefabs/Park/park_ui");   // the park map's area slot and level tabs (art)
+				DungeonArt.Slots(map, "selectablesBase", 3);
+				DungeonArt.Slots(map, "areaArray", 1);
+				DungeonArt.Field<Peltevex.Scenes.Park.View.ParkArea[]>(map, "areaArray")[0].id = 1;
+				Art.Slots<Peltevex.Scenes.Park.DropListView>("Prefabs/Park/park_drop_list", "commonRoot", 1);   // the list's row for the whole area (art)
+				Assert.True(Host.BootScene.Press("map_btn/btnTower"));
+				DungeonArt.To(game, "Park");
+				Assert.True(Host.BootScene.Press("park_ui/btnDrop"));
+				Engine.Run(10);
+				var items = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Park.DropItemView>();
+				Assert.Equal(2, items.Length);
+				Assert.Contains(items, i => Booted.Texts(i).Any(t => t.Contains("Plaza Patrol")));
+				var boss = items.Single(i => Booted.Texts(i).Contains("Keeper's Den"));
+				Assert.Contains("Gate Plaza", Booted.Texts(boss));
+				Art.Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Park.DropListView>(), "btn");   // its back button
+				Engine.Run(10);
+				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Park.DropListView>());
+				Assert.Equal("Park", Booted.Current);
 			}
 		}
 
