@@ -7,7 +7,8 @@ using Xunit;
 namespace Tests
 {
 	// Parts that the screens start only on their own cases: an in-game tutorial (Game/Tutorial), the game master's message at login (Game/GMDialog), the chat log's rows,
-	// Home's season reward, prize of the day and draw notice, the devil detail's help, the gate's moon schedule.
+	// Home's season rewards, prize of the day, draw notice and event badge, the devil detail's help, the gate's moon schedule, the
+	// tutorial's last step in the town, the park's drop list.
 	public class LooseTests
 	{
 		// The club chat's guide (in-game tutorial 112) that the log plays once while the server lists it at login.
@@ -118,6 +119,31 @@ namespace Tests
 			}
 		}
 
+		// A season's tier reward at Home (Scenes/Home/PvpTierView's tier path): the dialog shows the master data's tier with the
+		// points and the message, and a tap plays it out.
+		[Fact]
+		public void HomeShowsTheSeasonsTierRewardAndATapClosesIt()
+		{
+			if (Booted.Fresh(this)) return;
+			var home = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Home.json")).TrimEnd();
+			Booted.Replies = s => s.Reply("Home", home.Substring(0, home.LastIndexOf('}'))
+				+ ", \"tier_reward\": {\"tier\": 3, \"ranking_point\": 1600, \"msg\": \"You reached Silver I.\", \"rewards\": [{\"type\": 2, \"id\": 1000, \"num\": 3}]}}");
+			using (var game = LoginTests.ToHome())
+			{
+				Art.Slots<Peltevex.Scenes.Home.PvpRewardItemsView>("Prefabs/Home/tier_reward_one_item", "trsItems", 1);   // the prize's slot (art)
+				game.CloseNotice();
+				Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Home.PvpTierView>() != null, 300));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Home.PvpTierView>();
+				Assert.Contains("You reached Silver I.", Booted.Texts(view));
+				Assert.Contains("1600", Booted.Texts(view.GetComponentInChildren<Peltevex.Game.Pvp.IconTierView>()));
+				Assert.NotNull(view.GetComponentInChildren<Peltevex.Game.Prize.View>());
+				Art.Press(view, "wall");
+				Booted.ClipEnds(view);   // the out clip's event (art)
+				Engine.Run(10);
+				Assert.True(view == null);
+			}
+		}
+
 		// A bought pack's prize of the day at Home (Game/RewardDialog.View): its dialog after the news holds the prize, and its close
 		// button plays it out.
 		[Fact]
@@ -200,6 +226,82 @@ namespace Tests
 				Engine.Run(5);
 				Assert.True(schedule == null);
 			}
+		}
+
+		// The tutorial's step 6 comes back to the town through TutorialFacility (Http/Tutorial): drama 018 points at the menu's
+		// open button, 019 follows, and its end reports the tutorial done (TutorialFinish).
+		[Fact]
+		public void TheTutorialsLastStepOpensTheTownThroughTutorialFacilityAndEndsWithTutorialFinish()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = s => s.Reply("Login", MapTests.Json("Login").Replace("\"tutorial_step\": 0", "\"tutorial_step\": 6, \"tutorial_prefix\": \"tutorial/\""));
+			using (var game = LoginTests.ToTitle())
+			{
+				game.Server.Reply("Drama", r => "{\"res_code\":0,\"texts\":[{\"id\":1,\"text\":\"" + r.Get("path") + "\"}],\"commands\":[{\"command\":4,\"param0\":\"1\"}"
+					+ (r.Get("path").EndsWith("018") ? ",{\"command\":19,\"param0\":\"tgt_node_0\",\"param1\":\"0\"}" : "") + "]}");
+				StoryTests.Art();
+				Assert.True(Host.BootScene.Press("title_ui/btnStart"));
+				Assert.True(game.RunTo("Facility", 3000));
+				Assert.NotNull(game.Server.Last("TutorialFacility"));
+				Assert.Null(game.Server.Last("Facility"));
+				int frame = 0;
+				Assert.True(Engine.RunUntil(() => { if (++frame % 20 == 0) Tap(); if (frame % 20 == 10) Wipe(); return game.Server.Last("TutorialFinish") != null; }, 2400));
+				Assert.EndsWith("019", game.Server.Last("Drama").Get("path"));
+				Assert.Equal("0", game.Server.Last("TutorialFinish").Get("step"));
+			}
+		}
+
+		// Home's event shortcut (Game/Home/ShortCutControl) badges the event that the Home reply's list of badges (Http/EventMission/SCBadge) marks.
+		[Fact]
+		public void HomesEventShortcutShowsTheBadgeTheServerMarks()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = s => s.Reply("Home", MapTests.Json("Home").Replace("\"is_daily_badge\": true", "\"is_daily_badge\": true, \"event_badges\": [{\"id\": 901, \"is_badge\": true}]"));
+			using (var game = LoginTests.ToHome())
+			{
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Home.EventMissionView>();
+				Assert.True(((Transform)Art.Field(view, "trsBadge")).gameObject.activeSelf);
+			}
+		}
+
+		// The park's drop list (Scenes/Park/DropListView, DropItemView): the level's first quest's prize for the whole area and
+		// each area's boss with its prize; its back button closes it.
+		[Fact]
+		public void TheParksDropListShowsTheAreasPrizeAndItsBossAndClosesOnBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = MapTests.ToMap("ev_map", "Map.Panel"))
+			{
+				game.Server.Reply("Park", MapTests.Json("Park").Replace("\"num\": 500 } }", "\"num\": 500 } },"
+					+ " { \"id\": 810102, \"name\": \"Keeper's Den\", \"level\": 1, \"devil\": { \"id\": 30, \"lv\": 20, \"rarity\": 3 }, \"clear_reward\": { \"type\": 2, \"id\": 200, \"num\": 300 } }"));
+				var map = DungeonArt.Prefab<Peltevex.Scenes.Park.View>("Prefabs/Park/park_ui");   // the park map's area slot and level tabs (art)
+				DungeonArt.Slots(map, "selectablesBase", 3);
+				DungeonArt.Slots(map, "areaArray", 1);
+				DungeonArt.Field<Peltevex.Scenes.Park.View.ParkArea[]>(map, "areaArray")[0].id = 1;
+				Art.Slots<Peltevex.Scenes.Park.DropListView>("Prefabs/Park/park_drop_list", "commonRoot", 1);   // the list's row for the whole area (art)
+				Assert.True(Host.BootScene.Press("map_btn/btnTower"));
+				DungeonArt.To(game, "Park");
+				Assert.True(Host.BootScene.Press("park_ui/btnDrop"));
+				Engine.Run(10);
+				var items = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Park.DropItemView>();
+				Assert.Equal(2, items.Length);
+				Assert.Contains(items, i => Booted.Texts(i).Any(t => t.Contains("Plaza Patrol")));
+				var boss = items.Single(i => Booted.Texts(i).Contains("Keeper's Den"));
+				Assert.Contains("Gate Plaza", Booted.Texts(boss));
+				Art.Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Park.DropListView>(), "btn");   // its back button
+				Engine.Run(10);
+				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Park.DropListView>());
+				Assert.Equal("Park", Booted.Current);
+			}
+		}
+
+		// A tap on the target a tutorial drama points at, through its wipe.
+		static void Wipe()
+		{
+			var wipe = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Tutorial.Wipe>();
+			if (wipe == null) return;
+			((Animator)Art.Field(wipe, "anim")).Play("tuto_wipe_stay");   // the wipe's clip reaches its stay state (art)
+			UnityEngine.EventSystems.ExecuteEvents.Execute(((Component)Art.Field(wipe, "btn")).gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 		}
 
 		static void Tap()
