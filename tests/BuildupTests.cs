@@ -111,7 +111,7 @@ namespace Tests
 			Engine.Run(30);
 		}
 
-		static string[] Texts(string name)
+		internal static string[] Texts(string name)
 		{
 			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.name == name).Select(t => t.text).ToArray();
 		}

@@ -25,11 +25,6 @@ namespace Tests
 			Engine.Run(10);
 		}
 
-		static string[] Texts(string name)
-		{
-			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.name == name).Select(t => t.text).ToArray();
-		}
-
 		static void ToList(Booted game)
 		{
 			Art.Slots<Peltevex.Scenes.Magatama.List.View>("Prefabs/Magatama/magatama_list_ui", "parts", 6);   // the gear list's part tabs (five parts and all)
