@@ -202,13 +202,10 @@ namespace Tests
 			}
 		}
 
-		static UnityEngine.UI.InputField Edit(string field, string text)
+		static void Edit(string field, string text)
 		{
-			var input = Find<UnityEngine.UI.InputField>(field);
-			input.text = text;
-			input.onEndEdit.Invoke(text);
+			Assert.True(Host.BootScene.Type(field, text), "no field " + field);
 			Engine.Run(30);
-			return input;
 		}
 
 		[Fact]

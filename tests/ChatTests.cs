@@ -81,7 +81,7 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = ToHome())
 			{
-				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 6 });
+				Assert.True(Host.BootScene.Press("home_ui/btn#3"));   // Home's friend button
 				To(game, "Friend");
 				game.Server.ClearRequests();
 				Engine.Run(30 * 25);

@@ -6,7 +6,7 @@ using static Tests.Social;
 
 namespace Tests
 {
-	// The friend screen, reached from Home by its jump id (T6), on Host/replies' Friend*.json: Akane is a friend,
+	// The friend screen, reached by Home's friend button, on Host/replies' Friend*.json: Akane is a friend,
 	// Boris asks to be one, the player has asked Chen, and a search finds Dana.
 	public class FriendTests
 	{
@@ -17,7 +17,7 @@ namespace Tests
 			// The list buttons' prefab holds its five buttons hidden; each row shows only the one its tab needs (missing art).
 			foreach (var b in ((GameObject)Resources.Load("Prefabs/Friend/item_btns")).GetComponent<Peltevex.Scenes.Friend.BtnView>().GetComponentsInChildren<UnityEngine.UI.Button>(true))
 				b.gameObject.SetActive(false);
-			Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 6 });
+			Assert.True(Host.BootScene.Press("home_ui/btn#3"));   // Home's third corner button (after present and items): the friend list
 			To(game, "Friend");
 			return game;
 		}
@@ -134,7 +134,7 @@ namespace Tests
 			{
 				game.CloseNotice();
 				game.Server.Reply("Friend", "{\"res_code\": 20001, \"msg\": \"friends unavailable\"}");
-				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 6 });
+				Assert.True(Host.BootScene.Press("home_ui/btn#3"));   // Home's friend button
 				Assert.True(Engine.RunUntil(() => Shows("friends unavailable"), 600));
 				Dialog(0);
 				To(game, "Title");

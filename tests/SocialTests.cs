@@ -47,10 +47,7 @@ namespace Tests
 		// Types into a field and leaves it, as the keyboard's done key does.
 		public static void Type(string field, string text, int frames = 5)
 		{
-			var input = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.InputField>().Where(f => f.name == field).OrderBy(f => f.GetInstanceID()).Last();
-			input.ActivateInputField();
-			input.text = text;
-			input.DeactivateInputField();
+			Assert.True(Host.BootScene.Type(field, text), "no field " + field);
 			Engine.Run(frames);
 		}
 
@@ -138,9 +135,13 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("main_menu/btnGuild"));
 				To(game, "Guild");
 				Assert.False(Peltevex.Common.Static.IsGuild);
+				// Home takes the player's club from its own reply again (PlayerInfo.Model.Setup): now in none.
+				game.Server.Reply("Home", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "Home.json")).Replace("\"guild_id\": 501,", "\"guild_id\": 0,"));
+				Assert.True(Host.BootScene.Press("main_menu/btnHome"));
+				To(game, "Home");
 				foreach (var b in ((GameObject)Resources.Load("Prefabs/Friend/item_btns")).GetComponent<Peltevex.Scenes.Friend.BtnView>().GetComponentsInChildren<UnityEngine.UI.Button>(true))
 					b.gameObject.SetActive(false);
-				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 6 });
+				Assert.True(Host.BootScene.Press("home_ui/btn#3"));   // Home's friend button
 				To(game, "Friend");
 				OpenFirstPlayer(game);
 				Press("btnGuild");
