@@ -5,24 +5,22 @@ using Xunit;
 
 namespace Tests
 {
-	// The park (from the map's panel) and PvP (Transition 24) from Home, on the example world's replies.
+	// The park and PvP from the map panel's buttons (Home's footer map opens the panel), on the example world's replies.
 	public class ParkPvpTests
 	{
-		static Booted ToHome()
+		static Booted ToPanel()
 		{
-			var game = LoginTests.ToHome();
-			game.CloseNotice();
-			return game;
+			return MapTests.ToMap("ev_map", "Map.Panel");
 		}
 
 		static Booted ToPvp()
 		{
-			return Pvp(ToHome());
+			return Pvp(ToPanel());
 		}
 
 		static Booted Pvp(Booted game)
 		{
-			Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 24 });
+			Assert.True(Host.BootScene.Press("map_btn/btnPVP"));   // the map panel's PvP
 			DungeonArt.To(game, "Pvp");
 			return game;
 		}
@@ -57,7 +55,7 @@ namespace Tests
 		public void PvpRivalLogAndRankingTabsLoadTheirLists()
 		{
 			if (Booted.Fresh(this)) return;
-			using (var game = ToHome())
+			using (var game = ToPanel())
 			{
 				// The list items' devil slots and the ranking tab's types, as the prefabs hold them.
 				DungeonArt.Slots(DungeonArt.Prefab<Peltevex.Scenes.Pvp.ItemRivalView>("Prefabs/Pvp/pvp_rival"), "devils", 4);
@@ -162,7 +160,7 @@ namespace Tests
 		public void PvpRewardListShowsEachTierFromTheTopWithTheCursorOnThePlayersTier()
 		{
 			if (Booted.Fresh(this)) return;
-			using (var game = ToHome())
+			using (var game = ToPanel())
 			{
 				game.Server.Reply("Pvp", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "Pvp.json"))
 					.Replace("\"reward_list\": []", "\"reward_list\": [{\"tier\":1,\"rank\":0,\"rewards\":[]},{\"tier\":2,\"rank\":0,\"rewards\":[]},{\"tier\":3,\"rank\":0,\"rewards\":[]},{\"tier\":4,\"rank\":0,\"rewards\":[]}]"));

@@ -5,14 +5,13 @@ using Xunit;
 
 namespace Tests
 {
-	// The special dungeons from Transition 22 (and the map panel), on the example world's categories, trials and quests.
+	// The special dungeons from the map panel's button (Home's footer map opens the panel), on the example world's categories, trials and quests.
 	public class SpecialDungeonTests
 	{
 		static Booted ToList()
 		{
-			var game = LoginTests.ToHome();
-			game.CloseNotice();
-			Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 22 });
+			var game = MapTests.ToMap("ev_map", "Map.Panel");
+			Assert.True(Host.BootScene.Press("map_btn/btnDB"));   // the map panel's special dungeons
 			DungeonArt.To(game, "SpecialDungeon");
 			DungeonArt.Press<Peltevex.Game.SpecialDungeon.DungeonTypeItemView>("Trials that awaken your devils.");
 			DungeonArt.To(game, "SpecialDungeonList");
