@@ -37,6 +37,10 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
+        // host/tests: like a hosts file, an outside address whose requests go to a stand-in on this machine
+        // ("https://vision.googleapis.com" -> "http://127.0.0.1:<port>/"); the request's url stays as the code gave it
+        public static readonly Dictionary<string, string> Hosts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
         readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         HttpJob job;
         UnityWebRequestAsyncOperation op;
@@ -69,11 +73,18 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (op != null) return op;
-            job = new HttpJob(method, url, requestHeaders, uploadHandler != null ? uploadHandler.data : null,
+            job = new HttpJob(method, Route(url), requestHeaders, uploadHandler != null ? uploadHandler.data : null,
                               uploadHandler != null ? uploadHandler.contentType : null, timeout);
             op = new UnityWebRequestAsyncOperation { webRequest = this };
             Engine.AddOperation(op);
             return op;
+        }
+
+        static string Route(string url)
+        {
+            foreach (var h in Hosts)
+                if (url != null && url.StartsWith(h.Key + "/", StringComparison.OrdinalIgnoreCase)) return h.Value.TrimEnd('/') + url.Substring(h.Key.Length);
+            return url;
         }
 
         internal bool Poll()
