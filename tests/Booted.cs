@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
 using ServerStandIn;
+using VisionStandIn;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -17,6 +18,7 @@ namespace Tests
 	public sealed class Booted : IDisposable
 	{
 		public readonly GameServer Server;
+		public readonly ImageService Vision;
 
 		// Replies a test places before the boot (e.g. master data for Login/GetBaseData).
 		public static Action<GameServer> Replies;
@@ -27,6 +29,9 @@ namespace Tests
 			Engine.DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Server = new GameServer(Path.Combine(AppContext.BaseDirectory, "replies"));
 			Server.Start();
+			Vision = new ImageService();   // the AR talk event's image service, answering what the test places
+			Vision.Start();
+			UnityEngine.Networking.UnityWebRequest.Hosts[ImageService.Origin] = Vision.Address;
 			if (Replies != null) Replies(Server);
 			Host.BootScene.Create(Server.Address);
 			Server.AddKey(TALVORA.Http.Manager.DefaultEncryptKey);
@@ -107,6 +112,7 @@ namespace Tests
 				Peltevex.Scenes.Battle.BattleCommon.Singleton<Peltevex.Scenes.Battle.GameManager>.Instance.Final();
 			Engine.Reset();
 			Server.Dispose();
+			Vision.Dispose();
 		}
 	}
 }
