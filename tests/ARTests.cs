@@ -169,27 +169,43 @@ namespace Tests
 			Engine.Run(40);
 		}
 
-		// Title's AR talk event with Pixie, whom this device recognised on an earlier visit (the photo
-		// recognition asks a fixed outside service, which no run here calls): Pixie is summoned onto the
-		// floor, asks for a photo, the card gets its stamp and, the card full, the reward is kept for Home
-		// to claim at the next login.
+		// Title's AR talk event, its tutorial seen on an earlier visit.
+		static void ToTalk(Booted game)
+		{
+			Peltevex.Common.AR.TalkPlayerPrefs.FinishTutorial();
+			Peltevex.Common.AR.TalkPlayerPrefs.FinishTutorialFirst();
+			Assert.True(Host.BootScene.Press("ar_btn/m_btn"));
+			Assert.True(game.RunTo("ARTalkTGS", 900));
+			Engine.Run(30);
+		}
+
+		// The detection screen's capture: the screen's photo goes to the image service, which answers what the test placed.
+		static void Photograph()
+		{
+			Assert.True(Host.BootScene.Press("ar_detection_ui/m_capture_btn"));
+			Engine.Run(30);
+		}
+
+		// Title's AR talk event: a photo whose labels hold the event's keyword ("flower") calls Pixie, kept on
+		// the device as the devil met; she is summoned onto the floor, asks for a photo, the card gets its stamp
+		// and, the card full, the reward is kept for Home to claim at the next login.
 		[Fact]
-		public void TitlesTalkEventSummonsTheRecognisedDevilStampsTheCardAndHomeClaimsTheReward()
+		public void TitlesTalkEventRecognisesThePhotoSummonsItsDevilStampsTheCardAndHomeClaimsTheReward()
 		{
 			if (Booted.Fresh(this)) return;
 			Capable();
 			using (var game = LoginTests.ToTitle())
 			{
-				Peltevex.Common.AR.TalkPlayerPrefs.FinishTutorial();
-				Peltevex.Common.AR.TalkPlayerPrefs.FinishTutorialFirst();
-				Peltevex.Common.AR.TalkPlayerPrefs.SaveDetectingDevil(1);
-				Assert.True(Host.BootScene.Press("ar_btn/m_btn"));
-				Assert.True(game.RunTo("ARTalkTGS", 900));
-				Engine.Run(30);
+				game.Vision.Labels("Plant", "Pink flower");
+				ToTalk(game);
 				Assert.Equal("1", game.Server.Last("ARTalkEvent").Get("lang"));
-				Assert.Contains("ar_talk_dialog_start", Booted.Texts());
-				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // go on with Pixie
-				Engine.Run(40);
+				Photograph();
+				var sent = game.Vision.Requests.Single();
+				Assert.Equal("LABEL_DETECTION", sent.Get("type"));
+				Assert.NotEmpty(System.Convert.FromBase64String(sent.Get("content")));
+				Assert.Contains("<color=#FFDD22>Flower</color>", Booted.Texts());   // the event's word for what was recognised
+				Assert.Equal(1, Peltevex.Common.AR.TalkPlayerPrefs.GetTalkingDevil());
+				Engine.Run(150);
 				Talk();
 				Assert.Contains("A flower, how sweet.", Booted.Texts());
 				Talk();
@@ -231,6 +247,89 @@ namespace Tests
 				Assert.Empty(Peltevex.Common.AR.TalkPlayerPrefs.GetCompList());
 				game.CloseNotice();
 				Assert.Contains(Booted.Texts(), t => t.StartsWith("ar_talk_get_reward"));
+			}
+		}
+
+		// A photo whose labels hold none of the event's keywords: the screen says so and the event starts over.
+		// The world's event is bound to no place, so the photo is not asked about again.
+		[Fact]
+		public void APhotoOfNothingTheEventKnowsFailsAndTheEventStartsOver()
+		{
+			if (Booted.Fresh(this)) return;
+			Capable();
+			using (var game = LoginTests.ToTitle())
+			{
+				game.Vision.Labels("Cup", "Table");
+				ToTalk(game);
+				var scene = TALVORA.Scene.Manager.CurrentScene;
+				Photograph();
+				Assert.Single(game.Vision.Requests);
+				Assert.Contains("ar_talk_detection_failure_title", Booted.Texts());
+				Assert.Equal(-1, Peltevex.Common.AR.TalkPlayerPrefs.GetTalkingDevil());
+				Assert.True(Engine.RunUntil(() => TALVORA.Scene.Manager.CurrentScene != scene, 300));
+				Assert.True(game.RunTo("ARTalkTGS", 900));
+				Engine.Run(30);
+				Assert.Contains("ar_talk_detection_hint", Booted.Texts());
+				Assert.DoesNotContain("ar_talk_detection_failure_title", Booted.Texts());
+			}
+		}
+
+		// An event bound to a place (the venue's coordinates are in the event's words): a photo whose labels
+		// name nothing known is asked again for the web's entities, only while the device is at the venue.
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void APlaceBoundEventAsksTheWebAboutAnUnknownPhotoAtItsVenueOnly(bool atVenue)
+		{
+			if (Booted.Fresh(this, new object[] { atVenue })) return;
+			Capable();
+			Booted.Replies = s =>
+			{
+				s.Reply("LoadInfo", MapTests.Json("LoadInfo").Replace("\"is_place\": false", "\"is_place\": true"));
+				foreach (var lang in new[] { "ja/", "en/", "zh_hant/" })
+					s.Place(lang + "ab.ab", "{\"ar_talk_lat_0\": \"35.6586\", \"ar_talk_lon_0\": \"139.7454\"}");
+			};
+			using (var game = LoginTests.ToTitle())
+			{
+				game.Server.Reply("ARTalkEvent", MapTests.Json("ARTalkEvent").Replace("\"flower\", \"display_keyward\": \"Flower\", \"is_place\": false",
+					"\"Tokyo Tower\", \"display_keyward\": \"Tokyo Tower\", \"is_place\": true"));
+				game.Vision.Labels("Tower", "Landmark");
+				game.Vision.WebEntities("Tokyo Tower");
+				if (atVenue) Input.location.lastData = new LocationInfo { latitude = 35.6586f, longitude = 139.7454f };
+				ToTalk(game);
+				Photograph();
+				Assert.Equal(atVenue ? new[] { "LABEL_DETECTION", "WEB_DETECTION" } : new[] { "LABEL_DETECTION" }, game.Vision.Requests.Select(r => r.Get("type")));
+				Assert.Contains(atVenue ? "<color=#FFDD22>Tokyo Tower</color>" : "ar_talk_detection_failure_title", Booted.Texts());
+				Assert.Equal(atVenue ? 1 : -1, Peltevex.Common.AR.TalkPlayerPrefs.GetTalkingDevil());
+			}
+		}
+
+		// The devil recognised is kept on the device: the player leaves before the talk, and the next visit
+		// offers to go on with it without a photo.
+		[Fact]
+		public void ADevilRecognisedAndLeftIsOfferedOnTheNextVisit()
+		{
+			if (Booted.Fresh(this)) return;
+			Capable();
+			using (var game = LoginTests.ToTitle())
+			{
+				game.Vision.Labels("flower");
+				ToTalk(game);
+				Photograph();
+				Engine.Run(150);
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Engine.Run(10);
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));
+				Assert.True(game.RunTo("Title", 900));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("ar_btn/m_btn"));
+				Assert.True(game.RunTo("ARTalkTGS", 900));
+				Engine.Run(30);
+				Assert.Contains("ar_talk_dialog_start", Booted.Texts());
+				Assert.True(Host.BootScene.Press("btn_m_yellow/btn"));   // go on with Pixie
+				Engine.Run(40);
+				Assert.Contains("Who calls me?", Booted.Texts());
+				Assert.Single(game.Vision.Requests);
 			}
 		}
 
