@@ -68,7 +68,7 @@ namespace ServerStandIn
         }
     }
 
-    public class GameServer : IDisposable
+    public class GameServer : LoopbackServer
     {
         public const string ServerToken = "{server}";
 
@@ -77,56 +77,12 @@ namespace ServerStandIn
         readonly Dictionary<string, byte[]> files_ = new Dictionary<string, byte[]>();
         readonly List<string> keys_ = new List<string>();
         readonly List<ReceivedRequest> requests_ = new List<ReceivedRequest>();
-        HttpListener listener_;
-        Thread thread_;
 
         public string DataFolder { get; set; }
-        public int Port { get; private set; }
-        public string Address { get { return "http://127.0.0.1:" + Port + "/"; } }
 
         public GameServer(string dataFolder = null)
         {
             DataFolder = dataFolder;
-        }
-
-        public void Start()
-        {
-            for (int attempt = 0; ; attempt++)
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                listener_ = new HttpListener();
-                listener_.Prefixes.Add(Address);
-                try
-                {
-                    listener_.Start();
-                    break;
-                }
-                catch (HttpListenerException)
-                {
-                    listener_.Close();
-                    if (attempt >= 10) throw;
-                }
-            }
-            thread_ = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
-            thread_.Start();
-        }
-
-        public void Stop()
-        {
-            if (listener_ == null) return;
-            listener_.Stop();
-            listener_.Close();
-            listener_ = null;
-            if (thread_ != null) thread_.Join(1000);
-            thread_ = null;
-        }
-
-        public void Dispose()
-        {
-            Stop();
         }
 
         /// <summary>Places the reply for "<name>.do".</summary>
@@ -181,33 +137,7 @@ namespace ServerStandIn
             lock (lock_) requests_.Clear();
         }
 
-        void Loop()
-        {
-            var listener = listener_;
-            while (listener != null && listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                try
-                {
-                    Handle(context);
-                }
-                catch (Exception e)
-                {
-                    Console.Error.WriteLine("[GameServer] " + e);
-                    try { Send(context.Response, 500, Encoding.UTF8.GetBytes(e.Message)); } catch (Exception) { }
-                }
-            }
-        }
-
-        void Handle(HttpListenerContext context)
+        protected override void Handle(HttpListenerContext context)
         {
             var req = context.Request;
             string path = Uri.UnescapeDataString(req.Url.AbsolutePath).TrimStart('/');
@@ -445,14 +375,6 @@ namespace ServerStandIn
             return Uri.UnescapeDataString(s.Replace('+', ' '));
         }
 
-        static void Send(HttpListenerResponse response, int status, byte[] body, string contentType = "application/octet-stream")
-        {
-            response.StatusCode = status;
-            response.ContentType = contentType;
-            response.ContentLength64 = body.Length;
-            response.OutputStream.Write(body, 0, body.Length);
-            response.OutputStream.Close();
-        }
 
         static Aes MakeAes(string key)
         {

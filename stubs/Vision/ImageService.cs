@@ -4,7 +4,7 @@
 // received. It looks at no image and recognises nothing itself.
 //
 //   var vision = new ImageService();
-//   vision.Start();                                    // binds 127.0.0.1 on a free port, as GameServer does
+//   vision.Start();                                    // binds 127.0.0.1 on a free port (LoopbackServer)
 //   UnityWebRequest.Hosts[ImageService.Origin] = vision.Address;   // the service's address leads here
 //   vision.Labels("Flower", "Plant");                  // what LABEL_DETECTION answers (labelAnnotations)
 //   vision.WebEntities("Tokyo Tower");                 // what WEB_DETECTION answers (webDetection.webEntities)
@@ -18,59 +18,19 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
-using System.Threading;
 using ServerStandIn;
 
 namespace VisionStandIn
 {
-    public class ImageService : IDisposable
+    public class ImageService : LoopbackServer
     {
         public const string Origin = "https://vision.googleapis.com";
 
         readonly object lock_ = new object();
         readonly List<ReceivedRequest> requests_ = new List<ReceivedRequest>();
         string[] labels_ = new string[0], webEntities_ = new string[0];
-        HttpListener listener_;
-        Thread thread_;
-
-        public int Port { get; private set; }
-        public string Address { get { return "http://127.0.0.1:" + Port + "/"; } }
-
-        public void Start()
-        {
-            for (int attempt = 0; ; attempt++)
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                listener_ = new HttpListener();
-                listener_.Prefixes.Add(Address);
-                try
-                {
-                    listener_.Start();
-                    break;
-                }
-                catch (HttpListenerException)
-                {
-                    listener_.Close();
-                    if (attempt >= 10) throw;
-                }
-            }
-            thread_ = new Thread(Loop) { IsBackground = true, Name = "ImageService" };
-            thread_.Start();
-        }
-
-        public void Dispose()
-        {
-            if (listener_ == null) return;
-            listener_.Close();
-            listener_ = null;
-            thread_.Join(1000);
-        }
 
         public void Labels(params string[] descriptions)
         {
@@ -87,33 +47,7 @@ namespace VisionStandIn
             get { lock (lock_) return new List<ReceivedRequest>(requests_); }
         }
 
-        void Loop()
-        {
-            var listener = listener_;
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                try
-                {
-                    Handle(context);
-                }
-                catch (Exception e)
-                {
-                    Console.Error.WriteLine("[ImageService] " + e);
-                    try { Send(context.Response, 400, "{\"error\":{\"code\":400,\"message\":\"" + e.Message.Replace("\"", "'") + "\"}}"); } catch (Exception) { }
-                }
-            }
-        }
-
-        void Handle(HttpListenerContext context)
+        protected override void Handle(HttpListenerContext context)
         {
             var req = context.Request;
             string path = req.Url.AbsolutePath.TrimStart('/');
@@ -125,7 +59,7 @@ namespace VisionStandIn
             {
                 if (req.HttpMethod != "POST" || path != "v1/images:annotate")
                 {
-                    Send(context.Response, 404, "{\"error\":{\"code\":404,\"message\":\"not found: " + path + "\"}}");
+                    Send(context.Response, 404, Encoding.UTF8.GetBytes("not found: " + path));
                     return;
                 }
                 var responses = new JsonArray();
@@ -148,22 +82,12 @@ namespace VisionStandIn
                     }
                     responses.Add(response);
                 }
-                Send(context.Response, 200, new JsonObject { ["responses"] = responses }.ToJsonString());
+                Send(context.Response, 200, Encoding.UTF8.GetBytes(new JsonObject { ["responses"] = responses }.ToJsonString()), "application/json; charset=utf-8");
             }
             finally
             {
                 lock (lock_) requests_.Add(received);
             }
-        }
-
-        static void Send(HttpListenerResponse response, int status, string text)
-        {
-            byte[] body = Encoding.UTF8.GetBytes(text);
-            response.StatusCode = status;
-            response.ContentType = "application/json; charset=UTF-8";
-            response.ContentLength64 = body.Length;
-            response.OutputStream.Write(body, 0, body.Length);
-            response.OutputStream.Close();
         }
     }
 }
