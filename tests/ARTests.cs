@@ -251,9 +251,10 @@ namespace Tests
 		}
 
 		// A photo whose labels hold none of the event's keywords: the screen says so and the event starts over.
-		// The world's event is bound to no place, so the photo is not asked about again.
+		// The world's event is bound to no place, so the photo is not asked about again. The event started anew
+		// keeps the bundles that it loaded while the old one was let go: a photo of a flower then calls Pixie.
 		[Fact]
-		public void APhotoOfNothingTheEventKnowsFailsAndTheEventStartsOver()
+		public void APhotoOfNothingTheEventKnowsFailsAndTheEventStartsOverForAnotherPhoto()
 		{
 			if (Booted.Fresh(this)) return;
 			Capable();
@@ -271,6 +272,14 @@ namespace Tests
 				Engine.Run(30);
 				Assert.Contains("ar_talk_detection_hint", Booted.Texts());
 				Assert.DoesNotContain("ar_talk_detection_failure_title", Booted.Texts());
+
+				game.Vision.Labels("flower");
+				Photograph();
+				Assert.Contains("<color=#FFDD22>Flower</color>", Booted.Texts());   // shown once the seed is set up
+				Assert.Equal(1, Peltevex.Common.AR.TalkPlayerPrefs.GetTalkingDevil());
+				Engine.Run(150);
+				Talk();
+				Assert.Contains("A flower, how sweet.", Booted.Texts());
 			}
 		}
 

@@ -32,6 +32,8 @@ namespace TALVORA.Ab
 
 		public State state = State.Unknown;
 		internal AssetBundle bundle = null;
+		/// <summary>Manager.Load の要求数( Unload で減らし、0 になったら解放する )</summary>
+		internal int loadCount = 0;
 		internal string folder = string.Empty;
 
 		/// <summary>

@@ -447,6 +447,7 @@ namespace TALVORA.Ab
 				if (load)
 				{
 					ProxyManager.Keep(d);
+					d.loadCount++;
 				}
 				Job job = new Job() { data = d, load = load, callback = callback };
 				if (isPriority)
@@ -546,7 +547,12 @@ namespace TALVORA.Ab
 
 		public static void Unload(Data data, bool unloadAllLoadedObjects = false)
 		{
-			if (data == null || data.bundle == null)
+			if (data == null)
+			{
+				return;
+			}
+			data.loadCount = Math.Max(data.loadCount - 1, 0);
+			if (data.loadCount > 0 || data.bundle == null)
 			{
 				return;
 			}
@@ -571,6 +577,7 @@ namespace TALVORA.Ab
 		{
 			foreach (var d in dataList)
 			{
+				d.loadCount = 0;
 				Unload(d, unloadAllLoadedObjects);
 			}
 		}
