@@ -202,12 +202,6 @@ namespace Tests
 			}
 		}
 
-		static void Edit(string field, string text)
-		{
-			Assert.True(Host.BootScene.Type(field, text), "no field " + field);
-			Engine.Run(30);
-		}
-
 		[Fact]
 		public void ProfileShowsUserInfoAndSendsTheNameCommentAndGreetingButNoEmptyName()
 		{
@@ -219,20 +213,20 @@ namespace Tests
 				Assert.NotNull(game.Server.Last("UserInfo"));
 				Assert.Contains(TALVORA.Text.Manager.GetText("profile_record_story_value", 23), Booted.Texts());
 				Assert.Equal("Player", Find<UnityEngine.UI.InputField>("inpName").text);
-				Edit("inpName", "");
+				Social.Type("inpName", "", 30);
 				Assert.Null(game.Server.Last("UserRename"));
-				Edit("inpName", "Keeper");   // control stayed: a name is sent
+				Social.Type("inpName", "Keeper", 30);   // control stayed: a name is sent
 				Assert.Equal("Keeper", game.Server.Last("UserRename").Get("name"));
 				Assert.Equal("Keeper", Peltevex.Game.PlayerInfo.Model.User.name);
 
 				Assert.Equal("Looking for friends.", Find<UnityEngine.UI.InputField>("inpComment").text);   // UserInfo's comment
-				Edit("inpComment", "Trading souls");
+				Social.Type("inpComment", "Trading souls", 30);
 				Assert.Equal("Trading souls", game.Server.Last("UserComment").Get("msg"));
 				var tabs = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Profile.View>().GetComponentInChildren<Peltevex.Common.UI.Tab>(true);
 				tabs.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Where(t => t.name == "tgl").ElementAt(1).isOn = true;   // the greetings tab
 				Engine.Run(10);
 				Assert.Equal("Nice to meet you.", Find<UnityEngine.UI.InputField>("inpMsg").text);
-				Edit("inpMsg", "See you there");
+				Social.Type("inpMsg", "See you there", 30);
 				var sent = game.Server.Last("UserMessageEdit");
 				Assert.Equal(new[] { "1", "See you there" }, new[] { sent.Get("type"), sent.Get("msg") });
 			}

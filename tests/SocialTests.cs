@@ -136,7 +136,7 @@ namespace Tests
 				To(game, "Guild");
 				Assert.False(Peltevex.Common.Static.IsGuild);
 				// Home takes the player's club from its own reply again (PlayerInfo.Model.Setup): now in none.
-				game.Server.Reply("Home", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "Home.json")).Replace("\"guild_id\": 501,", "\"guild_id\": 0,"));
+				game.Server.Reply("Home", MapTests.Json("Home").Replace("\"guild_id\": 501,", "\"guild_id\": 0,"));
 				Assert.True(Host.BootScene.Press("main_menu/btnHome"));
 				To(game, "Home");
 				foreach (var b in ((GameObject)Resources.Load("Prefabs/Friend/item_btns")).GetComponent<Peltevex.Scenes.Friend.BtnView>().GetComponentsInChildren<UnityEngine.UI.Button>(true))
