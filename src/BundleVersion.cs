@@ -27,7 +27,7 @@ public class BundleVersion
     /// <returns></returns>
     public static string GetBundleName()
     {
-        // installerName names the package that installed the app, not this app's own name.
-        return Application.installerName;      
+        // Application.productName is the product name from player settings.
+        return Application.productName;      
     }
 }

@@ -20,6 +20,7 @@ namespace UnityEngine
 
         public static string identifier { get { return Engine.Identifier; } }
         public static string version { get { return Engine.Version; } }
+        public static string productName { get; set; } = "Peltevex";
         public static string unityVersion { get { return "2018.4.0f1"; } }
         public static string installerName { get { return "com.android.vending"; } }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
