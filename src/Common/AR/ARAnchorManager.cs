@@ -13,7 +13,10 @@ namespace Peltevex.Common.AR
             // follows tracking corrections.
             m_anchor = Session.CreateAnchor(new Pose(this.transform.position, this.transform.rotation), null);
 
-            this.transform.parent = m_anchor.transform;
+            if(m_anchor != null)
+            {
+                this.transform.parent = m_anchor.transform;
+            }
         }
 
         // Use this for initialization
