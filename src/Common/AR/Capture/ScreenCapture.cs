@@ -84,8 +84,6 @@ namespace Peltevex.Common.AR.Capture
 
             imageName = GetDCIM() + "/" + imageName;
 
-            UnityEngine.ScreenCapture.CaptureScreenshot(imageName);
-
 
             // Any exception while opening or writing the file calls failure_callback and ends the
             // coroutine, so success is never reported in that case.
