@@ -117,9 +117,9 @@ namespace Peltevex.Common.AR
             float radLat2 = Deg2Rad(lat2);
             float radLong2 = Deg2Rad(lon2);
 
-            float _Sinde = Mathf.Sin(radLat1) * Mathf.Sin(radLat2);
-            float _Cose = Mathf.Cos(radLat1) * Mathf.Cos(radLat2) * Mathf.Cos(radLong2 - radLong1);
-            float Distance = d * Mathf.Acos(_Sinde + _Cose);
+            double _Sinde = System.Math.Sin(radLat1) * System.Math.Sin(radLat2);
+            double _Cose = System.Math.Cos(radLat1) * System.Math.Cos(radLat2) * System.Math.Cos((double)radLong2 - radLong1);
+            float Distance = (float)(d * System.Math.Acos(System.Math.Min(1.0, System.Math.Max(-1.0, _Sinde + _Cose))));
 
             return Distance;
         }
