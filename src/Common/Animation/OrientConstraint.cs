@@ -33,17 +33,17 @@ namespace Peltevex.Common.Animation
             //オート出ない値を保持
             if (axisX == false)
             {
-                bustRotation.x = offsetRotation.x;
+                bustRotation.x = chestRotation.x - offsetRotation.x;
             }
 
             if (axisY == false)
             {
-                bustRotation.y = offsetRotation.y;
+                bustRotation.y = chestRotation.y - offsetRotation.y;
             }
 
             if (axisZ == false)
             {
-                bustRotation.z = offsetRotation.z;
+                bustRotation.z = chestRotation.z - offsetRotation.z;
             }
 
             //実際に更新する
