@@ -155,14 +155,14 @@ namespace Peltevex.Common {
 		
 		// Update is called once per frame
 		void Update () {
-			// When nowTime equals changeTime the change is finished and nothing more runs. With a
-			// zero duration, Setup leaves both at 0, so the value stays at the start and onEnd is
-			// not raised.
-			if (nowTime == changeTime) {
+			// When nowTime equals changeTime and endFlag is set the change is finished and nothing
+			// more runs. With a zero duration, the first Update jumps to the target and raises
+			// onEnd.
+			if (nowTime == changeTime && endFlag) {
 				return;
 			}
 			bool changeEnd = false;
-			if (nowTime < changeTime) {
+			if (nowTime <= changeTime) {
 				nowTime += Time.deltaTime;
 				if (nowTime >= changeTime) {
 					nowTime = changeTime;
