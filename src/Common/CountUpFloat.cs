@@ -154,14 +154,14 @@ namespace Peltevex.Common {
 		}
 		
 		// Update is called once per frame
-		void Update () {
-			// Finished once nowTime equals changeTime. With a zero duration the value stays at the
-			// start and onEnd is not raised.
-			if (nowTime == changeTime) {
+		public void Update () {
+			// Finished once nowTime equals changeTime and endFlag is set. With a zero duration the
+			// first Update jumps to the target and raises onEnd.
+			if (nowTime == changeTime && endFlag) {
 				return;
 			}
 			bool changeEnd = false;
-			if (nowTime < changeTime) {
+			if (nowTime <= changeTime) {
 				nowTime += Time.deltaTime;
 				if (nowTime >= changeTime) {
 					nowTime = changeTime;
