@@ -445,12 +445,14 @@ namespace Peltevex.Common.FX
             mainDepthBuffer_.wrapMode = TextureWrapMode.Clamp;
             mainDepthBuffer_.antiAliasing = 4;
             // If the 16-bit depth buffer fails to create, 24 bits is tried once; on a second
-            // failure the field is left null.
+            // failure both buffers are released and left null.
             if (!mainDepthBuffer_.Create()) {
                 // OpenGL Core で失敗するケースがあるので再度試行。
                 mainDepthBuffer_.depth = 24;
                 if (!mainDepthBuffer_.Create()) {
-                    mainDepthBuffer_ = null;
+                    destroy(ref mainDepthBuffer_);
+                    destroy(ref mainColorBuffer_);
+                    return;
                 }
             }
 
@@ -503,6 +505,9 @@ namespace Peltevex.Common.FX
                 return;
             }
             if (!SystemInfo.SupportsRenderTextureFormat(RenderTextureFormat.Depth)) {
+                return;
+            }
+            if (null == mainDepthBuffer_) {
                 return;
             }
 
