@@ -211,6 +211,7 @@ namespace Peltevex.Common.InAppPurchase {
 				// The failure flag is cleared before retrying; IapInitWait sets it again if setup
 				// fails once more.
 				IsSetupFailed         = false;
+				SetupRetryRequest     = false;
 				
 				// まずはCP版商品から再取得
 				TALVORA.Common.Singleton<TALVORA.InAppPurchase.Manager>.Instance.RequestProductsDataExternal();
