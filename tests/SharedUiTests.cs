@@ -36,6 +36,23 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void BrokenCatalogueRetriedOnceItIsWholeFinishesTheStart()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = new Booted())
+			{
+				var langs = new[] { "ja/", "en/", "zh_hant/" };
+				foreach (var lang in langs) game.Server.Place(lang + "catalog.json", "[]");
+				Dialog.View view = null;
+				Assert.True(Engine.RunUntil(() => (view = Object.FindObjectOfType<Dialog.View>()) != null, 600));
+				Assert.Contains(TALVORA.Text.Manager.GetText("common_ab_parse"), Booted.Texts(view));
+				foreach (var lang in langs) game.Server.Place(lang + "catalog.json", System.IO.File.ReadAllText(System.IO.Path.Combine(game.Server.DataFolder, lang + "catalog.json")));
+				Assert.True(Host.BootScene.Press(view.Buttons[0].name + "/btn"));
+				Assert.True(Engine.RunUntil(() => Peltevex.Common.Initializer.Instance.IsDone, 900));
+			}
+		}
+
 		static CriAtomSource[] Sources(string name)
 		{
 			return GameObject.Find(name).GetComponents<CriAtomSource>();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Peltevex.Common {
@@ -310,6 +311,7 @@ namespace Peltevex.Common {
 			// Declared before assignment so the error handler can call _load again for a retry.
 			_load = () =>
 			{
+				error = false;
 				TALVORA.Ab.Manager.LoadInitializeData(true, _complete, _error);
 			};
 
@@ -561,10 +563,10 @@ namespace Peltevex.Common {
 					assetName = lines[0];
 					// Fields that fail to parse become 0, including scale, not the 1.0 default set
 					// above.
-					float.TryParse(lines[1], out x);
-					float.TryParse(lines[2], out y);
-					float.TryParse(lines[3], out scale);
-					float.TryParse(lines[4], out moveTime);
+					float.TryParse(lines[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out x);
+					float.TryParse(lines[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out y);
+					float.TryParse(lines[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out scale);
+					float.TryParse(lines[4], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out moveTime);
 					illustList.Add(new Context.DevilIllust(assetName, x, y, scale, moveTime));
 				}
 			}
@@ -608,9 +610,11 @@ namespace Peltevex.Common {
 		/// 破棄
 		/// </summary>
 		private void OnDestroy() {
-			// Any destroyed instance clears the static, including the duplicates destroyed in
-			// Awake.
-			instance = null;
+			// Only the registered instance clears the static; duplicates destroyed in Awake leave
+			// it.
+			if (instance == this) {
+				instance = null;
+			}
 		}
 	}
 

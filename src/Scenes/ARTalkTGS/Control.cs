@@ -139,8 +139,8 @@ namespace Peltevex.Scenes.ARTalkTGS
         {
             Peltevex.Sys.Sound.BGM.Player.DownloadAndPlay("bgm_facility", false);
 
-            float.TryParse(TALVORA.Text.Manager.GetText("ar_talk_lat_0"), out PLACE_LAT);
-            float.TryParse(TALVORA.Text.Manager.GetText("ar_talk_lon_0"), out PLACE_LON);
+            float.TryParse(TALVORA.Text.Manager.GetText("ar_talk_lat_0"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out PLACE_LAT);
+            float.TryParse(TALVORA.Text.Manager.GetText("ar_talk_lon_0"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out PLACE_LON);
 
             if (view_ == null)
             {

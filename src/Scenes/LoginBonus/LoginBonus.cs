@@ -811,7 +811,7 @@ namespace Peltevex.Scenes.LoginBonus
                 float seconds = 0;
                 // A value that does not parse leaves seconds at 0, so the wait is zero seconds
                 // rather than an error.
-                float.TryParse(param[0], out seconds);
+                float.TryParse(param[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds);
                 yield return lbPlayer.WaitForSeconds(seconds, lbPlayer);
             }
         }
