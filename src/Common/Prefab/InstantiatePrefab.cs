@@ -55,7 +55,7 @@ namespace Peltevex.Common.Prefab {
 				}
 
 				if (root == rootType.ignoreRoot) {
-					rootPosition += randomPosition + offsetPosition;
+					prefabTransform.position += randomPosition + offsetPosition;
 				} else {
 					// This places the instance at this object's world pose plus offsets, even when
 					// it is parented to customRoot. Otherwise the offsets are added to the
