@@ -67,6 +67,7 @@ namespace Peltevex.Common
 			receiver.onEvent = (value) => {
 				isDone = true;
 				if(value == 0) goRoot.SetActive(false);
+				if(onDone != null) onDone();
 			};
 
 			goRoot.SetActive(false);
