@@ -1665,7 +1665,7 @@ namespace Peltevex.Common
 			byte red = (byte)(( value >> 16 ) & 0xff);
 			byte green = (byte)(( value >> 8 ) & 0xff);
 			byte blue = (byte)(( value >> 0 ) & 0xff);
-			return new Color32(alpha, red, green, blue);
+			return new Color32(red, green, blue, alpha);
 		}
 
 		public static string GetSecureID(string account)
