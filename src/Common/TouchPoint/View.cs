@@ -31,7 +31,10 @@ namespace Peltevex.Common.TouchPoint
         public static void Remove()
         {
             if (instance != null)
-                UnityEngine.Object.Destroy(instance);
+            {
+                UnityEngine.Object.Destroy(instance.gameObject);
+                instance = null;
+            }
         }
 
         /// <summary>
