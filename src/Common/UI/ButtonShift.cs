@@ -84,13 +84,14 @@ namespace Peltevex.Common.UI
         }
 
         /// <summary>
-        /// On destroy the one now on top is re-enabled, handing control back.
+        /// When the top is destroyed, the one now on top is re-enabled, handing control back.
         /// </summary>
         private void OnDestroy()
         {
+            bool wasTop = instanceList.Count > 0 && instanceList[instanceList.Count - 1] == this;
             instanceList.Remove(this);
             
-            if (instanceList.Count > 0)
+            if (wasTop && instanceList.Count > 0)
             {
                 instanceList[instanceList.Count - 1].Enable();
             }
