@@ -23,7 +23,7 @@ namespace Peltevex.Common.UI
             if (oriHeight + heightAdd < (rectTransform.anchoredPosition.x + oriHeight))
             {
                 //高さを変更してやる
-                rectTransform.localScale = new Vector2(rectTransform.rect.width, oriHeight + heightAdd);
+                rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, oriHeight + heightAdd);
                 rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, oriY - heightAdd / 2);
             }
         }

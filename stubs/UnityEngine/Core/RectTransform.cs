@@ -9,6 +9,8 @@ namespace UnityEngine
         Vector2 anchorMin_ = new Vector2(0.5f, 0.5f), anchorMax_ = new Vector2(0.5f, 0.5f), pivot_ = new Vector2(0.5f, 0.5f);
         Vector2 sizeDelta_ = new Vector2(100f, 100f);
 
+        public enum Axis { Horizontal = 0, Vertical = 1 }
+
         internal RectTransform() { }
 
         Vector2 ParentSize
@@ -77,6 +79,14 @@ namespace UnityEngine
                 float h = sizeDelta_.y + (anchorMax_.y - anchorMin_.y) * ps.y;
                 return new Rect(-pivot_.x * w, -pivot_.y * h, w, h);
             }
+        }
+
+        // the size along the axis becomes size, the anchors staying where they are
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            var ps = ParentSize;
+            if (axis == Axis.Horizontal) sizeDelta_ = new Vector2(size - (anchorMax_.x - anchorMin_.x) * ps.x, sizeDelta_.y);
+            else sizeDelta_ = new Vector2(sizeDelta_.x, size - (anchorMax_.y - anchorMin_.y) * ps.y);
         }
 
         public void GetLocalCorners(Vector3[] fourCornersArray)
