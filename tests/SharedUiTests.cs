@@ -138,9 +138,10 @@ namespace Tests
 			if (Booted.Fresh(this)) return;
 			using (var game = Boot())
 			{
-				int fired = 0;
+				int fired = 0, clicked = 0;
 				var press = new GameObject("pressable").AddComponent<Peltevex.Common.UI.LongPressEvent>();
 				press.onLongPress.AddListener(() => fired++);
+				press.onClick.AddListener(() => clicked++);
 				var data = new PointerEventData(EventSystem.current);
 				ExecuteEvents.Execute(press.gameObject, data, ExecuteEvents.pointerDownHandler);
 				Engine.Run(10);
@@ -150,6 +151,8 @@ namespace Tests
 				Assert.Equal(1, fired);
 				ExecuteEvents.Execute(press.gameObject, data, ExecuteEvents.pointerUpHandler);
 				Assert.False(Peltevex.Common.UI.LongPressView.IsView);
+				ExecuteEvents.Execute(press.gameObject, data, ExecuteEvents.pointerClickHandler);   // the release's click
+				Assert.Equal(0, clicked);
 			}
 		}
 	}

@@ -20,6 +20,8 @@ namespace Peltevex.Common.UI
 
         protected bool pressed = false;
 
+        protected bool longPressFired = false;
+
         public UnityEvent onLongPress = new UnityEvent();
 
         public UnityEvent onClick = new UnityEvent();
@@ -31,6 +33,7 @@ namespace Peltevex.Common.UI
         public void OnPointerDown(PointerEventData eventData)
         {
             pressed = true;
+            longPressFired = false;
             // Timing restarts on each press, so only an unbroken hold counts.
             timer = 0f;
             LongPressView.SetTouchPosition(eventData.position);
@@ -56,6 +59,11 @@ namespace Peltevex.Common.UI
             pressed = false;
             timer = 0f;
 
+            if (longPressFired)
+            {
+                return;
+            }
+
             onClick.Invoke();
         }
 
@@ -75,6 +83,7 @@ namespace Peltevex.Common.UI
                 // 0.5秒押し続けた場合を長押しとみなす
                 if (timer >= 0.5f)
                 {
+                    longPressFired = true;
                     onLongPress.Invoke();
 
                     // The press is cleared at once, so one hold fires the long-press events only

@@ -22,6 +22,11 @@ namespace Peltevex.Common.UI
             pressed = false;
             timer = 0f;
 
+            if (longPressFired)
+            {
+                return;
+            }
+
             ClickSoundPlay();
 
             onClick.Invoke();
