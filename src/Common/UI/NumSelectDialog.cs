@@ -168,6 +168,8 @@ namespace Peltevex.Common.UI
                     // Maps quantity 1..max_num onto 0..1, e.g. max 5 and quantity 3 give 0.5. With
                     // max_num 1 this divides by zero, but the button check blocks it.
                     slider.value = (float)(stock_value - 1) / (float)(max_num - 1);
+                    is_no_change = false;
+                    txtValue.text = stock_value.ToString();
                 }
             });
 
@@ -177,6 +179,8 @@ namespace Peltevex.Common.UI
                     is_no_change = true;
                     stock_value--;
                     slider.value = (float)(stock_value - 1) / (float)(max_num - 1);
+                    is_no_change = false;
+                    txtValue.text = stock_value.ToString();
                 }
             });
 
