@@ -71,8 +71,8 @@ namespace Peltevex.Common.UI
                 mat.SetInt("_Stencil", stencilRef_);
             }
             if (mat.HasProperty("_StencilOp")) {
-                // Unity's StencilOp value 8 is DecrementWrap; the copy is written with this op.
-                mat.SetInt("_StencilOp", 8);
+                // The copy is written with Replace so it stores the reference value.
+                mat.SetInt("_StencilOp", (int)UnityEngine.Rendering.StencilOp.Replace);
             }
             SetColorMask(mat);
         }

@@ -12,4 +12,6 @@ namespace UnityEngine.Rendering
     public enum GraphicsDeviceType { Direct3D11 = 2, Null = 4, Metal = 16 }
 
     public enum DefaultReflectionMode { Custom = 1 }
+
+    public enum StencilOp { Replace = 2 }
 }
