@@ -12,8 +12,8 @@ namespace Peltevex.Common.UI
         /// <summary>
         /// Values follow Unity's CompareFunction enum.
         /// </summary>
-        private const int Equal = 4;
-        private const int NotEqual = 5;
+        private const int Equal = 3;
+        private const int NotEqual = 6;
 
         [SerializeField] private StencilMask stencilMask_;
 
