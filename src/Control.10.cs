@@ -746,10 +746,6 @@ namespace Peltevex
                             finish = () => {
                                 //SE再生
                                 Sys.Sound.SE.Player.Play( Peltevex.Sound.SE_SYS_CMN.MAP_FAME_GET );
-                                // Example: resource.fame 120 and reward.num 20 gives 100. The
-                                // value set before the effect plays is the total without this
-                                // reward.
-                                model_.activitySocialRewardSendResponse.resource.fame -= model_.activitySocialRewardSendResponse.reward.num;
                                 Game.PlayerInfo.Model.SetResource( model_.activitySocialRewardSendResponse.resource );
 
                                 bool isReactionEnable = ( model_.activity_remaining > 0 );
@@ -960,11 +956,10 @@ namespace Peltevex
                         }
 
                         if (target == null) {
-                            // The fallback takes the last dungeon with quests. The loop stops
-                            // before index 0, so dungeon 0 is never picked and target can stay
-                            // null.
-                            for( int index = model_.Dungeons.Length-1; index > 0; --index ){
-                                if( model_.Dungeons[index].qsts != null ){
+                            // The fallback takes the last dungeon with quests, down to and
+                            // including index 0; an empty quest list counts as none.
+                            for( int index = model_.Dungeons.Length-1; index >= 0; --index ){
+                                if( model_.Dungeons[index].qsts != null && model_.Dungeons[index].qsts.Length > 0 ){
                                     target = model_.Dungeons[index];
                                     break;
                                 }

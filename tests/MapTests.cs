@@ -100,6 +100,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AStoryLinkToAQuestNoAreaListsOpensTheLastAreaWithQuests()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				MapArt();
+				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 21, param = new[] { "999" } });
+				Assert.True(game.RunTo("Map.QuestList", 900));   // Old Town: the closed area's list is empty
+			}
+		}
+
+		[Fact]
 		public void TheTutorialMapListsItsAreasButLeavesThemClosedToTaps()
 		{
 			if (Booted.Fresh(this)) return;

@@ -180,6 +180,7 @@ namespace Tests
 				var like = game.Server.Last("ActivitySocialRewardSend");
 				Assert.Equal(new[] { "100002", "9001" }, new[] { "tgt", "uniq" }.Select(like.Get));
 				To(game, "Map");   // where the reward flies from her figure (art that is missing here)
+				Assert.True(Engine.RunUntil(() => Peltevex.Game.PlayerInfo.Model.Fame == 125, 30));   // the reply's total, the reward included
 			}
 		}
 
