@@ -826,31 +826,20 @@ namespace Peltevex
                 }
 
                 /// <summary>
-                /// This step does not use DoneAddScene. It ends after one frame. Advancing the
-                /// queue is done directly by the close button, which repeats StartControl's
-                /// queue-head logic.
+                /// When the dialog is shown, this step waits on DoneAddScene, which the close
+                /// button sets. Otherwise it ends after one frame.
                 /// </summary>
                 private IEnumerator ShowARReward()
                 {
+                    scene_.DoneAddScene = false;
+
                     Common.UI.Dialog.Button btn0 = new Common.UI.Dialog.Button();
                             btn0.color = Common.UI.ButtonCommon.Color.Blue;
                             btn0.size = Common.UI.ButtonCommon.Size.Medium;
                             btn0.text = TALVORA.Text.Manager.GetText("common_close");
                             btn0.onClick = () =>
                             {
-                                if (coroutineHomeSequence != null &&
-                                    coroutineHomeSequence.Count > 0)
-                                {
-                                    if (scene_.HomeSceneSequenceContinue)
-                                    {
-                                        scene_.HomeSceneSequenceContinue = false;
-                                    }
-                                    else
-                                    {
-                                        HomeSequence();
-                                        coroutineHomeSequence.RemoveAt(0);
-                                    }
-                                }
+                                scene_.DoneAddScene = true;
                             };
 
                     string name, img, sub;
@@ -859,6 +848,8 @@ namespace Peltevex
                     if (Common.Context.PrizeToString(model_.ar_prize, out name, out img, out sub))
                     {
                         Common.UI.Dialog.View.Create(string.Empty, TALVORA.Text.Manager.GetText("ar_talk_get_reward", name), null, Common.UI.Dialog.Size.Auto, TALVORA.uGUI.Layer.Overlay, new Common.UI.Dialog.Button[] { btn0 });
+
+                        while( !scene_.DoneAddScene ) yield return null;
                     }
                     yield return null;
                 }
