@@ -179,8 +179,8 @@ namespace Peltevex
             }
 
             /// <summary>
-            /// Strings beyond the number of buttons are dropped. Listeners are added with
-            /// AddListener and never removed, so each call stacks another handler on the same
+            /// Strings beyond the number of buttons are dropped. Each call replaces the click
+            /// handlers added by earlier calls on the same
             /// buttons.
             /// </summary>
             public void DoQuestion(string[] str, System.Action<BtnType> onClick)
@@ -198,6 +198,7 @@ namespace Peltevex
                     selectBtn.txtDesign_.text = TALVORA.Text.Manager.GetText(Const.TextKeyQuetionDeco);
                     selectBtn.animator_.SetTrigger(Const.AnimationEntry);
 
+                    selectBtn.btn_.onClick.RemoveAllListeners();
                     selectBtn.btn_.onClick.AddListener(() =>
                     {
                         onClick(selectBtn.type_);
