@@ -55,8 +55,8 @@ namespace Peltevex.Game.AutoPlay
 			//アイテム情報表示.
 			prizeView.onClickItem = prizeView.onLongPressItem = ( _prize ) =>
 			{
-				// Input stays off until the detail scene reaches Destroy; a crystal with no data
-				// never re-enables it.
+				// Input stays off until the detail scene reaches Destroy; when no detail scene
+				// opens, it is re-enabled at once.
 				Disable();
 				// Only items (2) and crystals (6) open a detail scene; other types have no detail
 				// view.
@@ -83,6 +83,11 @@ namespace Peltevex.Game.AutoPlay
 								};
 							});
 						}
+						else Enable();
+					break;
+
+					default:
+						Enable();
 					break;
 				}
 			};
