@@ -62,7 +62,7 @@ namespace Peltevex.Game.Battle
 			Action<sbyte, int> adjust = delegate(sbyte _pos, int _idx) {
 				for(; _idx < dataList.Count; ++_idx) {
 					var data = dataList[_idx];
-					if(_pos > data.Pos) break;
+					if(_pos < data.Pos) break;
 					data.SetPos(_pos = (sbyte)(_pos + 1));
 				}
 			};
@@ -138,7 +138,7 @@ namespace Peltevex.Game.Battle
 			Action<sbyte, int> adjust = delegate(sbyte _pos, int _idx) {
 				for(; _idx < dataList.Count; ++_idx){
 					var data = dataList[_idx];
-					if(_pos > data.Pos) break;
+					if(_pos < data.Pos) break;
 					data.SetPos(_pos = (sbyte)(_pos + 1));
 				}
 			};
