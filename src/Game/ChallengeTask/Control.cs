@@ -30,8 +30,8 @@ namespace Peltevex.Game.ChallengeTask
 
         public Control(SCChallengeTask task, int challenge_task_reward_num, Transform parent)
         {
-            // With a null task, model_ and view_ stay null. Enable and Disable return early in
-            // that case, but SetInGameTutorial does not.
+            // With a null task, model_ and view_ stay null. Enable, Disable and SetInGameTutorial
+            // return early in that case.
             if (task == null)
             {
                 return;
@@ -131,6 +131,10 @@ namespace Peltevex.Game.ChallengeTask
 
         public void SetInGameTutorial(bool isSet = true)
         {
+            if (view_ == null)
+            {
+                return;
+            }
             view_.SetInGameTutorial(isSet);
         }
 
