@@ -14,8 +14,8 @@ namespace Peltevex.Game.Chara
 			/// These numbers must match the stencil compare-function values the shaders read from
 			/// _StencilComp.
 			/// </summary>
-			Equal = 4,
-			NotEqual = 5
+			Equal = 3,
+			NotEqual = 6
 		}
 
 		[SerializeField]
@@ -44,6 +44,7 @@ namespace Peltevex.Game.Chara
 			// materials.
 			if (materialClone_ != null)
 			{
+				DeleteMaterialRefs(ref materialDefault_, true);
 				materialDefault_ = materialClone_;
 			}
 			else
@@ -235,6 +236,7 @@ namespace Peltevex.Game.Chara
 			// destroyed.
 			DeleteMaterialRefs(ref materialClone_, true);
 			DeleteMaterialRefs(ref materialCloneTemp_, true);
+			DeleteMaterialRefs(ref materialDefault_, true);
 		}
 	}
 }
