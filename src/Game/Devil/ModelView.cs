@@ -159,6 +159,7 @@ namespace Peltevex.Game.Devil
 
                 if (dict.Contains(file))
                 {
+                    proxy.onLoaded = delegate(UnityEngine.Object _obj, LoadProxy _proxy) { };
                     CreateDevil(file, dict[file] as GameObject, active);
                 }
                 else
@@ -298,7 +299,7 @@ namespace Peltevex.Game.Devil
             float xOffset = ((width - RIGHTWIDTH - LEFTWIDTH) / (width - LEFTWIDTH)) * 0.5f + LEFTWIDTH / width - 0.5f;
 
             float hfov = 2 * Mathf.Atan(aspect * Mathf.Tan(cam.fieldOfView * Mathf.Deg2Rad / 2));
-            float len = Mathf.Tan(hfov) * (att.cameraTarget_.position - cam.transform.position).magnitude;
+            float len = 2 * Mathf.Tan(hfov / 2) * (att.cameraTarget_.position - cam.transform.position).magnitude;
 
             Vector3 trs = cam.transform.worldToLocalMatrix.MultiplyPoint3x4(att.cameraTarget_.position).normalized;
             // Moves the look point sideways, at right angles to the view, by len times xOffset,
@@ -342,6 +343,7 @@ namespace Peltevex.Game.Devil
                 idle.InitLoopTimeArray(num);
             }
 
+            isViewAttack = false;
             for (int i = 0; i < anim.parameters.Length; i++)
             {
                 if (anim.parameters[i].name == "ViewAttack")
