@@ -277,6 +277,11 @@ namespace Peltevex.Game.Devil
 
             Model.ApplySkillResist(devil, ref weak, ref strong, ref avoid, ref repel, ref drain);
 
+            if (analyzeAttr == 0 || (analyzeAttr & 0x40000000) != 0)
+            {
+                analyzeAttr = 0x3FFFFFFF;
+            }
+
             for (int i = 1; i < (1 << 10); i = (i << 1))
             {
                 if ((fakeAlz & i) == 0)
