@@ -96,7 +96,7 @@ namespace Peltevex.Game.Devil
                         // A skill matching the learn-only id is marked as changed.
                         is_change = skl.id == bd_devil.skl_learn_only;
                         //学習可能状態としてスキルを生成する
-                        this.SetupItem(idx, is_no_anim, is_pvp, skl, is_lock, bd_devil.skl[idx].is_learn, is_change, bd_devil.skl[idx].is_awake);
+                        this.SetupItem(idx, is_no_anim, is_pvp, skl, is_lock, is_change, bd_devil.skl[idx].is_learn, bd_devil.skl[idx].is_awake);
                     }
                 }
 
