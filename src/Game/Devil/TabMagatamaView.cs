@@ -173,6 +173,16 @@ namespace Peltevex.Game.Devil
                     Context.CalcMagatamaEffectValue(mgtmSetEffects, this.devil, this.devil.mgtms[i].effs);
                 }
             }
+            else
+            {
+                var views = new MagatamaItemView[] { mgtmHead, mgtmRightArm, mgtmLeftArm, mgtmBody, mgtmLeg };
+                for (int i = 0; i < views.Length; i++)
+                {
+                    views[i].Setup((SCMagatama)null, i + 1);
+                    views[i].IsEmpty = true;
+                    views[i].onClick = views[i].onLongPress = null;
+                }
+            }
 
             //勾玉効果項目
             if (mgtmSetEffects != null)
