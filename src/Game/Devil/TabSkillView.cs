@@ -45,6 +45,7 @@ namespace Peltevex.Game.Devil
                     UnityEngine.Object.Destroy(skillItemViewArray[i].gameObject);
                     skillItemViewArray[i] = null;
                 }
+                skillItemViewArray = null;
             }
             if (awakeItemViewArray != null)
             {
@@ -53,6 +54,7 @@ namespace Peltevex.Game.Devil
                     UnityEngine.Object.Destroy(awakeItemViewArray[i].gameObject);
                     awakeItemViewArray[i] = null;
                 }
+                awakeItemViewArray = null;
             }
 
             SCDevil devil = devils[idx];
@@ -94,9 +96,8 @@ namespace Peltevex.Game.Devil
                 }
 
                 this.trsSkillArray[i].gameObject.SetActive(isLearn);
-                // bd.skl[i] is read outside the guard above, so bd.skl must be at least as long as
-                // trsSkillArray.
-                this.skillItemViewArray[i] = SkillItemView.Create(skill, null, i, isAwakeReleaseEnable, isSlotReleaseEnable, isLearnOnly, bd.skl[i].is_awake,
+                // bd.skl[i] is read only where bd.skl reaches index i.
+                this.skillItemViewArray[i] = SkillItemView.Create(skill, null, i, isAwakeReleaseEnable, isSlotReleaseEnable, isLearnOnly, i < bd.skl.Length && bd.skl[i].is_awake,
                     this.trsSkillArray[i], "entry", true);
                 this.skillItemViewArray[i].onLongPress = this.skillItemViewArray[i].onClick
                     = (int _idx, bool is_awk) => {
