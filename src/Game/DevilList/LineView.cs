@@ -48,7 +48,7 @@ namespace Peltevex.Game.DevilList
 				}
 				bool is_select = false;
 				if (selected != null && Array.Exists (selected, (long T) => {
-					return T == devils [set_idx].uniq;
+					return devils [set_idx] != null && T == devils [set_idx].uniq;
 				})) {
 					is_select = true;
 				}
