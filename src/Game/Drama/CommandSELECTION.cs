@@ -33,9 +33,9 @@ namespace Peltevex.Game.Drama
                     SCSelect selected = drama_player.GetSelect(command_.getParam1AsInt(0));
                     if (null != selected)
                     {
-                        // Replays the saved choice; selected.select indexes selections_ directly,
-                        // with no minus one as in Proc.
-                        drama_player.SaveSelect(command_.getParam1AsInt(0), selected.select, drama_player.GetSelectionState().selections_[selected.select].player_attr);
+                        // Replays the saved choice; selected.select is 1-based, so selections_ is
+                        // indexed with minus one as in Proc.
+                        drama_player.SaveSelect(command_.getParam1AsInt(0), selected.select, drama_player.GetSelectionState().selections_[selected.select - 1].player_attr);
                     }
                     if (drama_player.GetSelectionState().numSelections_ <= 0) { return; }
                     // Mask 0 around clear, then 1, so later commands run unmasked once the choices
