@@ -59,7 +59,7 @@ namespace Peltevex.Game.Drama
                     break;
             }
             int frameCount = command_.getParam1AsInt(0);
-            // With frameCount 0 the loop runs once at t 0 and shows only the start colour; with 20
+            // With frameCount 0 the loop runs once at t 1 and shows only the end colour; with 20
             // it runs 21 frames, from t 0 to t 1.
             float inv = (0 < frameCount) ? (1.0f / frameCount) : (1.0f);
 
@@ -68,7 +68,7 @@ namespace Peltevex.Game.Drama
             drama_player.Fill_.gameObject.SetActive(true);
             for (int i = 0; i <= frameCount; i++)
             {
-                float t = inv * i;
+                float t = (0 < frameCount) ? (inv * i) : (1.0f);
                 drama_player.Fill_.color = Color.Lerp(fromColor, toColor_, t);
                 yield return null;
             }
