@@ -206,7 +206,10 @@ namespace Peltevex.Game.Drama
 			character_ = new SCChara(-1);
 
 			//フェードアウト開始
-			mode_.set(State.AlphaChangeSub);
+			if(canvas_group != null)
+			{
+				mode_.set(State.AlphaChangeSub);
+			}
 
 		}
 
