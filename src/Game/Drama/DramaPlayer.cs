@@ -596,9 +596,9 @@ namespace Peltevex.Game.Drama
 			context_.Is_auto_talk_section = check_value;
 			if (!string.IsNullOrEmpty(speed_value))
 			{
-				// speed_value is parsed with the current culture and throws on text that is not a
+				// speed_value is parsed with the invariant culture and throws on text that is not a
 				// number; empty text resets speed to 1.
-				talk_speed = Single.Parse(speed_value);
+				talk_speed = Single.Parse(speed_value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else
 			{
@@ -828,11 +828,8 @@ namespace Peltevex.Game.Drama
 
 		public void StopScreenShake(int strength)
 		{
-			// A terminating shake is started only when no shake is running.
-			if (null == screenShake_)
-			{
-				screenShake_ = CommandSHAKESCREEN.TermShake(root_, strength);
-			}
+			// A running shake is replaced by the terminating one.
+			screenShake_ = CommandSHAKESCREEN.TermShake(root_, strength);
 		}
 
 		public void ForceStopScreenShake()
@@ -1847,9 +1844,10 @@ namespace Peltevex.Game.Drama
 		private void Init_Proc()
 		{
 			// Without a bound CPK there is nothing to wait for; otherwise playback starts only
-			// once the binder reports Complete.
+			// once the binder reports Complete or Error.
 			if (binder == null || bindId == 0) { mode_.set(State.Play); }
 			else if (CriFsBinder.GetStatus(bindId) == CriFsBinder.Status.Complete) { mode_.set(State.Play); }
+			else if (CriFsBinder.GetStatus(bindId) == CriFsBinder.Status.Error) { mode_.set(State.Play); }
 		}
 
 		private void Play_Proc()
@@ -1873,11 +1871,10 @@ namespace Peltevex.Game.Drama
 					mode_.set(State.None);
 				}
 			}
-			// Any pending screen shake is reset every play frame instead of being stepped; only
-			// the fade-out state steps it.
+			// Any pending screen shake is stepped every play frame.
 			if (screenShake_ != null)
 			{
-				ForceStopScreenShake();
+				if (!screenShake_.MoveNext()) { screenShake_ = null; }
             }
 		}
 
