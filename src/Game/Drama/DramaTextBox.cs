@@ -172,7 +172,10 @@ namespace Peltevex.Game.Drama
 
 		public void ChangeText(string text, bool is_auto, int pos = POS_NONE,string name = "",float text_speed = 1)
 		{
+			this.position_ = 0;
+			this.charTime_ = 0.0f;
 			SetText(text, is_auto, pos, name,text_speed);
+			UpdateText();
 		}
 
 		public void MovePrefab(Transform root, bool is_active)
@@ -503,6 +506,17 @@ namespace Peltevex.Game.Drama
 				// resulting text, not the raw input, becomes what is revealed.
 				TALVORA.uGUI.TextManager.SetTextRaw(stocktext_, txt);
 				
+				if (icons != null)
+				{
+					for (int j = 0; j < icons.Length; j++)
+					{
+						Destroy(icons[j]);
+					}
+
+					view_idx = 0;
+					icons = null;
+				}
+
 				//textと置き換えたGameobjectを保管
 				if (this.stocktext_.transform.childCount > 0)
 				{
@@ -827,9 +841,9 @@ namespace Peltevex.Game.Drama
 			//今回は文字列“[+]”にする
 			public static Icon parse(int pos, string str)
 			{
-				// An icon always spans three characters from pos, and parse returns null when pos
-				// is 3 or less, so an icon at the very start of the text is not recognised.
-				return icon_length_ < pos ? new Icon(pos, icon_length_) : null;
+				// An icon always spans three characters from pos, and parse returns null when fewer
+				// than three characters remain from pos.
+				return pos + icon_length_ <= str.Length ? new Icon(pos, icon_length_) : null;
 			}
 			
 			//アイコン番号を生成して返す
