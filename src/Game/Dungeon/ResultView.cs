@@ -45,8 +45,8 @@ namespace Peltevex.Game.Dungeon {
 				Cue.DecideNormal
 			);
 
-			// The view is disabled while a detail scene is open. It is enabled again only when
-			// that scene reaches Destroy.
+			// The view is disabled while a detail scene is open. It is enabled again when that
+			// scene reaches Destroy, or at once when no detail scene opens.
 			prizeView.onClickItem = prizeView.onLongPressItem = (_prize) => {
 				Disable();
 				// Types 2 and 9 open the item detail. Type 6 opens the magatama detail when mgtm
@@ -85,6 +85,9 @@ namespace Peltevex.Game.Dungeon {
 						}
 						break;
 
+					default:
+						Enable();
+						break;
 				}
 			};
 
