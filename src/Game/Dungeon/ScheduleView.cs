@@ -138,6 +138,7 @@ namespace Peltevex.Game.Dungeon {
 				} else if (rest_time_start > TALVORA.Common.Time.Manager.clientTime && is_next_flg == false && is_open_flg == false) {
 					is_next_flg = true;
 					view[i] = ScheduleItemView.Create(gd_schedule[i], rest_time_start, false, true, trsContentRoot);
+					view[i].onTimeout = OnTimeout;
 				} else {
 					view[i] = ScheduleItemView.Create(gd_schedule[i], rest_time_start, false,false, trsContentRoot);
 				}
