@@ -113,8 +113,8 @@ namespace Peltevex.Game.EventBonusBalloon
             }
 
             /// <summary>
-            /// A zero per_ap or re_id means that balloon is not shown. Existing views are hidden
-            /// and reused, never destroyed.
+            /// A zero per_ap or re_id means that balloon is not shown. Existing views are hidden;
+            /// when shown again the discount balloon is rebuilt and the drop balloon set anew.
             /// </summary>
             public void Update(SCQuestBase quest, bool isLock, QuestManager manager)
             {
@@ -126,25 +126,22 @@ namespace Peltevex.Game.EventBonusBalloon
 
                 if (apMulti != 0)
                 {
-                    if (ApView == null)
+                    if (ApView != null)
                     {
-                        ApView = DiscountView.CreateNoAnim(apMulti, isLock, trsRoot_);
-                        // The two fade callbacks hand off to each other: when one fade ends, it
-                        // hides itself and starts the other from 0, so they ping-pong.
-                        ApView.SetAnimFadeEnd(() =>
+                        UnityEngine.Object.Destroy(ApView.gameObject);
+                    }
+                    ApView = DiscountView.CreateNoAnim(apMulti, isLock, trsRoot_);
+                    // The two fade callbacks hand off to each other: when one fade ends, it
+                    // hides itself and starts the other from 0, so they ping-pong.
+                    ApView.SetAnimFadeEnd(() =>
+                    {
+                        ApView.gameObject.SetActive(false);
+                        if (DropView != null)
                         {
-                            ApView.gameObject.SetActive(false);
-                            if (DropView != null)
-                            {
-                                DropView.gameObject.SetActive(true);
-                                DropView.OnAnyFadeEntry(0f);
-                            }
-                        });
-                    }
-                    else
-                    {
-                        ApView.SetLockCover(isLock);
-                    }
+                            DropView.gameObject.SetActive(true);
+                            DropView.OnAnyFadeEntry(0f);
+                        }
+                    });
                     // Both balloons are hidden first, and then exactly one is started below,
                     // depending on which exist.
                     ApView.gameObject.SetActive(false);
@@ -175,6 +172,7 @@ namespace Peltevex.Game.EventBonusBalloon
                     }
                     else
                     {
+                        DropView.Setup(re_id);
                         DropView.SetLock(isLock);
                     }
                     DropView.gameObject.SetActive(false);
