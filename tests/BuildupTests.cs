@@ -149,6 +149,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void HubsGuideSaysTheLearnTutorialsLineAfterHerGreeting()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = s => s.Reply("Login", Json("Login").Replace("\"res_code\": 0,", "\"res_code\": 0, \"igt_list\": [305],"));
+			using (var game = ToBuildup())
+			{
+				Assert.True(Engine.RunUntil(() => Booted.Texts().Any(t => t.Contains("buildup_entry_learn_001")), 600));   // her model never loads here (art)
+			}
+		}
+
+		[Fact]
 		public void HubGoesBackToTheTitleWhenTheServerRefusesIt()
 		{
 			if (Booted.Fresh(this)) return;

@@ -184,13 +184,12 @@ namespace Peltevex.Game.Facility
 
             goOwner.SetActive(true);
 
-            // One LoadProxy is shared on the root object of the hierarchy, and a new one is added
-            // only when none is there. Each Setup call replaces onLoaded, so the last caller is
-            // the one whose character gets placed.
-            proxy = charRoot.root.GetComponent<LoadProxy>();
+            // Each view keeps its own LoadProxy on its own object, and a new one is added
+            // only when none is there.
+            proxy = gameObject.GetComponent<LoadProxy>();
             if (proxy == null)
             {
-                proxy = charRoot.root.gameObject.AddComponent<LoadProxy>();
+                proxy = gameObject.AddComponent<LoadProxy>();
             }
 
             // This runs when the asset has loaded, which may be several frames later. It checks
@@ -258,14 +257,14 @@ namespace Peltevex.Game.Facility
                     yield return null;
                 }
                 //ボイス再生が終わるまで待つ
-                while (chr.IsPlaying)
+                while (chr != null && chr.IsPlaying)
                 {
                     yield return null;
                 }
                 dramaTextBox.Clear();
                 dramaTextBox.Show(false);
-                dramaTextBox.ChangeText(dramaTalkText, false, 2, name, 1f);
-                if (!string.IsNullOrEmpty(talkVoice))
+                dramaTextBox.ChangeText(talkText, false, 2, name, 1f);
+                if (!string.IsNullOrEmpty(talkVoice) && chr != null)
                 {
                     chr.SetVoice(talkVoice, Serif.CueSheetName, 0);
                 }
