@@ -365,9 +365,7 @@ namespace Peltevex.Game.Facility
         public class BuildupData : Data
         {
             /// <summary>
-            /// type is not range-checked, so a row outside BUILDUP_TABLE throws. GameOver getters
-            /// also use this class with GAMEOVER constants, which means they read rows from
-            /// BUILDUP_TABLE and not from GAMEOVER_TABLE.
+            /// type is not range-checked, so a row outside BUILDUP_TABLE throws.
             /// </summary>
             public BuildupData(int type, int idx = -1)
             {
@@ -623,31 +621,30 @@ namespace Peltevex.Game.Facility
         /// <summary>
         /// ゲームオーバー・入場
         /// </summary>
-        public static Serif.BuildupData GetGameOverEntry(int idx = -1)
+        public static Serif.GameOverData GetGameOverEntry(int idx = -1)
         {
-            // This builds BuildupData, so row 0 is taken from BUILDUP_TABLE.
-            return new BuildupData(TABLE_GAMEOVER_ENTRY, idx);
+            return new GameOverData(TABLE_GAMEOVER_ENTRY, idx);
         }
         /// <summary>
         /// ゲームオーバー・選択肢
         /// </summary>
-        public static Serif.BuildupData GetGameOverContinue(int idx = -1)
+        public static Serif.GameOverData GetGameOverContinue(int idx = -1)
         {
-            return new BuildupData(TABLE_GAMEOVER_CONTINUE, idx);
+            return new GameOverData(TABLE_GAMEOVER_CONTINUE, idx);
         }
         /// <summary>
         /// ゲームオーバー・敗走
         /// </summary>
-        public static Serif.BuildupData GetGameOverShort(int idx = -1)
+        public static Serif.GameOverData GetGameOverShort(int idx = -1)
         {
-            return new BuildupData(TABLE_GAMEOVER_SHORT, idx);
+            return new GameOverData(TABLE_GAMEOVER_SHORT, idx);
         }
         /// <summary>
         /// ゲームオーバー・死亡
         /// </summary>
-        public static Serif.BuildupData GetGameOverDead(int idx = -1)
+        public static Serif.GameOverData GetGameOverDead(int idx = -1)
         {
-            return new BuildupData(TABLE_GAMEOVER_DEAD, idx);
+            return new GameOverData(TABLE_GAMEOVER_DEAD, idx);
         }
 
 
