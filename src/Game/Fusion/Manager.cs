@@ -41,6 +41,8 @@ namespace Peltevex.Game.Fusion
 		private Pair[] searchResultUniq;
 		private int[] resultIds;
 		private Pair[] searchResultDupl;
+		private readonly object searchLock = new object();
+		private int searchGeneration;
 		private SCFacility facility;
 		private Http.Tutorial.SCInGameTutorial tutorial_data;
 		private int exp_bonus;
@@ -370,13 +372,20 @@ namespace Peltevex.Game.Fusion
         {
 			var compares = new List<Pair>();
 			var dups = new List<Pair>();
+			int gen;
+			int[] ids;
+			lock (searchLock)
+			{
+				gen = ++searchGeneration;
+				ids = stockIdNormalized;
+			}
 
 			// For each distinct id, pairs it with itself and every later id, so each unordered
 			// pair is tried once, self-fusion included. For ids [1,2,3] that gives
 			// 11,12,13,22,23,33.
 			IEnumerable<List<int>> pairs
-				= from num1 in stockIdNormalized
-				  from num2 in stockIdNormalized.Skip(stockIdNormalized.TakeWhile(i => i != num1).Count())
+				= from num1 in ids
+				  from num2 in ids.Skip(ids.TakeWhile(i => i != num1).Count())
 				  select new[] { num1, num2 }.ToList();
 
 			foreach (var nonDuplicatePair in pairs)
@@ -399,15 +408,24 @@ namespace Peltevex.Game.Fusion
 
 			// Highest result grade first, with ties broken by ascending id.
 			compares.Sort((a, b) => (a.devil.grade != b.devil.grade) ? (b.devil.grade - a.devil.grade) : (a.devil.id - b.devil.id));
-			searchResultUniq = compares.ToArray();
-			resultIds = new int[searchResultUniq.Length];
-			for (int i = 0; i < resultIds.Length; i++)
+			var uniq = compares.ToArray();
+			var newIds = new int[uniq.Length];
+			for (int i = 0; i < newIds.Length; i++)
 			{
-				resultIds[i] = searchResultUniq[i].res;
+				newIds[i] = uniq[i].res;
 			}
 
 			dups.Sort((a, b) => (a.devil.grade != b.devil.grade) ? (b.devil.grade - a.devil.grade) : (a.devil.id - b.devil.id));
-			searchResultDupl = dups.ToArray();
+			var dupl = dups.ToArray();
+			lock (searchLock)
+			{
+				if (gen == searchGeneration)
+				{
+					searchResultUniq = uniq;
+					resultIds = newIds;
+					searchResultDupl = dupl;
+				}
+			}
 		}
 
 		public SCDevil[] GetStockDevil(int id, long excludeUniq)
