@@ -281,9 +281,8 @@ namespace Peltevex.Game
         }
 
         /// <summary>
-        /// The fade moves in 30 steps of 1/(30*duration) each, with the same value used as the wait
-        /// time. For duration 2 that is 30 steps of about 0.0167, so the fade ends near 0.5 rather
-        /// than 0 and then jumps to 0.
+        /// The fade moves in 30 steps of 1/30 each, waiting duration/30 between steps, so it spans
+        /// the whole duration and ends at 0.
         /// </summary>
         System.Collections.IEnumerator Hide(float duration, float wait)
         {
@@ -292,8 +291,8 @@ namespace Peltevex.Game
             for (var i = 0; i < 30; ++i)
             {
                 UpdateMaterials(fade);
-                yield return new WaitForSeconds(1f / (30f * duration));
-                fade = Mathf.Max(0f, fade - 1f / (30f * duration));
+                yield return new WaitForSeconds(duration / 30f);
+                fade = Mathf.Max(0f, fade - 1f / 30f);
             }
             UpdateMaterials(0f);
         }
@@ -305,8 +304,8 @@ namespace Peltevex.Game
             for (var i = 0; i < 30; ++i)
             {
                 UpdateMaterials(fade);
-                yield return new WaitForSeconds(1f / (30f * duration));
-                fade = Mathf.Min(1f, fade + 1f / (30f * duration));
+                yield return new WaitForSeconds(duration / 30f);
+                fade = Mathf.Min(1f, fade + 1f / 30f);
             }
             UpdateMaterials(1f);
         }
@@ -318,8 +317,8 @@ namespace Peltevex.Game
             for (var i = 0; i < 30; ++i)
             {
                 UpdateMaterialsClose(fade);
-                yield return new WaitForSeconds(1f / (30f * duration));
-                fade = Mathf.Max(0f, fade - 1f / (30f * duration));
+                yield return new WaitForSeconds(duration / 30f);
+                fade = Mathf.Max(0f, fade - 1f / 30f);
             }
             UpdateMaterialsClose(0f);
         }
