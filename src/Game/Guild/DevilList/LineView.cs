@@ -38,9 +38,8 @@ namespace Peltevex.Game.Guild.DevilList
         public static LineView Create(List<SCBD> devils, int selected, int idx, Transform root)
         {
             var view = Peltevex.Sys.UI.Manager.Create<LineView>("Prefabs/Guild/DevilList/guild_devil_list_line", root);
-            // The arguments are passed as (idx, selected) into a Setup declared as (selected,
-            // idx), so each value reaches the other parameter.
-            view.Setup(devils, idx, selected);
+            // The arguments are passed as (selected, idx), matching the order Setup declares.
+            view.Setup(devils, selected, idx);
             return view;
         }
 
