@@ -94,8 +94,8 @@ public class View : MonoBehaviour {
 			item.Refresh(guilds[_idx]);
 		};
 		rscr.Clear();
-		// guilds is read here before the null check below, so a null array throws at this call.
-		rscr.Setup(guilds.Length);
+		// A null array is set up as an empty list and handled by the check below.
+		rscr.Setup(guilds == null ? 0 : guilds.Length);
 		if (guilds == null || guilds.Length <= 0) {
 			txtEmpty.gameObject.SetActive(true);
 			if (type == Model.Type.Join) {
