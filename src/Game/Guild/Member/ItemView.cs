@@ -75,6 +75,9 @@ public class ItemView : MonoBehaviour {
 		else {
 			txtLoginTime.text = string.Empty;
 		}
+		if (icon != null) {
+			icon.gameObject.SetActive(false);
+		}
 		if (member.avator_id != 0) {
 			var avatorDevil = Context.FindDevil(member.avator_id);
 			if (avatorDevil != null) {
@@ -82,6 +85,7 @@ public class ItemView : MonoBehaviour {
 					icon = DevilIconView.Create(member.user_id, member.avator_id, member.no, false, trsAvatorRoot);
 				}
 				else {
+					icon.gameObject.SetActive(true);
 					icon.Setup(member.user_id, member.avator_id, member.no, false);
 				}
 				// Both tap and long press select the member captured in this setup, not the id the
