@@ -127,6 +127,10 @@ namespace Peltevex.Game.Home
             {
                 txtDay.text = TALVORA.Text.Manager.GetText("event_mission_end");
             }
+            else
+            {
+                txtDay.text = string.Empty;
+            }
 
             // Once IsPeriod reports true, the countdown and its icon are hidden and the banner is
             // drawn with the grey material.
