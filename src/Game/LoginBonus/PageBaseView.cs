@@ -253,7 +253,7 @@ namespace Peltevex.Game.LoginBonus
 			// Day is 1-based. Example: day 3 with 7 items gives today 2 and next day 3; day 7
 			// gives next day -1.
 			this.todayIndex = day - 1;
-			this.nextdayIndex = ((this.todayIndex + 1) < items.Length) ? this.todayIndex + 1 : -1;
+			this.nextdayIndex = ((this.todayIndex + 1) < Mathf.Min(items.Length, this.trsItems.Length)) ? this.todayIndex + 1 : -1;
 
 			// Extra items beyond the available slots are not shown, and missing items leave slots
 			// empty.
