@@ -157,6 +157,9 @@ namespace Peltevex.Game.Offer
         /// earlier pending callback, so only the last requested character is built.
         /// </summary>
         private void CreateChara(Transform trs, string name) {
+            if (trs == null) {
+                return;
+            }
             proxy = trs.root.GetComponent<TALVORA.Ab.LoadProxy>();
             if (proxy == null) {
                 proxy = trs.root.gameObject.AddComponent<TALVORA.Ab.LoadProxy>();
@@ -345,7 +348,7 @@ namespace Peltevex.Game.Offer
             if(chara != null)
             {
                 // The anchor is found by the name spn_<img>_root under the animator; with no such
-                // child, Find returns null and the character is parented to nothing.
+                // child, Find returns null and no character is shown.
                 string spn_root = "spn_" + chara.img + "_root";
                 trs_spn = anim.transform.Find(spn_root);
                 CreateChara(trs: trs_spn, name: chara.img);

@@ -164,6 +164,10 @@ namespace Peltevex.Game.gacha
         /// </summary>
         void CreateChara(Transform trs, string name)
         {
+            if (trs == null)
+            {
+                return;
+            }
             proxy = trs.root.GetComponent<LoadProxy>();
             if (proxy == null)
             {

@@ -171,6 +171,10 @@ namespace Peltevex.Scenes.GrowupOffer
 		// スペシャルキャラ
 		private void CreateChara(Transform trs, string name)
 		{
+			if (trs == null)
+			{
+				return;
+			}
 			// ロード情報セット
 			proxy = trs.root.GetComponent<LoadProxy>();
 			if (proxy == null)
