@@ -184,9 +184,9 @@ namespace Peltevex.Game.Order
 		private void Term_Init()
 		{
 
-			// orderNextIndex is never reset, so later orders' next messages start from the index
-			// where the earlier order stopped.
+			// orderNextIndex is reset, so each order's next messages start from the first.
 			orderIndex++;
+			orderNextIndex = 0;
 
 			if (orders != null && orderIndex < orders.Length)
 			{
