@@ -173,14 +173,14 @@ namespace Peltevex.Game.Party
 			}
 			// Limitの計算をここで行っておく
 			this.parties = new Party[this.scParties.Length];
-			// The limit is computed from the arguments, not the retained fields, so a call without
-			// limit data makes every party unlimited.
+			// The limit is computed from the retained fields, so a call without limit data keeps
+			// the earlier restriction.
 			for (int ii = 0; ii < parties.Length; ++ii)
 			{
 				var summoner = GetPartySummoner(ii);
 				// summoner is null when a party names an unknown summoner id, and summoner.id then
 				// throws.
-				this.parties[ii] = new Party(summoner, GetPartyDevils(summoner.id), scParties[ii], IsLimit(ii, limitType, limitSummonerIds));
+				this.parties[ii] = new Party(summoner, GetPartyDevils(summoner.id), scParties[ii], IsLimit(ii, this.limitType, this.limitSummonerIds));
 			}
 			initialized = true;
 		}
