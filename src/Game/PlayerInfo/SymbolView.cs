@@ -49,8 +49,7 @@ namespace Peltevex.Game.PlayerInfo{
     }
 
     /// <summary>
-    /// Each call adds a new rank badge, a new level view and another pair of listeners, so repeated
-    /// Refresh calls stack them.
+    /// Each call replaces the rank badge and the level view; the listeners are added only once.
     /// </summary>
     void Setup(int smnId, string rank, int nxtLvExp, int nowLvExp, int exp, int lv, bool isLongPressView, bool is_tap){
       var smn = Common.Context.FindSummoner(smnId);
@@ -59,30 +58,39 @@ namespace Peltevex.Game.PlayerInfo{
         Common.UI.ImageLoader.Request(rimgIcon,url);
       }
 
-      RankSymbolView.Create(rank,trsRank,true);
+      if( rankView != null ) Destroy(rankView.gameObject);
+      rankView = RankSymbolView.Create(rank,trsRank,true);
 
       // Experience is counted from the start of the current level. With nowLvExp 100, nxtLvExp 250
       // and exp 160, the bar shows 60 of 150.
       var powerMaxLvExp = nxtLvExp - nowLvExp;
       var powerLvExp = exp - nowLvExp;
-      ExpView.Create(lv,trsUserLv,powerLvExp,powerMaxLvExp);
+      if( expView != null ) Destroy(expView.gameObject);
+      expView = ExpView.Create(lv,trsUserLv,powerLvExp,powerMaxLvExp);
 
       evt.isLongPressView = isLongPressView;
-      evt.onClick.AddListener (()=> {
-        if( onClick != null) {
-          onClick ();
-        }
-      });
+      if (!listenersAdded) {
+        listenersAdded = true;
+        evt.onClick.AddListener (()=> {
+          if( onClick != null) {
+            onClick ();
+          }
+        });
 
-      evt.onLongPress.AddListener (()=> {
-        if (onLongPress != null) {
-          onLongPress ();
-        }
-      });
+        evt.onLongPress.AddListener (()=> {
+          if (onLongPress != null) {
+            onLongPress ();
+          }
+        });
+      }
 
       cvs_group.blocksRaycasts = is_tap;
 
       anim.SetTrigger("entry");
     }
+
+    private bool listenersAdded = false;
+    private RankSymbolView rankView = null;
+    private ExpView expView = null;
   }
 }
