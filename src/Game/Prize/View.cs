@@ -169,6 +169,12 @@ namespace Peltevex.Game.Prize
         {
             Type type = GetType(prize.type);
 
+            if (devilView != null)
+            {
+                Destroy(devilView.gameObject);
+                devilView = null;
+            }
+
             // Devil prizes skip all of the normal icon, number, name and rarity handling and build
             // a separate devil icon instead.
             if (type == Type.Devil)
@@ -178,10 +184,10 @@ namespace Peltevex.Game.Prize
             }
 
             // Exactly one of the three icon roots stays visible for the mapped types; SkillCard
-            // and unmapped types activate none of them even though SkillCard loads into the soul
-            // images below.
+            // uses the soul root, and unmapped types activate none of them.
+            trsBtnRoot.gameObject.SetActive(true);
             trsIcon.gameObject.SetActive(type == Type.Item || type == Type.Event);
-            trsIconSoul.gameObject.SetActive(type == Type.Soul || type == Type.Piece);
+            trsIconSoul.gameObject.SetActive(type == Type.Soul || type == Type.Piece || type == Type.SkillCard);
             trsIconMagatama.gameObject.SetActive(type == Type.Magatama);
 
             // Reset to the blank texture first so an old image never shows while the new one loads
@@ -289,11 +295,11 @@ namespace Peltevex.Game.Prize
                 if (numDisp)
                 {
                     txtNum.text = prize.num.ToString();
+                    txtNum.gameObject.SetActive(true);
                 }
                 else
                 {
-                    // Hidden but never reactivated in the numDisp branch, so a reused view that
-                    // once hid the number keeps it hidden.
+                    // Hidden here and reactivated in the numDisp branch when reused.
                     txtNum.gameObject.SetActive(false);
                 }
 
@@ -370,9 +376,9 @@ namespace Peltevex.Game.Prize
                     }
                     else
                     {
-                        // A reused extension view is set up with the prize name, while a newly
-                        // created one gets the ext text.
-                        extView.Setup(name);
+                        // A reused extension view is set up with the ext text, like a newly
+                        // created one.
+                        extView.Setup(ext);
                         extView.gameObject.SetActive(true);
                     }
                     // ================================================================
@@ -482,8 +488,8 @@ namespace Peltevex.Game.Prize
                 return;
             }
 
-            // A new devil icon is created on every call, so reusing this view for several devil
-            // prizes adds more than one under trsOtherRoot.
+            // A new devil icon is created on every call; Setup destroys the previous one first,
+            // so only one stays under trsOtherRoot.
             devilView = IconSBtnView.Create(scDevil, trsOtherRoot, IconSBtnView.ViewType.Unknown);
             devilView.onClick = (_devil) =>
             {
