@@ -197,7 +197,8 @@ namespace Peltevex.Game.QuestList.SpecialDungeon
 			{
 				for (int i = 0; i < icons_view.Length; ++i)
 				{
-					GameObject.Destroy(icons_view[i].gameObject);
+					if (icons_view[i] != null)
+						GameObject.Destroy(icons_view[i].gameObject);
 					icons_view[i] = null;
 				}
 				icons_view = null;
