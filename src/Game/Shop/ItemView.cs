@@ -169,7 +169,7 @@ namespace Peltevex.Game.Shop {
 				// The second callback shows a shortage message for single-prize items; multi-prize
 				// items open through onClick instead. It reads item_data captured at Setup, not a
 				// later Refresh.
-				if (this.item.prizes.Length > 1) {
+				if (this.item.prizes != null && this.item.prizes.Length > 1) {
 					if (this.onClick != null) {
 						this.onClick(this.item);
 					}
