@@ -137,7 +137,7 @@ namespace Peltevex.Game.Social {
 		/// <param name="rewardArg"></param>
 		public void CreateRewardItem(TriManView.RewardArg rewardArg)
 		{
-			People find = Array.Find(peoplesActivity, T => T.id == rewardArg.index);
+			People find = Array.Find(peoplesActivity, T => T != null && T.id == rewardArg.index);
 			if (find != null) {
 				find.triManView.CreateRewardItem(rewardArg);
 			} else {
@@ -182,6 +182,7 @@ namespace Peltevex.Game.Social {
 
 			// balloonランダム発生
 			if (isStartBalloon) {
+				StopCoroutineBalloon();
 				StartCoroutineBalloon();
 			}
 		}
@@ -236,18 +237,16 @@ namespace Peltevex.Game.Social {
 				balloon = BalloonView.Create(people.id, name, msg, people.type, people.triManView.BalloonRoots, canvas_balloon.transform);
 				balloon.onClick = (_idx) => {
 					if (this.onTriManClick != null) {
-						People find = Array.Find(peoplesActivity, T => T.id == _idx);
+						People find = Array.Find(peoplesActivity, T => T != null && T.id == _idx);
 						if (find != null) {
 							this.onTriManClick(_idx, find.activity);
 						}
 					}
 				};
 
-				// Matches by the captured people.id rather than the id argument; both are the same
-				// balloon id.
+				// Removes this balloon itself, since a newer balloon may carry the same id.
 				balloon.onDestroy = (id) => {
-					var destroyed = this.balloonList.Find(t => t.ID == people.id);
-					this.balloonList.Remove(destroyed);
+					this.balloonList.Remove(balloon);
 				};
 				this.balloonList.Add(balloon);
 			}
@@ -361,7 +360,7 @@ namespace Peltevex.Game.Social {
 				p.go.transform.localPosition = fixZ;
 				p.triManView.onClick = (idx) => {
 					if(this.onTriManClick!=null) {
-						People find = Array.Find(peoplesActivity, T => T.id == idx);
+						People find = Array.Find(peoplesActivity, T => T != null && T.id == idx);
 						if (find != null) {
 							this.onTriManClick(idx, find.activity);
 						}
