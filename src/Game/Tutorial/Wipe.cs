@@ -172,9 +172,10 @@ namespace Peltevex.Game.Tutorial
 			else
 			{
 				var tmpPos = rtrsPoint.localPosition;
-				// With no target the offset is added to the current position every frame, so the
-				// cut-out keeps moving by offset.
+				// With no target the offset is added to the current position once and then
+				// cleared, so the cut-out stays at the shifted spot.
 				rtrsPoint.localPosition = ( Vector2 )tmpPos + offset;
+				offset = Vector2.zero;
 			}
 
 			// onAnimEnd fires once, the first frame the stay state is reached, and is then
