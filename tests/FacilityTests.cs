@@ -116,6 +116,29 @@ namespace Tests
 			}
 		}
 
+		// A level-up to the mine's last level: the reply's mine has no further levels (no upgrade list), and the dialog still closes.
+		[Fact]
+		public void ALevelUpToTheLastLevelLeavesTheDialogClosable()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToFacility(Town(maccaFull: 3 * 3600000)))
+			{
+				game.Server.Reply("FacilityLevelUp", "{\"res_code\": 0, \"usr\": { \"cp\": 300, \"mc\": 9000, \"mg\": 5000 }, \"fac\": { \"id\": 7, \"name\": \"Macca Mine\", \"type\": 7,"
+					+ " \"is_open\": true, \"level\": 3, \"lv_max\": 3, \"max_value_ts\": 0, \"product\": { \"item_id\": 100, \"resource_value\": 250, \"resource_max\": 750, \"map_min_value\": 10 } } }");
+				Enter(7);   // empty: its level-up
+				Engine.Run(30);
+				foreach (var item in UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Upgrade.ItemView>().OrderBy(v => v.ItemLevel)) Booted.ClipEnds(item);
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));
+				Engine.Run(30);
+				PressIn(UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>(), "btn_res_s");
+				Engine.Run(30);
+				Assert.Equal("7", game.Server.Last("FacilityLevelUp").Get("id"));
+				Assert.True(Host.BootScene.Press("button_back/btn"));
+				Engine.Run(2);
+				Assert.Equal("out", ((Animator)Art.Field(UnityEngine.Object.FindObjectOfType<Peltevex.Game.Upgrade.View>(), "anim")).played.Last());
+			}
+		}
+
 		// A Facility reply whose mines fill at these times (ms from now), e.g. a day's report added.
 		static string Town(double maccaFull = 0, double magnetiteFull = 0, string more = "")
 		{

@@ -66,7 +66,7 @@ namespace Peltevex.Game.Upgrade
 			// Matches Create: the detail pane shows the level after the one passed in.
 			ReloadDetail(fac, level + 1);
 
-			int len = fac.upgrade.Length;
+			int len = fac.upgrade == null ? 0 : fac.upgrade.Length;
 
 			// The item views are reused rather than rebuilt, so fac.upgrade must have the same
 			// length as when Setup ran, or this indexes past itemViewArray.
