@@ -190,9 +190,10 @@ namespace Peltevex.Game.UserInfo
 					var devil = devils[ i ];
 					var info_ = copyDevils[ i ];
 
-					// Null entries sort to the end but are still read here, so a null inside the
-					// shown range throws.
-					devil.root.gameObject.SetActive(true);
+					// Null entries sort to the end; an empty slot within the shown range is hidden.
+					devil.root.gameObject.SetActive(info_ != null);
+					if(info_ == null)
+						continue;
 
 					var bd = Peltevex.Common.Context.FindDevil(info_.id);
 					if(bd != null)
