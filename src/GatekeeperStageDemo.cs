@@ -147,10 +147,10 @@ namespace Peltevex
                         cameraEndLerpValue = cameraEndLerpValueMax;
                     }
 
-                    // lv feeds the curve with 1-t, so the blend weight follows the curve backwards
+                    // lv feeds the curve with t, so the blend weight follows the curve forwards
                     // over 1.68 s; at 0.84 s it samples the curve at 0.5.
                     var lv = (float)cameraEndLerpValue/cameraEndLerpValueMax;
-                    lv = this.fadeCurve.Evaluate(1 - lv);
+                    lv = this.fadeCurve.Evaluate(lv);
 
                     pos = Vector3.Lerp(pos, cameraEndPosition, lv);
                     rot = Quaternion.Lerp(rot, cameraEndRotation, lv);
@@ -201,6 +201,7 @@ namespace Peltevex
                     displayPlayerDevil();
                 }
                 cameraLerpValue = -1;
+                cameraEndLerpValue = 0.0f;
                 cameraEndLerp = true;
             }
 
@@ -261,9 +262,9 @@ namespace Peltevex
                         }
                     }
 
-                    // Assigning .materials creates per-renderer instances; fades are applied to
+                    // Assigning .sharedMaterials keeps the assets; fades are applied to
                     // the shared destination assets in fadeMaterials.
-                    renderers[r].materials = targetRenderers.ToArray();
+                    renderers[r].sharedMaterials = targetRenderers.ToArray();
                 }
 
                 fadeMaterials = materialsList.ToArray();
