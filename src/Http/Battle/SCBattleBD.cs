@@ -212,7 +212,7 @@ namespace Peltevex.Http.Battle
             {
                 // Appended at the end without sorting again, so later binary searches may miss
                 // these entries until the array is sorted.
-                this.dvl_skl = this.dvl_skl.Concat(tempBD).ToArray();
+                this.dvl_skl = (this.dvl_skl ?? new Peltevex.Http.DevilSkill.SCObsBD[0]).Concat(tempBD).ToArray();
             }
         }
 
@@ -226,6 +226,7 @@ namespace Peltevex.Http.Battle
         public Peltevex.Http.Magatama.SCObsBDMagatamaSeries FindMagatamaSeries(int id)
         {
             // Linear search; returns null when no series has the id.
+            if (this.mgtm_srs == null) return null;
             return System.Array.Find(this.mgtm_srs, T => T.id == id);
         }
 
