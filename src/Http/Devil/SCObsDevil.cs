@@ -337,6 +337,16 @@ namespace Peltevex.Http.Devil
             devil.spt     = this.spt;
             devil.is_awk  = this.is_awk;
             devil.mgtms   = this.mgtms;
+            devil.hptotal = this.hptotal;
+            devil.is_new  = this.is_new;
+            devil.is_bos  = this.is_bos;
+            devil.anlz    = this.anlz;
+            devil.hp_bns  = this.hp_bns;
+            devil.patk_bns = this.patk_bns;
+            devil.pdef_bns = this.pdef_bns;
+            devil.matk_bns = this.matk_bns;
+            devil.mdef_bns = this.mdef_bns;
+            devil.is_lck  = this.is_lck;
             devil.arc     = this.arc;
         }
         /// <summary>
