@@ -1,5 +1,6 @@
 // This file contains auto-generated serialization code.
 using System;
+using System.Globalization;
 using TALVORA.Common.Json;
 using TALVORA.Http;
 namespace Peltevex.Http.Setting
@@ -95,8 +96,8 @@ namespace Peltevex.Http.Setting
             return apiRequest;
         }
         /// <summary>
-        /// Every value is turned into text with ToString. For the volume floats this follows the
-        /// current culture, so the decimal separator may be a comma.
+        /// Every value is turned into text with ToString. For the volume floats this uses the
+        /// invariant culture, so the decimal separator is always a period.
         /// </summary>
         protected override void SetupField(Connection __hc) {
             __hc.AddField("quality", quality.ToString()); // 品質
@@ -114,9 +115,9 @@ namespace Peltevex.Http.Setting
             __hc.AddField("push_dsp_comp", push_dsp_comp.ToString()); // Push通知 派遣完了
             __hc.AddField("push_rival", push_rival.ToString()); // Push通知 PvPライバル再戦
             __hc.AddField("push_secret", push_secret.ToString()); // Push通知 隠しクエスト解放
-            __hc.AddField("volume_bgm", volume_bgm.ToString()); // BGM
-            __hc.AddField("volume_se", volume_se.ToString()); // SE
-            __hc.AddField("volume_voice", volume_voice.ToString()); // ボイス
+            __hc.AddField("volume_bgm", volume_bgm.ToString(CultureInfo.InvariantCulture)); // BGM
+            __hc.AddField("volume_se", volume_se.ToString(CultureInfo.InvariantCulture)); // SE
+            __hc.AddField("volume_voice", volume_voice.ToString(CultureInfo.InvariantCulture)); // ボイス
         }
         /// <summary>
         /// The error code and message are copied onto the request for the caller.
