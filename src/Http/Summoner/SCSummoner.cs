@@ -215,8 +215,12 @@ namespace Peltevex.Http.Summoner
 			public bool CanLearnSkill()
 			{
 				Peltevex.Http.SummonerSkill.SCSummonerSkillLineup[] array = this.lineup;
-				// lineup must have been set before the call. An entry that is null is dereferenced
+				// A lineup that is not set gives false. An entry that is null is dereferenced
 				// without a check.
+				if (array == null)
+				{
+					return false;
+				}
 				for (int i = 0; i < array.Length; i++)
 				{
 					Peltevex.Http.SummonerSkill.SCSummonerSkillLineup sCSummonerSkillLineup = array[i];
