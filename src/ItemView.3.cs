@@ -153,7 +153,7 @@ namespace Peltevex
 						{
 							txtGet.text = TALVORA.Text.Manager.GetText ("item_list_use_text");
 						}
-						else
+						else if (txtGet != null)
 						{
 							txtGet.text = is_get ? TALVORA.Text.Manager.GetText ("present_get_msg") : TALVORA.Text.Manager.GetText ("present_get_log");
 						}
