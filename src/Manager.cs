@@ -95,7 +95,7 @@ public class Manager : MonoBehaviour
         // Deactivates every page so only the new one stays visible.
         foreach (var page in pageArray_)
         {
-            page.gameObject.SetActive(false);
+            if (page != null) page.gameObject.SetActive(false);
         }
         
         if (currPage_ != null)
