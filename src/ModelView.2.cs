@@ -87,6 +87,7 @@ public class ModelView : MonoBehaviour
         #region Create a array of null GameObject with the element number of unmber of devils
 
         goModel = new GameObject[devils.Length];
+        randomCameraTargetIndex = 0;
 
         #endregion
 
@@ -118,6 +119,7 @@ public class ModelView : MonoBehaviour
 
                 if( count >= devils.Length)
                 {
+                    CancelInvoke("SetCameraRandomTarget");
                     Invoke("SetCameraRandomTarget", cameraChangeInterval);
                 }
             };

@@ -126,6 +126,11 @@ namespace UnityEngine
                 if (c.owner == (object)owner) { c.done = true; running.Remove(c); }
         }
 
+        internal static void CancelInvoke(MonoBehaviour owner, string name)
+        {
+            foreach (var t in timers) if (t.owner == owner && t.name == name) t.gone = true;
+        }
+
         internal static void AddInvoke(MonoBehaviour owner, string name, float time)
         {
             timers.Add(new Timer { owner = owner, name = name, at = Time.time + Math.Max(0f, time), frame = Time.frameCount });

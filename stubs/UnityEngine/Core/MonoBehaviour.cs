@@ -30,5 +30,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
         public void Invoke(string methodName, float time) { Coroutines.AddInvoke(this, methodName, time); }
+        public void CancelInvoke(string methodName) { Coroutines.CancelInvoke(this, methodName); }
     }
 }
