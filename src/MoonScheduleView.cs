@@ -182,6 +182,7 @@ namespace Peltevex
                   long old_system = now_system - moon.ages[current].sec * CONVERT_MS;
                   bool wait = false;
                   bool backup = false;
+                  int step = 0;
 
                   while(!wait || !backup)
                   {
@@ -193,8 +194,8 @@ namespace Peltevex
                     {
                       var item = new Item{
                         age = moon.ages[current],
-                        isCurrent = (current == moon.cur),
-                        isNext   = (current != moon.cur),
+                        isCurrent = (step == 0),
+                        isNext   = (step == 1),
                         endTime = now_system,
                         startTime = old_system
                       };
@@ -204,6 +205,7 @@ namespace Peltevex
                     now_system = now_system + (moon.ages[current].sec * CONVERT_MS);
                     old_system = old_system + (moon.ages[current].sec * CONVERT_MS);
                     current = current + add;
+                    step++;
                   }
 
                   return list;
