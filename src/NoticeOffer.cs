@@ -165,7 +165,7 @@ public class NoticeOffer : MonoBehaviour
         btn.onClick.AddListener(() =>
         {
             if (onClickOffer != null) {
-                onClickOffer(data);
+                onClickOffer(this.data);
             }
         });
     }
