@@ -356,7 +356,7 @@ namespace Peltevex
 
 					// 獲得したデビルの数を取得
 					int num_devil = 0;
-                    foreach (Http.Prize.SCPrize pri in presents)
+                    foreach (Http.Prize.SCPrize pri in presents ?? new Http.Prize.SCPrize[0])
                     {
                         if (pri.type == 1 || pri.type == 13)
                         {

@@ -153,8 +153,8 @@ namespace Peltevex
 					}
 					
 					int ap = 0, pvp = 0, dp = 0;
-					// Uses presents without a null check, although the branches above allow null.
-					for (int i = 0; i<presents.Length; i++)
+					// Totals stamina gifts; presents may be null, as the branches above allow.
+					for (int i = 0; presents != null && i<presents.Length; i++)
 					{
 						if (presents[i].type == 11)
 						{
@@ -203,19 +203,23 @@ namespace Peltevex
 					if (recover_pvp > 0)
 					{
 						Game.PlayerInfo.Model.AddPp (recover_pvp);
-						if (string.IsNullOrEmpty (txt_desc.text)) {
-							PrizeDialogItem.Create (null, TALVORA.Text.Manager.GetText ("present_get_pvp", recover_pvp), trs_item);
-						} else {
-							txt_desc.text += "\n" + TALVORA.Text.Manager.GetText ("present_get_pvp", recover_pvp);
+						if (txt_desc != null) {
+							if (string.IsNullOrEmpty (txt_desc.text)) {
+								PrizeDialogItem.Create (null, TALVORA.Text.Manager.GetText ("present_get_pvp", recover_pvp), trs_item);
+							} else {
+								txt_desc.text += "\n" + TALVORA.Text.Manager.GetText ("present_get_pvp", recover_pvp);
+							}
 						}
 					}
 					if (recover_dp > 0)
 					{
 						Game.PlayerInfo.Model.AddDp (recover_dp);
-						if (string.IsNullOrEmpty (txt_desc.text)) {
-							PrizeDialogItem.Create (null, TALVORA.Text.Manager.GetText ("present_get_dp", recover_dp), trs_item);
-						} else {
-							txt_desc.text += "\n" + TALVORA.Text.Manager.GetText ("present_get_dp", recover_dp);
+						if (txt_desc != null) {
+							if (string.IsNullOrEmpty (txt_desc.text)) {
+								PrizeDialogItem.Create (null, TALVORA.Text.Manager.GetText ("present_get_dp", recover_dp), trs_item);
+							} else {
+								txt_desc.text += "\n" + TALVORA.Text.Manager.GetText ("present_get_dp", recover_dp);
+							}
 						}
 					}
 				}

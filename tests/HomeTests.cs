@@ -391,6 +391,25 @@ namespace Tests
 			}
 		}
 
+		// A claim the server refuses without a list of prizes (Scenes/Present/PrizeDialog): the received-prizes dialog opens and says so.
+		[Fact]
+		public void ARefusedClaimWithNoPrizesOpensTheDialogThatSaysSo()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToPresentTab(Peltevex.Scenes.Present.View.Tab.normal))
+			{
+				game.Server.Reply("PresentRecv", "{\"res_code\": 0, \"is_receive_failed\": true}");
+				Assert.True(Host.BootScene.Press("present_ui/btn_all_get"));
+				Engine.Run(5);
+				var confirm = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>();
+				Assert.True(Host.BootScene.Press(confirm.Buttons[1].name + "/btn"));   // OK
+				Engine.Run(30);
+				var prize = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Present.PrizeDialog>();
+				Assert.Contains(TALVORA.Text.Manager.GetText("present_receive_failed"), Booted.Texts(prize));
+				Assert.Contains("entry", ((Animator)Art.Field(prize, "anim")).played);   // the dialog opens
+			}
+		}
+
 		[Fact]
 		public void PresentLogTabShowsEarlierClaimsAndTheSocialTabClaimsAFriendsGift()
 		{
