@@ -106,17 +106,12 @@ public class PvpTierView : MonoBehaviour {
         {
             rewards = pvp_tier.rewards;
             msg.text = pvp_tier.msg;
-            // Tiers not found in Context.pvpTier abort setup before rewards, sound, animation and
-            // the close handler are wired, so such a dialog cannot be closed by tapping.
+            // Tiers not found in Context.pvpTier get no tier icon; the rest of setup still runs,
+            // so such a dialog can still be closed by tapping.
             var tier = Array.Find(Context.pvpTier, T => (T.id == pvp_tier.tier));
 
-            if( tier == null )
-            {
-                return;
-            }
-
             //ランク情報が未生成の場合のみ生成する
-            if(iconTierView == null)
+            if(tier != null && iconTierView == null)
             {
                 iconTierView = IconTierView.Create(pvp_tier.tier, pvp_tier.ranking_point, trsTierRoot, true);
             }

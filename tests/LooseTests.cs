@@ -144,6 +144,26 @@ namespace Tests
 			}
 		}
 
+		// A tier that the master data does not list (Scenes/Home/PvpTierView) gets no tier icon, and a tap still closes its dialog.
+		[Fact]
+		public void ATierRewardOfAnUnlistedTierStillClosesWithATap()
+		{
+			if (Booted.Fresh(this)) return;
+			var home = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "Home.json")).TrimEnd();
+			Booted.Replies = s => s.Reply("Home", home.Substring(0, home.LastIndexOf('}'))
+				+ ", \"tier_reward\": {\"tier\": 99, \"ranking_point\": 1600, \"msg\": \"You reached a new tier.\"}}");
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Home.PvpTierView>() != null, 300));
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Home.PvpTierView>();
+				Art.Press(view, "wall");
+				Booted.ClipEnds(view);   // the out clip's event (art)
+				Engine.Run(10);
+				Assert.True(view == null);
+			}
+		}
+
 		// A bought pack's prize of the day at Home (Game/RewardDialog.View): its dialog after the news holds the prize, and its close
 		// button plays it out.
 		[Fact]
