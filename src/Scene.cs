@@ -80,7 +80,7 @@ namespace Peltevex {
                 public override void OnInitSceneWait() { }
                 public override void OnStartScene()
                 {
-                    if (picconnect_.error || abError)
+                    if (connect_.error || abError)
                     {
                         return;
                     }
@@ -92,7 +92,7 @@ namespace Peltevex {
                 public override void OnStartSceneWait() { }
                 public override void OnStartControl()
                 {
-                    if (abError || picconnect_.error)
+                    if (abError || connect_.error)
                     {
                         return;
                     }
@@ -119,7 +119,7 @@ namespace Peltevex {
                 }
                 public override void OnStopControl()
                 {
-                    if (picconnect_.error || abError)
+                    if (connect_.error || abError)
                     {
                         return;
                     }
@@ -132,7 +132,7 @@ namespace Peltevex {
                 public override void OnPrepareEndSceneWait() { }
                 public override void OnEndScene()
                 {
-                    if (picconnect_.error || abError)
+                    if (connect_.error || abError)
                     {
                         return;
                     }
