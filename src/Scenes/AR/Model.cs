@@ -307,7 +307,7 @@ namespace Peltevex.Scenes.AR
 			}
 			long flag = FilterIndex;
 			if (flag == 0x00)
-				return Peltevex.Game.DevilList.Model.devils.ToArray ();
+				return devils;
 			else if (FilterType == Filter.Race)
 				return _FilterRace (devils);
 			else if (FilterType == Filter.Attr)
