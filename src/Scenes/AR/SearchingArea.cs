@@ -118,7 +118,7 @@ namespace Peltevex.Scenes.AR
 						info.particles[index].startColor = Color.black;
 				}
 
-				info.particleSystem.SetParticles(info.particles, info.particles.Length);
+				info.particleSystem.SetParticles(info.particles, particleCount);
 			}
 		}
 	}
