@@ -326,6 +326,12 @@ namespace Peltevex.Scenes.AR
                 } else {
                     this.m_capBtn_anim.SetTrigger("disabled");
                 }
+
+                if(this.m_stop_btn.interactable == true) {
+                    this.m_stopBtn_anim.SetTrigger("normal");
+                } else {
+                    this.m_stopBtn_anim.SetTrigger("disabled");
+                }
                 // Assigns the chosen character to the open slot, then clears the selection because
                 // the list is closing.
                 if (this.m_selectedBtn != null) {
