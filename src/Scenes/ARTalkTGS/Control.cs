@@ -1299,23 +1299,24 @@ namespace Peltevex.Scenes.ARTalkTGS
             {
                 return;
             }
-            // A swipe is judged on release. The score is not changed here, only the feel display,
-            // and the phase moves straight to RequestEnd.
+            // A swipe is judged on release. The score and the feel display are set here, and the
+            // phase moves straight to RequestEnd.
             if (m_phase == TalkPhase.RequestSwipeWait)
             {
-                // Because m_score is untouched here, RequestEnd decides using the value left from
-                // any earlier request.
+                // RequestEnd decides using the score set here.
                 if (m_modelView.isSwipeEndSkinshipDevil())
                 {
                     SetSkit(m_data.serif_skinship_success);
                     talkView_.TextEntry(m_skits[m_nowSkit], m_data.devil.name);
-                    m_modelView.ShowFeel(SCORE_PLUS);
+                    m_score = SCORE_PLUS;
+                    m_modelView.ShowFeel(m_score);
                 }
                 else
                 {
                     SetSkit(m_data.serif_skinship_failure);
                     talkView_.TextEntry(m_skits[m_nowSkit], m_data.devil.name);
-                    m_modelView.ShowFeel(SCORE_MINUS);
+                    m_score = SCORE_MINUS;
+                    m_modelView.ShowFeel(m_score);
                 }
                 m_phase = TalkPhase.RequestEnd;
             }
@@ -1607,11 +1608,13 @@ namespace Peltevex.Scenes.ARTalkTGS
                 {
                     if (_res != null)
                     {
-                        // A skip leaves the state unchanged, so the stamp-card step is not opened.
+                        // A skip moves straight to the detection step, so the stamp-card step is not
+                        // opened.
                         ViewOnDrama.Create(_res, _isSkip =>
                         {
                             if (_isSkip)
                             {
+                                _arTutorialState = ARTutorialState.Fourth;
                                 return;
                             }
 
@@ -1700,11 +1703,6 @@ namespace Peltevex.Scenes.ARTalkTGS
 
                                     talkView_.SearchEntry();
 
-                                    if (_isSkip)
-                                    {
-                                        return;
-                                    }
-
                                     _arTutorialState = _arTutorialState.Next();
                                 });
                             }
@@ -1719,11 +1717,6 @@ namespace Peltevex.Scenes.ARTalkTGS
                             {
                                 ViewOnDrama.Create(_res, _isSkip =>
                                 {
-                                    if (_isSkip)
-                                    {
-                                        return;
-                                    }
-
                                     _arTutorialState = _arTutorialState.Next();
                                 });
                             }
