@@ -372,10 +372,10 @@ namespace Peltevex.Scenes.ARTalkTGS
 
         public bool isSwipeEndSkinshipDevil()
         {
-            // m_swipeDistance is never reset here, so it keeps adding up across swipes for the
-            // life of this view.
+            // m_swipeDistance is reset once a swipe completes, so the next swipe starts from zero.
             if (m_swipeDistance >= SWIPE_MIN_DISTANCE)
             {
+                m_swipeDistance = 0f;
                 return true;
             }
             return false;
@@ -476,7 +476,7 @@ namespace Peltevex.Scenes.ARTalkTGS
             if (anim != null)
             {
                 // Bones must exist as transforms to receive colliders. The hierarchy is optimized
-                // again afterwards, keeping only body, chest and head exposed.
+                // again afterwards, keeping body, chest, head and the collider bones exposed.
                 AnimatorUtility.DeoptimizeTransformHierarchy(anim.gameObject);
             }
 
@@ -497,7 +497,7 @@ namespace Peltevex.Scenes.ARTalkTGS
             }
 
             string[] tmp = new string[] { "body", devilAttribute.chest_.name, devilAttribute.head_.name };
-            AnimatorUtility.OptimizeTransformHierarchy(anim.gameObject, tmp);
+            AnimatorUtility.OptimizeTransformHierarchy(anim.gameObject, ExposedNames(tmp));
 
             yield return null;
         }
@@ -523,6 +523,19 @@ namespace Peltevex.Scenes.ARTalkTGS
                 }
             }
             return true;
+        }
+
+        private string[] ExposedNames(string[] baseNames)
+        {
+            List<string> names = new List<string>(baseNames);
+            foreach (Transform col in cols)
+            {
+                if (col != null && !names.Contains(col.name))
+                {
+                    names.Add(col.name);
+                }
+            }
+            return names.ToArray();
         }
 
         UnityEngine.Object LoadAsset(string asset)
@@ -643,7 +656,7 @@ namespace Peltevex.Scenes.ARTalkTGS
             // Runs on every call, so each part selection adds more colliders to cols without
             // removing earlier ones.
             string[] tmp = new string[] { "body", devilAttribute.chest_.name, devilAttribute.head_.name};
-            AnimatorUtility.OptimizeTransformHierarchy(anim.gameObject, tmp);
+            AnimatorUtility.OptimizeTransformHierarchy(anim.gameObject, ExposedNames(tmp));
         }
 
         void Update()
