@@ -51,6 +51,7 @@ namespace Peltevex.Scenes.ARTalkTGS
         {
             control_.OnInit();
             addProgress(ProgressID_Connect);
+            addProgress(ProgressID_Ab);
             Connect();
             LoadAB();
         }
