@@ -401,8 +401,10 @@ namespace Peltevex.Scenes.ARTalkTGS
 			isConfirmShow = false;
 			m_back_btn.gameObject.SetActive (true);
 
-			m_confirm_cancelBtn.Btn.interactable = false;
-			m_confirm_saveBtn.Btn.interactable = false;
+			if (m_confirm_cancelBtn != null) {
+				m_confirm_cancelBtn.Btn.interactable = false;
+				m_confirm_saveBtn.Btn.interactable = false;
+			}
 
 			m_twitter_btn.gameObject.SetActive (false);
 			m_twitter_btn.interactable = false;
