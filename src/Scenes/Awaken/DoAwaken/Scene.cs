@@ -175,7 +175,7 @@ namespace Peltevex.Scenes.Awaken.DoAwaken
             {
                 setDoneProgress(ProgressID_Ab, true);
                 // Asset setup failure is recorded in the same error flag as the request error.
-                connect_.error = !_success;
+                connect_.error |= !_success;
             });
         }
 

@@ -195,7 +195,7 @@ namespace Peltevex.Scenes.Evolve.DoEvolve
             Peltevex.Common.AbInitLoader.Setup((_success) => {
                 // A failed asset setup uses the same error flag as the server request, so either
                 // failure stops the scene.
-                connect_.error = !_success;
+                connect_.error |= !_success;
                 setDoneProgress(ProgressID_Ab);
             });
         }

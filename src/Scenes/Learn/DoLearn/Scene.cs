@@ -220,7 +220,7 @@ namespace Peltevex.Scenes.Learn.DoLearn
             // lifecycle steps check it.
             Peltevex.Common.AbInitLoader.Setup((bool _success) =>
             {
-                this.connect_.error = !_success;
+                this.connect_.error |= !_success;
                 this.setDoneProgress(this.ProgressID_Ab, true);
             });
         }

@@ -238,9 +238,7 @@ namespace Peltevex.Scenes.Fusion.Double.DoFusion
             // A failed bundle setup sets con_error, which also stops the control from starting.
             Peltevex.Common.AbInitLoader.Setup((_success) =>
             {
-                // Overwrites con_error, so a later successful setup clears an error set by
-                // Connect.
-                con_error = !_success;
+                con_error |= !_success;
                 setDoneProgress(ProgressID_Ab);
             });
         }
