@@ -700,7 +700,7 @@ namespace Peltevex.Scenes.Battle
                         ChildList[i].WriteSpace(sw);
                     }
                     bool rv = false;
-                    for (int i = 0; i < (targetList_.Count - 1); i++)
+                    for (int i = 0; i < targetList_.Count; i++)
                     {
                         var target = targetList_[i];
                         List<Target.OtherInfo> otherList = target.OtherList;
@@ -712,7 +712,6 @@ namespace Peltevex.Scenes.Battle
                         else
                         {
                             WriteSep(sw);
-                            rv = false;
                         }
                     }
                     return rv;
