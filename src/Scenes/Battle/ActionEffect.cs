@@ -275,7 +275,7 @@ namespace Peltevex.Scenes.Battle
 			if (action.unitEffect_.isSetResult(Game.Battle.ActionResultType.Pass))
 			{
 				//パス経由による消費量変動
-				if (SkillSummoner.PassCostCut(model.PlayerGroup.Summoner))
+				if (SkillSummoner.PassCostCut(group.Summoner))
 				{
 					return;
 				}
