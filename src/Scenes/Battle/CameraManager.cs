@@ -834,12 +834,12 @@ namespace Peltevex.Scenes.Battle
 				case CameraAnimation.TargetType.PARTY_CENTER:
 					if (TargetPARTY_CENTER == null)
 						return position;
-					lhs = TargetPARTY_CENTER.position;
+					lhs = TargetPARTY_CENTER.position + TargetPARTY_CENTER.rotation * position;
 					break;
 				case CameraAnimation.TargetType.ENEMY_CENTER:
 					if (TargetENEMY_CENTER == null)
 						return position;
-					lhs = TargetENEMY_CENTER.position;
+					lhs = TargetENEMY_CENTER.position + TargetENEMY_CENTER.rotation * position;
 					break;
 				case CameraAnimation.TargetType.PC:
 					if (null == TargetPC)
