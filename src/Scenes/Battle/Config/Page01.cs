@@ -440,9 +440,9 @@ namespace Peltevex.Scenes.Battle.Config
 
 				btnDie_.onClick.AddListener(() =>
 				{
-					// Unlike the other handlers this one has no null check on info_, so pressing
-					// the button before any unit has been selected reaches info_.Model with info_
-					// null.
+					// Like the other handlers, pressing the button before any unit has been
+					// selected does nothing.
+					if( info_ == null ){ return; }
 					EventManager.SafeTrigger(new EventDeath() { target = info_.Model });
 				});
 			}
@@ -475,12 +475,9 @@ namespace Peltevex.Scenes.Battle.Config
 
 					if( info.ForceSkillDrop == skill.id )
 					{
-						// The dropdown index is the array position plus one because slot 0 is the
-						// "指定なし" entry. Since null or passive skills are skipped from the list but
-						// not from cnt, the index matches the list only while no earlier entry was
-						// skipped; for example a skipped entry at 0 and a match at 2 gives index 3
-						// in a list of only three items.
-						skillIndex = cnt + 1;
+						// The dropdown index is the position this skill takes in the list, which
+						// already holds the "指定なし" entry at slot 0 and only the skills not skipped.
+						skillIndex = skillList.Count;
 					}
 
 					skillList.Add(skill.name);
