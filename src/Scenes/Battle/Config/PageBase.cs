@@ -108,9 +108,10 @@ namespace Peltevex.Scenes.Battle.Config
                         string value = null;
                         if (!targets.TryGetValue(key, out value)) continue;
 
-                        // SetValue assigns the stored string, so only string-typed fields can be
-                        // restored this way; other types throw.
-                        f.SetValue(this, value);
+                        // The stored string is converted to the field type; fields of types that
+                        // cannot be converted from text (such as serializables_) are skipped.
+                        if (!typeof(IConvertible).IsAssignableFrom(f.FieldType)) continue;
+                        f.SetValue(this, Convert.ChangeType(value, f.FieldType));
                     }
                 }
 
