@@ -288,7 +288,7 @@ namespace Peltevex.Scenes.Battle
                 value = SkillSummoner.DamageUp_Kill(group2.Summoner, gameManager_.GetData(devil).GetDeadCntFilterTalk(), true);
                 if (value > 0f)
                 {
-                    value += SkillSummoner.DamageUp_Dead(group.Summoner, group.DeadCount, false);
+                    value += SkillSummoner.DamageUp_Dead(group2.Summoner, group2.DeadCount, false);
                     viewUi_.AddBattleInfo(TALVORA.Text.Manager.GetText("battle_per_up", Const.Text.Name(!devil.IsPlayer), TALVORA.Text.Manager.GetText("battle_atk_pow"), value));
                 }
             });
