@@ -56,7 +56,7 @@ namespace Peltevex.Scenes.Battle
 				}
 
 				//	全てのリスナーにコールバック
-				foreach( KeyValuePair<object, Action<T>> item in listeners_ )
+				foreach( KeyValuePair<object, Action<T>> item in new List<KeyValuePair<object, Action<T>>>( listeners_ ) )
 				{
 					//	コールバック
 					item.Value( instance );
