@@ -1161,11 +1161,10 @@ namespace Peltevex.Scenes.Battle
         /// <returns></returns>
         public ModelGroup GetNextGroup() 
         {
-            // Starts after the current group but does not wrap past the end of the array. With 2
-            // groups and the current group at 1, the start index is 0, so group 0 is checked. With
-            // 3 groups and the current group at 1, only group 2 is checked. Returns null when no
-            // group in range is alive.
-            for (int i = (this.currentPlayerGroup_ + 1) % this.playerGroup_.Length; i < this.playerGroup_.Length; ++i)
+            // Walks the other groups circularly, starting after the current one and stopping when
+            // it wraps back. With 3 groups and the current group at 1, it checks 2 then 0. Returns
+            // null when no other group is alive.
+            for (int i = (this.currentPlayerGroup_ + 1) % this.playerGroup_.Length; i != this.currentPlayerGroup_; i = (i + 1) % this.playerGroup_.Length)
 			{
 				if (!this.playerGroup_[i].isAllDead())
 				{
