@@ -110,6 +110,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TurnsPastTheEightIconsFillTheRow()
+		{
+			if (Booted.Fresh(this)) return;
+			Run(model =>
+			{
+				model.PlayerGroup.Reset(true);   // the turn starts: nine turns (7 + 1 + 1) for a row of eight icons
+				Assert.Equal(16, model.PlayerGroup.PressTurn.Count);
+			}, Devil(1, 50).Replace("\"pressturn\":1", "\"pressturn\":7"));
+		}
+
+		[Fact]
 		public void SkillTargetsFollowTheSkillsTargetType()
 		{
 			if (Booted.Fresh(this)) return;

@@ -77,6 +77,7 @@ namespace Peltevex.Scenes.Battle
 			int numInit = _numInitIcon - _maxAdditional + additional;
 
 			emptyCount = Mathf.Min(emptyCount, _icons.Length);
+			numInit = Mathf.Min(numInit, _icons.Length);
 
 			for (int i = 0; i < emptyCount; ++i) { _icons[i].setEmpty(); }
 			for (int i = emptyCount; i < numInit; ++i) { _icons[i].reset(); }
