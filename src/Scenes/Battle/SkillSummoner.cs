@@ -245,10 +245,10 @@ namespace Peltevex.Scenes.Battle
 			if (ret > 0f)
 			{
 
-				// percentToRatio(100 + ret) heals more than full HP: with ret 20 each living devil
-				// gains 1.2 × HPMax, which incHP presumably clamps. Dead devils are skipped, so
+				// percentToRatio(ret) heals the skill's percent: with ret 20 each living devil
+				// gains 0.2 × HPMax. Dead devils are skipped, so
 				// this never revives.
-				var rate = Number.percentToRatio(100f + ret);
+				var rate = Number.percentToRatio(ret);
 				foreach (ModelDevil devil in playerGroup)
 				{
 					if (devil.IsDead())
