@@ -77,6 +77,8 @@ namespace Peltevex.Scenes.Battle
             // Cleared before each run so UpdateCamera and IsEnd do not keep the ending state from
             // the last run.
             isLastCut = false;
+            lerpValue = 0;
+            animator.enabled = true;
 
             animator.SetInteger("devil_count", devilCount);
             animator.SetTrigger("battle_start");
@@ -86,6 +88,8 @@ namespace Peltevex.Scenes.Battle
         public void PlayWaveWipe()
         {
             isLastCut = false;
+            lerpValue = 0;
+            animator.enabled = true;
 
             animator.SetInteger("devil_count", devilCount);
             animator.SetTrigger("wave_wipe");
