@@ -616,9 +616,8 @@ namespace Peltevex.Scenes.Battle.Talk {
                 ++this.talkNum_;
 
                 if( this.currTalk_.msg == string.Empty ) {
-                    // Length is never below 0, so any non-null select list goes to Question,
-                    // including an empty one.
-                    if( this.currTalk_.select_list != null && 0 <= this.currTalk_.select_list.Length ) {
+                    // Only a non-null select list with at least one choice goes to Question.
+                    if( this.currTalk_.select_list != null && 0 < this.currTalk_.select_list.Length ) {
                         this.mode_.set( State.Question );
                     }else {
                         this.mode_.set( State.Next );
