@@ -137,11 +137,11 @@ namespace Peltevex.Scenes.Battle.UI.Analyze
             {
                 if ((flags_ & Flag_Weak) != 0)
                 {
-                    PlayMerit();
+                    PlayMerit(finish);
                 }
                 else if ((flags_ & Flag_None) == 0)
                 {
-                    PlayDemerit();
+                    PlayDemerit(finish);
                 }
             }
         }
