@@ -120,6 +120,8 @@ namespace Peltevex.Scenes.Battle.UI.Analyze
 
         private bool isInit_;
 
+        private System.Action pendingEntryFinish_;
+
         public View()
         {
             knownAttrDict_ = new Dictionary<int, int>();
@@ -225,11 +227,24 @@ namespace Peltevex.Scenes.Battle.UI.Analyze
                 baseAnimator_.SetTrigger("entry");
                 state_ = State.Open;
 
+                System.Action prevFinish = pendingEntryFinish_;
+                pendingEntryFinish_ = () => {
+                    if (prevFinish != null) {
+                        prevFinish();
+                    }
+                    callFinish();
+                };
+
                 animationReceiver_.onEvent = (id) =>
                 {
                     if (id == (int)AnimationEventID.EntryFinish)
                     {
-                        callFinish();
+                        System.Action pending = pendingEntryFinish_;
+                        pendingEntryFinish_ = null;
+                        if (pending != null)
+                        {
+                            pending();
+                        }
                     }
                 };
             }
