@@ -50,6 +50,9 @@ namespace Peltevex.Scenes.Battle.UI
 				else
 				{
 					setImage();
+					var turnup = 0 <= levels_[type];
+					textBuff_.gameObject.SetActive(turnup);
+					textDebuff_.gameObject.SetActive(!turnup);
 				}
 			}
 		}
