@@ -53,6 +53,7 @@ namespace Peltevex.Scenes.Battle.UI
         {
             // Guarded so the ascent trigger does not replay while already shown.
             if (!isShow_) {
+                StopAllCoroutines();
                 SetActive(true);
                 animator_.SetTrigger("ascent");
                 isShow_ = true;
