@@ -307,16 +307,16 @@ namespace Peltevex.Scenes.Battle.UI {
 			bool dispMessage, bool isTurnChange ) {
 			var gameMgr = BattleCommon.Singleton<GameManager>.Instance;
 
-			// 適用と違うなら再生しない
-			if (pt.Type != groupType_) {
-				yield break;
-			}
 			bool isHeal = false;
 			bool isDamage = false;
 
-			// A refresh that arrives during a running animation is dropped, not queued; Refresh
+			// A refresh that arrives during a running animation waits for it to finish; Refresh
 			// has already updated lastPtCount by then.
-			if (decTurnAnim) {
+			while (decTurnAnim) {
+				yield return null;
+			}
+			// 適用と違うなら再生しない
+			if (pt.Type != groupType_) {
 				yield break;
 			}
 			decTurnAnim = true;
