@@ -14,7 +14,7 @@ namespace Peltevex.Scenes.Battle.UI
 		/// <param name="spineGameObject">Spine Game object.</param>
 		public void Init (GameObject spineGameObject)
 		{
-			mr = GetComponentInChildren<MeshRenderer>(spineGameObject);
+			mr = spineGameObject.GetComponentInChildren<MeshRenderer>();
 		}
 
 		/// <summary>
