@@ -149,6 +149,8 @@ namespace Peltevex.Scenes.Battle.UI
 
 		private Coroutine mpAnimationCoroutine_;
 
+		private Coroutine numChangeCoroutine_;
+
 		private HPEffectTip hpDamageEffectTip_;
 
 		private HPEffectTip hpRecoverEffectTip_;
@@ -232,7 +234,11 @@ namespace Peltevex.Scenes.Battle.UI
                 // The gauge coroutine runs synchronously up to its first yield and reads
                 // this.devilHp there to pick the direction. It must therefore start before
                 // this.devilHp is overwritten below.
-                base.StartCoroutine(this.NumChange(this.devilHp, devil.HP, devil.HPMax, this.txtHp));
+                if (this.numChangeCoroutine_ != null)
+                {
+                    base.StopCoroutine(this.numChangeCoroutine_);
+                }
+                this.numChangeCoroutine_ = base.StartCoroutine(this.NumChange(this.devilHp, devil.HP, devil.HPMax, this.txtHp));
                 if (this.hpAnimationCoroutine_ != null)
                 {
                     base.StopCoroutine(this.hpAnimationCoroutine_);
@@ -244,6 +250,16 @@ namespace Peltevex.Scenes.Battle.UI
                 // The instant path also handles is_hit false and isAnimation false. All three HP
                 // layers are set to the same ratio so no leftover ascent or decrease band stays
                 // visible.
+                if (this.numChangeCoroutine_ != null)
+                {
+                    base.StopCoroutine(this.numChangeCoroutine_);
+                    this.numChangeCoroutine_ = null;
+                }
+                if (this.hpAnimationCoroutine_ != null)
+                {
+                    base.StopCoroutine(this.hpAnimationCoroutine_);
+                    this.hpAnimationCoroutine_ = null;
+                }
                 StatusItemView.setNumber(this.txtHp, devil.HP, false);
                 this.imgHpGauge.fillAmount = devil.HPRatio;
                 this.imgHpAscentGauge.fillAmount = devil.HPRatio;
@@ -254,6 +270,10 @@ namespace Peltevex.Scenes.Battle.UI
                 if (devil.IsDead())
                 {
                     this.Disable();
+                }
+                else
+                {
+                    this.Enable();
                 }
             }
             this.devilHp = devil.HP;
@@ -290,8 +310,14 @@ namespace Peltevex.Scenes.Battle.UI
             this.devilMp = devil.MP;
 
             StatusItemView.setNumber(this.txtHpMax, devil.HPMax, true);
-            this.ailmentBadView_.setAilment(Const.Devil.GetAilmentBad(devil));
-            this.ailmentGoodView_.setAilment(Const.Devil.GetAilmentGood(devil));
+            if (this.ailmentBadView_ != null)
+            {
+                this.ailmentBadView_.setAilment(Const.Devil.GetAilmentBad(devil));
+            }
+            if (this.ailmentGoodView_ != null)
+            {
+                this.ailmentGoodView_.setAilment(Const.Devil.GetAilmentGood(devil));
+            }
         }
 
 		public void SetTapEnable(bool isEnable)
