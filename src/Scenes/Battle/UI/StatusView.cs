@@ -185,7 +185,7 @@ namespace Peltevex.Scenes.Battle.UI
 
             foreach (var item in itemViews_)
             {
-                item.Hide();
+                if (item != null) { item.Hide(); }
             }
             SetItemTapEnable(false);
         }
