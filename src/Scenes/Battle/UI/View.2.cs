@@ -634,9 +634,9 @@ namespace Peltevex.Scenes.Battle.UI
 		public void SetTutorialAssistTag(bool isClear = false, string suffix = "")
 		{
 			// The assist thank button is looked up by name under this view; if that object is
-			// missing, assist_thank_node is null and the next line throws.
+			// missing, assist_thank_button stays null.
 			Transform assist_thank_node = transform.Find("battle_assist_thank_button");
-			Button assist_thank_button = assist_thank_node.GetComponentInChildren<Button>();
+			Button assist_thank_button = assist_thank_node != null ? assist_thank_node.GetComponentInChildren<Button>() : null;
 			if (assist_thank_button != null) {
 				assist_thank_button.tag = "Untagged";
 			}
