@@ -42,6 +42,8 @@ namespace Peltevex.Scenes.Battle
 
 		GameObject mUnit;
 
+		RenderTexture mRenderTexture;
+
 		public void Init()
 		{
 			// Falls back from R8 to ARGB4444, then to the platform default, so some render texture
@@ -71,7 +73,9 @@ namespace Peltevex.Scenes.Battle
 				height = Mathf.Min(copyTexture.height, height);
 			}
 
+			ReleaseRenderTexture();
 			RenderTexture texture = new RenderTexture(width, height, 16);
+			mRenderTexture = texture;
 			texture.format = format;
 
 			cameraTransform.GetComponent<Camera>().targetTexture = texture;
@@ -317,6 +321,17 @@ namespace Peltevex.Scenes.Battle
 
 		void OnDestroy()
 		{
+			ReleaseRenderTexture();
+		}
+
+		private void ReleaseRenderTexture()
+		{
+			if(mRenderTexture != null)
+			{
+				mRenderTexture.Release();
+				Destroy(mRenderTexture);
+				mRenderTexture = null;
+			}
 		}
 	}   
 }
