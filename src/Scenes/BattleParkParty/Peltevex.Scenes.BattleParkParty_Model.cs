@@ -80,7 +80,7 @@ namespace Peltevex.Scenes.BattleParkParty
 				if(long.TryParse(smn_str, out smn_uniq) && Smn == null)
 				{
 					Smn = Array.Find(smns, delegate(SCSummoner T) {
-						return T.uniq == smn_uniq;
+						return T != null && T.uniq == smn_uniq;
 					});
 				}
 				if(Smn == null)
