@@ -433,11 +433,11 @@ namespace Peltevex.Scenes.Benchmark{
 			SkinnedMeshRenderer[] renderers = go.GetComponentsInChildren<SkinnedMeshRenderer>();
 			deathEff.SetMaterials(renderers);
 
-			// The ratio is Time.time divided by endTime, so it starts near
-			// Time.time/(Time.time+10), not at 0.
-			float endTime = Time.time + 10.0f;
+			// The ratio is the elapsed time divided by the duration, so it goes from 0 to 1.
+			float startTime = Time.time;
+			float endTime = startTime + 10.0f;
 			while (Time.time < endTime) {
-				deathEff.UpdateMaterial(renderers, (Time.time/endTime));
+				deathEff.UpdateMaterial(renderers, ((Time.time - startTime)/10.0f));
 				yield return null;
 			}
 			deathEff.RestoreMaterials(renderers);
