@@ -56,7 +56,7 @@ namespace Peltevex.Scenes.Boost
 		public void SubItem(int id)
 		{
 			int idx;
-			idx = System.Array.FindIndex (this.books, (T) => { return T.id == id; });
+			idx = System.Array.FindIndex (this.books, (T) => { return T != null && T.id == id; });
 			// An id not in the list is ignored; no count goes below what the server allows, since
 			// no clamp is applied.
 			if (idx > -1) {
