@@ -214,6 +214,28 @@ namespace Tests
 			}
 		}
 
+		// The enhance guide (in-game tutorial 302) takes the hub's back button while it plays and gives it back when it ends.
+		[Fact]
+		public void TheEnhanceGuideGivesTheBackButtonBackWhenItEnds()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = s => s.Reply("Login", Json("Login").Replace("\"tutorial_step\": 0", "\"tutorial_step\": 0, \"igt_list\": [302]"));
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				BuildupArt();
+				game.Server.Reply("Buildup", Json("Buildup").Replace("301, 302,", "301,").Replace("\"res_code\": 0,", "\"res_code\": 0, \"igt_enhance\": { \"id\": 302 },"));
+				game.Server.Reply("Drama", "{\"res_code\":0,\"names\":[],\"charas\":[],\"texts\":[{\"id\":1,\"text\":\"Feed a devil to another.\"}],\"commands\":[{\"command\":4,\"param0\":\"1\"}]}");
+				Assert.True(Host.BootScene.Press("main_menu/btnBuildup"));
+				Assert.True(game.RunTo("Buildup", 900));
+				Assert.True(Engine.RunUntil(() => Booted.Texts().Any(t => t.Contains("Feed a devil to another.")), 600));
+				int frame = 0;
+				Assert.True(Engine.RunUntil(() => { if (++frame % 20 == 0) LooseTests.Tap(); return UnityEngine.GameObject.Find("OnDrama") == null; }, 1200));
+				Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Buildup.View>(), "button_back/btn");
+				Assert.True(game.RunTo("Home", 600));
+			}
+		}
+
 		[Fact]
 		public void EnhanceFeedsADevilToTheBaseAndShowsTheResult()
 		{

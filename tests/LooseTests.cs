@@ -324,7 +324,7 @@ namespace Tests
 			UnityEngine.EventSystems.ExecuteEvents.Execute(((Component)Art.Field(wipe, "btn")).gameObject, null, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 		}
 
-		static void Tap()
+		internal static void Tap()
 		{
 			var player = UnityEngine.Object.FindObjectOfType<Peltevex.Game.Drama.DramaPlayer>();
 			if (player == null) return;

@@ -178,7 +178,7 @@ namespace Peltevex.Scenes.Buildup
                 view_.RemoveCharaView();
                 OnDramaStart(TutorialType.Enhance);
                 ViewOnDrama.Create(model_.EnhanceTutorialData, "001",
-                    (is_skip) => { model_.EnhanceTutorialData = null; },
+                    (is_skip) => { model_.EnhanceTutorialData = null; view_.OnDramaEnd(); },
                     OnTutorialTap);
             }
             else if (model_.EvoTutorialData != null)
@@ -187,7 +187,7 @@ namespace Peltevex.Scenes.Buildup
                 view_.RemoveCharaView();
                 OnDramaStart(TutorialType.Evo);
                 ViewOnDrama.Create(model_.EvoTutorialData, "001",
-                    (is_skip) => { model_.EvoTutorialData = null; },
+                    (is_skip) => { model_.EvoTutorialData = null; view_.OnDramaEnd(); },
                     OnTutorialTap);
             }
             else if (model_.UGTutorialData != null)
@@ -433,7 +433,7 @@ namespace Peltevex.Scenes.Buildup
                 view_.RemoveCharaView();
                 OnDramaStart(TutorialType.Enhance);
                 ViewOnDrama.Create(model_.EnhanceTutorialData, "001",
-                    (is_skip) => { model_.EnhanceTutorialData = null; },
+                    (is_skip) => { model_.EnhanceTutorialData = null; view_.OnDramaEnd(); },
                     OnTutorialTap);
             }
         }
@@ -450,7 +450,7 @@ namespace Peltevex.Scenes.Buildup
                     OnDramaStart(TutorialType.SkillPoint);
                     Action<string[]> closeFunc = (param) => { view_.RemoveCharaView(); };
                     ViewOnDrama.Create(model_.SkillTutorialData, "001",
-                        null,
+                        (is_skip) => { view_.OnDramaEnd(); },
                         OnTutorialTap,
                         closeFunc);
                 }

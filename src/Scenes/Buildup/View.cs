@@ -440,7 +440,10 @@ namespace Peltevex.Scenes.Buildup
 
 		public void OnDramaEnd()
 		{
-
+			if (null != btnBackCommon)
+			{
+				btnBackCommon.onClick = OnClickBack;
+			}
 		}
 
 		/// <summary>
@@ -693,22 +696,19 @@ namespace Peltevex.Scenes.Buildup
 				// Copied into a local so each closure keeps its own index instead of the loop
 				// variable.
 				int btn_num = i;
-				// Open buttons run the press animation. Locked ones only show a fly text, and this
-				// choice is fixed at setup, so a later Restart that opens a button does not change
-				// its click handler.
-				if (is_open_list[i])
+				// Open buttons run the press animation. Locked ones only show a fly text. The lock
+				// mark is checked at click time, so a later Restart that opens a button also
+				// changes what its click does.
+				btns[i].onClick.AddListener(() =>
 				{
-					btns[i].onClick.AddListener(() =>
+					if (!this.objLock[btn_num].activeSelf)
 					{
 						this.StopAllCoroutines();
 						this.StartCoroutine(this.OnClickBtn((Model.BuildupType)btn_num));
-					});
-				}
-				else
-					btns[i].onClick.AddListener(() =>
-					{
+					}
+					else
 						Peltevex.Common.UI.FlyText.View.Add(TALVORA.Text.Manager.GetText("buildup_flytxt_locked"));
-					});
+				});
 				this.objLock[i].SetActive(!is_open_list[i]);
 				btnLock[i].onClick.AddListener(() =>
 				{
