@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 using Peltevex.Common.Animation;
 using Peltevex.Game;
@@ -116,6 +117,8 @@ namespace Peltevex.Scenes.Buildup
 
         private bool skip = false;
 
+        private readonly List<Coroutine> pendingEffects = new List<Coroutine>();
+
         enum Mode
         {
             Enhance,
@@ -189,6 +192,15 @@ namespace Peltevex.Scenes.Buildup
             // Sets the background to the fully darkened value that the normal run would reach.
             UpdateBGFade(fadeScale);
 
+            foreach (var pending in pendingEffects)
+            {
+                if (pending != null)
+                {
+                    StopCoroutine(pending);
+                }
+            }
+            pendingEffects.Clear();
+
             // mode must match the running cutscene; effects stays null if mode falls outside the
             // switch.
             foreach (var effect in effects)
@@ -258,7 +270,7 @@ namespace Peltevex.Scenes.Buildup
                 // exactly one path.
                 if (!effectPair.isSkip)
                 {
-                    StartCoroutine(EnableEffect(effectPair.effect, effectPair.time));
+                    pendingEffects.Add(StartCoroutine(EnableEffect(effectPair.effect, effectPair.time)));
                 }
             }
 
@@ -311,6 +323,7 @@ namespace Peltevex.Scenes.Buildup
         private void Reset()
         {
             StopAllCoroutines();
+            pendingEffects.Clear();
             if (devilObj != null)
             {
                 devilObj.SetActive(false);
