@@ -251,6 +251,7 @@ namespace Peltevex.Scenes.DevilHowTo
                 // refreshed.
                 srect_fusion.verticalNormalizedPosition = 1;
                 item_fusion.Refresh(devil_, fusuin_races_, is_multi_race_);
+                go_txt_none.SetActive(false);
             }
         }
 
