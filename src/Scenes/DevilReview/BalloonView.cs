@@ -36,8 +36,9 @@ namespace Peltevex.Scenes.DevilReview
             if (comment.is_open)
             {
                 btn.interactable = true;
-                // A listener is added on every refresh and old ones are not removed, so refreshing
-                // an open comment adds click handlers.
+                // Listeners from earlier refreshes are removed before the current comment's
+                // click handler is added.
+                btn.onClick.RemoveAllListeners();
                 btn.onClick.AddListener(() => { if (onClick != null) onClick(comment); });
             }
             else
