@@ -26,7 +26,7 @@ namespace Peltevex.Scenes.DevilReview.Skill {
 			var itemView = SkillItemView.Create(skill, gameObjSkillRoot_.transform);
 			// Forwards a tap on the inner skill widget out through onClick; with no listener set,
 			// the tap does nothing.
-			itemView.OnSkillTapped = (scSkillRank) => {
+			if (itemView != null) itemView.OnSkillTapped = (scSkillRank) => {
 				if (this.onClick != null) {
 					this.onClick(scSkillRank);
 				}
