@@ -80,11 +80,13 @@ namespace Peltevex.Scenes.DevilReview {
         public void RefreshItem(SCComment comment) {
             var items = tableView.CachedScrollRect.content.GetComponentsInChildren<ItemView>();
             // Finds the visible row with the same msg_id. If that row is scrolled out of view,
-            // item is null and the Refresh call on it throws.
+            // item is null and no row is refreshed.
             var item = Array.Find<ItemView>(items, delegate(ItemView t) {
                 return t.Comment.msg_id == comment.msg_id;
             });
-            item.Refresh(comment);
+            if(item != null) {
+                item.Refresh(comment);
+            }
         }
 
         public void ClearText() {
