@@ -39,6 +39,7 @@ namespace Peltevex.Scenes.Dispatch
         {
             // Clearing igt makes isTutorial false, so the tutorial will not start again.
             this.res.igt = null;
+            this.igt = null;
         }
 
         public SCDevil[] SelectedDevils
