@@ -133,7 +133,7 @@ namespace Peltevex.Scenes.Download
 			view_.Progress = Manager.LoadProgress;
 			// Rotation begins only after the first image, requested by the scene on init, has
 			// loaded.
-			if(Context.loadDevils[model_.devilIndex].texture != null)
+			if(Context.loadDevils != null && Context.loadDevils.Length > 0 && Context.loadDevils[model_.devilIndex].texture != null)
 			{
 				mode.init(State.Change);
 			}

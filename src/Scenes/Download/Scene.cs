@@ -70,7 +70,7 @@ namespace Peltevex.Scenes.Download {
 		protected override void OnOverrideDestroyScene()
 		{
 			// Releases the rotated monster textures so they are not kept after this screen.
-			for(int i=0; i<Context.loadDevils.Length; i++)
+			for(int i=0; Context.loadDevils != null && i<Context.loadDevils.Length; i++)
 			{
 				Context.loadDevils[i].texture = null;
 			}
