@@ -248,6 +248,12 @@ namespace Tests
 				Assert.Equal(Devil(501).hptotal, Devil(501).hp);
 				Assert.Equal(30, Devil(502).hp);
 				Assert.Equal(95, Peltevex.Game.PlayerInfo.Model.User.cp);
+
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(30);
+				var timer = DungeonArt.Field<Peltevex.Game.RestTimeView>(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Dungeon.View>(), "restTimeView");
+				DungeonArt.Set(timer, "time", 1L);   // the closing time arrives
+				Assert.True(Engine.RunUntil(() => Booted.Texts().Contains("dungeon_closed"), 300));
 			}
 		}
 

@@ -1420,6 +1420,7 @@ namespace Peltevex.Scenes.Dungeon
                 view.StopUI();
                 view.AutoMoveEnable (false);
                 view.EnablePartyButton();
+                isDungeonTimeOutPending = false;
                 yield break;
             }
 
@@ -1486,8 +1487,8 @@ namespace Peltevex.Scenes.Dungeon
             }
 
             view.Restart();
-            // The pending flag is left set on return.
-            isDungeonTimeOutPending = true;
+            // The pending flag is cleared on return.
+            isDungeonTimeOutPending = false;
         }
 
         /// <summary>
