@@ -50,7 +50,7 @@ namespace Peltevex.Scenes.Dungeon
 		void Update()
 		{
 			// フォグ設定更新
-			if (rate < time)
+			if (rate < 1f)
 			{
 				rate += Time.deltaTime / time;
 				var from = settings[type_from];
