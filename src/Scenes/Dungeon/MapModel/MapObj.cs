@@ -187,8 +187,8 @@ namespace Peltevex.Scenes.Dungeon.MapModel
 		/// <summary>
 		/// Replaces each renderer's material list. Materials with null or "Default..." names are
 		/// dropped from the list. The model's standard shader is swapped for an instance using
-		/// devilMat's shader, which will receive the fade values. All other materials are kept as
-		/// they are, and their _Color is recorded so that fading can scale it.
+		/// devilMat's shader, which will receive the fade values. All other materials are replaced
+		/// by instances, and their _Color is recorded so that fading can scale it.
 		/// </summary>
 		void ChangeMaterials(GameObject mdl, out Material[] matsDevil, out Material[] matsEff, out Color[] colsEff)
 		{
@@ -241,10 +241,11 @@ namespace Peltevex.Scenes.Dungeon.MapModel
 					}
 					else
 					{
-						linList.Add(mat);
-						// These are the shared materials, not instances, so fading their color in
-						// LateUpdate changes every user of that material.
-						matsEffList.Add(mat);
+						var instancedMat = Object.Instantiate(mat);
+						linList.Add(instancedMat);
+						// These are instances, so fading their color in LateUpdate changes only
+						// this model.
+						matsEffList.Add(instancedMat);
 						colsEffList.Add(mat.GetColor(propColor));
 					}
 				}
