@@ -486,7 +486,7 @@ namespace Peltevex.Scenes.Dungeon
 				var scdevil = Context.FindDevil(dv.id);
 				if (scdevil == null) { continue; }
 
-				for (int j1 = 0; j1 < scdevil.skl.Length; ++j1)
+				for (int j1 = 0; j1 < scdevil.skl.Length && j1 < dv.skl.Length; ++j1)
 				{
 
 					Peltevex.Http.DevilSkill.SCBD skbd = null;
