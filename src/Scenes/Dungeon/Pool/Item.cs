@@ -103,6 +103,11 @@ namespace Peltevex.Scenes.Dungeon.Pool
         /// </summary>
         public Data Get()
         {
+            if (pools_ == null)
+            {
+                return null;
+            }
+
             Data data = pools_.GetData();
 
             if (data != null)
@@ -125,7 +130,7 @@ namespace Peltevex.Scenes.Dungeon.Pool
             // instantiation discards the whole list.
             for (int i = 0; i < itemData_.InitCreate; ++i)
             {
-                var clone = GameObject.Instantiate(itemData_.CloneGob, transform);
+                var clone = GameObject.Instantiate(gob, transform);
                 if (clone == null)
                 {
                     return null;
@@ -135,9 +140,9 @@ namespace Peltevex.Scenes.Dungeon.Pool
                 {
                     return null;
                 }
-                // This single-argument Add skips the DataList overload, so entries are not
-                // deactivated and Setup is not called on them. Their default root stays null.
-                pools.Add(data);
+                // The DataList overload deactivates each entry and calls Setup on it with the
+                // manager root.
+                pools.Add(data, trsManagerRoot_);
             }
             return pools;
         }
