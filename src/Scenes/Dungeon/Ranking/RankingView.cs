@@ -288,6 +288,11 @@ namespace Peltevex.Scenes.Dungeon.Ranking
                         1 <= ranking.my_rank
                     );
                 taskRewardView.onPrize = ItemDialog;
+                taskRewardView.gameObject.SetActive(true);
+            }
+            else
+            {
+                taskRewardView.gameObject.SetActive(false);
             }
 
             // 順位報酬
@@ -304,6 +309,11 @@ namespace Peltevex.Scenes.Dungeon.Ranking
                 bool conditionCleared = clear && ranking.my_rank <= work.rank_to && work.rank_from <= ranking.my_rank;
                 rankRewardView[i].SetupRank(work, conditionCleared);
                 rankRewardView[i].onPrize = ItemDialog;
+                rankRewardView[i].gameObject.SetActive(true);
+            }
+            for (int i = ranking.rank_reward.Length; i < rankRewardView.Length; ++i)
+            {
+                rankRewardView[i].gameObject.SetActive(false);
             }
             txtRewardTitle[0].text = TALVORA.Text.Manager.GetText("dungeon_ranking_reward_title_part");
             txtRewardTitle[1].text = TALVORA.Text.Manager.GetText("dungeon_ranking_reward_title_rank");
