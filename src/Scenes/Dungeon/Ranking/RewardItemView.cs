@@ -77,11 +77,13 @@ namespace Peltevex.Scenes.Dungeon.Ranking
 
             // 報酬の設定
             var items = reward.task_reward;
-            // Only the slots being filled are cleared here, so prizes from a longer earlier list
-            // stay visible.
+            // Every slot is cleared before filling, so a shorter reward list does not leave old
+            // prizes behind.
+            for (int i = 0; i < trnRewardRoot.Length; ++i){
+                Peltevex.Utility.ObjectUtil.destroyChildren(trnRewardRoot[i]);
+            }
             for (int i = 0; i < items.Length; ++i)
             {
-                Peltevex.Utility.ObjectUtil.destroyChildren(trnRewardRoot[i]);
                 var view = Game.Prize.View.Create(items[i], trnRewardRoot[i], null, true, false, true, -1, false, string.Empty);
                 view.onLongPress = ItemDialog;
             }
