@@ -72,6 +72,11 @@ namespace Peltevex.Scenes.Dungeon
             Destroy(gameObject);
         }
 
+        private void OnDestroy()
+        {
+            TALVORA.Touch.Manager.UnRegisterTap(this.OnTouch);
+        }
+
         /// <summary>
         /// Closes only after the out state has played through once; onClose fires after the
         /// animation ends, not at the tap.
