@@ -481,6 +481,9 @@ namespace Peltevex.Scenes.Dungeon {
 
 			// ゲージと残り時間終了
 			limitTimeAnim.SetTrigger("out");
+			for( int k=0; k<cardBtn.Length; k++ ){
+				cardBtn[k].onClick.RemoveAllListeners();
+			}
 
 			mode.set( Mode.Result );
 		}
