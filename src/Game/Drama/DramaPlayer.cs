@@ -1846,8 +1846,7 @@ namespace Peltevex.Game.Drama
 			// Without a bound CPK there is nothing to wait for; otherwise playback starts only
 			// once the binder reports Complete or Error.
 			if (binder == null || bindId == 0) { mode_.set(State.Play); }
-			else if (CriFsBinder.GetStatus(bindId) == CriFsBinder.Status.Complete) { mode_.set(State.Play); }
-			else if (CriFsBinder.GetStatus(bindId) == CriFsBinder.Status.Error) { mode_.set(State.Play); }
+			else if (CriFsBinder.GetStatus(bindId) == CriFsBinder.Status.Complete || CriFsBinder.GetStatus(bindId) == CriFsBinder.Status.Error) { mode_.set(State.Play); }
 		}
 
 		private void Play_Proc()

@@ -105,7 +105,7 @@ namespace Peltevex.Game.EventBonusBalloon
         /// 初期化
         /// </summary>
         /// <param name="discount">割引値</param>
-        void SetupNoAnim(int discount)
+        public void SetupNoAnim(int discount)
         {
             txtValue.text = discount.ToString();
         }

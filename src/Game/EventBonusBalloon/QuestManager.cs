@@ -113,8 +113,8 @@ namespace Peltevex.Game.EventBonusBalloon
             }
 
             /// <summary>
-            /// A zero per_ap or re_id means that balloon is not shown. Existing views are hidden;
-            /// when shown again the discount balloon is rebuilt and the drop balloon set anew.
+            /// A zero per_ap or re_id means that balloon is not shown. Existing views are hidden
+            /// and reused, never destroyed; a reused view is set to the new quest's value.
             /// </summary>
             public void Update(SCQuestBase quest, bool isLock, QuestManager manager)
             {
@@ -126,22 +126,26 @@ namespace Peltevex.Game.EventBonusBalloon
 
                 if (apMulti != 0)
                 {
-                    if (ApView != null)
+                    if (ApView == null)
                     {
-                        UnityEngine.Object.Destroy(ApView.gameObject);
-                    }
-                    ApView = DiscountView.CreateNoAnim(apMulti, isLock, trsRoot_);
-                    // The two fade callbacks hand off to each other: when one fade ends, it
-                    // hides itself and starts the other from 0, so they ping-pong.
-                    ApView.SetAnimFadeEnd(() =>
-                    {
-                        ApView.gameObject.SetActive(false);
-                        if (DropView != null)
+                        ApView = DiscountView.CreateNoAnim(apMulti, isLock, trsRoot_);
+                        // The two fade callbacks hand off to each other: when one fade ends, it
+                        // hides itself and starts the other from 0, so they ping-pong.
+                        ApView.SetAnimFadeEnd(() =>
                         {
-                            DropView.gameObject.SetActive(true);
-                            DropView.OnAnyFadeEntry(0f);
-                        }
-                    });
+                            ApView.gameObject.SetActive(false);
+                            if (DropView != null)
+                            {
+                                DropView.gameObject.SetActive(true);
+                                DropView.OnAnyFadeEntry(0f);
+                            }
+                        });
+                    }
+                    else
+                    {
+                        ApView.SetupNoAnim(apMulti);
+                        ApView.SetLockCover(isLock);
+                    }
                     // Both balloons are hidden first, and then exactly one is started below,
                     // depending on which exist.
                     ApView.gameObject.SetActive(false);
