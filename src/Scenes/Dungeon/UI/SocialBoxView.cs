@@ -72,7 +72,7 @@ namespace Peltevex.Scenes.Dungeon.UI
                 // remainder and is handled in its own branch.
                 if( rate < 0 )
                 {
-                    return (rate + (rate % size)) / size * 360.0f;
+                    return (size + (rate % size)) / size * 360.0f;
                 }
                 else
                 {
