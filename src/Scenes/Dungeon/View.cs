@@ -1592,6 +1592,8 @@ namespace Peltevex.Scenes.Dungeon {
 				btnUp.transform.parent.tag = "Untagged";
 				btnUp.tag = "Untagged";
 				btnDown.tag = "Untagged";
+				menuBtn.tag = "Untagged";
+				btnMoveMode.tag = "Untagged";
 				tut_move_wipe.tag = "Untagged";
 				break;
 			case "TUT_02": // 行動力説明
