@@ -71,11 +71,11 @@ namespace Peltevex.Scenes.DungeonSelect
                 if (onInfo != null) onInfo();
             });
 
-            // The floor array is sized only on first use; later refreshes of a reused row assume
-            // the same or fewer floors, and more floors than the first sizing would overrun it.
-            if (floorView == null)
+            // The floor array is sized on first use and grows, keeping its views, when a reused
+            // row later shows more floors than before.
+            if (floorView == null || floorView.Length < stage.floors.Length)
             {
-                floorView = new FloorItemView[ stage.floors.Length ];
+                Array.Resize(ref floorView, stage.floors.Length);
             }
 
             for (int i = 0; i < stage.floors.Length; i++)
