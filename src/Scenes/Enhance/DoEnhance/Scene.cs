@@ -160,11 +160,12 @@ namespace Peltevex.Scenes.Enhance.DoEnhance
 
 
 
-			// A failed setup sets connect_.error, which also stops the later lifecycle hooks.
+			// A failed setup sets connect_.error, which also stops the later lifecycle hooks; the
+			// loader's own error dialog takes the player on. A success never clears a request error.
 			AbInitLoader.Setup((bool _success) =>
 			{
 				setDoneProgress(ProgressID_Ab, true);
-				connect_.error = (!_success);
+				connect_.error |= !_success;
 			});
 		}
 
