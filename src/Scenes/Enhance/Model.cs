@@ -292,7 +292,10 @@ namespace Peltevex.Scenes.Enhance
 		public int ToItemId(int devilId)
 		{
 			int itemId = -1;
-			devilItemIdDict_.TryGetValue(devilId, out itemId);
+			if (!devilItemIdDict_.TryGetValue(devilId, out itemId))
+			{
+				itemId = -1;
+			}
 			return itemId;
 		}
 
