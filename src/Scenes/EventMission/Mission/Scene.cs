@@ -138,14 +138,14 @@ namespace Peltevex.Scenes.EventMission.Mission
 			{
 				connect_.RequestEventMissionMissionGet(model_.evt_id, (Http.EventMission.EventMissionMissionGetResponse _res, int res_code) => 
 				{
-					if (_res != null)
+					if (_res != null && res_code == 0)
 					{
 						model_.response = _res;
 					}
 					else
 					{
-						// A null response removes the background and goes to the title. The
-						// progress is still marked done.
+						// A null response or a nonzero result code removes the background and goes to
+						// the title. The progress is still marked done.
 						Game.EventMission.BGView.Remove();
 						Common.Static.ReturnTitle();
 					}
