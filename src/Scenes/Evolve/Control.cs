@@ -231,6 +231,7 @@ namespace Peltevex.Scenes.Evolve
 
                 case "ItemSimple":
                 case "DevilSimple":
+                case "DevilSkillSimple":
                     // Detail views are opened on top too, so the list is left as it is.
                     break;
                 default:
