@@ -250,9 +250,8 @@ namespace Peltevex.Scenes.Facility
             }
             model_ = model;
 
-            // Loops min(facs, scFacs) times and then searches by id, so with 12 buttons and 15
-            // server entries only the first 12 entries are applied.
-            for (int i = 0; i < Mathf.Min(facs.Length, scFacs.Length); ++i)
+            // Loops over every server entry and then searches the buttons by id.
+            for (int i = 0; i < scFacs.Length; ++i)
             {
                 var scFac = scFacs[i];
                 var fac = Array.Find(facs, t => (int)t.id == scFac.id);
