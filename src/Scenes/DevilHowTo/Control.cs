@@ -232,15 +232,16 @@ namespace Peltevex.Scenes.DevilHowTo
 	        // 三位一体のみ合体先なし
 	        races.Add(0);
 
-	        // Race ids 1 to 33 are tried, and a race counts only if it fuses with at least one
+	        // Sort ids 1 to 33 are tried, and a race counts only if it fuses with at least one
 	        // other race in the chart.
 	        for (int i = 1; i < 34; i++)
             {
 		        bool exist = false;
+		        int race_id = Context.FindDevilRaceIdBySortId(i);
 
 		        for(int j = 1; j < 34; j++)
                 {
-			        int type = model_.chart.GetRaceType(i,j);
+			        int type = model_.chart.GetRaceType(race_id,j);
 			        if (type != 0){
 				        exist = true;
 				        break;
@@ -249,9 +250,7 @@ namespace Peltevex.Scenes.DevilHowTo
 
 		        if (exist)
                 {
-			        // For each race that exists, the next id is taken by sort order (races.Count),
-			        // so the list follows sort-id order rather than the loop index i.
-			        int race_id = Context.FindDevilRaceIdBySortId(races.Count);
+			        // The list follows sort-id order.
 			        races.Add(race_id);
 		        }
 	        }

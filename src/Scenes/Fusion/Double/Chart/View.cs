@@ -40,26 +40,26 @@ namespace Peltevex.Scenes.Fusion.Double.Chart
 		}
 
 		/// <summary>
-		/// Builds the table from the chart. Index 0 of dvTbl is a placeholder so that table index i
-		/// lines up with sort id i for the headers.
+		/// Builds the table from the chart. Index 0 of dvTbl is a placeholder for the header row
+		/// and column.
 		/// </summary>
 		void Setup(Peltevex.Game.Fusion.Manager.FusionChart chart) {
 			var dvTbl = new List<int>();
 			dvTbl.Add(0);
 			// Sort ids 1 to 33 are probed, and a row is kept only if it has at least one nonzero
-			// result. Kept rows take consecutive sort ids from dvTbl.Count, so with three empty
-			// rows there are 31 entries plus the placeholder.
+			// result. Kept rows store the race id of their own sort id, so with three empty
+			// rows there are 31 entries including the placeholder.
 			for(int idx=1; idx<34; ++idx) {
+				int devilId = Peltevex.Common.Context.FindDevilRaceIdBySortId(idx);
 				var empty = true;
 				for(int jdx=1; jdx<34; ++jdx) {
-					int min = chart.GetRaceType(idx, jdx);
+					int min = chart.GetRaceType(devilId, jdx);
 					if(min != 0) {
 						empty = false;
 						break;
 					}
 				}
 				if(empty) continue;
-				int devilId = Peltevex.Common.Context.FindDevilRaceIdBySortId(dvTbl.Count);
 				dvTbl.Add(devilId);
 			}
 
@@ -72,20 +72,19 @@ namespace Peltevex.Scenes.Fusion.Double.Chart
 					var dv_b = dvTbl[jdx];
 					if(idx == 0 && jdx == 0) continue;		// 左上の空白
 					if(idx == 0) {			// 先頭行
-						var item = ItemView.Create(Peltevex.Common.Context.FindDevilRaceNameBySortId(jdx), contentH, ItemView.Type.Horizontal);
+						var item = ItemView.Create(Peltevex.Common.Context.FindDevilRaceName(dv_b), contentH, ItemView.Type.Horizontal);
 						tbl[idx][jdx] = item;
 						// Copies the loop index so that each closure highlights its own column
 						// rather than the final value of jdx.
 						var tmp = jdx;
 						item.onClick = () => { HilightH(tmp); };
 					} else if(jdx == 0) {       // 先頭列
-						var item = ItemView.Create(Peltevex.Common.Context.FindDevilRaceNameBySortId(idx), contentV, ItemView.Type.Vertical);
+						var item = ItemView.Create(Peltevex.Common.Context.FindDevilRaceName(dv_a), contentV, ItemView.Type.Vertical);
 						tbl[idx][jdx] = item;
 						var tmp = idx;
 						item.onClick = () => { HilightV(tmp); };
 					} else {	// 本体
-						// Cells look up by race id (dv_a, dv_b), while the header probe above
-						// looks up by loop index.
+						// Cells look up by race id (dv_a, dv_b), like the probe above.
 						var min = chart.GetRaceType(dv_a, dv_b);
 						var item = ItemView.Create(Peltevex.Common.Context.FindDevilRaceName(min), contentGrid, ItemView.Type.Normal);
 						tbl[idx][jdx] = item;
