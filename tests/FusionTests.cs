@@ -191,6 +191,7 @@ namespace Tests
 				Tap(501);
 				Assert.True(game.RunTo("Fusion.Double.FromResult.SelectResult", 300));
 				Engine.Run(30);
+				Assert.Contains("fusion_result_info_comb", Booted.Texts());   // the info bar is back
 				((UnityEngine.UI.Toggle)Art.Field(pair, "tglClick")).isOn = true;
 				Engine.Run(10);
 				Click(Find<Peltevex.Scenes.Fusion.Double.FromResult.SelectResult.View>(), "btnFusion");
@@ -203,6 +204,8 @@ namespace Tests
 				Reveal(game, "I am Cerberus. Henceforth I guard you.");
 				Assert.True(Host.BootScene.Press("devil_ui/btnExit"));
 				Assert.True(game.RunTo("Fusion.Double.FromResult", 300));
+				Engine.Run(30);
+				Assert.Contains("fusion_result_info_1", Booted.Texts());   // the list's info bar is back too
 			}
 		}
 

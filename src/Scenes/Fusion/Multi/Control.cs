@@ -52,6 +52,9 @@ namespace Peltevex.Scenes.Fusion.Multi  {
 				info_bar = Peltevex.Game.InfoBarView.Create (TALVORA.Text.Manager.GetText ("fusion_multi_info"), view_.transform);
 				btnBack_ = ButtonBack.Create (view_.transform, null);
 			} else {
+				if (info_bar == null) {
+					info_bar = Peltevex.Game.InfoBarView.Create (TALVORA.Text.Manager.GetText ("fusion_multi_info"), view_.transform);
+				}
 				// These overlays leave the list view alive, so only the changed devil and the info
 				// bar are refreshed rather than every recipe.
 				if (addSceneId == "DevilSimple" || addSceneId == "DevilSkillSimple" || addSceneId == "Fusion.Multi.Confirm") {

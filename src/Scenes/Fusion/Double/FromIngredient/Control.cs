@@ -74,6 +74,9 @@ namespace Peltevex.Scenes.Fusion.Double.FromIngredient
             }
             else
             {
+                if (info_bar == null)
+                    info_bar = Peltevex.Game.InfoBarView.Create(TALVORA.Text.Manager.GetText("fusion_double_info"), view_.transform);
+
                 // Returning from a detail or confirm screen keeps the current order and scroll;
                 // any other return re-sorts and shows the canvas again.
                 switch (nextSceneId)

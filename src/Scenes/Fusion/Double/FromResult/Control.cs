@@ -21,8 +21,8 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult
 		}
 		
 		/// <summary>
-		/// A null view means first entry, so the list, info bar and back button are built once;
-		/// later entries only rebuild data and restart the existing view.
+		/// A null view means first entry, so the list and back button are built once;
+		/// later entries recreate the info bar, rebuild data and restart the existing view.
 		/// </summary>
 		public void OnStart ( string fromScene )
 		{
@@ -43,6 +43,9 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult
 			}
 			else
 			{
+				if ( info_bar == null )
+					info_bar = Game.InfoBarView.Create( TALVORA.Text.Manager.GetText("fusion_result_info_1"), view_.transform );
+
 				switch ( fromScene )
 				{
 					// Returning from the creature detail popup keeps the list as it was, because
@@ -129,7 +132,7 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult
 			btnBack_.onClick = null;
 			view_.onFusionLimit = null;
 
-			// The info bar is closed and dropped here because OnStart creates it only on first
+			// The info bar is closed and dropped here; OnStart creates it again on the next
 			// entry.
 			if ( info_bar != null )
 			{

@@ -45,6 +45,9 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult.SelectResult
 			}
 			else
 			{
+				if ( info_bar == null )
+					info_bar = Game.InfoBarView.Create( TALVORA.Text.Manager.GetText("fusion_result_info_comb"), view_.transform );
+
 				switch ( addSceneName )
 				{
 					case "DevilSimple":
