@@ -73,7 +73,7 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult.SelectResult
 		public void Restart()
 		{
 			//1回もセットアップされていなかったら終了
-			if( !isSetup ) return;
+			if( pair == null ) return;
 			//アニメーション再開
 			anim.SetTrigger( "entry" );
 			//ペアボタンを元に戻す
@@ -82,7 +82,7 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult.SelectResult
 			// while the scene was away.
 			if( btnB != null ) btnB.Restart();
 			//一度削除したものを再作成
-			if( pair != null ) Refresh( pair );
+			if( pair != null ){ isSetup = true; Refresh( pair ); }
 		}
 
 		public void Selected( bool flag )
@@ -238,13 +238,12 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult.SelectResult
 			if(from == to) return;
 			//置き換えデーモンの取得
 			SCDevil to_devil = fusionMng.GetStockDevilUniq(to);
-			// listA[0] and listB[0] are read without a length check, so each stock list must hold
-			// at least one creature.
+			// Each shown creature is looked up by the id currently held in the pair.
 			SCDevil[] listA = fusionMng.GetStockDevil( pair.a, 0L );
-			devilA = listA[0];
+			devilA = fusionMng.GetStockDevilUniq( pair.uniqA );
 			
 			SCDevil[] listB = fusionMng.GetStockDevil( pair.b, devilA.uniq );
-			devilB = listB[0];
+			devilB = fusionMng.GetStockDevilUniq( pair.uniqB );
 
 			//対象が素材Aか素材Bかを判定して、置き換え
 			if( pair.uniqA == from ){
