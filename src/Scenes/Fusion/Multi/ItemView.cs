@@ -68,7 +68,10 @@ namespace Peltevex.Scenes.Fusion.Multi
 
 			foreach (var b in btns)
 			{
-				b.Restart();
+				if (b != null)
+				{
+					b.Restart();
+				}
 			}
 		}
 
