@@ -284,7 +284,7 @@ namespace Peltevex.Scenes.Fusion {
 			devilObjs = new GameObject[mdls.Length];
 			for (int i = 0; i < mdls.Length; i++) {
 				GameObject source = LoadDevil(mdls[i]);
-				// A missing asset leaves a null entry in devilObjs. UpdateCamera still reads the
+				// A missing asset leaves a null entry in devilObjs; UpdateCamera skips a null
 				// last entry.
 				if (source == null) {
 					continue;
@@ -452,7 +452,7 @@ namespace Peltevex.Scenes.Fusion {
 			bool skipUpdate = false;
 			if (camera_anim.GetCurrentAnimatorStateInfo(0).shortNameHash == endStateHash && devilObjs != null) {
 				GameObject followTarget = devilObjs[devilObjs.Length - 1];
-				if (followTarget.activeSelf) {
+				if (followTarget != null && followTarget.activeSelf) {
 					DevilAttributes devAtt = followTarget.GetComponent<DevilAttributes>();
 
 					Vector3 vec = devAtt.cameraTarget_.position - src_camera.transform.position + camera_anim.transform.localPosition;
