@@ -132,9 +132,7 @@ namespace Peltevex.Scenes.GachaScene
         {
             // Fires next_entry every time the object is enabled, so anim must be assigned.
             anim.SetTrigger("next_entry");
-            if(this.onAnim != null){
-                this.onAnim();
-            }
+            PlayAnim();
         }
     }
 }
