@@ -84,8 +84,8 @@ namespace Peltevex.Scenes.GachaScene.GachaResult{
 		}
 
 		public void TutorialSet(){
-			// itemViews is left unset for DEVIL_ONLY, so this guard does not cover that layout.
-			if (itemViews.Length > 0)
+			// itemViews is left empty for DEVIL_ONLY, so the first cell is checked as well.
+			if (itemViews.Length > 0 && itemViews[0] != null)
 				itemViews[0].TutorialSet();
 		}
 
