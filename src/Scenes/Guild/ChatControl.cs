@@ -49,15 +49,6 @@ namespace Peltevex.Scenes.Guild
 			int num = 0;
 			for (int num2 = 0; num2 < this.activeCharas.Length; num2++)
 			{
-				KeyValuePair<SCMemberData, ChatManager.ChatData> keyValuePair = this.GetLastChat(num, list, messageGuildList);
-				if (keyValuePair.Key == null)
-				{
-					break;
-				}
-				this.activeCharas[num2].Setup(keyValuePair.Key, keyValuePair.Value);
-				// Marks the chat as shown so the next check does not replay it; waiting slots are
-				// not marked.
-				this.Comment(keyValuePair.Value);
 				this.activeCharas[num2].onSelect = delegate(int _userId)
 				{
 					if (this.onSelectPlayer != null)
@@ -65,16 +56,19 @@ namespace Peltevex.Scenes.Guild
 						this.onSelectPlayer(_userId);
 					}
 				};
+				KeyValuePair<SCMemberData, ChatManager.ChatData> keyValuePair = this.GetLastChat(num, list, messageGuildList);
+				if (keyValuePair.Key == null)
+				{
+					continue;
+				}
+				this.activeCharas[num2].Setup(keyValuePair.Key, keyValuePair.Value);
+				// Marks the chat as shown so the next check does not replay it; waiting slots are
+				// not marked.
+				this.Comment(keyValuePair.Value);
 				num++;
 			}
 			for (int num3 = 0; num3 < this.waitCharas.Length; num3++)
 			{
-				KeyValuePair<SCMemberData, ChatManager.ChatData> keyValuePair2 = this.GetLastChat(num, list, messageGuildList);
-				if (keyValuePair2.Key == null)
-				{
-					break;
-				}
-				this.waitCharas[num3].Setup(keyValuePair2.Key, keyValuePair2.Value);
 				this.waitCharas[num3].onSelect = delegate(int _userId)
 				{
 					if (this.onSelectPlayer != null)
@@ -82,6 +76,12 @@ namespace Peltevex.Scenes.Guild
 						this.onSelectPlayer(_userId);
 					}
 				};
+				KeyValuePair<SCMemberData, ChatManager.ChatData> keyValuePair2 = this.GetLastChat(num, list, messageGuildList);
+				if (keyValuePair2.Key == null)
+				{
+					continue;
+				}
+				this.waitCharas[num3].Setup(keyValuePair2.Key, keyValuePair2.Value);
 				num++;
 			}
 		}
