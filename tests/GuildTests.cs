@@ -138,7 +138,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void LeaderHandsTheClubToAMemberAndReturnsToTheClubHome()
+		public void LeaderHandsTheClubToAMemberAndReturnsToTheMenuAsAMember()
 		{
 			if (Booted.Fresh(this)) return;
 			using (var game = ToMenu())
@@ -153,9 +153,12 @@ namespace Tests
 				Assert.Equal("501", set.Get("id"));
 				Assert.Equal("100002", set.Get("user_id"));
 				game.Server.ClearRequests();
+				Assert.Equal("Guild.LeaderSet", Booted.Current);   // left only when the finished dialog closes
 				Assert.Contains("guild_leaderset_finished_msg", Dialog(0));
-				To(game, "Guild");
-				Assert.NotNull(game.Server.Last("Guild"));   // the club home asks again who leads
+				To(game, "Guild.Menu");   // back once, to the menu, now as a member
+				Press("guild_menu_ui/btnLeaderDisband", 5);
+				Assert.Empty(UnityEngine.Object.FindObjectsOfType<Peltevex.Common.UI.Dialog.View>());
+				Assert.Equal("Guild.Menu", Booted.Current);
 			}
 		}
 

@@ -117,8 +117,8 @@ namespace Peltevex.Scenes.Guild.LeaderSet
 
 				string _targetName = model_.FindName(userId);
 
-				// The finished dialog's close handler also calls OnNextScene, so the scene is left
-				// both right away and on close.
+				// The finished dialog's close handler calls OnNextScene, so the scene is left
+				// only once the dialog is closed.
 				System.Action _success = () => {
 
 					new Common.UI.Dialog.Control(null,
@@ -133,7 +133,6 @@ namespace Peltevex.Scenes.Guild.LeaderSet
 			                                     Common.UI.Dialog.Size.Auto,
 			                                     Common.UI.Dialog.Button.Close);
 
-					scene_.OnNextScene();
 				};
 
 				System.Action _decide = () => {
