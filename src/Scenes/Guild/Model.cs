@@ -462,8 +462,10 @@ namespace Peltevex.Scenes.Guild {
 		/// <returns>The member.</returns>
 		/// <param name="userId">User identifier.</param>
 		public SCMemberData FindMember(int userId) {
-			// When no member list is loaded, Members is null and Array.Find throws
-			// ArgumentNullException instead of returning null.
+			// When no member list is loaded, Members is null and null is returned.
+			if (Members == null) {
+				return null;
+			}
 			return System.Array.Find(Members, t => t.user_id == userId);
 		}
 
