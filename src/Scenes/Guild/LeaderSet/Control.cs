@@ -155,12 +155,12 @@ namespace Peltevex.Scenes.Guild.LeaderSet
 				                             null,
 				                             (int _value) => {
 
-					// Only button value 1 confirms; any other value cancels and rebinds the
-					// handlers.
+					// Only button value 1 confirms; any other value cancels and restarts
+					// control.
 					if (_value == 1){
 						_decide();
 					}else{
-						StartControl();
+						scene_.OnStartControl();
 					}
 				                             },
 				                             Common.UI.Dialog.Size.Auto,

@@ -102,9 +102,8 @@ namespace Peltevex.Scenes.Guild.Remove {
 							num = model_.OtherMembers.Length;
 						}
 						view.ChangeSortButton(model_.SortName, num, model_.memberMax, Model.Scene.Remove);
-						StartControl();
+						this.scene_.OnStartControl();
 					}, Dialog.Size.Auto, Dialog.Button.Close);
-					StartControl ();
 				};
 				// 決定
 				Action _decide = () => {
@@ -138,7 +137,7 @@ namespace Peltevex.Scenes.Guild.Remove {
 					if (_value == 1) {
 						_decide();
 					} else {
-						this.StartControl();
+						this.scene_.OnStartControl();
 					}
 				}, Dialog.Size.Auto, Dialog.Button.OkCancel);
 			};
