@@ -93,7 +93,11 @@ namespace Peltevex.Scenes.Helper
            ============================================== */
         public void Refresh(SCHelper _helper)
         {
-            currentItemView.Setup(_helper, exp_);
+            if ((_helper == null) != (currentItemView == itemView)) {
+                Setup(_helper);
+                return;
+            }
+            currentItemView.Refresh(_helper, exp_);
         }
     }
 }
