@@ -160,10 +160,12 @@ namespace Peltevex.Scenes.Helper
                         this.onFriend(friend);
                     });
 
-                    // An empty message leaves the previous text in place, and newlines are
+                    // An empty message clears the text, and newlines are
                     // stripped to keep it on one line.
                     if (!string.IsNullOrEmpty(helper.friend.msg)) {
                         txtMsg.text = helper.friend.msg.Replace("\n", "");
+                    } else {
+                        txtMsg.text = "";
                     }
 
                 }
