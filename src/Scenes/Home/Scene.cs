@@ -106,7 +106,7 @@ namespace Peltevex.Scenes.Home
 
 		public override void OnStartControl()
 		{
-			if ( connect_.error || abError ) return;
+			if ( connect_.error || abError || connect_ar_reward.error ) return;
 			this.enableBack = true;
 			this.control_.StartControl();
 		}
