@@ -361,8 +361,8 @@ namespace Peltevex.Scenes.Home
 			for(int idx = 0; idx < this.bannerOffIcon.Length; idx++){
 				this.bannerOffIcon[idx].SetActive(true);
 			}
-			// bannerOffIcon needs an entry for every banner index shown.
-			this.bannerOffIcon[index].SetActive(false);
+			// Banners beyond the number of off icons leave every off icon shown.
+			if(index < this.bannerOffIcon.Length) this.bannerOffIcon[index].SetActive(false);
 
 			//　バナーが入れ替わったらイベントを通知する
 			if(this.onChangeBanner != null)
