@@ -91,10 +91,12 @@ namespace Peltevex.Scenes.ItemList
                 // show the normal or material layout.
                 if (item_data.list_type == 5)
                 {
+                    base_normal.SetActive(false);
                     SettingResource(item_data);
                 }
                 else
                 {
+                    base_resource.SetActive(false);
                     if (item_data.list_type == 4)
                     {
                         SettingMaterial(item_data);
@@ -109,6 +111,10 @@ namespace Peltevex.Scenes.ItemList
             }
             // Clears old listeners first, or a refreshed row would fire several actions per tap.
             use_btn.onClick.RemoveAllListeners();
+            if (this.rarityView != null)
+            {
+                this.rarityView.gameObject.SetActive(false);
+            }
             switch (item_data.list_type)
             {
                 case 1:
