@@ -737,7 +737,7 @@ namespace Peltevex.Scenes.LoginBonus
             if (length >= 2)
             {
                 // 日が最終日か判定
-                int index = isLastDay ? 2 : 0;
+                int index = (isLastDay && length >= 4) ? 2 : 0;
 
                 string charaNameAB = length >= 5 ? param[4] : null;
                 
