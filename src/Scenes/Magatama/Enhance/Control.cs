@@ -115,9 +115,9 @@ namespace Peltevex.Scenes.Magatama.Enhance
             {
                 res_code = res_code_;
             });
-            // Only positive codes are treated as failure here; control comes back and nothing
+            // Any non-zero code is treated as failure here; control comes back and nothing
             // changes.
-            if (res_code > 0)
+            if (res_code != 0)
             {
                 StartControl();
                 yield break;
