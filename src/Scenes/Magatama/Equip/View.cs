@@ -701,11 +701,10 @@ namespace Peltevex.Scenes.Magatama.Equip
 						// definition fails on that earlier line.
 						if (bd != null && series != null) {
 							Peltevex.Game.Magatama.Utility.LoadImage(maga_icon[i], maga_back[i], maga);
-							// The rarity view is created only while none exists, which stops it
-							// from being added twice on repeated refreshes.
-							if (equipMagaRarity[i] == null) {
-								equipMagaRarity[i] = Rarity.Create(bd.rarity, maga_rare[i]);
-							}
+							// The rarity view is rebuilt each time, which stops it from being
+							// added twice on repeated refreshes.
+							ObjectUtil.destroyChildren(maga_rare[i]);
+							equipMagaRarity[i] = Rarity.Create(bd.rarity, maga_rare[i]);
 						}
 						maga_lv_txt[i].text = Text.GetText("game_level", string.Empty);
 						maga_lv_val[i].text = maga.lv.ToString();
