@@ -63,7 +63,7 @@ namespace Peltevex.Scenes.Magatama.SelectDevil
                 model.tutorialEquip = false;
                 RefreshDevils(devils);
             }
-            else if (needRefresh(devils) || forceRefresh) {
+            else if (devils != null && (needRefresh(devils) || forceRefresh)) {
                 RefreshDevils(devils);
             }
 
