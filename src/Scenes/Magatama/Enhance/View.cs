@@ -113,7 +113,7 @@ namespace Peltevex.Scenes.Magatama.Enhance
 		{
 			if( charaView != null )
 			{
-				charaView.Hide();
+				charaView.Show();
 			}
 			canvas.enabled = true;
 		}

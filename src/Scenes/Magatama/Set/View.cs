@@ -63,9 +63,8 @@ namespace Peltevex.Scenes.Magatama.Set
         override public void Show()
         {
             if (charaView != null) {
-                // Show also calls Hide on the character view, so Restart leaves the character
-                // hidden exactly as End does.
-                charaView.Hide();
+                // Show brings the character view back, so Restart undoes what End hid.
+                charaView.Show();
             }
         }
 
