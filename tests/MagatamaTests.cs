@@ -242,6 +242,30 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void GearBoxFromThePresentsThatBringsNoGemStillClosesBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				game.Server.Reply("PresentRecv", "{ \"res_code\": 0, \"present_list\": [], \"rec_list\": [ { \"type\": 2, \"id\": 1000, \"num\": 5 } ], \"is_receive_failed\": false }");   // no entry carries a gem
+				Assert.True(Host.BootScene.Press("home_ui/btn"));
+				Assert.True(game.RunTo("Present", 600));
+				Engine.Run(30);
+				var row = UnityEngine.Object.FindObjectsOfType<Peltevex.Scenes.Present.ItemView>().First(v => Booted.Texts(v).Contains("Gear box"));
+				Press(row, "itemPrefab(Clone)/btnPresent");
+				Assert.True(game.RunTo("MagatamaBox.Confirm", 300));   // box 5 has no part or series choice
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("magatama_box_confirm_ui/btn_decision"));
+				Engine.Run(30);
+				Assert.Equal("78", game.Server.Last("PresentRecv").Get("uniq_id"));
+				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.MagatamaBox.Confirm.View>());
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));   // close
+				Assert.True(game.RunTo("Present", 300));
+			}
+		}
+
 		// From the hub's gear choice to the equip screen of that devil, with the gear dialog layer idle.
 		static void ToEquip(Booted game, long uniq)
 		{

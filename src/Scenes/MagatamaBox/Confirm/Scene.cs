@@ -210,8 +210,8 @@ namespace Peltevex.Scenes.MagatamaBox.Confirm
 					if (_res.rec_list != null)
 					{
 						// Only the first entry that carries a bead is used. If rec_list has no
-						// such entry, Array.Find returns null and the .mgtm access throws.
-						mgtm = Array.Find(_res.rec_list, T => T.mgtm != null).mgtm;
+						// such entry, mgtm stays null.
+						mgtm = Array.Find(_res.rec_list, T => T.mgtm != null)?.mgtm;
 					}
 					connectEnd(mgtm);
 				}

@@ -130,7 +130,8 @@ namespace Peltevex.Scenes.MagatamaBox.Confirm
 		{
 			// Shows the obtained bead and hides the decide button so the choice cannot be
 			// confirmed again.
-			mgtm_simple_view = MagatamaSimple.View.Create(result, false, false, 1.0f, trs_magatama_simple);
+			if (result != null)
+				mgtm_simple_view = MagatamaSimple.View.Create(result, false, false, 1.0f, trs_magatama_simple);
 			btn_decision.gameObject.SetActive(false);
 
 			// 戻るボタン.
