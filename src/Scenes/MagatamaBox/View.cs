@@ -248,7 +248,6 @@ namespace Peltevex.Scenes.MagatamaBox
 					string effVal = Context.GetMagatamaEffectValue(series.set_eff);	// 効果値
 					txt_series_desc.Text = TALVORA.Text.Manager.GetText("magatama_series_eff_list_percent", new object[]{ num, effType, effVal }) + "\n" + series.set_eff.effect_desc;	//  セット［数］:効果種別+効果値
 				}
-				anim_series.SetTrigger("txt_entry");
 			}
 			else
 			{
