@@ -92,9 +92,12 @@ public class Control : MonoBehaviour{
             // recovery selector opens and no scene changes.
             if (user.ap >= quest.ap)
             {
-                // The chosen quest is written into the shared area argument before leaving, so it
-                // is carried by that argument object.
-                model_.argArea.quest = quest;
+                // The chosen quest is written into the shared area argument, when one exists, before
+                // leaving, so it is carried by that argument object.
+                if (model_.argArea != null)
+                {
+                    model_.argArea.quest = quest;
+                }
                 Peltevex.Sys.Scene.Attribute attr = Peltevex.Sys.Scene.Attribute.Backable;
                 //********************************************************
                 //! ストーリークエスト・キャラクシナリオは設定を反転させる
@@ -114,7 +117,7 @@ public class Control : MonoBehaviour{
                         false,
                         false,
                         false,
-                        model_.argArea.chara_quest_idx,
+                        model_.argArea != null ? model_.argArea.chara_quest_idx : -1,
                         0
                     );
                     attr.arg = new Peltevex.Scenes.Drama.Argument(quest.drm, "Map", childAttr, quest.id);
