@@ -39,7 +39,7 @@ namespace Peltevex.Scenes.Map.QuickList
                     {
                         for (int i = 0; i < quick.logs.Length; ++i)
                         {
-                            if (quick.logs[i].qst == search_story)
+                            if (quick.logs[i] != null && quick.logs[i].qst == search_story)
                             {
                                 return quick.logs[i];
                             }
@@ -57,7 +57,7 @@ namespace Peltevex.Scenes.Map.QuickList
                     {
                         for (int i = 0; i < quick.logs.Length; ++i)
                         {
-                            if (quick.logs[i].qsd == search_dungeon)
+                            if (quick.logs[i] != null && quick.logs[i].qsd == search_dungeon)
                             {
                                 return quick.logs[i];
                             }
