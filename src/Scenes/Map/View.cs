@@ -344,8 +344,8 @@ namespace Peltevex.Scenes.Map
 
 			// アイテムの生成
 			this.itemViewArray = new ItemView[scDungeons.Length];
-			// Slots in itemViewArray for ids missing from the prefab stay null; the hit-rect loop
-			// and OpenAnim read every slot without a null check.
+			// Slots in itemViewArray for ids missing from the prefab stay null here and are
+			// removed after the loop, so the hit-rect loop and OpenAnim only see created items.
 			for(int i = 0; i < this.dungeonArray.Length && i < scDungeons.Length; ++i)
 			{
 				Http.Map.SCDungeon scDungeon = scDungeons[i];
@@ -369,6 +369,8 @@ namespace Peltevex.Scenes.Map
 				};
 			}
 
+
+			this.itemViewArray = Array.FindAll(this.itemViewArray, (ItemView v) => v != null);
 
 			// ふきだしの設定
 			var hitRectArray = new RectTransform[this.itemViewArray.Length];
@@ -532,9 +534,8 @@ namespace Peltevex.Scenes.Map
 			this.limitX = -(this.rtrsFocusLimit.sizeDelta.x - (this.rtrsFocusFit.rect.xMax - this.rtrsFocusNoneFit.rect.xMax) *2); 
 			if (this.rtrsContent.anchoredPosition.x <this.limitX) {
 				this.rtrsContent.anchoredPosition = new Vector2(this.limitX, this.rtrsContent.anchoredPosition.y);
-				// Sets diff.x to the limit value itself, not to zero; the end check uses this
-				// value.
-				diff.x = limitX;
+				// While clamped, the x difference is zeroed so the end check can still pass.
+				diff.x = 0;
 			}
 
 			//右左を制限してもmagnitudeはスライドでズレるのでチェック入れとく。
