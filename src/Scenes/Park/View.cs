@@ -295,6 +295,8 @@ namespace Peltevex.Scenes.Park
             // Positive anchored x would pull the map past its left edge, so it is clamped to 0.
             if (0 < this.rtrsContent.anchoredPosition.x) {
                 this.rtrsContent.anchoredPosition = new Vector2(0, this.rtrsContent.anchoredPosition.y);
+                // While clamped, the x difference is zeroed so the end check can still pass.
+                diff.x = 0;
             }
             // Within 0.1 units it snaps to the target and stops, since the lerp alone never quite
             // arrives.
