@@ -120,7 +120,7 @@ namespace Peltevex.Scenes.Pvp
         {
             // On the first start with pending server messages, the messages are shown one by one
             // and control is restarted once they close; callbacks are wired only on that second
-            // pass. isFirst stays true when there are no messages.
+            // pass. isFirst is cleared on the first pass either way.
             if (isFirst && IsDialogMessages())
             {
                 isFirst = false;
@@ -132,6 +132,8 @@ namespace Peltevex.Scenes.Pvp
 
                 return;
             }
+
+            isFirst = false;
 
             btnBack_.onClick = () =>
             {
@@ -318,9 +320,9 @@ namespace Peltevex.Scenes.Pvp
                     }
                     else
                     {
-                        // On a cache hit, finishAction is called directly, so control is not
-                        // restarted here, unlike in the Rival and Log branches.
-                        finishAction?.Invoke(true);
+                        // On a cache hit, control is restarted here, as in the Rival and Log
+                        // branches.
+                        finish?.Invoke(true);
                     }
                     break;
                 case View.Tab.Rival:
@@ -387,20 +389,20 @@ namespace Peltevex.Scenes.Pvp
                     break;
                 case View.Tab.Ranking:
                     // The season ranking pages cover ranks 1-10, 11-50 and 51-100, each cached in
-                    // seasonRanking under its type value. These calls get the raw finishAction, so
-                    // control is not restarted for them.
+                    // seasonRanking under its type value. These calls get finish, so control is
+                    // restarted for them.
                     var type = (View.RankingType)sub;
 
                     switch (type)
                     {
                         case View.RankingType.SeasonHigh:
-                            ConnectSeasonRanking(type, 1, 10, finishAction);
+                            ConnectSeasonRanking(type, 1, 10, finish);
                             break;
                         case View.RankingType.SeasonMiddle:
-                            ConnectSeasonRanking(type, 11, 50, finishAction);
+                            ConnectSeasonRanking(type, 11, 50, finish);
                             break;
                         case View.RankingType.SeasonLow:
-                            ConnectSeasonRanking(type, 51, 100, finishAction);
+                            ConnectSeasonRanking(type, 51, 100, finish);
                             break;
 
                         case View.RankingType.History:
