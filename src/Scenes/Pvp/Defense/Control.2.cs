@@ -242,6 +242,8 @@ namespace Peltevex.Scenes.Pvp.Defense
         public void StopControl()
         {
             btnBack_.onClick = null;
+            view_.onClickSummoner = null;
+            view_.onClickDefenseTest = null;
             view_.onLongPressSummoner = null;
             view_.onLongPressDevil = null;
             view_.onClickDevil = null;
