@@ -69,6 +69,15 @@ namespace Peltevex.Scenes.Pvp
 			}
 			else
 			{
+				trsSummonerRoot.gameObject.SetActive(true);
+				SetupDevilsEnable(true);
+				foreach (GameObject go in this.goUnopenInvisibleList)
+				{
+					if (go != null)
+					{
+						go.SetActive(true);
+					}
+				}
 				SetupRival(rival.user.name, rival.user.img);
 				// The -1 is passed through as given; its meaning is not defined here.
 				SetupDevils(new SetupPvpDevilsParam(-1, rival.devils));
