@@ -127,11 +127,13 @@ namespace Peltevex.Scenes.ReadBack.Chapter
 
             if ( this.btn != null )
             {
+                // Cleared first because tiles are reused by the scroller and would otherwise
+                // collect click handlers.
+                this.btn.onClick.RemoveAllListeners();
+
                 if ( unlocked == true )
                 {
-                    // Cleared first because tiles are reused by the scroller and would otherwise
-                    // collect click handlers.
-                    this.btn.onClick.RemoveAllListeners();
+                    if ( this.trsLock != null ) { this.trsLock.gameObject.SetActive( false ); }
                     this.btn.onClick.AddListener
                     (
                         () =>
@@ -145,8 +147,8 @@ namespace Peltevex.Scenes.ReadBack.Chapter
                 }
                 else if ( this.trsLock != null )
                 {
-                    // The lock is only ever switched on here, so a reused tile that was locked
-                    // stays locked.
+                    // The lock is switched on here and off for released chapters, since tiles are
+                    // reused.
                     this.trsLock.gameObject.SetActive( true );
                 }
             }
