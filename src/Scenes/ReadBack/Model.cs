@@ -227,7 +227,7 @@ namespace Peltevex.Scenes.ReadBack
                 if ( ( id / 10 ) % 100 >= 1 && ( ( id / 10 ) % 100 <= 4 ) )
                 {
                     // シンデレラ達成報酬ダンジョンドラマは2桁目で改装を表す
-                    return TALVORA.Text.Manager.GetText( "event_mission_drama_heading", id / 1000, ( id / 100 ) % 10, ( ( id / 10 ) % 100 ) - 9 );
+                    return TALVORA.Text.Manager.GetText( "event_mission_drama_heading", id / 1000, ( id / 100 ) % 10, ( id / 10 ) % 100 );
                 }
                 else
                 {
