@@ -116,7 +116,7 @@ namespace Peltevex.Scenes.Result.Page
 			// The else branch is reached only when helper is null.
 			if( assist.helper != null ){
 				assistDevilView = Peltevex.Game.Devil.IconSView.Create( assist.helper , assistDevil , string.Empty , false ) ;
-			} else if( assist.helper.id != 0 ) {
+			} else if( assist.helper != null && assist.helper.id != 0 ) {
 				assistDevilView = Peltevex.Game.Devil.IconSView.Create( assist.helper.id , assistDevil , string.Empty , true ) ;
 			}
 			if ( assistDevilView != null ) {
