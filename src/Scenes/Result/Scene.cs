@@ -485,9 +485,9 @@ namespace Peltevex.Scenes.Result
                                 {
                                     ModelDevil devil = group.getUnitByIndex(j);
 
-                                    // This lookup assumes data.reward and its dvl array are
-                                    // present.
-                                    var find = System.Array.Find(data.reward.dvl, (T) => { return T.uniq == devil.Uniq; });
+                                    // This lookup assumes data.reward is present; a missing dvl
+                                    // array counts as not found.
+                                    var find = data.reward.dvl != null ? System.Array.Find(data.reward.dvl, (T) => { return T.uniq == devil.Uniq; }) : null;
                                     if (find != null)
                                     {
                                         devils[devilIndex] = find;
