@@ -51,7 +51,7 @@ namespace Peltevex.Scenes.Shop {
                 btn_banner.onClick.AddListener(() => {
                     // Reads view_idx when clicked, so the id follows the banner chosen by
                     // ChangeImg.
-                    if (onClickBanner != null) 
+                    if (onClickBanner != null && this.banners != null && view_idx < this.banners.Length) 
                         onClickBanner(this.banners[view_idx].id);
                 });
             }
