@@ -152,9 +152,9 @@ namespace Peltevex.Scenes.SkillPoint.DoSkillPoint {
 
 			// 共通ABの取得リクエストを作成
 			AbInitLoader.Setup( (_success) => {
-				// Only a failed shared asset setup sets connect_.error. That flag makes the
+				// A failed shared asset setup also sets connect_.error. That flag makes the
 				// lifecycle hooks and Loading bail out.
-				connect_.error = !_success;
+				connect_.error = connect_.error || !_success;
 				setDoneProgress(ProgressID_Ab, true);
 			});
 		}
