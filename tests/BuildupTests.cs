@@ -619,6 +619,31 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SkillPointWorksWithoutAMonsterItemList()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				game.Server.Reply("LearnPointGet", Json("LearnPointGet").Replace("\"devil_item\": [],", ""));   // the server sends no monster item list
+				Art.Prefab("Prefabs/SkillPoint/learn_point_ui").tag = "fusion_ui";   // the list's canvas, which the next screens find by its tag
+				Rows<Peltevex.Scenes.SkillPoint.Confirm.View>("Prefabs/SkillPoint/learn_point_confirm_ui", "btnRoot");
+				Menu(game, "learn_root", null);
+				Menu(game, "choose_01_root", "SkillPoint");
+				var view = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SkillPoint.View>();
+				((Animator)Art.Field(view, "baseDevilAnim")).Play("buildup_devil_root_wait");   // the base panel's idle state, its controller's default
+				Tap(503);
+				Tap(533);
+				Assert.Equal(new[] { "27" }, Texts("afterSkillPointText"));   // 20, + 5 + grade 10 / 5 for the same devil
+				Assert.True(Host.BootScene.Press("learn_point_ui/okButton"));
+				Engine.Run(30);
+				Assert.Equal("SkillPoint.Confirm", Booted.Current);
+				Assert.True(Host.BootScene.Press("learn_point_confirm_ui/btnYes"));
+				Engine.Run(30);
+				Assert.Equal(new[] { "533" }, game.Server.Last("LearnPointGetExec").GetAll("ingredient_devils"));
+			}
+		}
+
+		[Fact]
 		public void DevilSaleSellsTheChosenDevilsForMaccaAndTickets()
 		{
 			if (Booted.Fresh(this)) return;

@@ -160,7 +160,7 @@ namespace Peltevex.Scenes.SkillPoint {
 			SCDevil d = this.FindDevil(uniq);
 			if (d != null) {
 				// 魔王アイテムを所持していたら素材にできる
-				if (this.devilItems_.Length > 0) {
+				if (this.devilItems_ != null && this.devilItems_.Length > 0) {
 					return true;
 				}
 				// 所持魔王にbase以外でメイン魔王のIDがあったら素材にできる
@@ -255,6 +255,9 @@ namespace Peltevex.Scenes.SkillPoint {
 		/// devil_id / num の辞書を魔王アイテムの配列に変換する
 		/// </summary>
 		public SCDevilItem[] DevilItemDicToArray(Dictionary<int, int> devilItemDict) {
+			if(this.devilItems_ == null) {
+				return new SCDevilItem[0];
+			}
 
 			// 値渡し
 			// BEにあげた時に、変更されないようにしている
