@@ -83,6 +83,7 @@ namespace Peltevex.Scenes.Society.Mission
 		int idx_smn_mission;
 		int[] opn_smn_quest;// OPENサモナー取得用
 		int idx_smn_quest;
+		bool is_receive_restart_;
 
 		public Control()
 		{
@@ -170,6 +171,13 @@ namespace Peltevex.Scenes.Society.Mission
 			{
 				IgtMissionAwaken();
 			};
+
+			if (is_receive_restart_)
+			{
+				is_receive_restart_ = false;
+				if (model_.is_tutorial || model_.igt != null)
+					return;
+			}
 
 			// The starter tutorial flags the hub to continue with its next step and goes back to
 			// it once drama 016 ends.
@@ -354,6 +362,7 @@ namespace Peltevex.Scenes.Society.Mission
 			//リスト差し替え
 			view_.UpdateItemList(model_.ReceiveResponse.mission_list);
 
+			is_receive_restart_ = true;
 			StartControl();
 		}
 
