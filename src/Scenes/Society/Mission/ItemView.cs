@@ -362,6 +362,7 @@ namespace Peltevex.Scenes.Society.Mission
 		        //リソースアイコンの取得
 		        for (int i = 0; i < prize_icon.Length; i++)
 		        {
+			        is_num = true;
 			        if (i >= prizes.Length || prizes[i].num == 0) continue;
 			        Common.Context.PrizeToLocalizeIconTag(prizes[i], out str);
 			        
@@ -386,8 +387,8 @@ namespace Peltevex.Scenes.Society.Mission
 				        isMulti = true;
 			        }
 
-			        // is_num may have been turned off by GetPrizeName for an earlier prize, which
-			        // also hides counts for later ones.
+			        // is_num may have been turned off by GetPrizeName for this prize, which
+			        // hides its count.
 			        if (is_num)
 			        {
 				        if (isMulti)
