@@ -218,7 +218,7 @@ namespace Peltevex.Scenes.Society
 					chr = Peltevex.Game.Chara.View.Create( obj, trs_chara, "society", "idle" );
 					
 					// キャラクターの実体化が終わっているのでアニメーションを始める
-					this.SetAnim( onAnim );
+					if( is_tutorial == false && igt == null ) { this.SetAnim( onAnim ); }
 				};
 				
 				// 通常起動であれば
