@@ -281,14 +281,14 @@ namespace Peltevex.Scenes.SortFilter
 					this.filterType = tab;
 					this.filterIndex[tab] = filterItems[tab].index;
 
-					if (multi)
+					if (multi && this.tab != null)
 					{
 						this.tab.SetCheckmark(tab, filterIndex[tab] != 0);
 					}
 				};
 			}
 
-			if (multi)
+			if (multi && this.tab != null)
 			{
 				for (int i = 0; i < filterItems.Count; i++)
 				{
