@@ -25,6 +25,8 @@ namespace Peltevex.Scenes.SpecialDungeon
 		/// reflects whichever request ran most recently.
 		/// </summary>
 		private Game.SpecialDungeon.Connect connect_ = new Game.SpecialDungeon.Connect();
+		// 初回通信のエラー状態
+		private bool initError_ = false;
 
 		// コンストラクタ
 		public Scene() {}
@@ -56,7 +58,7 @@ namespace Peltevex.Scenes.SpecialDungeon
 
 		// シーン開始（画面開始後処理）
 		override public void OnStartControl() {
-			if (this.connect_.error){
+			if (this.initError_){
 				return;
 			}
 			this.enableBack = true;
@@ -65,7 +67,7 @@ namespace Peltevex.Scenes.SpecialDungeon
 
 		// シーン終了（画面終了直前処理）
 		override public void OnStopControl() {
-			if (this.connect_.error){
+			if (this.initError_){
 				return;
 			}
 			this.enableBack = false;
@@ -74,7 +76,7 @@ namespace Peltevex.Scenes.SpecialDungeon
 
 		// シーン終了（シーン終了直前処理）
 		override public void OnEndScene() {
-			if (this.connect_.error){
+			if (this.initError_){
 				return;
 			}
 			this.control_.OnEnd();
@@ -136,6 +138,7 @@ namespace Peltevex.Scenes.SpecialDungeon
 			// forever.
 			this.addProgress(this.ProgressID_Connect);
 			this.connect_.RequestSpecialDungeon( (_res) => {
+				this.initError_ = this.connect_.error;
 				if (_res != null) {
 					Game.PlayerInfo.Model.Setup( _res.usr );
 					this.model_.Initialize( _res.categories );

@@ -23,10 +23,12 @@ namespace Peltevex.Scenes.SpecialDungeonList
 		private readonly uint ProgressID_Connect	= calcHash( "connect" );
 
 		/// <summary>
-		/// One connection object serves the initial load, later refreshes and item use, and its
-		/// error flag gates every lifecycle step.
+		/// One connection object serves the initial load, later refreshes and item use; only the
+		/// initial load's error gates the lifecycle steps.
 		/// </summary>
 		private Game.SpecialDungeon.Connect	connect_	= new Game.SpecialDungeon.Connect();
+		//	初回通信のエラー状態.
+		private bool	initError_	= false;
 
 
 
@@ -57,14 +59,14 @@ namespace Peltevex.Scenes.SpecialDungeonList
 
 		public override void OnStartControl()
 		{
-			if ( connect_.error )	return;
+			if ( initError_ )	return;
 
 			enableBack	= true;
 			control_.StartControl();
 		}
 		public override void OnStopControl()
 		{
-			if ( connect_.error )	return;
+			if ( initError_ )	return;
 
 			enableBack	= false;
 			control_.StopControl();
@@ -72,7 +74,7 @@ namespace Peltevex.Scenes.SpecialDungeonList
 
 		public override void OnEndScene()
 		{
-			if ( connect_.error )	return;
+			if ( initError_ )	return;
 
 			control_.OnEnd();
 
@@ -169,6 +171,7 @@ namespace Peltevex.Scenes.SpecialDungeonList
 
 			connect_.RequestSpecialDungeonList(model_.CategoryID, _res =>
 			{
+				initError_	= connect_.error;
 				if( _res != null )
 				{
 					Game.PlayerInfo.Model.Setup( _res.usr );
