@@ -206,8 +206,11 @@ namespace Peltevex.Scenes.SpecialDungeonList
 		void ActiveUseBase( int item_num ) {
 			use_base.SetActive( true );
 			using_base.SetActive( false );
-			// The item view is built once; later calls only toggle the bases and leave the count
-			// it was built with.
+			// The item view is rebuilt on each call so it shows the current count.
+			if ( awaken_command_view != null ) {
+				UnityEngine.Object.Destroy( awaken_command_view.gameObject );
+				awaken_command_view = null;
+			}
 			if ( awaken_command_view == null ) {
 				Http.Prize.SCPrize prize = new Http.Prize.SCPrize();
 				prize.id = 3200;
