@@ -58,6 +58,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AJumpToATrialNoLongerListedOpensTheFirstTrial()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				Peltevex.Game.Transition.Change(new Peltevex.Http.Game.SCTransition { id = 27, param = new[] { "999" } });   // a trial id the list no longer has
+				DungeonArt.To(game, "SpecialDungeonQuest");
+				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SpecialDungeonQuest.View>());   // the entry clip's event fills the quest list
+				Engine.Run(5);
+				Assert.Contains("Trial of Fire I", Booted.Texts());
+			}
+		}
+
+		[Fact]
 		public void ClosedCategoryOpensItsLockDialog()
 		{
 			if (Booted.Fresh(this)) return;

@@ -121,6 +121,7 @@ namespace Peltevex.Scenes.SpecialDungeonQuest
 			model_.Initialize( arg.category, arg.dungeon, arg.igt );
 			model_.SdCategory = arg.sdCategory;
 			model_.DungeonID = arg.dungeonID;
+			if( arg.dungeon == null )	reconnect = true;
 		}
 
 		private void ReceiveResult( string prevSceneId, string resultSceneId, Scenes.Result.Result res )
@@ -155,8 +156,9 @@ namespace Peltevex.Scenes.SpecialDungeonQuest
 					Game.PlayerInfo.Model.Setup( _res.usr );
 					SCDungeon dungeon;
 					if( model_.DungeonID != 0 ){
-						// If no dungeon has that id, dungeon is null.
+						// If no dungeon has that id, the first dungeon is used.
 						dungeon = Array.Find( _res.dungeons, t => t.id == model_.DungeonID );
+						if( dungeon == null )	dungeon = _res.dungeons[0];
 					}
 					else
 					{
