@@ -734,7 +734,11 @@ namespace Peltevex.Scenes.Summoner
 		public void LearnSkillEffect(Http.SummonerSkill.SCSummonerSkillLineup skill, System.Action onFinish)
 		{
 			trsLearnSkillEffect.gameObject.SetActive(true);
-			// The created skill item is not removed by LearnSkillEffectEnd.
+			foreach (Transform child in trsLearnSkillEffectSkillRoot)
+			{
+				UnityEngine.Object.Destroy(child.gameObject);
+			}
+			// The created skill item is not removed by LearnSkillEffectEnd; the next call clears it.
 			ItemSpView.Create(skill, trsLearnSkillEffectSkillRoot, false, true);
 			// Event id 0 enables tap-to-skip and id 1 ends the effect on its own; either route
 			// runs onFinish through LearnSkillEffectEnd.
