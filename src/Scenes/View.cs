@@ -250,6 +250,13 @@ namespace Peltevex.Scenes
 				string filePath = Peltevex.Common.Static.GetImageFilePath(icon, sCBD.img);
 				Peltevex.Common.UI.ImageLoader.Request(rimgIcon, filePath, null);
 				ilstView.Setup(sCBD);
+				DestroyView(rarityView);
+				DestroyView(gradeView);
+				DestroyView(resistView);
+				DestroyView(skillView);
+				DestroyView(magatamaView);
+				DestroyView(powerView);
+				DestroyView(statusView);
 				rarityView = Peltevex.Game.Devil.RarityView.Create(devil.rarity, devil.is_awk, trsRarityRoot);
 				gradeView = Peltevex.Game.Devil.GradeView.Create(trsGradeRoot, sCBD.grade);
 				if (isPvp)
@@ -365,6 +372,14 @@ namespace Peltevex.Scenes
 				else
 				{
 					archeView.Setup(devil.arc);
+				}
+			}
+
+			private void DestroyView(Component view)
+			{
+				if (view != null)
+				{
+					Destroy(view.gameObject);
 				}
 			}
 
