@@ -100,6 +100,12 @@ namespace Peltevex.Sys.Sound.BGM
             var acbData = TALVORA.Ab.Manager.GetData(name + ".acb");
             var awbData = TALVORA.Ab.Manager.GetData(name + ".awb");
 
+            if (acbData == null && awbData == null)
+            {
+                Play(name, reset);
+                return;
+            }
+
             if (acbData.IsUnknown) TALVORA.Ab.Manager.CheckState(acbData);
             if (awbData.IsUnknown) TALVORA.Ab.Manager.CheckState(awbData);
 
