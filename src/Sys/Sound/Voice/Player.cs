@@ -23,13 +23,13 @@ namespace Peltevex.Sys.Sound.Voice
 
 
         /// <summary>
-        /// Leaves initialized set, so a later Initialize call does nothing and the players are not
-        /// rebuilt.
+        /// Clears initialized, so a later Initialize call rebuilds the players.
         /// </summary>
         public static void Dispose()
         {
             TALVORA.CRI.Sound.Voice.Player.Dispose();
             TALVORA.CRI.Sound.Voice.HcaPlayer.Dispose();
+            initialized = false;
         }
 
 
