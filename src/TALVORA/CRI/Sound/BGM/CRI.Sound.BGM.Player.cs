@@ -173,6 +173,7 @@ namespace TALVORA.CRI.Sound.BGM
 			// After the swap, node0 is the idle node that takes the new track and node1 is the old
 			// one, which fades out.
 			SwapNode();
+			Stop(ref node0);
 
 			if (!string.IsNullOrEmpty(name))
 			{
@@ -221,6 +222,7 @@ namespace TALVORA.CRI.Sound.BGM
 				{
 					return;	// クロスフェード中は止めない
 				}
+				StopCoroutine();
 				Stop(ref node1);
 				coroutine = parent.StartCoroutine(ProcFade(node0.source.volume, 0f, duration, true));
 			}
@@ -333,11 +335,11 @@ namespace TALVORA.CRI.Sound.BGM
 				var acb = Ab.Manager.GetData(cueSheetName + ".acb");
 				var awb = Ab.Manager.GetData(cueSheetName + ".awb");
 				// 未ロードならその場でロード
-				if (acb.IsUnknown)
+				if (acb != null && acb.IsUnknown)
 				{
 					Ab.Manager.CheckState(acb);
 				}
-				if (awb.IsUnknown)
+				if (awb != null && awb.IsUnknown)
 				{
 					Ab.Manager.CheckState(awb);
 				}
@@ -463,8 +465,11 @@ namespace TALVORA.CRI.Sound.BGM
             if( !string.IsNullOrEmpty( node.source.cueSheet ) )
             {
                 // Removing the cue sheet releases the bank, so the next play of this name loads it
-                // again.
-                CriAtom.RemoveCueSheet(node.source.cueSheet);
+                // again. It is kept while the other node still uses the same cue sheet.
+                if (node0.source.cueSheet != node1.source.cueSheet)
+                {
+                    CriAtom.RemoveCueSheet(node.source.cueSheet);
+                }
                 node.source.cueSheet = string.Empty;
             }
 
