@@ -125,9 +125,9 @@ namespace TALVORA.CRI.Sound.SE
 			{
 				// AssetBundleから
 				Data mDataAcb = Manager.GetData( cueSheetName + ".acb" );
-				// CheckState is only called for an unknown state, and it runs before the null test
-				// below, so a null result from GetData would throw here first.
-				if( mDataAcb.IsUnknown )
+				// CheckState is only called for a non-null result in an unknown state; a null
+				// result from GetData is handled by the test below.
+				if( (mDataAcb != null) && mDataAcb.IsUnknown )
 				{
 					Manager.CheckState(mDataAcb);
 				}
@@ -148,7 +148,7 @@ namespace TALVORA.CRI.Sound.SE
 				if( useAwb == true )
 				{
 					mDataAwb = Manager.GetData( cueSheetName + ".awb" );
-					if( mDataAwb.IsUnknown )
+					if( (mDataAwb != null) && mDataAwb.IsUnknown )
 					{
 						Manager.CheckState(mDataAwb);
 					}
