@@ -64,10 +64,15 @@ namespace TALVORA.CRI.Sound.Voice
 					if( node[i] == null ) continue;
 					node[i].Dispose();
 				}
-				// The GameObject and its Analyzer components are left in place; only the players
-				// and analyzers are released.
+				// The players and analyzers are released; the GameObject and its Analyzer
+				// components are destroyed below.
 				node = null;
 			}
+			if( go != null )
+			{
+				GameObject.Destroy( go );
+			}
+			go = null;
 		}
 		
 		//--------------------------------------------------------------------------
