@@ -69,8 +69,9 @@ namespace TALVORA.CRI.Sound.Voice
 	/// </summary>
 	public void Stop()
 	{
-		// Clearing the analyzer freezes Value at its last level instead of closing the mouth.
+		// Clearing the analyzer and resetting the filter state closes the mouth.
 		this.analyzer = null;
+		Reset();
 	}
 	
 	//==============================================================================
