@@ -71,6 +71,11 @@ namespace TALVORA.CRI.Sound.Voice
 				}
 				node = null;
 			}
+			if( go != null )
+			{
+				GameObject.Destroy( go );
+				go = null;
+			}
 		}
 		
 		//--------------------------------------------------------------------------
@@ -366,11 +371,11 @@ namespace TALVORA.CRI.Sound.Voice
 				Data mDataAwb = Manager.GetData( cueSheetName + ".awb" );
 				
 				// Both .acb and .awb are required here; a missing .awb aborts the whole load.
-				if( mDataAcb.IsUnknown )
+				if( mDataAcb != null && mDataAcb.IsUnknown )
 				{
 					Manager.CheckState(mDataAcb);
 				}
-				if( mDataAwb.IsUnknown )
+				if( mDataAwb != null && mDataAwb.IsUnknown )
 				{
 					Manager.CheckState(mDataAwb);
 				}
