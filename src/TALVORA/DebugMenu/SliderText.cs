@@ -74,10 +74,11 @@ namespace TALVORA.DebugMenu
 			Value = Common.FitGUI.HorizontalSlider(Value, minValue_, maxValue_);
 			// The field shows the value to two decimals; text that parses is clamped through
 			// Value, so typing 5 with max 1 gives 1.
-			string t = Common.FitGUI.TextField(Value.ToString("f2"), w*0.1f, 30);
+			string s = Value.ToString("f2");
+			string t = Common.FitGUI.TextField(s, w*0.1f, 30);
 			float v;
 			// Unparsable text is ignored and the field shows the slider's value again next frame.
-			if(float.TryParse(t, out v))
+			if(t != s && float.TryParse(t, out v))
 			{
 				Value = v;
 			}
