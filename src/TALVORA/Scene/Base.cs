@@ -658,7 +658,11 @@ namespace TALVORA.Scene {
             List<string> keyListforServer = new List<string>(coroutine.Keys);
             for (int i = keyListforServer.Count - 1; i >= 0; --i)
             {
-                IEnumerator item = coroutine[keyListforServer[i]];
+                IEnumerator item;
+                if (!coroutine.TryGetValue(keyListforServer[i], out item))
+                {
+                    continue;
+                }
                 bool next = item.MoveNext();
                 if (next == false)
                 {
