@@ -714,7 +714,7 @@ namespace TALVORA.Scene
 		{
 			// 何も渡していない時に動かすためにInitで行う
 			// 前のシーンが遷移先のシーンへ情報を渡す処理のタイミング
-			if (current_.state == Base.State.Play)
+			if (current_ != null && current_.state == Base.State.Play)
 			{
 				current_.OnNext();
 			}
@@ -726,7 +726,7 @@ namespace TALVORA.Scene
 			}
 
 			// 現在のシーンが動いている場合は停止する
-			if (current_.state == Base.State.Play)
+			if (current_ != null && current_.state == Base.State.Play)
 			{
 				current_.OnStop();
 				current_.OnPrepareEnd(false);
