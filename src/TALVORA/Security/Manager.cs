@@ -79,11 +79,13 @@ namespace TALVORA.Security
 						nonce_ = rg.nonce;
 						if(nonce_ == null){
 							mode_.set(State.None);
+							finishedCallback_(res_code, error_msg);
 						}else{
 							mode_.set(State.SafetyNetExecute);
 						}
 					}else{
 						mode_.set(State.None);
+						finishedCallback_(res_code, error_msg);
 					}
                 }
                 , true, false);
