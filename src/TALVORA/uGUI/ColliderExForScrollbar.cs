@@ -20,12 +20,14 @@ namespace TALVORA.uGUI
 		#region mouse event
 
 		/// <summary>
-		/// Passes presses on the collider area on to the Scrollbar, as if it had been pressed
-		/// directly.
+		/// Passes presses that the Scrollbar does not already receive through this object's
+		/// hierarchy on to the Scrollbar, as if it had been pressed directly.
 		/// </summary>
 		public virtual void OnPointerDown(PointerEventData eventData)
 		{
-			scrb.OnPointerDown(eventData);
+			GameObject hit = eventData.pointerCurrentRaycast.gameObject;
+			if (hit == null || !hit.transform.IsChildOf(transform))
+				scrb.OnPointerDown(eventData);
 		}
 
 		public virtual void OnPointerUp(PointerEventData eventData)

@@ -29,6 +29,7 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays) { Engine.SetParent(this, p, worldPositionStays); }
         public Transform root { get { var t = this; while (t.parent_ != null) t = t.parent_; return t; } }
         public int childCount { get { return children.Count; } }
+        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parent_) if (t == p) return true; return false; }
         public Transform GetChild(int index)
         {
             if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");

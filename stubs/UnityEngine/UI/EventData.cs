@@ -17,6 +17,7 @@ namespace UnityEngine.EventSystems
 
     public struct RaycastResult
     {
+        public GameObject gameObject;
     }
 
     public class PointerEventData : BaseEventData
@@ -29,5 +30,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public Vector2 scrollDelta { get; set; }
         public InputButton button { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
     }
 }
