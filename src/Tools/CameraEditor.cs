@@ -324,7 +324,13 @@ namespace Peltevex.Tools
 
         private void Update()
         {
-            // Runs before getView3D below, so a missing View throws here; deadParty_ must be at
+            getView3D();
+            if (null == view3d_)
+            {
+                return;
+            }
+
+            // Skipped while no View exists; deadParty_ must be at
             // least as long as playerUnits_.
             for (int i = 0; i < view3d_.playerUnits_.Length; i++)
             {
