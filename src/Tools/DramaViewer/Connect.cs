@@ -24,7 +24,11 @@ namespace Peltevex.Tools.DramaViewer
             {
                 finished?.Invoke(_res, 0, null);
             };
-            req.onError += onError;
+            req.onError += (status, message) =>
+            {
+                onError(status, message);
+                finished?.Invoke(null, status, message);
+            };
             // The indicator stops in onFinished so it closes on every outcome, given the request
             // raises onFinished.
             req.onFinished += (_req) =>
@@ -32,9 +36,21 @@ namespace Peltevex.Tools.DramaViewer
                 Indicator.Stop();
             };
 
-            req.onUnavailable += onUnavailable;
-            req.onClientError += onClientError;
-            req.onTimeout += onTimeout;
+            req.onUnavailable += (_req) =>
+            {
+                onUnavailable(_req);
+                finished?.Invoke(null, -1, "接続失敗");
+            };
+            req.onClientError += (_req) =>
+            {
+                onClientError(_req);
+                finished?.Invoke(null, -1, "クライアントエラー");
+            };
+            req.onTimeout += (_req) =>
+            {
+                onTimeout(_req);
+                finished?.Invoke(null, -1, "タイムアウト");
+            };
             return req;
         }
 
