@@ -123,7 +123,7 @@ namespace Peltevex
                 {
 					// Before preparation, frame and frameCount are not yet valid. The isPrepared
 					// check keeps that state from ending the movie early.
-					if ((ulong)videoPlayer.frame >= videoPlayer.frameCount && finished == false && videoPlayer.isPrepared)
+					if (videoPlayer.frame >= 0 && (ulong)videoPlayer.frame >= videoPlayer.frameCount && finished == false && videoPlayer.isPrepared)
 					{
 						End();
 					}
