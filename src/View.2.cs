@@ -164,9 +164,8 @@ namespace Peltevex
                     // untouched.
                     if (idx >= _dramas.Length) { return; }
                     ItemView item = go.GetComponent<ItemView>();
-                    // The _param field is dereferenced here without a null check, although Setup
-                    // allows a null param.
-                    item.Setup(_dramas[idx], _param.itemTextCategory);
+                    // Setup allows a null param, and then no category is passed.
+                    item.Setup(_dramas[idx], _param != null ? _param.itemTextCategory : null);
                     item.onDrama = (drama) =>
                     {
                         if (onDrama != null)
