@@ -180,12 +180,12 @@ namespace Peltevex
 					else
 					{
 						txtAttr.gameObject.SetActive(true);
-						txtAttr.text = Common.Context.FindSkillAttr(sbd.active.attr);
+						txtAttr.text = sbd.active != null ? Common.Context.FindSkillAttr(sbd.active.attr) : string.Empty;
 
 						// 消費MP表示
 						goConsumeMp.SetActive(true);
 
-						int mp = sbd.active.GetCalcCost(skill);
+						int mp = sbd.active != null ? sbd.active.GetCalcCost(skill) : 0;
 						if (sbd.active != null)
 						{
 							if (goMP_less != null)
