@@ -102,7 +102,7 @@ namespace Peltevex
                 
                 /// <summary>
                 /// Reruns the shared setup on a live view; SetupCommon adds the event handlers
-                /// again, so each call stacks another subscription.
+                /// again, replacing the earlier subscription.
                 /// </summary>
                 public void Restert()
                 {
@@ -222,8 +222,10 @@ namespace Peltevex
 
                     inpCh.text = ChatManager.Instance.Channel.ToString();
 
-                    // Paired with the removals in Close; calling this again without Close adds a
-                    // second handler.
+                    // Paired with the removals in Close; any earlier handler is removed first so
+                    // calling this again keeps one handler.
+                    ChatManager.Instance.OnMessageUpdated -= UpdateChat;
+                    ChatManager.Instance.OnMessageGuildUpdated -= UpdateGuildChat;
                     ChatManager.Instance.OnMessageUpdated += UpdateChat;
                     ChatManager.Instance.OnMessageGuildUpdated += UpdateGuildChat;
 
