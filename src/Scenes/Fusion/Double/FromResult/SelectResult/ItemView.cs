@@ -82,7 +82,8 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult.SelectResult
 			// while the scene was away.
 			if( btnB != null ) btnB.Restart();
 			//一度削除したものを再作成
-			if( pair != null ){ isSetup = true; Refresh( pair ); }
+			isSetup = true;
+			Refresh( pair );
 		}
 
 		public void Selected( bool flag )
@@ -239,10 +240,7 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult.SelectResult
 			//置き換えデーモンの取得
 			SCDevil to_devil = fusionMng.GetStockDevilUniq(to);
 			// Each shown creature is looked up by the id currently held in the pair.
-			SCDevil[] listA = fusionMng.GetStockDevil( pair.a, 0L );
 			devilA = fusionMng.GetStockDevilUniq( pair.uniqA );
-			
-			SCDevil[] listB = fusionMng.GetStockDevil( pair.b, devilA.uniq );
 			devilB = fusionMng.GetStockDevilUniq( pair.uniqB );
 
 			//対象が素材Aか素材Bかを判定して、置き換え
