@@ -1,9 +1,9 @@
 using UnityEngine;
 
-namespace oblefen {
+namespace liq {
 	/// <summary>
 	/// Declares no members.
 	/// </summary>
-	public class Oblefen {
+	public class liq {
 	}
 }
