@@ -54,7 +54,7 @@ namespace Tests
 				}
 				Assert.True(game.RunTo("GachaScene.GachaResult", 300));
 				var list = Object.FindObjectOfType<Peltevex.Scenes.GachaScene.GachaResult.View>();
-				Assert.Equal(new long[] { 507, 508 }, list.GetComponentsInChildren<Peltevex.Game.Devil.IconSBtnView>().Select(i => (long)i.Devil.uniq));
+				Assert.Equal(new long[] { 507, 508 }, list.GetComponentsInChildren<Peltevex.Game.Devil.IconSBtnView>().Select(i => i.Devil.uniq));
 				Assert.NotNull(Peltevex.Game.DevilList.Model.GetDevil(508));   // now owned
 				Assert.True(Host.BootScene.Press("gacha_10exec_premier_result_list_ui/btn"));
 				Assert.True(game.RunTo("Gacha", 600));
@@ -111,7 +111,7 @@ namespace Tests
 				Booted.ClipEnds(Object.FindObjectOfType<View3D>(), 2);   // the 3-D clip's end (art)
 				Assert.True(game.RunTo("GachaScene.GachaResult", 300));
 				var list = Object.FindObjectOfType<Peltevex.Scenes.GachaScene.GachaResult.View>();
-				Assert.Equal(new long[] { 507, 508 }, list.GetComponentsInChildren<Peltevex.Game.Devil.IconSBtnView>().Select(i => (long)i.Devil.uniq));
+				Assert.Equal(new long[] { 507, 508 }, list.GetComponentsInChildren<Peltevex.Game.Devil.IconSBtnView>().Select(i => i.Devil.uniq));
 			}
 		}
 	}

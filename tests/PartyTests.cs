@@ -29,7 +29,7 @@ namespace Tests
 		{
 			if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform))
 			{
-				var part = (Component)UnityEngine.Object.Instantiate(Prefab(name).GetComponent(type), parent.transform);
+				var part = UnityEngine.Object.Instantiate(Prefab(name).GetComponent(type), parent.transform);
 				part.gameObject.SetActive(true);
 				return part;
 			}
