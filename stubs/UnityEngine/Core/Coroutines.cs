@@ -58,8 +58,8 @@ namespace UnityEngine
                 if (sub != null) { if (sub.done) continue; c.waitFor = sub; return; }
                 var op = cur as AsyncOperation;
                 if (op != null) { if (op.isDone) continue; c.waitFor = op; return; }
-                var e2 = cur as IEnumerator;
-                if (e2 != null) { c.stack.Push(e2); continue; }
+                var nested = cur as IEnumerator;
+                if (nested != null) { c.stack.Push(nested); continue; }
                 var ws = cur as WaitForSeconds;
                 if (ws != null) { c.waitFor = ws; c.waitUntil = Time.time + ws.m_Seconds; c.waitFrame = Time.frameCount; return; }
                 if (cur is WaitForEndOfFrame) { c.waitFor = cur; return; }
