@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-	// AR (jobs.md §9): from the town or a devil's detail a devil is summoned onto the plane that the
+	// AR: from the town or a devil's detail a devil is summoned onto the plane that the
 	// device's camera found, resized with two fingers and photographed. The device is the stand-in's:
 	// not AR capable unless a test makes it so, as a device would be.
 	public class ARTests

@@ -487,7 +487,7 @@ namespace Tests
 			}
 		}
 
-		// The review's skill and gear rankings: no screen of the code opens them (shared/jobs.md §12), so they are added
+		// The review's skill and gear rankings: no screen of the code opens them, so they are added
 		// over the review as a caller would, with the lists the review screen keeps from its reply.
 		[Fact]
 		public void TheRankingsListSkillsAndGearByRank()
