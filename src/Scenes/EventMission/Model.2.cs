@@ -1,28 +1,28 @@
 using UnityEngine;
-using Peltevex.Utility.MVC;
-using Peltevex.Http.EventMission;
+using Peltevex.Http;
 
-namespace Peltevex.Scenes.EventMission {
-  public class Model {
-    public enum EventType {
-      Mission = 0,
-      Shop,
-      Reward,
-    }
+namespace Peltevex.Scenes.EventMission
+{
+	/// <summary>
+	/// State for the top screen: the event, the next scene index, and the last reply.
+	/// </summary>
+	public class Model
+	{
+		public int evt_id = 0;
+		public int play_drama_index = 0;
 
-    /// <summary>
-    /// Starts true; the scene clears it when the player comes back from a sibling event screen or a
-    /// drama.
-    /// </summary>
-    public bool isAnimEntry = true;
-    /// <summary>
-    /// When false, the scene skips its request and keeps the response handed back from the drama.
-    /// </summary>
-    public bool isNeedRequestEventMission;
-    public int evt_id;
-    public EventMissionResponse response;
-    public int play_drama_index;
-  }
-  public class Result {
-  }
+		//受信したレスポンス
+		public Http.EventMission.EventMissionResponse response = null;
+
+		/// <summary>
+		/// Values of the menu buttons. None has no branch in the click switch.
+		/// </summary>
+		public enum EventType : int
+		{
+			None = 0,
+			Mission = 1,
+			Shop = 2,
+			Reward = 3,
+		}
+	}
 }

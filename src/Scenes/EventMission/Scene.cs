@@ -1,161 +1,149 @@
 using UnityEngine;
-using UnityEngine.UI;
-using TALVORA;
-using TALVORA.Common;
-using TALVORA.Scene;
-using System.Collections.Generic;
-using Peltevex.Common;
+using Peltevex.Common.Scene;
+using Http = Peltevex.Http;
+using TALVORA.Http.Status;
+using Peltevex.Http.EventMission;
 
-namespace Peltevex.Scenes.EventMission
-{
-	public partial class Scene : Common.Scene.Base
-	{
-		/// <summary>
-		/// Progress key that holds the scene's startup until the top-screen reply is handled.
-		/// </summary>
-		private readonly uint ProgressID_Connect = calcHash("connect");
+namespace Peltevex.Scenes.EventMission {
+    public class Scene : Peltevex.Common.Scene.Base {
+        private Control control_;
+        private Model model_;
+        private Result result_;
+        
+        // progressID.
+        private readonly uint ProgressID_Connect = TALVORA.Scene.Base.calcHash("connect");
+        // connect.
+        private Connect connect_ = new Connect();
+        
+        /// <summary>
+        /// While a drama plays, start, control and end all return early, so this scene builds no
+        /// UI.
+        /// </summary>
+        public bool IsDrama { get; set; }
+        
+        // Use this for initialization.
+        public override void OnInitScene() {
+            // 通信
+            this.Connect();
+            
+            this.control_.OnInit();
+        }
 
-		//コンポーネント
-		private Control control_ = null;
+        public override void OnInitSceneWait() { }
 
-		//引き継ぎ情報
-		private Model model_ = null;
+        public override void OnStartScene() {
+            if (this.connect_.error) return;
+            
+            // The BGM call below is never reached during a drama, which makes its own check
+            // redundant.
+            if (IsDrama) return;     
 
-		//戻り情報
-		private Result result_ = null;
+            this.control_.OnStart();
 
-		//通信
-		private Connect connect_ = new Connect();
+            if (!IsDrama) {
+                Peltevex.Sys.Sound.BGM.Player.DownloadAndPlay("bgm_home");
+            }
+        }
 
-		//========================================================================
-		//								オーバライド
-		//========================================================================
-		public override void OnInitScene()
-		{
-			// The request is sent before control_.OnInit runs, and the reply settles
-			// ProgressID_Connect.
-			Connect();
-			control_.OnInit();
-		}
+        public override void OnStartSceneWait() { }
 
-		public override void OnInitSceneWait(){}
+        public override void OnStartControl() {
+            if (this.connect_.error) return;
 
-		public override void OnStartScene()
-		{
-			// After a failed reply, every later stage returns early and no UI is built. The
-			// failure path in Connect has already sent the player to the title.
-			if (connect_.error == true)
-			{
-				return;
-			}
-			Sys.Sound.BGM.Player.DownloadAndPlay("bgm_home", false);
-			control_.OnStart();
-		}
+            if (IsDrama) return;
+            
+            this.enableBack = true;
+            this.control_.StartControl();
+        }
 
-		public override void OnStartSceneWait(){}
+        public override void OnStopControl() {
+            if (this.connect_.error) return;
 
-		public override void OnStartControl()
-		{
-			if (connect_.error == true)
-			{
-				return;
-			}
-			enableBack = true;
-			control_.StartControl();
-		}
-		public override void OnStopControl()
-		{
-			if (connect_.error == true)
-			{
-				return;
-			}
-			enableBack = false;
-			control_.StopControl();
-		}
+            if (IsDrama) return;
+            
+            this.enableBack = false;
+            this.control_.StopControl();
+        }
 
-		public override void OnPrepareEndScene(bool isNextAddScene)
-		{ }
-		public override void OnPrepareEndSceneWait()
-		{ }
+        public override void OnPrepareEndScene(bool isNextAddScene) { }
 
-		public override void OnEndScene()
-		{
-			if (connect_.error == true)
-			{
-				return;
-			}
-			control_.OnEnd();
-		}
+        public override void OnPrepareEndSceneWait() { }
 
-		protected override void OnOverrideDestroyScene()
-		{
-			// The group name must match the one used when the info view was created, or those
-			// views would remain after the scene closes.
-			TALVORA.uGUI.Manager.ClearGroup("eventmission");
-			Game.EventMission.BGView.Remove();
-			Game.Chat.Control.Close();
-		}
+        public override void OnEndScene() {
+            if (this.connect_.error) return;
 
-		//========================================================================
-		//								シーン制御
-		//========================================================================
-		//戻り遷移
-		public override void OnBackScene()
-		{
-			base.OnBackScene();
-		}
+            if (IsDrama) return;
+            
+            this.control_.OnEnd();
+        }
 
-		//次シーン遷移
-		public void OnNextScene(string sceneId = null, Sys.Scene.Attribute attr = null)
-		{
-			// A null or empty id goes back and passes result_. Any other id changes scene with
-			// attr.
-			if (string.IsNullOrEmpty(sceneId))
-			{
-				Sys.Scene.Manager.Back(result_);
-			}
-			else
-			{
-				Sys.Scene.Manager.Change(sceneId, attr);
-			}
-		}
+        protected override void OnOverrideDestroyScene() {
+            TALVORA.uGUI.Manager.ClearGroup("eventmission");
+            Peltevex.Game.EventMission.BGView.Remove();
+            Peltevex.Game.Chat.Control.Close();
+        }
 
-		//シーン加算
-		public void OnAddScene(string sceneId, object arg)
-		{
-			Sys.Scene.Manager.Add(sceneId, arg, null);
-		}
+        public override void OnBackScene() {
+            base.OnBackScene();
+        }
 
-		//引数受け取った時の処理
-		private void ReceiveArgument(string prevSceneId, Argument arg)
-		{
-			// The response is not copied from the argument. This scene always requests it again.
-			model_.evt_id = arg.evt_id;
-			model_.play_drama_index = arg.play_drama_index;
-		}
+        public void OnNextScene(string sceneId = null, Peltevex.Sys.Scene.Attribute attr = null) {
+            if (string.IsNullOrEmpty(sceneId)) {
+                Peltevex.Sys.Scene.Manager.Back(this.result_);
+            }
+            else {
+                Peltevex.Sys.Scene.Manager.Change(sceneId, attr);
+            }
+        }
 
-		//サーバ通信
-		private void Connect()
-		{
-			// Registered before the request, so the scene waits until setDoneProgress runs.
-			addProgress(ProgressID_Connect);
-			{
-				connect_.RequestEventMission(model_.evt_id, (Http.EventMission.EventMissionResponse _res, int res_code) => 
-				{
-					if (_res != null)
-					{
-						model_.response = _res;
-					}
-					else
-					{
-						// A null response removes the background and goes to the title. The
-						// progress is still marked done.
-						Game.EventMission.BGView.Remove();
-						Common.Static.ReturnTitle();
-					}
-					setDoneProgress(ProgressID_Connect, true);
-				});
-			}
-		}
-	}
+        public void OnAddScene(string sceneId, object arg) {
+            Peltevex.Sys.Scene.Manager.Add(sceneId, arg);
+        }
+
+        private void ReceiveArgument(string prevSceneId, Argument arg) {
+            model_.evt_id = arg.evt_id;
+
+            // ex. 戻ってきたときの処理
+            model_.isAnimEntry = true;
+            model_.isNeedRequestEventMission = true;
+            switch (prevSceneId) {
+            case "EventMission.Mission":
+            case "EventMission.Reward":
+            case "EventMission.Shop":
+            case "EventMission.DramaList":
+                // Coming back from a sibling event screen skips the entry animation but still
+                // fetches fresh data.
+                model_.isAnimEntry = false;
+                break;
+            case "Drama":
+                model_.isAnimEntry = false;
+                // Coming back from a drama reuses the response the drama carried, so there is no
+                // request and the old data stays.
+                model_.isNeedRequestEventMission = false;
+                model_.play_drama_index = arg.play_drama_index;
+                model_.response = arg.response;
+                break;
+            default:
+                break;
+            }
+        }
+
+        private void Connect() {
+            // With no request there is no progress ID, so the scene does not wait.
+            if (!model_.isNeedRequestEventMission) return;
+            this.addProgress(ProgressID_Connect);
+            this.connect_.RequestEventMission(model_.evt_id, (_res, res_code) => {
+                if (_res != null) {
+                    // レスポンスが正常に帰ってきた時
+                    this.model_.response = _res;
+                }
+                else {
+                    // 404.
+                    Peltevex.Game.EventMission.BGView.Remove();
+                    Peltevex.Common.Static.ReturnTitle();
+                }
+                this.setDoneProgress(ProgressID_Connect, true);
+            });
+        }
+    }
 }
