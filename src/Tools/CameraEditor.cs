@@ -190,32 +190,32 @@ namespace Peltevex.Tools
             getView3D();
             if (null != view3d_ && null != prefab)
             {
-                List<GameObject> list = new List<GameObject>();
+                List<GameObject> playerPrefabs = new List<GameObject>();
                 for (int i = 0; i < playerUnitPrefabs_.Length; i++)
                 {
                     if (null != playerUnitPrefabs_[i])
                     {
-                        list.Add(prefab);
+                        playerPrefabs.Add(prefab);
                     }
                     else
                     {
-                        list.Add(null);
+                        playerPrefabs.Add(null);
                     }
                 }
-                List<GameObject> list2 = new List<GameObject>();
+                List<GameObject> enemyPrefabs = new List<GameObject>();
                 for (int i = 0; i < enemyUnitPrefabs_.Length; i++)
                 {
                     if (null != enemyUnitPrefabs_[i])
                     {
-                        list2.Add(prefab);
+                        enemyPrefabs.Add(prefab);
                     }
                     else
                     {
-                        list2.Add(null);
+                        enemyPrefabs.Add(null);
                     }
                 }
 
-                view3d_.setupDummyUI(list.ToArray(), list2.ToArray());
+                view3d_.setupDummyUI(playerPrefabs.ToArray(), enemyPrefabs.ToArray());
             }
         }
 
