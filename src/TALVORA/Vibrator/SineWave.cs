@@ -42,7 +42,7 @@ namespace TALVORA.Vibrator
 			m_Amplitudes[0] = 0;
 			for (int i = 1; i < m_Separation + 1; i++) {
 				m_Timings[i] = separation;
-				progress = (float)(separation * i) / (float)m_TimeSpan;
+				progress = (float)(separation * i) / m_TimeSpan;
 				// Curve value 0..1 maps to amplitude 0..255; anything outside is clamped.
 				m_Amplitudes[i] = (int)Mathf.Clamp (m_SineWave.Evaluate (progress) * 255.0f, 0.0f, 255.0f);
 			}

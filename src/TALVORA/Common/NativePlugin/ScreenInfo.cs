@@ -66,10 +66,10 @@ namespace TALVORA.Common.NativePlugin
 		{
 			// Four separate JNI calls, each reading the rendering area again.
 			return new Rect(
-				(float) GetNativeRenderScreenX(),
-				(float) GetNativeRenderScreenY(),
-				(float) GetNativeRenderScreenWidth(),
-				(float) GetNativeRenderScreenHeight());
+				GetNativeRenderScreenX(),
+				GetNativeRenderScreenY(),
+				GetNativeRenderScreenWidth(),
+				GetNativeRenderScreenHeight());
 		}
 
 		#region Private変数

@@ -103,7 +103,7 @@ namespace TALVORA.Common.ScreenResolution
 
 				// Before initialisation this is 0, so scaled rects collapse to zero size. For
 				// example, 720 / 1080 gives 0.667.
-				return (float)Screen.width / (float)OriginalWidth;
+				return (float)Screen.width / OriginalWidth;
 			}
 		}
 
@@ -117,7 +117,7 @@ namespace TALVORA.Common.ScreenResolution
 				if (isInitialized == false)
 					return 0;
 
-				return (float)Screen.height / (float)OriginalHeight;
+				return (float)Screen.height / OriginalHeight;
 			}
 		}
 
@@ -131,10 +131,10 @@ namespace TALVORA.Common.ScreenResolution
 				// Native coordinates are at the original resolution. The scale maps them to the
 				// current Screen size.
 				Rect renderingArea = new Rect(
-					(float) ScreenInfo.GetNativeRenderScreenX(),
-					(float) ScreenInfo.GetNativeRenderScreenY(),
-					(float) ScreenInfo.GetNativeRenderScreenWidth(),
-					(float) ScreenInfo.GetNativeRenderScreenHeight());
+					ScreenInfo.GetNativeRenderScreenX(),
+					ScreenInfo.GetNativeRenderScreenY(),
+					ScreenInfo.GetNativeRenderScreenWidth(),
+					ScreenInfo.GetNativeRenderScreenHeight());
 
 				// スケーリングする
 				renderingArea.x *= this.CurrentWidthScale;
