@@ -686,18 +686,18 @@ namespace Peltevex.Tools
                         {
                             temp = vpsTfArr[i].position;
                         }
-                        Vector3 temp2 = cameraTransform.worldToLocalMatrix.MultiplyPoint3x4(temp);
+                        Vector3 cameraLocal = cameraTransform.worldToLocalMatrix.MultiplyPoint3x4(temp);
 
-                        if (temp2.x < minX)
+                        if (cameraLocal.x < minX)
                         {
-                            minX = temp2.x;
+                            minX = cameraLocal.x;
                             // The cross product with up is sideways to the view ray, so the point
                             // is pushed out by radius on the screen-left side.
                             lMinPosition = temp + (Vector3.Cross((temp - cameraTransform.position).normalized, Vector3.up) * radius);
                         }
-                        if (temp2.x > maxX)
+                        if (cameraLocal.x > maxX)
                         {
-                            maxX = temp2.x;
+                            maxX = cameraLocal.x;
                             lMaxPosition = temp - (Vector3.Cross((temp - cameraTransform.position).normalized, Vector3.up) * radius);
                         }
                     }

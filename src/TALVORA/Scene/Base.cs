@@ -241,12 +241,12 @@ namespace TALVORA.Scene {
         /// </summary>
         private static void DispatchArgument(Base scene, string prevSceneId, object arg) {
             System.Type t = scene.GetType();
-            System.Type argt = arg.GetType();
+            System.Type argType = arg.GetType();
             // Only a non-public ReceiveArgument whose parameter type exactly matches arg's runtime
             // type is found. A base-class or interface parameter does not match, and then the
             // argument is silently dropped.
             MethodInfo mi = t.GetMethod("ReceiveArgument", BindingFlags.NonPublic | BindingFlags.Instance,
-                                        null, new Type[] {typeof(string), argt}, null);
+                                        null, new Type[] {typeof(string), argType}, null);
             if (null != mi) {
                 mi.Invoke(scene, new object[] { prevSceneId, arg });
             } else {
@@ -257,9 +257,9 @@ namespace TALVORA.Scene {
         /// </summary>
         private static void DispatchArgument(Base scene, Type prevSceneType, object arg) {
             System.Type t = scene.GetType();
-            System.Type argt = arg.GetType();
+            System.Type argType = arg.GetType();
             MethodInfo mi = t.GetMethod("ReceiveArgument", BindingFlags.NonPublic | BindingFlags.Instance,
-                                        null, new Type[] { typeof(System.Type), argt }, null);
+                                        null, new Type[] { typeof(System.Type), argType }, null);
             if (null != mi) {
                 mi.Invoke(scene, new object[] { prevSceneType, arg });
             } else {
@@ -310,11 +310,11 @@ namespace TALVORA.Scene {
         private static void DispatchResult(Base scene, string prevSceneId, string resultSceneId, object result) {
             System.Type t = scene.GetType();
             // A null result throws here, so callers must pass an object.
-            System.Type resultt = result.GetType();
+            System.Type resultType = result.GetType();
             // As with arguments, the match must be exact on the runtime result type, and a result
             // with no receiver is dropped.
             MethodInfo mi = t.GetMethod("ReceiveResult", BindingFlags.NonPublic | BindingFlags.Instance,
-                                        null, new Type[] {typeof(string), typeof(string), resultt}, null);
+                                        null, new Type[] {typeof(string), typeof(string), resultType}, null);
             if (null != mi) {
                 mi.Invoke(scene, new object[] { prevSceneId, resultSceneId, result });
             } else {
@@ -325,9 +325,9 @@ namespace TALVORA.Scene {
         /// </summary>
         private static void DispatchResult(Base scene, Type prevSceneType, Type resultSceneType, object result) {
             System.Type t = scene.GetType();
-            System.Type resultt = result.GetType();
+            System.Type resultType = result.GetType();
             MethodInfo mi = t.GetMethod("ReceiveResult", BindingFlags.NonPublic | BindingFlags.Instance,
-                                        null, new Type[] { typeof(System.Type), typeof(System.Type), resultt }, null);
+                                        null, new Type[] { typeof(System.Type), typeof(System.Type), resultType }, null);
             if (null != mi) {
                 mi.Invoke(scene, new object[] { prevSceneType, resultSceneType, result });
             } else {

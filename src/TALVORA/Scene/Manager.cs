@@ -561,20 +561,20 @@ namespace TALVORA.Scene
 
 		static SceneID CreateSceneID(string sceneId)
 		{
-			string scenName = null;
+			string sceneName = null;
 
 			if (string.IsNullOrEmpty(sceneNameSpace_))
 			{
-				scenName = sceneId;
+				sceneName = sceneId;
 			}
 			else
 			{
 				// For example, namespace "Game" and id "Title" resolve to the type
 				// "Game.Title.Scene".
-				scenName = sceneNameSpace_ + "." + sceneId + ".Scene";
+				sceneName = sceneNameSpace_ + "." + sceneId + ".Scene";
 			}
 
-			System.Type type = System.Type.GetType(scenName);
+			System.Type type = System.Type.GetType(sceneName);
 
 			return new SceneID()
 			{

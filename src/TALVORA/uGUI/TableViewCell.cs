@@ -66,9 +66,9 @@ namespace TALVORA.uGUI
 			{
 				var rect = new Vector3[4];
 				this.CachedRectTransform.GetLocalCorners(rect);
-				var anchordPos = this.CachedRectTransform.anchoredPosition;
-				anchordPos.y = value - rect[1].y;
-				this.CachedRectTransform.anchoredPosition = anchordPos;
+				var anchoredPos = this.CachedRectTransform.anchoredPosition;
+				anchoredPos.y = value - rect[1].y;
+				this.CachedRectTransform.anchoredPosition = anchoredPos;
 			}
 		}
 
@@ -84,9 +84,9 @@ namespace TALVORA.uGUI
 			{
 				var rect = new Vector3[4];
 				this.CachedRectTransform.GetLocalCorners(rect);
-				var anchordPos = this.CachedRectTransform.anchoredPosition;
-				anchordPos.y = value - rect[3].y;
-				this.CachedRectTransform.anchoredPosition = anchordPos;
+				var anchoredPos = this.CachedRectTransform.anchoredPosition;
+				anchoredPos.y = value - rect[3].y;
+				this.CachedRectTransform.anchoredPosition = anchoredPos;
 			}
 		}
 
@@ -102,9 +102,9 @@ namespace TALVORA.uGUI
 			{
 				var rect = new Vector3[4];
 				this.CachedRectTransform.GetLocalCorners(rect);
-				var anchordPos = this.CachedRectTransform.anchoredPosition;
-				anchordPos.x = value - rect[0].x;
-				this.CachedRectTransform.anchoredPosition = anchordPos;
+				var anchoredPos = this.CachedRectTransform.anchoredPosition;
+				anchoredPos.x = value - rect[0].x;
+				this.CachedRectTransform.anchoredPosition = anchoredPos;
 			}
 		}
 
@@ -120,9 +120,9 @@ namespace TALVORA.uGUI
 			{
 				var rect = new Vector3[4];
 				this.CachedRectTransform.GetLocalCorners(rect);
-				var anchordPos = this.CachedRectTransform.anchoredPosition;
-				anchordPos.x = value - rect[2].x;
-				this.CachedRectTransform.anchoredPosition = anchordPos;
+				var anchoredPos = this.CachedRectTransform.anchoredPosition;
+				anchoredPos.x = value - rect[2].x;
+				this.CachedRectTransform.anchoredPosition = anchoredPos;
 			}
 		}
 		
