@@ -136,12 +136,12 @@ namespace Peltevex._Test
                 else if(devilType == FormationType.CameraTargetPositionBase)
                 {
                     // カメラターゲットのオブジェクトを取得する
-                    Transform tmpTrs = GetTransformWithName(go,"camera_target");
-                    if(tmpTrs != null)
+                    Transform cameraTarget = GetTransformWithName(go,"camera_target");
+                    if(cameraTarget != null)
                     {
                         // Same shift as the head case, but it uses the "camera_target" child. If
                         // that child is missing, the monster stays at the slot origin.
-                        go.transform.position = go.transform.position - tmpTrs.position + root.position;
+                        go.transform.position = go.transform.position - cameraTarget.position + root.position;
                     }
                 }
             }
@@ -285,10 +285,10 @@ namespace Peltevex._Test
 
             foreach(Transform trs in go.transform)
             {
-                Transform tmp = GetTransformWithName(trs.gameObject,name);
-                if(tmp != null)
+                Transform found = GetTransformWithName(trs.gameObject,name);
+                if(found != null)
                 {
-                    return tmp;
+                    return found;
                 }
             }
 
