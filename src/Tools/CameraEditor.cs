@@ -190,32 +190,32 @@ namespace Peltevex.Tools
             getView3D();
             if (null != view3d_ && null != prefab)
             {
-                List<GameObject> list = new List<GameObject>();
+                List<GameObject> playerPrefabs = new List<GameObject>();
                 for (int i = 0; i < playerUnitPrefabs_.Length; i++)
                 {
                     if (null != playerUnitPrefabs_[i])
                     {
-                        list.Add(prefab);
+                        playerPrefabs.Add(prefab);
                     }
                     else
                     {
-                        list.Add(null);
+                        playerPrefabs.Add(null);
                     }
                 }
-                List<GameObject> list2 = new List<GameObject>();
+                List<GameObject> enemyPrefabs = new List<GameObject>();
                 for (int i = 0; i < enemyUnitPrefabs_.Length; i++)
                 {
                     if (null != enemyUnitPrefabs_[i])
                     {
-                        list2.Add(prefab);
+                        enemyPrefabs.Add(prefab);
                     }
                     else
                     {
-                        list2.Add(null);
+                        enemyPrefabs.Add(null);
                     }
                 }
 
-                view3d_.setupDummyUI(list.ToArray(), list2.ToArray());
+                view3d_.setupDummyUI(playerPrefabs.ToArray(), enemyPrefabs.ToArray());
             }
         }
 
@@ -686,18 +686,18 @@ namespace Peltevex.Tools
                         {
                             temp = vpsTfArr[i].position;
                         }
-                        Vector3 temp2 = cameraTransform.worldToLocalMatrix.MultiplyPoint3x4(temp);
+                        Vector3 cameraLocal = cameraTransform.worldToLocalMatrix.MultiplyPoint3x4(temp);
 
-                        if (temp2.x < minX)
+                        if (cameraLocal.x < minX)
                         {
-                            minX = temp2.x;
+                            minX = cameraLocal.x;
                             // The cross product with up is sideways to the view ray, so the point
                             // is pushed out by radius on the screen-left side.
                             lMinPosition = temp + (Vector3.Cross((temp - cameraTransform.position).normalized, Vector3.up) * radius);
                         }
-                        if (temp2.x > maxX)
+                        if (cameraLocal.x > maxX)
                         {
-                            maxX = temp2.x;
+                            maxX = cameraLocal.x;
                             lMaxPosition = temp - (Vector3.Cross((temp - cameraTransform.position).normalized, Vector3.up) * radius);
                         }
                     }
