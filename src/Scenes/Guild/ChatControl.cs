@@ -45,44 +45,44 @@ namespace Peltevex.Scenes.Guild
 		public void Setup()
 		{
 			List<ChatManager.ChatData> messageGuildList = ChatManager.Instance.MessageGuildList;
-			List<int> list = new List<int>();
-			int num = 0;
-			for (int num2 = 0; num2 < this.activeCharas.Length; num2++)
+			List<int> usedUserIds = new List<int>();
+			int filled = 0;
+			for (int i = 0; i < this.activeCharas.Length; i++)
 			{
-				this.activeCharas[num2].onSelect = delegate(int _userId)
+				this.activeCharas[i].onSelect = delegate(int _userId)
 				{
 					if (this.onSelectPlayer != null)
 					{
 						this.onSelectPlayer(_userId);
 					}
 				};
-				KeyValuePair<SCMemberData, ChatManager.ChatData> keyValuePair = this.GetLastChat(num, list, messageGuildList);
-				if (keyValuePair.Key == null)
+				KeyValuePair<SCMemberData, ChatManager.ChatData> lastChat = this.GetLastChat(filled, usedUserIds, messageGuildList);
+				if (lastChat.Key == null)
 				{
 					continue;
 				}
-				this.activeCharas[num2].Setup(keyValuePair.Key, keyValuePair.Value);
+				this.activeCharas[i].Setup(lastChat.Key, lastChat.Value);
 				// Marks the chat as shown so the next check does not replay it; waiting slots are
 				// not marked.
-				this.Comment(keyValuePair.Value);
-				num++;
+				this.Comment(lastChat.Value);
+				filled++;
 			}
-			for (int num3 = 0; num3 < this.waitCharas.Length; num3++)
+			for (int i = 0; i < this.waitCharas.Length; i++)
 			{
-				this.waitCharas[num3].onSelect = delegate(int _userId)
+				this.waitCharas[i].onSelect = delegate(int _userId)
 				{
 					if (this.onSelectPlayer != null)
 					{
 						this.onSelectPlayer(_userId);
 					}
 				};
-				KeyValuePair<SCMemberData, ChatManager.ChatData> keyValuePair2 = this.GetLastChat(num, list, messageGuildList);
-				if (keyValuePair2.Key == null)
+				KeyValuePair<SCMemberData, ChatManager.ChatData> lastChat = this.GetLastChat(filled, usedUserIds, messageGuildList);
+				if (lastChat.Key == null)
 				{
 					continue;
 				}
-				this.waitCharas[num3].Setup(keyValuePair2.Key, keyValuePair2.Value);
-				num++;
+				this.waitCharas[i].Setup(lastChat.Key, lastChat.Value);
+				filled++;
 			}
 		}
 
@@ -98,18 +98,18 @@ namespace Peltevex.Scenes.Guild
 			}
 			SCMemberData member = null;
 			ChatManager.ChatData chat = null;
-			for (int num = chatList.Count - 1; num >= 0; num--)
+			for (int i = chatList.Count - 1; i >= 0; i--)
 			{
-				if (chatList[num] != null)
+				if (chatList[i] != null)
 				{
-					int user_id = chatList[num].user_id;
+					int user_id = chatList[i].user_id;
 					if (user_id != 0)
 					{
 						if (!userList.Contains(user_id))
 						{
 							userList.Add(user_id);
 							member = this.model.FindMember(user_id);
-							chat = chatList[num];
+							chat = chatList[i];
 							if (member != null)
 							{
 								break;
@@ -126,10 +126,10 @@ namespace Peltevex.Scenes.Guild
 				{
 					if (activeMembers[i] != null)
 					{
-						int user_id2 = activeMembers[i].user_id;
-						if (!userList.Contains(user_id2))
+						int user_id = activeMembers[i].user_id;
+						if (!userList.Contains(user_id))
 						{
-							userList.Add(user_id2);
+							userList.Add(user_id);
 							member = activeMembers[i];
 							break;
 						}
@@ -154,8 +154,8 @@ namespace Peltevex.Scenes.Guild
 							{
 								if (!this.stackList.Exists((ChatManager.ChatData t) => t.uid == chat.uid))
 								{
-									SCMemberData sCMemberData = this.model.FindMember(chat.user_id);
-									if (sCMemberData == null)
+									SCMemberData member = this.model.FindMember(chat.user_id);
+									if (member == null)
 									{
 										this.model.AddMember(chat.guild_member_no, chat.user_id, chat.user, chat.guild_dvl_id);
 									}
@@ -241,14 +241,14 @@ namespace Peltevex.Scenes.Guild
 		private List<ChatManager.ChatData> GetChatList()
 		{
 			List<ChatManager.ChatData> list = new List<ChatManager.ChatData>();
-			for (int num = 0; num < this.stackList.Count; num++)
+			for (int i = 0; i < this.stackList.Count; i++)
 			{
-				if (this.stackList[num].uid > this.latestComment)
+				if (this.stackList[i].uid > this.latestComment)
 				{
-					list.Add(this.stackList[num]);
+					list.Add(this.stackList[i]);
 				}
 			}
-			List<int> list2 = new List<int>();
+			List<int> duplicateIndexes = new List<int>();
 			for (int i = 0; i < list.Count; i++)
 			{
 				int user_id = list[i].user_id;
@@ -256,14 +256,14 @@ namespace Peltevex.Scenes.Guild
 				{
 					if (user_id == list[j].user_id)
 					{
-						list2.Add(i);
+						duplicateIndexes.Add(i);
 						break;
 					}
 				}
 			}
-			for (int num2 = list2.Count - 1; num2 >= 0; num2--)
+			for (int i = duplicateIndexes.Count - 1; i >= 0; i--)
 			{
-				list.RemoveAt(list2[num2]);
+				list.RemoveAt(duplicateIndexes[i]);
 			}
 			return list;
 		}
@@ -285,12 +285,12 @@ namespace Peltevex.Scenes.Guild
 					SCMemberData member = this.model.FindMember(chat.user_id);
 					if (member != null)
 					{
-						ChatCharaView chatCharaView = null;
-						ChatCharaView chatCharaView2 = null;
-						chatCharaView = this.GetChara(this.activeCharas, chat.user_id);
-						if (chatCharaView != null)
+						ChatCharaView activeChara = null;
+						ChatCharaView waitChara = null;
+						activeChara = this.GetChara(this.activeCharas, chat.user_id);
+						if (activeChara != null)
 						{
-							chatCharaView.Speak(chat);
+							activeChara.Speak(chat);
 							this.Comment(chat);
 						}
 						else
@@ -303,16 +303,16 @@ namespace Peltevex.Scenes.Guild
 								dst.Setup(member, chat);
 								this.Comment(chat);
 							};
-							chatCharaView2 = this.GetChara(this.waitCharas, chat.user_id);
-							chatCharaView = this.GetMuteChara(this.activeCharas);
-							if (chatCharaView2 != null)
+							waitChara = this.GetChara(this.waitCharas, chat.user_id);
+							activeChara = this.GetMuteChara(this.activeCharas);
+							if (waitChara != null)
 							{
-								action(chatCharaView2, chatCharaView);
+								action(waitChara, activeChara);
 							}
 							else
 							{
-								chatCharaView2 = this.GetMuteChara(this.waitCharas);
-								action(chatCharaView2, chatCharaView);
+								waitChara = this.GetMuteChara(this.waitCharas);
+								action(waitChara, activeChara);
 							}
 						}
 					}
