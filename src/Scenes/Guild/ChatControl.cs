@@ -161,7 +161,7 @@ namespace Peltevex.Scenes.Guild
 									}
 									// Keeps at most 100 chats by dropping the oldest; duplicates
 									// by uid are skipped.
-									if (this.stackList.Count >= 100)
+									if (this.stackList.Count >= STACK_MAX)
 									{
 										this.stackList.RemoveAt(0);
 									}
@@ -231,7 +231,7 @@ namespace Peltevex.Scenes.Guild
 		{
 			this.Stack(ChatManager.Instance.MessageGuildList);
 			this.ChatExec();
-			this.updateTimer = 3f;
+			this.updateTimer = UPDATE_TIME;
 		}
 
 		/// <summary>
@@ -330,7 +330,7 @@ namespace Peltevex.Scenes.Guild
 
         private void Start()
         {
-			this.updateTimer = 3f;
+			this.updateTimer = UPDATE_TIME;
 		}
 
 		private void Update()
@@ -340,7 +340,7 @@ namespace Peltevex.Scenes.Guild
 			if (!(this.updateTimer > 0f))
 			{
 				this.ChatExec();
-				this.updateTimer = 3f;
+				this.updateTimer = UPDATE_TIME;
 			}
 		}
 
