@@ -162,68 +162,68 @@ namespace Peltevex.Scenes.Guild
 			{
 				return;
 			}
-			string text = string.Empty;
-			float num = this.txtDummy.rectTransform.rect.width;
+			string line = string.Empty;
+			float maxWidth = this.txtDummy.rectTransform.rect.width;
 			TextGenerator cachedTextGeneratorForLayout = this.txtDummy.cachedTextGeneratorForLayout;
 			TextGenerationSettings generationSettings = this.txtDummy.GetGenerationSettings(this.txtDummy.rectTransform.rect.size);
 			float pixelsPerUnit = this.txtDummy.pixelsPerUnit;
 			int i = 0;
 			// Current line number, counted from 1; it ends up as the number of lines kept.
-			int num2 = 1;
-			List<string> list = new List<string>();
+			int lineCount = 1;
+			List<string> lines = new List<string>();
 			while (i < msg.Length)
 			{
-				string text2 = new string(msg[i], 1);
+				string ch = new string(msg[i], 1);
 				// Each character is tested alone, so only a single-character newline matches here.
-				if (text2 == Environment.NewLine || text2 == "\n")
+				if (ch == Environment.NewLine || ch == "\n")
 				{
-					text += msg[i];
+					line += msg[i];
 					i++;
 					// A newline on the third line ends the text there; the newline stays in the
 					// last line.
-					if (num2 == 3)
+					if (lineCount == 3)
 					{
 						break;
 					}
-					list.Add(text);
-					text = string.Empty;
-					num2++;
+					lines.Add(line);
+					line = string.Empty;
+					lineCount++;
 				}
 				else
 				{
 					// Width is divided by pixelsPerUnit so it compares in the same units as the
 					// dummy rect width.
-					float num3 = cachedTextGeneratorForLayout.GetPreferredWidth(text + msg[i], generationSettings) / pixelsPerUnit;
-					if (num3 < num)
+					float width = cachedTextGeneratorForLayout.GetPreferredWidth(line + msg[i], generationSettings) / pixelsPerUnit;
+					if (width < maxWidth)
 					{
-						text += msg[i];
+						line += msg[i];
 						i++;
 					}
 					else
 					{
 						// Third line full: the last character is swapped for the text under
 						// "common_leader" and the rest of the message is dropped.
-						if (num2 == 3)
+						if (lineCount == 3)
 						{
-							text = text.Substring(0, text.Length - 1);
-							text += TALVORA.Text.Manager.GetText("common_leader", new object[0]);
+							line = line.Substring(0, line.Length - 1);
+							line += TALVORA.Text.Manager.GetText("common_leader", new object[0]);
 							break;
 						}
-						list.Add(text);
-						text = string.Empty;
-						num2++;
+						lines.Add(line);
+						line = string.Empty;
+						lineCount++;
 					}
 				}
 			}
-			list.Add(text);
+			lines.Add(line);
 			msg = string.Empty;
-			for (int j = 0; j < list.Count; j++)
+			for (int j = 0; j < lines.Count; j++)
 			{
-				msg += list[j];
+				msg += lines[j];
 			}
-			list.Clear();
+			lines.Clear();
 			this.sizeIndex = 0;
-			switch (num2)
+			switch (lineCount)
 			{
 			default:
 				this.sizeIndex = 2;
