@@ -327,19 +327,19 @@ namespace Peltevex.Scenes.Friend
         /// </summary>
         private SCFriend[] DeleteListItem(int user_id, SCFriend[] list)
         {
-            var list2 = new SCFriend[list.Length - 1];
-            for (int i = 0, j = 0; j < list2.Length && i < list.Length; ++i, ++j)
+            var newList = new SCFriend[list.Length - 1];
+            for (int i = 0, j = 0; j < newList.Length && i < list.Length; ++i, ++j)
             {
                 if (list[i].user_id == user_id)
                 {
                     ++i;
-                    list2[j] = list[i];
+                    newList[j] = list[i];
                     continue;
                 }
 
-                list2[j] = list[i];
+                newList[j] = list[i];
             }
-            return list2;
+            return newList;
         }
 
         /// <summary>
@@ -347,17 +347,17 @@ namespace Peltevex.Scenes.Friend
         /// </summary>
         private SCFriend[] AddListItem(SCFriend[] list, SCFriend add_item)
         {
-            var list2 = new SCFriend[list.Length + 1];
-            list2[0] = add_item;
+            var newList = new SCFriend[list.Length + 1];
+            newList[0] = add_item;
             if (list.Length > 0)
             {
                 for (int i = 0, j = 1; i < list.Length; ++i, ++j)
                 {
-                    list2[j] = list[i];
+                    newList[j] = list[i];
                 }    
             }
 
-            return list2;
+            return newList;
         }
 
         private void UpdateListItem(SCFriend[] list, SCFriend update_item)

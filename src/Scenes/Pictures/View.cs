@@ -295,12 +295,12 @@ namespace Peltevex.Scenes.Pictures
 		{
 			if (browse_devils != null && browse_devils[0] != null)
 			{
-				SCDevil sCDevil = new SCDevil();
+				SCDevil devil = new SCDevil();
 				SCBD devil_data = Context.FindDevil(browse_devils[0].devil_id);
-				sCDevil.createFrom(devil_data);
-				sCDevil.arc = 0;
-				sCDevil.anlz = browse_devils[0].analyze;
-				OnClickDevil(sCDevil);
+				devil.createFrom(devil_data);
+				devil.arc = 0;
+				devil.anlz = browse_devils[0].analyze;
+				OnClickDevil(devil);
 			}
 		}
 
@@ -312,12 +312,12 @@ namespace Peltevex.Scenes.Pictures
 		{
 			if (browse_devils != null && browse_devils[10] != null)
 			{
-				SCDevil sCDevil = new SCDevil();
+				SCDevil devil = new SCDevil();
 				SCBD devil_data = Context.FindDevil(browse_devils[10].devil_id);
-				sCDevil.createFrom(devil_data);
-				sCDevil.arc = 0;
-				sCDevil.anlz = browse_devils[10].analyze;
-				OnClickDevil(sCDevil);
+				devil.createFrom(devil_data);
+				devil.arc = 0;
+				devil.anlz = browse_devils[10].analyze;
+				OnClickDevil(devil);
 			}
 		}
 
@@ -337,14 +337,14 @@ namespace Peltevex.Scenes.Pictures
 			this.have_devil_num = have_devil_num;
 			this.limit_devil_num = limit_devil_num;
 			anim.SetTrigger("entry");
-			SCBD[] array = Context.devil;
+			SCBD[] catalog = Context.devil;
 			// A null owned list is treated as empty, so every catalogued creature still shows,
 			// none owned.
 			if (devils == null)
 			{
 				devils = new SCPictureDevil[0];
 			}
-			org_list = CreateList(array, devils);
+			org_list = CreateList(catalog, devils);
 			org_devil_list = ConvertSCPictureDevilToSCDevil(org_list);
 			browse_devils = org_list;
 			rscrV.onStartItem = OnStartItem;
@@ -354,7 +354,7 @@ namespace Peltevex.Scenes.Pictures
 			// its visibility.
 			btn_exec.gameObject.SetActive(false);
 			browseAnim.SetTrigger("entry");
-			sort_txt = TALVORA.Text.Manager.GetText("game_num_slash_max", CountHaveDevil(devils), CountCanBrowseDevil(array));
+			sort_txt = TALVORA.Text.Manager.GetText("game_num_slash_max", CountHaveDevil(devils), CountCanBrowseDevil(catalog));
 			btn = Button.Create(trsSortBtn, sort_name, true);
 			btn.onClickFilter = delegate
 			{
@@ -364,7 +364,7 @@ namespace Peltevex.Scenes.Pictures
 				}
 			};
 			btn.SetNum(sort_txt);
-			string[] array2 = new string[5]
+			string[] tabNames = new string[5]
 			{
 				TALVORA.Text.Manager.GetText("devil_arche_basic"),
 				TALVORA.Text.Manager.GetText("devil_arche_str"),
@@ -373,13 +373,13 @@ namespace Peltevex.Scenes.Pictures
 				TALVORA.Text.Manager.GetText("devil_arche_con")
 			};
 			tab = Tab.Create(Tab.Num.Five, trsTab);
-			for (int i = 0; i < array2.Length; i++)
+			for (int i = 0; i < tabNames.Length; i++)
 			{
-				tab.SetText(i, array2[i]);
+				tab.SetText(i, tabNames[i]);
 			}
 			tab.onChangeTab = TabChange;
 			// An out-of-range tab falls back to the first tab; negative values are not checked.
-			if (focus_tab >= array2.Length)
+			if (focus_tab >= tabNames.Length)
 			{
 				focus_tab = 0;
 			}
@@ -524,16 +524,16 @@ namespace Peltevex.Scenes.Pictures
 
 		private SCDevil[] ConvertSCPictureDevilToSCDevil(SCPictureDevil[] list)
 		{
-			List<SCDevil> list2 = new List<SCDevil>();
+			List<SCDevil> result = new List<SCDevil>();
 			for (int i = 0; i < list.Length; i++)
 			{
 				SCBD devil_data = Context.FindDevil(list[i].devil_id);
-				SCDevil sCDevil = new SCDevil();
-				sCDevil.createFrom(devil_data);
-				sCDevil.anlz = list[i].analyze;
-				list2.Add(sCDevil);
+				SCDevil devil = new SCDevil();
+				devil.createFrom(devil_data);
+				devil.anlz = list[i].analyze;
+				result.Add(devil);
 			}
-			return list2.ToArray();
+			return result.ToArray();
 		}
 
 		/// <summary>
@@ -542,19 +542,19 @@ namespace Peltevex.Scenes.Pictures
 		/// </summary>
 		private SCPictureDevil[] ConvertSCDevilToSCPictureDevil(SCDevil[] list)
 		{
-			List<SCPictureDevil> list2 = new List<SCPictureDevil>();
+			List<SCPictureDevil> result = new List<SCPictureDevil>();
 			for (int i = 0; i < list.Length; i++)
 			{
 				for (int j = 0; j < org_list.Length; j++)
 				{
 					if (list[i].id == org_list[j].devil_id)
 					{
-						list2.Add(org_list[j]);
+						result.Add(org_list[j]);
 						break;
 					}
 				}
 			}
-			return list2.ToArray();
+			return result.ToArray();
 		}
 
 		private int CountHaveDevil(SCPictureDevil[] devils)

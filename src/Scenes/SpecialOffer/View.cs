@@ -70,14 +70,14 @@ namespace Peltevex.Scenes.SpecialOffer {
 
             this.anim.SetTrigger("entry");
 
-            List<Http.Shop.SCProductItem> list = new List<Http.Shop.SCProductItem>();
+            List<Http.Shop.SCProductItem> packList = new List<Http.Shop.SCProductItem>();
             if( packs != null )
             {
-                list.AddRange( packs );
+                packList.AddRange( packs );
 
                 // Sorts by create_ts, newest first, with equal timestamps counted as ties.
                 // List.Sort is not stable, so tied items may appear in any order.
-                list.Sort( (Http.Shop.SCProductItem a, Http.Shop.SCProductItem b) =>
+                packList.Sort( (Http.Shop.SCProductItem a, Http.Shop.SCProductItem b) =>
                         {
                             if( b.create_ts == a.create_ts ) return 0;
                             return b.create_ts > a.create_ts ? 1 : -1;
@@ -86,17 +86,17 @@ namespace Peltevex.Scenes.SpecialOffer {
                 // With only packs present, they are added in order and nothing is merged.
                 if( growup_offers == null || growup_offers.Length <= 0 )
                 {
-                    this.SetupPacks( list );
+                    this.SetupPacks( packList );
                     return;
                 }
             }
 
-            List<Http.Offer.SCGrowupOffer> list2 = new List<Http.Offer.SCGrowupOffer>();
+            List<Http.Offer.SCGrowupOffer> growupOfferList = new List<Http.Offer.SCGrowupOffer>();
             if( growup_offers != null )
             {
-                list2.AddRange( growup_offers );
+                growupOfferList.AddRange( growup_offers );
 
-                list2.Sort( (Http.Offer.SCGrowupOffer a, Http.Offer.SCGrowupOffer b) =>
+                growupOfferList.Sort( (Http.Offer.SCGrowupOffer a, Http.Offer.SCGrowupOffer b) =>
                         {
                             if( b.create_ts == a.create_ts ) return 0;
                             return b.create_ts > a.create_ts ? 1 : -1;
@@ -104,41 +104,41 @@ namespace Peltevex.Scenes.SpecialOffer {
 
                 if( packs == null || packs.Length <= 0 )
                 {
-                    this.SetupGrowupOffers( list2 );
+                    this.SetupGrowupOffers( growupOfferList );
                     return;
                 }
             }
 
             // Merges the two sorted lists, newest first. On equal timestamps the level-up offer
             // goes first.
-            while( list.Count > 0 && list2.Count > 0 )
+            while( packList.Count > 0 && growupOfferList.Count > 0 )
             {
-                if( list[0].create_ts > list2[0].create_ts )
+                if( packList[0].create_ts > growupOfferList[0].create_ts )
                 {
                     // A null pack here would loop forever, because continue skips RemoveAt.
-                    if( list[0] == null ) continue;
+                    if( packList[0] == null ) continue;
 
-                    this.SetupPack( list[0], list[0].is_new );
+                    this.SetupPack( packList[0], packList[0].is_new );
 
-                    list.RemoveAt( 0 );
+                    packList.RemoveAt( 0 );
                 }
                 else
                 {
-                    this.SetupGrowupOffer( list2[0] );
+                    this.SetupGrowupOffer( growupOfferList[0] );
 
-                    list2.RemoveAt( 0 );
+                    growupOfferList.RemoveAt( 0 );
                 }
             }
 
             // Once one list runs out, the rest of the other is appended. Both are already sorted.
-            if( list.Count > 0 )
+            if( packList.Count > 0 )
             {
-                this.SetupPacks( list );
+                this.SetupPacks( packList );
             }
 
-            if( list2.Count > 0 )
+            if( growupOfferList.Count > 0 )
             {
-                this.SetupGrowupOffers( list2 );
+                this.SetupGrowupOffers( growupOfferList );
             }
         }
 
