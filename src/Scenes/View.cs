@@ -236,20 +236,20 @@ namespace Peltevex.Scenes
 			private void SetupDevil(Peltevex.Http.Devil.SCDevil devil, int analyzeAttr, bool isPvp, bool isPictures, int fakeAlz, bool isSelf, bool isSelfDisableOperation, bool isReview, bool isHowTo)
 			{
 				// An unknown creature id leaves the whole card as it was.
-				Peltevex.Http.Devil.SCBD sCBD = Peltevex.Common.Context.FindDevil(devil.id);
-				if (sCBD == null)
+				Peltevex.Http.Devil.SCBD devil_data = Peltevex.Common.Context.FindDevil(devil.id);
+				if (devil_data == null)
 				{
 					return;
 				}
-				txtName.text = sCBD.name;
-				txtRace.text = Peltevex.Common.Context.FindDevilRaceName(sCBD.race);
+				txtName.text = devil_data.name;
+				txtRace.text = Peltevex.Common.Context.FindDevilRaceName(devil_data.race);
 				txtLv.text = devil.lv.ToString();
 				txtLv.color = Peltevex.Game.Devil.Model.GetLevelColor(devil.lv, devil.rarity);
 				txtLv_msg.color = Peltevex.Game.Devil.Model.GetLevelColor(devil.lv, devil.rarity);
 				Peltevex.Common.Static.Icon icon = Peltevex.Common.Static.Icon.DevilMedium;
-				string filePath = Peltevex.Common.Static.GetImageFilePath(icon, sCBD.img);
+				string filePath = Peltevex.Common.Static.GetImageFilePath(icon, devil_data.img);
 				Peltevex.Common.UI.ImageLoader.Request(rimgIcon, filePath, null);
-				ilstView.Setup(sCBD);
+				ilstView.Setup(devil_data);
 				DestroyView(rarityView);
 				DestroyView(gradeView);
 				DestroyView(resistView);
@@ -258,7 +258,7 @@ namespace Peltevex.Scenes
 				DestroyView(powerView);
 				DestroyView(statusView);
 				rarityView = Peltevex.Game.Devil.RarityView.Create(devil.rarity, devil.is_awk, trsRarityRoot);
-				gradeView = Peltevex.Game.Devil.GradeView.Create(trsGradeRoot, sCBD.grade);
+				gradeView = Peltevex.Game.Devil.GradeView.Create(trsGradeRoot, devil_data.grade);
 				if (isPvp)
 				{
 					resistView = Peltevex.Game.Devil.ResistView.CreateFake(devil, trsResistRoot, analyzeAttr, fakeAlz);
@@ -394,23 +394,23 @@ namespace Peltevex.Scenes
 
 			private void Restart(Peltevex.Http.Devil.SCDevil devil, int analyzeAttr)
 			{
-				Peltevex.Http.Devil.SCBD sCBD = Peltevex.Common.Context.FindDevil(devil.id);
-				if (sCBD == null)
+				Peltevex.Http.Devil.SCBD devil_data = Peltevex.Common.Context.FindDevil(devil.id);
+				if (devil_data == null)
 				{
 					return;
 				}
-				txtName.text = sCBD.name;
-				txtRace.text = Peltevex.Common.Context.FindDevilRaceName(sCBD.race);
+				txtName.text = devil_data.name;
+				txtRace.text = Peltevex.Common.Context.FindDevilRaceName(devil_data.race);
 				txtLv.text = devil.lv.ToString();
 				txtLv.color = Peltevex.Game.Devil.Model.GetLevelColor(devil.lv, devil.rarity);
 				txtLv_msg.color = Peltevex.Game.Devil.Model.GetLevelColor(devil.lv, devil.rarity);
 				// This shows hp, while SetupDevil shows hpmx.
 				txtHp.text = devil.hp.ToString();
 				rarityView.Setup(devil.rarity, false);
-				gradeView.Setup(sCBD.grade);
+				gradeView.Setup(devil_data.grade);
 				statusView.Refresh(devil);
 				Peltevex.Common.Static.Icon icon = Peltevex.Common.Static.Icon.DevilMedium;
-				string filePath = Peltevex.Common.Static.GetImageFilePath(icon, sCBD.img);
+				string filePath = Peltevex.Common.Static.GetImageFilePath(icon, devil_data.img);
 				Peltevex.Common.UI.ImageLoader.Request(rimgIcon, filePath, null);
 				resistView.Refresh(devil, analyzeAttr);
 				skillView.Setup(devil, false, false, false);

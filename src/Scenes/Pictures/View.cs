@@ -505,10 +505,10 @@ namespace Peltevex.Scenes.Pictures
 			{
 				if (devil_base[i].pictures_no > 0)
 				{
-					SCPictureDevil sCPictureDevil = new SCPictureDevil();
-					sCPictureDevil.devil_id = devil_base[i].id;
-					sCPictureDevil.type_flag = 0;
-					list.Add(sCPictureDevil);
+					SCPictureDevil entry = new SCPictureDevil();
+					entry.devil_id = devil_base[i].id;
+					entry.type_flag = 0;
+					list.Add(entry);
 				}
 			}
 			for (int j = 0; j < have_devils.Length; j++)
@@ -627,12 +627,12 @@ namespace Peltevex.Scenes.Pictures
 			if (select_devil != null && select_devil.id != -1)
 			{
 				SCBD devil_data = Context.FindDevil(select_devil.id);
-				SCDevil sCDevil = new SCDevil();
-				sCDevil.createFrom(devil_data);
-				sCDevil = SetArcheSkill(sCDevil, GetArcheSkillId(devil_data, devil_type), GetAwkIdx(devil_data));
-				sCDevil.arc = devil_type;
-				sCDevil.anlz = GetAnlz(select_devil.id);
-				SetDevilData(sCDevil, devil_data);
+				SCDevil devil = new SCDevil();
+				devil.createFrom(devil_data);
+				devil = SetArcheSkill(devil, GetArcheSkillId(devil_data, devil_type), GetAwkIdx(devil_data));
+				devil.arc = devil_type;
+				devil.anlz = GetAnlz(select_devil.id);
+				SetDevilData(devil, devil_data);
 			}
 			if (onChangeTab != null)
 			{
@@ -735,10 +735,10 @@ namespace Peltevex.Scenes.Pictures
 		{
 			if (dbd.arches != null)
 			{
-				SCBDArche sCBDArche = Array.Find(dbd.arches, (SCBDArche t) => t.type == type);
-				if (sCBDArche != null)
+				SCBDArche arche = Array.Find(dbd.arches, (SCBDArche t) => t.type == type);
+				if (arche != null)
 				{
-					return sCBDArche.price;
+					return arche.price;
 				}
 			}
 			return 0;
