@@ -146,15 +146,15 @@ namespace Peltevex.Scenes
 				// Without a parent transform the card is created as its own overlay; with one it
 				// goes under that parent.
 				View view = Peltevex.Sys.UI.Manager.Create<View>("Prefabs/DevilSimple/devil_simple", trs, "devil_simple", null, TALVORA.uGUI.Layer.Overlay, trs == null);
-				int num = 0;
+				int analyzeAttr = 0;
 				if (isAnalyzeUnknown)
 				{
 					// Setting the top bit marks the analyze value as unknown-mode while keeping
 					// the low bits. Example: anlz 5 becomes int.MinValue + 5, a negative number. 0
 					// means no analyze override.
-					num = devil.anlz | int.MinValue;
+					analyzeAttr = devil.anlz | int.MinValue;
 				}
-				view.Setup(devil, num, isPvp, isPictures, fakeAlz, isSelf, isSelfDisableOperation, isReview, isHowTo);
+				view.Setup(devil, analyzeAttr, isPvp, isPictures, fakeAlz, isSelf, isSelfDisableOperation, isReview, isHowTo);
 				Peltevex.Sys.Sound.SE.Player.Play(Peltevex.Sound.SE_SYS_CMN.SYS_DLG_OPEN);
 				return view;
 			}
@@ -169,12 +169,12 @@ namespace Peltevex.Scenes
 
 			public void UpdateDevil(Peltevex.Http.Devil.SCDevil devil, bool isAnalyzeUnknown = false, bool isPvp = false, bool isPictures = false, Transform trs = null, int fakeAlz = 0, bool isSelf = false, bool isSelfDisableOperation = false, bool isReview = false, bool isHowTo = false)
 			{
-				int num = 0;
+				int analyzeAttr = 0;
 				if (isAnalyzeUnknown)
 				{
-					num = devil.anlz | int.MinValue;
+					analyzeAttr = devil.anlz | int.MinValue;
 				}
-				SetupDevil(devil, num, isPvp, isPictures, fakeAlz, isSelf, isSelfDisableOperation, isReview, isHowTo);
+				SetupDevil(devil, analyzeAttr, isPvp, isPictures, fakeAlz, isSelf, isSelfDisableOperation, isReview, isHowTo);
 			}
 
 			public void Close()
@@ -184,12 +184,12 @@ namespace Peltevex.Scenes
 
 			public void Reflesh(Peltevex.Http.Devil.SCDevil devil, bool isAnalyzeUnknown = false)
 			{
-				int num = 0;
+				int analyzeAttr = 0;
 				if (isAnalyzeUnknown)
 				{
-					num = devil.anlz | int.MinValue;
+					analyzeAttr = devil.anlz | int.MinValue;
 				}
-				Restart(devil, num);
+				Restart(devil, analyzeAttr);
 			}
 
 			public void SetLock(Peltevex.Http.Devil.SCDevil devil, bool isSelf, bool isSelfDisableOperation)
