@@ -70,7 +70,7 @@ namespace Peltevex.Scenes
 						view_.OnEntryFinish = () => {
 							if (model_.scInGameTutorial != null)
 							{
-								ViewOnDrama viewOnDrama = ViewOnDrama.Create(string.Concat(model_.scInGameTutorial.prfx, model_.tutorialSuffix), new Action<bool>(OnTutorialFinish), (Action<string>)null, (Action<string[]>)null, false, TALVORA.uGUI.Layer.Overlay, false);
+								ViewOnDrama viewOnDrama = ViewOnDrama.Create(string.Concat(model_.scInGameTutorial.prfx, model_.tutorialSuffix), new Action<bool>(OnTutorialFinish), null, null, false, TALVORA.uGUI.Layer.Overlay, false);
 								viewOnDrama.OnActorChange = (bool isChange) => {
 									viewOnDrama.DramaPlayer.BlackBG(isChange);
 								};

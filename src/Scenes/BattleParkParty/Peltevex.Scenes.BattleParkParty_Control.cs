@@ -101,7 +101,7 @@ namespace Peltevex.Scenes.BattleParkParty
 				}
 				if(is_empty)
 				{
-					new Common.UI.Dialog.Control((string)null, TALVORA.Text.Manager.GetText("battle_party_empty"), (System.Action)null, (System.Action<int>)null, Common.UI.Dialog.Size.S, new Common.UI.Dialog.Button[] { Common.UI.Dialog.Button.Close });
+					new Common.UI.Dialog.Control(null, TALVORA.Text.Manager.GetText("battle_party_empty"), null, null, Common.UI.Dialog.Size.S, new Common.UI.Dialog.Button[] { Common.UI.Dialog.Button.Close });
 				}
 				else
 				{

@@ -24,7 +24,7 @@ namespace Peltevex.Scenes.ReadBack
         /// </summary>
         public static View Create(string group)
         {
-            var view = Sys.UI.Manager.Create<View>("Prefabs/DramaReadBack/read_back_ui", (Transform)null, group, null);
+            var view = Sys.UI.Manager.Create<View>("Prefabs/DramaReadBack/read_back_ui", null, group, null);
             view.Setup();
             return view;
         }

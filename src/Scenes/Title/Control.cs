@@ -77,7 +77,7 @@ namespace Peltevex.Scenes.Title
 
 			// The view and connection are set up only once, so a later start keeps the first
 			// Connect.
-			if ((Object)view_ == (Object)null)
+			if (view_ == null)
 			{
 				connect_ = connect;
 				view_ = View.Create(Static.Account);

@@ -26,7 +26,7 @@ namespace Peltevex.Scenes.SkillPoint.SkillPointResult
 		/// </summary>
 		public static View Create(Http.Devil.SCDevil before, Http.Devil.SCDevil after)
 		{
-			View view = Sys.UI.Manager.Create<View> ("Prefabs/SkillPoint/skill_point_result_ui", group: (string)"skill_point_result");
+			View view = Sys.UI.Manager.Create<View> ("Prefabs/SkillPoint/skill_point_result_ui", group: "skill_point_result");
 			view.Setup (before, after);
 			return view;
 		}
@@ -73,7 +73,7 @@ namespace Peltevex.Scenes.SkillPoint.SkillPointResult
 		private void MessageSetup()
 		{
 			string path = "Prefabs/Buildup/msg_success";
-			UnityEngine.GameObject prefab = Sys.UI.Manager.Create (path, this.trnMsgRoot, group: (string)"skill_point_result");
+			UnityEngine.GameObject prefab = Sys.UI.Manager.Create (path, this.trnMsgRoot, group: "skill_point_result");
 			prefab.GetComponentInChildren<UnityEngine.Animator> ().SetTrigger ("entry");
 
 			// The lookup path must match the hierarchy of the msg_success prefab created just

@@ -25,7 +25,7 @@ namespace Peltevex.Scenes.Title.Setting
 		
 		public void OnStart()
 		{
-			if ((Object)view_ == (Object)null)
+			if (view_ == null)
 			{
 				view_ = global::Peltevex.Game.Setting.Graphic.View.Create();
 			}
