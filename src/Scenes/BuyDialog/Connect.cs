@@ -38,7 +38,7 @@ namespace Peltevex.Scenes.BuyDialog
             Game.Connect.Request(request, (res, res_code, error_msg) =>
             {
                 //htmlの交換所から来るので、飛ばす。specとしてはれっきとしたエラー
-                if (Peltevex.Game.Pvp.Utility.IsTransToMap((int)res_code))
+                if (Peltevex.Game.Pvp.Utility.IsTransToMap(res_code))
                 {
                     return;
                 }

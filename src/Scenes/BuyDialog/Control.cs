@@ -189,7 +189,7 @@ namespace Peltevex.Scenes.BuyDialog
                 {
                     // Map transfer codes are ignored here; Connect also drops them before calling
                     // back.
-                    if (Game.Pvp.Utility.IsTransToMap((int)res_code))
+                    if (Game.Pvp.Utility.IsTransToMap(res_code))
                     {
                         return;
                     }

@@ -142,7 +142,7 @@ namespace Peltevex.Scenes.DevilSale
 		public int GetPriceGold(SCDevil devil)
 		{
 			SCDevilSaleData sale_data = Context.devil_sale_data;
-			int grade = (int)devil.BD.grade;
+			int grade = devil.BD.grade;
 			SCDevilSalePrice price_data = Array.Find(sale_data.price_tbl, delegate (SCDevilSalePrice T) {
 				return (T.grade_from <= grade) && (grade <= T.grade_to);
 			});
@@ -170,7 +170,7 @@ namespace Peltevex.Scenes.DevilSale
 		public int GetPriceTicket(SCDevil devil)
 		{
 			SCDevilSaleData sale_data = Context.devil_sale_data;
-			int grade = (int)devil.BD.grade;
+			int grade = devil.BD.grade;
 			SCDevilSalePrice price_data = Array.Find(sale_data.price_tbl, delegate (SCDevilSalePrice T) {
 				return (T.grade_from <= grade) && (grade <= T.grade_to);
 			});

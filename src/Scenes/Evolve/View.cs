@@ -774,7 +774,7 @@ namespace Peltevex.Scenes.Evolve {
 			if (ingr_idx < 0) {
 				// The scan stops at the first free slot within the base rarity. If every slot is
 				// full, nothing happens.
-				for (int i = 0; i < (int)base_devil.rarity; i++) {
+				for (int i = 0; i < base_devil.rarity; i++) {
 					if (ingr_devils[i] == null || ingr_devils[i].Devil == null) {
 						// ベースと同じ悪魔かを調べる
 						if( base_devil.BD.org_id == devil.BD.org_id ) {
@@ -1249,7 +1249,7 @@ namespace Peltevex.Scenes.Evolve {
 				return false;
 			}
 
-			int rarity = (int)base_devil.rarity;
+			int rarity = base_devil.rarity;
 
 			for (int i = 0; i < rarity; i++) {
 				if (ingr_devils[i] == null || ingr_devils[i].Devil == null || ingr_devils[i].Devil.uniq == 0 || ingr_devils[i].Devil.is_lck) {
@@ -1293,7 +1293,7 @@ namespace Peltevex.Scenes.Evolve {
 				return;
 			}
 
-			int rarity = (int)base_devil.rarity;
+			int rarity = base_devil.rarity;
 
 			for (int i = 0; i < rarity; i++) {
 				if (ingr_devils[i] == null) {

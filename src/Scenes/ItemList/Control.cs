@@ -101,7 +101,7 @@ namespace Peltevex.Scenes.ItemList
                         switch (prize.id)
                         {
                             case 1200:	// PVP回復薬
-                                if (Context.IsLock((int)LockId.PvP))
+                                if (Context.IsLock(LockId.PvP))
                                 {
                                     // While the mode is locked, an explanation is shown and no use
                                     // request is sent.
@@ -113,7 +113,7 @@ namespace Peltevex.Scenes.ItemList
                                 }
                                 break;
                             case 1300:	// ダンジョン回復薬
-                                if (Context.IsLock((int)LockId.AreaBoss))
+                                if (Context.IsLock(LockId.AreaBoss))
                                 {
                                     dialog_ = Dialog.View.Create(string.Empty, Text.Manager.GetText("item_list_not_dungeon_open"), onCloseDialog, Dialog.Size.S, TALVORA.uGUI.Layer.System, Dialog.Button.Close);
                                 }
@@ -138,10 +138,10 @@ namespace Peltevex.Scenes.ItemList
                             // These ids are not consumed here. CheckOpen moves to the facility
                             // they belong to, or explains why it is locked.
                             case 3200:
-                                CheckOpen((int)LockId.FacilityBattle);
+                                CheckOpen(LockId.FacilityBattle);
                                 break;
                             case 4200:
-                                CheckOpen((int)LockId.FacilityAwake);
+                                CheckOpen(LockId.FacilityAwake);
                                 break;
                             default:    // マガタマボックス(マガタマ玉袋)
                                 PeltevexHttp.Item.SCBD tagBD = Context.FindItem(prize.id);
@@ -565,7 +565,7 @@ namespace Peltevex.Scenes.ItemList
             bool isLocked = Context.IsLock(lock_id);
             // Battle facility stays closed during the item-use tutorial, even when its lock is
             // lifted.
-            if (lock_id == (int)LockId.FacilityBattle)
+            if (lock_id == LockId.FacilityBattle)
             {
                 //初回チュートリアル中はロックしておく
                 isLocked |= Context.IsInGameTutorialList(Peltevex.Server.Define.Tutorial.INGAME_ITEM);
@@ -577,11 +577,11 @@ namespace Peltevex.Scenes.ItemList
                 // Argument 1 selects the entry opened in SpecialDungeonList.
                 switch (lock_id)
                 {
-                    case (int)LockId.FacilityBattle:
+                    case LockId.FacilityBattle:
                         attr.arg = new SpecialDungeonList.Argument(1);
                         scene_.OnNextScene("SpecialDungeonList", attr);
                         break;
-                    case (int)LockId.FacilityAwake:
+                    case LockId.FacilityAwake:
                         scene_.OnNextScene("Awaken", null);
                         break;
                 }
@@ -591,10 +591,10 @@ namespace Peltevex.Scenes.ItemList
                 string tex = string.Empty;
                 switch (lock_id)
                 {
-                    case (int)LockId.FacilityBattle:
+                    case LockId.FacilityBattle:
                         tex = Text.Manager.GetText("item_list_move_db");
                         break;
-                    case (int)LockId.FacilityAwake:
+                    case LockId.FacilityAwake:
                         tex = Text.Manager.GetText("item_list_move_awaken");
                         break;
                 }

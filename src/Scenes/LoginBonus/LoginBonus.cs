@@ -693,7 +693,7 @@ namespace Peltevex.Scenes.LoginBonus
             if (length >= 2)
             {
                 // 吹き出しをランダムで選ぶ
-                int count = (int)length / 2;
+                int count = length / 2;
                 int rnd = UnityEngine.Random.Range(0, count) * 2;
 
                 if (length % 2 == 0)

@@ -257,7 +257,7 @@ namespace Peltevex.Scenes.Pictures
         public bool CheckFilter()
         {
             // True when the list differs from the default view; order direction is not counted.
-            return (int) SortIndex != (int) Sort.Order || FilterIndex != 0;
+            return SortIndex != Sort.Order || FilterIndex != 0;
         }
 
         private void ResetSortAndFilter()
@@ -578,7 +578,7 @@ namespace Peltevex.Scenes.Pictures
 
             // A saved order that is neither Ascend nor Descend leaves the filtered order as it
             // came.
-            if ((int) OrderIndex == (int) Order.Ascend)
+            if (OrderIndex == Order.Ascend)
             {
                 // OrderBy compares the boxed keys; the ordering is stable, so creatures with equal
                 // keys keep their filtered order.

@@ -200,7 +200,7 @@ namespace Peltevex.Scenes.SkillPoint {
 					// 同レアリティのスキルポイント
 				} else {
 					if(baseDevil.BD.rarity == devil.BD.rarity) {
-						point += res.rarity_point_ary[Mathf.Clamp((int)devil.BD.rarity, 0, res.rarity_point_ary.Length-1)];
+						point += res.rarity_point_ary[Mathf.Clamp(devil.BD.rarity, 0, res.rarity_point_ary.Length-1)];
 					}
 				}
 			}

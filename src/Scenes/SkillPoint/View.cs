@@ -1171,7 +1171,7 @@ namespace Peltevex.Scenes.SkillPoint  {
 			// Owned count minus slotted copies of the same id. For example, 4 owned and 1 in slots
 			// shows 3. The result is not clamped, so it can go negative if the owned count drops
 			// below what is slotted.
-			int restNum = model.GetDevilItemNum(id) - (int)curIngrDevilNum;
+			int restNum = model.GetDevilItemNum(id) - curIngrDevilNum;
 			return restNum;
 		}
 		/// <summary>

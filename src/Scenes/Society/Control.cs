@@ -58,7 +58,7 @@ namespace Peltevex.Scenes.Society
 
 		public void RequestDrama(string path, Action<TALVORA.Http.Response, int, string> finished)
 		{
-			int language_svr_cd = (int)Peltevex.Common.Static.LanguageServerCode;
+			int language_svr_cd = Peltevex.Common.Static.LanguageServerCode;
 			Peltevex.Game.Connect.Request(Peltevex.Http.Drama.DramaRequest.Create(language_svr_cd, path), finished);
 		}
 	}

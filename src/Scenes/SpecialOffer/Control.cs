@@ -198,7 +198,7 @@ namespace Peltevex.Scenes.SpecialOffer
                         // 20 are granted and the one for level 30 is not.
                         got_list = new List<SCLevelReward>();
 
-                         var _lv = ( int )Game.PlayerInfo.Model.User.lv;
+                         var _lv = Game.PlayerInfo.Model.User.lv;
                          for( int i = 0; i < growup_offer.prizes.Length; i++ )
                          {
                              if( growup_offer.prizes[ i ].lv <= _lv )

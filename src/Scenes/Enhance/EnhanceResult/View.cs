@@ -255,11 +255,11 @@ namespace Peltevex.Scenes.Enhance.EnhanceResult
 							{
 								// Base position on the Ex gauge when the earlier value already
 								// passed 256.
-								before_parameter = (int)before_stats[i] - 256;
+								before_parameter = before_stats[i] - 256;
 							}
 							else
 							{
-								before_parameter = (int)before_stats[i];
+								before_parameter = before_stats[i];
 							}
                             int after_parameter = before_parameter + stats[i];
 							if (after_parameter > DEVIL_PARAMETER_MAX)

@@ -341,7 +341,7 @@ namespace Peltevex.Scenes.Evolve.EvolveResult
                     // bar.
                     if(inc_aft > DEVIL_PARAMETER_MAX)
                     {
-                        imgCharaStatsIncGauge[i].fillAmount = Mathf.Clamp((DEVIL_PARAMETER_MAX - (int)inc_bef) / DEVIL_PARAMETER_MAX, 0.011f, 1.0f);
+                        imgCharaStatsIncGauge[i].fillAmount = Mathf.Clamp((DEVIL_PARAMETER_MAX - inc_bef) / DEVIL_PARAMETER_MAX, 0.011f, 1.0f);
                         int val = inc_aft - (int)DEVIL_PARAMETER_MAX;
                         imgCharaStatsIncGaugeEx[i].fillAmount = Mathf.Clamp((float)val / DEVIL_PARAMETER_MAX, 0.011f, 1.0f);
                     }

@@ -51,7 +51,7 @@ namespace Peltevex.Scenes.GachaScene.GachaResult{
 		public void TutorialSet()
 		{
 			// The tutorial finds its target by tag, so the icon's root carries the tag.
-			Transform trs = (Transform)devil_icon.TransformArcheType;
+			Transform trs = devil_icon.TransformArcheType;
 			trs.tag = "tutorial_tgt_node_0";
 		}
 

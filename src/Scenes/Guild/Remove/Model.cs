@@ -86,7 +86,7 @@ namespace Peltevex.Scenes.Guild.Remove {
 			};
 			// OrderBy is stable, so members with the same key stay in their input order. If the
 			// order is neither ascending nor descending, the list is returned unsorted.
-			if ((int)OrderIndex == (int)Model.Order.Ascend) {
+			if (OrderIndex == Model.Order.Ascend) {
 				_members = _members.OrderBy(h => _sort(h));
 			} else if (OrderIndex == Model.Order.Descend) {
 				_members = _members.OrderByDescending(h => _sort(h));

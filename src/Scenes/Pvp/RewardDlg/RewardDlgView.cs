@@ -71,9 +71,9 @@ namespace Peltevex.Scenes.Pvp.RewardDlg
 			this.btnBack_ = ButtonBack.Create(this.trsBackButtonRoot.transform, null);
 
 			tab = Tab.Create(Tab.Num.Two, this.trsTab);
-			(tab as Tab).SetText(0, TALVORA.Text.Manager.GetText("pvp_reward_dlg_tab_class"));
-			(tab as Tab).SetText(1, TALVORA.Text.Manager.GetText("pvp_reward_dlg_tab_rank"));
-			(tab as Tab).SetOn(0);
+			tab.SetText(0, TALVORA.Text.Manager.GetText("pvp_reward_dlg_tab_class"));
+			tab.SetText(1, TALVORA.Text.Manager.GetText("pvp_reward_dlg_tab_rank"));
+			tab.SetOn(0);
 
 			// 閉じる・開ける際のタイミングがかみ合わないので、Animationで制御する
 			animEvent.onEvent = delegate (int d)
@@ -197,8 +197,8 @@ namespace Peltevex.Scenes.Pvp.RewardDlg
 			{
 				GameObject.Destroy(gameObject);
 			};
-			(this.tab as Tab).EnableAll();
-			(this.tab as Tab).onChangeTab = delegate (int idx)
+			this.tab.EnableAll();
+			this.tab.onChangeTab = delegate (int idx)
 			{
 				switch ((Scene.Tab) idx)
 				{
@@ -255,8 +255,8 @@ namespace Peltevex.Scenes.Pvp.RewardDlg
 		private void DisableControl()
 		{
 			btnBack_.onClick = null;
-			(tab as Tab).onChangeTab = null;
-			(tab as Tab).DisableAll();
+			tab.onChangeTab = null;
+			tab.DisableAll();
 
 			foreach (ItemRewardView item in itemRewardList)
 			{ 

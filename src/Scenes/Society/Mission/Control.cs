@@ -64,7 +64,7 @@ namespace Peltevex.Scenes.Society.Mission
 		}
 		public void RequestDrama(string path, Action<TALVORA.Http.Response, int, string> finished)//会話情報を取得
 		{
-			int language_svr_cd = (int)Peltevex.Common.Static.LanguageServerCode;
+			int language_svr_cd = Peltevex.Common.Static.LanguageServerCode;
 			Peltevex.Game.Connect.Request(Peltevex.Http.Drama.DramaRequest.Create(language_svr_cd, path), finished);
 		}
 

@@ -307,7 +307,7 @@ namespace Peltevex.Scenes.Fusion.Double.FromResult.SelectResult
                     // The result level is capped at the maximum level for the fused creature's
                     // rarity. If the combined exp goes past the floor exp of that level, it is
                     // clamped down to that floor.
-                    var maxExp = Context.GetExpFloor((int)Context.GetDevilMaxLevel(scdevil.rarity));
+                    var maxExp = Context.GetExpFloor(Context.GetDevilMaxLevel(scdevil.rarity));
                     exp = Mathf.Min(exp, maxExp);
                     var resultLevel = Context.GetLevel(exp);
                     resultLv.text = resultLevel.ToString();
