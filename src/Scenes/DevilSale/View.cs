@@ -246,12 +246,12 @@ namespace Peltevex.Scenes.DevilSale
                 (model_.SortIndex == Game.DevilList.Model.Sort.SkillPt) ? Game.Devil.IconSBtnView.ViewType.SkillPt : Game.Devil.IconSBtnView.ViewType.Lv;
 						// Eight icons per line, rounded up. For example, 17 monsters make (17+7)/8
 						// = 3 lines, and 0 monsters make 0 lines.
-						int num = (devils.Length + 8 - 1) / 8;
+						int num = (devils.Length + Buildup.UI.LineView.NUM - 1) / Buildup.UI.LineView.NUM;
 						// The same delegate is used both to create and to recycle line views, so
 						// each recycled line is set up again from idx*8.
 						rscr.onStartItem = rscr.onUpdateItem = (int idx, GameObject go) => {
 								Buildup.UI.LineView view = go.GetComponent<Peltevex.Scenes.Buildup.UI.LineView> ();
-								view.Setup (devils, idx * 8, 0, null, type, null);
+								view.Setup (devils, idx * Buildup.UI.LineView.NUM, 0, null, type, null);
 								view.onClick = OnDevilClicked;
 								view.onLongPress = OnLongPressItem;
 								ButtonSetup (view.GetComponentsInChildren<Game.Devil.IconSBtnView> ());

@@ -347,12 +347,12 @@ namespace Peltevex.Scenes.Enhance
 			IconSBtnView.ViewType type = (model_.SortIndex == Game.DevilList.Model.Sort.SkillPt ? IconSBtnView.ViewType.SkillPt : IconSBtnView.ViewType.Lv);
 			// Each scroll line holds 8 icons, so this rounds up. For example, 17 creatures need 3
 			// lines.
-			int num = (devils.Length + 8 - 1) / 8;
+			int num = (devils.Length + Buildup.UI.LineView.NUM - 1) / Buildup.UI.LineView.NUM;
 
 			rscr.onStartItem = rscr.onUpdateItem = (idx, go) =>
 			{
 				var lv = go.GetComponent<Peltevex.Scenes.Buildup.UI.LineView>();
-				lv.Setup(devils, idx * 8, 0, null, type);
+				lv.Setup(devils, idx * Buildup.UI.LineView.NUM, 0, null, type);
 				lv.onClick = OnDevilClicked;
 				lv.onLongPress = OnLongPressDevil;
 				lv.onClickItem = OnDevilItemClicked;

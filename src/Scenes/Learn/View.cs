@@ -419,12 +419,12 @@ namespace Peltevex.Scenes.Learn {
 
 			// Rounds up to whole rows of 8 icons, for example 17 devils give (17 + 7) / 8 = 3
 			// rows; an empty array gives 0 rows.
-			int num = (devils.Length + 8 - 1) / 8;
+			int num = (devils.Length + LineView.NUM - 1) / LineView.NUM;
 			// The same delegate serves first layout and recycling, so every reused row is rebound
 			// and rechecked for the devils it now shows.
 			scr.onStartItem = scr.onUpdateItem = delegate(int idx, GameObject go) {
 				var line = go.GetComponent<LineView>();
-				var devils_child = line.Setup(devils, idx * 8, 0L, null, viewType, null);
+				var devils_child = line.Setup(devils, idx * LineView.NUM, 0L, null, viewType, null);
 				line.onClick = OnIngredientClicked;
 				line.onLongPress = OnLongPressDevil;
 				line.onClickItem = OnIngredientClicked;

@@ -324,10 +324,10 @@ namespace Peltevex.Scenes.SkillPoint  {
 			rscr.Clear();
 			IconSBtnView.ViewType viewType = IconSBtnView.ViewType.Lv;
 			// Eight icons per row, rounded up. For example, 17 entries give 3 rows.
-			int lineCount = ((devils.Length + 8 - 1) / 8);
+			int lineCount = ((devils.Length + LineView.NUM - 1) / LineView.NUM);
 			rscr.onStartItem = rscr.onUpdateItem = (idx, go) => {
 				LineView line = go.GetComponent<LineView>();
-				var pIngrDevils = line.Setup(devils, idx * 8, 0, null, viewType, null);
+				var pIngrDevils = line.Setup(devils, idx * LineView.NUM, 0, null, viewType, null);
 				line.onClick = OnDevilClicked;
 				line.onLongPress = OnLongPressDevil;
 				line.onClickItem = OnDevilItemClicked;

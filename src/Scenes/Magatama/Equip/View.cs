@@ -991,7 +991,7 @@ namespace Peltevex.Scenes.Magatama.Equip
 			var magas = Array.FindAll(magatamas, T => !T.equip);
 			// Rounds up to whole rows of two items: 5 unequipped items give (5+1)/2 = 3 rows, 4
 			// give 2, 0 gives 0.
-			int num = (magas.Length + 2 - 1) / 2;
+			int num = (magas.Length + MAGA_LINE_NUM - 1) / MAGA_LINE_NUM;
 
 			// Start and update share one binder, so a recycled row is rebuilt from the current
 			// list and the current selection each time it is reused.

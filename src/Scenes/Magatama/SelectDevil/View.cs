@@ -130,12 +130,12 @@ namespace Peltevex.Scenes.Magatama.SelectDevil
             rscr.Clear();
             var viewtype = model.SortIndex == DevilList.Model.Sort.SkillPt ? IconSBtnView.ViewType.SkillPt : IconSBtnView.ViewType.Lv;
             // Ceiling division: 17 devils give (17+7)/8 = 3 rows; an empty array gives 0 rows.
-            int num = (devils.Length + 8 - 1) / 8;
+            int num = (devils.Length + LineView.NUM - 1) / LineView.NUM;
             rscr.onStartItem = rscr.onUpdateItem = (int idx, GameObject go) =>
             {
                 var lineView = go.GetComponent<LineView>();
                 // Each row starts at devil index idx*8, so row 2 starts at the 17th devil.
-                lineView.Setup(devils, idx * 8, null, null, null, viewtype);
+                lineView.Setup(devils, idx * LineView.NUM, null, null, null, viewtype);
                 lineView.onClick = OnSelectDevil;
                 lineView.onLongPress = OnLongPressItem;
 

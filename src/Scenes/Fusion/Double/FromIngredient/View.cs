@@ -275,13 +275,13 @@ namespace Peltevex.Scenes.Fusion.Double.FromIngredient
 			var viewType = Game.Devil.IconSBtnView.ViewType.Grade;
 			// Each scroll line holds 8 icons, so the line count rounds up; for example, 17 devils
 			// give (17 + 7) / 8 = 3 lines.
-			var lines = (devils.Length + 8 - 1) / 8;
+			var lines = (devils.Length + LineView.NUM - 1) / LineView.NUM;
 			rscr.onStartItem = rscr.onUpdateItem = (int idx, GameObject go) =>
 			{
 				var line = go.GetComponent<LineView>();
 				// Line idx shows devils idx*8 through idx*8+7, and is refreshed whenever
 				// ReuseScroll recycles the line object.
-				line.Setup(devils, idx * 8, viewType);
+				line.Setup(devils, idx * LineView.NUM, viewType);
 				line.onClick = OnIngredientClicked;
 				line.onLongPress = OnLongPressItem;
 				// Recycled icons lose their state, so selection and validity are applied again
