@@ -654,15 +654,15 @@ namespace Peltevex.Scenes.Pictures
 			{
 			case 0:
 			default:
-				return 1;
+				return ARCHETYPE_FLAG_BASIC;
 			case 1:
-				return 2;
+				return ARCHETYPE_FLAG_STR;
 			case 2:
-				return 4;
+				return ARCHETYPE_FLAG_INT;
 			case 3:
-				return 8;
+				return ARCHETYPE_FLAG_DEX;
 			case 4:
-				return 16;
+				return ARCHETYPE_FLAG_CON;
 			}
 		}
 
