@@ -146,15 +146,15 @@ namespace Peltevex.Scenes
 				// Without a parent transform the card is created as its own overlay; with one it
 				// goes under that parent.
 				View view = Peltevex.Sys.UI.Manager.Create<View>("Prefabs/DevilSimple/devil_simple", trs, "devil_simple", null, TALVORA.uGUI.Layer.Overlay, trs == null);
-				int num = 0;
+				int analyzeAttr = 0;
 				if (isAnalyzeUnknown)
 				{
 					// Setting the top bit marks the analyze value as unknown-mode while keeping
 					// the low bits. Example: anlz 5 becomes int.MinValue + 5, a negative number. 0
 					// means no analyze override.
-					num = devil.anlz | int.MinValue;
+					analyzeAttr = devil.anlz | int.MinValue;
 				}
-				view.Setup(devil, num, isPvp, isPictures, fakeAlz, isSelf, isSelfDisableOperation, isReview, isHowTo);
+				view.Setup(devil, analyzeAttr, isPvp, isPictures, fakeAlz, isSelf, isSelfDisableOperation, isReview, isHowTo);
 				Peltevex.Sys.Sound.SE.Player.Play(Peltevex.Sound.SE_SYS_CMN.SYS_DLG_OPEN);
 				return view;
 			}
@@ -169,12 +169,12 @@ namespace Peltevex.Scenes
 
 			public void UpdateDevil(Peltevex.Http.Devil.SCDevil devil, bool isAnalyzeUnknown = false, bool isPvp = false, bool isPictures = false, Transform trs = null, int fakeAlz = 0, bool isSelf = false, bool isSelfDisableOperation = false, bool isReview = false, bool isHowTo = false)
 			{
-				int num = 0;
+				int analyzeAttr = 0;
 				if (isAnalyzeUnknown)
 				{
-					num = devil.anlz | int.MinValue;
+					analyzeAttr = devil.anlz | int.MinValue;
 				}
-				SetupDevil(devil, num, isPvp, isPictures, fakeAlz, isSelf, isSelfDisableOperation, isReview, isHowTo);
+				SetupDevil(devil, analyzeAttr, isPvp, isPictures, fakeAlz, isSelf, isSelfDisableOperation, isReview, isHowTo);
 			}
 
 			public void Close()
@@ -184,12 +184,12 @@ namespace Peltevex.Scenes
 
 			public void Reflesh(Peltevex.Http.Devil.SCDevil devil, bool isAnalyzeUnknown = false)
 			{
-				int num = 0;
+				int analyzeAttr = 0;
 				if (isAnalyzeUnknown)
 				{
-					num = devil.anlz | int.MinValue;
+					analyzeAttr = devil.anlz | int.MinValue;
 				}
-				Restart(devil, num);
+				Restart(devil, analyzeAttr);
 			}
 
 			public void SetLock(Peltevex.Http.Devil.SCDevil devil, bool isSelf, bool isSelfDisableOperation)
@@ -236,20 +236,20 @@ namespace Peltevex.Scenes
 			private void SetupDevil(Peltevex.Http.Devil.SCDevil devil, int analyzeAttr, bool isPvp, bool isPictures, int fakeAlz, bool isSelf, bool isSelfDisableOperation, bool isReview, bool isHowTo)
 			{
 				// An unknown creature id leaves the whole card as it was.
-				Peltevex.Http.Devil.SCBD sCBD = Peltevex.Common.Context.FindDevil(devil.id);
-				if (sCBD == null)
+				Peltevex.Http.Devil.SCBD devil_data = Peltevex.Common.Context.FindDevil(devil.id);
+				if (devil_data == null)
 				{
 					return;
 				}
-				txtName.text = sCBD.name;
-				txtRace.text = Peltevex.Common.Context.FindDevilRaceName(sCBD.race);
+				txtName.text = devil_data.name;
+				txtRace.text = Peltevex.Common.Context.FindDevilRaceName(devil_data.race);
 				txtLv.text = devil.lv.ToString();
 				txtLv.color = Peltevex.Game.Devil.Model.GetLevelColor(devil.lv, devil.rarity);
 				txtLv_msg.color = Peltevex.Game.Devil.Model.GetLevelColor(devil.lv, devil.rarity);
 				Peltevex.Common.Static.Icon icon = Peltevex.Common.Static.Icon.DevilMedium;
-				string filePath = Peltevex.Common.Static.GetImageFilePath(icon, sCBD.img);
+				string filePath = Peltevex.Common.Static.GetImageFilePath(icon, devil_data.img);
 				Peltevex.Common.UI.ImageLoader.Request(rimgIcon, filePath, null);
-				ilstView.Setup(sCBD);
+				ilstView.Setup(devil_data);
 				DestroyView(rarityView);
 				DestroyView(gradeView);
 				DestroyView(resistView);
@@ -258,7 +258,7 @@ namespace Peltevex.Scenes
 				DestroyView(powerView);
 				DestroyView(statusView);
 				rarityView = Peltevex.Game.Devil.RarityView.Create(devil.rarity, devil.is_awk, trsRarityRoot);
-				gradeView = Peltevex.Game.Devil.GradeView.Create(trsGradeRoot, sCBD.grade);
+				gradeView = Peltevex.Game.Devil.GradeView.Create(trsGradeRoot, devil_data.grade);
 				if (isPvp)
 				{
 					resistView = Peltevex.Game.Devil.ResistView.CreateFake(devil, trsResistRoot, analyzeAttr, fakeAlz);
@@ -394,23 +394,23 @@ namespace Peltevex.Scenes
 
 			private void Restart(Peltevex.Http.Devil.SCDevil devil, int analyzeAttr)
 			{
-				Peltevex.Http.Devil.SCBD sCBD = Peltevex.Common.Context.FindDevil(devil.id);
-				if (sCBD == null)
+				Peltevex.Http.Devil.SCBD devil_data = Peltevex.Common.Context.FindDevil(devil.id);
+				if (devil_data == null)
 				{
 					return;
 				}
-				txtName.text = sCBD.name;
-				txtRace.text = Peltevex.Common.Context.FindDevilRaceName(sCBD.race);
+				txtName.text = devil_data.name;
+				txtRace.text = Peltevex.Common.Context.FindDevilRaceName(devil_data.race);
 				txtLv.text = devil.lv.ToString();
 				txtLv.color = Peltevex.Game.Devil.Model.GetLevelColor(devil.lv, devil.rarity);
 				txtLv_msg.color = Peltevex.Game.Devil.Model.GetLevelColor(devil.lv, devil.rarity);
 				// This shows hp, while SetupDevil shows hpmx.
 				txtHp.text = devil.hp.ToString();
 				rarityView.Setup(devil.rarity, false);
-				gradeView.Setup(sCBD.grade);
+				gradeView.Setup(devil_data.grade);
 				statusView.Refresh(devil);
 				Peltevex.Common.Static.Icon icon = Peltevex.Common.Static.Icon.DevilMedium;
-				string filePath = Peltevex.Common.Static.GetImageFilePath(icon, sCBD.img);
+				string filePath = Peltevex.Common.Static.GetImageFilePath(icon, devil_data.img);
 				Peltevex.Common.UI.ImageLoader.Request(rimgIcon, filePath, null);
 				resistView.Refresh(devil, analyzeAttr);
 				skillView.Setup(devil, false, false, false);

@@ -324,10 +324,10 @@ namespace Peltevex.Scenes.SkillPoint  {
 			rscr.Clear();
 			IconSBtnView.ViewType viewType = IconSBtnView.ViewType.Lv;
 			// Eight icons per row, rounded up. For example, 17 entries give 3 rows.
-			int lineCount = ((devils.Length + 8 - 1) / 8);
+			int lineCount = ((devils.Length + LineView.NUM - 1) / LineView.NUM);
 			rscr.onStartItem = rscr.onUpdateItem = (idx, go) => {
 				LineView line = go.GetComponent<LineView>();
-				var pIngrDevils = line.Setup(devils, idx * 8, 0, null, viewType, null);
+				var pIngrDevils = line.Setup(devils, idx * LineView.NUM, 0, null, viewType, null);
 				line.onClick = OnDevilClicked;
 				line.onLongPress = OnLongPressDevil;
 				line.onClickItem = OnDevilItemClicked;
@@ -1171,7 +1171,7 @@ namespace Peltevex.Scenes.SkillPoint  {
 			// Owned count minus slotted copies of the same id. For example, 4 owned and 1 in slots
 			// shows 3. The result is not clamped, so it can go negative if the owned count drops
 			// below what is slotted.
-			int restNum = model.GetDevilItemNum(id) - (int)curIngrDevilNum;
+			int restNum = model.GetDevilItemNum(id) - curIngrDevilNum;
 			return restNum;
 		}
 		/// <summary>
