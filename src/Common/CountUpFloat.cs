@@ -178,7 +178,7 @@ namespace Peltevex.Common {
 			} else if (changeTime > 0.0f) {
 				// Example: 0 to 1 over 0.5s, at 0.1s gives 1*0.2 = 0.2.
 				float value = (targetValue - startValue) * (nowTime / changeTime);
-				newValue = (float)value + startValue;
+				newValue = value + startValue;
 			} else {
 				newValue = 0.0f;
 			}

@@ -181,8 +181,8 @@ namespace Peltevex.Common.FX
             // quarter of the main buffer size, for example 1136x640 becomes 284x160.
             switch (resolution) {
             default:
-                width = (int)mainWidth_ >> 2;
-                height = (int)mainHeight_ >> 2;
+                width = mainWidth_ >> 2;
+                height = mainHeight_ >> 2;
                 break;
             }
         }

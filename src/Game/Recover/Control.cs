@@ -121,15 +121,15 @@ namespace Peltevex.Game.Recover
 			mode = Mode.create<State>(this);
 			// Only RecoverSelect, CpBuySelect and CpBuy start the machine; any other state leaves
 			// it unset.
-			if ((int)state == (int)State.RecoverSelect)
+			if (state == State.RecoverSelect)
 			{
 				mode.set(State.RecoverSelect);
 			}
-			else if ((int)state == (int)State.CpBuySelect)
+			else if (state == State.CpBuySelect)
 			{
 				mode.set(State.CpBuySelect);
 			}
-			else if ((int)state == (int)State.CpBuy)
+			else if (state == State.CpBuy)
 			{
 				mode.set(State.CpBuy);
 			}

@@ -169,7 +169,7 @@ public float getCriLuk(int d)
 /// Buff levels range from -1 to 1. Changing MaxBuff also changes MaxDebuff and the number of table
 /// entries each buff table needs.
 /// </summary>
-public const sbyte MaxBuff = (sbyte)1;
+public const sbyte MaxBuff = 1;
 public const sbyte MaxDebuff = (sbyte)(MaxBuff * -1);
 
 public float getBufDebufAtkRatio(int buff)

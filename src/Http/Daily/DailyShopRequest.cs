@@ -260,11 +260,11 @@ namespace Peltevex.Http.Daily
                     break;
 
                 case "get_prize_idx":
-                    this.get_prize_idx = (int)__reader.GetToken().Int;
+                    this.get_prize_idx = __reader.GetToken().Int;
                     break;
 
                 case "update_price":
-                    this.update_price = (int)__reader.GetToken().Int;
+                    this.update_price = __reader.GetToken().Int;
                     break;
 
                 case "resource":	// Peltevex.Http.User.SCResource 任意
@@ -274,7 +274,7 @@ namespace Peltevex.Http.Daily
                     break;
 
                 case "update_ts":
-                    this.update_ts = (long)__reader.GetToken().Long;
+                    this.update_ts = __reader.GetToken().Long;
                     break;
 
                 case "facility":	// Peltevex.Http.Facility.SCFacility 任意

@@ -498,7 +498,7 @@ namespace Peltevex.Http.Devil {
 		/// Each skill gets level 1.
 		/// </summary>
 		public void createFrom(SCBD scbd) {
-			this.uniq = (long)0;
+			this.uniq = 0;
 			this.id = scbd.id;
 			this.lv = 1;
 			this.rarity = scbd.rarity;

@@ -40,7 +40,7 @@ namespace Peltevex.Http.DevilSkill {
 		    switch (__key)
 		    {
 			    case "target":
-				    target = (sbyte)__reader.GetToken().Sbyte;
+				    target = __reader.GetToken().Sbyte;
 				    break;
 			    // As with the other array fields, an immediate ArrayEnd or type 0 leaves bad null,
 			    // while "[]" gives an empty array. Elements are read as values directly, with no
@@ -64,7 +64,7 @@ namespace Peltevex.Http.DevilSkill {
 							    break;
 						    // The cast keeps the result within sbyte, and every element token is
 						    // taken as a number, including a JSON null.
-						    __list.Add((sbyte)__1.Sbyte);
+						    __list.Add(__1.Sbyte);
 					    }
 					    bad=__list.ToArray();
 				    }
@@ -89,14 +89,14 @@ namespace Peltevex.Http.DevilSkill {
 							    break;
 						    if((int)__1.type == 0)
 							    break;
-						    __list.Add((sbyte)__1.Sbyte);
+						    __list.Add(__1.Sbyte);
 					    }
 					    good=__list.ToArray();
 				    }
 				    break;
 			    }
 			    case "attr":
-				    attr = (sbyte)__reader.GetToken().Sbyte;
+				    attr = __reader.GetToken().Sbyte;
 				    break;
 			    default:
 				    __reader.SkipValue();

@@ -101,7 +101,7 @@ public class ItemView : MonoBehaviour  {
 		var tgs = txtComment.GetGenerationSettings(txtComment.rectTransform.rect.size);
 		var pixelsPerUnit = txtComment.pixelsPerUnit;
 		for (var i = 0; i < str.Length; ) {
-			var w = tg.GetPreferredWidth(comp + str[i], tgs)/(float)pixelsPerUnit;
+			var w = tg.GetPreferredWidth(comp + str[i], tgs)/pixelsPerUnit;
 			if (w < width) {
 				comp += str[i];
 				++i;
