@@ -66,9 +66,9 @@ public class SCBD1
 				// An immediate ArrayEnd leaves the field null rather than an empty array.
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				// A token whose type value is zero also ends parsing here. It is checked alongside
+				// A None token (end of input) also ends parsing here. It is checked alongside
 				// ArrayEnd in every loop below.
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				// Any other leading token is consumed without being stored, and the field keeps
 				// its previous value.
@@ -78,7 +78,7 @@ public class SCBD1
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						// A JSON null element is kept as a null entry, so array positions match
 						// the server's indices. Consumers must tolerate null elements.
@@ -90,7 +90,7 @@ public class SCBD1
 						// right after the token already taken here.
 						__list_item.Add(new Peltevex.Http.Item.SCBD(__reader));
 					}
-					// This is also reached when the loop stops on a zero-type token, so the array
+					// This is also reached when the loop stops on a None token, so the array
 					// can hold only the elements read before that point.
 					item = __list_item.ToArray();
 				}
@@ -101,7 +101,7 @@ public class SCBD1
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Magatama.SCBD> __list_mgtm = new List<Peltevex.Http.Magatama.SCBD>();
@@ -109,7 +109,7 @@ public class SCBD1
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						if (__token.type == Token.Type.Null) {
 							__list_mgtm.Add(null);
@@ -126,7 +126,7 @@ public class SCBD1
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Magatama.SCBDMagatamaEffect> __list_mgtm_eff = new List<Peltevex.Http.Magatama.SCBDMagatamaEffect>();
@@ -134,7 +134,7 @@ public class SCBD1
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						if (__token.type == Token.Type.Null) {
 							__list_mgtm_eff.Add(null);
@@ -151,7 +151,7 @@ public class SCBD1
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Magatama.SCBDMagatamaSeries> __list_mgtm_srs = new List<Peltevex.Http.Magatama.SCBDMagatamaSeries>();
@@ -159,7 +159,7 @@ public class SCBD1
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						if (__token.type == Token.Type.Null) {
 							__list_mgtm_srs.Add(null);
@@ -181,7 +181,7 @@ public class SCBD1
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Magatama.SCBDMagatamaPart> __list_mgtm_part = new List<Peltevex.Http.Magatama.SCBDMagatamaPart>();
@@ -189,7 +189,7 @@ public class SCBD1
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						if (__token.type == Token.Type.Null) {
 							__list_mgtm_part.Add(null);
@@ -209,7 +209,7 @@ public class SCBD1
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Pvp.SCBDPvpTier> __list_pvp_tier = new List<Peltevex.Http.Pvp.SCBDPvpTier>();
@@ -217,7 +217,7 @@ public class SCBD1
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						if (__token.type == Token.Type.Null) {
 							__list_pvp_tier.Add(null);
@@ -234,7 +234,7 @@ public class SCBD1
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Pvp.SCBDPvpWinBonus> __list_pvp_win_bonus = new List<Peltevex.Http.Pvp.SCBDPvpWinBonus>();
@@ -242,7 +242,7 @@ public class SCBD1
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						if (__token.type == Token.Type.Null) {
 							__list_pvp_win_bonus.Add(null);
@@ -259,7 +259,7 @@ public class SCBD1
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Item.SCBDStamina> __list_stamina_item = new List<Peltevex.Http.Item.SCBDStamina>();
@@ -267,7 +267,7 @@ public class SCBD1
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						if (__token.type == Token.Type.Null) {
 							__list_stamina_item.Add(null);
@@ -284,7 +284,7 @@ public class SCBD1
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Prize.SCBDPrize> __list_prize = new List<Peltevex.Http.Prize.SCBDPrize>();
@@ -292,7 +292,7 @@ public class SCBD1
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						if (__token.type == Token.Type.Null) {
 							__list_prize.Add(null);
@@ -314,7 +314,7 @@ public class SCBD1
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Item.SCBDBox> __list_lot = new List<Peltevex.Http.Item.SCBDBox>();
@@ -322,7 +322,7 @@ public class SCBD1
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						if (__token.type == Token.Type.Null) {
 							__list_lot.Add(null);

@@ -49,7 +49,7 @@ public class SCBD2
 				// An empty array leaves the field null rather than zero-length.
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Devil.SCBD> __list_dvl = new List<Peltevex.Http.Devil.SCBD>();
@@ -57,7 +57,7 @@ public class SCBD2
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						// JSON null elements become null entries, keeping indices aligned with the
 						// server data.
@@ -76,7 +76,7 @@ public class SCBD2
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Devil.SCBDDevilRace> __list_dvl_race = new List<Peltevex.Http.Devil.SCBDDevilRace>();
@@ -84,7 +84,7 @@ public class SCBD2
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						if (__token.type == Token.Type.Null) {
 							__list_dvl_race.Add(null);
@@ -101,7 +101,7 @@ public class SCBD2
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					// The level table holds plain ints. Unlike the record arrays, there is no
@@ -111,7 +111,7 @@ public class SCBD2
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						// Values are stored in array order, so position in dvl_lv is the only key
 						// for each entry.
@@ -126,7 +126,7 @@ public class SCBD2
 				Token __token = __reader.GetToken();
 				if (__token.type == Token.Type.ArrayEnd)
 					break;
-				if ((int)__token.type == 0)
+				if (__token.type == Token.Type.None)
 					break;
 				if (__token.type == Token.Type.ArrayBegin) {
 					List<Peltevex.Http.Fusion.SCBDRecipe> __list_fsn_recp = new List<Peltevex.Http.Fusion.SCBDRecipe>();
@@ -134,7 +134,7 @@ public class SCBD2
 						__token = __reader.GetToken();
 						if (__token.type == Token.Type.ArrayEnd)
 							break;
-						if ((int)__token.type == 0)
+						if (__token.type == Token.Type.None)
 							break;
 						if (__token.type == Token.Type.Null) {
 							__list_fsn_recp.Add(null);

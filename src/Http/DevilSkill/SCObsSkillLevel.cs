@@ -55,7 +55,7 @@ namespace Peltevex.Http.DevilSkill {
 					    break;
 				    // A token type of 0 ends the read without assigning, so a truncated stream
 				    // leaves aff_list at its previous value.
-				    if((int)__1.type == 0)
+				    if(__1.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
 				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
@@ -65,7 +65,7 @@ namespace Peltevex.Http.DevilSkill {
 						    __1 = __reader.GetToken();
 						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if((int)__1.type == 0)
+						    if(__1.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
 						    if (__1.type == TALVORA.Common.Json.Token.Type.Null)
 						    {

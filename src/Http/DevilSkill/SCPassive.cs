@@ -54,7 +54,7 @@ namespace Peltevex.Http.DevilSkill
 					TALVORA.Common.Json.Token __1 = __reader.GetToken();
 					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 						break;
-					if((int)__1.type == 0)
+					if(__1.type == TALVORA.Common.Json.Token.Type.None)
 						break;
 					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 					{
@@ -64,7 +64,7 @@ namespace Peltevex.Http.DevilSkill
 							__1 = __reader.GetToken();
 							if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 								break;
-							if((int)__1.type == 0)
+							if(__1.type == TALVORA.Common.Json.Token.Type.None)
 								break;
 							if (__1.type == TALVORA.Common.Json.Token.Type.Null)
 							{
@@ -82,7 +82,7 @@ namespace Peltevex.Http.DevilSkill
 					TALVORA.Common.Json.Token __1 = __reader.GetToken();
 					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 						break;
-					if((int)__1.type == 0)
+					if(__1.type == TALVORA.Common.Json.Token.Type.None)
 						break;
 					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 					{
@@ -92,7 +92,7 @@ namespace Peltevex.Http.DevilSkill
 							__1 = __reader.GetToken();
 							if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 								break;
-							if((int)__1.type == 0)
+							if(__1.type == TALVORA.Common.Json.Token.Type.None)
 								break;
 							if (__1.type == TALVORA.Common.Json.Token.Type.Null)
 							{
@@ -119,7 +119,7 @@ namespace Peltevex.Http.DevilSkill
 					TALVORA.Common.Json.Token __1 = __reader.GetToken();
 					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 						break;
-					if((int)__1.type == 0)
+					if(__1.type == TALVORA.Common.Json.Token.Type.None)
 						break;
 					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 					{
@@ -129,7 +129,7 @@ namespace Peltevex.Http.DevilSkill
 							__1 = __reader.GetToken();
 							if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 								break;
-							if((int)__1.type == 0)
+							if(__1.type == TALVORA.Common.Json.Token.Type.None)
 								break;
 							if (__1.type == TALVORA.Common.Json.Token.Type.Null)
 							{
@@ -165,7 +165,7 @@ namespace Peltevex.Http.DevilSkill
 				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
 				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 					    break;
-				    if((int)__1.type == 0)
+				    if(__1.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
 				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
@@ -175,7 +175,7 @@ namespace Peltevex.Http.DevilSkill
 						    __1 = __reader.GetToken();
 						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if((int)__1.type == 0)
+						    if(__1.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
 						    if (__1.type == TALVORA.Common.Json.Token.Type.Null)
 						    {
@@ -193,7 +193,7 @@ namespace Peltevex.Http.DevilSkill
 				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
 				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 					    break;
-				    if((int)__1.type == 0)
+				    if(__1.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
 				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
@@ -203,7 +203,7 @@ namespace Peltevex.Http.DevilSkill
 						    __1 = __reader.GetToken();
 						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if((int)__1.type == 0)
+						    if(__1.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
 						    if (__1.type == TALVORA.Common.Json.Token.Type.Null)
 						    {

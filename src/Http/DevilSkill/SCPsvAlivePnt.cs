@@ -50,7 +50,7 @@ namespace Peltevex.Http.DevilSkill {
 				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
 				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 					    break;
-				    if((int)__1.type == 0)
+				    if(__1.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
 				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
@@ -60,7 +60,7 @@ namespace Peltevex.Http.DevilSkill {
 						    __1 = __reader.GetToken();
 						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if((int)__1.type == 0)
+						    if(__1.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
 						    // The cast keeps the result within sbyte, and every element token is
 						    // taken as a number, including a JSON null.
@@ -77,7 +77,7 @@ namespace Peltevex.Http.DevilSkill {
 				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
 				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 					    break;
-				    if((int)__1.type == 0)
+				    if(__1.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
 				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
@@ -87,7 +87,7 @@ namespace Peltevex.Http.DevilSkill {
 						    __1 = __reader.GetToken();
 						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if((int)__1.type == 0)
+						    if(__1.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
 						    __list.Add(__1.Sbyte);
 					    }
