@@ -637,9 +637,9 @@ namespace Peltevex.Http.DevilSkill
             }
 
             // 消費軽減
-            if ( cost_type == 1 || cost_type == 3 ) {
+            if ( cost_type == SCObsActive.CostType.MP || cost_type == SCObsActive.CostType.MPRATIO ) {
                 // 必要なさそう
-                if ( cost_type == 3 ) {
+                if ( cost_type == SCObsActive.CostType.MPRATIO ) {
                     return cost_val;
                 }
                 // データがない　おかしい

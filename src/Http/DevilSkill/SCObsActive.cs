@@ -528,8 +528,8 @@ public SCObsActive Clone()
 	{
 		int _cost = (short)cost;
 		if ( scSkill == null ) return _cost;
-		if ((byte)cost_type == 1 || (byte)cost_type == 3 ){
-			if ((byte)cost_type == 3 ) return _cost;
+		if ((byte)cost_type == CostType.MP || (byte)cost_type == CostType.MPRATIO ){
+			if ((byte)cost_type == CostType.MPRATIO ) return _cost;
 			// 念動力
 			if (skl_levels == null){
 				return _cost;
