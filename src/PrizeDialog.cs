@@ -122,7 +122,7 @@ namespace Peltevex
 
 										for (int i = 0; i < presents.Length; i++)
 										{
-											if (presents[i].type == 11)
+											if (presents[i].type == (int)Http.Prize.Type.Stamina)
 											{
 												count--;
 											}
@@ -138,7 +138,7 @@ namespace Peltevex
 									{
 										// A single stamina gift gets no item line; its restore
 										// line is added by GetRecoverMsg.
-										if (presents[0].type != 11)
+										if (presents[0].type != (int)Http.Prize.Type.Stamina)
 										{
 											PrizeDialogItem.Create(presents[0], string.Empty, trs_item);
 										}
@@ -156,7 +156,7 @@ namespace Peltevex
 					// Totals stamina gifts; presents may be null, as the branches above allow.
 					for (int i = 0; presents != null && i<presents.Length; i++)
 					{
-						if (presents[i].type == 11)
+						if (presents[i].type == (int)Http.Prize.Type.Stamina)
 						{
 							Http.Item.SCBDStamina item = Common.Context.FindStaminaItem(presents[i].id);
 							switch (item.recover_type)

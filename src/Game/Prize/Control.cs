@@ -70,7 +70,7 @@ namespace Peltevex.Game.Prize {
     //=================================================================
     void OnDefaultClick (Http.Prize.SCPrize prize, int index) {
       // Prizes of type 1 open the devil detail screen, and all other types open the item screen.
-      if(prize.type == 1) {
+      if(prize.type == (int)Http.Prize.Type.Devil) {
         AddSceneDevil (prize, index);
         return;
       }

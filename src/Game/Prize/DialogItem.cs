@@ -34,7 +34,7 @@ namespace Peltevex.Game.Prize {
         string name_txt;
         Common.Context.PrizeToName(prize, out name_txt);
         TextManager.SetTextRaw(txt_name,icon+name_txt);
-        if (prize.type != 11) {
+        if (prize.type != (int)Http.Prize.Type.Stamina) {
           txt_num.text = TALVORA.Text.Manager.GetText("game_prize_num",prize.num);
         }
       }

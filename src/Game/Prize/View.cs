@@ -212,7 +212,7 @@ namespace Peltevex.Game.Prize
                             // Type 11 is mapped to Item but takes its name and icon from the
                             // stamina item table when a matching entry exists, otherwise keeps the
                             // values from PrizeToString.
-                            if (prize.type == 11)
+                            if (prize.type == (int)Http.Prize.Type.Stamina)
                             {
                                 var stamina = Context.FindStaminaItem(prize.id);
 
@@ -286,7 +286,7 @@ namespace Peltevex.Game.Prize
                 }
 
                 // 資源写植の場合非表示
-                if (prize.type == 15)
+                if (prize.type == (int)Http.Prize.Type.Dress)
                 {
                     // Type 15 never shows its amount, whatever numDisp was passed.
                     numDisp = false;
