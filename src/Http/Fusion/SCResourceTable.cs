@@ -37,14 +37,14 @@ namespace Peltevex.Http.Fusion
                 // An ArrayEnd or a type 0 token here leaves tgt_rarity null. "[]" gives an empty
                 // array, and [3, 5] gives {3, 5}.
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd) break;
-                if (token.type == 0) break;
+                if (token.type == TALVORA.Common.Json.Token.Type.None) break;
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
                 {
                     System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
                     while(true)
                     {
                         token = __reader.GetToken();
-                        if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd || token.type == 0) break;
+                        if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd || token.type == TALVORA.Common.Json.Token.Type.None) break;
                         list.Add(token.Int);
                     }
                     this.tgt_rarity = list.ToArray();

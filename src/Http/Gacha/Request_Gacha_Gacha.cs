@@ -75,14 +75,14 @@ namespace Peltevex.Http.Gacha
                 // An ArrayEnd or a type 0 token leaves gachas null, as does any non-array value.
                 // "[]" gives an empty array.
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd) break;
-                if (token.type == 0) break;
+                if (token.type == TALVORA.Common.Json.Token.Type.None) break;
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
                 {
                     System.Collections.Generic.List<SCGacha> list = new System.Collections.Generic.List<SCGacha>();
                     while(true)
                     {
                         token = __reader.GetToken();
-                        if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd || token.type == 0) break;
+                        if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd || token.type == TALVORA.Common.Json.Token.Type.None) break;
                         // JSON null entries are kept as null slots so positions match the server's
                         // list. [{...}, null] gives length 2 with gachas[1] null, so callers must
                         // null-check each entry.

@@ -100,14 +100,14 @@ namespace Peltevex.Http.Gacha
                 // An ArrayEnd or a type 0 token, or any non-array value, leaves devils null. "[]"
                 // gives an empty array.
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd) break;
-                if (token.type == 0) break;
+                if (token.type == TALVORA.Common.Json.Token.Type.None) break;
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
                 {
                     System.Collections.Generic.List<SCGachaExecDevil> list = new System.Collections.Generic.List<SCGachaExecDevil>();
                     while(true)
                     {
                         token = __reader.GetToken();
-                        if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd || token.type == 0) break;
+                        if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd || token.type == TALVORA.Common.Json.Token.Type.None) break;
                         // Null entries are kept so indexes match the server's order. [{...}, null,
                         // {...}] gives length 3 with devils[1] null.
                         if (token.type == TALVORA.Common.Json.Token.Type.Null)

@@ -30,14 +30,14 @@ namespace Peltevex.Http.Game
                 // An ArrayEnd or a type 0 token, or a non-array value, leaves param null. "[]"
                 // gives an empty array, and ["a", "b"] gives {"a", "b"}.
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd) break;
-                if (token.type == 0) break;
+                if (token.type == TALVORA.Common.Json.Token.Type.None) break;
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
                 {
                     System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
                     while(true)
                     {
                         token = __reader.GetToken();
-                        if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd || token.type == 0) break;
+                        if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd || token.type == TALVORA.Common.Json.Token.Type.None) break;
                         // Unlike the object arrays, there is no special case for null entries;
                         // each token's String is added as is.
                         list.Add(token.String);
