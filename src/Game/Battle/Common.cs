@@ -72,9 +72,9 @@ namespace Peltevex.Game.Battle
 				var bd_msets = dvls[i].getMgtmSetBD(manager.BattleBD);
 				if(bd_msets != null) {
 					for(int j = 0; j < bd_msets.Length; ++j) {
-						// Only set effects of type 20 add to the bonus; their val values are
+						// Only order-change set effects (type 20) add to the bonus; their val values are
 						// summed into an sbyte, which wraps if the sum goes past 127.
-						if(bd_msets[j].set_eff.type == 20) cnt += (SByte)bd_msets[j].set_eff.val;
+						if(bd_msets[j].set_eff.type == Peltevex.Server.Define.Game.MAGATAMA_EFFECT_ORDER_CHANGE) cnt += (SByte)bd_msets[j].set_eff.val;
 					}
 				}
 				var data = new SortData((sbyte)i, cnt, dvls[i].agi, (long)dvls[i].uniq);
@@ -148,7 +148,7 @@ namespace Peltevex.Game.Battle
 				var mset = dvls[i].getMgtmSetEffects();
 				if(mset != null) {
 					for(int j = 0; j < mset.Length; ++j) {
-						if(mset[j].type == 20) cnt += (SByte)mset[j].val;
+						if(mset[j].type == Peltevex.Server.Define.Game.MAGATAMA_EFFECT_ORDER_CHANGE) cnt += (SByte)mset[j].val;
 					}
 				}
 				var data = new SortData((sbyte)i, cnt, dvls[i].agi, dvls[i].uniq);

@@ -317,7 +317,7 @@ namespace Peltevex.Game.Chat
 				for (int i = 0; i < data_list.Count; ++i)
 				{
 					// システム系のメッセージは入れない
-					if (data_list[i].msg_type != 100)
+					if (data_list[i].msg_type != (sbyte)ChatManager.MsgType.NgWord)
 					{
 						// Only the newest normal message is kept, replacing any earlier one, and
 						// the same applies to guild messages below.

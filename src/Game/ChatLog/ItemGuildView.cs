@@ -31,7 +31,7 @@ namespace Peltevex.Game.ChatLog
 		{
 			this.index = index;
 			// Type 3 messages are shown as a plain system row.
-			if (data.msg_type == 3)
+			if (data.msg_type == (sbyte)ChatManager.MsgType.SystemGuild)
 			{
 				//運営からのメッセージ関係
 				SetupSys(data);

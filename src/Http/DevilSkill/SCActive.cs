@@ -460,12 +460,12 @@ namespace Peltevex.Http.DevilSkill
     
         public bool IsPhy()
         {
-            return (category == 1);
+            return (category == (byte)Category.PHYSICAL);
         }
 
         public bool IsMag()
         {
-            return (category == 2);
+            return (category == (byte)Category.MAGIC);
         }
 
         /// <summary>

@@ -111,7 +111,7 @@ namespace Peltevex.Sys.Chat
 			// ユーザチャットまたはシステムメッセージ(ギルド参加)
 			public bool IsUserChat()
 			{
-				if (msg_type == 0 && user_id > 0) return true; else return false;
+				if (msg_type == (sbyte)MsgType.Normal && user_id > 0) return true; else return false;
 			}
 
 			// NGワードか
