@@ -92,7 +92,7 @@ public class Model{
                             foreach( var affect in _levelInfo.aff_list ){
                                 // Only affect type 7 carries a skill id in param1. Other affect
                                 // types are ignored.
-                                if( (int)affect.affect_type != 7 ){
+                                if( (int)affect.affect_type != Peltevex.Server.Define.Game.SKILL_LEVEL_AFFECT_OTHER_SKILL ){
                                     continue;
                                 }
                                 SCObsBD _effSklBD = battleBd.FindDevilSkill((int)affect.param1);
@@ -281,7 +281,7 @@ public class Model{
                                 continue;
                             }
                             foreach(var _affect in _sklLv.aff_list){
-                                if( (int)_affect.affect_type != 7 ){
+                                if( (int)_affect.affect_type != Peltevex.Server.Define.Game.SKILL_LEVEL_AFFECT_OTHER_SKILL ){
                                     continue;
                                 }
                                 _doLoad( battleBd.FindDevilSkill((int)_affect.param1) );
@@ -419,8 +419,8 @@ public class Model{
             for(int i=0; i<enemySrc.Length; ++i){
                 // Enemy types 1 and 2 get a death-effect bundle named from the model. For example,
                 // img "abc" gives "eff_dvl_mdl_abc_dead.prefab".
-                if( (int)enemySrc[i].enemy_type == 1 ||
-                    (int)enemySrc[i].enemy_type == 2 ){
+                if( (int)enemySrc[i].enemy_type == Peltevex.Server.Define.Game.ENEMY_TYPE_BOSS ||
+                    (int)enemySrc[i].enemy_type == Peltevex.Server.Define.Game.ENEMY_TYPE_GATE_KEEPER ){
                     // 対象のモデルを読み込む
                     DevilBD _mst = Context.FindDevil( enemySrc[i].devil_id );  // 悪魔のマスタを取得
                     if( _mst == null ){
@@ -433,13 +433,13 @@ public class Model{
                 // Type 1 gets both the death effect and boss music, type 3 gets only boss music,
                 // and type 2 gets danger music. Music goes in Item2, so the same file may be added
                 // more than once.
-                if((int)enemySrc[i].enemy_type == 1 ||
-                   (int)enemySrc[i].enemy_type == 3 ){
+                if((int)enemySrc[i].enemy_type == Peltevex.Server.Define.Game.ENEMY_TYPE_BOSS ||
+                   (int)enemySrc[i].enemy_type == Peltevex.Server.Define.Game.ENEMY_TYPE_BOSS_ALONE ){
                     // ボス戦闘BGM
                     dataList.Item2.Add( Ab.Manager.GetData( "bgm_btl_boss.acb" ) );
                     dataList.Item2.Add( Ab.Manager.GetData( "bgm_btl_boss.awb" ) );
                 }else
-                if((int)enemySrc[i].enemy_type == 2){
+                if((int)enemySrc[i].enemy_type == Peltevex.Server.Define.Game.ENEMY_TYPE_GATE_KEEPER){
                     dataList.Item2.Add( Ab.Manager.GetData( "bgm_drama_danger.acb" ) );
                     dataList.Item2.Add( Ab.Manager.GetData( "bgm_drama_danger.awb" ) );
                 }

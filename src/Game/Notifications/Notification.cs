@@ -150,8 +150,8 @@ namespace Peltevex.Game.Notifications
 
             // Types 13 and 1 use the fixed icon_exp glyph; every other type loads its image from
             // data.img.
-            if (data.type == 13
-             || data.type == 1)
+            if (data.type == Peltevex.Server.Define.Game.NOTIFICATION_TYPE_EXP_UP
+             || data.type == Peltevex.Server.Define.Game.NOTIFICATION_TYPE_EXP_BOOSTER)
             {
                 rimg.gameObject.SetActive(false);
                 icon_exp.gameObject.SetActive(true);
@@ -223,7 +223,7 @@ namespace Peltevex.Game.Notifications
 	        string msg = data.message;
 			// Type 18 appends the remaining time to the message, measured when the balloon opens
 			// and not updated afterwards.
-			if(	data.type == 18 )
+			if(	data.type == Peltevex.Server.Define.Game.NOTIFICATION_TYPE_PACK_EFFECT )
 			{
 				long   sec = end_ts - TALVORA.Common.Time.Manager.clientTime;
 				string msgTime = string.Empty;
@@ -239,7 +239,7 @@ namespace Peltevex.Game.Notifications
 				msg = msg + "\n" + msgTime;
 			}
 			// The second argument is false only for type 18.
-			balloonView = BalloonView.Create(balloon_trs, !(data.type == 18), msg, group);
+			balloonView = BalloonView.Create(balloon_trs, !(data.type == Peltevex.Server.Define.Game.NOTIFICATION_TYPE_PACK_EFFECT), msg, group);
 		}
 
 		public void DestroyBalloon()

@@ -574,7 +574,7 @@ namespace Peltevex.Http.DevilSkill
                         string p1 = _affect.param1.ToString ();
                         string p2 = _affect.param2.ToString ();
                         // 消去効果対象はスキル名
-                        if (_affect.affect_type == 7) {
+                        if (_affect.affect_type == Peltevex.Server.Define.Game.SKILL_LEVEL_AFFECT_OTHER_SKILL) {
                             SCBD _scSkill = Context.FindDevilSkill (_affect.param1);
                             if (_scSkill != null)
                                 p1 = _scSkill.name;
@@ -611,7 +611,7 @@ namespace Peltevex.Http.DevilSkill
                         string p1 = _affect.param1.ToString ();
                         string p2 = _affect.param2.ToString ();
                         // 消去効果対象はスキル名
-                        if (_affect.affect_type == 7) {
+                        if (_affect.affect_type == Peltevex.Server.Define.Game.SKILL_LEVEL_AFFECT_OTHER_SKILL) {
                             SCBD _scSkill = Context.FindDevilSkill (_affect.param1);
                             if (_scSkill != null)
                                 p1 = _scSkill.name;
@@ -659,7 +659,7 @@ namespace Peltevex.Http.DevilSkill
                     }
                     foreach (SCSkillLevelAffect elm in skll.aff_list)
                     {
-                        if (elm.affect_type != 6)
+                        if (elm.affect_type != (int)SCSkillLevelAffect.Type.SECRET_ART)
                             continue;
                         calcCost = Mathf.Max(calcCost, elm.param1);
                     }

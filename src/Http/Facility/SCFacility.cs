@@ -139,7 +139,7 @@ public class SCFacility : Peltevex.Http.SCDataImage
 			return false;
 		}
 
-		if ( type == 7) {
+		if ( type == Peltevex.Server.Define.Game.FACILITY_TYPE_HARVEST) {
 			return true;
 		}
 
