@@ -125,7 +125,7 @@ namespace Peltevex.Game.Item
 			}
 			else
 			if( item_data != null
-			 && item_data.type == 10 )
+			 && item_data.type == (int)Http.Prize.Type.Devil_piece )
 			{
 				str = TALVORA.Text.Manager.GetText( "game_icon_num", "item_ic_dvl_piece", use_num );
 			}
