@@ -94,54 +94,54 @@ namespace Peltevex.Game.Notifications
 			// Types not listed here leave txt_value as the prefab set it.
 			switch( data.type )
 			{
-                case 1:
-                case 2:
-                case 3:
-                case 7:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_EXP_BOOSTER:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_GOLD_BOOSTER:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_MAGATAMA_ENHANCE:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_AWAKEN_MATERIAL_DROP_UP:
 	            {
 					SetValue( data.value );
 				}
 				break;
                 
-                case 8:
-                case 10:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_SECRET_QUEST_OPEN:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_MAGATAMA_DISCOUNT:
                 {
                     SetValue( data.value );
                 }
                 break;
 
-                case 11:
-                case 12:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_PVP_COIN_UP:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_GD_STAMINA_UP:
                 {
                     SetValue( data.value );
                 }
                 break;
-                case 13:
-                case 14:
-                case 15:
-                case 16:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_EXP_UP:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_GOLD_UP:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_MAG_UP:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_TALK_OPEN_UP:
                 {
                     SetValue( data.value );
                 }
                 break;
-                case 5:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_SIGNAL_SCANNER:
 	            {
 					SetText( TALVORA.Text.Manager.GetText( "home_notification_open" ) );
 				}
 				break;
 
-				case 6:
+				case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_ALL_AWAKEN_QUEST_OPEN:
                 {
 					SetText( TALVORA.Text.Manager.GetText( "home_notification_open" ) );
 				}
 				break;
 
-				case 4:
+				case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_MAGATAMA_FREE:
 	            {
 					SetText( TALVORA.Text.Manager.GetText( "home_notification_free" ));
 				}
 				break;
-                case 9:
+                case Peltevex.Server.Define.Game.NOTIFICATION_TYPE_MAGATAMA_RELEASE:
                 {
                     SetText( TALVORA.Text.Manager.GetText( "home_notification_free" ));
                 }
