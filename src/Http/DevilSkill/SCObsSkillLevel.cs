@@ -50,24 +50,24 @@ namespace Peltevex.Http.DevilSkill {
 			    // element is kept as a null entry so that indices still match the server list.
 			    case "aff_list":
 			    {
-				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+				    TALVORA.Common.Json.Token __token = __reader.GetToken();
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 					    break;
 				    // A token type of 0 ends the read without assigning, so a truncated stream
 				    // leaves aff_list at its previous value.
-				    if(__1.type == TALVORA.Common.Json.Token.Type.None)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
 					    System.Collections.Generic.List<SCObsSkillLevelAffect> __list = new System.Collections.Generic.List<SCObsSkillLevelAffect>();
 					    while (true)
 					    {
-						    __1 = __reader.GetToken();
-						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+						    __token = __reader.GetToken();
+						    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if(__1.type == TALVORA.Common.Json.Token.Type.None)
+						    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
-						    if (__1.type == TALVORA.Common.Json.Token.Type.Null)
+						    if (__token.type == TALVORA.Common.Json.Token.Type.Null)
 						    {
 							    __list.Add(null);
 							    continue;

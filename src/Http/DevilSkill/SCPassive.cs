@@ -51,22 +51,22 @@ namespace Peltevex.Http.DevilSkill
 			{
 				case "resist":
 				{
-					TALVORA.Common.Json.Token __1 = __reader.GetToken();
-					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+					TALVORA.Common.Json.Token __token = __reader.GetToken();
+					if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 						break;
-					if(__1.type == TALVORA.Common.Json.Token.Type.None)
+					if(__token.type == TALVORA.Common.Json.Token.Type.None)
 						break;
-					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+					if(__token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 					{
 						System.Collections.Generic.List<SCPsvResist> __list = new System.Collections.Generic.List<SCPsvResist>();
 						while (true)
 						{
-							__1 = __reader.GetToken();
-							if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+							__token = __reader.GetToken();
+							if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 								break;
-							if(__1.type == TALVORA.Common.Json.Token.Type.None)
+							if(__token.type == TALVORA.Common.Json.Token.Type.None)
 								break;
-							if (__1.type == TALVORA.Common.Json.Token.Type.Null)
+							if (__token.type == TALVORA.Common.Json.Token.Type.Null)
 							{
 								__list.Add(null);
 								continue;
@@ -79,22 +79,22 @@ namespace Peltevex.Http.DevilSkill
 				}
 				case "boost":
 				{
-					TALVORA.Common.Json.Token __1 = __reader.GetToken();
-					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+					TALVORA.Common.Json.Token __token = __reader.GetToken();
+					if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 						break;
-					if(__1.type == TALVORA.Common.Json.Token.Type.None)
+					if(__token.type == TALVORA.Common.Json.Token.Type.None)
 						break;
-					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+					if(__token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 					{
 						System.Collections.Generic.List<SCPsvBoost> __list = new System.Collections.Generic.List<SCPsvBoost>();
 						while (true)
 						{
-							__1 = __reader.GetToken();
-							if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+							__token = __reader.GetToken();
+							if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 								break;
-							if(__1.type == TALVORA.Common.Json.Token.Type.None)
+							if(__token.type == TALVORA.Common.Json.Token.Type.None)
 								break;
-							if (__1.type == TALVORA.Common.Json.Token.Type.Null)
+							if (__token.type == TALVORA.Common.Json.Token.Type.Null)
 							{
 								__list.Add(null);
 								continue;
@@ -116,22 +116,22 @@ namespace Peltevex.Http.DevilSkill
 					break;
 				case "avoid":
 				{
-					TALVORA.Common.Json.Token __1 = __reader.GetToken();
-					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+					TALVORA.Common.Json.Token __token = __reader.GetToken();
+					if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 						break;
-					if(__1.type == TALVORA.Common.Json.Token.Type.None)
+					if(__token.type == TALVORA.Common.Json.Token.Type.None)
 						break;
-					if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+					if(__token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 					{
 						System.Collections.Generic.List<SCPsvAvoid> __list = new System.Collections.Generic.List<SCPsvAvoid>();
 						while (true)
 						{
-							__1 = __reader.GetToken();
-							if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+							__token = __reader.GetToken();
+							if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 								break;
-							if(__1.type == TALVORA.Common.Json.Token.Type.None)
+							if(__token.type == TALVORA.Common.Json.Token.Type.None)
 								break;
-							if (__1.type == TALVORA.Common.Json.Token.Type.Null)
+							if (__token.type == TALVORA.Common.Json.Token.Type.Null)
 							{
 								__list.Add(null);
 								continue;
@@ -162,22 +162,22 @@ namespace Peltevex.Http.DevilSkill
 					break;
 				case "skl_levels":
 			    {
-				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+				    TALVORA.Common.Json.Token __token = __reader.GetToken();
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 					    break;
-				    if(__1.type == TALVORA.Common.Json.Token.Type.None)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
 					    System.Collections.Generic.List<SCSkillLevelPassive> __list = new System.Collections.Generic.List<SCSkillLevelPassive>();
 					    while (true)
 					    {
-						    __1 = __reader.GetToken();
-						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+						    __token = __reader.GetToken();
+						    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if(__1.type == TALVORA.Common.Json.Token.Type.None)
+						    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
-						    if (__1.type == TALVORA.Common.Json.Token.Type.Null)
+						    if (__token.type == TALVORA.Common.Json.Token.Type.Null)
 						    {
 							    __list.Add(null);
 							    continue;
@@ -190,22 +190,22 @@ namespace Peltevex.Http.DevilSkill
 			    }
 				case "other":
 			    {
-				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+				    TALVORA.Common.Json.Token __token = __reader.GetToken();
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 					    break;
-				    if(__1.type == TALVORA.Common.Json.Token.Type.None)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
 					    System.Collections.Generic.List<SCPsvOther> __list = new System.Collections.Generic.List<SCPsvOther>();
 					    while (true)
 					    {
-						    __1 = __reader.GetToken();
-						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+						    __token = __reader.GetToken();
+						    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if(__1.type == TALVORA.Common.Json.Token.Type.None)
+						    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
-						    if (__1.type == TALVORA.Common.Json.Token.Type.Null)
+						    if (__token.type == TALVORA.Common.Json.Token.Type.Null)
 						    {
 							    __list.Add(null);
 							    continue;

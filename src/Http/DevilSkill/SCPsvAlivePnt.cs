@@ -47,24 +47,24 @@ namespace Peltevex.Http.DevilSkill {
 			    // check for null tokens and no recursion into objects.
 			    case "bad":
 			    {						
-				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+				    TALVORA.Common.Json.Token __token = __reader.GetToken();
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 					    break;
-				    if(__1.type == TALVORA.Common.Json.Token.Type.None)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
 					    System.Collections.Generic.List<sbyte> __list = new System.Collections.Generic.List<sbyte>();
 					    while (true)
 					    {
-						    __1 = __reader.GetToken();
-						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+						    __token = __reader.GetToken();
+						    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if(__1.type == TALVORA.Common.Json.Token.Type.None)
+						    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
 						    // The cast keeps the result within sbyte, and every element token is
 						    // taken as a number, including a JSON null.
-						    __list.Add(__1.Sbyte);
+						    __list.Add(__token.Sbyte);
 					    }
 					    bad=__list.ToArray();
 				    }
@@ -74,22 +74,22 @@ namespace Peltevex.Http.DevilSkill {
 			    // elements were read before it.
 			    case "good":
 			    {						
-				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+				    TALVORA.Common.Json.Token __token = __reader.GetToken();
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 					    break;
-				    if(__1.type == TALVORA.Common.Json.Token.Type.None)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
 					    System.Collections.Generic.List<sbyte> __list = new System.Collections.Generic.List<sbyte>();
 					    while (true)
 					    {
-						    __1 = __reader.GetToken();
-						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+						    __token = __reader.GetToken();
+						    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if(__1.type == TALVORA.Common.Json.Token.Type.None)
+						    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
-						    __list.Add(__1.Sbyte);
+						    __list.Add(__token.Sbyte);
 					    }
 					    good=__list.ToArray();
 				    }
