@@ -46,7 +46,7 @@ namespace Peltevex.Http.DevilSkill {
 				    level = __reader.GetToken().Int;
 				    break;
 			    // A missing, empty or malformed list ends in different states. An immediate
-			    // ArrayEnd or type 0 leaves aff_list null, while "[]" gives an empty array. A null
+			    // ArrayEnd or None leaves aff_list null, while "[]" gives an empty array. A null
 			    // element is kept as a null entry so that indices still match the server list.
 			    case "aff_list":
 			    {

@@ -42,7 +42,7 @@ namespace Peltevex.Http.DevilSkill {
 			    case "target":
 				    target = __reader.GetToken().Sbyte;
 				    break;
-			    // As with the other array fields, an immediate ArrayEnd or type 0 leaves bad null,
+			    // As with the other array fields, an immediate ArrayEnd or None leaves bad null,
 			    // while "[]" gives an empty array. Elements are read as values directly, with no
 			    // check for null tokens and no recursion into objects.
 			    case "bad":
@@ -62,7 +62,7 @@ namespace Peltevex.Http.DevilSkill {
 							    break;
 						    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
-						    // The cast keeps the result within sbyte, and every element token is
+						    // Sbyte keeps the result within sbyte, and every element token is
 						    // taken as a number, including a JSON null.
 						    __list.Add(__token.Sbyte);
 					    }

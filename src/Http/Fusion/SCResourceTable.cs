@@ -34,7 +34,7 @@ namespace Peltevex.Http.Fusion
             case "tgt_rarity": 
             {
                 TALVORA.Common.Json.Token token = __reader.GetToken();
-                // An ArrayEnd or a type 0 token here leaves tgt_rarity null. "[]" gives an empty
+                // An ArrayEnd or a None token here leaves tgt_rarity null. "[]" gives an empty
                 // array, and [3, 5] gives {3, 5}.
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd) break;
                 if (token.type == TALVORA.Common.Json.Token.Type.None) break;

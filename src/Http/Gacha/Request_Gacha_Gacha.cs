@@ -72,7 +72,7 @@ namespace Peltevex.Http.Gacha
             case "gachas": 
             {
                 TALVORA.Common.Json.Token token = __reader.GetToken();
-                // An ArrayEnd or a type 0 token leaves gachas null, as does any non-array value.
+                // An ArrayEnd or a None token leaves gachas null, as does any non-array value.
                 // "[]" gives an empty array.
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd) break;
                 if (token.type == TALVORA.Common.Json.Token.Type.None) break;

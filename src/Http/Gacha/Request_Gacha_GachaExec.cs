@@ -97,7 +97,7 @@ namespace Peltevex.Http.Gacha
             case "devils": 
             {
                 TALVORA.Common.Json.Token token = __reader.GetToken();
-                // An ArrayEnd or a type 0 token, or any non-array value, leaves devils null. "[]"
+                // An ArrayEnd or a None token, or any non-array value, leaves devils null. "[]"
                 // gives an empty array.
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd) break;
                 if (token.type == TALVORA.Common.Json.Token.Type.None) break;

@@ -27,7 +27,7 @@ namespace Peltevex.Http.Game
             case "param": 
             {
                 TALVORA.Common.Json.Token token = __reader.GetToken();
-                // An ArrayEnd or a type 0 token, or a non-array value, leaves param null. "[]"
+                // An ArrayEnd or a None token, or a non-array value, leaves param null. "[]"
                 // gives an empty array, and ["a", "b"] gives {"a", "b"}.
                 if (token.type == TALVORA.Common.Json.Token.Type.ArrayEnd) break;
                 if (token.type == TALVORA.Common.Json.Token.Type.None) break;
