@@ -78,30 +78,30 @@ namespace Peltevex.Game.Battle
 					}
 				}
 				var data = new SortData((sbyte)i, cnt, dvls[i].agi, (long)dvls[i].uniq);
-				var tmp = (SByte)0;
+				var insertAt = (SByte)0;
 				// Inserts into dataList ordered by Pos. On a tie, a unit with a bonus goes first,
 				// then the one with higher agi, and the loser moves one slot later.
-				for(; tmp < dataList.Count; ++tmp) {
-					if(dataList[tmp].Pos < data.Pos) continue;
-					if(dataList[tmp].Pos > data.Pos){
-						adjust(data.Pos, tmp);
+				for(; insertAt < dataList.Count; ++insertAt) {
+					if(dataList[insertAt].Pos < data.Pos) continue;
+					if(dataList[insertAt].Pos > data.Pos){
+						adjust(data.Pos, insertAt);
 						break;
 					}
-					if(dataList[tmp].HasMgtm && !data.HasMgtm) {
+					if(dataList[insertAt].HasMgtm && !data.HasMgtm) {
 						data.SetPos((SByte)(data.Pos + 1));
 						continue;
 					}
-					if(!dataList[tmp].HasMgtm && data.HasMgtm) {
-						adjust(data.Pos, tmp);
+					if(!dataList[insertAt].HasMgtm && data.HasMgtm) {
+						adjust(data.Pos, insertAt);
 						break;
 					}
-					if(dataList[tmp].Agi < data.Agi) {
-						adjust(data.Pos, tmp);
+					if(dataList[insertAt].Agi < data.Agi) {
+						adjust(data.Pos, insertAt);
 						break;
 					}
 					data.SetPos((SByte)(data.Pos + 1));
 				}
-				dataList.Insert(tmp, data);
+				dataList.Insert(insertAt, data);
 			}
 
 			// Only the unit IDs are returned, in the final slot order.
@@ -152,28 +152,28 @@ namespace Peltevex.Game.Battle
 					}
 				}
 				var data = new SortData((sbyte)i, cnt, dvls[i].agi, dvls[i].uniq);
-				var tmp = (SByte)0;
-				for(; tmp < dataList.Count; ++tmp) {
-					if(dataList[tmp].Pos < data.Pos) continue;
-					if(dataList[tmp].Pos > data.Pos){
-						adjust(data.Pos, tmp);
+				var insertAt = (SByte)0;
+				for(; insertAt < dataList.Count; ++insertAt) {
+					if(dataList[insertAt].Pos < data.Pos) continue;
+					if(dataList[insertAt].Pos > data.Pos){
+						adjust(data.Pos, insertAt);
 						break;
 					}
-					if(dataList[tmp].HasMgtm && !data.HasMgtm) {
+					if(dataList[insertAt].HasMgtm && !data.HasMgtm) {
 						data.SetPos((SByte)(data.Pos + 1));
 						continue;
 					}
-					if(!dataList[tmp].HasMgtm && data.HasMgtm) {
-						adjust(data.Pos, tmp);
+					if(!dataList[insertAt].HasMgtm && data.HasMgtm) {
+						adjust(data.Pos, insertAt);
 						break;
 					}
-					if(dataList[tmp].Agi < data.Agi) {
-						adjust(data.Pos, tmp);
+					if(dataList[insertAt].Agi < data.Agi) {
+						adjust(data.Pos, insertAt);
 						break;
 					}
 					data.SetPos((SByte)(data.Pos + 1));
 				}
-				dataList.Insert(tmp, data);
+				dataList.Insert(insertAt, data);
 			}
 
 			// Each entry maps back to the first devil with the same uniq; a duplicate uniq would

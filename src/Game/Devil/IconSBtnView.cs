@@ -220,8 +220,8 @@ namespace Peltevex.Game.Devil {
 			var view = Peltevex.Sys.UI.Manager.Create<IconSBtnView>("Prefabs/DevilIcon/devil_ic_s_btn", root, group);
 
 			// A simple devil is wrapped into a full devil so the same setup path can be used.
-			SCDevil temp = new SCDevil(devil);
-			view.Setup(temp, null, null, ViewType.Lv, false, false);
+			SCDevil fullDevil = new SCDevil(devil);
+			view.Setup(fullDevil, null, null, ViewType.Lv, false, false);
 
 			return view;
 		}
@@ -236,8 +236,8 @@ namespace Peltevex.Game.Devil {
 
 		public void Refresh(SCDevilSimple devil) {
 
-			SCDevil temp = new SCDevil(devil);
-			Refresh(temp);
+			SCDevil fullDevil = new SCDevil(devil);
+			Refresh(fullDevil);
 		}
 
 		public void Setup(SCDevil devil, SCParty party1 = null, SCParty party2 = null, ViewType type = ViewType.Lv, bool unset = false, bool update = true) {

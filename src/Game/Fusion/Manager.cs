@@ -384,9 +384,9 @@ namespace Peltevex.Game.Fusion
 			// pair is tried once, self-fusion included. For ids [1,2,3] that gives
 			// 11,12,13,22,23,33.
 			IEnumerable<List<int>> pairs
-				= from num1 in ids
-				  from num2 in ids.Skip(ids.TakeWhile(i => i != num1).Count())
-				  select new[] { num1, num2 }.ToList();
+				= from first in ids
+				  from second in ids.Skip(ids.TakeWhile(i => i != first).Count())
+				  select new[] { first, second }.ToList();
 
 			foreach (var nonDuplicatePair in pairs)
 			{
