@@ -67,32 +67,32 @@ public EnhanceResponse(Reader __reader)
 			{
 				// If the first token is ArrayEnd, IllegalEnd or anything but ArrayBegin, stock
 				// stays null rather than becoming an empty array.
-				var __value1 = __reader.GetToken();
-				if(__value1.type == Token.Type.ArrayEnd)
+				var __token = __reader.GetToken();
+				if(__token.type == Token.Type.ArrayEnd)
 				{
 					break;
 				}
-				if(__value1.type == Token.Type.IllegalEnd)
+				if(__token.type == Token.Type.IllegalEnd)
 				{
 					break;
 				}
-				if(__value1.type == Token.Type.ArrayBegin)
+				if(__token.type == Token.Type.ArrayBegin)
 				{
 					var __list1 = new List<Peltevex.Http.Devil.SCDevil>();
 					while(true)
 					{
-						__value1 = __reader.GetToken();
-						if(__value1.type == Token.Type.ArrayEnd)
+						__token = __reader.GetToken();
+						if(__token.type == Token.Type.ArrayEnd)
 						{
 							break;
 						}
-						if(__value1.type == Token.Type.IllegalEnd)
+						if(__token.type == Token.Type.IllegalEnd)
 						{
 							break;
 						}
 						// Null entries are kept as null slots, so positions in stock match
 						// positions in the payload. Callers must null-check each element.
-						if(__value1.type == Token.Type.Null)
+						if(__token.type == Token.Type.Null)
 						{
 							__list1.Add(null);
 							continue;
@@ -116,30 +116,30 @@ public EnhanceResponse(Reader __reader)
 			{
 				// Same shape as the stock case, but the elements are plain numbers with no Null
 				// check, so every token before ArrayEnd becomes a long.
-				var __value2 = __reader.GetToken();
-				if(__value2.type == Token.Type.ArrayEnd)
+				var __token = __reader.GetToken();
+				if(__token.type == Token.Type.ArrayEnd)
 				{
 					break;
 				}
-				if(__value2.type == Token.Type.IllegalEnd)
+				if(__token.type == Token.Type.IllegalEnd)
 				{
 					break;
 				}
-				if(__value2.type == Token.Type.ArrayBegin)
+				if(__token.type == Token.Type.ArrayBegin)
 				{
 					var __list2 = new List<long>();
 					while(true)
 					{
-						__value2 = __reader.GetToken();
-						if(__value2.type == Token.Type.ArrayEnd)
+						__token = __reader.GetToken();
+						if(__token.type == Token.Type.ArrayEnd)
 						{
 							break;
 						}
-						if(__value2.type == Token.Type.IllegalEnd)
+						if(__token.type == Token.Type.IllegalEnd)
 						{
 							break;
 						}
-						__list2.Add(__value2.Long);
+						__list2.Add(__token.Long);
 					}
 					parties = __list2.ToArray();
 				}
@@ -147,30 +147,30 @@ public EnhanceResponse(Reader __reader)
 			}
 			case "dungeon_parties" :
 			{
-				var __value3 = __reader.GetToken();
-				if(__value3.type == Token.Type.ArrayEnd)
+				var __token = __reader.GetToken();
+				if(__token.type == Token.Type.ArrayEnd)
 				{
 					break;
 				}
-				if(__value3.type == Token.Type.IllegalEnd)
+				if(__token.type == Token.Type.IllegalEnd)
 				{
 					break;
 				}
-				if(__value3.type == Token.Type.ArrayBegin)
+				if(__token.type == Token.Type.ArrayBegin)
 				{
 					var __list3 = new List<long>();
 					while(true)
 					{
-						__value3 = __reader.GetToken();
-						if(__value3.type == Token.Type.ArrayEnd)
+						__token = __reader.GetToken();
+						if(__token.type == Token.Type.ArrayEnd)
 						{
 							break;
 						}
-						if(__value3.type == Token.Type.IllegalEnd)
+						if(__token.type == Token.Type.IllegalEnd)
 						{
 							break;
 						}
-						__list3.Add(__value3.Long);
+						__list3.Add(__token.Long);
 					}
 					dungeon_parties = __list3.ToArray();
 				}
@@ -178,30 +178,30 @@ public EnhanceResponse(Reader __reader)
 			}
 			case "defence_parties" :
 			{
-				var __value4 = __reader.GetToken();
-				if(__value4.type == Token.Type.ArrayEnd)
+				var __token = __reader.GetToken();
+				if(__token.type == Token.Type.ArrayEnd)
 				{
 					break;
 				}
-				if(__value4.type == Token.Type.IllegalEnd)
+				if(__token.type == Token.Type.IllegalEnd)
 				{
 					break;
 				}
-				if(__value4.type == Token.Type.ArrayBegin)
+				if(__token.type == Token.Type.ArrayBegin)
 				{
 					var __list4 = new List<long>();
 					while(true)
 					{
-						__value4 = __reader.GetToken();
-						if(__value4.type == Token.Type.ArrayEnd)
+						__token = __reader.GetToken();
+						if(__token.type == Token.Type.ArrayEnd)
 						{
 							break;
 						}
-						if(__value4.type == Token.Type.IllegalEnd)
+						if(__token.type == Token.Type.IllegalEnd)
 						{
 							break;
 						}
-						__list4.Add(__value4.Long);
+						__list4.Add(__token.Long);
 					}
 					defence_parties = __list4.ToArray();
 				}
@@ -209,30 +209,30 @@ public EnhanceResponse(Reader __reader)
 			}
 			case "dispatch_devils" :
 			{
-				var __value5 = __reader.GetToken();
-				if(__value5.type == Token.Type.ArrayEnd)
+				var __token = __reader.GetToken();
+				if(__token.type == Token.Type.ArrayEnd)
 				{
 					break;
 				}
-				if(__value5.type == Token.Type.IllegalEnd)
+				if(__token.type == Token.Type.IllegalEnd)
 				{
 					break;
 				}
-				if(__value5.type == Token.Type.ArrayBegin)
+				if(__token.type == Token.Type.ArrayBegin)
 				{
 					var __list5 = new List<long>();
 					while(true)
 					{
-						__value5 = __reader.GetToken();
-						if(__value5.type == Token.Type.ArrayEnd)
+						__token = __reader.GetToken();
+						if(__token.type == Token.Type.ArrayEnd)
 						{
 							break;
 						}
-						if(__value5.type == Token.Type.IllegalEnd)
+						if(__token.type == Token.Type.IllegalEnd)
 						{
 							break;
 						}
-						__list5.Add(__value5.Long);
+						__list5.Add(__token.Long);
 					}
 					dispatch_devils = __list5.ToArray();
 				}
@@ -240,30 +240,30 @@ public EnhanceResponse(Reader __reader)
 			}
 			case "skl_edt_devils" :
 			{
-				var __value6 = __reader.GetToken();
-				if(__value6.type == Token.Type.ArrayEnd)
+				var __token = __reader.GetToken();
+				if(__token.type == Token.Type.ArrayEnd)
 				{
 					break;
 				}
-				if(__value6.type == Token.Type.IllegalEnd)
+				if(__token.type == Token.Type.IllegalEnd)
 				{
 					break;
 				}
-				if(__value6.type == Token.Type.ArrayBegin)
+				if(__token.type == Token.Type.ArrayBegin)
 				{
 					var __list6 = new List<long>();
 					while(true)
 					{
-						__value6 = __reader.GetToken();
-						if(__value6.type == Token.Type.ArrayEnd)
+						__token = __reader.GetToken();
+						if(__token.type == Token.Type.ArrayEnd)
 						{
 							break;
 						}
-						if(__value6.type == Token.Type.IllegalEnd)
+						if(__token.type == Token.Type.IllegalEnd)
 						{
 							break;
 						}
-						__list6.Add(__value6.Long);
+						__list6.Add(__token.Long);
 					}
 					skl_edt_devils = __list6.ToArray();
 				}
@@ -278,31 +278,31 @@ public EnhanceResponse(Reader __reader)
 			}
 			case "devil_item" :
 			{
-				var __value7 = __reader.GetToken();
-				if(__value7.type == Token.Type.ArrayEnd)
+				var __token = __reader.GetToken();
+				if(__token.type == Token.Type.ArrayEnd)
 				{
 					break;
 				}
-				if(__value7.type == Token.Type.IllegalEnd)
+				if(__token.type == Token.Type.IllegalEnd)
 				{
 					break;
 				}
-				if(__value7.type == Token.Type.ArrayBegin)
+				if(__token.type == Token.Type.ArrayBegin)
 				{
 					var __list7 = new List<Peltevex.Http.Item.SCDevilItem>();
 					while(true)
 					{
-						__value7 = __reader.GetToken();
-						if(__value7.type == Token.Type.ArrayEnd)
+						__token = __reader.GetToken();
+						if(__token.type == Token.Type.ArrayEnd)
 						{
 							break;
 						}
-						if(__value7.type == Token.Type.IllegalEnd)
+						if(__token.type == Token.Type.IllegalEnd)
 						{
 							break;
 						}
 						// As in stock, null items are kept as slots so the indices stay aligned.
-						if(__value7.type == Token.Type.Null)
+						if(__token.type == Token.Type.Null)
 						{
 							__list7.Add(null);
 							continue;
@@ -315,30 +315,30 @@ public EnhanceResponse(Reader __reader)
 			}
 			case "rare_tbl" :
 			{
-				var __value8 = __reader.GetToken();
-				if(__value8.type == Token.Type.ArrayEnd)
+				var __token = __reader.GetToken();
+				if(__token.type == Token.Type.ArrayEnd)
 				{
 					break;
 				}
-				if(__value8.type == Token.Type.IllegalEnd)
+				if(__token.type == Token.Type.IllegalEnd)
 				{
 					break;
 				}
-				if(__value8.type == Token.Type.ArrayBegin)
+				if(__token.type == Token.Type.ArrayBegin)
 				{
 					var __list8 = new List<int>();
 					while(true)
 					{
-						__value8 = __reader.GetToken();
-						if(__value8.type == Token.Type.ArrayEnd)
+						__token = __reader.GetToken();
+						if(__token.type == Token.Type.ArrayEnd)
 						{
 							break;
 						}
-						if(__value8.type == Token.Type.IllegalEnd)
+						if(__token.type == Token.Type.IllegalEnd)
 						{
 							break;
 						}
-						__list8.Add(__value8.Int);
+						__list8.Add(__token.Int);
 					}
 					rare_tbl = __list8.ToArray();
 				}
@@ -362,30 +362,30 @@ public EnhanceResponse(Reader __reader)
 			}
 			case "cost_tbl" :
 			{
-				var __value9 = __reader.GetToken();
-				if(__value9.type == Token.Type.ArrayEnd)
+				var __token = __reader.GetToken();
+				if(__token.type == Token.Type.ArrayEnd)
 				{
 					break;
 				}
-				if(__value9.type == Token.Type.IllegalEnd)
+				if(__token.type == Token.Type.IllegalEnd)
 				{
 					break;
 				}
-				if(__value9.type == Token.Type.ArrayBegin)
+				if(__token.type == Token.Type.ArrayBegin)
 				{
 					var __list9 = new List<int>();
 					while(true)
 					{
-						__value9 = __reader.GetToken();
-						if(__value9.type == Token.Type.ArrayEnd)
+						__token = __reader.GetToken();
+						if(__token.type == Token.Type.ArrayEnd)
 						{
 							break;
 						}
-						if(__value9.type == Token.Type.IllegalEnd)
+						if(__token.type == Token.Type.IllegalEnd)
 						{
 							break;
 						}
-						__list9.Add(__value9.Int);
+						__list9.Add(__token.Int);
 					}
 					cost_tbl = __list9.ToArray();
 				}

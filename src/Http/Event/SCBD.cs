@@ -103,30 +103,30 @@ namespace Peltevex.Http.Event
 			{
 				// A missing or non-array value leaves area_types null, which is different from an
 				// empty array.
-				var __value1 = __reader.GetToken();
-				if(__value1.type == Token.Type.ArrayEnd)
+				var __token = __reader.GetToken();
+				if(__token.type == Token.Type.ArrayEnd)
 				{
 					break;
 				}
-				if(__value1.type == Token.Type.IllegalEnd)
+				if(__token.type == Token.Type.IllegalEnd)
 				{
 					break;
 				}
-				if(__value1.type == Token.Type.ArrayBegin)
+				if(__token.type == Token.Type.ArrayBegin)
 				{
 					var __list1 = new List<int>();
 					while(true)
 					{
-						__value1 = __reader.GetToken();
-						if(__value1.type == Token.Type.ArrayEnd)
+						__token = __reader.GetToken();
+						if(__token.type == Token.Type.ArrayEnd)
 						{
 							break;
 						}
-						if(__value1.type == Token.Type.IllegalEnd)
+						if(__token.type == Token.Type.IllegalEnd)
 						{
 							break;
 						}
-						__list1.Add(__value1.Int);
+						__list1.Add(__token.Int);
 					}
 					area_types = __list1.ToArray();
 				}

@@ -44,32 +44,32 @@ namespace Peltevex.Http.EventMission
 			{
 				case "drama_list" :
 				{
-					var __value1 = __reader.GetToken();
-					if(__value1.type == Token.Type.ArrayEnd)
+					var __token = __reader.GetToken();
+					if(__token.type == Token.Type.ArrayEnd)
 					{
 						break;
 					}
-					if(__value1.type == Token.Type.IllegalEnd)
+					if(__token.type == Token.Type.IllegalEnd)
 					{
 						break;
 					}
-					if(__value1.type == Token.Type.ArrayBegin)
+					if(__token.type == Token.Type.ArrayBegin)
 					{
 						var __list1 = new List<Peltevex.Http.Drama.SCDramaReadBack>();
 						while(true)
 						{
-							__value1 = __reader.GetToken();
-							if(__value1.type == Token.Type.ArrayEnd)
+							__token = __reader.GetToken();
+							if(__token.type == Token.Type.ArrayEnd)
 							{
 								break;
 							}
-							if(__value1.type == Token.Type.IllegalEnd)
+							if(__token.type == Token.Type.IllegalEnd)
 							{
 								break;
 							}
 							// Null entries are kept as null elements, so the list keeps the
 							// server's order and length.
-							if(__value1.type == Token.Type.Null)
+							if(__token.type == Token.Type.Null)
 							{
 								__list1.Add(null);
 								continue;

@@ -42,32 +42,32 @@ namespace Peltevex.Http.EventMission
 				case "missions" :
 				{
 					// A missing or non-array missions value leaves the field null, not empty.
-					var __value1 = __reader.GetToken();
-					if(__value1.type == Token.Type.ArrayEnd)
+					var __token = __reader.GetToken();
+					if(__token.type == Token.Type.ArrayEnd)
 					{
 						break;
 					}
-					if(__value1.type == Token.Type.IllegalEnd)
+					if(__token.type == Token.Type.IllegalEnd)
 					{
 						break;
 					}
-					if(__value1.type == Token.Type.ArrayBegin)
+					if(__token.type == Token.Type.ArrayBegin)
 					{
 						var __list1 = new List<Peltevex.Http.EventMission.SCMission>();
 						while(true)
 						{
-							__value1 = __reader.GetToken();
-							if(__value1.type == Token.Type.ArrayEnd)
+							__token = __reader.GetToken();
+							if(__token.type == Token.Type.ArrayEnd)
 							{
 								break;
 							}
-							if(__value1.type == Token.Type.IllegalEnd)
+							if(__token.type == Token.Type.IllegalEnd)
 							{
 								break;
 							}
 							// Null entries stay in the array as null, so indices match the payload
 							// and every element needs a null check.
-							if(__value1.type == Token.Type.Null)
+							if(__token.type == Token.Type.Null)
 							{
 								__list1.Add(null);
 								continue;

@@ -102,32 +102,32 @@ namespace Peltevex.Http.EventMission
 			{
 				// drama_scenes stays null when the value is not a non-empty array's opening token,
 				// so callers must null-check it.
-				var __value1 = __reader.GetToken();
-				if(__value1.type == Token.Type.ArrayEnd)
+				var __token = __reader.GetToken();
+				if(__token.type == Token.Type.ArrayEnd)
 				{
 					break;
 				}
-				if(__value1.type == Token.Type.IllegalEnd)
+				if(__token.type == Token.Type.IllegalEnd)
 				{
 					break;
 				}
-				if(__value1.type == Token.Type.ArrayBegin)
+				if(__token.type == Token.Type.ArrayBegin)
 				{
 					var __list1 = new List<string>();
 					while(true)
 					{
-						__value1 = __reader.GetToken();
-						if(__value1.type == Token.Type.ArrayEnd)
+						__token = __reader.GetToken();
+						if(__token.type == Token.Type.ArrayEnd)
 						{
 							break;
 						}
-						if(__value1.type == Token.Type.IllegalEnd)
+						if(__token.type == Token.Type.IllegalEnd)
 						{
 							break;
 						}
 						// Strings are added as returned by the token, with no Null check, so a
 						// null element becomes whatever Token.String yields.
-						__list1.Add(__value1.String);
+						__list1.Add(__token.String);
 					}
 					drama_scenes = __list1.ToArray();
 				}
