@@ -1939,49 +1939,49 @@ namespace Peltevex.Common
 			{
 				case "data1":
 					{
-						Http.SCBD1 resp1 = new Http.SCBD1(reader);
-						Context.consts = resp1.consts;
-						Context.items = resp1.item;
-						Context.magatama = resp1.mgtm;
-						Context.magatamaEffect = resp1.mgtm_eff;
-						Context.magatamaSeries = resp1.mgtm_srs;
-						Context.magatamaParam = resp1.mgtm_prm;
-						Context.magatamaPart = resp1.mgtm_part;
-						Context.devil_sale_data = resp1.devil_sale_data;
-						Context.pvpTier = resp1.pvp_tier;
-						Context.pvpWinBonus = resp1.pvp_win_bonus;
-						Context.stamina = resp1.stamina_item;
-						Context.prize = resp1.prize;
-						Context.piece_how_to_get = resp1.piece_how_to_get;
-						Context.lot = resp1.lot;
+						Http.SCBD1 resp = new Http.SCBD1(reader);
+						Context.consts = resp.consts;
+						Context.items = resp.item;
+						Context.magatama = resp.mgtm;
+						Context.magatamaEffect = resp.mgtm_eff;
+						Context.magatamaSeries = resp.mgtm_srs;
+						Context.magatamaParam = resp.mgtm_prm;
+						Context.magatamaPart = resp.mgtm_part;
+						Context.devil_sale_data = resp.devil_sale_data;
+						Context.pvpTier = resp.pvp_tier;
+						Context.pvpWinBonus = resp.pvp_win_bonus;
+						Context.stamina = resp.stamina_item;
+						Context.prize = resp.prize;
+						Context.piece_how_to_get = resp.piece_how_to_get;
+						Context.lot = resp.lot;
 					}
 					break;
 				case "data2":
 					{
-						Http.SCBD2 resp1 = new Http.SCBD2(reader);
-						Context.devil = resp1.dvl;
-						Context.devil_race = resp1.dvl_race;
-						Context.devil_level = resp1.dvl_lv;
+						Http.SCBD2 resp = new Http.SCBD2(reader);
+						Context.devil = resp.dvl;
+						Context.devil_race = resp.dvl_race;
+						Context.devil_level = resp.dvl_lv;
 						// A null recipe list keeps the previous recipes.
-						Context.fusion_recipe = resp1.fsn_recp;
-						Context.fusion_chart = resp1.fsn_chrt;
+						Context.fusion_recipe = resp.fsn_recp;
+						Context.fusion_chart = resp.fsn_chrt;
 					}
 					break;
 				case "data3":
 					{
-						Http.SCBD3 resp1 = new Http.SCBD3(reader);
-						Context.summoner = resp1.smn;
-						Context.summoner_skill = resp1.smn_skl;
-						Context.ai_point_table = resp1.ai_ptbl;
-						Context.devil_skill = resp1.dvl_skl;
-						Context.devil_skill_level = resp1.skl_lv;
-						Context.devil_skill_attr = resp1.dvl_skl_attr;
-						Context.gd_scheduel = resp1.gd_schedule;
-						Context.ai_name = resp1.ai_name;
-						Context.dvl_speak = resp1.dvl_speak;
-						Context.dvl_vo = resp1.dvl_vo;
-						Context.events = resp1.events;
-						Context.bad_status = resp1.skl_bad;
+						Http.SCBD3 resp = new Http.SCBD3(reader);
+						Context.summoner = resp.smn;
+						Context.summoner_skill = resp.smn_skl;
+						Context.ai_point_table = resp.ai_ptbl;
+						Context.devil_skill = resp.dvl_skl;
+						Context.devil_skill_level = resp.skl_lv;
+						Context.devil_skill_attr = resp.dvl_skl_attr;
+						Context.gd_scheduel = resp.gd_schedule;
+						Context.ai_name = resp.ai_name;
+						Context.dvl_speak = resp.dvl_speak;
+						Context.dvl_vo = resp.dvl_vo;
+						Context.events = resp.events;
+						Context.bad_status = resp.skl_bad;
 					}
 					break;
 			}

@@ -136,7 +136,7 @@ namespace Peltevex.Http.Summoner
 						{
 							if (first.type == Token.Type.ArrayBegin)
 							{
-								System.Collections.Generic.List<int> _list3 = new System.Collections.Generic.List<int>();
+								System.Collections.Generic.List<int> _list = new System.Collections.Generic.List<int>();
 								for (;;)
 								{
 									first = __reader.GetToken();
@@ -150,9 +150,9 @@ namespace Peltevex.Http.Summoner
 									}
 									// Elements are read as ints with no null handling, so every
 									// element must be a number.
-									_list3.Add(first.Int);
+									_list.Add(first.Int);
 								}
-								this.skl = _list3.ToArray();
+								this.skl = _list.ToArray();
 							}						}				break;
 					}
 					case 7:
