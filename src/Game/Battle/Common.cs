@@ -72,36 +72,36 @@ namespace Peltevex.Game.Battle
 				var bd_msets = dvls[i].getMgtmSetBD(manager.BattleBD);
 				if(bd_msets != null) {
 					for(int j = 0; j < bd_msets.Length; ++j) {
-						// Only set effects of type 20 add to the bonus; their val values are
+						// Only order-change set effects (type 20) add to the bonus; their val values are
 						// summed into an sbyte, which wraps if the sum goes past 127.
-						if(bd_msets[j].set_eff.type == 20) cnt += (SByte)bd_msets[j].set_eff.val;
+						if(bd_msets[j].set_eff.type == Peltevex.Server.Define.Game.MAGATAMA_EFFECT_ORDER_CHANGE) cnt += (SByte)bd_msets[j].set_eff.val;
 					}
 				}
 				var data = new SortData((sbyte)i, cnt, dvls[i].agi, (long)dvls[i].uniq);
-				var tmp = (SByte)0;
+				var insertAt = (SByte)0;
 				// Inserts into dataList ordered by Pos. On a tie, a unit with a bonus goes first,
 				// then the one with higher agi, and the loser moves one slot later.
-				for(; tmp < dataList.Count; ++tmp) {
-					if(dataList[tmp].Pos < data.Pos) continue;
-					if(dataList[tmp].Pos > data.Pos){
-						adjust(data.Pos, tmp);
+				for(; insertAt < dataList.Count; ++insertAt) {
+					if(dataList[insertAt].Pos < data.Pos) continue;
+					if(dataList[insertAt].Pos > data.Pos){
+						adjust(data.Pos, insertAt);
 						break;
 					}
-					if(dataList[tmp].HasMgtm && !data.HasMgtm) {
+					if(dataList[insertAt].HasMgtm && !data.HasMgtm) {
 						data.SetPos((SByte)(data.Pos + 1));
 						continue;
 					}
-					if(!dataList[tmp].HasMgtm && data.HasMgtm) {
-						adjust(data.Pos, tmp);
+					if(!dataList[insertAt].HasMgtm && data.HasMgtm) {
+						adjust(data.Pos, insertAt);
 						break;
 					}
-					if(dataList[tmp].Agi < data.Agi) {
-						adjust(data.Pos, tmp);
+					if(dataList[insertAt].Agi < data.Agi) {
+						adjust(data.Pos, insertAt);
 						break;
 					}
 					data.SetPos((SByte)(data.Pos + 1));
 				}
-				dataList.Insert(tmp, data);
+				dataList.Insert(insertAt, data);
 			}
 
 			// Only the unit IDs are returned, in the final slot order.
@@ -148,32 +148,32 @@ namespace Peltevex.Game.Battle
 				var mset = dvls[i].getMgtmSetEffects();
 				if(mset != null) {
 					for(int j = 0; j < mset.Length; ++j) {
-						if(mset[j].type == 20) cnt += (SByte)mset[j].val;
+						if(mset[j].type == Peltevex.Server.Define.Game.MAGATAMA_EFFECT_ORDER_CHANGE) cnt += (SByte)mset[j].val;
 					}
 				}
 				var data = new SortData((sbyte)i, cnt, dvls[i].agi, dvls[i].uniq);
-				var tmp = (SByte)0;
-				for(; tmp < dataList.Count; ++tmp) {
-					if(dataList[tmp].Pos < data.Pos) continue;
-					if(dataList[tmp].Pos > data.Pos){
-						adjust(data.Pos, tmp);
+				var insertAt = (SByte)0;
+				for(; insertAt < dataList.Count; ++insertAt) {
+					if(dataList[insertAt].Pos < data.Pos) continue;
+					if(dataList[insertAt].Pos > data.Pos){
+						adjust(data.Pos, insertAt);
 						break;
 					}
-					if(dataList[tmp].HasMgtm && !data.HasMgtm) {
+					if(dataList[insertAt].HasMgtm && !data.HasMgtm) {
 						data.SetPos((SByte)(data.Pos + 1));
 						continue;
 					}
-					if(!dataList[tmp].HasMgtm && data.HasMgtm) {
-						adjust(data.Pos, tmp);
+					if(!dataList[insertAt].HasMgtm && data.HasMgtm) {
+						adjust(data.Pos, insertAt);
 						break;
 					}
-					if(dataList[tmp].Agi < data.Agi) {
-						adjust(data.Pos, tmp);
+					if(dataList[insertAt].Agi < data.Agi) {
+						adjust(data.Pos, insertAt);
 						break;
 					}
 					data.SetPos((SByte)(data.Pos + 1));
 				}
-				dataList.Insert(tmp, data);
+				dataList.Insert(insertAt, data);
 			}
 
 			// Each entry maps back to the first devil with the same uniq; a duplicate uniq would

@@ -460,12 +460,12 @@ namespace Peltevex.Http.DevilSkill
     
         public bool IsPhy()
         {
-            return (category == 1);
+            return (category == (byte)Category.PHYSICAL);
         }
 
         public bool IsMag()
         {
-            return (category == 2);
+            return (category == (byte)Category.MAGIC);
         }
 
         /// <summary>
@@ -574,7 +574,7 @@ namespace Peltevex.Http.DevilSkill
                         string p1 = _affect.param1.ToString ();
                         string p2 = _affect.param2.ToString ();
                         // 消去効果対象はスキル名
-                        if (_affect.affect_type == 7) {
+                        if (_affect.affect_type == Peltevex.Server.Define.Game.SKILL_LEVEL_AFFECT_OTHER_SKILL) {
                             SCBD _scSkill = Context.FindDevilSkill (_affect.param1);
                             if (_scSkill != null)
                                 p1 = _scSkill.name;
@@ -611,7 +611,7 @@ namespace Peltevex.Http.DevilSkill
                         string p1 = _affect.param1.ToString ();
                         string p2 = _affect.param2.ToString ();
                         // 消去効果対象はスキル名
-                        if (_affect.affect_type == 7) {
+                        if (_affect.affect_type == Peltevex.Server.Define.Game.SKILL_LEVEL_AFFECT_OTHER_SKILL) {
                             SCBD _scSkill = Context.FindDevilSkill (_affect.param1);
                             if (_scSkill != null)
                                 p1 = _scSkill.name;
@@ -637,9 +637,9 @@ namespace Peltevex.Http.DevilSkill
             }
 
             // 消費軽減
-            if ( cost_type == 1 || cost_type == 3 ) {
+            if ( cost_type == SCObsActive.CostType.MP || cost_type == SCObsActive.CostType.MPRATIO ) {
                 // 必要なさそう
-                if ( cost_type == 3 ) {
+                if ( cost_type == SCObsActive.CostType.MPRATIO ) {
                     return cost_val;
                 }
                 // データがない　おかしい
@@ -659,7 +659,7 @@ namespace Peltevex.Http.DevilSkill
                     }
                     foreach (SCSkillLevelAffect elm in skll.aff_list)
                     {
-                        if (elm.affect_type != 6)
+                        if (elm.affect_type != (int)SCSkillLevelAffect.Type.SECRET_ART)
                             continue;
                         calcCost = Mathf.Max(calcCost, elm.param1);
                     }

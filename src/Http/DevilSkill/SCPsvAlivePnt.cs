@@ -40,31 +40,31 @@ namespace Peltevex.Http.DevilSkill {
 		    switch (__key)
 		    {
 			    case "target":
-				    target = (sbyte)__reader.GetToken().Sbyte;
+				    target = __reader.GetToken().Sbyte;
 				    break;
-			    // As with the other array fields, an immediate ArrayEnd or type 0 leaves bad null,
+			    // As with the other array fields, an immediate ArrayEnd or None leaves bad null,
 			    // while "[]" gives an empty array. Elements are read as values directly, with no
 			    // check for null tokens and no recursion into objects.
 			    case "bad":
 			    {						
-				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+				    TALVORA.Common.Json.Token __token = __reader.GetToken();
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 					    break;
-				    if((int)__1.type == 0)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
 					    System.Collections.Generic.List<sbyte> __list = new System.Collections.Generic.List<sbyte>();
 					    while (true)
 					    {
-						    __1 = __reader.GetToken();
-						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+						    __token = __reader.GetToken();
+						    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if((int)__1.type == 0)
+						    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
-						    // The cast keeps the result within sbyte, and every element token is
+						    // Sbyte keeps the result within sbyte, and every element token is
 						    // taken as a number, including a JSON null.
-						    __list.Add((sbyte)__1.Sbyte);
+						    __list.Add(__token.Sbyte);
 					    }
 					    bad=__list.ToArray();
 				    }
@@ -74,29 +74,29 @@ namespace Peltevex.Http.DevilSkill {
 			    // elements were read before it.
 			    case "good":
 			    {						
-				    TALVORA.Common.Json.Token __1 = __reader.GetToken();
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+				    TALVORA.Common.Json.Token __token = __reader.GetToken();
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 					    break;
-				    if((int)__1.type == 0)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 					    break;
-				    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
+				    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayBegin)
 				    {
 					    System.Collections.Generic.List<sbyte> __list = new System.Collections.Generic.List<sbyte>();
 					    while (true)
 					    {
-						    __1 = __reader.GetToken();
-						    if(__1.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
+						    __token = __reader.GetToken();
+						    if(__token.type == TALVORA.Common.Json.Token.Type.ArrayEnd)
 							    break;
-						    if((int)__1.type == 0)
+						    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
-						    __list.Add((sbyte)__1.Sbyte);
+						    __list.Add(__token.Sbyte);
 					    }
 					    good=__list.ToArray();
 				    }
 				    break;
 			    }
 			    case "attr":
-				    attr = (sbyte)__reader.GetToken().Sbyte;
+				    attr = __reader.GetToken().Sbyte;
 				    break;
 			    default:
 				    __reader.SkipValue();
