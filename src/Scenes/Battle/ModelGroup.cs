@@ -918,13 +918,13 @@ namespace Peltevex.Scenes.Battle
 			if (deadCount <= 0){return;}
 			
 			int[] list;
-			int flag = RandomWELL.selectMultipleRandom(out list, count, units_, 0, matchLessThanEqualHPWithTalk);
+			int pickedCount = RandomWELL.selectMultipleRandom(out list, count, units_, 0, matchLessThanEqualHPWithTalk);
 			
-			action.numTargets_ = flag;
-			while(0 < flag)
+			action.numTargets_ = pickedCount;
+			while(0 < pickedCount)
 			{
-				flag--;
-				action.targetEffects_[flag].Unit = units_[list[flag]];
+				pickedCount--;
+				action.targetEffects_[pickedCount].Unit = units_[list[pickedCount]];
 			};
 		}
 		
@@ -949,9 +949,9 @@ namespace Peltevex.Scenes.Battle
 			
 			// True only when attr adds a weakness bit that was not known yet. For example, old
 			// bits 0b0101 with attr 0b0010 gives true.
-			bool flag = (analyze.attr != (analyze.attr | (ushort)attr));
+			bool addsNewBit = (analyze.attr != (analyze.attr | (ushort)attr));
 			devil.UpdateAnalyze(attr);
-			return flag;
+			return addsNewBit;
 		}
 		
 		public void updateGoodConditions()

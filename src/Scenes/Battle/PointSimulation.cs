@@ -462,7 +462,7 @@ namespace Peltevex.Scenes.Battle
 			//命中判定
 			ActionResultType type = ActionEffect.checkResistance(unit, 1, SkillPassive.AttackEnchant(unit), true, false, null, target, out targetResistance, false);
 
-			float num = 1f;
+			float skillPower = 1f;
 			int point = 0;
 			List<int> analyzeBonus = new List<int>();
 
@@ -481,7 +481,7 @@ namespace Peltevex.Scenes.Battle
 					point = pressTurnPointWithContext((int)unit.Group.PressTurn.Count, context);
 
 					//ディハトラを加味していない
-					float drainAbsorbResult = ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, num, unit, target, null, ActionResultType.Drain, false, null, null, false);
+					float drainAbsorbResult = ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, skillPower, unit, target, null, ActionResultType.Drain, false, null, null, false);
 					float drianAbsorbModify = 0;
 					drainAbsorbResult = drainAbsorbResult * Number.percentToRatio(100 + drianAbsorbModify);
 					int drainAbsorbUnRounded = Number.truncate(drainAbsorbResult);
@@ -492,8 +492,8 @@ namespace Peltevex.Scenes.Battle
 					}
 					break;
 				default:
-					float damageUnRounded = ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, num, unit, target, null, type, false, null, null, false);
-					float criticalDamageUnRounded = ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, num, unit, target, null, type, true, null, null, false);
+					float damageUnRounded = ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, skillPower, unit, target, null, type, false, null, null, false);
+					float criticalDamageUnRounded = ActionEffect.calcPhysicalDamage(ActionResultType.None, analyzeBonus, skillPower, unit, target, null, type, true, null, null, false);
 					// The damage helpers return a negative value for HP loss, so the sign is
 					// flipped to get positive damage.
 					int damageUnRounded_ = - Number.truncate(damageUnRounded);
@@ -694,7 +694,7 @@ namespace Peltevex.Scenes.Battle
 
 			float power = (activeSkill.damage != null) ? activeSkill.damage.power.GetDecrypted() : 1.0f;
 
-			int num = 0;
+			int usedGoodCondition = 0;
 			List<int> analyzeBonus = new List<int>();
 
             switch (resistance)
@@ -708,7 +708,7 @@ namespace Peltevex.Scenes.Battle
 					point += this.GetPoint(25, 1, context);
 					//解決策が挙げられていない
 					//反射した場合、跳ね返ってくる
-					resistance = ActionEffect.checkResistance(target, category, attr, true, false, null, unit, out num, activeSkill.damage!=null ? (bool)activeSkill.damage.pnt : false);
+					resistance = ActionEffect.checkResistance(target, category, attr, true, false, null, unit, out usedGoodCondition, activeSkill.damage!=null ? (bool)activeSkill.damage.pnt : false);
 
 					float damageByRepelResult;
 					if(category == 1)

@@ -242,7 +242,7 @@ namespace Peltevex.Scenes.Battle
 		void CalcTargetCenter(Action action)
 		{
 			Vector3 total = Vector3.zero;
-			int num = 0;
+			int targetCount = 0;
 			for (int i = 0, iend = action.targetEffects_.Length; i < iend; ++i) {
 				ModelDevil target = action.targetEffects_[i].Unit;
 				if (target == null) {
@@ -250,10 +250,10 @@ namespace Peltevex.Scenes.Battle
 				}
 				UnitGeometry geom = getUnitGameObject(target);
 				total += geom.posTrans_.localPosition;
-				++num;
+				++targetCount;
 			}
 			// Single target at (2,0,4) gives that point; two at (0,0,0) and (4,0,2) give (2,0,1).
-			mTargetsCenter = total / (float)num;
+			mTargetsCenter = total / (float)targetCount;
 		}
 		#endregion
 

@@ -29,23 +29,23 @@ namespace Peltevex.Scenes.Battle
 		{
 			SCObsBD equipSkill = action.command_.Skill;
 			ModelDevil unit = action.Unit;
-			int num = 0;
+			int mask = 0;
 			// A counter always reveals at least mask 1. An attack replaces that with the
 			// attacker's enchant result, which may be 0 and then falls through to the per-target
 			// skill path.
 			if (counter || action.command_.IsAttack)
 			{
-				num = 1;
+				mask = 1;
 				if (action.command_.IsAttack && unit != null)
 				{
-					num = Peltevex.Scenes.Battle.SkillPassive.AttackEnchant(unit);
+					mask = Peltevex.Scenes.Battle.SkillPassive.AttackEnchant(unit);
 				}
 			}
 			else if (equipSkill == null || equipSkill.active == null)
 			{
 				return;
 			}
-			bool flag = false;
+			bool isAllOpen = false;
 			using (List<ModelDevil>.Enumerator enumerator = targetModel.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -55,68 +55,68 @@ namespace Peltevex.Scenes.Battle
 					{
 						continue;
 					}
-					// num is shared across targets. Once a mask is computed for the first target,
+					// mask is shared across targets. Once a mask is computed for the first target,
 					// later targets take the else branch and get the same mask rather than rolling
 					// their own.
-					if (num == 0)
+					if (mask == 0)
 					{
 						SCObsActive active = equipSkill.active;
-						int num2 = 0;
+						int openCount = 0;
 						if (active.IsAnalyzeAllOpen())
 						{
 							// 7 is used only as a threshold meaning "open everything". It is
 							// compared with >= and never used as a count.
-							num2 = 7;
-							flag = true;
+							openCount = 7;
+							isAllOpen = true;
 						}
 						else if (active.IsAnalyzeOneOpen())
 						{
-							num2 = 1;
+							openCount = 1;
 						}
-						if (num2 != 0)
+						if (openCount != 0)
 						{
-							if (num2 >= 7)
+							if (openCount >= 7)
 							{
 								// Reset before OR-ing so the result is exactly the union of every
 								// flag AnalyzeFlagLoop yields.
-								num = 0;
-								BattleCommon.AnalyzeFlagLoop(delegate(int index, int flag1)
+								mask = 0;
+								BattleCommon.AnalyzeFlagLoop(delegate(int index, int analyzeFlag)
 								{
-									num |= flag1;
+									mask |= analyzeFlag;
 								});
 							}
 							else
 							{
 								List<Peltevex.Utility.Tuple<int, int>> list = new List<Peltevex.Utility.Tuple<int, int>>();
-								BattleCommon.AnalyzeFlagLoop(delegate(int index, int flag1)
+								BattleCommon.AnalyzeFlagLoop(delegate(int index, int analyzeFlag)
 								{
 									// Collect only flags this target has not yet revealed. A
 									// reveal-one skill never spends its pick on an already known
 									// attribute.
-									if ((analyze.attr & flag1) == 0)
+									if ((analyze.attr & analyzeFlag) == 0)
 									{
-										list.Add(new Peltevex.Utility.Tuple<int, int>(index, flag1));
+										list.Add(new Peltevex.Utility.Tuple<int, int>(index, analyzeFlag));
 									}
 								});
 								// When no more unrevealed flags remain than can be opened, all of
-								// them are taken. An empty list leaves num at 0.
-								if (list.Count <= num2)
+								// them are taken. An empty list leaves mask at 0.
+								if (list.Count <= openCount)
 								{
 									foreach (Peltevex.Utility.Tuple<int, int> item in list)
 									{
-										num |= item.Item2;
+										mask |= item.Item2;
 									}
 								}
 								else
 								{
-									// Ordering by fresh Guids shuffles the candidates, so the num2
+									// Ordering by fresh Guids shuffles the candidates, so the openCount
 									// flags opened are a random subset.
-									Peltevex.Utility.Tuple<int, int>[] array = (from i in list
+									Peltevex.Utility.Tuple<int, int>[] shuffled = (from i in list
 										orderby Guid.NewGuid()
 										select i).ToArray();
-									for (int i = 0; i < num2; i++)
+									for (int i = 0; i < openCount; i++)
 									{
-										num |= array[i].Item2;
+										mask |= shuffled[i].Item2;
 									}
 								}
 							}
@@ -125,29 +125,29 @@ namespace Peltevex.Scenes.Battle
 						{
 							// Skills that neither open one nor open all use their own attribute
 							// mask, truncated to its low 8 bits.
-							num = (byte)equipSkill.active.attr;
+							mask = (byte)equipSkill.active.attr;
 						}
-						enumerator.Current.UpdateAnalyze(num);
+						enumerator.Current.UpdateAnalyze(mask);
 					}
 					else
 					{
-						enumerator.Current.UpdateAnalyze(num);
+						enumerator.Current.UpdateAnalyze(mask);
 					}
 				}
 			}
-			if (!flag)
+			if (!isAllOpen)
 			{
 				return;
 			}
 			// The "all open" message is shown unless a multi-target action's first effect target
 			// differs from the first model passed in. This keeps it to one announcement per
 			// action.
-			bool flag2 = true;
+			bool showAllOpen = true;
 			if (1 < action.numTargets_ && action.targetEffects_[0].Unit.Uniq != targetModel[0].Uniq)
 			{
-				flag2 = false;
+				showAllOpen = false;
 			}
-			if (flag2)
+			if (showAllOpen)
 			{
 				BattleCommon.Singleton<GameManager>.Instance.Ev.Info(TALVORA.Text.Manager.GetText("battle_analyze_all_open"));
 			}
@@ -463,10 +463,10 @@ namespace Peltevex.Scenes.Battle
 
 		public void playUnitMotion(int target, string animation, bool playerGroup)
 		{
-			Animator[] array = (playerGroup ? playerAnimators_ : enemyAnimators_);
-			if (!(null == array[target]))
+			Animator[] animators = (playerGroup ? playerAnimators_ : enemyAnimators_);
+			if (!(null == animators[target]))
 			{
-				array[target].SetTrigger(animation);
+				animators[target].SetTrigger(animation);
 			}
 		}
 
@@ -528,28 +528,28 @@ namespace Peltevex.Scenes.Battle
 
 		public GameObject summonDevil(Transform trns, ModelGroup group, int index, bool isPosChange = true)
 		{
-			GameObject[] array = ((group.Type == ModelGroup.GroupType.Player) ? playerUnits_ : enemyUnits_);
-			Transform[] array2 = ((group.Type == ModelGroup.GroupType.Player) ? playerPositions_ : enemyPositions_);
-			Animator[] array3 = ((group.Type == ModelGroup.GroupType.Player) ? playerAnimators_ : enemyAnimators_);
+			GameObject[] units = ((group.Type == ModelGroup.GroupType.Player) ? playerUnits_ : enemyUnits_);
+			Transform[] positions = ((group.Type == ModelGroup.GroupType.Player) ? playerPositions_ : enemyPositions_);
+			Animator[] animators = ((group.Type == ModelGroup.GroupType.Player) ? playerAnimators_ : enemyAnimators_);
 			ModelDevil unitByIndex = group.getUnitByIndex(index);
 			// index is bounds-checked separately for positions and units, because the position is
 			// activated and moved even when no unit object exists.
-			if (index >= array2.Length)
+			if (index >= positions.Length)
 			{
 				return null;
 			}
-			array2[index].gameObject.SetActive(true);
+			positions[index].gameObject.SetActive(true);
 			if (isPosChange)
 			{
-				array2[index].transform.position = trns.position;
-				array2[index].transform.rotation = trns.rotation;
+				positions[index].transform.position = trns.position;
+				positions[index].transform.rotation = trns.rotation;
 			}
-			if (index >= array.Length)
+			if (index >= units.Length)
 			{
 				return null;
 			}
-			summonDevil(unitByIndex, array[index], trns, array3[index]);
-			return array[index];
+			summonDevil(unitByIndex, units[index], trns, animators[index]);
+			return units[index];
 		}
 
 		/// <summary>
@@ -820,27 +820,27 @@ namespace Peltevex.Scenes.Battle
 				parent.gameObject.SetActive(value: true);
 			}
 			Sys.Sound.SE.Player.Play(SE_SYS_CMN.BTL_DVL_APR_VFX);
-			GameObject gameObject = null;
+			GameObject effectObj = null;
 			if (mode == EffectSummon.Mode.Normal)
 			{
-				gameObject = UnityEngine.Object.Instantiate(effectSummonPrefab_);
+				effectObj = UnityEngine.Object.Instantiate(effectSummonPrefab_);
 			}
 			else
 			{
-				gameObject = UnityEngine.Object.Instantiate(effectRecallPrefab_);
+				effectObj = UnityEngine.Object.Instantiate(effectRecallPrefab_);
 			}
 			// The prefab is re-parented with an identity local transform, so it sits at the slot.
 			// Each effect is registered as temporary for later cleanup.
-			ObjectUtil.setParentIdentify(gameObject.transform, parent);
-			EffectSummon component = gameObject.GetComponent<EffectSummon>();
-			if (null != component)
+			ObjectUtil.setParentIdentify(effectObj.transform, parent);
+			EffectSummon effectSummon = effectObj.GetComponent<EffectSummon>();
+			if (null != effectSummon)
 			{
-				component.enabled = true;
-				viewCamera_.setShake(component.cameraShakeDuration, component.cameraShakeStrength, component.cameraShakeDelayTime);
+				effectSummon.enabled = true;
+				viewCamera_.setShake(effectSummon.cameraShakeDuration, effectSummon.cameraShakeStrength, effectSummon.cameraShakeDelayTime);
 			}
-			SetEffectScale(gameObject, targetSize, targetRadius);
-			addTemporary(gameObject);
-			return component;
+			SetEffectScale(effectObj, targetSize, targetRadius);
+			addTemporary(effectObj);
+			return effectSummon;
 		}
 
 		/// <summary>
@@ -956,40 +956,40 @@ namespace Peltevex.Scenes.Battle
 
 		private void playHitEffect(Peltevex.Game.Battle.Effect.Hit type, UnitGeometry geom, Vector3 offset, int targetSize)
 		{
-			GameObject gameObject = null;
+			GameObject effectObj = null;
 			// A pooled effect from the wildcard manager is preferred. Pooled effects are timed by
 			// their pool timer, while freshly instantiated ones are registered as temporary.
 			Peltevex.Scenes.Battle.Effect.Data create = Peltevex.Scenes.Battle.Effect.Manager.WildCard.GetCreate(Peltevex.Game.Battle.Effect.HitPath[(int)type]);
 			if (!(create == null))
 			{
 				create.SetActive(isActive: true);
-				gameObject = create.gameObject;
+				effectObj = create.gameObject;
 			}
 			else
 			{
-				gameObject = UnityEngine.Object.Instantiate(effectCommonHitPrefab_[(int)type]);
+				effectObj = UnityEngine.Object.Instantiate(effectCommonHitPrefab_[(int)type]);
 			}
-			gameObject.transform.SetParent(mModelRoot, worldPositionStays: false);
-			gameObject.transform.localPosition = geom.posTrans_.localPosition;
-			gameObject.transform.localRotation = geom.posTrans_.localRotation;
-			SetEffectScale(gameObject, targetSize, geom.attributes_.radius_);
-			Peltevex.Game.EffectAttributes component = gameObject.GetComponent<Peltevex.Game.EffectAttributes>();
-			if (!(component == null))
+			effectObj.transform.SetParent(mModelRoot, worldPositionStays: false);
+			effectObj.transform.localPosition = geom.posTrans_.localPosition;
+			effectObj.transform.localRotation = geom.posTrans_.localRotation;
+			SetEffectScale(effectObj, targetSize, geom.attributes_.radius_);
+			Peltevex.Game.EffectAttributes attributes = effectObj.GetComponent<Peltevex.Game.EffectAttributes>();
+			if (!(attributes == null))
 			{
 				// The camera shakes only when both duration and strength are non-zero.
-				if (component.shakeDuration_ != 0f && component.shakeStrength_ != 0f)
+				if (attributes.shakeDuration_ != 0f && attributes.shakeStrength_ != 0f)
 				{
-					viewCamera_.setShake(component.shakeDuration_, component.shakeStrength_, component.hitDelay_);
+					viewCamera_.setShake(attributes.shakeDuration_, attributes.shakeStrength_, attributes.hitDelay_);
 				}
-				AdjustEffectTrans(component, geom);
+				AdjustEffectTrans(attributes, geom);
 			}
 			if (create != null)
 			{
-				create.Timer.SetDuration(Peltevex.Game.EffectAttributes.getDuration(gameObject));
+				create.Timer.SetDuration(Peltevex.Game.EffectAttributes.getDuration(effectObj));
 			}
 			else
 			{
-				addTemporary(gameObject);
+				addTemporary(effectObj);
 			}
 		}
 	}

@@ -10,11 +10,11 @@ namespace Peltevex.Scenes.Battle.Act {
 
         public static void SelectRandom(Action action, ModelGroup group, bool isRessurect, Http.DevilSkill.SCObsBD skill, ModelSummoner summoner) {
             // ヒット数取得
-            int num = Skill.Common.CalcRandomHit(skill, summoner);
+            int hitCount = Skill.Common.CalcRandomHit(skill, summoner);
             if (isRessurect)
-                group.selectRandomDeads(action, num);
+                group.selectRandomDeads(action, hitCount);
             else
-                group.selectRandom(action, num);
+                group.selectRandom(action, hitCount);
             // Runs after selection so the repeats copy the units just chosen.
             CalcMultiSkill(action, skill);
         }
