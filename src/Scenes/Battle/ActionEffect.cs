@@ -1281,7 +1281,7 @@ namespace Peltevex.Scenes.Battle
 				case Game.Battle.ActionResultType.Strong:
 					return (float)consts.calc_dmg_res_strong;
 				case Game.Battle.ActionResultType.Void:
-					return (float)0;
+					return 0f;
 				case Game.Battle.ActionResultType.Repel: // 反射は呼ばない想定
 					return (float)consts.calc_dmg_res_none;
 				case Game.Battle.ActionResultType.Drain:

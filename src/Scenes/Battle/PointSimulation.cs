@@ -682,7 +682,7 @@ namespace Peltevex.Scenes.Battle
 			}
 
 			//マルチが絡む場合は、マルチで該当する悪魔のHPが0であればダメージを与えることはできないので処理をしない
-			if (isMultiSkill && targetHp <= (int)0)
+			if (isMultiSkill && targetHp <= 0)
 	        {
 	            return point;
 	        }
