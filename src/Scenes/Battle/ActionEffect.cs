@@ -1808,8 +1808,7 @@ namespace Peltevex.Scenes.Battle
 						}
 
 
-						var ret = calcPhysicalDamage(result, unitUsedGoodConditions, skilPow, unit, target, skill, resistance, is_critical, partSummoner, oppositeSummoner);
-						return ret;
+						return calcPhysicalDamage(result, unitUsedGoodConditions, skilPow, unit, target, skill, resistance, is_critical, partSummoner, oppositeSummoner);
 				}
 			}
 

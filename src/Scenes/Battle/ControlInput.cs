@@ -1050,8 +1050,7 @@ namespace Peltevex
 
 				public bool IsExistRareDevil()
 				{
-					bool val = model_.EnemyGroup.IsExistRareDevil();
-					return val;
+					return model_.EnemyGroup.IsExistRareDevil();
 				}
 
 				///<summary>

@@ -225,9 +225,7 @@ namespace Peltevex.Scenes.Battle
             /// </summary>
             public int GetDeadCntFilterTalk()
             {
-                int cnt = deadInfoList_.Where(_info => _info.IsTalk == false).Count();
-
-                return cnt;
+                return deadInfoList_.Where(_info => _info.IsTalk == false).Count();
             }
 
             public void SetMaxDamage(ObscuredLong damage)

@@ -2166,8 +2166,7 @@ namespace Peltevex.Scenes.Battle
 				default:
 					break;
 			}
-			int ret = (int) Mathf.Round(tmpVal0);
-			return ret;
+			return (int) Mathf.Round(tmpVal0);
 		}
 
 		int CalcDamagePoint(int damage, int targetHP, ModelDevil unit, ModelDevil target)
