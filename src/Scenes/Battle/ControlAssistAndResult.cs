@@ -272,8 +272,8 @@ namespace Peltevex.Scenes.Battle {
 
     private void Start()
     {
-      flags_[2] = false;
-      flags_[8] = false;
+      flags_[FlagTargetTouched] = false;
+      flags_[FlagEnemyPressed] = false;
     }
 
     private void Update()
@@ -292,9 +292,9 @@ namespace Peltevex.Scenes.Battle {
       }
 
       mode_.proc();
-      // Flag 2 is cleared after every unpaused step, so it holds for at most one frame. While
+      // FlagTargetTouched is cleared after every unpaused step, so it holds for at most one frame. While
       // paused it keeps its value.
-      flags_[2] = false;
+      flags_[FlagTargetTouched] = false;
     }
 
     private void OnDestroy()
@@ -684,8 +684,8 @@ namespace Peltevex.Scenes.Battle {
       if (!string.IsNullOrEmpty(model_.DramaAfter) &&
           (!model_.IsDramaReadAfter || !dramaSkip))
       {
-        // Flag 32 is cleared before the drama connect state runs.
-        flags_[32] = false;
+        // Flag.DramaBefore is cleared before the drama connect state runs.
+        flags_[Flag.DramaBefore] = false;
         mode_.set(State.DramaConnect);
       }
       else

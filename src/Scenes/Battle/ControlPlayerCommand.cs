@@ -732,9 +732,9 @@ namespace Peltevex.Scenes.Battle
         {
             TargetEnemyIndex = -1;
             
-            // flags_[2] marks a touch. Index -1 means no enemy was hit, or the touched enemy has
+            // flags_[FlagTargetTouched] marks a touch. Index -1 means no enemy was hit, or the touched enemy has
             // no unit.
-            if( flags_[ 2 ] == true )
+            if( flags_[ FlagTargetTouched ] == true )
             {
                 TargetEnemyIndex = view3D_.testRayEnemiesFromScreen( touchPosition_ );
 
@@ -797,13 +797,13 @@ namespace Peltevex.Scenes.Battle
             
             viewUi_.PlayAction( TALVORA.Text.Manager.GetText("battle_target_party"), 0, DefaultActionDispTime );
             target_ = null;
-            flags_[ 2 ] = false;
+            flags_[ FlagTargetTouched ] = false;
         }
         
         private void TargetSelectPlayer_Proc()
         {
-            // flags_[2] is cleared in Init, so this waits until a fresh confirm event is received.
-            if( flags_[ 2 ] == false )
+            // flags_[FlagTargetTouched] is cleared in Init, so this waits until a fresh confirm event is received.
+            if( flags_[ FlagTargetTouched ] == false )
             {
                 // 決定ボタン押下のイベントまで留置。
                 return;
@@ -944,7 +944,7 @@ namespace Peltevex.Scenes.Battle
             if( !string.IsNullOrEmpty( model_.DramaBefore ) &&
                 (  model_.IsDramaReadBefore == false || isDramaSkip == false  ) )
             {
-                flags_[ 32 ] = true;
+                flags_[ Flag.DramaBefore ] = true;
                 mode_.set( State.DramaConnect );
             }
             else

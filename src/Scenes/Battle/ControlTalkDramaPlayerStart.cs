@@ -308,8 +308,8 @@ public partial class Control :
     }
 
     private void DramaConnect_Init() {
-        // flags_[32] picks the scene shown before the wave; otherwise the scene after it is used.
-        var text = flags_[32] ? model_.DramaBefore : model_.DramaAfter;
+        // flags_[Flag.DramaBefore] picks the scene shown before the wave; otherwise the scene after it is used.
+        var text = flags_[Flag.DramaBefore] ? model_.DramaBefore : model_.DramaAfter;
 
         this.connect_.RequestDrama(text, this.onResponseDrama);
     }
@@ -318,7 +318,7 @@ public partial class Control :
         dramaPlayer_ = null;
         // After the scene before the wave the battle starts the wave; after the scene after the
         // wave it moves on to the result.
-        if (flags_[32]) {
+        if (flags_[Flag.DramaBefore]) {
             //何もしないと戦況に戻る
             mode_.set(State.WaveStart);
         } else {
@@ -337,7 +337,7 @@ public partial class Control :
     {
         // Called by the asset bundle manager when a load batch finishes; loadDrama waits on this
         // flag.
-        flags_[64] = true;
+        flags_[Flag.DramaLoadPeriod] = true;
     }
 
     ///// 演出開始.
@@ -347,7 +347,7 @@ public partial class Control :
         // 演出再生.
         dramaPlayer_ = Peltevex.Game.Drama.View.Create(TALVORA.uGUI.Layer.Overlay);
 
-        var text = flags_[32] ? model_.DramaBefore : model_.DramaAfter;
+        var text = flags_[Flag.DramaBefore] ? model_.DramaBefore : model_.DramaAfter;
         // Passed to Initialize as the linkage value.
         var linkage = 4;
         // If setup fails, the view is destroyed and the flow goes on as if the scene had played.
@@ -357,9 +357,9 @@ public partial class Control :
             return;
         }
 
-        // flags_[128] marks that every resource is loaded; DramaLoad_Proc waits for it and for the
+        // flags_[Flag.DramaLoadFinished] marks that every resource is loaded; DramaLoad_Proc waits for it and for the
         // wipe sequence.
-        flags_[128] = false;
+        flags_[Flag.DramaLoadFinished] = false;
         var s = program_.sequence();
         s.Add(viewUi_.WipeProcWaitForEnd(mLastMovedDevil));
         s.Add((IEnumerator)Peltevex.Common.Flow.ToFunctor1<bool>.Do(new Peltevex.Common.Flow.ToFunctor1<bool>.Func(viewUi_.Show), new object[] { false }));
@@ -379,14 +379,14 @@ public partial class Control :
         // Each batch waits for one load-finished callback.
         next_index = this.dramaPlayer_.RequestResources(next_index);
         if (next_index <= 0) {
-            flags_[128] = true;
+            flags_[Flag.DramaLoadFinished] = true;
             yield break;
         }
         TALVORA.Ab.Manager.AddLoadFinishedListener(this.onFinishDramaLoad);
         while (0 < next_index) {
             // Clear before waiting so a callback from an earlier batch does not end this wait.
-            flags_[64] = false;
-            while (!flags_[64]) {
+            flags_[Flag.DramaLoadPeriod] = false;
+            while (!flags_[Flag.DramaLoadPeriod]) {
                 yield return null;
             }
 
@@ -394,13 +394,13 @@ public partial class Control :
         }
         // The listener is removed only on this path; the early exit above never added it.
         TALVORA.Ab.Manager.RemoveLoadFinishedListener(this.onFinishDramaLoad);
-        flags_[128] = true;
+        flags_[Flag.DramaLoadFinished] = true;
     }
 
     ///// 演出.
     private void DramaLoad_Proc() {
         // Both the resource loading and the wipe sequence must be done before playback starts.
-        if (flags_[128]
+        if (flags_[Flag.DramaLoadFinished]
             && !this.process_.run()
             ) {
             this.process_.clear();
