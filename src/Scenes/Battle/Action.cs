@@ -1214,9 +1214,9 @@ namespace Peltevex.Scenes.Battle {
 
 			public ObscuredShort	type_;		//! 状態異常ID
 			public ObscuredShort	action_;	//! 状態異常の実際の処理(除去 etc)
-			public ObscuredInt		value_;		//! value item#3-4の予定
+			public ObscuredInt		value_;		//! value
 			public ObscuredBool		isChantPlayer_;	//!< プレイヤー絡みの状態異常か
-            public string			name_;		//!< 名前 item#7-1予定
+            public string			name_;		//!< 名前
 
             public short getEffect()
 			{
