@@ -26,8 +26,8 @@ namespace Peltevex.Scenes.Devil {
         /// </summary>
         const int UNLOAD_COUNT = 10;
 
-		protected Scene etm;
-		protected Model etn;
+		protected Scene devilScene;
+		protected Model devilModel;
 
 		protected Result result_;
 
@@ -42,15 +42,15 @@ namespace Peltevex.Scenes.Devil {
 		public Control() : base() {}
 
 		public void OnCreate(Scene scene, Model model) {
-			etm = scene;
-			etn = model;
+			devilScene = scene;
+			devilModel = model;
 		}
 
 		public void OnInit() {
 		}
 
 		public virtual void OnStart(Game.Devil.Connect connect) {
-			if(etn.mainMenu) {
+			if(devilModel.mainMenu) {
 				Game.MainMenu.Control.Open(Game.MainMenu.Scene.None);
 			}
 
@@ -63,39 +63,39 @@ namespace Peltevex.Scenes.Devil {
 				GameObject sceneRoot = GameObject.FindGameObjectWithTag("scene");
 
 				var vstyle_ = Game.Devil.View.ViewStyle.Normal;
-				if(etn.isUnoperated) vstyle_ = Game.Devil.View.ViewStyle.Unoperated;
+				if(devilModel.isUnoperated) vstyle_ = Game.Devil.View.ViewStyle.Unoperated;
 				// The NoHowTo flag is set unless how-to is requested, and cleared when it is.
-				if(!etn.isHowTo) vstyle_ = vstyle_ | Game.Devil.View.ViewStyle.NoHowTo;
+				if(!devilModel.isHowTo) vstyle_ = vstyle_ | Game.Devil.View.ViewStyle.NoHowTo;
                 else vstyle_ = vstyle_ & (~Game.Devil.View.ViewStyle.NoHowTo);
-				view_ = Game.Devil.View.Create(etn.Devils, etn.Index, vstyle_);
-				view_.SetupDevil(etn.Devils, etn.Index);
+				view_ = Game.Devil.View.Create(devilModel.Devils, devilModel.Index, vstyle_);
+				view_.SetupDevil(devilModel.Devils, devilModel.Index);
 
 				Common.UI.InfoView.Create(TALVORA.Text.Manager.GetText("devil_msg", new object[] {}), "devil");
 
 				btnBack_ = ButtonBack.Create(view_.transform);
 
-				Game.Tutorial.Utility.Play(etn.igt, 201, "003", OnTutorialEnd);
+				Game.Tutorial.Utility.Play(devilModel.igt, 201, "003", OnTutorialEnd);
 			}
 		}
 
 		public virtual void StartControl() {
 			if(null != btnBack_) {
 				btnBack_.onClick = () => {
-					etm.OnBackScene();
+					devilScene.OnBackScene();
 				};
 			}
 
 			view_.onBack = () => {
 				if(!view_.IsReady) return;
 
-				int index = etn.Index - 1;
+				int index = devilModel.Index - 1;
 				// Paging wraps: before the first creature comes the last, after the last the
 				// first.
-				if(index < 0) index = etn.Devils.Length - 1;
-				etn.Index = index;
-				view_.SetupDevil(etn.Devils, etn.Index);
-				view_.SetupModel(etn.Devils[index]);
-				view_.ChangeDevil(etn.Devils[index]);
+				if(index < 0) index = devilModel.Devils.Length - 1;
+				devilModel.Index = index;
+				view_.SetupDevil(devilModel.Devils, devilModel.Index);
+				view_.SetupModel(devilModel.Devils[index]);
+				view_.ChangeDevil(devilModel.Devils[index]);
 				SetDesc();
 				WatchDevil();
 			};
@@ -103,19 +103,19 @@ namespace Peltevex.Scenes.Devil {
 			view_.onNext = () => {
 				if(!view_.IsReady) return;
 
-				int index = etn.Index + 1;
-				if(index >= etn.Devils.Length) index = 0;
-				etn.Index = index;
-				view_.SetupDevil(etn.Devils, index);
-				view_.SetupModel(etn.Devils[index]);
-				view_.ChangeDevil(etn.Devils[index]);
+				int index = devilModel.Index + 1;
+				if(index >= devilModel.Devils.Length) index = 0;
+				devilModel.Index = index;
+				view_.SetupDevil(devilModel.Devils, index);
+				view_.SetupModel(devilModel.Devils[index]);
+				view_.ChangeDevil(devilModel.Devils[index]);
 				SetDesc();
 				WatchDevil();
 			};
 
 			view_.onChangeTab = (tab) => {
-				etn.Tab = tab;
-				view_.SetupDevil(etn.Devils, etn.Index);
+				devilModel.Tab = tab;
+				view_.SetupDevil(devilModel.Devils, devilModel.Index);
 				SetDesc();
 			};
 
@@ -123,16 +123,16 @@ namespace Peltevex.Scenes.Devil {
 				// A skill with id 0 opens no popup.
 				if(null != skill && 0 != skill.id) {
 					var a = new DevilSkillSimple.Argument(skill, is_awk, null);
-					etm.OnAddScene("DevilSkillSimple", a);
+					devilScene.OnAddScene("DevilSkillSimple", a);
 				}
 			};
 
 			view_.onItem = (prize) => {
-				etm.OnAddScene("ItemSimple", new ItemSimple.Argument(prize));
+				devilScene.OnAddScene("ItemSimple", new ItemSimple.Argument(prize));
 			};
 
 			view_.onMagatama = (magatama) => {
-				etm.OnAddScene("MagatamaSimple", new MagatamaSimple.Argument(magatama));
+				devilScene.OnAddScene("MagatamaSimple", new MagatamaSimple.Argument(magatama));
 			};
 
 			view_.onEquip = (devil) => {
@@ -141,18 +141,18 @@ namespace Peltevex.Scenes.Devil {
 				if(Context.IsInGameTutorialList(306) || Context.IsInGameTutorialList(319)) {
 					var attr = Sys.Scene.Attribute.Backable;
 					attr.arg = new Scenes.Magatama.Equip.Argument(devil.uniq, null);
-					etm.OnNextScene("Buildup", attr);
+					devilScene.OnNextScene("Buildup", attr);
 				} else {
 					var attr = Sys.Scene.Attribute.Backable;
 					attr.arg = new Scenes.Magatama.Equip.Argument(devil.uniq, null);
-					etm.OnNextScene("Magatama.Equip", attr);
+					devilScene.OnNextScene("Magatama.Equip", attr);
 				}
 			};
 
 			view_.onReview = (devil) => {
 				var attr = Sys.Scene.Attribute.Backable;
 				attr.arg = new Scenes.DevilReview.Argument(devil, true, Game.MainMenu.Scene.Party, true, false);
-				etm.OnNextScene("DevilReview", attr);
+				devilScene.OnNextScene("DevilReview", attr);
 			};
 
 			view_.onLock = (devil, value) => {
@@ -179,13 +179,13 @@ namespace Peltevex.Scenes.Devil {
 			};
 
 			view_.onAdvice = (devil) => {
-				etm.OnAddScene("Devil.Advice", new Advice.Argument(devil));
+				devilScene.OnAddScene("Devil.Advice", new Advice.Argument(devil));
 			};
 
 			view_.onAR = (devil) => {
 				var attr = Sys.Scene.Attribute.Backable;
 				attr.arg = new Scenes.AR.Argument(devil);
-				etm.OnNextScene("AR", attr);
+				devilScene.OnNextScene("AR", attr);
 			};
 
 			view_.onOverflow = () => {
@@ -197,7 +197,7 @@ namespace Peltevex.Scenes.Devil {
 			};
 
 			view_.onHowTo = (devil) => {
-				etm.OnAddScene("DevilHowTo", new Scenes.DevilHowTo.Argument(devil));
+				devilScene.OnAddScene("DevilHowTo", new Scenes.DevilHowTo.Argument(devil));
 			};
 		}
 
@@ -232,11 +232,11 @@ namespace Peltevex.Scenes.Devil {
 		/// meanwhile.
 		/// </summary>
 		private void SetDesc() {
-			if(etn.Tab == Game.Devil.View.Tab.Desc) {
+			if(devilModel.Tab == Game.Devil.View.Tab.Desc) {
 				view_.ClearDesc();
 
-				int devilID = etn.Devil.id;
-				var desc = etn.GetDesc(devilID);
+				int devilID = devilModel.Devil.id;
+				var desc = devilModel.GetDesc(devilID);
 
 				if(null == desc) {
 					StopControl();
@@ -244,7 +244,7 @@ namespace Peltevex.Scenes.Devil {
 					connect.RequestDevilDescription(devilID, (_res) => {
 						if(_res != null) {
 							// On failure nothing is cached, so a later tab switch will ask again.
-							desc = etn.AddDesc(devilID, _res.desc);
+							desc = devilModel.AddDesc(devilID, _res.desc);
 							view_.SetDesc(desc);
 						}
 						StartControl();
@@ -258,8 +258,8 @@ namespace Peltevex.Scenes.Devil {
 		private void WatchDevil() {
 			// Marks a newly seen creature as watched; the local flag changes only after the server
 			// accepts.
-			if(etn.Devil.is_new) {
-				var devil = etn.Devil;
+			if(devilModel.Devil.is_new) {
+				var devil = devilModel.Devil;
 
 				connect.RequestDevilWatch(devil.uniq, (_res) => {
 					if(_res != null) {
@@ -273,7 +273,7 @@ namespace Peltevex.Scenes.Devil {
 			StopControl();
 
 			// If ending the tutorial fails, the game returns to the title.
-			Game.Tutorial.TutorialDramaConnect.InGameTutorialEnd(etn.igt.id, false, () => {
+			Game.Tutorial.TutorialDramaConnect.InGameTutorialEnd(devilModel.igt.id, false, () => {
 				StartControl();
 			}, (_) => {
 				Static.ReturnTitle();

@@ -200,14 +200,14 @@ namespace Peltevex.Scenes.Learn {
             });
         }
 
-        private static Predicate<GameObject> gfn = (GameObject T) => {
+        private static Predicate<GameObject> isBuildupStage = (GameObject T) => {
             return T.name == "buildup";
         };
         private void LoadAB() {
             GameObject[] go = GameObject.FindGameObjectsWithTag("scene");
             // A "buildup" object tagged "scene" means the stage is still present from a previous
             // scene and is reused.
-            if (Array.Exists<GameObject>(go, gfn)) {
+            if (Array.Exists<GameObject>(go, isBuildupStage)) {
                 // 流用
                 loadedStage = true;
                 inheriteStage = true;

@@ -45,8 +45,8 @@ namespace Peltevex.Scenes.Fusion.FusionResult
 
         public void OnCreate(Scene scene, Model model, Result result)
         {
-            etm = scene;
-            etn = model;
+            devilScene = scene;
+            devilModel = model;
             result_ = result;
         }
         public void OnInit()
