@@ -432,10 +432,10 @@ namespace Peltevex.Scenes.Fusion.Double.FromIngredient
 		}
 
 		/// <summary>
-		/// Returns true when the devil can be picked, despite its name; dele receives the message
+		/// Returns true when the devil can be picked; dele receives the message
 		/// shown when a greyed icon is tapped, or stays null.
 		/// </summary>
-		private bool IsInvalidDevil(Http.Devil.SCDevil devil, Http.Devil.SCDevil ops, out System.Action<Http.Devil.SCDevil> dele)
+		private bool IsValidDevil(Http.Devil.SCDevil devil, Http.Devil.SCDevil ops, out System.Action<Http.Devil.SCDevil> dele)
 		{
 			var helper = new System.Action<Http.Devil.SCDevil>(dv =>
 			{
@@ -558,15 +558,15 @@ namespace Peltevex.Scenes.Fusion.Double.FromIngredient
 				//合成可能・不可
 				if (uniqA == 0L && uniqB == 0L)
 				{
-					inst.SetValid(IsInvalidDevil(inst.Devil, null, out inst.onInvalid));
+					inst.SetValid(IsValidDevil(inst.Devil, null, out inst.onInvalid));
 				}
 				else if (uniqA != 0L && uniqB == 0L)
 				{
-					inst.SetValid(IsInvalidDevil(inst.Devil, fusionMng.GetStockDevilUniq(uniqA), out inst.onInvalid));
+					inst.SetValid(IsValidDevil(inst.Devil, fusionMng.GetStockDevilUniq(uniqA), out inst.onInvalid));
 				}
 				else if (uniqA == 0L && uniqB != 0L)
 				{
-					inst.SetValid(IsInvalidDevil(inst.Devil, fusionMng.GetStockDevilUniq(uniqB), out inst.onInvalid));
+					inst.SetValid(IsValidDevil(inst.Devil, fusionMng.GetStockDevilUniq(uniqB), out inst.onInvalid));
 				}
 				else if (uniqA != 0L && uniqB != 0L)
 				{
@@ -636,18 +636,18 @@ namespace Peltevex.Scenes.Fusion.Double.FromIngredient
 
 			if (uniqA == 0 && uniqB == 0)
 			{
-				btn.SetValid(IsInvalidDevil(btn.Devil, null, out btn.onInvalid));
+				btn.SetValid(IsValidDevil(btn.Devil, null, out btn.onInvalid));
 				// With fewer than two ingredients, each button check also clears the result panel.
 				RefreshResultDevil(0);
 			}
 			else if (uniqA != 0 && uniqB == 0)
 			{
-				btn.SetValid(IsInvalidDevil(btn.Devil, fusionMng.GetStockDevilUniq(uniqA), out btn.onInvalid));
+				btn.SetValid(IsValidDevil(btn.Devil, fusionMng.GetStockDevilUniq(uniqA), out btn.onInvalid));
 				RefreshResultDevil(0);
 			}
 			else if (uniqA == 0 && uniqB != 0)
 			{
-				btn.SetValid(IsInvalidDevil(btn.Devil, fusionMng.GetStockDevilUniq(uniqB), out btn.onInvalid));
+				btn.SetValid(IsValidDevil(btn.Devil, fusionMng.GetStockDevilUniq(uniqB), out btn.onInvalid));
 				RefreshResultDevil(0);
 			}
 			else if (uniqA != 0 && uniqB != 0)
