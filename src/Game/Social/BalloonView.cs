@@ -74,9 +74,9 @@ namespace Peltevex.Game.Social {
 			if (string.IsNullOrEmpty(msg) == false) {
 				// 日本語環境の場合、12文字毎に区切る。
 				if (IsKanji()) {
-					txtMsg.text = SetTextWithKanji(txtMsg, msg);
+					txtMsg.text = GetTextWithKanji(txtMsg, msg);
 				} else {
-					txtMsg.text = SetTextWithEllipsis(txtMsg, msg);
+					txtMsg.text = GetTextWithEllipsis(txtMsg, msg);
 				}
 			}
 			// Listeners are added, not replaced, so calling Setup twice makes one tap fire onClick
@@ -100,7 +100,7 @@ namespace Peltevex.Game.Social {
 		/// Splits into lines of 12 characters; past 24 the second line keeps 11 characters plus
 		/// "...", e.g. 30 characters become 12, newline, 11 and "...".
 		/// </summary>
-		private static string SetTextWithKanji(Text textComponent, string value) {
+		private static string GetTextWithKanji(Text textComponent, string value) {
 			var resultText = "";
 			var valueLength = value.Length;
 			if (valueLength <= 12) {
@@ -119,7 +119,7 @@ namespace Peltevex.Game.Social {
 			return resultText;
 		}
 
-		private static string SetTextWithEllipsis(Text textComponent, string value) {
+		private static string GetTextWithEllipsis(Text textComponent, string value) {
 			var textGenerator = new TextGenerator();
 			var rectTransform = textComponent.GetComponent<RectTransform>();
 			var generationSettings = textComponent.GetGenerationSettings(rectTransform.rect.size);
