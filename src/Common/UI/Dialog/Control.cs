@@ -51,10 +51,10 @@ namespace Peltevex.Common.UI.Dialog
         /// This overload sets no onBack, so the Back key only closes the dialog and reports index
         /// -1.
         /// </summary>
-        public Control(string title, string msg, Action<int> closed, Size size, TALVORA.uGUI.Layer layer, bool isOpenSE, SE.Cue co, bool isCloseSE, SE.Cue cc, params Button[] buttons) {
+        public Control(string title, string msg, Action<int> closed, Size size, TALVORA.uGUI.Layer layer, bool isOpenSE, SE.Cue openCue, bool isCloseSE, SE.Cue closeCue, params Button[] buttons) {
             TALVORA.Scene.BackKey.Mount(this);
             onClosed = closed;
-            view     = View.Create(title, msg, OnClosed, size, layer, isOpenSE, co, isCloseSE, cc, buttons);
+            view     = View.Create(title, msg, OnClosed, size, layer, isOpenSE, openCue, isCloseSE, closeCue, buttons);
             view.onClickWall = () => {
                 if (this.onClickWall != null) {
                     this.onClickWall();

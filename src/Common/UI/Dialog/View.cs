@@ -61,9 +61,9 @@ namespace Peltevex.Common.UI.Dialog
             return view;
         }
 
-        public static View Create(string title, string msg, Action<int> closed, Size size, TALVORA.uGUI.Layer layer, bool isOpenSE, SE.Cue co, bool isCloseSE, SE.Cue cc, params Button[] buttons) {
+        public static View Create(string title, string msg, Action<int> closed, Size size, TALVORA.uGUI.Layer layer, bool isOpenSE, SE.Cue openCue, bool isCloseSE, SE.Cue closeCue, params Button[] buttons) {
             View view = Peltevex.Sys.UI.Manager.Create<View>("Prefabs/Dialog/dialog", null, null, null, layer, true);
-            view.Setup(title, msg, closed, size, isOpenSE, co, isCloseSE, cc, buttons);
+            view.Setup(title, msg, closed, size, isOpenSE, openCue, isCloseSE, closeCue, buttons);
             return view;
         }
 
@@ -87,13 +87,13 @@ namespace Peltevex.Common.UI.Dialog
         }
 
         /** 共通Setup */
-        protected virtual void Setup(string title, string msg, Action<int> closed, Size size, bool isOpenSE, SE.Cue co, bool isCloseSE, SE.Cue cc, params Button[] buttons) {
+        protected virtual void Setup(string title, string msg, Action<int> closed, Size size, bool isOpenSE, SE.Cue openCue, bool isCloseSE, SE.Cue closeCue, params Button[] buttons) {
             // These override the serialized SE defaults before the common Setup runs, so the open
             // sound in Setup uses the new cue.
             enableOpenSE = isOpenSE;
-            cueOpen      = co;
+            cueOpen      = openCue;
             enableCloseSE= isCloseSE;
-            cueClose     = cc;
+            cueClose     = closeCue;
             Setup(title, msg, closed, size, buttons);
         }
 
