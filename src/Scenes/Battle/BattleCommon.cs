@@ -569,18 +569,17 @@ namespace Peltevex.Scenes.Battle
         static public bool IsBattleEnd(ModelDevil devil)
         {
             GameManager gm = BattleCommon.Singleton<GameManager>.Instance;
-            // The name is inverted: live is true when every member of the devil's group is dead.
-            bool live = devil.Group.isAllDead();
+            bool allDead = devil.Group.isAllDead();
             if (devil.IsPlayer)
             {
                 // For a player unit the battle ends only when its whole group is dead.
-                return live;
+                return allDead;
             }
             else if (devil.IsBoss && devil.IsBossFollow)
             {
                 return true;
             }
-            else if (!live)
+            else if (!allDead)
             {
                 return false;
             }

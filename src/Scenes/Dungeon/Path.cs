@@ -209,20 +209,19 @@ namespace Peltevex.Scenes.Dungeon
         }
 
         /// <summary>
-        /// Despite its name, reached is true while at least one tile is still unreached. The reset
-        /// happens only when none remain.
+        /// The reset happens only when no tile is still unreached.
         /// </summary>
         private void ClearReachFlagWhenReachedAll(bool ignore_goal, bool ignore_heal_spot)
         {
-            bool reached = false;
+            bool unreachedLeft = false;
             for (int i = 0; i < reachFlag.Count; ++i)
             {
                 if (!reachFlag.Get(i))
                 {
-                    reached = true;
+                    unreachedLeft = true;
                 }
             }
-            if (!reached)
+            if (!unreachedLeft)
             {
                 ClearReachFlag();
 

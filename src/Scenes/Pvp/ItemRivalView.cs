@@ -234,22 +234,22 @@ namespace Peltevex.Scenes.Pvp
 		/// <returns></returns>
 		private bool IsEnglish()
 		{
-			bool jpFlag = true;
+			bool english = true;
 			switch (Static.CurrentServiceId)
 			{
-				case Static.CoordinationServiceId.DistributionZh_hant: jpFlag = false; break;
-				case Static.CoordinationServiceId.DistributionJa: jpFlag = false; break;
+				case Static.CoordinationServiceId.DistributionZh_hant: english = false; break;
+				case Static.CoordinationServiceId.DistributionJa: english = false; break;
 				case Static.CoordinationServiceId.Development:
 				{
 					switch (Static.Language)
 					{
 						case SystemLanguage.ChineseTraditional:
-						case SystemLanguage.Japanese: jpFlag = false; break;
+						case SystemLanguage.Japanese: english = false; break;
 					}
 				} break;
 			}
 
-			return jpFlag;
+			return english;
 		}
 
 		/// <summary>

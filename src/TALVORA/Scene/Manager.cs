@@ -737,10 +737,9 @@ namespace TALVORA.Scene
 
 		private void CurrentEndAnim_Init()
 		{
-			// Despite its name, none is true when a fade-out was started. The state advances here
-			// at once only when no animation was started; otherwise CurrentEndAnim_Proc waits for
-			// it.
-			var none = true;
+			// The state advances here at once only when no animation was started; otherwise
+			// CurrentEndAnim_Proc waits for it.
+			var started = true;
 
 			if (next_.attr.currentEndAnim)
 			{
@@ -754,15 +753,15 @@ namespace TALVORA.Scene
 				}
 				else
 				{
-					none = false;
+					started = false;
 				}
 			}
 			else
 			{
-				none = false;
+				started = false;
 			}
 
-			if (!none && (current_ == null || (current_ != null && current_.Ready)))
+			if (!started && (current_ == null || (current_ != null && current_.Ready)))
 			{
 				mode_.set(State.Remove);
 			}
