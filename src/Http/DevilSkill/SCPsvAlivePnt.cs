@@ -62,8 +62,8 @@ namespace Peltevex.Http.DevilSkill {
 							    break;
 						    if(__token.type == TALVORA.Common.Json.Token.Type.None)
 							    break;
-						    // Sbyte keeps the result within sbyte, and every element token is
-						    // taken as a number, including a JSON null.
+						    // Every element token is read as an sbyte number, including a JSON
+						    // null.
 						    __list.Add(__token.Sbyte);
 					    }
 					    bad=__list.ToArray();
