@@ -511,5 +511,26 @@ namespace Tests
 			}
 			finally { EndInside(); }
 		}
+
+		// The missing art: a devil model's attributes (radius 1.1) and a status effect prefab scaled by it, its particles' start size 0.5.
+		[Fact]
+		public void AStatusEffectScalesItsParticlesStartSizeOnceByTheDevilsRadius()
+		{
+			if (Booted.Fresh(this)) return;
+			using (new Booted())
+			{
+				var devil = new GameObject("devil", typeof(Peltevex.Game.DevilAttributes));
+				devil.GetComponent<Peltevex.Game.DevilAttributes>().radiusBase_ = 1.1f;
+				var prefab = new GameObject("eff_status_poison", typeof(Peltevex.Scenes.Battle.EffectStatus));
+				Set(prefab.GetComponent<Peltevex.Scenes.Battle.EffectStatus>(), "useScaleStartSize", true);
+				Set(prefab.GetComponent<Peltevex.Scenes.Battle.EffectStatus>(), "scaleStartSize", 1f);
+				var particles = new GameObject("particles", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+				particles.transform.SetParent(prefab.transform);
+				var main = particles.main;
+				main.startSize = 0.5f;
+				devil.AddComponent<Peltevex.Scenes.Battle.ConditionEffect>().add(1, prefab, Vector3.zero);
+				Assert.Equal(1f, devil.GetComponentInChildren<ParticleSystem>(true).main.startSize.constantMax, 4);   // 0.5 * ((1.1 - 0.1) * 1 + 1)
+			}
+		}
 	}
 }

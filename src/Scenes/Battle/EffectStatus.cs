@@ -26,20 +26,15 @@ namespace Peltevex.Scenes.Battle
 			var sizeScale = Mathf.Max(0, att.radius_ - 0.1f) * this.scaleStartSize + 1; 
 			var radiusScale = Mathf.Max(0, att.radius_ - 0.1f) * this.scaleShapeRadius + 1;
 
-			// Multipliers scale in place, so calling this twice on the same object applies the
-			// scale twice.
+			// Sizes scale in place, so calling this twice on the same object applies the scale
+			// twice.
 			foreach (var ps in pss)
 			{
 				if (useScaleStartSize)
 				{
 					var main = ps.main;
-					main.startSizeMultiplier	*= sizeScale;
-					main.startSizeXMultiplier	*= sizeScale;
-					main.startSizeYMultiplier	*= sizeScale;
-					main.startSizeZMultiplier	*= sizeScale;
-
-					// The curve constants and curve multiplier are scaled as well as the module
-					// multipliers, covering every MinMaxCurve mode.
+					// The curve constants and curve multiplier are scaled once, covering every
+					// MinMaxCurve mode; the module multipliers are the same values.
 					main.startSize		= ScaleCurve( main.startSize, sizeScale );
 					main.startSizeX		= ScaleCurve( main.startSizeX, sizeScale );
 					main.startSizeY		= ScaleCurve( main.startSizeY, sizeScale );

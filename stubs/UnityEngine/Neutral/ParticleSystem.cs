@@ -83,16 +83,17 @@ namespace UnityEngine
             internal MainModule(Data d) { this.d = d; }
 
             public float duration { get => d.duration; set => d.duration = value; }
+            // A curve in Constant mode (the only mode here) has its multiplier in its constant, as in Unity.
             public MinMaxCurve startSize { get => d.startSize; set => d.startSize = value; }
-            public float startSizeMultiplier { get => d.startSize.curveMultiplier; set { var c = d.startSize; c.curveMultiplier = value; d.startSize = c; } }
+            public float startSizeMultiplier { get => d.startSize.constantMax; set { var c = d.startSize; c.constantMax = value; d.startSize = c; } }
             public MinMaxCurve startSizeX { get => d.startSizeX; set => d.startSizeX = value; }
-            public float startSizeXMultiplier { get => d.startSizeX.curveMultiplier; set { var c = d.startSizeX; c.curveMultiplier = value; d.startSizeX = c; } }
+            public float startSizeXMultiplier { get => d.startSizeX.constantMax; set { var c = d.startSizeX; c.constantMax = value; d.startSizeX = c; } }
             public MinMaxCurve startSizeY { get => d.startSizeY; set => d.startSizeY = value; }
-            public float startSizeYMultiplier { get => d.startSizeY.curveMultiplier; set { var c = d.startSizeY; c.curveMultiplier = value; d.startSizeY = c; } }
+            public float startSizeYMultiplier { get => d.startSizeY.constantMax; set { var c = d.startSizeY; c.constantMax = value; d.startSizeY = c; } }
             public MinMaxCurve startSizeZ { get => d.startSizeZ; set => d.startSizeZ = value; }
-            public float startSizeZMultiplier { get => d.startSizeZ.curveMultiplier; set { var c = d.startSizeZ; c.curveMultiplier = value; d.startSizeZ = c; } }
+            public float startSizeZMultiplier { get => d.startSizeZ.constantMax; set { var c = d.startSizeZ; c.constantMax = value; d.startSizeZ = c; } }
             public MinMaxGradient startColor { get => d.startColor; set => d.startColor = value; }
-            public float gravityModifierMultiplier { get => d.gravityModifier.curveMultiplier; set { var c = d.gravityModifier; c.curveMultiplier = value; d.gravityModifier = c; } }
+            public float gravityModifierMultiplier { get => d.gravityModifier.constantMax; set { var c = d.gravityModifier; c.constantMax = value; d.gravityModifier = c; } }
             public ParticleSystemSimulationSpace simulationSpace { get => d.simulationSpace; set => d.simulationSpace = value; }
             public Transform customSimulationSpace { get => d.customSimulationSpace; set => d.customSimulationSpace = value; }
             public int maxParticles { get => d.maxParticles; set => d.maxParticles = value; }
