@@ -90,9 +90,9 @@ namespace Peltevex.Scenes.Battle
 					while (load.MoveNext())
 						yield return null;
 
-					beginPorc(action);
 					if (null != cameraPrefab)
 					{
+						beginPorc(action);
 						playAnimation(unitGeom.animator_, (AnimationID)((int)AnimationID.SpSkill_00 + skill.active.sp_idx), 0);
 						playerPositions_[unit.Index].position = GetTargetCenter(action);
 						skillCamera = GameObject.Instantiate(cameraPrefab).GetComponent<SkillCamera>();
