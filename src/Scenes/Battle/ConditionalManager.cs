@@ -71,9 +71,11 @@ namespace Peltevex.Scenes.Battle
             if (gameMgr.Wave.IsPlayerAntecedent)
             {
                 DoGetSp(model.PlayerGroup.Summoner, true, result, null);
+                DoGetSp(model.EnemyGroup.Summoner, false, result, null);
             }
             else
             {
+                DoGetSp(model.EnemyGroup.Summoner, false, result, null);
                 DoGetSp(model.PlayerGroup.Summoner, true, result, null);
             }
         }
