@@ -315,8 +315,8 @@ namespace Peltevex.Scenes.Battle
         }
 
         /// <summary>
-        /// Damage is stored negated, so the recorded maximum is the most negative damage: with 500
-        /// and 1200 it keeps -500.
+        /// damage is the signed HP change, negative for a hit, so it is stored negated: with hits of
+        /// 500 and 1200 it keeps 1200, and a heal never raises it.
         /// </summary>
         public void SetDamageMax(ModelDevil target, long damage)
         {
