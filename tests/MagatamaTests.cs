@@ -65,6 +65,24 @@ namespace Tests
 			}
 		}
 
+		// The gem detail: no screen of the code opens it, so it is added over the list as a caller would.
+		[Fact]
+		public void DetailsDialogGoesWithItsScene()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				ToList(game);
+				var maga = ((Peltevex.Scenes.Magatama.Model)Art.Field(TALVORA.Scene.Manager.CurrentScene, "model_")).GetMagatama(705);
+				Peltevex.Sys.Scene.Manager.Add("Magatama.Detail", new Peltevex.Scenes.Magatama.Detail.Argument(maga));
+				Engine.Run(30);
+				Assert.Contains("Warrior Crest", Booted.Texts(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.Detail.View>()));
+				Peltevex.Sys.Scene.Manager.Change("Home");
+				Assert.True(game.RunTo("Home", 600));
+				Assert.Null(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Magatama.Detail.View>());
+			}
+		}
+
 		[Fact]
 		public void ListSellsAGemWithTheSellBonus()
 		{

@@ -39,9 +39,8 @@ namespace Peltevex.Scenes.Magatama.Detail
 
         protected override void OnOverrideDestroyScene()
         {
-            // The empty group name is used here because the detail dialog is created with a group
-            // of its own.
-            Manager.ClearGroup(string.Empty);
+            // The detail dialog is created in its own "magatama_detail" group, which is cleared here.
+            Manager.ClearGroup("magatama_detail");
         }
 
         public override void OnBackScene()
