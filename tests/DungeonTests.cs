@@ -342,6 +342,36 @@ namespace Tests
 			}
 		}
 
+		// The floor list's scroll refills a row as it scrolls: the next stage's three floors, then the first stage's two again.
+		[Fact]
+		public void FloorListRowRefilledForAnotherStageShowsThatStagesFloors()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToFloor(ctx =>
+			{
+				var next = ctx["dungeon"]["stages"][0].DeepClone();
+				next["floors"].AsArray().Add(next["floors"][1].DeepClone());
+				for (int i = 0; i < 3; i++) next["floors"][i]["num"] = i + 3;
+				ctx["dungeon"]["stages"].AsArray().Add(next);
+			}))
+			{
+				var art = DungeonArt.Field<TALVORA.uGUI.ReuseScroll>(DungeonArt.Prefab<Peltevex.Scenes.Dungeon.Floor.View>("Prefabs/Dungeon/Floor/dungeon_floor_select_ui"), "reuseScroll");
+				art.GetComponent<UnityEngine.UI.ScrollRect>().viewport.sizeDelta = new Vector2(0, 100);   // the art's viewport, one row of 100 high, and no spare row
+				DungeonArt.Set(art, "extraNum", 0);
+				Assert.True(Host.BootScene.Press("dungeon_ui/btnFloor"));
+				DungeonArt.To(game, "Dungeon.Floor");
+				var scroll = DungeonArt.Field<TALVORA.uGUI.ReuseScroll>(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Dungeon.Floor.View>(), "reuseScroll");
+				var row = scroll.ItemList.Single();
+				Assert.Equal(2, row.GetComponentsInChildren<Peltevex.Scenes.Dungeon.Floor.FloorItemView>().Length);
+				scroll.ContentRoot.anchoredPosition = new Vector2(0, 100);
+				Engine.Run(2);
+				Assert.Equal(3, row.GetComponentsInChildren<Peltevex.Scenes.Dungeon.Floor.FloorItemView>().Length);
+				scroll.ContentRoot.anchoredPosition = Vector2.zero;
+				Engine.Run(2);
+				Assert.Equal(2, row.GetComponentsInChildren<Peltevex.Scenes.Dungeon.Floor.FloorItemView>().Length);
+			}
+		}
+
 		[Fact]
 		public void SuspendedRunResumesFromThePanel()
 		{

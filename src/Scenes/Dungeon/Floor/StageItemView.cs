@@ -70,12 +70,18 @@ namespace Peltevex.Scenes.Dungeon.Floor
 			                            });
 			if (floorView == null)
 			{
-				// The array is sized by the first stage given; a recycled row keeps that size for
-				// later stages.
-				floorView = new FloorItemView[stage.floors.Length];
+				// The array is sized by the row's floor slots, so a recycled row can show a stage
+				// with more floors than the first one it was given.
+				floorView = new FloorItemView[floorRoot.Length];
 			}
-			for (int i = 0; i < stage.floors.Length; ++i)
+			for (int i = 0; i < floorRoot.Length; ++i)
 			{
+				// Slots past the stage's floors are hidden, so a recycled row shows no stale floors.
+				floorRoot[i].gameObject.SetActive(i < stage.floors.Length);
+				if (i >= stage.floors.Length)
+				{
+					continue;
+				}
 				if (floorView[i] == null)
 				{
 					floorView[i] = FloorItemView.Create(stage.floors[i], max, now_floor, enabled, floorRoot[i]);
