@@ -193,6 +193,21 @@ namespace Tests
 			}
 		}
 
+		// A category that the report sends no list for opens with its total alone.
+		[Fact]
+		public void AReportsCategoryWithNoListOpensWithItsTotalAlone()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToFacility(Town(more: Report.Replace(", \"aps\": []", ""))))
+			{
+				var report = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Facility.Report.View>();
+				var pages = (Peltevex.Scenes.Facility.Report.View.Page[])Art.Field(report, "pages");
+				Execute(pages[2].btn);
+				Engine.Run(10);
+				Assert.Equal(new[] { "facility_report_total", "0" }, Booted.Texts(pages[2].pageView).Where(t => t != ""));
+			}
+		}
+
 		// Ticking "don't show" shows a tip as the report closes; the report then no longer opens by itself.
 		[Fact]
 		public void TickingNotShowShowsATipAndTheReportNoLongerOpensByItself()

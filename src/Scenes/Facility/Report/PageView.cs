@@ -33,15 +33,17 @@ namespace Peltevex.Scenes.Facility.Report {
 
 		/// <summary>
 		/// Rows are built only on the first call; later calls reuse them and only replay the
-		/// animation. Items must be non-null on that first call.
+		/// animation. A null item list gives no item rows, only the total.
 		/// </summary>
 		public void Setup(Scene.Page id, Http.Facility.SCReportItem[] items, int total) {
 			TALVORA.Scene.BackKey.Mount(this);
 			if (!isSetup) {
 				isSetup = true;
 
-				foreach (Http.Facility.SCReportItem item in items) {
-					ItemView.Create(item.name, item.num.ToString(), false, trsList);
+				if (items != null) {
+					foreach (Http.Facility.SCReportItem item in items) {
+						ItemView.Create(item.name, item.num.ToString(), false, trsList);
+					}
 				}
 
 				// The empty row separates the items from the total row.
