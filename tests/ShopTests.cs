@@ -171,6 +171,26 @@ namespace Tests
 			}
 		}
 
+		// With lock 40 set the shop opens the exchange on its PvP tab; the season's end (32008) there sends the player to the map, not to the title.
+		[Fact]
+		public void ExchangeOnThePvpTabAfterTheSeasonGoesToTheMap()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = s => s.Reply("Home", MapTests.Json("Home").Replace("\"res_code\": 0,", "\"res_code\": 0, \"lock_flag\": " + (1L << 39) + ","));
+			using (var game = ToShop())
+			{
+				game.Server.Reply("PvpExchange", "{\"res_code\": 32008, \"msg\": \"The season is over.\"}");
+				var changes = new System.Collections.Generic.List<string>();
+				Peltevex.Sys.Scene.Manager.onChange += (s, attr) => changes.Add(s);
+				Assert.True(Host.BootScene.Press("shop_ui/btn_exchange"));
+				Peltevex.Common.UI.Dialog.View dialog = null;
+				Assert.True(Engine.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<Peltevex.Common.UI.Dialog.View>()) != null, 600));
+				Assert.True(Host.BootScene.Press(dialog.Buttons[0].name + "/btn"));
+				Engine.Run(30);
+				Assert.Equal(new[] { "Exchange", "Map" }, changes);
+			}
+		}
+
 		[Fact]
 		public void GemsAreNotBoughtWhileTheStoreIsUnpaid()
 		{

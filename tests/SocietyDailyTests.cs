@@ -150,6 +150,27 @@ namespace Tests
 			}
 		}
 
+		// A PvP tab that the server answers with the season's end (32008) sends the player to the map, not to the title.
+		[Fact]
+		public void ThePvpTabAfterTheSeasonGoesToTheMap()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToSociety())
+			{
+				Assert.True(Host.BootScene.Press("society_ui/btnExchange"));
+				Assert.True(game.RunTo("Exchange", 900));
+				Engine.Run(30);
+				game.Server.Reply("PvpExchange", "{\"res_code\": 32008, \"msg\": \"The season is over.\"}");
+				var changes = new List<string>();
+				Peltevex.Sys.Scene.Manager.onChange += (s, attr) => changes.Add(s);
+				DevilTests.Tab(1);
+				var dialog = Shown<Peltevex.Common.UI.Dialog.View>();
+				Assert.True(Host.BootScene.Press(dialog.Buttons[0].name + "/btn"));
+				Engine.Run(30);
+				Assert.Equal(new[] { "Map" }, changes);
+			}
+		}
+
 		// The tutorial's step 5 starts in the academy, which asks for its tutorial state and plays drama 014.
 		[Fact]
 		public void TheTutorialEntersTheAcademyThroughTutorialSociety()

@@ -188,7 +188,8 @@ namespace Peltevex.Scenes.Exchange
 									Peltevex.Game.PlayerInfo.Model.SetPvpCoin(_res.pvp_coin);
 									this._OnChangeTab(type);
 								}
-								else
+								// A code that sends the player to the map has already changed scene there.
+								else if (!Peltevex.Game.Pvp.Utility.IsTransToMap(_res_code, false))
 								{
 									Peltevex.Common.Static.ReturnTitle();
 								}

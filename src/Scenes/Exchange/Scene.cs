@@ -215,7 +215,8 @@ namespace Peltevex.Scenes.Exchange
 								this.model_.pvp_exchange_res = _res;
 								Game.PlayerInfo.Model.SetPvpCoin(_res.pvp_coin);
 							}
-							else
+							// A code that sends the player to the map has already changed scene there.
+							else if (!Game.Pvp.Utility.IsTransToMap(_res_code, false))
 							{
 								Peltevex.Common.Static.ReturnTitle();
 							}
