@@ -441,6 +441,22 @@ namespace Tests
 			}
 		}
 
+		// The device's back key on the result leaves as its close button does, through the limited bonus.
+		[Fact]
+		public void EvolveResultsBackKeyShowsTheLimitedBonusToo()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToBuildup())
+			{
+				game.Server.Reply("EvolveExec", Json("EvolveExec").Replace("\"is_review\"",
+					"\"limited_bonus\": {\"type\":1,\"day\":1,\"title\":\"Evolved\",\"items\":[{\"type\":2,\"id\":1000,\"num\":1},{\"type\":2,\"id\":1000,\"num\":2}],\"devil\":{\"id\":1}}, \"is_review\""));
+				Art.Slots<Peltevex.Game.LoginBonus.PageLimitedView>("Prefabs/LoginBonus/login_bonus_limited", "trsItems", 2);
+				ToEvolveResult(game);
+				Input.PressKey(KeyCode.Escape);
+				Assert.True(game.RunTo("Evolve.EvolveLimitedBonus", 300));
+			}
+		}
+
 		// Awaken from the hub: Pixie 501 through that button and the Confirm's yes to the result, and back to the list.
 		static void Awaken(Booted game, string button, string yes)
 		{

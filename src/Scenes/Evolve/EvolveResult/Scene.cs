@@ -84,6 +84,12 @@ namespace Peltevex.Scenes.Evolve.EvolveResult
         /// </summary>
         public override void OnBackScene()
 		{
+			// As the close button does, a limited bonus is shown first and its scene returns to evolve.
+			if (argument.limited_bonus != null)
+			{
+				OnNextScene("Evolve.EvolveLimitedBonus", new Peltevex.Scenes.Evolve.EvolveLimitedBonus.Argument(argument.resultDevil, argument.limited_bonus, argument.isReview));
+				return;
+			}
 			OnEvolveNextScene();
 		}
 
