@@ -294,9 +294,11 @@ namespace Peltevex.Scenes.Fusion {
 		}
 
 		/// <summary>
-		/// Toggles only the overlay. btnMulti and the animator are left unchanged.
+		/// Toggles the overlay and keeps the lock for DoubleToTop. btnMulti and the animator are
+		/// left unchanged.
 		/// </summary>
 		public void MultiLock( bool flag ) {
+			multi_locked = flag;
 			multiLockObj.gameObject.SetActive(flag);
 		}
 
