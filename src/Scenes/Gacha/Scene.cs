@@ -189,10 +189,10 @@ namespace Peltevex.Scenes.Gacha
 		private void ReceiveResult (string prevSceneId, string resultSceneId, Peltevex.Scenes.GachaScene.Result res)
 		{
 			model_.offer = res.offer;
-			// Any category other than 1 or 2 comes back as SkillCard, including the exchange
-			// category.
+			// Categories 1 to 3 map as in Initialize; any other comes back as SkillCard.
 			model_.initCategory = (res.gacha_category == 1) ? Model.Category.Summon 
 				: (res.gacha_category == 2) ? Model.Category.Generate 
+				: (res.gacha_category == 3) ? Model.Category.Exchange 
 					: Model.Category.SkillCard;
 			model_.scrollPos    = res.scrollPos;
 			model_.isBuy        = true;
