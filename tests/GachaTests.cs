@@ -12,7 +12,9 @@ namespace Tests
 		static Booted ToGacha()
 		{
 			var game = LoginTests.ToHome();
-			// The draw scene's 3-D stage (art): the "gacha" scene's root tagged "scene", holding the reveal's View3D.
+			// The draw scene's 3-D stage (art): the "gacha" scene's root tagged "scene", holding the reveal's View3D and its lit background mesh.
+			Art.Slots<View3D>("gacha", "fadeMeshes", 1);
+			((Renderer[])Art.Field(Art.Prefab("gacha").GetComponent<View3D>(), "fadeMeshes"))[0].material.SetFloat("_SelfIllumination", 1f);
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "gacha") Object.Instantiate(Art.Prefab("gacha").GetComponent<View3D>()).tag = "scene"; };
 			game.CloseNotice();
 			Assert.True(Host.BootScene.Press("main_menu/btnGacha"));
@@ -60,6 +62,24 @@ namespace Tests
 				Assert.True(game.RunTo("Gacha", 600));
 			}
 		}
+
+		// The first devil's summoning dims the stage's background over the cutscene (2 s, to half).
+		[Fact]
+		public void SummoningDimsTheStageOverItsCutscene()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToGacha())
+			{
+				Assert.True(Host.BootScene.Press("btnViewExec/btn"));
+				Engine.Run(30);
+				Assert.True(Host.BootScene.Press("btn_res_s/btn"));
+				Assert.True(game.RunTo("GachaScene", 900));
+				Engine.Run(90);
+				var mesh = ((Renderer[])Art.Field(Object.FindObjectOfType<View3D>(), "fadeMeshes"))[0];
+				Assert.Equal(0.5f, mesh.material.GetFloat("_SelfIllumination"), 1);
+			}
+		}
+
 		[Fact]
 		public void LineupOpensTheDrawsPageAndClosesBack()
 		{

@@ -343,12 +343,12 @@ namespace Peltevex.Scenes.GachaScene
 			gimmick_anim.SetTrigger("init");
 			UpdateBGFade(1);
 			camera_anim.transform.localPosition = Vector3.zero;
+			StopAllCoroutines();
 			HideAllEffects();
 		}
 
 		private void HideAllEffects()
 		{
-			StopAllCoroutines();
 			foreach (EffectPair e in effectTimings)
 			{
 				e.effect.SetActive(false);
