@@ -356,6 +356,23 @@ namespace Tests
 			return game;
 		}
 
+		// The summoner list's guide (in-game tutorial 220) whose check the server refuses: its message closes and the list opens without the guide.
+		[Fact]
+		public void SummonerListOpensWhenItsGuideCheckIsRefused()
+		{
+			if (Booted.Fresh(this)) return;
+			Booted.Replies = s => s.Reply("Login", BuildupTests.Json("Login").Replace("\"res_code\": 0,", "\"res_code\": 0, \"igt_list\": [220],"));
+			using (var game = LoginTests.ToHome())
+			{
+				game.CloseNotice();
+				game.Server.Reply("IngameTutorialCheck", "{\"res_code\": 1201, \"msg\": \"server error\"}");
+				Assert.True(Host.BootScene.Press("main_menu/btnSummoner"));
+				Assert.True(Engine.RunUntil(() => Booted.Texts().Contains("server error"), 600));
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Assert.True(game.RunTo("SummonerList", 900));
+			}
+		}
+
 		// A summoner's detail from the summoner list: skills (learning one), awakening, profile.
 		[Fact]
 		public void SummonerDetailLearnsASkillAndShowsAwakeningAndProfile()

@@ -162,8 +162,8 @@ namespace Peltevex.Scenes.SummonerList {
                     if (model_.IsInGameTutorial) {
                         model_.SortExec();
                     }
-                    done = true;
                 }
+                done = true;
             });
             while (!done) { yield return null; }
             
