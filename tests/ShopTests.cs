@@ -138,6 +138,27 @@ namespace Tests
 			}
 		}
 
+		// The payment dialog's panel is sized by the description it shows (455, plus what the text takes beyond 83), not by the
+		// prefab's sample text.
+		[Fact]
+		public void ThePaymentDialogsPanelFitsItsDescription()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToShop())
+			{
+				// the missing art: the prefab's description holds a sample text of ten lines
+				var sample = (TALVORA.uGUI.TextHyphenation)Art.Field(Art.Prefab("Prefabs/Dialog/payment_dialog").GetComponent<Peltevex.Common.UI.PaymentDialog>(), "txt_desc");
+				sample.TxtComp.text = string.Join("\n", Enumerable.Repeat("Sample", 10));
+				DevilTests.Tab(2);
+				Art.Press(Art.With<Peltevex.Game.Shop.ItemView>("Farm plot"), "btn");
+				Assert.True(game.RunTo("BuyDialog", 300));
+				Engine.Run(30);
+				var dialog = Object.FindObjectsOfType<Peltevex.Common.UI.PaymentDialog>().Last(v => v.gameObject.activeInHierarchy);
+				var desc = ((TALVORA.uGUI.TextHyphenation)Art.Field(dialog, "txt_desc")).TxtComp;
+				Assert.Equal(455 + Mathf.Max(0, desc.preferredHeight - 83), ((UnityEngine.UI.Image)Art.Field(dialog, "imgBase")).rectTransform.sizeDelta.y);
+			}
+		}
+
 		// The gem purchase from the shop, by a player whose age is on record (Login's is_age_entry) or not.
 		static Booted ToGems(bool ageEntered = true)
 		{

@@ -205,22 +205,6 @@ namespace Peltevex.Common.UI
                 Destroy(this.gameObject);
             };
 
-            Vector2 sd = imgBase.rectTransform.sizeDelta;
-
-            // The panel height is reset to sizeS on every setup before growing.
-            sd.y = sizeS;
-
-            // Extra text height beyond sizeTextBase grows the panel, e.g. a 120 text adds 37 to
-            // 455 for 492; shorter text never shrinks it.
-            float length = txt_desc.TxtComp.preferredHeight - sizeTextBase;
-
-            if( length > 0f)
-            {
-                sd.y = sd.y + length;
-            }
-
-            imgBase.rectTransform.sizeDelta = sd;
-
             string item_name;
 
             if (item != null) {
@@ -260,9 +244,24 @@ namespace Peltevex.Common.UI
                 item_name = pck_name;
             }
 
-            // The description is set after the panel is sized, so the sizing reads the height of
-            // the text already there.
+            // The description is set before the panel is sized, so the sizing reads its height.
             txt_desc.Text = TALVORA.Text.Manager.GetText("game_paymwnt_desc", new string[] { item_name, btn_text });
+
+            Vector2 sd = imgBase.rectTransform.sizeDelta;
+
+            // The panel height is reset to sizeS on every setup before growing.
+            sd.y = sizeS;
+
+            // Extra text height beyond sizeTextBase grows the panel, e.g. a 120 text adds 37 to
+            // 455 for 492; shorter text never shrinks it.
+            float length = txt_desc.TxtComp.preferredHeight - sizeTextBase;
+
+            if( length > 0f)
+            {
+                sd.y = sd.y + length;
+            }
+
+            imgBase.rectTransform.sizeDelta = sd;
 
             //「entry」を実行する.
             anim.SetTrigger("entry");
