@@ -323,6 +323,24 @@ namespace Tests
 			}
 		}
 
+		// A pack's devil whose prize param names an archetype (arc:2) shows that arche's skill in its awakened slot.
+		[Fact]
+		public void APacksDevilShowsTheSkillOfTheArchetypeItsPrizeNames()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToShop())
+			{
+				CardArt();
+				game.Server.Reply("SpecialShop", "{\"res_code\":0,\"packs\":[{\"uniq\":32,\"name\":\"Fairy kit\",\"img\":\"pack_32\",\"desc\":\"A Pixie of law.\",\"price\":50,"
+					+ "\"price_type\":1,\"list_type\":1,\"end_ts\":0,\"prizes\":[{\"type\":1,\"id\":1,\"num\":1,\"param\":\"arc:2\"}]}],\"growup_offer\":[]}");
+				Assert.True(Host.BootScene.Press("button_special_shop/btn"));
+				Assert.True(game.RunTo("SpecialOffer", 300));
+				Engine.Run(30);
+				var pixie = Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().Single(v => v.Devil != null && v.Devil.id == 1).Devil;
+				Assert.Equal(new[] { 104, 110, 28040 }, pixie.skl.Select(s => s.id));   // Pixie's awakened slot (102) holds its arche of type 2
+			}
+		}
+
 		// The world's reply with one more field.
 		static string With(string reply, string field, string json)
 		{

@@ -53,14 +53,14 @@ namespace Peltevex.Game.Prize {
 		}
 
     /// <summary>
-    /// Returns the index of the matching arche entry, not an id field; -1 means none was found, and
+    /// Returns the skill id of the matching arche entry; -1 means none was found, and
     /// SetArcheSkill then does nothing.
     /// </summary>
     static int GetArcheSkillId(Peltevex.Http.Devil.SCBD dbd, int type) {
       if(dbd.arches != null) {
         var idx = Array.FindIndex(dbd.arches, T => T.type == type);
 
-        return idx;
+        return idx != -1 ? dbd.arches[idx].id : -1;
       }
 
       return -1;
