@@ -57,6 +57,35 @@ namespace Tests
 			}
 		}
 
+		// A trial for devils of grade 20 and below and of the Angels' race (3): Valkyrie (506, grade 45, race 3) breaks the grade
+		// limit, so the party marks her and the devil list greys her out; Angel (503, grade 10) meets both.
+		[Fact]
+		public void ADevilOverTheGradeLimitIsMarkedThoughItsRaceIsAllowed()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToList())
+			{
+				ToQuest(game);
+				Assert.True(Host.BootScene.Press("itemPrefab(Clone)/btnQuest"));
+				DungeonArt.To(game, "SpecialDungeonHelper");
+				DungeonArt.Slots(DungeonArt.Prefab<Peltevex.Scenes.BattleSpecialDungeonParty.View>("Prefabs/BattleSpecialDungeonParty/battle_special_dungeon_party_ui"), "trsDevilRoot", 1);
+				game.Server.Reply("Party", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "Party.json"))
+					.Replace("\"res_code\": 0,", "\"res_code\": 0, \"limit_grade\": 20, \"limit_race_ids\": [3],"));
+				Assert.True(Host.BootScene.Press("itemViewExp/btn"));
+				DungeonArt.To(game, "BattleSpecialDungeonParty");
+				var slots = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.BattleParty.DevilView>();
+				Func<string, bool> marked = lv => ((GameObject)Art.Field(slots.First(v => ((UnityEngine.UI.Text)Art.Field(v, "txtLv")).text == lv), "go_ng")).activeSelf;
+				Assert.True(marked("40"));   // Valkyrie
+				Assert.False(marked("20"));   // Angel
+
+				DungeonArt.Tap(slots.First(v => ((UnityEngine.UI.Text)Art.Field(v, "txtLv")).text == "12"));   // Pixie's slot
+				DungeonArt.To(game, "BattleDevilSelect");
+				var icons = UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().Where(v => v.Devil != null).ToArray();
+				Assert.False((bool)Art.Field(icons.First(v => v.Devil.uniq == 506), "valid"));
+				Assert.True((bool)Art.Field(icons.First(v => v.Devil.uniq == 503), "valid"));
+			}
+		}
+
 		[Fact]
 		public void AJumpToATrialNoLongerListedOpensTheFirstTrial()
 		{

@@ -190,11 +190,11 @@ namespace Peltevex.Game.BattleParty
                         {
                             isLimit = (devil_data.grade > limitGrade);
                         }
-                        // The race check runs after the grade check and overwrites isLimit. When
-                        // both limits are given, only the race result counts.
+                        // The race check runs after the grade check and adds to isLimit. When
+                        // both limits are given, a devil must meet both.
                         if (limitRaces != null)
                         {
-                            isLimit = !Array.Exists(limitRaces, t => t == devil_data.race); 
+                            isLimit = isLimit || !Array.Exists(limitRaces, t => t == devil_data.race); 
                         }
                     }
                 }

@@ -87,9 +87,9 @@ namespace Peltevex.Game.DevilList
 				if (limit_grade > 0 && dbd.grade > limit_grade) {
 					is_invalid = true;
 				}
-				// A race limit overrides the grade result, since it assigns rather than combines.
+				// A race limit adds to the grade result: a card must meet both limits.
 				if (limit_races != null) {
-					is_invalid = !Array.Exists (limit_races, (int t) => {
+					is_invalid = is_invalid || !Array.Exists (limit_races, (int t) => {
 						return t == dbd.race;
 					});
 				}
