@@ -532,5 +532,28 @@ namespace Tests
 				Assert.Equal(1f, devil.GetComponentInChildren<ParticleSystem>(true).main.startSize.constantMax, 4);   // 0.5 * ((1.1 - 0.1) * 1 + 1)
 			}
 		}
+
+		// The fade of a devil's death and revival (ViewDamageReaction, through Utility/ObjectUtil) on its model: a renderer with one
+		// transparent material (_Mode 3) of another shader than the devils' (the missing art).
+		static Renderer[] DevilModel(out MeshRenderer renderer)
+		{
+			renderer = new GameObject("model").AddComponent<MeshRenderer>();
+			var glass = new Material(Shader.Find("Standard"));
+			glass.SetFloat("_Mode", 3);
+			renderer.sharedMaterials = new[] { glass };
+			return new Renderer[] { renderer };
+		}
+
+		[Fact]
+		public void TheFadeGivesAMaterialOfAnotherShaderItsOwnBlendModeBack()
+		{
+			if (Booted.Fresh(this)) return;
+			using (new Booted())
+			{
+				var renderers = DevilModel(out var renderer);
+				Peltevex.Utility.ObjectUtil.restoreMaterials(renderers, Peltevex.Utility.ObjectUtil.setMaterials(renderers, Peltevex.Utility.ObjectUtil.BlendMode.Fade));
+				Assert.Equal(3f, renderer.materials[0].GetFloat("_Mode"));
+			}
+		}
 	}
 }

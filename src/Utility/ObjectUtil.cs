@@ -422,8 +422,9 @@ public static class ObjectUtil
 				if("SGN/Peltevex/StandardLowLinear" != material.shader.name
 				&& "SGN/Peltevex/StandardSpecular" != material.shader.name)
 				{
-					// Materials with other shaders are left unchanged and recorded as Opaque.
-					blendModes[count] = BlendMode.Opaque;
+					// Materials with other shaders are left unchanged and recorded with their own
+					// mode, so restoreMaterials leaves them as they are.
+					blendModes[count] = material.HasProperty(PropertyIDMode) ? (BlendMode)material.GetFloat(PropertyIDMode) : BlendMode.Opaque;
 				}
 				else
 				{
