@@ -555,5 +555,30 @@ namespace Tests
 				Assert.Equal(3f, renderer.materials[0].GetFloat("_Mode"));
 			}
 		}
+
+		[Fact]
+		public void TheFadesColourReachesTheMaterialsBeforeAnyFadeSetThemUp()
+		{
+			if (Booted.Fresh(this)) return;
+			using (new Booted())
+			{
+				var renderers = DevilModel(out var renderer);
+				Peltevex.Utility.ObjectUtil.setColor(renderers, new Color(1f, 1f, 1f, 0.5f));
+				Assert.Equal(0.5f, renderer.materials[0].color.a);
+			}
+		}
+
+		// A copy of a model's material given its source's blend mode (EffectDeathResurrect, Gimmick, MapObj) before any fade ran.
+		[Fact]
+		public void AMaterialGetsItsBlendModeBeforeAnyFadeSetThemUp()
+		{
+			if (Booted.Fresh(this)) return;
+			using (new Booted())
+			{
+				var copy = new Material(Shader.Find("Standard"));
+				Peltevex.Utility.ObjectUtil.SetupMaterialWithBlendMode(copy, Peltevex.Utility.ObjectUtil.BlendMode.Transparent);
+				Assert.Equal(3f, copy.GetFloat("_Mode"));
+			}
+		}
 	}
 }

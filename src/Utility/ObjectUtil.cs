@@ -268,6 +268,8 @@ public static class ObjectUtil
 
 	public static void SetupMaterialWithBlendMode(Material material, BlendMode blendMode)
 	{
+		initializeShaderPropertyID();
+
 		// Each case writes the matching _Mode value so that restoreMaterials can read the mode
 		// back. Opaque and OpaqueScroll use queue -1, the shader default; the others use 2470.
 		// Values not listed leave the material unchanged.
@@ -473,12 +475,12 @@ public static class ObjectUtil
 			return;
 		}
 
+		initializeShaderPropertyID();
+
 		foreach(var renderer in renderers)
 		{
 			foreach(var material in renderer.materials)
 			{
-				// Uses PropertyIDColor as it stands; before initializeShaderPropertyID runs, it is
-				// -1.
 				material.SetColor(PropertyIDColor, color);
 			}
 		}
