@@ -184,6 +184,24 @@ namespace Tests
 			}
 		}
 
+		// The reward that flies from a liked figure (Game/Social/RewardItem, made by the map for its figure, which is art here):
+		// once its entry clip ends, a gold item's amount counts up on the Macca, not on fame.
+		[Fact]
+		public void ALikesGoldRewardCountsUpOnTheMacca()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = LoginTests.ToHome())
+			{
+				int macca = Peltevex.Game.PlayerInfo.Model.Macca, fame = Peltevex.Game.PlayerInfo.Model.Fame;
+				var gold = new Peltevex.Http.Prize.SCPrize { type = 2, id = 100, num = 50 };
+				var reward = Peltevex.Game.Social.RewardItem.Create(gold, new GameObject("fame").transform, null, new GameObject("figure").transform, "map");
+				Booted.ClipEnds(reward);
+				Engine.Run(5);
+				Assert.Equal(macca + 50, Peltevex.Game.PlayerInfo.Model.Macca);
+				Assert.Equal(fame, Peltevex.Game.PlayerInfo.Model.Fame);
+			}
+		}
+
 		[Fact]
 		public void AStatusAlreadyLikedIsNotLikedAgain()
 		{

@@ -51,22 +51,22 @@ namespace Peltevex.Game.Social
 
             var view = Manager.Create<RewardItem>(prefabName, parent, group);
 
-            view.Setup(_trsDestTarget, prize.num, finish);
+            view.Setup(_trsDestTarget, prize, finish);
 
             return view;
         }
 
 
-        void Setup(Transform _trsDestTarget, int add, Action finish)
+        void Setup(Transform _trsDestTarget, Http.Prize.SCPrize prize, Action finish)
         {
-            StartCoroutine(Entry(_trsDestTarget, add, finish));
+            StartCoroutine(Entry(_trsDestTarget, prize, finish));
         }
 
         /// <summary>
         /// Any animation event after "entry" counts as the entry's end. "out" is reset first so a
         /// pending trigger cannot cut the entry short.
         /// </summary>
-        IEnumerator Entry(Transform _trsDestTarget, int add, Action finish)
+        IEnumerator Entry(Transform _trsDestTarget, Http.Prize.SCPrize prize, Action finish)
         {
             {
                 bool isFinish = false;
@@ -81,16 +81,29 @@ namespace Peltevex.Game.Social
 
             animEvent.onEvent = null;
 
-            // finish runs before the count-up, so the caller continues while fame is still
+            // finish runs before the count-up, so the caller continues while the currency is still
             // animating.
             if ( finish!=null ) { finish(); }
 
 
             {
                 bool isFinish = false;
-                // The target is current fame plus prize num, whatever the prize type.
-                int fam = Peltevex.Game.PlayerInfo.Model.Fame + add;
-                Game.PlayerInfo.Model.ReloadValueFame(fam, trsStartTarget, _trsDestTarget, () => { isFinish = true; });
+                Action end = () => { isFinish = true; };
+                // The target is the prize's own currency plus prize num: CP for a soul, else the
+                // item's gold, magnetite or fame.
+                if ( prize.type == (int)Http.Prize.Type.Soul )
+                {
+                    Game.PlayerInfo.Model.ReloadValueCP(Peltevex.Game.PlayerInfo.Model.CP + prize.num, trsStartTarget, _trsDestTarget, end);
+                }
+                else
+                {
+                    switch ( prize.id )
+                    {
+                    case Server.Define.Item.GOLD:        Game.PlayerInfo.Model.ReloadValueMacca(Peltevex.Game.PlayerInfo.Model.Macca + prize.num, trsStartTarget, _trsDestTarget, end); break;
+                    case Server.Define.Item.MAGNETITE:   Game.PlayerInfo.Model.ReloadValueMagnetite(Peltevex.Game.PlayerInfo.Model.Mag + prize.num, trsStartTarget, _trsDestTarget, end); break;
+                    case Server.Define.Item.FAME:        Game.PlayerInfo.Model.ReloadValueFame(Peltevex.Game.PlayerInfo.Model.Fame + prize.num, trsStartTarget, _trsDestTarget, end); break;
+                    }
+                }
                 while ( !isFinish ) { yield return null; }
             }
 
