@@ -138,6 +138,27 @@ namespace Tests
 			}
 		}
 
+		// The payment dialog's panel is sized by the description it shows (455, plus what the text takes beyond 83), not by the
+		// prefab's sample text.
+		[Fact]
+		public void ThePaymentDialogsPanelFitsItsDescription()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToShop())
+			{
+				// the missing art: the prefab's description holds a sample text of ten lines
+				var sample = (TALVORA.uGUI.TextHyphenation)Art.Field(Art.Prefab("Prefabs/Dialog/payment_dialog").GetComponent<Peltevex.Common.UI.PaymentDialog>(), "txt_desc");
+				sample.TxtComp.text = string.Join("\n", Enumerable.Repeat("Sample", 10));
+				DevilTests.Tab(2);
+				Art.Press(Art.With<Peltevex.Game.Shop.ItemView>("Farm plot"), "btn");
+				Assert.True(game.RunTo("BuyDialog", 300));
+				Engine.Run(30);
+				var dialog = Object.FindObjectsOfType<Peltevex.Common.UI.PaymentDialog>().Last(v => v.gameObject.activeInHierarchy);
+				var desc = ((TALVORA.uGUI.TextHyphenation)Art.Field(dialog, "txt_desc")).TxtComp;
+				Assert.Equal(455 + Mathf.Max(0, desc.preferredHeight - 83), ((UnityEngine.UI.Image)Art.Field(dialog, "imgBase")).rectTransform.sizeDelta.y);
+			}
+		}
+
 		// The gem purchase from the shop, by a player whose age is on record (Login's is_age_entry) or not.
 		static Booted ToGems(bool ageEntered = true)
 		{
@@ -299,6 +320,24 @@ namespace Tests
 				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
 				Assert.True(game.RunTo("Shop", 300));
 				Assert.Equal(270, Peltevex.Game.PlayerInfo.Model.User.cp);
+			}
+		}
+
+		// A pack's devil whose prize param names an archetype (arc:2) shows that arche's skill in its awakened slot.
+		[Fact]
+		public void APacksDevilShowsTheSkillOfTheArchetypeItsPrizeNames()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToShop())
+			{
+				CardArt();
+				game.Server.Reply("SpecialShop", "{\"res_code\":0,\"packs\":[{\"uniq\":32,\"name\":\"Fairy kit\",\"img\":\"pack_32\",\"desc\":\"A Pixie of law.\",\"price\":50,"
+					+ "\"price_type\":1,\"list_type\":1,\"end_ts\":0,\"prizes\":[{\"type\":1,\"id\":1,\"num\":1,\"param\":\"arc:2\"}]}],\"growup_offer\":[]}");
+				Assert.True(Host.BootScene.Press("button_special_shop/btn"));
+				Assert.True(game.RunTo("SpecialOffer", 300));
+				Engine.Run(30);
+				var pixie = Object.FindObjectsOfType<Peltevex.Game.Devil.IconSBtnView>().Single(v => v.Devil != null && v.Devil.id == 1).Devil;
+				Assert.Equal(new[] { 104, 110, 28040 }, pixie.skl.Select(s => s.id));   // Pixie's awakened slot (102) holds its arche of type 2
 			}
 		}
 

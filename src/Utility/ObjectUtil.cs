@@ -268,6 +268,8 @@ public static class ObjectUtil
 
 	public static void SetupMaterialWithBlendMode(Material material, BlendMode blendMode)
 	{
+		initializeShaderPropertyID();
+
 		// Each case writes the matching _Mode value so that restoreMaterials can read the mode
 		// back. Opaque and OpaqueScroll use queue -1, the shader default; the others use 2470.
 		// Values not listed leave the material unchanged.
@@ -422,8 +424,9 @@ public static class ObjectUtil
 				if("SGN/Peltevex/StandardLowLinear" != material.shader.name
 				&& "SGN/Peltevex/StandardSpecular" != material.shader.name)
 				{
-					// Materials with other shaders are left unchanged and recorded as Opaque.
-					blendModes[count] = BlendMode.Opaque;
+					// Materials with other shaders are left unchanged and recorded with their own
+					// mode, so restoreMaterials leaves them as they are.
+					blendModes[count] = material.HasProperty(PropertyIDMode) ? (BlendMode)material.GetFloat(PropertyIDMode) : BlendMode.Opaque;
 				}
 				else
 				{
@@ -472,12 +475,12 @@ public static class ObjectUtil
 			return;
 		}
 
+		initializeShaderPropertyID();
+
 		foreach(var renderer in renderers)
 		{
 			foreach(var material in renderer.materials)
 			{
-				// Uses PropertyIDColor as it stands; before initializeShaderPropertyID runs, it is
-				// -1.
 				material.SetColor(PropertyIDColor, color);
 			}
 		}
