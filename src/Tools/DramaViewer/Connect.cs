@@ -58,8 +58,8 @@ namespace Peltevex.Tools.DramaViewer
         //ドラマ取得
         public void DramaFetchAllRequest(Action<Response> onSuccess)
         {
-            // Handlers replace any set before rather than adding to them; the request is built but
-            // not sent or returned here.
+            // Handlers replace any set before rather than adding to them; Create queues the request
+            // itself, so it is not returned here.
             var req = global::Peltevex.Http.Drama.DramaFetchAllRequest.Create();
 
             req.onSuccess = (res) => {
