@@ -421,18 +421,18 @@ public static class ObjectUtil
 			// not changed.
 			foreach(var material in renderer.materials)
 			{
+				// The previous mode is read before it is overwritten, so restoreMaterials can
+				// put it back.
+				var bm = material.HasProperty(PropertyIDMode) ? (BlendMode)material.GetFloat(PropertyIDMode) : BlendMode.Opaque;
 				if("SGN/Peltevex/StandardLowLinear" != material.shader.name
 				&& "SGN/Peltevex/StandardSpecular" != material.shader.name)
 				{
 					// Materials with other shaders are left unchanged and recorded with their own
 					// mode, so restoreMaterials leaves them as they are.
-					blendModes[count] = material.HasProperty(PropertyIDMode) ? (BlendMode)material.GetFloat(PropertyIDMode) : BlendMode.Opaque;
+					blendModes[count] = bm;
 				}
 				else
 				{
-					// The previous mode is read before it is overwritten, so restoreMaterials can
-					// put it back.
-					var bm = material.HasProperty(PropertyIDMode) ? (BlendMode)material.GetFloat(PropertyIDMode) : BlendMode.Opaque;
 					SetupMaterialWithBlendMode(material, mode);
 					blendModes[count] = bm;
 				}
