@@ -290,7 +290,7 @@ namespace Peltevex.Game
 
         public Vector3 GetCameraTargetLocalPosition()
         {
-            Vector3 p = transform.worldToLocalMatrix.MultiplyPoint3x4(ground_.position + head_.position + chest_.position) / 3 + cameraTargetOffset_ * transform.lossyScale.y;
+            Vector3 p = transform.worldToLocalMatrix.MultiplyPoint3x4((ground_.position + head_.position + chest_.position) / 3) + cameraTargetOffset_ * transform.lossyScale.y;
             return p;
         }
 
