@@ -129,13 +129,13 @@ public static class ObjectUtil
 	//ワールド座標をスクリーン座標に変換する
 	public static Vector3 worldToScreenPoint(Camera camera, Vector3 position)
 	{
-		// Scales from the main camera's pixel size to the full screen size and truncates to whole
+		// Scales from the camera's pixel size to the full screen size and truncates to whole
 		// pixels. With a camera half the screen width, x 100 becomes 200.
-		var screenPosition = Camera.main.WorldToScreenPoint(position);
-		screenPosition.x = (int)(screenPosition.x * ((float)Screen.width / (float)Camera.main.pixelWidth));
-		screenPosition.y = (int)(screenPosition.y * ((float)Screen.height / (float)Camera.main.pixelHeight));
+		var screenPosition = camera.WorldToScreenPoint(position);
+		screenPosition.x = (int)(screenPosition.x * ((float)Screen.width / (float)camera.pixelWidth));
+		screenPosition.y = (int)(screenPosition.y * ((float)Screen.height / (float)camera.pixelHeight));
 
-		var vpPosition = Camera.main.WorldToViewportPoint(position);
+		var vpPosition = camera.WorldToViewportPoint(position);
 		vpPosition.x *= Screen.width;
 		vpPosition.y *= Screen.height;
 		return screenPosition;
