@@ -102,6 +102,24 @@ namespace Tests
 			}
 		}
 
+		// The summoner pop-up opened by the player's status loads their summoner by user; with none in the reply it still closes by the back key.
+		[Fact]
+		public void SummonerPopUpWithNoSummonerInTheReplyClosesByTheBackKey()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = FriendTests.ToFriend())
+			{
+				OpenFirstPlayer(game);
+				game.Server.Reply("FriendParty", "{\"res_code\":0,\"devils\":[]}");
+				Art.Tap(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.PlayerSimple.View>().GetComponentInChildren<Peltevex.Game.PlayerInfo.PlayerStatusView>(), true);   // her status: her summoner by user
+				To(game, "SummonerSimple");
+				Input.PressKey(KeyCode.Escape);
+				Engine.Run(5);
+				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.SummonerSimple.View>());   // the out clip's end
+				To(game, "PlayerSimple");
+			}
+		}
+
 		[Fact]
 		public void SearchedPlayersPopUpSendsAFriendRequestByTheSearchRoute()
 		{

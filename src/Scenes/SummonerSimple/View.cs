@@ -45,8 +45,15 @@ namespace Peltevex.Scenes.SummonerSimple {
 
         #region Private
         void Setup(Http.Summoner.SCSummoner summoner, string user_name) {
-            // A null summoner leaves the prefab unset, with no close handlers, so only the back
-            // key can close it.
+            // The out animation raises this event, so onClosed fires after the animation and not
+            // on the tap.
+            receiver.onEvent = (id) => {
+                if (onClosed != null) {
+                    onClosed();
+                }
+            };
+
+            // A null summoner leaves the prefab unset, and the back key closes it.
             if(summoner == null) {
                 return;
             }
@@ -67,14 +74,6 @@ namespace Peltevex.Scenes.SummonerSimple {
 
             string url = Peltevex.Common.Static.GetImageFilePath(Peltevex.Common.Static.Icon.SummonerBustup, smn.img);
             ImageLoader.Request(rimgIcon, url);
-
-            // The out animation raises this event, so onClosed fires after the animation and not
-            // on the tap.
-            receiver.onEvent = (id) => {
-                if (onClosed != null) {
-                    onClosed();
-                }
-            };
 
             wall.onClick = () => {
                 OnClose();
