@@ -250,6 +250,53 @@ namespace Tests
 			}
 		}
 
+		// A card of 13 stamps, Pixie's the last in the third row, its scroll showing one row of 100 high: the row
+		// scrolled to shows her stamp pressed and the card counts it.
+		[Fact]
+		public void AStampInARowPastTheScrollsPooledRowsIsPressed()
+		{
+			if (Booted.Fresh(this)) return;
+			Capable();
+			using (var game = LoginTests.ToTitle())
+			{
+				var reply = System.Text.Json.Nodes.JsonNode.Parse(MapTests.Json("ARTalkEvent"));
+				for (int id = 2; id <= 13; id++)
+				{
+					var other = reply["data"][0].DeepClone();
+					other["id"] = id;
+					other["keyword"] = "stone" + id;
+					reply["data"].AsArray().Insert(0, other);
+				}
+				game.Server.Reply("ARTalkEvent", reply.ToJsonString());
+				var art = DungeonArt.Field<TALVORA.uGUI.ReuseScroll>(DungeonArt.Prefab<Peltevex.Scenes.ARTalkTGS.StampCardView>("Prefabs/ARTalkTGS/ar_stamp_card_ui"), "rscrV");
+				art.GetComponent<UnityEngine.UI.ScrollRect>().viewport.sizeDelta = new Vector2(0, 100);   // the art's viewport, one row of 100 high, and no spare row
+				DungeonArt.Set(art, "extraNum", 0);
+				game.Vision.Labels("flower");
+				ToTalk(game);
+				Photograph();
+				Engine.Run(150);
+				Talk();
+				Talk();
+				Floor();
+				Touch(Object.FindObjectOfType<Peltevex.Scenes.ARTalkTGS.TalkView>().BackTouchHandler, new Vector2(Screen.width / 2, Screen.height / 5));
+				Model("0001");
+				Engine.Run(200);
+				Talk();
+				Talk();
+				Assert.True(Host.BootScene.Press("ar_talk_ui/m_capture_btn"));
+				Engine.Run(20);
+				Assert.True(Host.BootScene.Press("btn_m_blue/btn"));
+				Engine.Run(40);
+				Talk();
+				Talk();
+				Talk();
+				Engine.Run(300);
+				Assert.Contains("1 / 13", Booted.Texts());
+				Assert.True(Peltevex.Common.AR.TalkPlayerPrefs.IsTalkFlg(1));
+				Assert.Contains("button_next/btn", Host.BootScene.Buttons());
+			}
+		}
+
 		// A photo whose labels hold none of the event's keywords: the screen says so and the event starts over.
 		// The world's event is bound to no place, so the photo is not asked about again. The event started anew
 		// keeps the bundles that it loaded while the old one was let go: a photo of a flower then calls Pixie.

@@ -18,6 +18,11 @@ namespace Peltevex.Scenes.ARTalkTGS
 		}
 
 		StampItem[] items;
+
+		/// <summary>
+		/// The list offset that the row was last Setup or Refreshed with, i.e. the row it shows.
+		/// </summary>
+		public int StartIdx { get; private set; }
 		
 		/// <summary>
 		/// Builds one item per slot from devils[idx]; once the list runs out the rest of items
@@ -25,6 +30,7 @@ namespace Peltevex.Scenes.ARTalkTGS
 		/// </summary>
 		public void Setup(SCBD[] devils, int idx)
 		{
+			StartIdx = idx;
 			items = new StampItem[NUM]; 
 			for (int i = 0; i < NUM; i++)
 			{
@@ -39,6 +45,7 @@ namespace Peltevex.Scenes.ARTalkTGS
 
 		public void Refresh(SCBD[] devils, int idx)
 		{
+			StartIdx = idx;
 			// Only slots created by Setup are touched; a row that was short at Setup stays short
 			// even if the list has since grown.
 			for (int i = 0; i < items.Length; i++) {

@@ -215,8 +215,8 @@ namespace Peltevex.Scenes.ARTalkTGS
 
             Http.AR.SCBD[] tmp_list = model_.GetStampList(data.is_place);
 
-            // Finds data's index in its list. If the id is missing, i ends at Length and the row
-            // lookup below can go out of range.
+            // Finds data's index in its list. If the id is missing, i ends at Length, which names
+            // no stamp, so the row lookup or the press below can fail.
             int i = 0;
             for (i = 0; i < tmp_list.Length; i++)
             {
@@ -233,9 +233,9 @@ namespace Peltevex.Scenes.ARTalkTGS
                 m_tab.SetOn(1);
                 var count_gps = (browse_data_gps.Length + CellsInLine - 1) / CellsInLine;
                 rscrV_GPS.Resize(count_gps, i / CellsInLine);
-                // Uses the LineView list filled by OnStartItem_GPS, so it assumes that row's view
-                // has already been created.
-                line = LineViewsGPS[i / CellsInLine];
+                // The scroll reuses its pooled views for other rows, so the view that Resize left
+                // showing this row is found by its start index.
+                line = LineViewsGPS.Find(v => v.StartIdx == i / CellsInLine * CellsInLine);
             }
             else
             {
@@ -245,7 +245,7 @@ namespace Peltevex.Scenes.ARTalkTGS
                 }
                 int count = (browse_data.Length + CellsInLine - 1) / CellsInLine;
                 rscrV.Resize(count, i / CellsInLine);
-                line = LineViews[i / CellsInLine];
+                line = LineViews.Find(v => v.StartIdx == i / CellsInLine * CellsInLine);
             }
 
             // Adds one because the success flag for this stamp is saved only later, after the
@@ -288,8 +288,8 @@ namespace Peltevex.Scenes.ARTalkTGS
         }
 
         /// <summary>
-        /// Rows are added in creation order. The row lookup in EntryPushStamp assumes list position
-        /// equals row index.
+        /// Pooled row views are added in creation order. The scroll reuses them for other rows, so
+        /// EntryPushStamp finds a row's view by its StartIdx, not by list position.
         /// </summary>
         public void OnStartItem(int idx, GameObject go)
         {
