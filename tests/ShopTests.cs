@@ -390,6 +390,26 @@ namespace Tests
 			}
 		}
 
+		// A pack with more prizes (4) than the dialog has patterns (3) shows the first three.
+		[Fact]
+		public void APackWithMorePrizesThanPatternsShowsAsManyAsTheyHold()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = HomeWith("reccomend_item", "{ \"uniq\": 13, \"name\": \"Item set\", \"img\": \"item_22100\", \"desc\": \"Four kinds of items.\", \"price\": 500, \"price_type\": 2, \"list_type\": 2, \"prizes\": [ { \"type\": 2, \"id\": 1000, \"num\": 1 }, { \"type\": 2, \"id\": 9300, \"num\": 1 }, { \"type\": 2, \"id\": 22100, \"num\": 1 }, { \"type\": 2, \"id\": 24100, \"num\": 1 } ] }"))
+			{
+				OfferArt("Prefabs/Offer/offer_dialog_one", 1);
+				game.CloseNotice();
+				Assert.True(game.RunTo("Shop.PackBuy", 300));
+				Engine.Run(30);
+				Assert.Contains("Growth stone", Booted.Texts());   // the third prize
+				Assert.DoesNotContain("Skill stone", Booted.Texts());   // the fourth has no place
+				Assert.True(Host.BootScene.Press("btn_res_l/btn"));
+				Engine.Run(30);
+				Buy<Peltevex.Common.UI.PaymentDialog>();
+				Assert.Equal("13", game.Server.Last("ShopBuy").Get("uniq"));
+			}
+		}
+
 		[Fact]
 		public void HomesOfferPopUpSellsItsPackForGems()
 		{

@@ -509,8 +509,8 @@ namespace Peltevex.Game.Offer
 
         /// <summary>
         /// The number of prizes picks the slot layout: pattern N-1 holds N slots. Prizes fill slots
-        /// first, then daily prizes. There must be at least one prize and one pattern, because
-        /// index max_prize-1 must be valid.
+        /// first, then daily prizes; prizes beyond the last pattern's slots are dropped. There must
+        /// be at least one prize and one pattern, because index max_prize-1 must be valid.
         /// </summary>
         private void SetPrize(DialogItem dialog_item, Http.Item.SCPack item)
         {
@@ -531,9 +531,8 @@ namespace Peltevex.Game.Offer
             TrsPrize[] trs_p = dialog_item.trs_pattern[max_prize - 1].trs_prize;
             string name, cnt, rare;
 
-            // This loop runs over every prize without the max_prize cap, so there must be no more
-            // prizes than slots in the chosen pattern.
-            for (int i = 0; i < item.prizes.Length; i++)
+            // Prizes stop once the capped slot count is reached, so excess prizes are dropped.
+            for (int i = 0; i < item.prizes.Length && i < max_prize; i++)
             {
                 if (trs_p[i].name != null && Common.Context.PrizeToString(item.prizes[i], out name, out cnt, out rare))
                 {
