@@ -271,6 +271,27 @@ namespace Tests
 			}
 		}
 
+		// A gear ware the server sends without its gem opens nothing, and the shop's other details still open.
+		[Fact]
+		public void AGearWareWithoutItsGemLeavesTheOtherDetailsOpen()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToDailyPrize(MapTests.Json("DailyShop").Replace("\"uniq\": 404, \"type\": 11, \"id\": 1100", "\"uniq\": 404, \"type\": 6, \"id\": 3001")))
+			{
+				var roulette = UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.Daily.Prize.View>();
+				Booted.ClipEnds(roulette, 1);
+				Engine.Run(30);
+				CloseResult();
+				Assert.True(game.RunTo("Daily.Shop", 900));
+				Engine.Run(30);
+				Art.Tap(Art.With<Peltevex.Scenes.Daily.Shop.ItemView>("Warrior Crest"));
+				Engine.Run(30);
+				Assert.Equal("Daily.Shop", Booted.Current);
+				Art.Tap(Art.With<Peltevex.Scenes.Daily.Shop.ItemView>("Potion"));
+				Assert.True(game.RunTo("ItemSimple", 300));
+			}
+		}
+
 		// Too few gems for the refresh open the gem purchase instead of asking the server.
 		[Fact]
 		public void ARefreshDearerThanTheGemsHeldOpensTheGemPurchase()

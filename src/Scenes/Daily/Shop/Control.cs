@@ -244,9 +244,8 @@ namespace Peltevex.Scenes.Daily.Shop
                         if (prize.mgtm != null)
                         {
                             scene_.OnAddScene("MagatamaSimple", new MagatamaSimple.Argument(prize.mgtm, false, false));
+                            isPressed = true;
                         }
-                        // The lock is taken even when mgtm is null and nothing opens.
-                        isPressed = true;
                         break;
                 }
             };
