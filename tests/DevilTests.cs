@@ -504,6 +504,29 @@ namespace Tests
 			}
 		}
 
+		// A gear whose gem the master data lacks shows a blank pop-up, which the back key still closes.
+		[Fact]
+		public void AGearMissingFromTheMasterDataClosesOnTheBackKey()
+		{
+			if (Booted.Fresh(this)) return;
+			using (var game = ToReview())
+			{
+				game.Server.Reply("DevilReviewInfo", MapTests.Json("DevilReviewInfo").Replace("\"id\": 3002", "\"id\": 3999"));
+				Art.Slots<Peltevex.Game.Devil.MagatamaView>("Prefabs/Devil/devil_magatama", "items", 5);
+				OnRow("Best guard dog there is.", "btnDevil");
+				Engine.Run(30);
+				Art.Press(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.DevilSimple.View>(), "btnInfo");
+				Engine.Run(5);
+				Art.Tap(UnityEngine.Object.FindObjectsOfType<Peltevex.Game.Devil.MagatamaItemView>().Where(v => v.gameObject.activeInHierarchy).ToArray()[3]);
+				Engine.Run(30);
+				Assert.Equal("MagatamaSimple", Booted.Current);
+				Input.PressKey(KeyCode.Escape);
+				Engine.Run(5);
+				Booted.ClipEnds(UnityEngine.Object.FindObjectOfType<Peltevex.Scenes.MagatamaSimple.View>());
+				Assert.True(game.RunTo("DevilSimple", 300));
+			}
+		}
+
 		// The review's skill and gear rankings: no screen of the code opens them, so they are added
 		// over the review as a caller would, with the lists the review screen keeps from its reply.
 		[Fact]

@@ -71,10 +71,21 @@ namespace Peltevex.Scenes.MagatamaSimple
 				TALVORA.Scene.BackKey.Mount(this);
 			}
 
+			// The receiver fires after the out animation, so the object is destroyed only once the
+			// close animation has played.
+			receiver.onEvent = (_value) =>
+			{
+				if(onClosed != null)
+				{
+					onClosed();
+				}
+				Destroy(this.gameObject);
+			};
+
 			var bd = mgtm.BD;
 			var series = bd != null ? Context.FindMagatamaSeries(bd.series) : null;
-			// Without master data or a series the view stays blank and gets no close handling,
-			// because every later step is skipped.
+			// Without master data or a series the view stays blank, because every later step is
+			// skipped; it still closes, as the receiver is wired above.
 			if (bd == null || series == null)
 			{
 				return;
@@ -141,17 +152,6 @@ namespace Peltevex.Scenes.MagatamaSimple
 			{
 				EffectItemView.Create(series.set_eff, trsSetEffectRoot, -1);
 			}
-
-			// The receiver fires after the out animation, so the object is destroyed only once the
-			// close animation has played.
-			receiver.onEvent = (_value) =>
-			{
-				if(onClosed != null)
-				{
-					onClosed();
-				}
-				Destroy(this.gameObject);
-			};
 
 			if(wall != null)
 			{
